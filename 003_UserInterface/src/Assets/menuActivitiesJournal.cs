@@ -1,0 +1,20 @@
+namespace UserInterface.Assets
+{
+	/// <summary>
+	/// Static paths to activity journal frames, mask, separator and the on and off states of the
+	/// news indicator.
+	/// </summary>
+	public class menuActivitiesJournal
+	{
+		public menuActivitiesJournal()
+		{
+		}
+		public static string journal_frame_text = "menuActivitiesJournal/journal_frame_text.png";
+		public static string journal_frame_text_moba = "menuActivitiesJournal/journal_frame_text_moba.png";
+		public static string journal_frame_tile = "menuActivitiesJournal/journal_frame_tile.png";
+		public static string journal_mask = "menuActivitiesJournal/journal_mask.png";
+		public static string journal_newsIndicator_off = "menuActivitiesJournal/journal_newsIndicator_off.png";
+		public static string journal_newsIndicator_on = "menuActivitiesJournal/journal_newsIndicator_on.png";
+		public static string journal_separator = "menuActivitiesJournal/journal_separator.png";
+	}
+}

@@ -1,0 +1,58 @@
+using Game;
+using Ixtarex.Aspects;
+using Ixtarex.Engine.UI.Flash;
+using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.Engine.UI.Flash.Events;
+using Ixtarex.Engine.UI;
+using Ixtarex.Engine.UI.Managers;
+using Ixtarex.Engine;
+using Ixtarex.Engine.Handlers;
+using UserInterface.Actions;
+using UserInterface.Animations;
+using UserInterface.Commands;
+using UserInterface.Components;
+using UserInterface.Components.TreeViews;
+using UserInterface.Errors;
+using UserInterface.Menus.Dialogs;
+using UserInterface.Menus.MainMenu;
+using UserInterface.Players;
+using UserInterface.Managers;
+using UserInterface.Menus.Debug.Item;
+
+namespace UserInterface.Menus.Debug.Cheat
+{
+    /// <summary>
+    /// Debug menu tab for adding gear. Each override only passes through to the base, so everything
+    /// it does comes from the base class.
+    /// </summary>
+    public class GearAddTab : ContainerBase
+    {
+        protected override void Init()
+        {
+            base.Init();
+        }
+
+        protected override void Destroy()
+        {
+            // The content is cleared before base teardown runs, so the base never tears down a
+            // container that still holds this tab's children.
+            mc_content.RemoveAllChildren();
+
+            base.Destroy();
+        }
+
+        /// <summary>
+        /// Kept as a pass-through so base wiring stays in place once listeners are added here;
+        /// anything registered must also be removed in UnregisterEventListeners.
+        /// </summary>
+        protected override void RegisterEventListeners()
+        {
+            base.RegisterEventListeners();
+        }
+
+        protected override void UnregisterEventListeners()
+        {
+            base.UnregisterEventListeners();
+        }
+    }
+}
