@@ -650,19 +650,19 @@ namespace Ixtarex.Engine
                 break;
                 
                 case 8:
-                base.Language = (Ixtarex.Engine.LanguageInfo)value;
+                this.Language = (Ixtarex.Engine.LanguageInfo)value;
                 break;
                 
                 case 10:
-                base.LanguagePromptNeeded = (bool)value;
+                this.LanguagePromptNeeded = (bool)value;
                 break;
                 
                 case 11:
-                base.DefaultArgumentsPassingIsDictionary = (bool)value;
+                this.DefaultArgumentsPassingIsDictionary = (bool)value;
                 break;
                 
                 case 12:
-                base.MustFormatArguments = (bool)value;
+                this.MustFormatArguments = (bool)value;
                 break;
                 
                 // Unknown tokens throw instead of being ignored.

@@ -80,7 +80,7 @@ namespace Ixtarex.Engine
         /// </summary>
         public static async void Discover()
         {
-            discoveredSocket?.Send(discoveringMessage, discoveringMessage.Length, new IPEndPoint(IPAddress.Broadcast, port));
+            discoveredSocket?.Send(discoveringMessage, discoveringMessage.Length, new IPEndPoint(IPAddress.Parse(NetworkSettings.DiscoveryAddress), port));
             DiscoverTime = DateTime.Now;
         }
 

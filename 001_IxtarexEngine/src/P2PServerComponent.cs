@@ -8,7 +8,6 @@ namespace Ixtarex.Engine
     using Ixtarex.Util;
     using Ixtarex.Aspects;
     using Ixtarex.OnlinePlatform;
-    using Ixtarex.OnlinePlatform.Models;
 
     [Component("Network/P2P/P2PServer")]
     public class P2PServerComponent : Component
@@ -32,7 +31,7 @@ namespace Ixtarex.Engine
         {
             using (var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.IP))
             {
-                socket.Connect("10.0.2.4", 65530);
+                socket.Connect(NetworkSettings.LocalAddressProbe, 65530);
                 return (socket.LocalEndPoint as IPEndPoint).Address;
             }
         }

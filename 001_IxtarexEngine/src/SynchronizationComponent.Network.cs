@@ -7,7 +7,6 @@ using System.Net.WebSockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Math;
 using Ixtarex.Logs;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Templates;

@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Math;
 using Ixtarex.Logs;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Templates;

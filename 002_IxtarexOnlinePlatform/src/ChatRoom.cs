@@ -358,7 +358,7 @@ namespace Ixtarex.OnlinePlatform
 				var response = JObject.Parse(line);
 				var type = (string)response["type"];
 				// Both "message" and "game" types are parsed as chat messages.
-				if (type == ChatApi.MessageType.message.ToString() || type == ChatApi.MessageType.game.ToString())
+				if (type == ChatApi.MessageType.REGULAR.ToString() || type == ChatApi.MessageType.NOTIFICATION.ToString())
 				{
 					ParseMessage(response);
 				}

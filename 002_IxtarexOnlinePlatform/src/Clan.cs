@@ -254,7 +254,7 @@ namespace Ixtarex.OnlinePlatform
         /// </summary>
         public async Task<SocialRequestObject> AcceptPendingRequest(CancellationToken ct, Session ownerSession, string requestId)
         {
-            using (FedRequestMessage request = SocialApi.MakeChoiceOnPendingRequest(Session, SocialApi.RequestOperation.accept, requestId))
+            using (FedRequestMessage request = SocialApi.MakeChoiceOnPendingRequest(Session, SocialApi.RequestOperation.Accept, requestId))
             {
                 JsonResponse response = await ownerSession.JsonRequest(request, ct);
                 // With no token the clan state is left untouched and null is returned.
@@ -272,7 +272,7 @@ namespace Ixtarex.OnlinePlatform
         
         public async Task<SocialRequestObject> DeclinePendingRequest(CancellationToken ct, Session ownerSession, string requestId)
         {
-            using (FedRequestMessage request = SocialApi.MakeChoiceOnPendingRequest(Session, SocialApi.RequestOperation.reject, requestId))
+            using (FedRequestMessage request = SocialApi.MakeChoiceOnPendingRequest(Session, SocialApi.RequestOperation.Reject, requestId))
             {
                 JsonResponse response = await ownerSession.JsonRequest(request, ct);
                 // Declining does not refresh the clan, since membership does not change.

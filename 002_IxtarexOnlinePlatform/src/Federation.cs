@@ -14,6 +14,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Util;
 using Ixtarex.Logs;
+using Ixtarex.RestAPI;
 using Newtonsoft.Json;
 
 namespace Ixtarex.OnlinePlatform
@@ -713,7 +714,7 @@ namespace Ixtarex.OnlinePlatform
             {
                 // One instance per service type, created lazily with this Federation as its
                 // constructor argument and reused afterwards.
-                services[typeof(T)] = SuperActivator.CreateInstance(typeof(T), new object[] { this }) as Service;
+                services[typeof(T)] = SuperActivator.CreateInstance(typeof(T), new object[0]) as Service;
             }
             return services[typeof(T)] as T;
         }

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using Ixtarex.Collections;
 using Ixtarex.Logs;
 using Ixtarex.Util;
-using Ixtarex.Util.MobileFinger;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Dump = System.Collections.Generic.IEnumerable<string>;

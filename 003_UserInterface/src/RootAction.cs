@@ -2,14 +2,11 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Ixtarex.Engine;
-using Ixtarex.Engine.SceneManager;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Aspects;
 using Game;
-using UserInterface.Interfaces;
 using UserInterface.Components;
-using UserInterface.Components.Button;
 using UserInterface.Config;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.FreemiumBar;
@@ -19,12 +16,12 @@ using UserInterface.Controls.Throbber;
 using UserInterface.Utilities;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Gameplay;
-using UserInterface.Bridges.GuildManager;
 using UserInterface.Bridges.Tutorial;
 using UserInterface.Managers;
 using UserInterface.Bridges.AsyncPVP;
 using UserInterface.Menus.HUD;
 using UserInterface.Menus.Debug.DebugDisplayContainer;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface
 {

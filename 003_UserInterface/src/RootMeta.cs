@@ -33,6 +33,7 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Controls.Throbber;
 using UserInterface.Bridges.Tracking;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface
 {

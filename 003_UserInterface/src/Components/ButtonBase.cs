@@ -9,7 +9,7 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Aspects;
 
-using Color = Ixtarex.Engine.Color32;
+using Color = Ixtarex.Engine.UI.Flash.Color32;
 
 using UserInterface.Bridges.Sound;
 using UserInterface.Bridges.Tracking;

@@ -5,16 +5,9 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls.List;
-using UserInterface.Config.Enums;
 using UserInterface.Utilities;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Config;
-using UserInterface.Bridges.Loader;
-using UserInterface.Bridges.Scene;
-using UserInterface.Bridges.Pseudo;
-using UserInterface.Bridges.Server;
-using UserInterface.Bridges.Android;
-using UserInterface.Bridges.Profile;
 using UserInterface.Bridges.Sound;
 
 namespace UserInterface.Components

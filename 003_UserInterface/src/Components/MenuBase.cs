@@ -8,7 +8,6 @@ using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Util;
-using UserInterface.Bridges._Abstract;
 using UserInterface.Bridges.Sound;
 using UserInterface.Bridges.Tracking;
 using UserInterface.Bridges.Tutorial;

@@ -29,7 +29,7 @@ namespace UserInterface.Components
             tf_message.FontName = "Roboto";
             tf_message.TextColor = 15396086u;
             tf_message.Width = 1850f;
-            tf_message.Align = TextFormatAlign.LEFT;
+            tf_message.Align = TextFormatAlign.Left;
             AddChild(tf_message);
             tf_username = new TextBase();
             tf_username.Name = "tf_username";
@@ -38,7 +38,7 @@ namespace UserInterface.Components
             tf_username.FontName = "Roboto-Bold";
             tf_username.TextColor = 15396086u;
             tf_username.Width = 135f;
-            tf_username.Align = TextFormatAlign.CENTER;
+            tf_username.Align = TextFormatAlign.Center;
             tf_username.IsUpperCase = true;
             AddChild(tf_username);
         }

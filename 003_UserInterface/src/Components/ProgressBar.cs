@@ -1,15 +1,13 @@
 using System.Linq;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Flash;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Animation;
-using UserInterface.Config.Enums;
 using UserInterface.Utilities;
 using UserInterface.Managers;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Config;
 
 namespace UserInterface.Components

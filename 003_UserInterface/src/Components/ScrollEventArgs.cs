@@ -1,7 +1,7 @@
 using System;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Controls;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace UserInterface.Components
 {

@@ -8,6 +8,7 @@ using Ixtarex.Aspects;
 using UserInterface.Bridges.Sound;
 using UserInterface.Managers;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Components
 {

@@ -1,4 +1,3 @@
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Flash;
 using Ixtarex.Engine.UI.Flash.Display;

@@ -1,6 +1,7 @@
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using System;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace UserInterface.Components
 {

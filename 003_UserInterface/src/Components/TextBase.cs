@@ -11,6 +11,7 @@ using Ixtarex.Engine.UI.Flash.Text;
 
 using UserInterface.Managers;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace UserInterface.Components {
 public class TextBase : Textfield {
@@ -58,7 +59,7 @@ public class TextBase : Textfield {
 
             if (_useDefaultShadow) {
                 Filters = new Filter[] {
-                        new GlowFilter(Ixtarex.Engine.Color32.Black, 2, 2, 10, false)
+                        new GlowFilter(Ixtarex.Engine.UI.Flash.Color32.Black, 2, 2, 10, false)
                     };
             } else {
                 Filters = new Filter[] { };
@@ -195,8 +196,8 @@ public class TextBase : Textfield {
         format.FontName = FONT_TITLE;
         format.FontSize = SIZE_TEXT;
         format.Color = 0xEAECF6;
-        format.Align = TextFormatAlign.CENTER;
-        format.Valign = TextFormatVAlign.CENTER;
+        format.Align = TextFormatAlign.Center;
+        format.Valign = TextFormatVAlign.Center;
 
         Width = 300;
         Multiline = false;

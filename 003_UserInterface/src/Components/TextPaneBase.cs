@@ -9,7 +9,7 @@ namespace UserInterface.Components
         /// Public field so callers can change alignment before lines are created; only lines built
         /// afterwards use it.
         /// </summary>
-        public TextFormatAlign DefaultAlign = TextFormatAlign.JUSTIFY;
+        public TextFormatAlign DefaultAlign = TextFormatAlign.Justify;
 
         public TextPaneBase(ListSettings setting) : base(setting)
         {

@@ -1,4 +1,3 @@
-using Ixtarex.Engine.Assets;
 namespace UserInterface.Config
 {
     /// <summary>

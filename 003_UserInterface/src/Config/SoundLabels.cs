@@ -1,5 +1,3 @@
-using UserInterface.Events;
-using Ixtarex.Engine.Sound.Events;
 
 namespace UserInterface.Config
 {

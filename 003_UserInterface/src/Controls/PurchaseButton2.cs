@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Text;
-using UserInterface.Assets.commonButton;
+using static UserInterface.Assets.commonButton;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Managers;

@@ -8,6 +8,7 @@ using UserInterface.Config;
 using UserInterface.Controls.Background;
 using UserInterface.Controls.Throbber;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace UserInterface.Loading
 {

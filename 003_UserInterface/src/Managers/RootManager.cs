@@ -69,6 +69,7 @@ using UserInterface.Utilities;
 using UserInterface.Controls.Rewards;
 using UserInterface.Menus.TeamSelection;
 using Ixtarex.Engine.UI.Flash.Geom;
+using Ixtarex.Engine.UI.Flash;
 using EventHandler = System.EventHandler;
 using Key = Ixtarex.Engine.Keyboard.Key;
 
@@ -668,7 +669,7 @@ namespace UserInterface.Managers
                 // This is the stage origin in this clip's local space. When the content is centred
                 // with a positive X, this point has a negative local X. Its absolute value is the
                 // band width in master units. For example, X = 200 at scale 2 gives a band of 100.
-                var _globalTopLeft = GlobalToLocal(new Ixtarex.Engine.Vector2(0, 0));
+                var _globalTopLeft = GlobalToLocal(new Ixtarex.Engine.UI.Flash.Geom.Vector2(0, 0));
                 float leftBarWidth = Math.Abs(_globalTopLeft.X);
                 float leftBarHeight = mc_leftFiller.GetChildAt(0).Height;
 
@@ -683,7 +684,7 @@ namespace UserInterface.Managers
                 mc_leftFiller.Y = _globalTopLeft.Y + (mc_leftFiller.Height - Global.Master.Height) * -0.5f;
 
                 var _globalBottomRight =
-                    GlobalToLocal(new Ixtarex.Engine.Vector2(Stage.StageRect.Width, 0));
+                    GlobalToLocal(new Ixtarex.Engine.UI.Flash.Geom.Vector2(Stage.StageRect.Width, 0));
 
                 // The right filler copies the left one's size, which assumes the bands on both
                 // sides are equal, as they are after centring.
@@ -716,7 +717,7 @@ namespace UserInterface.Managers
                 }
 
 
-                var _globalTopLeft = GlobalToLocal(new Ixtarex.Engine.Vector2(0, 0));
+                var _globalTopLeft = GlobalToLocal(new Ixtarex.Engine.UI.Flash.Geom.Vector2(0, 0));
                 // Here the band is vertical. The absolute local Y of the stage origin is the
                 // height of the band above the master. For example, Y = 100 at scale 2 gives 50.
                 float leftBarWidth = Math.Abs(_globalTopLeft.Y);
@@ -732,7 +733,7 @@ namespace UserInterface.Managers
                 mc_topFiller.Y = _globalTopLeft.Y - (mc_topFiller.Height - leftBarWidth);
 
                 var _globalBottomRight =
-                    GlobalToLocal(new Ixtarex.Engine.Vector2(0, Stage.StageRect.Height));
+                    GlobalToLocal(new Ixtarex.Engine.UI.Flash.Geom.Vector2(0, Stage.StageRect.Height));
 
                 mc_bottomFiller.Width = mc_topFiller.Width;
                 mc_bottomFiller.ScaleY = mc_bottomFiller.ScaleX;
@@ -754,7 +755,7 @@ namespace UserInterface.Managers
                     (MainLoop.GetOrientation() == MainLoop.Orientation.LandscapeLeft && mc_iphonexDisplay.ScaleX > 0))
                 {
                     mc_iphonexDisplay.ScaleX = -1 * mc_iphonexDisplay.ScaleX;
-                    mc_iphonexDisplay.Anchor(Control.HAnchorType.LEFT, 0);
+                    mc_iphonexDisplay.Anchor(Control.HAnchorType.Left, 0);
                 }
             }
         }
@@ -1350,7 +1351,7 @@ namespace UserInterface.Managers
             switch (levelType)
             {
                 case LevelType.Scenario: return MenuGameMode.Scenario;
-                case LevelType.DungeonBoss: return MenuGameMode.DungeonBoss;
+                case LevelType.DUNGEON_BOSS: return MenuGameMode.DungeonBoss;
                 case LevelType.Tower: return MenuGameMode.Tower;
                 case LevelType.RivalArena: return MenuGameMode.Rivals;
                 case LevelType.Arena: return MenuGameMode.Arena;

@@ -13,7 +13,7 @@ namespace UserInterface.Managers
 
         public Ixtarex.Engine.UI.Flash.Display.DisplayObject OriginalMask { get; set; }
 
-        public Ixtarex.Engine.Vector2 OriginalPosition { get; set; }
+        public Ixtarex.Engine.UI.Flash.Geom.Vector2 OriginalPosition { get; set; }
 
         public int OriginalChildIndex { get; set; }
 
@@ -35,7 +35,7 @@ namespace UserInterface.Managers
             
             this.OriginalParent = this.DisplayObject.Parent;
             this.OriginalMask = this.DisplayObject.Mask;
-            this.OriginalPosition = new Ixtarex.Engine.Vector2(this.DisplayObject.X, this.DisplayObject.Y);
+            this.OriginalPosition = new Ixtarex.Engine.UI.Flash.Geom.Vector2(this.DisplayObject.X, this.DisplayObject.Y);
             // Read after the parent is stored and before any reparenting, so the index reflects
             // the original layer order.
             this.OriginalChildIndex = this.OriginalParent.GetChildIndex(this.DisplayObject);

@@ -9,7 +9,6 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Game;
-using UserInterface.Actions.Commands.Audio;
 using UserInterface.Bridges;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.LiveOps;
@@ -29,7 +28,6 @@ using UserInterface.Menus.HUD;
 using UserInterface.Menus.HUD.Controls;
 using UserInterface.Menus.Debug.Cheat;
 using UserInterface.Menus.PowerUp;
-using UserInterface.Menus.SOLO.ChampionSelect;
 using UserInterface.Menus.Shop;
 using UserInterface.Menus.Inventory;
 using UserInterface.Menus.SOLO.Adventure;
@@ -348,7 +346,7 @@ namespace UserInterface.Managers
 			{
 				// Scroller hack: When trying to use the scroller during the scroll tutorial,
 				// multitouch is disabled, so the 2nd touch in a list's capture is denied.						
-				if( ! ( touchEvent.Type != TouchEventArgs.TouchType.TOUCH_END &&
+				if( ! ( touchEvent.Type != TouchEventArgs.TouchType.END &&
 					target is InteractiveObject && ((InteractiveObject) target).Multitouch == InteractiveObject.MultitouchMode.MULTITOUCH_MODE_CAPTURE )	)
 				{
 					//Hack for HUD main root steps
@@ -567,7 +565,7 @@ namespace UserInterface.Managers
 		//Alert if not
 		private void GameCmdCallback(GameCmdResponse response)
 		{
-			if ( response != null && response.Status == UserInterfaceRequestResponse.RequestStatus.SUCCESS)
+			if ( response != null && response.Status == UserInterfaceRequestResponse.RequestStatus.OK)
 			{
 				NextStep();
 			}
@@ -1256,7 +1254,7 @@ namespace UserInterface.Managers
 		{
 			_tutorialBridge.UnregisterExceptionTarget(Root.LayerPopUps);
 			// RIGHT skips the whole tutorial. Any other answer continues with the next step.
-			if (args.Action == GenericAlert.Action.RIGHT)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				_tutorialBridge.SkipTutorial();
 			}
@@ -1289,12 +1287,12 @@ namespace UserInterface.Managers
 		{
 			// Only success advances. Timeouts and rejections leave the pop-up and tutorial
 			// waiting.
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.SUCCESS)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
 			{
 				_tutorialBridge.UnregisterExceptionTarget(Root.LayerPopUps);
 				NextStep();
 			}
-			else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMED_OUT)
+			else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert(false, null, null);
 			}
@@ -1511,13 +1509,13 @@ namespace UserInterface.Managers
 		{
 			_tutorialBridge.UnregisterExceptionTarget(Root.LayerPopUps);
 
-			if (args.Action == GenericAlert.Action.RIGHT)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				string redirection = args.Params as string;
 				// The step advances before redirecting, so the load or redirect does not act on a
 				// step that is still active.
 				NextStep(); // Done before, otherwise the step will get compromised by the tutorial end.
-				if (Root.Environment == RootEnvironments.IN_GAME)
+				if (Root.Environment == RootManager.EnvironmentTypes.Action)
 				{
 					Root.SetCachedData("UI_liveOpsRedirection", redirection);
 					Root.GetBridge<GameplayBridge>().LoadHUB();

@@ -4,9 +4,7 @@ using System.Linq;
 using System.Collections.Generic;
 using UserInterface.Managers;
 using UserInterface.Config;
-using Ixtarex.Engine.Interfaces;
 using Ixtarex.Engine;
-using UserInterface.Controls.Periphery;
 
 namespace UserInterface.Utilities
 {

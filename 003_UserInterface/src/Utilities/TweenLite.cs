@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Utilities
 {

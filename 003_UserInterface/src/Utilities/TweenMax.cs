@@ -10,6 +10,7 @@ namespace UserInterface.Utilities
 	using Ixtarex.Engine.UI.Flash.Filters;
 	using Ixtarex.Engine.UI.Flash.Geom;
 	using Ixtarex.Util;
+	using Ixtarex.Engine.UI.Flash;
 	using Math = System.Math;
 
 	public class TweenMax : ITween

@@ -9,7 +9,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Config;
 using UserInterface.Managers;
 using UserInterface.Menus.HUD;
-using Text = UserInterface.Utility.ExtentedText;
+using Ixtarex.Engine.UI.Flash.Geom;
 using static Game.ExtensionMethods;
 
 namespace UserInterface.Bridges.Animation

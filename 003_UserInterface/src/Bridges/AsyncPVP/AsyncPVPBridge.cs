@@ -3,19 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using UserInterface.Bridges.AsyncPVP.VO;
 using UserInterface.Bridges.Social.VO;
-using UserInterface.Bridges.Tower.VO;
 using UserInterface.Config;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Managers;
 using UserInterface.Menus.HUD;
-using UserInterface.Utility;
+using UserInterface.Utilities;
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Event;
 using Ixtarex.Engine.UI.Flash;
 using Game;
 using Threading = System.Threading.Tasks;
 using Ixtarex.Util;
-using Text = UserInterface.Utility.ExtentedText;
 using static Game.ExtensionMethods;
 
 namespace UserInterface.Bridges.AsyncPVP {

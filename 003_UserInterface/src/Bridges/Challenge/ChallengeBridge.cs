@@ -570,7 +570,7 @@ namespace UserInterface.Bridges.Challenge
 
                             int num = 0;
                             var gacha = group.GachaList.FirstOrDefault(); //gacha that may be accessed as many times as we want
-                            if (group.Type == LoadjaTypes.Gacha)
+                            if (group.Type == Gacha.VO.GachaGroupType.Regular)
                             {
                                 num = gacha?.ChanceNum ?? 0;
                                 // Gachas that share a currency take the larger chance count.
@@ -924,7 +924,7 @@ namespace UserInterface.Bridges.Challenge
                     case AchievementState.State.Awarded: //claimable
                         item_vo.IsCompleted = true;
                         break;
-                    case AchievementState.State.Claimed:
+                    case AchievementState.State.CLAIMED:
                         item_vo.IsCompleted = true;
                         item_vo.IsClaimed = true;
                         break;

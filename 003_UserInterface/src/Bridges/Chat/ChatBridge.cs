@@ -63,7 +63,7 @@ namespace UserInterface.Bridges.Chat
         /// </summary>
         public ChatRoom GlobalChatRoom
         {
-            get { return _globalChatComponent?.ChatRoom; }
+            get { return _globalChatComponent?.Room; }
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace UserInterface.Bridges.Chat
         /// </summary>
         public ChatRoom GuildChatRoom
         {
-            get { return _guildChatComponent?.ChatRoom; }
+            get { return _guildChatComponent?.Room; }
         }
 
         public ChatBridge(RootManager root) : base(root)
@@ -138,7 +138,7 @@ namespace UserInterface.Bridges.Chat
                 "menu.common_btn_cancel");
         }
 
-        private void RoomJoinedHandler(ChatComponent sender, ChatRoom chatRoom, ChatOperationResult result)
+        private void RoomJoinedHandler(ClientChatComponent sender, ChatRoom chatRoom, ChatOperationResult result)
 	    {
 		    RoomJoined?.Invoke(this, chatRoom, result);
 	    }
@@ -148,7 +148,7 @@ namespace UserInterface.Bridges.Chat
 	    /// listeners. GlobalChatUsers is only rebuilt by RefreshChatMessages, unlike the guild
 	    /// list, which is updated live below.
 	    /// </summary>
-	    private void GlobalChatMessageReceivedHandler(ChatComponent sender, ChatMessage message, bool usernameChanged)
+	    private void GlobalChatMessageReceivedHandler(ClientChatComponent sender, ChatMessage message, bool usernameChanged)
 	    {
 		    var msg = new ChatMessageVO(message, Root);
 		    
@@ -161,7 +161,7 @@ namespace UserInterface.Bridges.Chat
 		    GlobalChatMessageReceived?.Invoke(this, msg);
 	    }
 
-	    private void GuildChatMessageReceivedHandler(ChatComponent sender, ChatMessage message, bool usernameChanged)
+	    private void GuildChatMessageReceivedHandler(ClientChatComponent sender, ChatMessage message, bool usernameChanged)
 	    {
 		    var msg = new ChatMessageVO(message, Root);
 		    

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Game;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Util;
 using UserInterface.Bridges.PlayerProfile.VO;
@@ -17,7 +16,6 @@ using UserInterface.Controls.Throbber;
 using UserInterface.Managers;
 using UserInterface.Menus.TeamSelection;
 using UserInterface.Utilities;
-using UserInterface.Utilities.UI.Interactions;
 using Rarity = Game.Rarity;
 using UserInterface.Bridges.MOBA;
 
@@ -368,7 +366,7 @@ namespace UserInterface.Bridges.Gameplay
         {
             switch (gamemode)
             {
-                case LevelType.PvP:
+                case LevelType.PVP:
                     return "menu.unlock_condition_arena";
                 case LevelType.ChampionEvent:
                     return "menu.unlock_condition_ChampionEvent";
@@ -397,8 +395,8 @@ namespace UserInterface.Bridges.Gameplay
         {
             switch (gameMode)
             {
-                case LevelType.PvP:
-                    return Profile.IsCurrentEventAvailable(PlayerProfileComponent.EventType.ARENA);
+                case LevelType.PVP:
+                    return Profile.IsCurrentEventAvailable(PlayerProfileComponent.EventType.Arena);
                 case LevelType.ChampionEvent:
                     {
                         var events = GetActiveChampionEventScenarioIDs();
@@ -420,13 +418,13 @@ namespace UserInterface.Bridges.Gameplay
 
             switch(gameMode)
             {
-                case LevelType.PvP:
+                case LevelType.PVP:
                 {
                     // This returns the time left until the arena reopens, taken from the
                     // maintenance dates keyed by the current arena event id. If no entry exists,
                     // GetValueOrDefault gives DateTime.MinValue, which produces a large negative
                     // span.
-                    DateTime beginSeasonDate = Root.Profile.InMaintenanceEvent.GetValueOrDefault(Root.Profile.GetCurrentEventId(PlayerProfileComponent.EventType.ARENA));
+                    DateTime beginSeasonDate = Root.Profile.InMaintenanceEvent.GetValueOrDefault(Root.Profile.GetCurrentEventId(PlayerProfileComponent.EventType.Arena));
                     TimeSpan span = beginSeasonDate - now;
                     return Time.FromMilliseconds((float)span.TotalMilliseconds);
                 }
@@ -453,17 +451,17 @@ namespace UserInterface.Bridges.Gameplay
 
             switch (gameMode)
             {
-                case LevelType.PvP:
+                case LevelType.PVP:
                     {
                         // Season end minus server time. For example, an end 2 hours away gives
                         // 7,200,000 ms.
-                        DateTime endSeasonDate = Root.Profile.AvailableEvent.GetValueOrDefault(Root.Profile.GetCurrentEventId(PlayerProfileComponent.EventType.ARENA));
+                        DateTime endSeasonDate = Root.Profile.AvailableEvent.GetValueOrDefault(Root.Profile.GetCurrentEventId(PlayerProfileComponent.EventType.Arena));
                         TimeSpan span = endSeasonDate - now;
                         return Time.FromMilliseconds((float)span.TotalMilliseconds);
                     }
                 case LevelType.MOBA:
                     {
-                        DateTime endSeasonDate = Root.Profile.AvailableEvent.GetValueOrDefault(Root.Profile.GetCurrentEventId(PlayerProfileComponent.EventType.MOBA));
+                        DateTime endSeasonDate = Root.Profile.AvailableEvent.GetValueOrDefault(Root.Profile.GetCurrentEventId(PlayerProfileComponent.EventType.Moba));
                         TimeSpan span = endSeasonDate - now;
                         return Time.FromMilliseconds((float)span.TotalMilliseconds);
                     }
@@ -497,7 +495,7 @@ namespace UserInterface.Bridges.Gameplay
             switch (gameMode)
             {
                 case LevelType.Rivals:
-                case LevelType.PvP:
+                case LevelType.PVP:
                     rewards.Add(Assets._loaded.Pvp);
                     rewards.Add(Assets._loaded.Hard);
                     break;
@@ -878,7 +876,7 @@ namespace UserInterface.Bridges.Gameplay
                     return LocalizationManager.FromStringID("menu.ultimateblitz_title") + " - " + GetTowerFloor(scenarioID, missionID).ToString();
                 case LevelType.Rivals:
                     return LocalizationManager.FromStringID(string.Format("scenarios.rival_name_{0}", missionID));
-                case LevelType.PvP:
+                case LevelType.PVP:
                     var opponent = Root.GetBridge<AsyncPVPBridge>().PreSelectedOpponent;
                     return opponent == null ? null : opponent.PlayerName;
                 case LevelType.ChampionEvent:
@@ -1077,7 +1075,7 @@ namespace UserInterface.Bridges.Gameplay
                 case LevelType.ChampionEvent:
                     tipId = _missionComponent.GetLevelData(LevelType.ChampionEvent, scenarioID, missionID).MissionTipStringID;
                     break;
-                case LevelType.PvP:
+                case LevelType.PVP:
                     tipId = "hud.pause_arena";
                     break;
                 default:
@@ -1113,7 +1111,7 @@ namespace UserInterface.Bridges.Gameplay
 
             switch (levelType)
             {
-                case LevelType.PvP:
+                case LevelType.PVP:
                     return "menu.arena_title";
                 case LevelType.Dungeon:
                     return "menu.bossraids_title";

@@ -3,7 +3,6 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Game;
 using System;
 using System.Collections.Generic;
-using UserInterface.Bridges.Catalog.InApp;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Bridges.Mission.VO;
@@ -151,9 +150,9 @@ namespace UserInterface.Bridges.Gameplay
             // The scenario id is cast to DungeonScenario. Ids with no case give "Undefined <id>".
             switch ((DungeonScenario)Convert.ToInt32(scenarioID))
             {
-                case DungeonScenario.Dragon:
+                case DungeonScenario.DRAGON:
                     return LocalizationManager.FromStringID("menu.bossraids_dragon_environment_name");
-                case DungeonScenario.Spider:
+                case DungeonScenario.SPIDER:
                     return LocalizationManager.FromStringID("menu.bossraids_spider_environment_name");
                 case DungeonScenario.Bull_Dark:
                     return LocalizationManager.FromStringID("loadingHints.bulldemon_dark_title");

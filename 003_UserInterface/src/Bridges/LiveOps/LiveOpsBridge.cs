@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Threading;
-using Bridges.LiveOps.VO;
+using UserInterface.Bridges.LiveOps.VO;
 using Game;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
@@ -10,7 +10,6 @@ using Ixtarex.Util;
 using Newtonsoft.Json;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
-using UserInterface.Internal;
 using UserInterface.Managers;
 using UserInterface.Menus;
 using UserInterface.Utilities;
@@ -24,7 +23,6 @@ using UserInterface.Menus.Gacha;
 using UserInterface.Menus.Inbox;
 using UserInterface.Menus.Inventory;
 using UserInterface.Menus.MOBA;
-using UserInterface.Menus.Options;
 using UserInterface.Menus.PowerUp;
 using UserInterface.Menus.SOLO;
 using UserInterface.Menus.SOLO.Adventure;
@@ -37,7 +35,6 @@ using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.AsyncPVP;
 using UserInterface.Config;
 using UserInterface.Bridges.Inbox.VO;
-using UserInterface.Bridges.ProgressionMap;
 using UserInterface.Bridges.MOBA;
 using UserInterface.Components;
 
@@ -137,7 +134,7 @@ namespace UserInterface.Bridges.LiveOps
 			else
 			{
 
-				if (obj.Status == BuyItemUserInterfaceRequestResponse.RequestStatus.Success)
+				if (obj.Status == BuyItemUserInterfaceRequestResponse.RequestStatus.OK)
 				{
 					Root.GetControl<GenericAlert>().Alert("menu.shop_item_purchased", "menu.shop_transaction_success");
 				}
@@ -273,11 +270,11 @@ namespace UserInterface.Bridges.LiveOps
 
 				case "menu_gacha":
 					Root.MenuStack.PopAllAbove(Root.RootClass);
-					Root.MenuStack.Push(typeof(Gacha));
+					Root.MenuStack.Push(typeof(Menus.Gacha.Gacha));
 					break;
 				case "menu_gacha_exotic":
 					Root.MenuStack.PopAllAbove(Root.RootClass);
-					Root.MenuStack.Push(typeof(Gacha));
+					Root.MenuStack.Push(typeof(Menus.Gacha.Gacha));
 					break;
 				case "menu_gacha_shards":
 					{
@@ -287,19 +284,19 @@ namespace UserInterface.Bridges.LiveOps
 
 						menuParams["tabIndex"] = "Shards";
 
-						Root.MenuStack.Push(typeof(Gacha), menuParams);
+						Root.MenuStack.Push(typeof(Menus.Gacha.Gacha), menuParams);
 					}
 					break;
 
 
 				case "menu_inbox":
 					Root.MenuStack.PopAllAbove(Root.RootClass);
-					Root.MenuStack.Push(typeof(Inbox));
+					Root.MenuStack.Push(typeof(Menus.Inbox.Inbox));
 					break;
 
 				case "menu_missions":
 					Root.MenuStack.PopAllAbove(Root.RootClass);
-					Root.MenuStack.Push(typeof(Challenge));
+					Root.MenuStack.Push(typeof(Menus.Challenge.Challenge));
 					break;
 
 				case "menu_mobaLobby":

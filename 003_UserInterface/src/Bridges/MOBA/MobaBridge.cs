@@ -14,6 +14,7 @@ using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.MOBA.VO;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
+using UserInterface.Bridges.Mission.VO;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
 using UserInterface.Managers;
@@ -297,7 +298,7 @@ namespace UserInterface.Bridges.MOBA
                 // In the hub, an invite is suppressed while the current level is already group
                 // play or MOBA, so no popup opens over a running session. Outside the hub, the
                 // popup is always shown.
-                if (Root.Environment == EnvironmentType.Hub)
+                if (Root.Environment == RootManager.EnvironmentTypes.Metagame)
                 {
                     switch (GameplayBridge.LevelType)
                     {
@@ -786,7 +787,7 @@ namespace UserInterface.Bridges.MOBA
             // fire it a second time.
             Action<UserInterfaceRequestResponse> failureCallback = (response) =>
             {
-                if (response.Status != UserInterfaceRequestResponse.RequestStatus.Success)
+                if (response.Status != UserInterfaceRequestResponse.RequestStatus.OK)
                 {
                     if (OnMatchCanceled != null)
                         OnMatchCanceled();

@@ -721,17 +721,17 @@ namespace UserInterface.Bridges.Mission
         public Element GetRecommendedElement(Element target)
         {
             // Elements without a case here return NONE.
-            Element recommended = Element.NONE;
+            Element recommended = Element.None;
             switch (target)
             {
-                case Element.FIRE:
+                case Element.Fire:
                     recommended = Element.WATER;
                     break;
                 case Element.WATER:
                     recommended = Element.NATURE;
                     break;
                 case Element.NATURE:
-                    recommended = Element.FIRE;
+                    recommended = Element.Fire;
                     break;
                 case Element.LIGHT:
                     recommended = Element.DARK;

@@ -12,7 +12,6 @@ using UserInterface.Menus.Inbox;
 using UserInterface.Menus.MOBA;
 using UserInterface.Menus.SOLO;
 using UserInterface.Menus.SOLO.Adventure;
-using UserInterface.Menus.SOLO.HardMode;
 using UserInterface.Menus.Social;
 using UserInterface.Menus.Tower;
 using UserInterface.Utilities;
@@ -105,12 +104,12 @@ namespace UserInterface.Bridges.NotificationBridge
 
         private void ChallengeRedirection(GameNotificationComponent.Notification notification)
         {
-            Root.MenuStack.Push(typeof(Challenge));
+            Root.MenuStack.Push(typeof(Menus.Challenge.Challenge));
         }
 
         private void InboxMessageRedirection(GameNotificationComponent.Notification notification)
         {
-            Root.MenuStack.Push(typeof(Inbox));
+            Root.MenuStack.Push(typeof(Menus.Inbox.Inbox));
         }
 
         private void NewGameModeRedirection(GameNotificationComponent.Notification notification)
@@ -126,11 +125,11 @@ namespace UserInterface.Bridges.NotificationBridge
                     Root.MenuStack.Push(typeof(SoloModes));
                     Root.MenuStack.Push(typeof(Adventure));
                     break;
-                case LevelType.DUNGEON:
+                case LevelType.Dungeon:
                     Root.MenuStack.Push(typeof(SoloModes));
                     Root.MenuStack.Push(typeof(BossDungeon));
                     break;
-                case LevelType.TOWER:
+                case LevelType.Tower:
                     Root.MenuStack.Push(typeof(SoloModes));
                     Root.MenuStack.Push(typeof(Tower));
                     break;
@@ -218,7 +217,7 @@ namespace UserInterface.Bridges.NotificationBridge
 
             // Arena notices are dropped while Challenge is the top menu, since tapping one would
             // only reopen that menu.
-            if (Root.MenuStack.Top is Challenge)
+            if (Root.MenuStack.Top is Menus.Challenge.Challenge)
             {
                 NotificationComponent.NotificationQueue.RemoveAll(x => x.NotifName == GameNotificationComponent.Notification.NotificationName.TYPE_ARENA);
             }
@@ -332,7 +331,7 @@ namespace UserInterface.Bridges.NotificationBridge
 
             // In the battle hub the notice is cached under "UI_NotificationRedirection" and the
             // hub is loaded; redirection is expected to run later from that cached value.
-            if (Root.Environment == MenuEnvironment.BATTLEHUB)
+            if (Root.Environment == RootManager.EnvironmentTypes.Action)
             {
                 Root.SetCachedData("UI_NotificationRedirection", notification);
                 Root.GetBridge<Gameplay.GameplayBridge>().LoadHUB();

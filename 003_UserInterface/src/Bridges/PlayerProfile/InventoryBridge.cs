@@ -460,7 +460,7 @@ namespace UserInterface.Bridges.PlayerProfile
 				}
 				// Shadow and Light heroes with MinStar 1 or less are event-only. Higher ones come
 				// from the LightDarkStone gacha and MOBA.
-				if (champion.Element == Element.Shadow || champion.Element == Element.Light)
+				if (champion.Element == Element.Shadow || champion.Element == Element.LIGHT)
 				{
 					if (champion.MinStar <= 1)
 					{
@@ -596,7 +596,7 @@ namespace UserInterface.Bridges.PlayerProfile
 				// SoloModes is always pushed. The dungeon screen goes on top only if the mode is
 				// unlocked, so a locked mode leaves the player on SoloModes.
 				base.Root.MenuStack.Push(typeof(SoloModes), null);
-				if (base.Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.BossDungeon))
+				if (base.Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.BOSS_DUNGEON))
 				{
 					base.Root.MenuStack.Push(typeof(UserInterface.Menus.BossDungeon.BossDungeon), null);
 				}
@@ -607,7 +607,7 @@ namespace UserInterface.Bridges.PlayerProfile
 					base.Root.MenuStack.PopAllAbove(base.Root.RootClass);
 				}
 				base.Root.MenuStack.Push(typeof(UserInterface.Menus.MOBA.MobaModeSelection), null);
-				if (base.Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.Moba))
+				if (base.Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.MOBA))
 				{
 					base.Root.MenuStack.Push(typeof(UserInterface.Menus.MOBA.MobaLobby), null);
 				}

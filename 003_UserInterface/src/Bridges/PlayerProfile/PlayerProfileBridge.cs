@@ -4,49 +4,28 @@ using System.Linq;
 using System.Globalization;
 
 using UsrInter = UserInterface;
-using UserInterface.AnimLib;
-using UserInterface.Controls.Inventory;
-using UserInterface.Controls.FreeForAll;
-using UserInterface.Controls.Leaderboard;
 using UserInterface.Controls.Throbber;
-using UserInterface.Controls.Beacon;
-using UserInterface.Controls.PlayerProfile;
 using UserInterface.Controls.Social;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Social.VO;
+using UserInterface.Bridges.Social;
 
-using UserInterface.Data;
 using UserInterface.Managers;
-using UserInterface.Configs;
 using UserInterface.Menus;
-using UserInterface.Menus.PlayerProfile;
 using UserInterface.Menus.Inventory;
 using UserInterface.Menus.Inventory.Controls;
-using UserInterface.Menus.MainMenu;
-using UserInterface.Menus.GuildMenu;
-using UserInterface.GameData;
 using UserInterface.Utilities;
-using UserInterface.Story;
 
 using Ixtarex.Util;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Configuration;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.UI.Flash.UI;
-using Ixtarex.Engine.UI.Geom;
-using Ixtarex.Engine.UI.Json;
-using Ixtarex.Engine.UI.Shortcuts;
 using Ixtarex.Engine.UI.Diagnostics;
 
-using Unruled.Bundle;
 using Ixtarex.OnlinePlatform;
 
 
 using UserInterface.Menus.Shop.Controls;
-using UserInterface.GameData.Calendar;
-using UserInterface.Menus.AlertDialog;
 
 using Game;
 using Game.MatcherComponent;
@@ -342,7 +321,7 @@ namespace UserInterface.Bridges.PlayerProfile
         {
             // The votes are kept when the request succeeded, or whenever there is no Stage,
             // whatever the status. They are stored only if a Profile exists.
-            if (Stage == null || obj.Status == UserInterfaceRequestResponse.RequestStatus.SUCCESS)
+            if (Stage == null || obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
             {
                 if (Profile != null)
                 {
@@ -548,7 +527,7 @@ namespace UserInterface.Bridges.PlayerProfile
                     {
                         switch (response.Status)
                         {
-                            case UserInterfaceRequestResponse.RequestStatus.SUCCESS:
+                            case UserInterfaceRequestResponse.RequestStatus.OK:
                                 // Two requests for the same id can both be in flight, so the cache
                                 // add is guarded to avoid a duplicate-key exception. The caller is
                                 // notified either way.
@@ -564,7 +543,7 @@ namespace UserInterface.Bridges.PlayerProfile
                                 break;
                             // On timeout or error the caller's callback is never invoked. Only an
                             // alert is shown.
-                            case UserInterfaceRequestResponse.RequestStatus.TIME_OUT:
+                            case UserInterfaceRequestResponse.RequestStatus.Timeout:
                                 Root.TimeoutAlert();
                                 break;
                             default:
@@ -857,7 +836,7 @@ namespace UserInterface.Bridges.PlayerProfile
                 // team order are kept.
                 while (capacity != null && champs.Count > capacity)
                 {
-                    ListUtilities.Pop(champs);
+                    ListExtensions.Pop(champs);
                 }
             }
 

@@ -17,13 +17,11 @@ using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.Util;
 using Newtonsoft.Json;
-using Profile = UserInterface.Firmware.Profile;
 using UserInterface.Bridges.Setting.VO;
 using UserInterface.Controls.Throbber;
 using UserInterface.Menus.Setting;
 using UserInterface.Managers;
 using Game;
-using Console = UserInterface.Firmware.Console;
 
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;

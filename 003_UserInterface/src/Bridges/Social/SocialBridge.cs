@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using Game;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.SocialApi;
+using static Ixtarex.OnlinePlatform.SocialApi;
 using Ixtarex.Util;
 using Newtonsoft.Json.Linq;
 using UserInterface.Bridges.PlayerProfile;

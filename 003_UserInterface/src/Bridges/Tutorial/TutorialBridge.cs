@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.Util;
-using Ixtarex.Engine.Asserts;
 using Ixtarex.Engine.UI.Diagnostics;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Game;
 using UserInterface;
-using UserInterface.Enums;
 using UserInterface.Managers;
 using UserInterface.Controls;
 using UserInterface.Controls.Throbber;
@@ -22,9 +20,6 @@ using UserInterface.Bridges.Tutorial.VO;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Controls.GenericAlert;
-using UserInterface.ViewControllers;
-using UserInterface.Views.PlayerProfile;
-using UserInterface.Views.Tutorial;
 using UserInterface.Utilities;
 
 namespace UserInterface.Bridges.Tutorial

@@ -3,6 +3,7 @@ using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine;
+using Ixtarex.Engine.UI.Flash;
 using global = System.Math;
 
 namespace UserInterface.Controls.Background

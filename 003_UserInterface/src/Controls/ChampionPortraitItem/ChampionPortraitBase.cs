@@ -1,14 +1,11 @@
 using System.Collections.Generic;
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Asset;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
-using UserInterface.Components.List;
-using UserInterface.Extensions;
 
 namespace UserInterface.Controls.ChampionPortraitItem
 {

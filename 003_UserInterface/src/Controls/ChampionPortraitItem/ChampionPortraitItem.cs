@@ -9,7 +9,6 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using UserInterface.Assets;
 using Ixtarex.Aspects;
 using UserInterface.Controls.StarComponent;
-using Ixtarex.Engine.Math;
 using UserInterface.Bridges.PlayerProfile.VO;
 using Game;
 
@@ -422,12 +421,12 @@ namespace UserInterface.Controls.ChampionPortraitItem
     {
       this._useTapEvent = false;
       this._elementAssets = new Dictionary<Game.Element, string>();
-      this._elementAssets[Game.Element.Dark] = UserInterface.Assets.uiHeroPortrait.portrait_element_dark;
+      this._elementAssets[Game.Element.DARK] = UserInterface.Assets.uiHeroPortrait.portrait_element_dark;
       this._elementAssets[Game.Element.Fire] = UserInterface.Assets.uiHeroPortrait.portrait_element_fire;
-      this._elementAssets[Game.Element.Light] = UserInterface.Assets.uiHeroPortrait.portrait_element_light;
-      this._elementAssets[Game.Element.Nature] = UserInterface.Assets.uiHeroPortrait.portrait_element_nature;
-      this._elementAssets[Game.Element.Water] = UserInterface.Assets.uiHeroPortrait.portrait_element_water;
-      this._elementAssets[Game.Element.Neutral] = UserInterface.Assets.uiHeroPortrait.portrait_element_neutral;
+      this._elementAssets[Game.Element.LIGHT] = UserInterface.Assets.uiHeroPortrait.portrait_element_light;
+      this._elementAssets[Game.Element.NATURE] = UserInterface.Assets.uiHeroPortrait.portrait_element_nature;
+      this._elementAssets[Game.Element.WATER] = UserInterface.Assets.uiHeroPortrait.portrait_element_water;
+      this._elementAssets[Game.Element.NEUTRAL] = UserInterface.Assets.uiHeroPortrait.portrait_element_neutral;
       this.mc_emptyBackground = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_empty);
       this.mc_emptyBackground.Name = "mc_emptyBackground";
       this.AddChild((DisplayObject) this.mc_emptyBackground);
@@ -483,7 +482,7 @@ namespace UserInterface.Controls.ChampionPortraitItem
       this.tf_level.FontName = "LatinTitle";
       this.tf_level.FontSize = 55;
       this.tf_level.TextColor = 15396086U;
-      this.tf_level.Align = TextFormatAlign.RIGHT;
+      this.tf_level.Align = TextFormatAlign.Right;
       this.tf_level.UseDefaultShadow = false;
       this.mc_elementIndicator.AddChild((DisplayObject) this.tf_level);
       this.mc_mainSelected = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_selected);

@@ -61,7 +61,7 @@ namespace UserInterface.Controls.ChampionPortraitItem
 			tf_level.FontName = "BebasNeue";
 			tf_level.FontSize = 45;
 			tf_level.TextColor = 15396086u;
-			tf_level.Align = TextFormatAlign.CENTER;
+			tf_level.Align = TextFormatAlign.Center;
 			tf_level.UseDefaultShadow = false;
 			mc_element.AddChild(tf_level);
 		}
@@ -85,7 +85,7 @@ namespace UserInterface.Controls.ChampionPortraitItem
 			case Game.Element.DARKNESS:
 				mc_elementBg.LoadBitmap(uiHeroPortrait.portrait_element_dark);
 				return;
-			case Game.Element.FIRE:
+			case Game.Element.Fire:
 				mc_elementBg.LoadBitmap(uiHeroPortrait.portrait_element_fire);
 				return;
 			case Game.Element.LIGHT:

@@ -28,7 +28,7 @@ namespace UserInterface.Controls.CommonButtons
             {
                 _cooldown = value;
                 tf.Text = TextUtilities.FormatTime(_cooldown);
-                Textfield.Align = TextFormatAlign.TEXT_ALIGN_CENTER_VERTICAL;
+                Textfield.Align = TextFormatAlign.Center;
                 Textfield.X = 0;
                 mc_icon.Visible = false;
             }
@@ -44,7 +44,7 @@ namespace UserInterface.Controls.CommonButtons
             {
                 _cost = value;
 				tf.Text = value.ToString();
-                Textfield.Align = TextFormatAlign.TEXT_ALIGN_LEFT;
+                Textfield.Align = TextFormatAlign.Left;
                 tf.X = 70;
 				tf.Width = (float)mc_background.Width - tf.X;
 				mc_icon.Visible = true;
@@ -91,7 +91,7 @@ namespace UserInterface.Controls.CommonButtons
 
 			Textfield.FontName = "BebasNeue";
 			Textfield.FontSize = 50;
-			Textfield.VAlign = TextFormatVAlign.TEXT_VALIGN_CENTER;
+			Textfield.VAlign = TextFormatVAlign.Center;
 			Textfield.UseDefaultShadow = true;
             // Text occupies the right half of the background until Cost or Cooldown changes the
             // layout.
@@ -99,7 +99,7 @@ namespace UserInterface.Controls.CommonButtons
             tf.X = tf.Width;
 			tf.Y = mc_background.Height * 0.5f;
             tf.Filters = new Filter[] {
-				new GlowFilter(Ixtarex.Engine.Color32.FromARGB(0x66000000), 6, 6, 2)
+				new GlowFilter(Ixtarex.Engine.UI.Flash.Color32.FromARGB(0x66000000), 6, 6, 2)
 			};
         }
     }

@@ -2,7 +2,6 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Components;
 using UserInterface.Controls.CommonMisc;
-using UserInterface.Utils;
 using AssetsReferences = UserInterface.Assets.commonMisc;
 using UserInterface.Components.Interfaces;
 using Ixtarex.Aspects;

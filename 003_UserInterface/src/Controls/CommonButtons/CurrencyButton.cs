@@ -1,6 +1,5 @@
 using Ixtarex.Engine.UI.VFX;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.Audio;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Components;
@@ -98,8 +97,8 @@ namespace UserInterface.Controls.CommonButtons
             tf_value = new UserInterface.Components.TextBase();
             tf_value.Name = "tf_value";
             tf_value.TextColor = 0xEAECF6;
-            tf_value.Align = TextFormatAlign.LEFT;
-            tf_value.VAlign = TextFormatVAlign.MIDDLE;
+            tf_value.Align = TextFormatAlign.Left;
+            tf_value.VAlign = TextFormatVAlign.Center;
             mc_content.AddChild(tf_value);
 
             // The backing field is set directly because the setter would lay out before a value is
@@ -164,11 +163,11 @@ namespace UserInterface.Controls.CommonButtons
                 // with the icon just left of its right edge.
                 tf.X = 55f;
                 tf.Y = mc_background.Height * 0.5f;
-                tf.Align = TextFormatAlign.LEFT;
+                tf.Align = TextFormatAlign.Left;
 
                 // Currency Description
                 tf_value.Width = mc_background.Width - 59.0f;
-                tf_value.Align = TextFormatAlign.RIGHT;
+                tf_value.Align = TextFormatAlign.Right;
                 tf_value.Y = mc_background.Height * 0.5f;
                 tf_value.X = 0.0f;
 

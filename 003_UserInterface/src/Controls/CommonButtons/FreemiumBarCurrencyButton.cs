@@ -114,7 +114,7 @@ namespace UserInterface.Controls.CommonButtons
             tf.X = 18f;
             tf.Y = 25f;
             Textfield.FontName = "LatinTitle";
-            Textfield.Align = TextFormatAlign.TEXT_ALIGN_RIGHT;
+            Textfield.Align = TextFormatAlign.Right;
             Textfield.FontSize = 40;
             Textfield.TextColor = 0xEAECF6;
             tf.Width = 130;
@@ -259,7 +259,7 @@ namespace UserInterface.Controls.CommonButtons
             Textfield.FontName = "BebasNeue";
             Textfield.FontSize = 50;
             Textfield.TextColor = isIncreased ? 0x65FA23u : 0xEAECF6u;
-            Textfield.Align = TextFormatAlign.TEXT_ALIGN_LEFT;
+            Textfield.Align = TextFormatAlign.Left;
             MouseEnabled = false;
         }
     }

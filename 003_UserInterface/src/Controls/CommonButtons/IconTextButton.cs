@@ -1,4 +1,3 @@
-using Ixtarex.Engine.UI.Asset;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Components;

@@ -15,11 +15,9 @@ using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
 using UserInterface.Bridges.LiveOps;
 using UserInterface.Components;
-using UserInterface.Extension;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 using UserInterface.Controls.Throbber;
-using Tweener = UserInterface.VFX.Tweener;
 
 namespace UserInterface.Controls.CommonButtons
 {

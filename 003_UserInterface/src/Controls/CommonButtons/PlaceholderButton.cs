@@ -1,6 +1,5 @@
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.UI.Flash.Event;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Components;
@@ -73,8 +72,8 @@ namespace UserInterface.Controls.CommonButtons
 			tf.Y = mc_background.Y + mc_background.Height * 0.5f;
 			tf.Width = width;
 			tf.TextColor = 15396086u;
-			tf.Align = TextFormatAlign.CENTER;
-			tf.VAlign = TextFormatVAlign.MIDDLE;
+			tf.Align = TextFormatAlign.Center;
+			tf.VAlign = TextFormatVAlign.Center;
 			tf.FontSize = labelSize;
 			// The hit area is taken from the background after any centring offset, so clicks match
 			// what is drawn.

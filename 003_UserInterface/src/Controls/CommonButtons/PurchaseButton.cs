@@ -2,18 +2,12 @@ using UserInterface.Assets;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Text;
-using UI;
-using UIResources;
-using UIResources.Commons;
 using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Managers;
 using UserInterface.Utilities;
-using UserInterface.Utilities.CachingDisplay;
-using UserInterface.View;
 using UserInterface.Bridges;
 using System.Collections.Generic;
-using LocEngine;
 using Ixtarex.Aspects;
 
 namespace UserInterface.Controls.CommonButtons

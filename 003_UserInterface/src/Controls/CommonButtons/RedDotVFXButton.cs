@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UserInterface.Managers;
 using UserInterface.Components.Interfaces;
 using UserInterface.Controls.CommonMisc;
-using UserInterface.Extension;
 
 using Ixtarex.Util;
 
@@ -11,7 +10,6 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.Math;
 
 using Ixtarex.Aspects;
 

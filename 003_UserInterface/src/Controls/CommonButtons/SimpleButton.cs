@@ -2,7 +2,6 @@ using UserInterface.Controls.Throbber;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Components;
-using AssetsReferences = UserInterface.Assets.commonButtons;
 using Ixtarex.Aspects;
 
 namespace UserInterface.Controls.CommonButtons
@@ -106,7 +105,7 @@ namespace UserInterface.Controls.CommonButtons
 			tf.Width = 300;
 			if(useBasicShadow) tf.Filters = UserInterface.Config.TextColors.BasicShadow;
 			tf.Align = TextFormatAlign.Center;
-			tf.VAlign = TextFormatVAlign.TOP;
+			tf.VAlign = TextFormatVAlign.Top;
 			Textfield.SupportsEmbeddedImage = true;
 			AddBackground(background, isCentered, ajustTextfield);
 		}

@@ -59,7 +59,7 @@ namespace UserInterface.Controls.CommonMisc
             tf_amount.Y = 250f;
             tf_amount.FontName = "BebasNeue";
             tf_amount.FontSize = 60;
-            tf_amount.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.CENTER;
+            tf_amount.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Center;
             tf_amount.TextColor = 15653619u;
             tf_amount.Width = 250f;
             // Starts as a single space rather than empty text, before RefreshDisplay has set any

@@ -8,6 +8,7 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Components;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Controls.CommonMisc
 {
@@ -91,8 +92,8 @@ namespace UserInterface.Controls.CommonMisc
             tf_amount.TextColor = 15396086u;
             tf_amount.UseDefaultShadow = false;
             tf_amount.IsUpperCase = false;
-            tf_amount.Align = TextFormatAlign.LEFT;
-            tf_amount.VAlign = TextFormatVAlign.MIDDLE;
+            tf_amount.Align = TextFormatAlign.Left;
+            tf_amount.VAlign = TextFormatVAlign.Center;
             // A dark glow stands in for the default shadow turned off above, keeping the light
             // text readable on any background.
             tf_amount.Filters = new Filter[1] { new GlowFilter(Color32.FromARGB(1711276032u), 6f, 6f, 2f) };

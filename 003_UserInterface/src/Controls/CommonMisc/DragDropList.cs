@@ -213,7 +213,7 @@ namespace UserInterface.Controls.CommonMisc
                         _isDraggingItem = (bool)value;
                         break;
                     case 9:
-                        _lastPos = (Ixtarex.Engine.Vector2)value;
+                        _lastPos = (Ixtarex.Engine.UI.Flash.Geom.Vector2)value;
                         break;
                     case 10:
                         _reservedEventArgs = (DragDropListViewItemEventArgs)value;

@@ -235,7 +235,7 @@ namespace UserInterface.Controls.CommonMisc
                 _factorY = Math.Abs(_factorY);
                 // A larger sum on the axis the list does not scroll along means a sideways swipe,
                 // which starts an item drag.
-                if ((_factorX > _factorY ? Ixtarex.Engine.UI.Controls.ScrollDirections.Horizontal : Ixtarex.Engine.UI.Controls.ScrollDirections.Vertical) != scrollDirections)
+                if ((_factorX > _factorY ? Ixtarex.Engine.UI.Controls.ScrollDirections.Horizontal : Ixtarex.Engine.UI.Controls.ScrollDirections.VERTICAL) != scrollDirections)
                 {
                     // Needs a touched item and a list still scrolling, so a drag starts only once
                     // per gesture.

@@ -177,7 +177,7 @@ namespace UserInterface.Controls.CommonMisc
 			mc_glow.Alpha = 0.8f;
 			mc_glow.RotationZ = 0f;
 			// Glow turns once per second forever, starting after half a second.
-			TweenLite.To (mc_glow, 1000, new TweenLiteArgs (rotationZ: 359f, alpha: 0.5f, delay: 500, loop: -1, yoyo: false, cancelationToken: this));
+			TweenLite.To (mc_glow, 1000, new TweenLiteArgs (rotationZ: 359f, alpha: 0.5f, delay: 500, repeat: -1, yoyo: false, cancellationToken: this));
 
 			//ring
             mc_ring.ScaleX = 0.1f;
@@ -185,7 +185,7 @@ namespace UserInterface.Controls.CommonMisc
             mc_ring.Alpha = 0.8f;
             // Ring grows from 0.1 to 0.6 scale and fades out every 1.5 seconds, looping without
             // yoyo.
-            TweenLite.To(mc_ring, 1500, new TweenLiteArgs(scaleX: 0.6f, scaleY: 0.6f, alpha: 0f, loop: -1, yoyo: false, cancelationToken: this));
+            TweenLite.To(mc_ring, 1500, new TweenLiteArgs(scaleX: 0.6f, scaleY: 0.6f, alpha: 0f, repeat: -1, yoyo: false, cancellationToken: this));
 		}
 
 		public void ReleaseAnimation ()

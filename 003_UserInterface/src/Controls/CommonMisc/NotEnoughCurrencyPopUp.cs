@@ -21,7 +21,6 @@ using Ixtarex.Aspects;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Bridges.Sound;
-using Ixtarex.Engine.UI.Components;
 using Ixtarex.Engine.UI.Flash.Events;
 using Game;
 
@@ -136,7 +135,7 @@ namespace UserInterface.Controls.CommonMisc
             tf_message.FontName = "Roboto";
             tf_message.FontSize = 30;
             tf_message.TextColor = 0xD0D6F5u;
-            tf_message.Align = TextFormatAlign.CENTER;
+            tf_message.Align = TextFormatAlign.Center;
             tf_message.Multiline = true;
             tf_message.MouseEnabled =false;
             tf_message.Width = 750;
@@ -388,7 +387,7 @@ namespace UserInterface.Controls.CommonMisc
             // During gameplay the menu stack is not used. Soft and Energy leave a redirect to the
             // shop refill tab in the temporary cache before the hub loads, and other types just
             // return to the hub.
-            if (Root.Environment == AppMode.INGAME)
+            if (Root.Environment == RootManager.EnvironmentTypes.Action)
             {            
                 if (_type == NotEnoughCurrencyType.Soft || _type == NotEnoughCurrencyType.Energy)
                 {

@@ -37,7 +37,7 @@ namespace UserInterface.Controls.CommonMisc
             // The title's Y is its centre line. With a 95 margin and 40 font this gives 95 + 20 =
             // 115.
             this.tf_title.Y = margin + this.tf_title.FontSize * 0.5f;
-            this.tf_title.Align = TextFormatAlign.LEFT;
+            this.tf_title.Align = TextFormatAlign.Left;
             this.tf_title.MouseEnabled = false;
             base.AddChild(this.tf_title);
             this.tf_text = new TextBase();
@@ -45,8 +45,8 @@ namespace UserInterface.Controls.CommonMisc
             this.tf_text.FontName = "Roboto";
             this.tf_text.FontSize = 30;
             this.tf_text.TextColor = 0x8892c8;
-            this.tf_text.Align = TextFormatAlign.LEFT;
-            this.tf_text.VAlign = TextFormatVAlign.MIDDLE;
+            this.tf_text.Align = TextFormatAlign.Left;
+            this.tf_text.VAlign = TextFormatVAlign.Center;
             this.tf_text.Width = width - margin * 2f;
             this.tf_text.Height = (height - margin * 2f) - this.tf_title.Height;
             this.tf_text.X = margin;

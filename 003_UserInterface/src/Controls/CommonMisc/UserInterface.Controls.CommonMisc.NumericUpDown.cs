@@ -2,27 +2,14 @@ using System.Dynamic;
 using System.Collections.Concurrent;
 using System;
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Framework;
-using Ixtarex.Engine.Framework.Graphics.GL;
-using Ixtarex.Engine.Framework.Graphics.Interfaces;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.Util;
-using Ixtarex.Engine.Util.Storage.Json;
-using Ixtarex.Online.Platform;
 using UserInterface;
 using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Data;
-using UserInterface.Databridges.Generated;
-using UserInterface.Databridges.Menu;
-using UserInterface.Game;
-using UserInterface.Localization;
 using UserInterface.Utilities;
-using Debug=Ixtarex.Engine.Framework.Debug;
 
 namespace UserInterface.Controls.CommonMisc {
     /// <summary>

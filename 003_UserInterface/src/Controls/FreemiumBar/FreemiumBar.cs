@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
@@ -12,7 +11,6 @@ using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Aspects;
 using Game;
 using UserInterface.Assets;
-using UserInterface.Bridges.Ingame;
 using UserInterface.Bridges.MOBA;
 using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Bridges.PlayerProfile;
@@ -87,7 +85,7 @@ namespace UserInterface.Controls.FreemiumBar
 			{
 				// The title is right-aligned for Modern Standard Arabic and left-aligned
 				// otherwise. With no current language, the alignment is left unchanged.
-				if (LocalizationManager.CurrentLanguage != null) { this.tf_title.Align = (LocalizationManager.CurrentLanguage.LanguageCode == Ixtarex.Engine.LanguageInfo.ArabicModernStandard.LanguageCode) ? TextFormatAlign.RIGHT : TextFormatAlign.LEFT; }
+				if (LocalizationManager.CurrentLanguage != null) { this.tf_title.Align = (LocalizationManager.CurrentLanguage.LanguageCode == Ixtarex.Engine.LanguageInfo.ArabicModernStandard.LanguageCode) ? TextFormatAlign.Right : TextFormatAlign.Left; }
 				// The shadow is set again on every assignment because RefreshDisplayType may have
 				// cleared it.
 				this.tf_title.Filters = TextColors.LightBlueShadowLarge;
@@ -139,7 +137,7 @@ namespace UserInterface.Controls.FreemiumBar
 			set
 			{
 				// In Arabic, names are right-aligned unless the text contains "Latin".
-				if ((value != null) && (LocalizationManager.CurrentLanguage == Ixtarex.Engine.LanguageInfo.ArabicModernStandard)) { this.tf_playerName.Align = value.Contains("Latin") ? TextFormatAlign.LEFT : TextFormatAlign.RIGHT; }
+				if ((value != null) && (LocalizationManager.CurrentLanguage == Ixtarex.Engine.LanguageInfo.ArabicModernStandard)) { this.tf_playerName.Align = value.Contains("Latin") ? TextFormatAlign.Left : TextFormatAlign.Right; }
 				this.tf_playerName.Text = value;
 				// The battle rating follows the name with a 15 px gap, but never sits left of x =
 				// 325, its position in Init.
@@ -347,7 +345,7 @@ namespace UserInterface.Controls.FreemiumBar
 			this.tf_championLevel.FontSize = 30;
 			this.tf_championLevel.TextColor = 0xA1BFFE;
 			this.tf_championLevel.Width = 100;
-			this.tf_championLevel.Align = TextFormatAlign.LEFT;
+			this.tf_championLevel.Align = TextFormatAlign.Left;
 			this.tf_championLevel.IsUpperCase = true;
 			this.mc_championHolder.AddChild(this.tf_championLevel);
 
@@ -360,7 +358,7 @@ namespace UserInterface.Controls.FreemiumBar
 			this.tf_championName.FontSize = 50;
 			this.tf_championName.TextColor = 0xEAECF6;
 			this.tf_championName.Width = 300;
-			this.tf_championName.Align = TextFormatAlign.LEFT;
+			this.tf_championName.Align = TextFormatAlign.Left;
 			this.tf_championName.IsUpperCase = true;
 			this.mc_championHolder.AddChild(this.tf_championName);
 
@@ -408,7 +406,7 @@ namespace UserInterface.Controls.FreemiumBar
 			this.tf_playerName.FontSize = 40;
 			this.tf_playerName.TextColor = 0xEAECF6;
 			this.tf_playerName.Width = 450;
-			this.tf_playerName.Align = TextFormatAlign.LEFT;
+			this.tf_playerName.Align = TextFormatAlign.Left;
 			this.tf_playerName.Filters = TextColors.LightBlueShadow;
 			this.mc_playerHolder.AddChild(this.tf_playerName);
 
@@ -439,7 +437,7 @@ namespace UserInterface.Controls.FreemiumBar
 			this.tf_title.FontSize = 50;
 			this.tf_title.TextColor = 0xEAECF6;
 			this.tf_title.Width = 600;
-			this.tf_title.Align = TextFormatAlign.LEFT;
+			this.tf_title.Align = TextFormatAlign.Left;
 			this.tf_title.Filters = TextColors.LightBlueShadowLarge;
 			this.tf_title.UseDefaultShadow = false;
 			this.tf_title.IsUpperCase = true;
@@ -887,11 +885,11 @@ namespace UserInterface.Controls.FreemiumBar
 			{
 				// The SocialHub layout pins the bar to the bottom of the screen. All other layouts
 				// pin it to the top.
-				this.Anchor(VAnchorType.BOTTOM, 0);
+				this.Anchor(VAnchorType.Bottom, 0);
 			}
 			else
 			{
-				this.Anchor(VAnchorType.TOP, 0);
+				this.Anchor(VAnchorType.Top, 0);
 			}
 		}
 

@@ -11,6 +11,7 @@ using UserInterface.Menus.Debug;
 using UserInterface.Menus.Gacha;
 using UserInterface.Menus.Inventory;
 using UserInterface.Menus.PowerUp;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Controls.FreemiumBar
 {

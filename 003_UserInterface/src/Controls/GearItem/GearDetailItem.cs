@@ -43,7 +43,7 @@ namespace UserInterface.Controls.GearItem
             tf_level.FontName = "LatinTitle";
             tf_level.FontSize = 33;
             tf_level.TextColor = 0xEAECF6;
-            tf_level.Align = TextFormatAlign.CENTER;
+            tf_level.Align = TextFormatAlign.Center;
             tf_level.UseDefaultShadow = false;
             mc_content.AddChild(tf_level);
 

@@ -147,7 +147,7 @@ namespace UserInterface.Controls.GearItem
             tf_equipped.TextColor = 0xEAECF6;
             tf_equipped.UseDefaultShadow = false;
             tf_equipped.FontSize = 15;
-            tf_equipped.Align = TextFormatAlign.LEFT;
+            tf_equipped.Align = TextFormatAlign.Left;
             tf_equipped.StringID = "menu.champions_gear_equipped";
 
             // Tap to equip shadow text

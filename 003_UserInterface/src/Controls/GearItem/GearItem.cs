@@ -5,10 +5,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
-using UserInterface.Controls.CharacterSheet;
-using UserInterface.Effects;
 using UserInterface.Utilities;
-using UserInterface.Bridges.Gear;
 
 namespace UserInterface.Controls.GearItem
 {

@@ -2,17 +2,13 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 
 using UserInterface.Assets;
-using UserInterface.Assets.VO;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
-using UserInterface.Controls.Dialog.Pool;
 using UserInterface.Controls.GearItem;
-using UserInterface.Controls.Hero.VO;
 using UserInterface.Managers;
-using UserInterface.Menus.Gear;
 using UserInterface.Utilities;
 
 namespace UserInterface.Controls.GearItem

@@ -6,11 +6,7 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Game;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
-using UserInterface.Controls.CharacterSheet;
-using UserInterface.Effects;
 using UserInterface.Utilities;
-using UserInterface.Bridges.Gear;
-using Shared;
 
 namespace UserInterface.Controls.GearItem
 {

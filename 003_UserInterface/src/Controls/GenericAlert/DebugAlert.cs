@@ -22,7 +22,7 @@ namespace UserInterface.Controls.GenericAlert
 
             list_text = new TextPaneBase(settings);
             list_text.Name = "list_text";
-            list_text.DefaultAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign._Left;
+            list_text.DefaultAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
             list_text.LineSpacing = 10;
             list_text.PreventsTouchEndPropagation = false;
             // The mask clips lines to the pane rectangle so overflow scrolls rather than spilling

@@ -7,9 +7,8 @@ using System.Collections.Generic;
 using UserInterface.Assets;
 using UserInterface.Bridges.Tutorial;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Interfaces;
 using UserInterface.Managers;
 using UserInterface.Menus.HUD;
 using UserInterface.Utilities;
@@ -85,7 +84,7 @@ namespace UserInterface.Controls.GenericAlert
             tf_title.TextColor = 0xD0D6F5;
             tf_title.MouseEnabled = false;
             tf_title.Multiline = false;
-            tf_title.AntiSpillType = AntiSpillType.VERTICAL;
+            tf_title.AntiSpillType = AntiSpillType.Vertical;
             mc_content.AddChild(tf_title);
 
             mc_icon = new BitmapBase();

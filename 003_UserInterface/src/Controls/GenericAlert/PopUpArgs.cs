@@ -1,6 +1,5 @@
 namespace UserInterface.Controls.GenericAlert
 {
-    public delegate void PopUpAnswerHandler(PopUpAnswer answer);
 
     /// <summary>
     /// Defaults give a single OK button with no cancel or close, dismissing after an answer.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -22,6 +22,7 @@ using UserInterface.Managers;
 using UserInterface.Utilities;
 using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Bridges.Sound;
+using Ixtarex.Engine.UI.Flash;
 
 
 namespace UserInterface.Controls.LevelUp
@@ -286,7 +287,7 @@ namespace UserInterface.Controls.LevelUp
       mc_levelUpValueHolder.AddChild(tf_levelUpValueBase);
       mc_levelUpValueHolder.AddChild(mc_levelUpValueTopHolder);
 
-      list_reward = new ScrollableListBase(ListStrategies.HORIZONTAL, typeof(RewardPortrait), new Ixtarex.Engine.UI.Flash.Geom.Rectangle(0, 0, mc_rewardBg.Width, mc_rewardBg.Height), new Ixtarex.Engine.UI.Flash.Geom.Rectangle(0, 0, mc_rewardBg.Width, mc_rewardBg.Height), 0.7f, 1, 0, 90, false, 0.1f, 0.1f, 0.75f, 20);
+      list_reward = new ScrollableListBase(ListStrategies.Horizontal, typeof(RewardPortrait), new Ixtarex.Engine.UI.Flash.Geom.Rectangle(0, 0, mc_rewardBg.Width, mc_rewardBg.Height), new Ixtarex.Engine.UI.Flash.Geom.Rectangle(0, 0, mc_rewardBg.Width, mc_rewardBg.Height), 0.7f, 1, 0, 90, false, 0.1f, 0.1f, 0.75f, 20);
       list_reward.MouseEnabled = false;
       list_reward.MouseChildren = false;
       list_reward.Name = "list_reward";

@@ -21,6 +21,7 @@ namespace UserInterface.Controls.NotificationManager
 	using System;
 	using System.Collections.Generic;
 	using System.Runtime.CompilerServices;
+	using Ixtarex.Engine.UI.Flash;
 	
 	public class NotificationManager : ContainerBase, Ixtarex.Aspects.IFastAccess
 	{

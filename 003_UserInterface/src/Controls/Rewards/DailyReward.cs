@@ -2,33 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using UserInterface.Ads;
 using UserInterface.Assets;
-using UserInterface.Bridges.GarageBridge;
-using UserInterface.Bridges.MetagameBridge;
 using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
-using UserInterface.Config.Global;
-using UserInterface.Config.Rewards;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.Currency;
 using UserInterface.Controls.Rewards.Controls;
-using UserInterface.Definitions;
-using UserInterface.Events;
-using UserInterface.Framework.AssetManager;
 using UserInterface.Managers;
 using UserInterface.Menus.ActivityJournal;
-using UserInterface.Menus.RewardSequence;
-using UserInterface.Menus.RewardSequenceV2;
-using UserInterface.Utils;
 
 using Game.MapComponent;
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Controls.List;
 
 namespace UserInterface.Controls.Rewards

@@ -19,10 +19,11 @@ using FastToken = Ixtarex.Aspects.FastTokenKey;
 using Ixtarex.Aspects;
 using System.Runtime.CompilerServices;
 using Ixtarex.Engine.UI.Animation.Easing;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 
 namespace UserInterface.Controls.Rewards
 {
+    using ChampionPortraitItem = UserInterface.Controls.ChampionPortraitItem.ChampionPortraitItem;
     public class RewardPortrait : ButtonBase, IFastAccess
     {
         /// <summary>

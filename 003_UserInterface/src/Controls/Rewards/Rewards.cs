@@ -11,7 +11,6 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.Interfaces;
 using Ixtarex.Engine.UI.VFX;
 
 using UserInterface.Assets;
@@ -35,6 +34,7 @@ using UserInterface.Utilities;
 using UIDraw = UserInterface.Utilities.Draw;
 
 using Game;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Controls.Rewards
 {
@@ -425,7 +425,7 @@ namespace UserInterface.Controls.Rewards
                     string currencyName = CurrencyData.GetCurrencyLocId(price.Key);
                     currencyName = string.IsNullOrEmpty(currencyName)? " " : LocalizationManager.FromStringID(currencyName);
 
-					Root.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("menu.champions_gear_popup_sell_body", new Dictionary<string, object>{{"cost", price.Value},{"currencyname", currencyName}}), 
+					Root.GetControl<GenericAlert.GenericAlert>().Alert(LocalizationManager.ParseStringID("menu.champions_gear_popup_sell_body", new Dictionary<string, object>{{"cost", price.Value},{"currencyname", currencyName}}), 
 																LocalizationManager.FromStringID("menu.champions_gear_popup_sell_title"),
 																LocalizationManager.FromStringID("menu.common_btn_sell"),
 																LocalizationManager.FromStringID("menu.common_cancel"),
@@ -438,12 +438,12 @@ namespace UserInterface.Controls.Rewards
 		{
 			// The single-gear conditions are checked again because the answer arrives later
 			// through the alert callback.
-			if (args.Action == PopUpAction.PRIMARY_ACTION && list_rewardItems.ItemCount == 1)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm && list_rewardItems.ItemCount == 1)
 			{
 				RewardPortrait portrait = list_rewardItems.GetItemByDataIndex(0) as RewardPortrait;
 				if(portrait.RewardVO.Type == RewardType.Gear && _inventoryBridge != null)
 				{
-					Root?.GetControl<Throbber>().TransactionBegin("InventorySellGear",btn_sell);
+					Root?.GetControl<Throbber.Throbber>().TransactionBegin("InventorySellGear",btn_sell);
 					_inventoryBridge.SellGear(portrait.RewardVO.GearVO.UniqueID, GearSellCallbackHandler);
 				}
 				
@@ -456,15 +456,15 @@ namespace UserInterface.Controls.Rewards
 			// transaction is then left as is.
 			if (Root == null) { return; }
 
-			Root.GetControl<Throbber>().TransactionEnd("InventorySellGear");
+			Root.GetControl<Throbber.Throbber>().TransactionEnd("InventorySellGear");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT_PROBLEM)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert();
 			}
 			else if(obj.Status != UserInterfaceRequestResponse.RequestStatus.OK)
 			{
-				Root.GetControl<GenericAlert>().Alert(obj.ErrorMessage != null? obj.ErrorMessage : "Unspecified error", "", "menu.common_btn_ok", "menu.common_btn_cancel");
+				Root.GetControl<GenericAlert.GenericAlert>().Alert(obj.ErrorMessage != null? obj.ErrorMessage : "Unspecified error", "", "menu.common_btn_ok", "menu.common_btn_cancel");
 			}
 
 			// The menu closes whatever the outcome, after any error alert has been raised.
@@ -647,9 +647,9 @@ namespace UserInterface.Controls.Rewards
 					container.AddChild(list_stats);
 					BitmapBase separator = new BitmapBase(menuHeroInventory.gear_popup_separator_01) { Name = "mc_separator", X = 50, Y = 88 };
 					container.AddChild(separator);
-					TextBase tf_mainStat = new TextBase() { Name = "tf_gearMainStat", X = 50, Y = 115, Width = 460, FontName = "Roboto-Bold", FontSize = 30, TextColor = 0xEAECF6, Align = TextFormatAlign.LEFT, UseDefaultShadow = false};
+					TextBase tf_mainStat = new TextBase() { Name = "tf_gearMainStat", X = 50, Y = 115, Width = 460, FontName = "Roboto-Bold", FontSize = 30, TextColor = 0xEAECF6, Align = TextFormatAlign.Left, UseDefaultShadow = false};
 					container.AddChild(tf_mainStat);
-					TextBase tf_gearName = new TextBase() { Name = "tf_gearName", X = 40, Y = 58, Width = 408, FontName = "BebasNeue", FontSize = 50, TextColor = 0xC1B4EC, Align = TextFormatAlign.LEFT, IsUpperCase = true, UseDefaultShadow = false };
+					TextBase tf_gearName = new TextBase() { Name = "tf_gearName", X = 40, Y = 58, Width = 408, FontName = "BebasNeue", FontSize = 50, TextColor = 0xC1B4EC, Align = TextFormatAlign.Left, IsUpperCase = true, UseDefaultShadow = false };
 					container.AddChild(tf_gearName);
 
 					InventoryBridge bridge = Root.GetBridge<InventoryBridge>();

@@ -1,5 +1,4 @@
 using Ixtarex.Aspects;
-using Ixtarex.Engine.UI.Commands;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;

@@ -95,16 +95,16 @@ namespace UserInterface.Controls.SkillIcon
                 case Element.Fire:
                     return commonMisc.gradientMap_fire;
 
-                case Element.Water:
+                case Element.WATER:
                     return commonMisc.gradientMap_water;
 
-                case Element.Nature:
+                case Element.NATURE:
                     return commonMisc.gradientMap_nature;
 
-                case Element.Light:
+                case Element.LIGHT:
                     return commonMisc.gradientMap_light;
 
-                case Element.Dark:
+                case Element.DARK:
                     return commonMisc.gradientMap_dark;
             }
             // Any other element, including the default Zoo, uses the neutral map.

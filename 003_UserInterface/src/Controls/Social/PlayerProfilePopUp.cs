@@ -335,7 +335,7 @@ namespace UserInterface.Controls.Social
                 FontName = "BebasNeue",
                 FontSize = 80,
                 TextColor = 0xD0D6F5,
-                Filters = new [] { new GlowFilter(Ixtarex.Engine.Color32.FromARGB(0xAA473DC7), 28, 24, 2.0f, false) },
+                Filters = new [] { new GlowFilter(Ixtarex.Engine.UI.Flash.Color32.FromARGB(0xAA473DC7), 28, 24, 2.0f, false) },
                 MouseEnabled = false,
                 Y = 80,
                 StringID = "menu.playerprofile_title",
@@ -932,7 +932,7 @@ namespace UserInterface.Controls.Social
         {
             // The request is sent only when the player answers Yes and a target id came back with
             // the answer. Any other answer does nothing.
-            if (args != null && args.Action == PopUpAnswerButton.YES && args.Params != null)
+            if (args != null && args.Action == PopUpAnswer.PopUpAction.Confirm && args.Params != null)
             {
                 Root?.GetControl<Throbber>().TransactionBegin("AddFriendRequest");
                 // This menu's Name goes along with the request as its source.
@@ -942,7 +942,7 @@ namespace UserInterface.Controls.Social
 
         private void FriendRequestCallback(SocialRequestResponse obj)
         {
-            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.EXCEPTION)
+            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
             {
                 // On an exception, the locally stored sent-request id is removed, so the button
                 // state does not count a request that never went through.

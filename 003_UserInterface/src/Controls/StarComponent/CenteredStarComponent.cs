@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Ixtarex.Engine.UI.Controls.ListView;
-using Ixtarex.Engine.UI.Events;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Components;
 

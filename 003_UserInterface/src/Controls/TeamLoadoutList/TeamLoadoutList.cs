@@ -14,12 +14,6 @@ namespace UserInterface.Controls.TeamLoadoutList
 	using UserInterface.Controls.CommonMisc;
 	using UserInterface.Controls.ChampionPortraitItem;
 
-	public enum LoadoutTypes
-	{
-		PlayerTeam,
-		NPCTeam,
-	}
-
 	public class TeamLoadoutList : DragDropList, IFastAccess
 	{
 		private LoadoutTypes _type = LoadoutTypes.PlayerTeam;

@@ -48,8 +48,8 @@ namespace UserInterface.Controls.Throbber
 				// blink; the token lets removal cancel it.
 				TweenLite.To(this, delay, new TweenLiteArgs(
 					onComplete: StartBlink,
-					onCompleteParam: dot,
-					cancelationToken: this
+					onCompleteParams: dot,
+					cancellationToken: this
 				));
 				delay += _timeInterval;
 			}
@@ -67,7 +67,7 @@ namespace UserInterface.Controls.Throbber
 					alpha: 0,
 					repeat: -1,
 					yoyo: true,
-					cancelationToken: this
+					cancellationToken: this
 				)));
 			}
 		}

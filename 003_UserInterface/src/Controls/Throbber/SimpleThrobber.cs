@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Ixtarex.Aspects;
 
-using Constants;
 using UserInterface.Components;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Animation.Easing;

@@ -3,7 +3,7 @@ using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Managers;
 using UserInterface.Utilities;
@@ -42,8 +42,8 @@ namespace UserInterface.Controls.Throbber
             tf_stack.FontName = "Roboto";
             tf_stack.FontSize = 30;
             tf_stack.TextColor = 0xEAECF6;
-            tf_stack.Align    = TextFormatAlign.LEFT;
-            tf_stack.VAlign = TextFormatVAlign.MIDDLE;
+            tf_stack.Align    = TextFormatAlign.Left;
+            tf_stack.VAlign = TextFormatVAlign.Center;
             mc_stack.AddChild(tf_stack);
 
             KeyStack = new Dictionary<string, KeyValuePair<bool, SimpleButton>>();

@@ -90,7 +90,7 @@ namespace UserInterface.Controls.Tutorial
 			Sprite sprite;
 			if (this._highlightPulsePool.Count > 0)
 			{
-				sprite = ListUtilities.Pop(this._highlightPulsePool);
+				sprite = ListExtensions.Pop(this._highlightPulsePool);
 			}
 			else
 			{

@@ -1,7 +1,7 @@
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using System;
 using System.Collections.Generic;

@@ -41,6 +41,7 @@ using UserInterface.Menus.TeamSelection;
 using UserInterface.Menus.Tower;
 using UserInterface.Utilities;
 using Game.Energy;
+using Ixtarex.Engine.UI.Flash;
 
 
 
@@ -671,7 +672,7 @@ namespace UserInterface.Menus.ActionResult
 
             switch (obj.SubStatus)
             {
-                case StartMissionStatus.Success:
+                case StartMissionStatus.SUCCESS:
                     // On success the level loads, so the input blocker set in
                     // ReplayTouchEndHandler stays up until then.
                     TutorialBridgeRef.DispatchExitView(ViewId);

@@ -26,6 +26,7 @@ namespace UserInterface.Menus.ActionResult
     using Managers;
     using Menus.ActionResult.Controls;
     using Utilities;
+    using Ixtarex.Engine.UI.Flash;
 
     [HasFastAccess]
     public class MobaDefeat : MenuBase
@@ -519,7 +520,7 @@ namespace UserInterface.Menus.ActionResult
         {
             // Redirects to the PvP shop tab only in the game environment; elsewhere the button
             // does nothing.
-            if (Root.Environment == Environment.GAME)
+            if (Root.Environment == RootManager.EnvironmentTypes.Action)
             {
                 Stage.World.TemporaryCache.SetData("UI_Redirection", typeof(Shop.ShopView));
                 Stage.World.TemporaryCache.SetData("UI_RedirectionTabIndex", ShopBridge.TAB_INDEX_PVP);

@@ -14,7 +14,8 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Controls.ListView;
+using Ixtarex.Engine.UI.Flash;
+using static Ixtarex.Engine.UI.Controls.ListView;
 
 
 namespace UserInterface.Menus.ActionResult
@@ -279,7 +280,7 @@ namespace UserInterface.Menus.ActionResult
     {
       // In game, leaving this menu means loading the hub. Elsewhere, the menu stack is unwound
       // back to the root menu.
-      if (Root.Environment == GameEnvironment.Game)
+      if (Root.Environment == Managers.RootManager.EnvironmentTypes.Action)
       {
         Root.GetBridge<GameplayBridge>().LoadHUB();
       }
@@ -310,7 +311,7 @@ namespace UserInterface.Menus.ActionResult
     void PvpShopTouchEndHandler (object sender, TouchEventArgs touchEvent)
     {
       // Outside the game environment this button does nothing.
-      if (Root.Environment == GameEnvironment.Game)
+      if (Root.Environment == Managers.RootManager.EnvironmentTypes.Action)
       {
         // The redirection keys must be written before LoadHUB. They tell the hub to open ShopView
         // on the PvP tab once it has loaded.

@@ -1,15 +1,12 @@
 using System;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
-using Ixtarex.Engine.Sound;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Animation.Easing;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Engine.UI.System;
 using UserInterface.Assets;
 using UserInterface.Bridges;
 using UserInterface.Bridges.AsyncPVP.VO;
@@ -18,7 +15,6 @@ using UserInterface.Bridges.Shop;
 using UserInterface.Bridges.Sound;
 using UserInterface.Components;
 using UserInterface.Config;
-using UserInterface.Controls.AsyncPVP;
 using UserInterface.Controls.Background;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Managers;
@@ -26,10 +22,10 @@ using UserInterface.Menus.ActionResult.Controls;
 using UserInterface.Menus.Shop;
 using UserInterface.Utilities;
 using Game;
-using UserInterface.Models;
 using Game.PlayerProfileComponent;
 using Ixtarex.Aspects;
 using UserInterface.Bridges.PlayerProfile;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.ActionResult
 {
@@ -276,7 +272,7 @@ namespace UserInterface.Menus.ActionResult
         {
 			VictoryRewardItem item = new VictoryRewardItem() { Name = "item_" + itemIndex, ScaleX = 1.1f, ScaleY = 1.1f, X = 30, Y = 230 * itemIndex };
 			// Named so RewardsItemDataHandler can find it again with GetChildByName.
-			TextBase weekly = new TextBase() { Name = "tf_weekly", Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.CENTER, Y = 120};
+			TextBase weekly = new TextBase() { Name = "tf_weekly", Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Center, Y = 120};
 			item.AddChild(weekly);
             return item;
         }
@@ -379,7 +375,7 @@ namespace UserInterface.Menus.ActionResult
 		{
 			// The shop redirect only runs in the MOBA environment; elsewhere the button does
 			// nothing.
-			if (Root.Environment == RootEnv.PVP_MOBA)
+			if (Root.Environment == RootManager.EnvironmentTypes.Action)
 			{
 				// The hub reads these cache keys after loading, so they must be written before
 				// LoadHUB.

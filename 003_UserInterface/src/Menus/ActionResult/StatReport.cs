@@ -3,7 +3,7 @@ using System.Linq;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using Game.BattleReportComponent;
 using System;
@@ -17,6 +17,7 @@ using UserInterface.Utilities;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Sound;
 using UserInterface.Bridges.Gameplay;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.ActionResult
 {

@@ -5,7 +5,7 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
@@ -49,6 +49,7 @@ using UserInterface.Menus.SOLO.Adventure;
 using UserInterface.Menus.TeamSelection;
 using UserInterface.Menus.Tower;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.ActionResult
 {
@@ -1566,7 +1567,7 @@ namespace UserInterface.Menus.ActionResult
 		{
 			// A failed request leaves the ad state unchanged, so the offer is not shown unless an
 			// earlier state was READY.
-			if (base.Root != null && obj.Status == global::Game.UserInterfaceRequestResponse.RequestStatus.REQUEST_OK)
+			if (base.Root != null && obj.Status == global::Game.UserInterfaceRequestResponse.RequestStatus.OK)
 			{
 				DoubleRewardAdState = obj.AdState;
 			}

@@ -312,7 +312,7 @@ namespace UserInterface.Menus.ActionResult
 
             // Only a successful ad grants the increased rewards and closes the popup. On timeout
             // or any other failure the popup stays open, so the player can retry or close it.
-            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Succeed)
+            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
             {
                 if (IncentivizeCallback != null)
                 {

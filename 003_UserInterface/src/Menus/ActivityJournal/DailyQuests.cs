@@ -15,7 +15,6 @@ using UserInterface.Controls.Throbber;
 using UserInterface.Bridges.Shop;
 using UserInterface.Bridges.Quest;
 using UserInterface.Bridges.PlayerProfile;
-using UserInterface.Bridges.Shared;
 using UserInterface.Controls.LevelUp;
 using UserInterface.Menus.ActivityJournal.Controls;
 

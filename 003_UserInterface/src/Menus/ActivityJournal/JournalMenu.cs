@@ -6,7 +6,6 @@ using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Flash.Display;
 
 using UserInterface.Components;
-using UserInterface.Bridges.Shared;
 using UserInterface.Controls.FreemiumBar;
 using UserInterface.Menus.ActivityJournal.Controls;
 

@@ -279,7 +279,7 @@ namespace UserInterface.Menus.ActivityJournal
 					tf_dungeonName.FontName = "BebasNeue";
 					tf_dungeonName.FontSize = EVENT_NAME_SIZE + 20;
 					tf_dungeonName.Align = TextFormatAlign.Left;
-					tf_dungeonName.VAlign = TextFormatVAlign.Middle;
+					tf_dungeonName.VAlign = TextFormatVAlign.Center;
 					tf_dungeonName.AntiSpillType = AntiSpillType.None;
 					btn_dungeon.Content.AddChild(tf_dungeonName);
 
@@ -369,7 +369,7 @@ namespace UserInterface.Menus.ActivityJournal
 				tf_eventDescription.FontName = "Roboto";
 				tf_eventDescription.FontSize = 35;
 				tf_eventDescription.TextColor = 0x8892C8;
-				tf_eventDescription.VAlign = TextFormatVAlign.Bottom;
+				tf_eventDescription.VAlign = TextFormatVAlign.BOTTOM;
 				tf_eventDescription.Multiline = true;
 				mc_event.AddChild(tf_eventDescription);
 
@@ -857,7 +857,7 @@ namespace UserInterface.Menus.ActivityJournal
                     GameplayBridge.LevelType = Game.LevelType.DUNGEON_BOSS;
                     GameplayBridge.ScenarioID = CurrentDungeon?.ScenarioID;
                     GameplayBridge.MissionID = "1";
-                    GameplayBridge.Difficulty = Game.Difficulty.NORMAL;
+                    GameplayBridge.Difficulty = Game.Difficulty.Normal;
 
                     MenuStack.Push(typeof(TeamSelection.TeamSelection));
                 }

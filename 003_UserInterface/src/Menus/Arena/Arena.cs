@@ -33,6 +33,7 @@ using UserInterface.Menus.Shop.Controls;
 using UserInterface.Menus.Help;
 using UserInterface.Utilities;
 using UserInterface.Menus.MOBA;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.Arena
 {
@@ -838,7 +839,7 @@ namespace UserInterface.Menus.Arena
       Root.GetControl<Throbber>().TransactionEnd("pointcut_skip_challenger");
       // On success the list is redrawn at its current scroll value so the skipped cooldown shows
       // without jumping.
-      if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Ok)
+      if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
         this.list_rivals.DisplayList(this.list_rivals.Value);
       else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
         Root.TimeoutAlert();
@@ -851,7 +852,7 @@ namespace UserInterface.Menus.Arena
       if (Root == null)
         return;
       // A successful query caches the ad state for later rival taps.
-      if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Ok)
+      if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
       {
         Root.GetBridge<LiveOpsBridge>().UpdateAdState("pointcut_skip_challenger", obj.AdState);
         return;
@@ -1037,7 +1038,7 @@ namespace UserInterface.Menus.Arena
       Root.GetControl<Throbber>().TransactionEnd("GetArenaRankings");
       if (obj.Status == LeaderboardsComponent.UILeaderboardRequestResponse.RequestStatus.Timeout)
         Root.TimeoutAlert();
-      else if (obj.Status == LeaderboardsComponent.UILeaderboardRequestResponse.RequestStatus.Ok)
+      else if (obj.Status == LeaderboardsComponent.UILeaderboardRequestResponse.RequestStatus.Success)
         this.list_rankings.ItemCount = Root.GetBridge<LeaderboardsBridge>().GetOnlineLeaderboardCount<TimeLimitedArenaEvent>();
       else
       {
@@ -1051,7 +1052,7 @@ namespace UserInterface.Menus.Arena
 
     private void SetPVPRank(PlayerProfileComponent.ArenaRankResult result)
     {
-      if (result.Status != UserInterfaceRequestResponse.RequestStatus.Ok)
+      if (result.Status != UserInterfaceRequestResponse.RequestStatus.OK)
         return;
       this.PVPrank = result.Rank;
       // The rank number is wrapped in a font tag whose color is the hex form of the same value
@@ -1089,7 +1090,7 @@ namespace UserInterface.Menus.Arena
       Root.GetControl<Throbber>().TransactionEnd("RequestArenaOpponents");
       if (response.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
         Root.TimeoutAlert();
-      else if (response.Status == UserInterfaceRequestResponse.RequestStatus.Ok)
+      else if (response.Status == UserInterfaceRequestResponse.RequestStatus.OK)
         this.RefreshData();
       else if (response.ResultState == PlayerProfileComponent.RefreshArenaOpponentListResult.Result.NotEnoughResource)
       {
@@ -1129,7 +1130,7 @@ namespace UserInterface.Menus.Arena
           this._pvpBridge.RequestOpponents(true, new System.Action<PlayerProfileComponent.RefreshArenaOpponentListResult>(this.GetOpponentsCallback));
           return;
         }
-        if (response.Status == UserInterfaceRequestResponse.RequestStatus.Error && !this.mc_arenaUnavailable.Visible)
+        if (response.Status == UserInterfaceRequestResponse.RequestStatus.ERROR && !this.mc_arenaUnavailable.Visible)
           Root.UnknownAlert();
         this.RefreshData();
       }

@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using CommonButtons = UserInterface.Controls.CommonButtons;
-using CommonMysteryChestComponent = UserInterface.Controls.CommonMysteryChest;
 using Game;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.UI.Flash.GifSequencePlayer;
 using GenericAlert = UserInterface.Controls.GenericAlert.GenericAlert;
-using Ixtarex.Engine.Math;
 using IListStrategy = Ixtarex.Engine.UI.Controls.List.IListStrategy;
 using ItemDataDelegate = Ixtarex.Engine.UI.Controls.List.ItemDataDelegate;
 using ItemTapDelegate = Ixtarex.Engine.UI.Controls.List.ItemTapDelegate;
@@ -19,7 +16,6 @@ using ListViewItemEventArgs = Ixtarex.Engine.UI.Controls.ListViewItemEventArgs;
 using UserInterface.Assets;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.LiveOps;
-using UserInterface.Bridges.Localization;
 using UserInterface.Bridges.MOBA;
 using UserInterface.Bridges.Shop;
 using UserInterface.Components;
@@ -104,7 +100,7 @@ namespace UserInterface.Menus.Arena
 			tf_instructions.FontName = "Roboto";
 			tf_instructions.FontSize = 35;
 			tf_instructions.TextColor = 0x8892C8u;
-			tf_instructions.Align = TextFormatAlign.Start;
+			tf_instructions.Align = TextFormatAlign.Left;
 
 			tf_instructions.StringID = "menu.challengers_menu_desc";			
 			AddChild(tf_instructions);
@@ -294,12 +290,12 @@ namespace UserInterface.Menus.Arena
 			}
 
 			Root.GetControl<Throbber>().TransactionEnd("pointcut_skip_challenger");
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.SUCCESS)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
 			{
 				// A successful ad rebuilds the list so the skipped rival's cooldown is read again.
 				RefreshData();
 			}
-			else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
+			else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert(false);
 			}
@@ -316,7 +312,7 @@ namespace UserInterface.Menus.Arena
 				return;
 			}
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.SUCCESS)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
 			{
 				this.Root.GetBridge<LiveOpsBridge>().UpdateAdState("pointcut_skip_challenger",obj.AdState);
 			}

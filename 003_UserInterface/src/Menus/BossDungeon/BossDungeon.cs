@@ -8,7 +8,6 @@ using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Util.json;
 using UserInterface.Assets;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Sound;
@@ -311,12 +310,12 @@ namespace UserInterface.Menus.BossDungeon
 		private void OnUnlockScenarioHandler(UserInterfaceRequestResponse obj)
 		{
 			base.Root.GetControl<Throbber>().TransactionEnd("BossDungeonUnlock");
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.STATUS_ERROR)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
 			{
 				base.Root.TimeoutAlert(true, null, null);
 				return;
 			}
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.SUCCESS)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
 			{
 				this.UnlockNextScenario();
 				return;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Engine.Input;
 using Ixtarex.Aspects;
 using Game;
 using Game.Audio;
@@ -9,20 +8,15 @@ using Game.Logic;
 using Game.Logic.AI;
 using Game.Logic.Collectibles;
 using Game.Logic.Jobs;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Animation;
-using Ixtarex.Engine.UI.Animation.Easings;
-using Ixtarex.Engine.UI.Components;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Engine.UI.Themes;
 using Ixtarex.Util;
-using GLUtil.Logic.Networking;
 using UserInterface.Assets;
 using UserInterface.Bridges.Challenge;
 using UserInterface.Bridges.Challenge.VO;
@@ -31,15 +25,12 @@ using UserInterface.Components;
 using UserInterface.Controls;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.FreemiumBar;
-using UserInterface.Controls.ScoreDisplays;
 using UserInterface.Controls.Throbber;
-using UserInterface.Delegates;
 using UserInterface.Managers;
 using UserInterface.Menus.ActivityJournal;
 using UserInterface.Menus.ActivityJournal.Controls;
 using UserInterface.Menus.Challenge.Controls;
 using UserInterface.Menus.Help;
-using UserInterface.Menus.Notifications;
 using UserInterface.Utilities;
 
 
@@ -188,7 +179,7 @@ namespace UserInterface.Menus.Challenge
 
             // A grid with paging and scrolling turned off. The mask is added as a child so it
             // moves with the list during the slide tweens.
-            ScrollableListBase result = new ScrollableListBase(ListStrategies.GRID, typeof(ChallengeItem), new Ixtarex.Engine.UI.Flash.Geom.Rectangle(0, 0, 1500, 900), new Ixtarex.Engine.UI.Flash.Geom.Rectangle(0, 0, 1500, 900), 1, 4, 33, 20);
+            ScrollableListBase result = new ScrollableListBase(ListStrategies.Grid, typeof(ChallengeItem), new Ixtarex.Engine.UI.Flash.Geom.Rectangle(0, 0, 1500, 900), new Ixtarex.Engine.UI.Flash.Geom.Rectangle(0, 0, 1500, 900), 1, 4, 33, 20);
             result.X = 142;
             result.Y = 150;
             result.IsScrollable = false;

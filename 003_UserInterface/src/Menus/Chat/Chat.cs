@@ -110,8 +110,8 @@ namespace UserInterface.Menus.Chat
             tf_input.FontName = "Roboto";
             tf_input.FontSize = 30;
             tf_input.TextColor = 0x3A3532;
-            tf_input.TextfieldType = TextfieldType.INPUT;
-            tf_input.Align = TextFormatAlign.LEFT;
+            tf_input.TextfieldType = TextfieldType.Input;
+            tf_input.Align = TextFormatAlign.Left;
             tf_input.X = 70;
             tf_input.Y = 878;
             tf_input.Width = 1500;
@@ -131,7 +131,7 @@ namespace UserInterface.Menus.Chat
             tf_inputLabel.TextColor = 0x909090;
             tf_inputLabel.FontName = "Roboto";
             tf_inputLabel.FontSize = 30;
-            tf_inputLabel.Align = TextFormatAlign.LEFT;
+            tf_inputLabel.Align = TextFormatAlign.Left;
             mc_content.AddChild(tf_inputLabel);
 
             // Send button

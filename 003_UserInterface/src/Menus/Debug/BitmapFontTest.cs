@@ -7,7 +7,6 @@ using UserInterface.Menus.HUD.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Animation;
 using System;
-using Ixtarex.Engine.Math;
 
 namespace UserInterface.Menus.Debug
 {

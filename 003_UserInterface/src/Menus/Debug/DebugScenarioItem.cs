@@ -1,7 +1,6 @@
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Bridges.Mission.VO;
 using UserInterface.Components;
-using UserInterface.Controls.TabButtonsGroup;
 /* PROTECTED REGION END */
 /// <summary>
 /// Summary description for DebugScenarioItem.

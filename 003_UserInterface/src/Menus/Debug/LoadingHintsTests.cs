@@ -4,7 +4,7 @@ using UserInterface.Assets;
 using UserInterface.Bridges.Lore;
 using UserInterface.Bridges.Lore.VO;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.Background;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Menus.Loading.Controls;
@@ -180,7 +180,7 @@ namespace UserInterface.Menus.Debug
 			LoadingHintVO loadingHintVO = _loadingHintsBridge.DebugGetLoadingHintFromIndex(_currentHint);
 			switch (loadingHintVO.Type)
 			{
-				case Game.LoadingHintType.Tip:
+				case Game.LoadingHintType.NORMAL:
 				// Any type other than Champion uses the plain tip view.
 				default:
 					{
@@ -189,7 +189,7 @@ namespace UserInterface.Menus.Debug
 						mc_loadingHint = loadingHint;
 					}
 					break;
-				case Game.LoadingHintType.Champion:
+				case Game.LoadingHintType.CHAMPION:
 					{
 						LoadingHintChampion loadingHint = new LoadingHintChampion();
 						loadingHint.LoadingHintVO = loadingHintVO;

@@ -3,9 +3,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GenericAlert;
-using UserInterface.Controls.TabButtonsGroup;
-using UserInterface.Controls.TabButtonsGroup.Debug;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using Game;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Mission.VO;
@@ -175,7 +173,7 @@ namespace UserInterface.Menus.Debug
             base.OnFocusIn(sender, e);
             /* PROTECTED REGION ID(afterFocusIn) START */
             CurrentLevelType = LevelType.MAIN;
-            CurrentDifficulty = Difficulty.NORMAL;
+            CurrentDifficulty = Difficulty.Normal;
             // One button per LevelType name. Item index is cast straight back to LevelType, so
             // this relies on the enum values being 0..n-1.
             list_levelType.ItemCount = Enum.GetNames(typeof(LevelType)).Length;
@@ -223,7 +221,7 @@ namespace UserInterface.Menus.Debug
         {
             // Difficulty is reset before the difficulty list redraws, so its buttons are
             // re-enabled or disabled for the new type.
-            CurrentDifficulty = Difficulty.NORMAL;
+            CurrentDifficulty = Difficulty.Normal;
             CurrentLevelType = (LevelType)e.ItemIndex;
             list_difficulty.DisplayList();
             list_difficulty.SelectedIndex = 0;
@@ -246,12 +244,12 @@ namespace UserInterface.Menus.Debug
         {
             var button = e.DisplayItem as PlaceholderButton;
             // RAID disables every difficulty button, so RAID only ever uses the NORMAL default.
-            button.MouseEnabled = CurrentLevelType != LevelType.RAID && list_difficulty.SelectedIndex != e.ItemIndex;
+            button.MouseEnabled = CurrentLevelType != LevelType.Raid && list_difficulty.SelectedIndex != e.ItemIndex;
 
             switch (e.ItemIndex)
             {
                 case 0:
-                    button.Label = Difficulty.NORMAL.ToString();
+                    button.Label = Difficulty.Normal.ToString();
                     break;
                 case 1:
                     button.Label = Difficulty.VERY_HARD.ToString();
@@ -272,7 +270,7 @@ namespace UserInterface.Menus.Debug
             var button = e.DisplayItem as PlaceholderButton;
             // The same rules as DifficultyItemDataHandler must be applied here, or selection
             // changes would re-enable RAID or CHALLENGE ELITE buttons.
-            button.MouseEnabled = CurrentLevelType != LevelType.RAID && list_difficulty.SelectedIndex != e.ItemIndex;
+            button.MouseEnabled = CurrentLevelType != LevelType.Raid && list_difficulty.SelectedIndex != e.ItemIndex;
 
             if (CurrentLevelType == LevelType.CHALLENGE && e.ItemIndex == 2)
             {
@@ -285,7 +283,7 @@ namespace UserInterface.Menus.Debug
             switch (e.ItemIndex)
             {
                 case 0:
-                    CurrentDifficulty = Difficulty.NORMAL;
+                    CurrentDifficulty = Difficulty.Normal;
                     break;
                 case 1:
                     CurrentDifficulty = Difficulty.VERY_HARD;
@@ -365,13 +363,13 @@ namespace UserInterface.Menus.Debug
         {
             switch (CurrentLevelType)
             {
-                case LevelType.RAID:
+                case LevelType.Raid:
                     return "Basement " + (index + 1);
                 case LevelType.CHALLENGE:
                     // CHALLENGE floors number continuously at 10 per scenario: scenarioIndex 2
                     // with index 3 gives Floor 24.
                     return "Floor " + ((scenarioIndex * 10) + (index + 1));
-                case LevelType.BOSS:
+                case LevelType.Boss:
                     return "Rival #" + (index + 1);
                 case LevelType.MAIN:
                 default:

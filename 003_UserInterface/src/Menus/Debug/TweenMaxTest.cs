@@ -1,11 +1,8 @@
 using Game;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Components;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Animation.Easing;
-using Ixtarex.Engine.UI.Animation.Property;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
@@ -14,13 +11,12 @@ using System;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
-using UserInterface.Controls.Chapter;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.FreemiumBar;
-using UserInterface.Controls.InventoryManagement;
 using UserInterface.Controls.LevelUp;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.Debug {
 	/// <summary>

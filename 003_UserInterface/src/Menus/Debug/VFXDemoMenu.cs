@@ -8,9 +8,7 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Events;
 using UserInterface.Controls.CommonButtons;
 using Ixtarex.Engine.UI.Animation;
-using Ixtarex.Engine.Graphics;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Maths;
 using UserInterface.Managers;
 using Ixtarex.Aspects;
 

@@ -5,7 +5,7 @@ using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Animation.Easing;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
@@ -454,14 +454,14 @@ namespace UserInterface.Menus.Gacha
             {
                 Root.GetControl<Throbber>().TransactionEnd("GachaPurchase");
 
-                if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.TimeOut)
+                if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.Timeout)
                 {
                     Root.GetBridge<NotificationBridge>().ResumeNotifications(Name);
                     Root.TimeoutAlert(true);
                     return;
                 }
                 
-                if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.Success)
+                if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.OK)
                 {
                     //Only if summon a disc
                     if (obj.RewardsData.Count == 1)

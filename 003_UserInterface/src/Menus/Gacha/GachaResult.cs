@@ -15,8 +15,6 @@ using UserInterface.Controls.FreemiumBar;
 using UserInterface.Menus.Gacha.Controls;
 using UserInterface.Utilities;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
-using Ixtarex.Engine.RessourceManager;
 using Ixtarex.Engine.UI.Animation.Easing;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;

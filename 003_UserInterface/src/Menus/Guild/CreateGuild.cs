@@ -1,11 +1,9 @@
 using Game;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.Tasks;
 using Ixtarex.OnlinePlatform;
 using System;
 using System.Collections.Generic;
@@ -18,7 +16,6 @@ using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
-using UserInterface.Menus.Root;
 using UserInterface.Utilities;
 using System.Runtime.CompilerServices;
 using Ixtarex.Aspects;
@@ -182,7 +179,7 @@ namespace UserInterface.Menus.Guild
             tf_NameInputLabel.FontSize = 30;
             tf_NameInputLabel.TextColor = 0x5d6c9f;
             tf_NameInputLabel.Width = 400;
-            tf_NameInputLabel.Align = TextFormatAlign.LEFT;
+            tf_NameInputLabel.Align = TextFormatAlign.Left;
             tf_NameInputLabel.StringID = "guild.enter_guild_name_space";
             mc_NameLabel.AddChild(tf_NameInputLabel);
             mc_guildNameHolder.AddChild(mc_NameLabel);
@@ -192,7 +189,7 @@ namespace UserInterface.Menus.Guild
             tf_Nameinput.FontName = "Roboto";
             tf_Nameinput.FontSize = 50;
             tf_Nameinput.TextColor = 0x3a3532;
-            tf_Nameinput.Align = TextFormatAlign.LEFT;
+            tf_Nameinput.Align = TextFormatAlign.Left;
             tf_Nameinput.X = mc_NameBg.X + 30;
             tf_Nameinput.Y = 298;
             tf_Nameinput.Width = 820;
@@ -200,7 +197,7 @@ namespace UserInterface.Menus.Guild
             // The name is capped at 12 characters here. The minimum length is checked only by the
             // server.
             tf_Nameinput.MaxChars = 12;
-            tf_Nameinput.TextfieldType = Ixtarex.Engine.UI.Flash.Text.TextfieldType.INPUT;
+            tf_Nameinput.TextfieldType = Ixtarex.Engine.UI.Flash.Text.TextfieldType.Input;
             mc_guildNameHolder.AddChild(tf_Nameinput);
 
             tf_invalidNameLabel = new TextBase();
@@ -261,7 +258,7 @@ namespace UserInterface.Menus.Guild
             tf_AliasInputLabel.FontName = "Roboto";
             tf_AliasInputLabel.FontSize = 30;
             tf_AliasInputLabel.TextColor = 0x5d6c9f;
-            tf_AliasInputLabel.Align = TextFormatAlign.LEFT;
+            tf_AliasInputLabel.Align = TextFormatAlign.Left;
             tf_AliasInputLabel.StringID = "guild.enter_alias_space";
             mc_AliasLabel.AddChild(tf_AliasInputLabel);
             mc_aliasHolder.AddChild(mc_AliasLabel);
@@ -271,14 +268,14 @@ namespace UserInterface.Menus.Guild
             tf_Aliasinput.FontName = "Roboto";
             tf_Aliasinput.FontSize = 50;
             tf_Aliasinput.TextColor = 0x3a3532;
-            tf_Aliasinput.Align = TextFormatAlign.LEFT;
+            tf_Aliasinput.Align = TextFormatAlign.Left;
             tf_Aliasinput.X = mc_AliasLabelBg.X + 30;
             tf_Aliasinput.Y = 98;
             tf_Aliasinput.Width = 180;
             tf_Aliasinput.Height = 39;
             // Three characters is also the exact length required to enable Create.
             tf_Aliasinput.MaxChars = 3;
-            tf_Aliasinput.TextfieldType = Ixtarex.Engine.UI.Flash.Text.TextfieldType.INPUT;
+            tf_Aliasinput.TextfieldType = Ixtarex.Engine.UI.Flash.Text.TextfieldType.Input;
             mc_aliasHolder.AddChild(tf_Aliasinput);
 
             tf_invalidAliasLabel = new TextBase();
@@ -582,7 +579,7 @@ namespace UserInterface.Menus.Guild
 
             switch (obj.Status)
             {
-                case UserInterfaceRequestResponse.RequestStatus.Success:
+                case UserInterfaceRequestResponse.RequestStatus.OK:
                     Root.GetControl<GenericAlert>().Alert(
                         "guild.create_guild_confirmation",
                         "guild.create_guild_confirmation_title",
@@ -591,10 +588,10 @@ namespace UserInterface.Menus.Guild
                         ShowResultScreenCallback,
                         false, false);
                 break;
-                case UserInterfaceRequestResponse.RequestStatus.TimeOut:
+                case UserInterfaceRequestResponse.RequestStatus.Timeout:
                     Root.TimeoutAlert();
                     break;
-                case UserInterfaceRequestResponse.RequestStatus.Error:
+                case UserInterfaceRequestResponse.RequestStatus.ERROR:
                     if (obj.ClanOperationResult == GameClanOperationResult.InsufficientFunds)
                     {
                         // The popup is told the button's current cost, truncated to int, as the

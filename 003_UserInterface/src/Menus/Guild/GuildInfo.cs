@@ -395,7 +395,7 @@ namespace UserInterface.Menus.Guild
             mc_rankig.Animate();
             switch (obj.Status)
             {
-                case Game.LeaderboardsComponent.UILeaderboardRequestResponse.RequestStatus.Ok:
+                case Game.LeaderboardsComponent.UILeaderboardRequestResponse.RequestStatus.Success:
                     // The item count is set only on success; the failure branch sets it to zero so
                     // stale rows from an earlier fetch are not shown.
                     mc_rankig.RankingList.ItemCount = Root.GetBridge<LeaderboardsBridge>().GetItemCount(leaderboardIndex);
@@ -430,7 +430,7 @@ namespace UserInterface.Menus.Guild
             Root.GetControl<Throbber>().TransactionEnd("LeaveGuild");
             switch (obj.Status)
             {
-                case UserInterfaceRequestResponse.RequestStatus.Ok:
+                case UserInterfaceRequestResponse.RequestStatus.OK:
                     // After leaving, this screen is popped because it belongs to a guild the
                     // player is no longer in.
                     MenuStack.Pop();
@@ -455,13 +455,13 @@ namespace UserInterface.Menus.Guild
             Root.GetControl<Throbber>().TransactionEnd("GuildCheckin");
             switch (obj.Status)
             {
-                case UserInterfaceRequestResponse.RequestStatus.Ok:
+                case UserInterfaceRequestResponse.RequestStatus.OK:
                     RefreshCheckIn();
                     break;
                 case UserInterfaceRequestResponse.RequestStatus.Timeout:
                     Root.TimeoutAlert();
                     break;
-                case UserInterfaceRequestResponse.RequestStatus.UnkownFail:
+                case UserInterfaceRequestResponse.RequestStatus.ERROR:
                     // A check-in cooldown result is treated as expected and raises no alert, for
                     // example after a second tap.
                     if (obj.ClanOperationResult != Managers.GamePluginManager.UserInterfaceInvokeResult.ClanCheckinCooldown)
@@ -480,13 +480,13 @@ namespace UserInterface.Menus.Guild
 			 Root.GetControl<Throbber>().TransactionEnd("GuildUpgrade");
 			switch (obj.Status)
             {
-                case UserInterfaceRequestResponse.RequestStatus.Ok:
+                case UserInterfaceRequestResponse.RequestStatus.OK:
                     RefreshStats();
                     break;
                 case UserInterfaceRequestResponse.RequestStatus.Timeout:
                     Root.TimeoutAlert();
                     break;
-                case UserInterfaceRequestResponse.RequestStatus.UnkownFail:
+                case UserInterfaceRequestResponse.RequestStatus.ERROR:
                     // Only a shortage of guild bank money gets the currency popup, which shows the
                     // upgrade cost against the current balance; any other failure gets the generic
                     // alert.
@@ -729,7 +729,7 @@ namespace UserInterface.Menus.Guild
         {
             switch (obj.Status)
             {
-                case UserInterfaceRequestResponse.RequestStatus.Ok:
+                case UserInterfaceRequestResponse.RequestStatus.OK:
                     Root.GetControl<GenericAlert>().Alert("guild.gc_redirect_inbox_desc", "guild.gc_inbox_title", leftButtonId: "menu.common_btn_yes", rightButtonId: "menu.common_btn_no", needCheckBox: true, handler: CollectPopUpCloseHandler);
                     break;
                 case UserInterfaceRequestResponse.RequestStatus.Timeout:
@@ -745,7 +745,7 @@ namespace UserInterface.Menus.Guild
             RefreshGuildMembers();
 
             // The inbox opens only on an explicit Yes; a null answer counts as No.
-            if (args != null && args.Action == PopUpAction.Yes)
+            if (args != null && args.Action == PopUpAnswer.PopUpAction.Confirm)
                 MenuStack.Push(typeof(Inbox.Inbox), null);
         }
 
@@ -756,7 +756,7 @@ namespace UserInterface.Menus.Guild
             if (obj != null && obj.Count > 0)
             {
                 // One successful send among many counts as success for the whole batch.
-                var okIdx = obj.FindIndex(x => x.Status == UserInterfaceRequestResponse.RequestStatus.Ok);
+                var okIdx = obj.FindIndex(x => x.Status == UserInterfaceRequestResponse.RequestStatus.OK);
 
                 if (okIdx >=0)
                 {
@@ -884,7 +884,7 @@ namespace UserInterface.Menus.Guild
                 return;
 
             // Leaving is requested only on an explicit Yes answer.
-            if (args != null && args.Action == PopUpAction.Yes)
+            if (args != null && args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 Root.GetControl<Throbber>().TransactionBegin("LeaveGuild", mc_mainTab.LeaveButton, true);
                 guildComponent.LeaveClan(LeaveGuildCallBack);

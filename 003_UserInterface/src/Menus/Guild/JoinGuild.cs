@@ -10,21 +10,15 @@ using UserInterface.Managers;
 using UserInterface.Menus.Guild.Controls;
 using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Controls;
-using Quaternion = Ixtarex.Engine.Quaternion;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.ScriptInterface;
-using Ixtarex.Engine.UI.Core;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.GfxEntities;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Vector2 = Ixtarex.Engine.Vector2;
+using Vector2 = Ixtarex.Engine.UI.Flash.Geom.Vector2;
 using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.GameBaseInterface;
 using UserInterface.Assets;
 using Newtonsoft.Json.Linq;
 using Ixtarex.Aspects;
-using Transform = Ixtarex.Engine.PhysicsSDK.Transform;
 
 namespace UserInterface.Menus.Guild
 {
@@ -213,14 +207,14 @@ namespace UserInterface.Menus.Guild
             tf_input.FontName = "Roboto";
             tf_input.FontSize = 50;
             tf_input.TextColor = 0x3A3532;
-            tf_input.Align = TextFormatAlign.LEFT;
+            tf_input.Align = TextFormatAlign.Left;
             tf_input.X = 144;
             tf_input.Y = 198;
             tf_input.Width = 820;
             tf_input.Height = 39;
             // Search terms are limited to 12 characters.
             tf_input.MaxChars = 12;
-            tf_input.TextfieldType = TextfieldType.INPUT;
+            tf_input.TextfieldType = TextfieldType.Input;
             mc_searchHolder.AddChild(tf_input);
 
             // Covers the search background's bounds so a touch anywhere on the bar reaches the
@@ -323,7 +317,7 @@ namespace UserInterface.Menus.Guild
         {
             // On iOS the input is focused by a simulated click. Other platforms get a direct
             // focus-in event.
-            if (PlatformInfo.CurrentPlatform == PlatformInfo.PlatformType.iOS)
+            if (PlatformInfo.CurrentPlatform == PlatformInfo.PlatformType.IOS)
             {
                 tf_input.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.CLICK, true, true, 0, false, default(Vector2), default(Vector2)));
             }
@@ -378,7 +372,7 @@ namespace UserInterface.Menus.Guild
             Root.GetControl<Throbber>().TransactionEnd("SearchGuild");
             switch (obj.Status)
             {
-                case UserInterfaceRequestResponse.RequestStatus.SUCCESS:
+                case UserInterfaceRequestResponse.RequestStatus.OK:
                     int CountSearchClan = guildComponent.GetSearchedClanCount(FromSearch);
                     if (CountSearchClan > 0)
                     {
@@ -393,7 +387,7 @@ namespace UserInterface.Menus.Guild
                         list_guildItems.SelectedIndex = 0;
                     }
                     break;
-                case UserInterfaceRequestResponse.RequestStatus.SERVER_UNREACHABLE:
+                case UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY:
                     Root.TimeoutAlert();
                     break;
                 default:
@@ -415,7 +409,7 @@ namespace UserInterface.Menus.Guild
             Root.GetControl<Throbber>().TransactionEnd("SearchGuild");
             switch (obj.Status)
             {
-                case UserInterfaceRequestResponse.RequestStatus.SUCCESS:
+                case UserInterfaceRequestResponse.RequestStatus.OK:
                     int CountSearchClan = guildComponent.GetSearchedClanCount(FromSearch);
                     if (CountSearchClan > 0)
                     {
@@ -434,7 +428,7 @@ namespace UserInterface.Menus.Guild
                         mc_guildInfo.RefreshDisplay();
                     }
                     break;
-                case UserInterfaceRequestResponse.RequestStatus.SERVER_UNREACHABLE:
+                case UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY:
                     Root.TimeoutAlert();
                     break;
                 default:
@@ -456,14 +450,14 @@ namespace UserInterface.Menus.Guild
             Root.GetControl<Throbber>().TransactionEnd("JoinGuild");
             switch (obj.Status)
             {
-                case UserInterfaceRequestResponse.RequestStatus.SUCCESS:
+                case UserInterfaceRequestResponse.RequestStatus.OK:
                     Root.GetControl<GenericAlert>().Alert("guild.join_guild_confirmation", "guild.join_guild_title", "menu.common_btn_ok", "menu.common_btn_cancel", ShowResultScreenCallback, playAlertFlash: true);
                     break;
-                case UserInterfaceRequestResponse.RequestStatus.SERVER_UNREACHABLE:
+                case UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY:
                     Root.GetControl<GenericAlert>().Alert("guild.join_guild_fail_timeout_body", "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel", playAlertFlash: true);
                     break;
                 // The server answered with a refusal, and ClanOperationResult gives the reason.
-                case UserInterfaceRequestResponse.RequestStatus.IXTAREX_SERVER_FAILURE:
+                case UserInterfaceRequestResponse.RequestStatus.ERROR:
                     if (obj.ClanOperationResult == GameClanOperationResult.USER_IS_BANNED)
                     {
                         // Kick times are read from the selected guild's own data, keyed by the

@@ -6,7 +6,7 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
@@ -18,7 +18,6 @@ using UserInterface.Controls.CommonTextfields;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Managers;
 using UserInterface.Menus.HUD.Controls;
-using UserInterface.Tutorials;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.HUD
@@ -222,12 +221,12 @@ namespace UserInterface.Menus.HUD
 			this.mc_bossHealthBar.Name = "mc_bossHealthBar";
 			this.mc_bossHealthBar.Visible = false;
 			this.mc_bossHealthBar.AnchorBounds = new Rectangle(0f, 0f, 730f, 248f);
-			this.mc_bossHealthBar.Anchor(Control.HAnchorType.CenterHoriz, 430f);
+			this.mc_bossHealthBar.Anchor(Control.HAnchorType.Center, 430f);
 			this.mc_bossHealthBar.Anchor(Control.VAnchorType.Top, 60f);
 			this.mc_healthBarsHolder.AddChild(this.mc_bossHealthBar);
 			this.btn_autoMode = new HUDAutomodeButton();
 			this.btn_autoMode.Name = "btn_autoMode";
-			this.btn_autoMode.Anchor(Control.HAnchorType.CenterHoriz, -this.Root.X);
+			this.btn_autoMode.Anchor(Control.HAnchorType.Center, -this.Root.X);
 			this.btn_autoMode.Anchor(Control.VAnchorType.Bottom, 26f);
 			this.btn_autoMode.Multitouch = InteractiveObject.MultitouchMode.Zone;
 			this.mc_interfaceHolder.AddChild(this.btn_autoMode);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Game;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -17,58 +16,13 @@ using UserInterface.Controls.FreemiumBar;
 using UserInterface.Menus.HUD.Controls;
 using UserInterface.Utilities;
 using UserInterface.Controls.GenericAlert;
-using UserInterface.Menus.CustomBattle.Customize.Controls;
 using UserInterface.Managers;
 using Ixtarex.OnlinePlatform;
 
 namespace UserInterface.Menus.HUD
 {
-    public class HUD : MenuBase, IFastAccess
+    public partial class HUD : MenuBase, IFastAccess
     {
-        protected HudComponent _hudComponent;
-        protected HudGamepadComponent _gamepadComponent;
-        protected HudHealthBarsComponent _healthBarsComponent;
-        protected OffScreenMarkersComponent _offScreenMarkersComponent;
-        protected ControlModeManager _controlModeManager;
-        protected TacticalModeComponent _tacticalModeComponent;
-        protected ICharacterPathProgression _characterPathProgressionComponent;
-        protected List<IKillCounter> _killCounterComponents;
-        protected PotionManagerComponent _potionManagerComponent;
-        protected IDefendMonitor _defendMonitorComponent;
-        protected ITween tick_buff;
-
-        protected List<HUDHealthBar> _healthBarsPool;
-        protected List<HUDCombatText> _combatTextPool;
-
-        protected ITween tween_fade;
-
-        protected TweenCancellationToken _transitionCT;
-
-        protected Sprite mc_touchMap;
-        protected Sprite mc_mapBlocker;
-
-        public bool HasBeenPaused { get; set; }
-
-        protected SimpleButton btn_skipTransition;
-        protected TimerText tf_timer;
-        protected ListBase list_champions;
-        protected ListBase list_speedBtns;
-        protected HUDTacticalButton btn_tacticalMode;
-        protected SimpleButton btn_pause;
-        protected PlaceholderButton btn_debug;
-        protected PlaceholderButton btn_activeFPS;
-        protected PlaceholderButton btn_onlineDisconnect;
-        protected HUDAutomodeButton btn_autoMode;
-        protected SimpleButton btn_slowMode;
-        protected HUDSkillButton btn_skill1;
-        protected HUDSkillButton btn_skill2;
-        protected HUDSkillButton btn_skill3;
-        protected HUDSkillButton btn_attack;
-        protected HUDDragZone mc_cancelZone;
-        protected HUDDragZone mc_AILockZone;
-        protected HUDPotionButton btn_potion;
-        protected HUDJoystickButton btn_move;
-        protected Sprite mc_healthBarsHolder;
 
         protected override void Destroy()
         {
@@ -269,7 +223,7 @@ namespace UserInterface.Menus.HUD
             // while the HUD has focus; it is killed in UnregisterFocusedListeners.
             tick_buff = TweenLite.To(this, 100, new TweenLiteArgs
             {
-                onRefresh = OnRefreshDebuffs
+                OnUpdate = OnRefreshDebuffs
             });
         }
 
@@ -345,9 +299,9 @@ namespace UserInterface.Menus.HUD
             // The minimized chat is moved to the right-centre while the HUD has focus; OnFocusOut
             // puts it back through SetPosition.
             Control minimized =Root.GetControl<UserInterface.Controls.FreemiumBar.MinimizedChat>();
-            minimized.HAnchor = Control.HAnchorType.RIGHT;
+            minimized.HAnchor = Control.HAnchorType.Right;
             minimized.HPadding = 300f;
-            minimized.VAnchor = Control.VAnchorType.CENTER;
+            minimized.VAnchor = Control.VAnchorType.Middle;
             minimized.VPadding = 36f;
             minimized.UpdateLayout();
             RegisterTouchMapTarget(Root.GetControl< MinimizedChat>().ChatIconAsset, false);

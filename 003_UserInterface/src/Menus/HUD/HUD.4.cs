@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using UserInterface.Animations;
 using UserInterface.Components;
-using UserInterface.Controls.ArenaTimer;
 using UserInterface.Menus.HUD.Controls;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI;
@@ -15,33 +13,16 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Util;
 
-using UserInterface.Bridges.Analytics;
 using UserInterface.Bridges.Gameplay;
-using UserInterface.Bridges.Input;
-using UserInterface.Bridges.Join;
-using UserInterface.Bridges.PerformanceCheck;
-using UserInterface.Bridges.Skills;
 using UserInterface.Bridges.Sound;
-using UserInterface.Bridges.Statistics;
 using UserInterface.Bridges.Tutorial;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.FreemiumBar;
-using UserInterface.Controls.RewardedVideo;
-using UserInterface.Controls.StageTransition;
-using UserInterface.Recipes.GameCenter;
 using UserInterface.Utilities;
 using Game;
-using UserInterface.Pages.TransitionPages;
-using UserInterface.Analytics;
 using UserInterface.Config;
 using Ixtarex.Aspects;
-using UserInterface.Preloaders;
-using UserInterface.Meta;
-using UserInterface.Menus.MainMenu.Controls;
-using UserInterface.Alerts;
 using Game.BattlefieldAnnouncement;
-using UserInterface.Menus.HUD.Controls.Bosses;
-using UserInterface.Bridges.Input.Poc_VMB_Imputation;
 
 namespace UserInterface.Menus.HUD
 {
@@ -61,7 +42,7 @@ namespace UserInterface.Menus.HUD
                 tf_timer.Textfield.TextColor = 0xCADEFE;
                 tf_timer.Textfield.Filters = TextColors.LightBlueShadowLarge;
                 tf_timer.Textfield.AntiSpillType = AntiSpillType.STANDARD;
-                tf_timer.Textfield.Align = TextFormatAlign.CENTER;
+                tf_timer.Textfield.Align = TextFormatAlign.Center;
                 // On notched devices the timer shifts a further 200 px left, from -170 to -370,
                 // relative to the centre anchor.
                 tf_timer.Anchor(HAnchorType.Center, (float)(Root.IsDeviceIphoneX ? -370 : -170));

@@ -6,7 +6,6 @@ using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Engine.UI.Flash.Utils;
 using Ixtarex.Util;
 using System;
 using System.Collections.Generic;
@@ -16,9 +15,7 @@ using UserInterface.Bridges.Tracking;
 using UserInterface.Bridges.Tutorial;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.FieldChat;
 using UserInterface.Controls.GenericAlert;
-using UserInterface.Controls.GenericDialog;
 using UserInterface.Managers;
 using UserInterface.Menus.ActionResult;
 using UserInterface.Menus.Debug;
@@ -296,7 +293,7 @@ namespace UserInterface.Menus.HUD
 			if (skillButton == null) { return; }
 
 			// Empty slots and passive skills hide the button instead of showing a stale skill.
-			if (e.SkillToUpdate == null || e.SkillToUpdate.SkillType == SkillComponent.Type.Passive || e.SkillToUpdate.SkillID == "generic_passive")
+			if (e.SkillToUpdate == null || e.SkillToUpdate.SkillType == SkillComponent.Type.PASSIVE || e.SkillToUpdate.SkillID == "generic_passive")
 			{
 				skillButton.Visible = false;
 				return;
@@ -369,9 +366,9 @@ namespace UserInterface.Menus.HUD
 		{
 			switch (hudPosition)
 			{
-				case SkillComponent.SkillHudPositionId.Skill1: return btn_skill1;
-				case SkillComponent.SkillHudPositionId.Skill2: return btn_skill2;
-				case SkillComponent.SkillHudPositionId.Skill3: return btn_skill3;
+				case SkillComponent.SkillHudPositionId.SKILL_1: return btn_skill1;
+				case SkillComponent.SkillHudPositionId.SKILL_2: return btn_skill2;
+				case SkillComponent.SkillHudPositionId.SKILL_3: return btn_skill3;
 				case SkillComponent.SkillHudPositionId.BasicAttack: return btn_attack;
 				default: return null;
 			}
@@ -446,7 +443,7 @@ namespace UserInterface.Menus.HUD
 			{
 				AddChild(mc_fade);
 			}
-			tween_fade = TweenLite.To(mc_fade, (int)(e.Duration * 1000), new TweenLiteArgs(alpha: 1 - mc_fade.Alpha, onComplete: FadeCompleteHandler, onCompleteAny: e.EndCallback));
+			tween_fade = TweenLite.To(mc_fade, (int)(e.Duration * 1000), new TweenLiteArgs(alpha: 1 - mc_fade.Alpha, onComplete: FadeCompleteHandler, onCompleteParams: e.EndCallback));
 		}
 
 		private void FadeCompleteHandler(ITween tween, object param)

@@ -4,7 +4,7 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
-using Ixtarex.Engine.Keyboard;
+using static Ixtarex.Engine.Keyboard;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Animation.Easing;
 using Ixtarex.Engine.UI.Controls;
@@ -44,7 +44,7 @@ namespace UserInterface.Menus.HUD
             Game.HudComponent.ResultScreenEventArgs.Result resulType = (Game.HudComponent.ResultScreenEventArgs.Result)param;
             switch (resulType)
             {
-                case Game.HudComponent.ResultScreenEventArgs.Result.VICTORY:
+                case Game.HudComponent.ResultScreenEventArgs.Result.Victory:
 
                     if (GameplayBridge.LevelType == LevelType.SOLO && GameplayBridge.ScenarioID != "unassigned")
                     {

@@ -21,58 +21,10 @@ using Game;
 
 namespace UserInterface.Menus.HUD
 {
-	public class HUD : MenuBase, IFastAccess
+	public partial class HUD : MenuBase, IFastAccess
 	{
-		private GameMode _gameMode;
-		protected HudComponent _hudComponent;
-		public bool HasBeenPaused { get; set; }
-
-		protected ControlModeManager _controlModeManager;
-		protected GameObject _selectedChampion;
-		protected Dictionary<GameObject, HUDChampionPortrait> _portraitsByChampion;
-		protected Dictionary<string, TextBase> _debugTextByID;
-		protected Dictionary<GameObject, HUDChampionOffScreenIndicator> _offScreenIndicators;
-
-		public bool IsTacticalModeOn
-		{
-			get
-			{
-				return _hudComponent.IsTacticalModeEnabled();
-			}
-		}
-
-		protected bool IsInTransition
-		{
-			get
-			{
-				return TransitionTypes.Count > 0;
-			}
-		}
 
 		#region UI Components
-
-		protected Sprite mc_touchMap = null;
-		protected SimpleButton btn_skipTransition = null;
-		protected Sprite mc_interfaceHolder = null;
-		protected ContainerBase mc_tacticalMode = null;
-		protected TimerText tf_timer = null;
-		protected TextBase tf_fps = null;
-		protected HUDSkillDetail mc_skillDetail = null;
-		protected ListBase list_champions = null;
-		protected ListBase list_speedBtns = null;
-		protected HUDTacticalButton btn_tacticalMode = null;
-		protected SimpleButton btn_pause = null;
-		protected HUDAutomodeButton btn_autoMode = null;
-		protected SimpleButton btn_slowMode = null;
-		protected Sprite mc_inputsHolder = null;
-		protected HUDSkillButton btn_skill1 = null;
-		protected HUDSkillButton btn_skill2 = null;
-		protected HUDSkillButton btn_skill3 = null;
-		protected HUDSkillButton btn_attack = null;
-		protected HUDJoystickButton btn_move = null;
-		protected Sprite mc_debugTextHolder = null;
-		protected Sprite mc_healthBarsHolder = null;
-		protected Sprite mc_offScreenIndicatorsHolder = null;
 
 		#endregion
 
@@ -153,7 +105,7 @@ namespace UserInterface.Menus.HUD
 		/// Creates the debug text for an id on first use and reuses it afterwards, so repeated
 		/// calls with the same id move one text instead of stacking new ones.
 		/// </summary>
-		private bool UpdateDebugTextHandler(string id, string text, Ixtarex.Engine.Vector2 screenPosition, Color textColor, int fontSize, bool glow)
+		private bool UpdateDebugTextHandler(string id, string text, Ixtarex.Engine.UI.Flash.Geom.Vector2 screenPosition, Color textColor, int fontSize, bool glow)
 		{
 			TextBase textBase;
 			if (!this._debugTextByID.TryGetValue(id, out textBase))
@@ -179,7 +131,7 @@ namespace UserInterface.Menus.HUD
 			// screenPosition is a fraction of the stage (0..1 on each axis). It is scaled to stage
 			// pixels and then mapped into the holder's space. The 200 offset is half the 400
 			// width, so the text is centred on the point.
-			screenPosition = this.mc_debugTextHolder.GlobalToLocal(screenPosition * new Ixtarex.Engine.Vector2((float)this.Stage.StageWidth, (float)this.Stage.StageHeight));
+			screenPosition = this.mc_debugTextHolder.GlobalToLocal(screenPosition * new Ixtarex.Engine.UI.Flash.Geom.Vector2((float)this.Stage.StageWidth, (float)this.Stage.StageHeight));
 			textBase.X = screenPosition.X - 200f;
 			textBase.Y = screenPosition.Y;
 			return true;
@@ -294,7 +246,7 @@ namespace UserInterface.Menus.HUD
 			{
 				return;
 			}
-            Root.CreateDelayedControls();
+            (Root as RootAction)?.CreateDelayedControls();
             Root.SetPointcutsState(true);
 			base.MenuStack.Push(menu, param);
 		}
@@ -449,10 +401,10 @@ namespace UserInterface.Menus.HUD
 		/// Returns the scale between the target's parent space and a 1024x768 layout, found by
 		/// mapping the full stage corner into the parent and dividing by 1024x768.
 		/// </summary>
-		protected Ixtarex.Engine.Vector2 GetPositionModifier(DisplayObject target)
+		protected Ixtarex.Engine.UI.Flash.Geom.Vector2 GetPositionModifier(DisplayObject target)
 		{
-			Ixtarex.Engine.Vector2 vector = new Ixtarex.Engine.Vector2(1024f, 768f);
-			return target.Parent.GlobalToLocal(vector * new Ixtarex.Engine.Vector2((float)base.Stage.StageWidth, (float)base.Stage.StageHeight)) / vector;
+			Ixtarex.Engine.UI.Flash.Geom.Vector2 vector = new Ixtarex.Engine.UI.Flash.Geom.Vector2(1024f, 768f);
+			return target.Parent.GlobalToLocal(vector * new Ixtarex.Engine.UI.Flash.Geom.Vector2((float)base.Stage.StageWidth, (float)base.Stage.StageHeight)) / vector;
 		}
 
 		#region Back To Start

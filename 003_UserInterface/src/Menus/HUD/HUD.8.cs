@@ -8,12 +8,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UserInterface.Assets;
 using UserInterface.Components;
-using UserInterface.Core;
 using UserInterface.Managers;
 using UserInterface.Menus.HUD.Controls;
 using UserInterface.Utilities;
 using UserInterface.Controls.CommonButtons;
-using Ixtarex.Engine.UI.Managers;
 using Ixtarex.Engine.UI.Diagnostics;
 
 namespace UserInterface.Menus.HUD
@@ -31,8 +29,8 @@ namespace UserInterface.Menus.HUD
 				// gives 100 + 44 + 30 = 174.
 				btn_potion.HPadding = 100 + IphonexRightCameraOffset + ( IphonexRightCameraOffset > 0 ? 30 : 0);
 				btn_potion.VPadding = 570;
-				btn_potion.HAnchor = Control.HAnchorType.RIGHT;
-				btn_potion.VAnchor = Control.VAnchorType.BOTTOM;
+				btn_potion.HAnchor = Control.HAnchorType.Right;
+				btn_potion.VAnchor = Control.VAnchorType.Bottom;
 				btn_potion.UpdateLayout();
 				mc_inputsHolder.AddChild( btn_potion );
 				btn_potion.Show();
@@ -54,8 +52,8 @@ namespace UserInterface.Menus.HUD
 						mc_objectives = new HUDObjectives();
 						mc_objectives.Name = "mc_objectives";
 						mc_objectives.Objectives = _hudComponent.GetCurrentMissionObjectiveString();
-						mc_objectives.HAnchor = Control.HAnchorType.RIGHT;
-						mc_objectives.VAnchor = Control.VAnchorType.TOP;
+						mc_objectives.HAnchor = Control.HAnchorType.Right;
+						mc_objectives.VAnchor = Control.VAnchorType.Top;
 						mc_objectives.VPadding = 150;
 						mc_objectives.HPadding = IphonexRightCameraOffset;
 						mc_objectives.UpdateLayout();
@@ -71,8 +69,8 @@ namespace UserInterface.Menus.HUD
 						mc_objectives = new HUDObjectives();
 						mc_objectives.Name = "mc_objectives";
 						mc_objectives.Objectives = _hudComponent.GetCurrentMissionObjectiveString();
-						mc_objectives.HAnchor = Control.HAnchorType.RIGHT;
-						mc_objectives.VAnchor = Control.VAnchorType.TOP;
+						mc_objectives.HAnchor = Control.HAnchorType.Right;
+						mc_objectives.VAnchor = Control.VAnchorType.Top;
 						mc_objectives.VPadding = 150;
 						mc_objectives.HPadding = IphonexRightCameraOffset;
 						mc_objectives.UpdateLayout();
@@ -87,8 +85,8 @@ namespace UserInterface.Menus.HUD
 
 						mc_killRace = new HUDKillRaceScore();
 						mc_killRace.Name = "mc_killRace";
-						mc_killRace.HAnchor = Control.HAnchorType.LEFT;
-						mc_killRace.VAnchor = Control.VAnchorType.TOP;
+						mc_killRace.HAnchor = Control.HAnchorType.Left;
+						mc_killRace.VAnchor = Control.VAnchorType.Top;
 						// Padding of minus the root X keeps the panel at the left screen edge even
 						// when the root is shifted.
 						mc_killRace.HPadding = -Root.X;
@@ -104,8 +102,8 @@ namespace UserInterface.Menus.HUD
 						mc_killcount = new HUDKillCount();
 						mc_killcount.Name = "mc_killcount";
 						mc_killcount.Objectives = _hudComponent.GetCurrentMissionObjectiveString();
-						mc_killcount.HAnchor = Control.HAnchorType.RIGHT;
-						mc_killcount.VAnchor = Control.VAnchorType.TOP;
+						mc_killcount.HAnchor = Control.HAnchorType.Right;
+						mc_killcount.VAnchor = Control.VAnchorType.Top;
 						mc_killcount.HPadding = IphonexRightCameraOffset;
 						mc_killcount.VPadding = 150;
 						mc_killcount.UpdateLayout();
@@ -120,8 +118,8 @@ namespace UserInterface.Menus.HUD
 						mc_escort = new HUDEscort();
 						mc_escort.Name = "mc_escort";
 						mc_escort.Objectives = _hudComponent.GetCurrentMissionObjectiveString();
-						mc_escort.HAnchor = Control.HAnchorType.RIGHT;
-						mc_escort.VAnchor = Control.VAnchorType.TOP;
+						mc_escort.HAnchor = Control.HAnchorType.Right;
+						mc_escort.VAnchor = Control.VAnchorType.Top;
 						mc_escort.HPadding = IphonexRightCameraOffset;
 						mc_escort.VPadding = 150;
 						mc_escort.UpdateLayout();
@@ -136,8 +134,8 @@ namespace UserInterface.Menus.HUD
 						mc_chaseBar = new HUDChaseBar();
 						mc_chaseBar.Name = "mc_chaseBar";
 						mc_chaseBar.Objectives = _hudComponent.GetCurrentMissionObjectiveString();
-						mc_chaseBar.HAnchor = Control.HAnchorType.RIGHT;
-						mc_chaseBar.VAnchor = Control.VAnchorType.TOP;
+						mc_chaseBar.HAnchor = Control.HAnchorType.Right;
+						mc_chaseBar.VAnchor = Control.VAnchorType.Top;
 						mc_chaseBar.VPadding = 128;
 						mc_chaseBar.HPadding = IphonexRightCameraOffset;
 						mc_chaseBar.UpdateLayout();
@@ -153,8 +151,8 @@ namespace UserInterface.Menus.HUD
 						mc_chaseBar = new HUDPreyBar();
 						mc_chaseBar.Name = "mc_preyBar";
 						mc_chaseBar.Objectives = _hudComponent.GetCurrentMissionObjectiveString();
-						mc_chaseBar.HAnchor = Control.HAnchorType.RIGHT;
-						mc_chaseBar.VAnchor = Control.VAnchorType.TOP;
+						mc_chaseBar.HAnchor = Control.HAnchorType.Right;
+						mc_chaseBar.VAnchor = Control.VAnchorType.Top;
 						mc_chaseBar.HPadding = IphonexRightCameraOffset;
 						mc_chaseBar.VPadding = 128;
 						mc_chaseBar.UpdateLayout();
@@ -169,8 +167,8 @@ namespace UserInterface.Menus.HUD
 						mc_crystalDefence = new HUDDefence ();
 						mc_crystalDefence.Name = "mc_crystalDefence";
 						mc_crystalDefence.Objectives = _hudComponent.GetCurrentMissionObjectiveString();
-						mc_crystalDefence.HAnchor = Control.HAnchorType.RIGHT;
-						mc_crystalDefence.VAnchor = Control.VAnchorType.TOP;
+						mc_crystalDefence.HAnchor = Control.HAnchorType.Right;
+						mc_crystalDefence.VAnchor = Control.VAnchorType.Top;
 						mc_crystalDefence.VPadding = 150;
 						mc_crystalDefence.HPadding = IphonexRightCameraOffset;
 						mc_crystalDefence.UpdateLayout();
@@ -358,11 +356,11 @@ namespace UserInterface.Menus.HUD
 			RemoveChild( image );
 		}
 
-		[Debug( "Sounds" )]
+		[Ixtarex.Engine.UI.Diagnostics.Debug( "Sounds" )]
 		[DebugRange( 0.0f, 6000.0f, 4000.0f, 250.0f )]
 		public static float VictoryAnimationDelay { get; set; } = 3000f;
 
-		[Debug( "Menu" )]
+		[Ixtarex.Engine.UI.Diagnostics.Debug( "Menu" )]
 		public static bool UseTouchMap { get; set; } = true;
 	}
 }

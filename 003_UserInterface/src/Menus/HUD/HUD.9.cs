@@ -3,7 +3,6 @@ namespace UserInterface.Menus.HUD
 	using System.Collections.Generic;
 
 	using Ixtarex.Engine;
-	using Ixtarex.Engine.Math;
 	using Ixtarex.Engine.UI.Animation;
 	using Ixtarex.Engine.UI.Flash.Display;
 	using Ixtarex.Engine.UI.Flash.Events;
@@ -15,9 +14,7 @@ namespace UserInterface.Menus.HUD
 	using UserInterface.Components;
 	using UserInterface.Controls.CommonButtons;
 	using UserInterface.Controls.CommonTextfields;
-	using UserInterface.Events;
 	using UserInterface.Menus.HUD.Controls;
-	using UserInterface.Services;
 	using UserInterface.Utilities;
 
 	public partial class HUD : MenuBase, Ixtarex.Aspects.IFastAccess
@@ -219,7 +216,7 @@ namespace UserInterface.Menus.HUD
 						return;
 					case 85: DebugHasShownTutorial = (bool)value;
 						return;
-					case 86: HealthBarPositionModifier = (Ixtarex.Engine.Vector2)value;
+					case 86: HealthBarPositionModifier = (Ixtarex.Engine.UI.Flash.Geom.Vector2)value;
 						return;
 					case 87: IphonexEdgeOffset = (int)value;
 						return;

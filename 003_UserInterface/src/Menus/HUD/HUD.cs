@@ -7,14 +7,12 @@ using Game;
 using Ixtarex.OnlinePlatform;
 using System.Collections.Generic;
 using UserInterface.Bridges.Gameplay;
-using UserInterface.Bridges.HUD;
-using UserInterface.Bridges.NetworkBridge;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonTextfields;
 using UserInterface.Menus.HUD.Controls;
-using UserInterface.Menus.TabMenus;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace UserInterface.Menus.HUD
 {

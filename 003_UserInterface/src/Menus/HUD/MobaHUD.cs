@@ -26,6 +26,7 @@ using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.HUD
 {
@@ -676,9 +677,9 @@ namespace UserInterface.Menus.HUD
             btn_commandsRally.TouchEnd += CommandsRallyTouchEndHandler;
             // Three repeating tweens: latency and scores every 1000 ms, state every 125 ms,
             // portraits and XP every 250 ms. All three are killed on unregister.
-            tick_ping = TweenLite.To(this, _pingCheckInterval, new TweenLiteArgs(repeat:-1, onRepeat:OnLatencyUpdateHandler, targetObj:this));
-            tick_update = TweenLite.To(this, _updateInterval, new TweenLiteArgs(repeat:-1, onRepeat:OnUpdate, targetObj:this));
-            tick_draw = TweenLite.To(this, _drawInterval, new TweenLiteArgs(repeat:-1, onRepeat:OnDraw, targetObj:this));
+            tick_ping = TweenLite.To(this, _pingCheckInterval, new TweenLiteArgs(repeat:-1, onRepeat:OnLatencyUpdateHandler, cancellationToken:this));
+            tick_update = TweenLite.To(this, _updateInterval, new TweenLiteArgs(repeat:-1, onRepeat:OnUpdate, cancellationToken:this));
+            tick_draw = TweenLite.To(this, _drawInterval, new TweenLiteArgs(repeat:-1, onRepeat:OnDraw, cancellationToken:this));
             Stage.StageResized += StageResizedHandler;
         }
 
@@ -838,11 +839,11 @@ namespace UserInterface.Menus.HUD
             tf_countdown.Text = countdownText;
             tf_countdownBg.Text = countdownText;
             tf_countdownDeco.Text = countdownText;
-            TweenLite.To(this.tf_countdownBg, 500, new TweenLiteArgs(alpha:0.6f, repeat:1, yoyo:true, targetObj:this.mc_countdownHolder));
+            TweenLite.To(this.tf_countdownBg, 500, new TweenLiteArgs(alpha:0.6f, repeat:1, yoyo:true, cancellationToken:this.mc_countdownHolder));
             // From-tween: the number shrinks from a 6 x 5 faded scale down to the 1.5 scale set
             // above.
-            TweenLite.From(this.mc_countdownHolder, 500, new TweenLiteArgs(scaleX:6f, scaleY:5f, alpha:0.0f, targetObj:this.mc_countdownHolder));
-            TweenLite.To(this.mc_countdownDecoHolder, 700, new TweenLiteArgs(scaleX:6f, scaleY:5f, alpha:0.0f, targetObj:this.mc_countdownHolder));
+            TweenLite.From(this.mc_countdownHolder, 500, new TweenLiteArgs(scaleX:6f, scaleY:5f, alpha:0.0f, cancellationToken:this.mc_countdownHolder));
+            TweenLite.To(this.mc_countdownDecoHolder, 700, new TweenLiteArgs(scaleX:6f, scaleY:5f, alpha:0.0f, cancellationToken:this.mc_countdownHolder));
             // At the last step (1 or less) the handler unsubscribes itself and the holder is
             // removed 1.2 s later. The holder is then null, so any later call returns at the guard
             // on entry.
@@ -1360,7 +1361,7 @@ namespace UserInterface.Menus.HUD
                 bar.LargeNotches = maxHealthToShow / e.LargeNotches;
                 bar.SmallNotches = maxHealthToShow / e.SmallNotches;
                 bar.RefreshNotches();
-                bar.Element = character?.Element ?? Element.Neutral;
+                bar.Element = character?.Element ?? Element.NEUTRAL;
                 if (bar.BuffsVisible && e.UpdateInfo.BuffsToUpdate != null)
                     bar.BuffComponent = e.UpdateInfo.BuffsToUpdate;
                 if (e.UpdateInfo.CombatTexts != null && e.UpdateInfo.CombatTexts.Count > 0)
@@ -1602,11 +1603,11 @@ namespace UserInterface.Menus.HUD
         {
             switch (hudPosition)
             {
-                case SkillComponent.SkillHudPositionId.Skill1:
+                case SkillComponent.SkillHudPositionId.SKILL_1:
                     return btn_skill1;
-                case SkillComponent.SkillHudPositionId.Skill2:
+                case SkillComponent.SkillHudPositionId.SKILL_2:
                     return btn_skill2;
-                case SkillComponent.SkillHudPositionId.Skill3:
+                case SkillComponent.SkillHudPositionId.SKILL_3:
                     return btn_skill3;
                 case SkillComponent.SkillHudPositionId.Attack:
                     return btn_attack;

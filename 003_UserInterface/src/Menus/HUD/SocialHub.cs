@@ -61,6 +61,7 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Aspects;
+using Ixtarex.Engine.UI.Flash;
 
 
 namespace UserInterface.Menus.HUD
@@ -949,7 +950,7 @@ namespace UserInterface.Menus.HUD
             if ( obj == null ) return;
             if ( Root == null ) return;
 
-            if ( obj.Status == UserInterfaceRequestResponse.RequestStatus.Success )
+            if ( obj.Status == UserInterfaceRequestResponse.RequestStatus.OK )
             {
                 var playerProfileBackend = Root.GetBridge<PlayerProfileBridge>();
                 playerProfileBackend.RegisterCalendars( obj.resultList );
@@ -1245,7 +1246,7 @@ namespace UserInterface.Menus.HUD
         private void OnFriendsRefreshedHandler( UserInterfaceRequestResponse obj )
         {
             // A late reply is ignored unless the request worked and the hub is still on top.
-            if ( obj.Status == UserInterfaceRequestResponse.RequestStatus.Success && Root != null && Root.MenuStack.Top == this )
+            if ( obj.Status == UserInterfaceRequestResponse.RequestStatus.OK && Root != null && Root.MenuStack.Top == this )
             {
                 SocialBridge socialBackend = Root.GetBridge<SocialBridge>();
                 MainTabButton socialBtn = list_tabs.GetItemByDataIndex( 2 ) as MainTabButton;
@@ -1669,7 +1670,7 @@ namespace UserInterface.Menus.HUD
             {
                 Root.TimeoutAlert();
             }
-            else if ( response.Status == UserInterfaceRequestResponse.RequestStatus.Success )
+            else if ( response.Status == UserInterfaceRequestResponse.RequestStatus.OK )
             {
                 if ( _unclaimedChallengeVO != null )
                 {

@@ -4,17 +4,12 @@ using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Filters;
-using Scripts;
-using Scripts.Control.Player;
-using Scripts.Control.Player.Hero;
 using System;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.ToggleButtons;
 using UserInterface.Menus.Help.Controls;
 using UserInterface.Utilities;
-using Utils.TextTable;
 
 namespace UserInterface.Menus.Help
 {

@@ -6,7 +6,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Utilities;
 using UserInterface.Assets;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using System.Runtime.CompilerServices;
 
 namespace UserInterface.Menus.Help
@@ -72,7 +72,7 @@ namespace UserInterface.Menus.Help
 			tf_title.TextColor = 0xEAECF6;
 			tf_title.FontName = "BebasNeue";
 			tf_title.FontSize = 90;
-			tf_title.Filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[]{new Ixtarex.Engine.UI.Flash.Filters.GlowFilter(Ixtarex.Engine.Color32.FromARGB(0xAA484299), 5,5,2)};
+			tf_title.Filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[]{new Ixtarex.Engine.UI.Flash.Filters.GlowFilter(Ixtarex.Engine.UI.Flash.Color32.FromARGB(0xAA484299), 5,5,2)};
 			tf_title.StringID = "hud.moba_first_popup_title";
 			mc_content.AddChild(tf_title);
 			

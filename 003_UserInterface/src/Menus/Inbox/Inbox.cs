@@ -254,7 +254,7 @@ namespace UserInterface.Menus.Inbox
                 return;
             }
 
-            if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.ConnectionError)
+            if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY)
             {
                 Root.TimeoutAlert();
             }
@@ -392,7 +392,7 @@ namespace UserInterface.Menus.Inbox
 
             // Only Confirm sends the request. Cancel or any other answer leaves the inbox
             // untouched.
-            if (args.Action == PopUpAction.Confirm)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 Root.GetControl<Throbber>().TransactionBegin("InboxRefresh", btn_refresh, true);
 

@@ -915,7 +915,7 @@ namespace UserInterface.Menus.Inventory
         /// <summary>
         /// Only horizontal drag turns the model in slot 0; vertical movement is ignored.
         /// </summary>
-        private void ModelTouchMoveHandler ( Ixtarex.Engine.Vector2 deltaPos )
+        private void ModelTouchMoveHandler ( Ixtarex.Engine.UI.Flash.Geom.Vector2 deltaPos )
         {
             _animationBridge.RotatePositionAt(0, deltaPos.X);
         }
@@ -1979,7 +1979,7 @@ namespace UserInterface.Menus.Inventory
 
             mc_gearTab.ListGearInventory.ItemCount = count;
             mc_gearTab.ListGearSet.ItemCount = ( int )GearSetData.Slot.Count;
-            mc_gearTab.ListGearInventory.MoveItemsBy(new Ixtarex.Engine.Vector2(0, -0.01f));
+            mc_gearTab.ListGearInventory.MoveItemsBy(new Ixtarex.Engine.UI.Flash.Geom.Vector2(0, -0.01f));
 
             mc_gearTab.ListGearTypes.ItemCount = ( int )GearSetData.Type.Count;
             mc_gearTab.UpdateInventoryCount(_inventoryBridge.GetGearInventoryCount(null) + "/" + _inventoryBridge.GetGearMaxInventory());

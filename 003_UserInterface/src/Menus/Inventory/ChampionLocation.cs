@@ -14,7 +14,6 @@ using UserInterface.Controls;
 using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GenericAlert;
-using UserInterface.Controls.GenericToggle;
 using UserInterface.Menus.Inventory.Controls;
 
 namespace UserInterface.Menus.Inventory
@@ -75,7 +74,7 @@ namespace UserInterface.Menus.Inventory
             tf_championName.FontName = "BebasNeue";
             tf_championName.FontSize = 50;
             tf_championName.TextColor = 0xEAECF6;
-            tf_championName.Align = TextFormatAlign.CENTER;
+            tf_championName.Align = TextFormatAlign.Center;
             tf_championName.Multiline = true;
             this.mc_content.AddChild(tf_championName);
 

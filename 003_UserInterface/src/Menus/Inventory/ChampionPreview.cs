@@ -1,12 +1,11 @@
 using System.Collections.Generic;
 using Ixtarex.Aspects;
-using Ixtarex.Engine.LanguageInfo;
+using static Ixtarex.Engine.LanguageInfo;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.Flash.Utils;
 using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;

@@ -500,7 +500,7 @@ namespace UserInterface.Menus.Inventory
             // The transaction is ended before any status branch, so the throbber started in
             // RateActionTouchEndHandler is always closed, whatever the result.
             Root.GetControl<UserInterface.Controls.Throbber.Throbber>().TransactionEnd("RateChampion");
-            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
+            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
             {
                 Root.TimeoutAlert(false, null, null);
             }

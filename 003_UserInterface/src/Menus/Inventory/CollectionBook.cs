@@ -191,7 +191,7 @@ namespace UserInterface.Menus.Inventory{
 			tf_championName.TextColor = 0xeaecf6;
 			tf_championName.Filters = TextColors.LightBlueShadowLarge;
 			tf_championName.Align = TextFormatAlign.Left;
-			tf_championName.VAlign = TextFormatVAlign.Bottom;
+			tf_championName.VAlign = TextFormatVAlign.BOTTOM;
 			mc_championHolder.AddChild(tf_championName);
 
 
@@ -551,7 +551,7 @@ namespace UserInterface.Menus.Inventory{
                 // This relies on the Element enum values between the default and Neutral being
                 // contiguous and in display order.
                 ChampionFilter.Elements[0] += 1;
-                if (ChampionFilter.Elements[0] > Game.Element.Neutral)
+                if (ChampionFilter.Elements[0] > Game.Element.NEUTRAL)
                 {
                     ChampionFilter.Elements = null;
                 }
@@ -758,23 +758,23 @@ namespace UserInterface.Menus.Inventory{
                         btn_elementFilter.AddIcon(uiThrobber.loader_fire_on);
                         btn_elementFilter.Textfield.StringID = "menu.common_element_fire";
                         break;
-                    case Game.Element.Water:
+                    case Game.Element.WATER:
                         btn_elementFilter.AddIcon(uiThrobber.loader_water_on);
                         btn_elementFilter.Textfield.StringID = "menu.common_element_water";
                         break;
-                    case Game.Element.Nature:
+                    case Game.Element.NATURE:
                         btn_elementFilter.AddIcon(uiThrobber.loader_nature_on);
                         btn_elementFilter.Textfield.StringID = "menu.common_element_nature";
                         break;
-                    case Game.Element.Light:
+                    case Game.Element.LIGHT:
                         btn_elementFilter.AddIcon(uiThrobber.loader_light_on);
                         btn_elementFilter.Textfield.StringID = "menu.common_element_light";
                         break;
-                    case Game.Element.Dark:
+                    case Game.Element.DARK:
                         btn_elementFilter.AddIcon(uiThrobber.loader_dark_on);
                         btn_elementFilter.Textfield.StringID = "menu.common_element_dark";
                         break;
-                    case Game.Element.Neutral:
+                    case Game.Element.NEUTRAL:
                         btn_elementFilter.AddIcon(string.Empty);
                         btn_elementFilter.Textfield.StringID = "menu.common_element_neutral";
                         break;

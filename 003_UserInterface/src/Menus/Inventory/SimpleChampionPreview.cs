@@ -4,15 +4,11 @@ using System.Collections.Generic;
 using Ixtarex.Aspects;
 using UserInterface.Components;
 using Ixtarex.Util;
-using Ixtarex.Engine.UI.Services;
 using UserInterface.Config;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Controls.List;
-using UserInterface.Controls.MenuFactory;
-using Ixtarex.Engine.UI.Flash.Utils;
 using UserInterface.Utilities;
-using UserInterface.Bridges.MenuFactory;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Menus.Inventory.Controls;
 using Ixtarex.Engine.UI.Flash.Text;
@@ -21,13 +17,11 @@ using UserInterface.Controls.StarComponent;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Bridges.PlayerProfile.VO;
 
-using Ixtarex.Engine.UI.Base;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Game.Stats;
 
 using Newtonsoft.Json.Linq;
 
-using Ixtarex.Util.Logging;
 
 namespace UserInterface.Menus.Inventory
 {	
@@ -143,7 +137,7 @@ namespace UserInterface.Menus.Inventory
             tf_level.FontSize = 50;
             tf_level.TextColor = 0xFFDD76;
             tf_level.Width = 120;
-            tf_level.Align = TextFormatAlign.LEFT;
+            tf_level.Align = TextFormatAlign.Left;
             tf_level.IsUpperCase = true;
             tf_level.UseDefaultShadow = false;
             mc_content.AddChild(tf_level);
@@ -168,7 +162,7 @@ namespace UserInterface.Menus.Inventory
             tf_name.FontSize = 80;
             tf_name.TextColor = 0xEAECF6;
             tf_name.Width = 610;
-            tf_name.Align = TextFormatAlign.LEFT;
+            tf_name.Align = TextFormatAlign.Left;
             tf_name.IsUpperCase = true;
             tf_name.UseDefaultShadow = false;
             mc_content.AddChild(tf_name);

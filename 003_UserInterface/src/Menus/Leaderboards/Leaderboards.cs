@@ -22,6 +22,7 @@ using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Menus.Leaderboards.Controls;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.Leaderboards
 {
@@ -68,7 +69,7 @@ namespace UserInterface.Menus.Leaderboards
 			tf_desc.X = 48.0f;
 			tf_desc.Y = 180.0f;
 			tf_desc.Width = 800.0f;
-			tf_desc.Align = TextFormatAlign.LEFT;
+			tf_desc.Align = TextFormatAlign.Left;
 			tf_desc.Text = "DESCRIPTION";
 			tf_desc.TextColor = 15396086;
 			tf_desc.FontName = "BebasNeue";
@@ -151,7 +152,7 @@ namespace UserInterface.Menus.Leaderboards
 			tf_alias.FontSize = 80;
 			tf_alias.TextColor = 13543423;
 			tf_alias.UseDefaultShadow = false;
-			tf_alias.Align = TextFormatAlign.CENTER;
+			tf_alias.Align = TextFormatAlign.Center;
 			tf_alias.Text = "AAA";
 			tf_alias.IsUpperCase = true;
 			tf_alias.Visible = false;
@@ -178,7 +179,7 @@ namespace UserInterface.Menus.Leaderboards
 			
 			// Vertical list of RankItem rows; its mask rectangle starts left of and above the list
 			// origin so row shadows are not clipped.
-			list_rankItems = new ScrollableListBase(ListStrategies.VERTICAL, typeof(RankItem), new Rectangle(-3.0f, -3.0f, 1295.0f, 878.0f), new Rectangle?(new Rectangle(0.0f, 0.0f, 1295.0f, 875.0f)), 1.0f, (int)1, 23.0f, 0.0f, false, 0.1f, 0.1f, 0.75f, 20.0f);
+			list_rankItems = new ScrollableListBase(ListStrategies.Vertical, typeof(RankItem), new Rectangle(-3.0f, -3.0f, 1295.0f, 878.0f), new Rectangle?(new Rectangle(0.0f, 0.0f, 1295.0f, 875.0f)), 1.0f, (int)1, 23.0f, 0.0f, false, 0.1f, 0.1f, 0.75f, 20.0f);
 			list_rankItems.Name = "list_rankItems";
 			list_rankItems.X = 48.0f;
 			list_rankItems.Y = 248.0f;
@@ -195,7 +196,7 @@ namespace UserInterface.Menus.Leaderboards
 			Rectangle e = new Rectangle(0.0f, 0.0f, 2048.0f, 144.0f);
 			// Tab sounds are disabled here because the select handler plays its own sound only
 			// after the first load.
-			list_tabs = new ScrollableListBase(ListStrategies.HORIZONTAL, typeof(CommonTabButton), e, new Rectangle?(e), 1.0f, (int)1, 0.0f, 0.0f, false, 0.1f, 0.1f, 0.75f, 20.0f);
+			list_tabs = new ScrollableListBase(ListStrategies.Horizontal, typeof(CommonTabButton), e, new Rectangle?(e), 1.0f, (int)1, 0.0f, 0.0f, false, 0.1f, 0.1f, 0.75f, 20.0f);
 			list_tabs.Name = "list_tabs";
 			list_tabs.PreventsTouchEndPropagation = false;
 			list_tabs.Y = 1018.0f;

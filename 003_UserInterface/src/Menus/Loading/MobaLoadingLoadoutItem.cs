@@ -76,8 +76,8 @@ namespace UserInterface.Menus.Loading
                 mc_championPortrait.Y = 11;
 
                 tf_championName.TextColor = 0x808CFE;
-                tf_championName.Align = TextFormatAlign.LEFT;
-                tf_playerName.Align = TextFormatAlign.LEFT;
+                tf_championName.Align = TextFormatAlign.Left;
+                tf_playerName.Align = TextFormatAlign.Left;
             }
             else
             {
@@ -97,8 +97,8 @@ namespace UserInterface.Menus.Loading
                 tf_playerName.Y = 26;
 
                 tf_championName.TextColor = 0xF63535;
-                tf_championName.Align = TextFormatAlign.RIGHT;
-                tf_playerName.Align = TextFormatAlign.RIGHT;
+                tf_championName.Align = TextFormatAlign.Right;
+                tf_playerName.Align = TextFormatAlign.Right;
             }
         }
 

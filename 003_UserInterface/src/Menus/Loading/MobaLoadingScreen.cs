@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Ixtarex.Aspects;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;

@@ -7,7 +7,7 @@ using UserInterface.Bridges.PlayerProfile.VO;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Animation.Easing;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -32,6 +32,7 @@ using UserInterface.Utilities;
 using Game.MainMenuRoomComponent;
 using Game;
 using UserInterface.Managers;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.MOBA
 {

@@ -31,6 +31,7 @@ using UserInterface.Menus.Arena.Controls;
 using UserInterface.Menus.Leaderboards.Controls;
 using UserInterface.Menus.MOBA.Controls;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.MOBA
 {
@@ -822,7 +823,7 @@ namespace UserInterface.Menus.MOBA
 
 		private void OnMatchQueueConfirmHandler(object sender, PopUpAnswer args)
 		{
-			if (args.Action == PopUpAction.Answer1)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 				this.StartMatchmacking();
 		}
 
@@ -962,7 +963,7 @@ namespace UserInterface.Menus.MOBA
 			this.Root.GetControl<Throbber>().TransactionEnd("RefreshMobaFriends");
 
 			// On failure the old count is kept, so the list keeps its last known players.
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Success)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
 			{
 				switch (this.list_filterTabs.SelectedIndex)
 				{
@@ -1043,7 +1044,7 @@ namespace UserInterface.Menus.MOBA
 
 		private void SetMobaRank(ArenaRankResult obj)
 		{
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Success)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
 			{
 				this.PVPrank = obj.Rank;
 				// A rank of 0 or below means unranked and is shown as "-". It is still stored in

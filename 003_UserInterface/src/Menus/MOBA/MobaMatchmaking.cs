@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ixtarex.Engine.UI.Animation.Easing;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Media;
@@ -16,7 +16,6 @@ using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Controls;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.MessageBox;
 using UserInterface.Managers;
 using UserInterface.Menus.MOBA.Controls;
 using UserInterface.Utilities;

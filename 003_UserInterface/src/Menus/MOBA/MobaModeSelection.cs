@@ -175,12 +175,12 @@ namespace UserInterface.Menus.MOBA
 		private void ArenaStatusCheckCallback(Game.PlayerProfileComponent.EventStatusResponse obj)
 		{
 			Root.GetControl<Throbber>().TransactionEnd("ArenaStatusCheck");
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.HTTP_TIMEOUT)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert(false, null, null);
 				return;
 			}
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.UNKNOWN_ERROR)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
 			{
 				Root.UnknownAlert(false);
 				return;

@@ -633,7 +633,7 @@ namespace UserInterface.Menus.Main
                 base.Root.TimeoutAlert(false, null, null);
                 return;
             }
-            if (response.Status == Game.UserInterfaceRequestResponse.RequestStatus.Success)
+            if (response.Status == Game.UserInterfaceRequestResponse.RequestStatus.OK)
             {
                 // Marking it claimed locally stops the claim from being sent again before the next
                 // data refresh.
@@ -812,7 +812,7 @@ namespace UserInterface.Menus.Main
             {
                 return;
             }
-            if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.Success)
+            if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.OK)
             {
                 base.Root.GetBridge<PlayerProfileBridge>().RegisterCalendars(obj.resultList);
                 // The journal is opened with 1 as its parameter only after a successful claim has
@@ -963,7 +963,7 @@ namespace UserInterface.Menus.Main
         {
             // The badge is updated only when the refresh succeeded and this menu is still on top,
             // since the reply can arrive after navigation.
-            if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.Success && this.Root != null && this.Root.MenuStack.Top == this)
+            if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.OK && this.Root != null && this.Root.MenuStack.Top == this)
             {
                 (this.list_tabs.GetItemByDataIndex(TAB_IDX_SOCIAL) as MainTabButton).ShowRedDot = this.Root.GetBridge<SocialBridge>().HasAnyPendingRequest();
             }
@@ -1036,7 +1036,7 @@ namespace UserInterface.Menus.Main
         private void PopUpConfirmationHandler(object sender, PopUpAnswer args)
         {
             // Only an explicit Ok leaves the app; any other answer keeps it running.
-            if (args.Action == PopUpAction.Ok)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 MenuManager.ExitAppAndroid();
             }

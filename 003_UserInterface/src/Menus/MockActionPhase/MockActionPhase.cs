@@ -59,22 +59,22 @@ namespace UserInterface.Menus.MockActionPhase
             
 			btn_win = new PlaceholderButton(300, 200, 0xD36300);
 			btn_win.Name = "btn_win";
-			btn_win.Anchor(Control.HAnchorType.RIGHT, 25);
-			btn_win.Anchor(Control.VAnchorType.BOTTOM, 10);
+			btn_win.Anchor(Control.HAnchorType.Right, 25);
+			btn_win.Anchor(Control.VAnchorType.Bottom, 10);
 			btn_win.Label = "Win";
 			AddChild(btn_win);
 
 			btn_play = new PlaceholderButton(300, 200, 0xD36300);
 			btn_play.Name = "btn_play";
-			btn_play.Anchor(Control.HAnchorType.CENTER, 0);
-			btn_play.Anchor(Control.VAnchorType.BOTTOM, 10);
+			btn_play.Anchor(Control.HAnchorType.Center, 0);
+			btn_play.Anchor(Control.VAnchorType.Bottom, 10);
 			btn_play.Label = "Play";
 			AddChild(btn_play);
 
 			btn_lose = new PlaceholderButton(300, 200, 0xD36300);
 			btn_lose.Name = "btn_lose";
-			btn_lose.Anchor(Control.HAnchorType.LEFT, 25);
-			btn_lose.Anchor(Control.VAnchorType.BOTTOM, 10);
+			btn_lose.Anchor(Control.HAnchorType.Left, 25);
+			btn_lose.Anchor(Control.VAnchorType.Bottom, 10);
 			btn_lose.Label = "Lose";
 			AddChild(btn_lose);
 

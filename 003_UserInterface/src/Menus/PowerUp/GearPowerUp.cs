@@ -9,7 +9,6 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Engine.UI.Controls.Base;
 using UserInterface.Assets;
 using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Bridges.PlayerProfile;
@@ -18,12 +17,10 @@ using UserInterface.Bridges.Sound;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
-using UserInterface.Controls.RealCurrency;
 using UserInterface.Controls.GearItem;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
 using UserInterface.Managers;
-using UserInterface.Menus.CommonMenuComponents;
 using UserInterface.Menus.Inventory;
 using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Menus.PowerUp.Controls;
@@ -33,7 +30,7 @@ using Game;
 using Ixtarex.Engine.UI.VFX;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Animation;
-using UserInterface.Actions;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.PowerUp
 {
@@ -43,7 +40,7 @@ namespace UserInterface.Menus.PowerUp
 
         #region Data
 
-        public GearSetData.Type SetType { get; set; } = GearSetData.Type.None;
+        public GearSetData.Type SetType { get; set; } = GearSetData.Type.NONE;
         public int SlotIndex { get; set; } = 1;
 
 
@@ -251,7 +248,7 @@ namespace UserInterface.Menus.PowerUp
             
             Rectangle itemSize = new Rectangle(0, 0, 960, 330);
             list_mainStats = new ScrollableListBase(
-                ListStrategies.VERTICAL,
+                ListStrategies.Vertical,
                 typeof(PowerUpStatItem),
                 itemSize,
                 itemSize,
@@ -272,7 +269,7 @@ namespace UserInterface.Menus.PowerUp
 
             itemSize = new Rectangle(0, 0, 960, 330);
             list_subStats = new ScrollableListBase(
-                ListStrategies.VERTICAL,
+                ListStrategies.Vertical,
                 typeof(PowerUpStatItem),
                 itemSize,
                 itemSize,
@@ -707,11 +704,11 @@ namespace UserInterface.Menus.PowerUp
             //Fetch up to date inventory data when returning to Inventory
             MenuStack.GetMenuByType<ChampionInventory>().IsDataUpToDate = false;
 
-            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TimedOut)
+            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
             {
                 Root.TimeoutAlert();
             }
-            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Executed)
+            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
             {
                 RefreshDisplay();
                 RefreshData();
@@ -1038,7 +1035,7 @@ namespace UserInterface.Menus.PowerUp
             // On success nothing is shown yet: the result is applied later by OnClipEndHandler
             // when the idle clip reports, and notifications stay suspended until the run ends
             // there.
-            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Executed)
+            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
             {
                 IncreasedSubStats = obj.SubStats;
                 isPowerUpSuccessed = obj.PowerUpSuccessed;
@@ -1062,7 +1059,7 @@ namespace UserInterface.Menus.PowerUp
                 btn_action.ShowThrobber = false;
                 btn_actionX10.Visible = true;
                 tf_triesleft.Visible = false;
-                if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TimedOut)
+                if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
                 {
                     Root.TimeoutAlert();
                 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Animation.Easing;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -39,9 +39,9 @@ namespace UserInterface.Menus.PowerUp
             BackgroundType = BackgroundType.Default;
 			Mockup = "dh6_powerUp_result.png";
             ShowStats = new List<Stats.Type>();
-            ShowStats.Add(Stats.Type.ATTACK);
+            ShowStats.Add(Stats.Type.Attack);
             ShowStats.Add(Stats.Type.HEALTH);
-            ShowStats.Add(Stats.Type.ARMOR);
+            ShowStats.Add(Stats.Type.Armor);
 		}
 
         public PowerUpResultType ResultType { get; set; }

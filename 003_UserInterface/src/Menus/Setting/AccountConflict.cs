@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Ixtarex.Engine.SocialComponent;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;

@@ -7,11 +7,11 @@ using UserInterface.Utilities;
 using System.Runtime.CompilerServices;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.NativeTextfield;
+using static Ixtarex.Engine.UI.Flash.Text.NativeTextfield;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
@@ -87,7 +87,7 @@ namespace UserInterface.Menus.Setting
 			this.tf_message.Multiline = true;
 			this.tf_message.MouseEnabled = false;
 			this.tf_message.AntiSpillType = AntiSpillType.Shrink;
-			this.tf_message.VAlign = TextFormatVAlign.Middle;
+			this.tf_message.VAlign = TextFormatVAlign.Center;
 			this.tf_message.Width = 1000f;
 			this.tf_message.Height = 260f;
 			this.tf_message.X = 100f;
@@ -346,7 +346,7 @@ namespace UserInterface.Menus.Setting
 			{
 				return;
 			}
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Success)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
 			{
 				// A success status can still leave an age of 0 in the profile details. That case
 				// is shown as an error, and the popup is popped only after the alert is answered.
@@ -365,7 +365,7 @@ namespace UserInterface.Menus.Setting
 			{
 				// InvalidAge gets its own message and no callback, so the popup stays open and the
 				// player can enter the date again.
-				if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Error && obj.SetUserDetailsResult == SetUserDetailsResultType.InvalidAge)
+				if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR && obj.SetUserDetailsResult == SetUserDetailsResultType.InvalidAge)
 				{
 					base.Root.GetControl<Throbber>().TransactionEnd("EnterBirthday");
 					base.Root.GetControl<GenericAlert>().Alert("menu.ageGating_coppa_error_body_2", "menu.ageGating_coppa_error_title_2", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true);

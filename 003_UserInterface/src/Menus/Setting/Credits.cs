@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI;
-using Ixtarex.Engine.UI.Animations;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -254,7 +253,7 @@ namespace UserInterface.Menus.Setting
 
 				// Bounds are taken in this menu's space, so the stage position is converted to
 				// match.
-				Ixtarex.Engine.Vector2 pt = GlobalToLocal(touchEvent.StagePos);
+				Ixtarex.Engine.UI.Flash.Geom.Vector2 pt = GlobalToLocal(touchEvent.StagePos);
 				if(btn.GetBounds(this).ContainsPoint(pt))
 				{
 					btn.DispatchTouchEnd(touchEvent);

@@ -1,11 +1,7 @@
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
-using User;
 using UserInterface.Assets;
-using UserInterface.Assets.MainFlash;
-using UserInterface.Assets.Menu_Flbs;
 using UserInterface.Components;
-using UserInterface.Components.MenuD;
 using UserInterface.Controls.CommonButtons;
 using Ixtarex.Aspects;
 
@@ -144,7 +140,7 @@ namespace UserInterface.Menus.Setting
 			this.tf_menuTitle.Y = this.StagePosition.Y;
 			this.tf_menuTitle.Text = this.MenuTitle;
 			this.tf_menuTitle.IsUpperCase = true;
-			this.tf_menuTitle.Align = TextFormatAlign.LEFT;
+			this.tf_menuTitle.Align = TextFormatAlign.Left;
 			this.tf_menuTitle.TextColor = 9869556u;
 			this.AddChild(this.tf_menuTitle);
 
@@ -180,7 +176,7 @@ namespace UserInterface.Menus.Setting
 			// here.
 			this.tf_currentOption.StringID = this.Contents[0];
 			this.tf_currentOption.IsUpperCase = false;
-			this.tf_currentOption.Align = TextFormatAlign.CENTER;
+			this.tf_currentOption.Align = TextFormatAlign.Center;
 			this.tf_currentOption.TextColor = 9869556u;
 			this.AddChild(this.tf_currentOption);
 

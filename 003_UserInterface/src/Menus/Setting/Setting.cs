@@ -5,13 +5,12 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Engine.UI.Properties;
 using Game;
 using UserInterface.Assets;
 using UserInterface.Bridges.Setting;
 using UserInterface.Bridges.Setting.VO;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Menus.Setting.Controls;
@@ -196,7 +195,7 @@ namespace UserInterface.Menus.Setting
             // list.
             Rectangle listRect = new Rectangle(0.0f, 0.0f, 1952.0f, 144.0f);
             list_tabs = new ScrollableListBase(
-                ListStrategies.HORIZONTAL,
+                ListStrategies.Horizontal,
                 typeof(CommonTabButton), listRect, listRect, 1.0f, 1);
             list_tabs.Name = "list_tabs";
             list_tabs.CreateItemFunction = TabBtnCreateHandler;

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
-using Ixtarex.Engine.NativeTextfield;
+using static Ixtarex.Engine.UI.Flash.Text.NativeTextfield;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
@@ -17,6 +16,7 @@ using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
 using UserInterface.Menus.Setting;
 using UserInterface.Menus.Setting.Controls;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.Settings
 {
@@ -161,7 +161,7 @@ namespace UserInterface.Menus.Settings
             tf_disclaimer.TextColor = 9088746;
             tf_disclaimer.Multiline = true;
 
-            if(PlatformInfo.CurrentPlatform == PlatformInfo.PlatformType.ANDROID)
+            if(PlatformInfo.CurrentPlatform == PlatformInfo.PlatformType.Android)
             {
                 tf_disclaimer.StringID = "android.GATING_INFO_AND";
             }
@@ -503,7 +503,7 @@ namespace UserInterface.Menus.Settings
                 return;
             }
 
-            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.SUCCESS)
+            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
             {
                 // If the server still needs a birth date, the spinner stops and the birthday menu
                 // goes on top. This menu stays on the stack underneath.
@@ -530,7 +530,7 @@ namespace UserInterface.Menus.Settings
                     }
                 }
             }
-            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OFFLINE)
+            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY)
             {
                 Root.GetControl<Throbber>().TransactionEnd("AgeGating");
                 Root.TimeoutAlert(false);

@@ -126,7 +126,7 @@ namespace UserInterface.Menus.Shop
 			tf_empty.FontName = "Roboto";
 			tf_empty.FontSize = 30;
 			tf_empty.TextColor = 0x8892c8;
-			tf_empty.Align = TextFormatAlign.LEFT;
+			tf_empty.Align = TextFormatAlign.Left;
 			tf_empty.StringID = "menu.changeName_empty";
 			mc_content.AddChild(tf_empty);
 
@@ -140,8 +140,8 @@ namespace UserInterface.Menus.Shop
 			tf_input.FontName = "Roboto";
 			tf_input.FontSize = 30;
 			tf_input.TextColor = 0x3a3532;
-			tf_input.TextfieldType = TextfieldType.INPUT;
-			tf_input.Align = TextFormatAlign.LEFT;
+			tf_input.TextfieldType = TextfieldType.Input;
+			tf_input.Align = TextFormatAlign.Left;
 			// MaxChars caps the raw input, symbols included. With MaxLength 12, typing "ab-cd"
 			// keeps all five characters, and the check counts four.
 			tf_input.MaxChars = MaxLength;

@@ -991,7 +991,7 @@ namespace UserInterface.Menus.Shop
 					case ShopItem.BuyResult.NOT_ENOUGH_CURRENCY:
 						ShowNotEnoughCurrencyPopUp(_targetItemVo.Currency, (int) _targetItemVo.Cost);
 						break;
-					case ShopItem.BuyResult.CANCELED:
+					case ShopItem.BuyResult.Canceled:
 						Root.GetControl<GenericAlert>().Alert("menu.error_transaction_canceled_body", "menu.error_transaction_failed_limit_title", "menu.common_btn_ok", "menu.common_btn_cancel",null);
 						break;
 					case ShopItem.BuyResult.TIMED_OUT:

@@ -10,7 +10,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.OnlinePlatform.SocialApi;
+using static Ixtarex.OnlinePlatform.SocialApi;
 using UserInterface.Assets;
 using UserInterface.Bridges;
 using UserInterface.Bridges.NotificationBridge;
@@ -19,7 +19,7 @@ using UserInterface.Bridges.Social;
 using UserInterface.Bridges.Social.VO;
 using UserInterface.Bridges.Sound;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Social;
@@ -83,7 +83,7 @@ namespace UserInterface.Menus.Social
 			base.Init();
 
 
-            list_socialItems = new ScrollableListBase(ListStrategies.VERTICAL, typeof(SocialItem),
+            list_socialItems = new ScrollableListBase(ListStrategies.Vertical, typeof(SocialItem),
                 new Rectangle(-3, -3, 1955, 878),
 				new Rectangle(0, 0, 1952, 875), 1, 2,
 				26, 32);
@@ -174,14 +174,14 @@ namespace UserInterface.Menus.Social
 			tf_input.FontName = "Roboto";
 			tf_input.FontSize = 50;
 			tf_input.TextColor = 0x3A3532;
-			tf_input.Align = TextFormatAlign.LEFT;
+			tf_input.Align = TextFormatAlign.Left;
 			tf_input.X = 144;
 			tf_input.Y = 198;
 			tf_input.Width = 1400;
 			tf_input.Height = 39;
 			// Search input is limited to 12 characters.
 			tf_input.MaxChars = 12;
-			tf_input.TextfieldType = TextfieldType.INPUT;
+			tf_input.TextfieldType = TextfieldType.Input;
 			AddChild(tf_input);
 
 			// A near-invisible sprite over the search background takes touches for the text field;
@@ -204,7 +204,7 @@ namespace UserInterface.Menus.Social
 			AddChild(bottoFrame);
 
 			Rectangle bounds = new Rectangle(0, 0, 1952, 144);
-			list_tabs = new ScrollableListBase(ListStrategies.HORIZONTAL, typeof(CommonTabButton), bounds, bounds, 1, 1, 0, 0);
+			list_tabs = new ScrollableListBase(ListStrategies.Horizontal, typeof(CommonTabButton), bounds, bounds, 1, 1, 0, 0);
 			list_tabs.Name = "list_tabs";
 			list_tabs.Y = 1018;
 			list_tabs.AddMask();
@@ -490,7 +490,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("RefreshFriends");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAIL)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
 			{
 				Root.TimeoutAlert();
 				return;
@@ -642,7 +642,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("SendFriendPendingRequest");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAIL)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
 			{
 				Root.TimeoutAlert();
 			}
@@ -678,7 +678,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("CancelSentFriendRequest");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAIL)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
 			{
 				Root.TimeoutAlert();
 			}
@@ -719,7 +719,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("SendFriendRequest");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAIL)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
 			{
 				// The sent id is rolled back so the player does not appear as already requested
 				// after a timeout.
@@ -792,7 +792,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("SendFriendGift");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAIL)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
 			{
 				Root.TimeoutAlert();
 			}
@@ -816,7 +816,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("RemoveFriend");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAIL)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
 			{
 				Root.TimeoutAlert();
 			}
@@ -834,7 +834,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("SearchFriend");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAIL)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
 			{
 				Root.TimeoutAlert();
 			}

@@ -4,8 +4,6 @@ using UserInterface.Bridges;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Managers;
-using UserInterface.Events;
-using UserInterface.Config.Menus_Config;
 using Ixtarex.Engine.UI.Flash.Display;
 
 namespace UserInterface.Menus.TBD {

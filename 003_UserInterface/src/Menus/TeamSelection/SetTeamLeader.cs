@@ -5,7 +5,6 @@ using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
-using UserInterface.Configs.ElementTable.Data;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.SkillIcon;
 using UserInterface.Menus.Inventory;
@@ -94,8 +93,8 @@ namespace UserInterface.Menus.TeamSelection
                 FontName = GLLocalization.Style.Font.Roboto,
                 FontSize = 30,
                 TextColor = 0x8892C8,
-                Align = TextFormatAlign.LEFT,
-                VAlign = TextFormatVAlign.MIDDLE,
+                Align = TextFormatAlign.Left,
+                VAlign = TextFormatVAlign.Center,
                 Leading = -10,
                 Multiline = true,
                 IsUpperCase = false,
@@ -114,7 +113,7 @@ namespace UserInterface.Menus.TeamSelection
                 Width = 650,
                 X = 212,
                 Y = 748,
-                Align = TextFormatAlign.LEFT,
+                Align = TextFormatAlign.Left,
                 FontName = GLLocalization.Style.Font.BebasNeue,
                 FontSize = 50,
                 TextColor = 0xEAECF6,

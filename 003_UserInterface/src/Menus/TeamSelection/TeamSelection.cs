@@ -5,7 +5,7 @@ using System.Linq;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Animation.Easing;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -181,7 +181,7 @@ namespace UserInterface.Menus.TeamSelection
       this.ViewId = "menu_teamSelection";
 
       // PvP and Rivals spend PvP energy instead of the default energy.
-      if (GameplayBridge.LevelType == Game.LevelType.PVP || GameplayBridge.LevelType == Game.LevelType.RIVALS)
+      if (GameplayBridge.LevelType == Game.LevelType.PVP || GameplayBridge.LevelType == Game.LevelType.Rivals)
         Energies = new List<string>{Game.Energy.EnergyPVP.ToString()};
     }
 
@@ -493,7 +493,7 @@ namespace UserInterface.Menus.TeamSelection
       this.tf_leaderSkillValue.FontSize = 30;
       this.tf_leaderSkillValue.TextColor = 13686517U;
       this.tf_leaderSkillValue.Align = TextFormatAlign.Left;
-      this.tf_leaderSkillValue.VAlign = TextFormatVAlign.Middle;
+      this.tf_leaderSkillValue.VAlign = TextFormatVAlign.Center;
       this.tf_leaderSkillValue.UseDefaultShadow = false;
       this.tf_leaderSkillValue.IsUpperCase = false;
       this.tf_leaderSkillValue.StringID = "menu.common_no_leader_trait";
@@ -818,16 +818,16 @@ namespace UserInterface.Menus.TeamSelection
           this.Stage.World.TemporaryCache.SetData<Game.Difficulty>("UI_PrevScenarioDifficulty", GameplayBridge.Difficulty);
           break;
         case Game.LevelType.BOSS_FIGHT:
-        case Game.LevelType.CHAMPION_EVENT:
+        case Game.LevelType.ChampionEvent:
           this.Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof (UserInterface.Menus.BossDungeon.BossDungeon));
           this.Stage.World.TemporaryCache.SetData<string>("UI_PrevDungeonBossId", GameplayBridge.ScenarioID);
           this.Stage.World.TemporaryCache.SetData<string>("UI_PrevMissionId", GameplayBridge.MissionID);
           break;
-        case Game.LevelType.TOWER:
+        case Game.LevelType.Tower:
           this.Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof (UserInterface.Menus.Tower.Tower));
           this.Stage.World.TemporaryCache.SetData<string>("UI_PrevTowerId", GameplayBridge.ScenarioID);
           break;
-        case Game.LevelType.RIVALS:
+        case Game.LevelType.Rivals:
           this.Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof (UserInterface.Menus.Arena.Rivals));
           break;
         case Game.LevelType.PVP:
@@ -887,7 +887,7 @@ namespace UserInterface.Menus.TeamSelection
       if (this.Root == null || this._gameplayBridge == null)
         return;
 
-      if (GameplayBridge.LevelType == Game.LevelType.CHAMPION_EVENT || GameplayBridge.LevelType == Game.LevelType.BOSS_FIGHT)
+      if (GameplayBridge.LevelType == Game.LevelType.ChampionEvent || GameplayBridge.LevelType == Game.LevelType.BOSS_FIGHT)
       {
         ScenarioVO scenario = this._gameplayBridge.GetScenario(new Game.LevelType?(GameplayBridge.LevelType), GameplayBridge.ScenarioID);
         if (scenario != null)
@@ -965,7 +965,7 @@ namespace UserInterface.Menus.TeamSelection
       else
       {
         SoloScenarioItem.missionItemPool.Clear();
-        this._gameplayBridge.PlayLevel(new Action<StartMissionResult>(this.PlayLevelCallback), intList, repID, new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.Hard, this.TeamLeaderIndex);
+        this._gameplayBridge.PlayLevel(new Action<StartMissionResult>(this.PlayLevelCallback), intList, repID, new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.HARD, this.TeamLeaderIndex);
       }
     }
 
@@ -994,7 +994,7 @@ namespace UserInterface.Menus.TeamSelection
           string repID = string.Empty;
           if (this.list_friendsRep.SelectedIndex >= 0)
             repID = this.Root.GetBridge<SocialBridge>().GetItem(0, this.list_friendsRep.SelectedIndex, false, true)?.Id ?? string.Empty;
-          this._gameplayBridge.PlayLevel(new Action<StartMissionResult>(this.PlayLevelCallback), args.Params as List<int>, repID, new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.Hard, this.TeamLeaderIndex);
+          this._gameplayBridge.PlayLevel(new Action<StartMissionResult>(this.PlayLevelCallback), args.Params as List<int>, repID, new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.HARD, this.TeamLeaderIndex);
         }
       }
     }
@@ -1583,7 +1583,7 @@ namespace UserInterface.Menus.TeamSelection
       this.list_champions.ItemCount = this._championList.Count;
       this.TitleStrId = this._gameplayBridge.GetMenuTitleStrId(new Game.LevelType?());
       this.RefreshFreemiumBarDisplay();
-      this.Difficulty = this._gameplayBridge.GetDifficulty(new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.Hard);
+      this.Difficulty = this._gameplayBridge.GetDifficulty(new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.HARD);
       this.list_team.ItemCount = this.Difficulty.Capacity;
       // A 5-slot team is taller, so the leader panel drops from 874 to 894 and the battle button
       // from 990 to 1003.
@@ -1723,7 +1723,7 @@ namespace UserInterface.Menus.TeamSelection
         default:
           this.btn_battle.Cost = (float) this.Difficulty.EnergyQty;
           this.btn_battle.CurrencyId = this.Difficulty.EnergyId;
-          vos = this._gameplayBridge.GetEnemyLoadout(new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.Hard);
+          vos = this._gameplayBridge.GetEnemyLoadout(new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.HARD);
           this.RefreshElementIcons(vos);
           this.list_opponents.SetLoadout(this.Difficulty.LoadoutVO, 5);
           this.list_opponents.Type = LoadoutTypes.NPCTeam;
@@ -1765,7 +1765,7 @@ namespace UserInterface.Menus.TeamSelection
       this.mc_opponentElementHolder.RemoveAllChildren();
 
       // PvP and Rivals show no element hints or help button at all.
-      if (GameplayBridge.LevelType == Game.LevelType.PVP || GameplayBridge.LevelType == Game.LevelType.RIVALS)
+      if (GameplayBridge.LevelType == Game.LevelType.PVP || GameplayBridge.LevelType == Game.LevelType.Rivals)
       {
         this.tf_teamElementLabel.Visible = false;
         this.tf_opponentElementLabel.Visible = false;
@@ -1889,7 +1889,7 @@ namespace UserInterface.Menus.TeamSelection
           if (missionResult.SubStatus == StartMissionStatus.NOT_ENOUGH_HC)
           {
             string energyType;
-            if (GameplayBridge.LevelType == Game.LevelType.PVP || GameplayBridge.LevelType == Game.LevelType.RIVALS)
+            if (GameplayBridge.LevelType == Game.LevelType.PVP || GameplayBridge.LevelType == Game.LevelType.Rivals)
               energyType = Game.Energy.EnergyPVP.ToString();
             else
               energyType = Game.Energy.Energy.ToString();

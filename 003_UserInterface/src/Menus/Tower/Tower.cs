@@ -24,7 +24,7 @@ using UserInterface.Menus.Tower.Controls;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Utilities;
 using Game;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 
 namespace UserInterface.Menus.Tower
 {
@@ -206,7 +206,7 @@ namespace UserInterface.Menus.Tower
               list_scenarios.ItemCount = _gameplayBridge.GetScenarioCount();
               // Normal difficulty is checked before hard, so when both current stages are cleared
               // only the normal unlock is requested on this visit.
-              if (_gameplayBridge.IsScenarioCleared(LevelType.SCENARIO_TOWER, _gameplayBridge.GetCurrentScenarioId(LevelType.SCENARIO_TOWER, Difficulty.NORMAL), Difficulty.NORMAL))
+              if (_gameplayBridge.IsScenarioCleared(LevelType.SCENARIO_TOWER, _gameplayBridge.GetCurrentScenarioId(LevelType.SCENARIO_TOWER, Difficulty.Normal), Difficulty.Normal))
               {
                   if (_gameplayBridge.HasNextScenario(LevelType.SCENARIO_TOWER))
                   {                        
@@ -226,7 +226,7 @@ namespace UserInterface.Menus.Tower
               string prevTowerScenarioId = Root.GetCachedData<string>("UI_PrevTowerId", null);
               // The stored difficulty is read but its value is discarded; only the stored stage id
               // affects centering.
-              Root.GetCachedData<Difficulty>("UI_PrevScenarioDifficulty", Difficulty.NORMAL);
+              Root.GetCachedData<Difficulty>("UI_PrevScenarioDifficulty", Difficulty.Normal);
 
               // With no cached id, the further of the current normal and hard stages is used.
               // Example: normal "3" and hard "5" give "5". Both ids go through int.Parse, so a
@@ -235,7 +235,7 @@ namespace UserInterface.Menus.Tower
               {
                   prevTowerScenarioId = _gameplayBridge.GetCurrentScenarioId(LevelType.SCENARIO_TOWER, Difficulty.HARD);
                   int hardId = int.Parse(prevTowerScenarioId);
-                  prevTowerScenarioId = _gameplayBridge.GetCurrentScenarioId(LevelType.SCENARIO_TOWER, Difficulty.NORMAL);
+                  prevTowerScenarioId = _gameplayBridge.GetCurrentScenarioId(LevelType.SCENARIO_TOWER, Difficulty.Normal);
                   if (int.Parse(prevTowerScenarioId) < hardId)
                   {
                       prevTowerScenarioId = hardId.ToString();
@@ -524,7 +524,7 @@ namespace UserInterface.Menus.Tower
       private void UnlockNextNormalScenarioRequest()
       {
           Root.GetControl<Throbber>().TransactionBegin("TowerUnlock");
-          _gameplayBridge.UnlockNextScenarioRequest(LevelType.SCENARIO_TOWER, Difficulty.NORMAL, OnUnlockScenarioHandler);
+          _gameplayBridge.UnlockNextScenarioRequest(LevelType.SCENARIO_TOWER, Difficulty.Normal, OnUnlockScenarioHandler);
       }
 
       private void UnlockNextHardScenarioRequest()

@@ -7,13 +7,11 @@ using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Menus.Main.Controls;
-using UserInterface.Events;
 using UserInterface.Utilities;
 
 using Game;
 
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;

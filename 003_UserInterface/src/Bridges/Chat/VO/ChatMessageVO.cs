@@ -8,7 +8,6 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Util;
 using Newtonsoft.Json;
-using UserInterface.Core;
 using UserInterface.Managers;
 
 namespace UserInterface.Bridges.Chat.VO

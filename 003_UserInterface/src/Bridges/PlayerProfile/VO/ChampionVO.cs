@@ -217,15 +217,15 @@ namespace UserInterface.Bridges.PlayerProfile.VO
 			}
 		}
 
-		public StarComponent.StarType StarType
+		public Controls.StarComponent.StarType StarType
 		{
 			get
 			{
 				if (Awakened)
 				{
-					return StarComponent.StarType.Awakened;
+					return Controls.StarComponent.StarType.Awakened;
 				}
-				return CanBeAwakened ? StarComponent.StarType.Regular : StarComponent.StarType.Weak;
+				return CanBeAwakened ? Controls.StarComponent.StarType.Regular : Controls.StarComponent.StarType.Weak;
 			}
 		}
 

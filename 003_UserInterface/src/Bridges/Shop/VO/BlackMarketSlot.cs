@@ -586,7 +586,7 @@ namespace UserInterface.Bridges.Shop.VO {
         /// </summary>
         public void DownloadCallback(Game.DownloadIconUserInterfaceRequestResponse response) {
             IsDownloading = false;
-            if (response.Status == Game.UserInterfaceRequestResponse.RequestStatus.Success) {
+            if (response.Status == Game.UserInterfaceRequestResponse.RequestStatus.OK) {
                 DownloadedIcon = response.IconPath;
             }
         }

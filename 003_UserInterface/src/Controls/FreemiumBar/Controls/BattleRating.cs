@@ -61,7 +61,7 @@ namespace UserInterface.Controls.FreemiumBar.Controls
 			this.tf_battleRating.TextColor = 16774067u;
 			this.tf_battleRating.FontName = "LatinTitle";
 			this.tf_battleRating.Width = 230f;
-			this.tf_battleRating.Align = TextFormatAlign.CENTER;
+			this.tf_battleRating.Align = TextFormatAlign.Center;
 			this.tf_battleRating.UseDefaultShadow = false;
 			this.tf_battleRating.Text = "";
 			base.AddChild(this.tf_battleRating);

@@ -2,9 +2,10 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
-using UserInterface.Assets.commonIcons;
+using static UserInterface.Assets.commonIcons;
 using UserInterface.Components;
-using UserInterface.Assets.commonBackgrounds;
+using Ixtarex.Engine.UI.Flash;
+using static UserInterface.Assets.commonBackgrounds;
 using Sprite = Ixtarex.Engine.UI.Flash.Display.Sprite;
 
 namespace UserInterface.Controls.FreemiumBar.Controls
@@ -98,7 +99,7 @@ namespace UserInterface.Controls.FreemiumBar.Controls
             Textfield.FontSize = 28;
             Textfield.TextColor = 0xEAECF6;
             Textfield.Width = 140;
-            Textfield.Align = TextFormatAlign.LEFT;
+            Textfield.Align = TextFormatAlign.Left;
             Textfield.Alpha = 0.75f;
             Textfield.UseDefaultShadow = false;
             Textfield.IsUpperCase = true;

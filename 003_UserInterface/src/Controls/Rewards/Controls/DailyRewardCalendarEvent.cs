@@ -87,7 +87,7 @@ namespace UserInterface.Controls.Rewards.Controls
             var mc_championBottomGlow = new BitmapBase(UserInterface.Assets.menuDaily.daily_portrait_glow) { Name = "championBottomGlow", X = 880f, Y = 712f }; AddChild(mc_championBottomGlow);
             var mc_championTopGlow = new BitmapBase(UserInterface.Assets.menuDaily.daily_portrait_glow) { Name = "mc_championTopGlow", X = 880f, Y = 482f }; AddChild(mc_championTopGlow);
 
-            tf_description = new TextBase { Name = "tf_description", X = 720f, Y = 178f, Width = 435f, Height = 130, FontName = "Roboto", FontSize = 35, TextColor = 0x8892C8, Leading = -2, Align = TextFormatAlign.LEFT, VAlign = TextFormatVAlign.BOTTOM, Multiline = true };
+            tf_description = new TextBase { Name = "tf_description", X = 720f, Y = 178f, Width = 435f, Height = 130, FontName = "Roboto", FontSize = 35, TextColor = 0x8892C8, Leading = -2, Align = TextFormatAlign.Left, VAlign = TextFormatVAlign.BOTTOM, Multiline = true };
             AddChild(tf_description);
 
             // Rewards list

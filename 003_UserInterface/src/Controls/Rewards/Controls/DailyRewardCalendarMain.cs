@@ -4,7 +4,6 @@ using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.Utils;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
@@ -77,7 +76,7 @@ namespace UserInterface.Controls.Rewards.Controls
         FontSize = 30,
         TextColor = 0xF7BDFB,
         Multiline = true,
-        Align = TextFormatAlign.LEFT
+        Align = TextFormatAlign.Left
       };
       mc_extraReward.AddChild(tf_extraRewards);
 
@@ -90,7 +89,7 @@ namespace UserInterface.Controls.Rewards.Controls
         FontName = "Roboto",
         FontSize = 30,
         TextColor = 0xEAECF6,
-        Align = TextFormatAlign.CENTER
+        Align = TextFormatAlign.Center
       };
       mc_extraReward.AddChild(tf_extraAmount);
 

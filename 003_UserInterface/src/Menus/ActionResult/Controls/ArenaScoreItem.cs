@@ -9,7 +9,6 @@ using UserInterface.Config;
 using Rectangle = Ixtarex.Engine.UI.Flash.Geom.Rectangle;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Components;
-using UserInterface.Factories;
 using UserInterface.Utilities;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Controls;

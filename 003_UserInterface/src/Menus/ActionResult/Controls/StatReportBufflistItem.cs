@@ -61,7 +61,7 @@ namespace UserInterface.Menus.ActionResult.Controls
 			tf_buffTime.Name = "tf_buffTime";
 			tf_buffTime.X = 65;
 			tf_buffTime.Y = 22;
-			tf_buffTime.Align = TextFormatAlign.LEFT;
+			tf_buffTime.Align = TextFormatAlign.Left;
 			tf_buffTime.Width = 100;
 			tf_buffTime.TextColor = 0xEAECF6;
 			tf_buffTime.FontName = "Roboto";

@@ -16,6 +16,7 @@ using System.Collections.Generic;
 
 using System.Runtime.CompilerServices;
 using Ixtarex.Aspects;
+using Ixtarex.Engine.UI.Flash;
 
 
 namespace UserInterface.Menus.ActionResult.Controls
@@ -155,7 +156,7 @@ namespace UserInterface.Menus.ActionResult.Controls
 			tf_experience.FontName = "Roboto";
 			tf_experience.FontSize = 30;
 			tf_experience.TextColor = 0xD0D6F5;
-			tf_experience.Align = TextFormatAlign.LEFT;
+			tf_experience.Align = TextFormatAlign.Left;
 			tf_experience.Width = 220;
 			
 			AddChild(tf_experience);

@@ -64,7 +64,7 @@ namespace UserInterface.Menus.ActionResult.Controls
 			tf_currencyAmount.FontName = "LatinTitle";
 			tf_currencyAmount.FontSize = 90;
 			tf_currencyAmount.TextColor = 0xEAECF6;
-			tf_currencyAmount.Align = TextFormatAlign.LEFT;
+			tf_currencyAmount.Align = TextFormatAlign.Left;
             tf_currencyAmount.UseDefaultShadow = false;
 
 			AddChild(tf_currencyAmount);

@@ -2,7 +2,6 @@ using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
-using Ixtarex.Engine.UI.Flash.Utils;
 using Game;
 using UserInterface.Components;
 using UserInterface.Config;
@@ -106,7 +105,7 @@ namespace UserInterface.Menus.ActionResult.Controls {
             this.mc_scrollImage.Name = "mc_scrollImage";
             this.mc_scrollImage.X = this.mc_background.Width / 2 - 100;
             this.mc_scrollImage.Y = 150;
-            this.mc_scrollImage.ScaleMode = ImageLoader.ScaleModes.EXACT_FIT;
+            this.mc_scrollImage.ScaleMode = ImageLoader.ScaleModes.ExactFit;
             this.mc_scrollHolder.AddChild(this.mc_scrollImage);
 
             this.mc_gearHolder = new VictoryRewardGearStats();
@@ -132,7 +131,7 @@ namespace UserInterface.Menus.ActionResult.Controls {
             this.tf_title.FontSize = 80;
             this.tf_title.FontName = "BebasNeue";
             this.tf_title.TextColor = 0xEAECF6;
-            this.tf_title.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.MIDDLE;
+            this.tf_title.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.Center;
             this.tf_title.IsUpperCase = true;
             this.mc_content.AddChild(this.tf_title);
 

@@ -1,7 +1,6 @@
 using UserInterface.Assets;
 using UserInterface.Components;
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Events;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 

@@ -6,7 +6,6 @@ using UserInterface.Config;
 using UserInterface.Controls.Rewards;
 using UserInterface.Utilities;
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Events;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;

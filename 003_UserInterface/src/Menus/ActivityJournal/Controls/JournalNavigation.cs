@@ -57,7 +57,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 
             Rectangle tabsSize = new Rectangle(0f, 0f, 2048f, 144f);
 
-            list_tabs = new ScrollableListBase(ListStrategies.HORIZONTAL, typeof(CommonTabButton), tabsSize, tabsSize, 1f, 1, 0f, 0f, false, 0.1f, 0.1f, 0.75f, 20f);
+            list_tabs = new ScrollableListBase(ListStrategies.Horizontal, typeof(CommonTabButton), tabsSize, tabsSize, 1f, 1, 0f, 0f, false, 0.1f, 0.1f, 0.75f, 20f);
             list_tabs.Name = "list_tabs";
             list_tabs.Y = 1018;
             list_tabs.SfxItemTap = "sfx_ui_tabs";

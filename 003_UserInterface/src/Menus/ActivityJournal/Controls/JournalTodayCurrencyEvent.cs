@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using Ixtarex.Aspects;
 
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
 
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Text;

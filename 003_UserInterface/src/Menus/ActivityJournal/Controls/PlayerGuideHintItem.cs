@@ -37,8 +37,8 @@ namespace UserInterface.Menus.ActivityJournal.Controls
       tf_hint.FontName = "Roboto";
       tf_hint.FontSize = 30;
       tf_hint.TextColor = 0x8892C8;
-      tf_hint.Align = TextFormatAlign.LEFT;
-      tf_hint.VAlign = TextFormatVAlign.CENTER;
+      tf_hint.Align = TextFormatAlign.Left;
+      tf_hint.VAlign = TextFormatVAlign.Center;
       tf_hint.AntiSpillType = AntiSpillType.FAST;
       this.AddChild(tf_hint);
 

@@ -67,7 +67,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
       tf_resetTime.FontName = "Roboto";
       tf_resetTime.FontSize = 35;
       tf_resetTime.TextColor = 10059718U;
-      tf_resetTime.Align = TextFormatAlign.LEFT;
+      tf_resetTime.Align = TextFormatAlign.Left;
       tf_resetTime.UseDefaultShadow = false;
       mc_content.AddChild((DisplayObject) this.tf_resetTime);
       // The label is the localized prefix, a space, then the formatted time.

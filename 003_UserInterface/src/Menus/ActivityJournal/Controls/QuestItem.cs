@@ -3,7 +3,6 @@ using System.Linq;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Aspects;
-using UserInterface.Libs;
 using UserInterface.Utilities;
 using UserInterface.Components;
 using UserInterface.Bridges.Quest.VO;
@@ -237,14 +236,14 @@ namespace UserInterface.Menus.ActivityJournal.Controls
                     // is not released.
                     root.GetControl<UserInterface.Controls.Throbber.Throbber>().TransactionEnd("QuestItemClaim");
 
-                    if (response.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
+                    if (response.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
                     {
                         // On timeout or any status other than success, every menu above the root
                         // is popped before the alert is shown.
                         root.MenuStack.PopAllAbove(root.RootClass);
                         root.TimeoutAlert();
                     }
-                    else if (response.Status == UserInterfaceRequestResponse.RequestStatus.SUCCESS)
+                    else if (response.Status == UserInterfaceRequestResponse.RequestStatus.OK)
                     {
                         itemVO.IsClaimed = true;
 

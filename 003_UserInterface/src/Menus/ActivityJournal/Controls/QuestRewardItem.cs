@@ -6,6 +6,7 @@ using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.ActivityJournal.Controls
 {

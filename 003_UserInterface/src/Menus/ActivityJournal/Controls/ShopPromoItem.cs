@@ -17,6 +17,7 @@ using UserInterface.Managers;
 using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Menus.Shop.Controls;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.ActivityJournal.Controls
 {

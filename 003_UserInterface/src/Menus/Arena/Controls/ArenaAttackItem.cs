@@ -12,7 +12,6 @@ using UserInterface.Components;
 using UserInterface.Controls;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.FreemiumBar.Controls;
-using UserInterface.Localization;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 

@@ -7,7 +7,6 @@ namespace UserInterface.Menus.Arena.Controls
 	using Ixtarex.Engine.UI.Flash.Display;
 	using Ixtarex.Engine.UI.Flash.Geom;
 	using Ixtarex.Engine.UI.Flash.Text;
-	using UserInterface.Bridges.Arena;
 	using UserInterface.Bridges.AsyncPVP;
 	using UserInterface.Bridges.PlayerProfile;
 	using UserInterface.Bridges.PlayerProfile.VO;
@@ -106,8 +105,8 @@ namespace UserInterface.Menus.Arena.Controls
 			tf_leaderSkillDesc.FontSize = 30;
 			tf_leaderSkillDesc.TextColor = 0x8892C8;
 			tf_leaderSkillDesc.Multiline = true;
-			tf_leaderSkillDesc.Align = TextFormatAlign.LEFT;
-			tf_leaderSkillDesc.VAlign = TextFormatVAlign.TOP;
+			tf_leaderSkillDesc.Align = TextFormatAlign.Left;
+			tf_leaderSkillDesc.VAlign = TextFormatVAlign.Top;
 			mc_leaderSkillHolder.AddChild(tf_leaderSkillDesc);
 
 			tf_leaderSkillName = new TextBase();
@@ -118,7 +117,7 @@ namespace UserInterface.Menus.Arena.Controls
 			tf_leaderSkillName.FontName = "Roboto-Bold";
 			tf_leaderSkillName.FontSize = 30;
 			tf_leaderSkillName.TextColor = 0x8892C8;
-			tf_leaderSkillName.Align = TextFormatAlign.LEFT;
+			tf_leaderSkillName.Align = TextFormatAlign.Left;
 			tf_leaderSkillName.IsUpperCase = true;
 			tf_leaderSkillName.StringID = "leaderskills.leader_name";
 			mc_leaderSkillHolder.AddChild(tf_leaderSkillName);
@@ -361,7 +360,7 @@ namespace UserInterface.Menus.Arena.Controls
 			_selectedIDs.Clear();
 
 			var bridge = Root.GetBridge<PlayerProfileBridge>();
-			var loadout = bridge.GetTeamLoadout(bridge.GetLoadoutName(LevelType.ARENA, "unassigned", Root.Profile.ArenaDefenseLoadoutParamName));
+			var loadout = bridge.GetTeamLoadout(bridge.GetLoadoutName(LevelType.Arena, "unassigned", Root.Profile.ArenaDefenseLoadoutParamName));
 
 			var indexes = new List<int>();
 

@@ -9,7 +9,6 @@ namespace UserInterface.Menus.Arena.Controls
 	using Ixtarex.Engine.UI.Flash.Text;
 	using Managers;
 	using System.Collections.Generic;
-	using UI.Controls.CommonButtons;
 	using Utilities;
 	using Assets = Assets;
 

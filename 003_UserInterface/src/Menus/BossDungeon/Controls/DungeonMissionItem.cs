@@ -6,8 +6,6 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Util;
 using UserInterface.Assets;
-using UserInterface.Audio;
-using UserInterface.Bridges.Analytics;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Sound;
 using UserInterface.Components;
@@ -15,8 +13,6 @@ using UserInterface.Config;
 using UserInterface.Controls.Throbber;
 using UserInterface.Managers;
 using UserInterface.Menus.BossDungeon.Controls;
-using UserInterface.Menus.CharacterManagement;
-using UserInterface.Menus.IconBuilders;
 using UserInterface.Menus.SOLO.WorldMap.Controls;
 using UserInterface.Menus.TeamSelection;
 

@@ -140,7 +140,7 @@ namespace UserInterface.Menus.BossDungeon.Controls
             tf_reset.FontName = "BebasNeue";
             tf_reset.FontSize = 50;
             tf_reset.TextColor = 0x8892C8;
-            tf_reset.Align = TextFormatAlign.RIGHT;
+            tf_reset.Align = TextFormatAlign.Right;
             tf_reset.StringID = "menu.ultimateblitz_reset_label";
             tf_reset.Visible = false;
             mc_holder.AddChild(tf_reset);

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtarex.Engine.UI.Display;
-using Ixtarex.Engine.UI.Text;
 using UserInterface.Bridges.Challenge;
 using UserInterface.Bridges.Challenge.VO;
 using UserInterface.Components;
@@ -13,7 +11,6 @@ using UserInterface.Controls.Throbber;
 using UserInterface.Controls.Tutorial;
 using UserInterface.Utilities;
 using TextBase = UserInterface.Components.TextBase;
-using Timer = UserInterface.Utilities.Timer;
 
 namespace UserInterface.Menus.Challenge.Controls
 {
@@ -41,6 +38,7 @@ namespace UserInterface.Menus.Challenge.Controls
 	using Game;
 	using UserInterface.Bridges.PlayerProfile;
 	using UserInterface.Bridges.PlayerProfile.VO;
+	using Ixtarex.Engine.UI.Flash;
 
 	public class ChallengeItem : Sprite
 	{
@@ -371,11 +369,11 @@ namespace UserInterface.Menus.Challenge.Controls
 			if (Stage == null || ItemVO == null) return;
 			RootManager rootContainer = (RootManager)((DisplayObjectContainer)Stage).GetChildByName(Global.RootName);
 
-			if (response.Status == UserInterfaceRequestResponse.RequestStatus.Error)
+			if (response.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
 			{
 				rootContainer.TimeoutAlert(false);
 			}
-			else if (response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
+			else if (response.Status == UserInterfaceRequestResponse.RequestStatus.OK)
 			{
 				// The VO is marked claimed locally before RefreshDisplay so that the card switches
 				// to its claimed state (icons shown, reward dimmed to 0.5) without waiting for a

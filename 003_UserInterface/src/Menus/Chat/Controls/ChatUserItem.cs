@@ -161,7 +161,7 @@ namespace UserInterface.Menus.Chat.Controls
             tf_playerName.X = 110;
             tf_playerName.Y = 15;
             tf_playerName.Width = 250;
-            tf_playerName.Align = TextFormatAlign.LEFT;
+            tf_playerName.Align = TextFormatAlign.Left;
             AddChild(tf_playerName);
 
             tf_playerLevel = new TextBase();

@@ -39,7 +39,7 @@ namespace UserInterface.Menus.Controls.CommonMisc
                 displayChildren[displayChildren.Length - 2].X + displayChildren[displayChildren.Length - 2].Width / displayChildren[displayChildren.Length - 2].ScaleX * Setting.ItemScale + Setting.ColumnSpacing;
         }
         
-        public override void Move(Ixtarex.Engine.Vector2 deltaPos, int firstVisibleItemIndex, int firstMainItemIndex, bool applyElasticDistance, out int newFirstMainItemIndex)
+        public override void Move(Ixtarex.Engine.UI.Flash.Geom.Vector2 deltaPos, int firstVisibleItemIndex, int firstMainItemIndex, bool applyElasticDistance, out int newFirstMainItemIndex)
         {
             DisplayObject[] displayChildren = holder.Children;
             newFirstMainItemIndex = firstMainItemIndex;

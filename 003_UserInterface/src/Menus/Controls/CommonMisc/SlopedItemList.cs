@@ -3,8 +3,7 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Controls.Button;
-using Ixtarex.Engine.UI.Controls.Constants;
+using static Ixtarex.Engine.UI.Controls.Button;
 using Ixtarex.Engine.UI.Controls.List;
 using UserInterface.Components;
 

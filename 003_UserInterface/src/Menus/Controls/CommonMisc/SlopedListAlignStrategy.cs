@@ -1,7 +1,6 @@
 using System;
 
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Utilities;
 using Ixtarex.Engine.UI.Flash.Display;
 
 namespace UserInterface.Menus.Controls.CommonMisc

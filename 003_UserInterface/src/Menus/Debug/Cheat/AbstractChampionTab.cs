@@ -278,7 +278,7 @@ namespace UserInterface.Menus.Debug.Cheat
             {
                 switch (_championFilter.Elements[0])
                 {
-                    case Element.FIRE:
+                    case Element.Fire:
                         btn_elementFilter.AddIcon(uiThrobber.loader_fire_on);
                         btn_elementFilter.Textfield.StringID = "menu.common_element_fire";
                         break;

@@ -2,7 +2,6 @@ using Game.Heroes;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
-using UserInterface.Bridges.General.VO;
 using UserInterface.Components;
 using UserInterface.Controls.Background;
 using UserInterface.Controls.CommonButtons;

@@ -4,20 +4,9 @@ using Ixtarex.Engine.UI.Flash;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI;
-using Ixtarex.Engine.UI.Managers;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Handlers;
-using UserInterface.Actions;
-using UserInterface.Animations;
-using UserInterface.Commands;
 using UserInterface.Components;
-using UserInterface.Components.TreeViews;
-using UserInterface.Errors;
-using UserInterface.Menus.Dialogs;
-using UserInterface.Menus.MainMenu;
-using UserInterface.Players;
 using UserInterface.Managers;
-using UserInterface.Menus.Debug.Item;
 
 namespace UserInterface.Menus.Debug.Cheat
 {

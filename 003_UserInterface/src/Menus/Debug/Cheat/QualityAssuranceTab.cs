@@ -4,75 +4,32 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Game;
 
-using Aspects;
 
 using Game;
-using Ixtarex.Engine.IO;
 using Ixtarex.Engine.UI.Animation; 
 using Ixtarex.Engine.UI.Flash;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.UI.Flash.Display.Assets; 
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Engine.UI.Flash.Namespace;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.Graphics;
-using Ixtarex.Engine.UI.Input;
-using Ixtarex.Engine.UI.Input.Pointers;
 using Ixtarex.OnlinePlatform; 
-using Ixtarex.Util.TemplateEngine;
 
-using UserInterface.AdConfig;
 using UserInterface.Bridges.Gameplay;
-using UserInterface.Bridges.Gameplay.Data.Elements;
-using UserInterface.Bridges.Global;
 using UserInterface.Bridges.Mission;
-using UserInterface.Bridges.Mission.Data;
-using UserInterface.Bridges.Mission.Data.Elements;
-using UserInterface.Bridges.Mission.Data.TemplateEngine;
-using UserInterface.Bridges.Narrative;
-using UserInterface.Bridges.Narrative.Data.TemplateEngine;
 using UserInterface.Bridges.PlayerProfile; 
 using UserInterface.Bridges.Tutorial;
-using UserInterface.Bridges.Tutorial.Data.TemplateEngine;
 using UserInterface.Components;
-using UserInterface.Components.Equipment;
-using UserInterface.Components.Equipment.AssetHero;
-using UserInterface.Components.Inventory;
-using UserInterface.Components.Token;
-using UserInterface.Controls.Bars.XPBar;
-using UserInterface.Controls.CommonAssetLists;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.CommonDisplayers;
 using UserInterface.Controls.CommonMisc;
-using UserInterface.Controls.CurrencyStore;
 using UserInterface.Controls.GenericAlert;
-using UserInterface.Controls.Scrolling;
 using UserInterface.Controls.Throbber;
-using UserInterface.Controls.Token;
 using UserInterface.Managers; 
 using UserInterface.Menus;
-using UserInterface.Menus.DungeonRuns.RunCompleted;
-using UserInterface.Menus.Gameplay;
-using UserInterface.MissionAssets;
-using UserInterface.Request.Gameplay;
-using UserInterface.States; 
-using UserInterface.Tutorials;
-using UserInterface.Menus.DailyQuests;
-using UserInterface.Loot.Data;
-using Request;
 using Ixtarex.Aspects;
-using UserInterface.Menus.Scenario;
-using UserInterface.Menus.Rewards.Event;
 using UserInterface.Menus.Debug.Cheat;
-using UserInterface.Controls.CommonList;
-using UserInterface.Controls.FilterBoxes.FilterActions;
 using System.Threading;
 using UserInterface.Menus.Debug.Controls;
 using Game.Loot;
-using UserInterface.Controls.FilterBoxes.FilterController;
-using UserInterface.Controls.Tabs;
-using UserInterface.Menus.DailyQuests.Shop;
 using UIAssetName = UserInterface.Assets;
 
 namespace UserInterface.Menus.Debug.Cheat
@@ -471,7 +428,7 @@ namespace UserInterface.Menus.Debug.Cheat
                 return;
             }
 
-            if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.SUCCESS)
+            if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.OK)
             {                
                 // The debug layer is hidden again when the rename succeeds.
                 Root.LayerDebug.Visible = false;

@@ -4,7 +4,6 @@ using UserInterface.Bridges.Tutorial;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GenericAlert;
-using UserInterface.Controls.ScrollableList.Delegates;
 namespace UserInterface.Menus.Debug.Controls
 {
     /// <summary>
@@ -66,8 +65,8 @@ namespace UserInterface.Menus.Debug.Controls
             tf_text.TextColor = 0xEAECF6;
             tf_text.Multiline = true;
             tf_text.MouseEnabled = false;
-            tf_text.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.CENTER;
-            tf_text.AntiSpillType = Ixtarex.Engine.UI.Flash.Text.AntiSpillType.NONE;
+            tf_text.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.Center;
+            tf_text.AntiSpillType = Ixtarex.Engine.UI.Flash.Text.AntiSpillType.None;
             tf_text.Multiline = true;
             mc_content.AddChild(tf_text);
 

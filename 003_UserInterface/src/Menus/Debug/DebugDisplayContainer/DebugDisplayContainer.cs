@@ -7,7 +7,6 @@ using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Managers;
 using UserInterface.Menus.Debug.DebugDisplayContainer.Controls;
-using UserInterface.Menus.Debug.DebugDisplayContainer.Model;
 using Ixtarex.Aspects;
 
 namespace UserInterface.Menus.Debug.DebugDisplayContainer

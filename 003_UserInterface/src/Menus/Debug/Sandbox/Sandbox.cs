@@ -84,7 +84,7 @@ namespace UserInterface.Menus.Debug.Sandbox
 				FontName = "Roboto",
 				FontSize = 50,
 				TextColor = 0xEAECF6,
-				Align = TextFormatAlign.LEFT
+				Align = TextFormatAlign.Left
 			};
 			AddChild(tf_instruction);
 

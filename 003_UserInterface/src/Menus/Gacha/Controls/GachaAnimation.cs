@@ -56,7 +56,7 @@ namespace UserInterface.Menus.Gacha.Controls {
             this.btn_close.X = 1810;
             this.btn_close.Y = 1057;
             this.btn_close.LabelID = "menu.common_btn_ok";
-            this.btn_close.Textfield.Filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[] { new Ixtarex.Engine.UI.Flash.Filters.GlowFilter(Ixtarex.Engine.Color32.FromARGB(0x66000000), 6, 6, 2, false) };
+            this.btn_close.Textfield.Filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[] { new Ixtarex.Engine.UI.Flash.Filters.GlowFilter(Ixtarex.Engine.UI.Flash.Color32.FromARGB(0x66000000), 6, 6, 2, false) };
             this.AddChild(this.btn_close);
             this.mc_descBackground = new BitmapBase(Assets.menuResultScreen.resultScreen_frame_infos);
             this.mc_descBackground.Name = "mc_descBackground";
@@ -73,8 +73,8 @@ namespace UserInterface.Menus.Gacha.Controls {
             this.tf_description.FontName = "Roboto";
             this.tf_description.FontSize = 30;
             this.tf_description.TextColor = 0x8892C8;
-            this.tf_description.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
-            this.tf_description.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.TOP;
+            this.tf_description.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
+            this.tf_description.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.Top;
             this.tf_description.Multiline = true;
             this.AddChild(this.tf_description);
             this.tf_title = new TextBase();
@@ -100,7 +100,7 @@ namespace UserInterface.Menus.Gacha.Controls {
             this.tf_strengths.FontName = "Roboto";
             this.tf_strengths.FontSize = 35;
             this.tf_strengths.TextColor = 0xEAECF6;
-            this.tf_strengths.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
+            this.tf_strengths.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
             this.tf_strengths.IsUpperCase = true;
             this.tf_strengths.StringID = "menu.common_label_strengths";
             this.AddChild(this.tf_strengths);

@@ -4,16 +4,13 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
-using UserInterface.Bridges.Events;
 using UserInterface.Bridges.Gacha.VO;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
-using UserInterface.Components.Attributes;
 using UserInterface.Components.Interfaces;
 using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
-using UserInterface.Menus.Common;
 using UserInterface.Utilities;
 using Ixtarex.Aspects;
 namespace UserInterface.Menus.Gacha.Controls

@@ -156,7 +156,7 @@ namespace UserInterface.Menus.Gacha.Controls
             tf_amount.FontName = "BebasNeue";
             tf_amount.FontSize = 50;
             tf_amount.TextColor = 0x65FA23;
-            tf_amount.Align = TextFormatAlign.CENTER;
+            tf_amount.Align = TextFormatAlign.Center;
             tf_amount.Width = 190;
             tf_amount.Y = 189;
             this.AddChild(tf_amount);

@@ -18,6 +18,7 @@ namespace UserInterface.Menus.Gacha.Controls
   using UserInterface.Controls.StarComponent;
   using UserInterface.Managers;
   using UserInterface.Utilities;
+  using Ixtarex.Engine.UI.Flash;
 
   /// <summary>
   /// Panel showing a drawn champion's portrait, name, class, element, star tier and four base
@@ -82,7 +83,7 @@ namespace UserInterface.Menus.Gacha.Controls
       this.mc_element.Y = 248f;
       this.mc_content.AddChild((DisplayObject) this.mc_element);
       Rectangle rect = new Rectangle(0.0f, 0.0f, 600f, 425f);
-      this.list_stats = new ScrollableListBase(ListStrategies.VERTICAL, typeof (GachaChampionStatItem), rect, new Rectangle?(rect), 1f, 1, 12f, 27f, false, 0.1f, 0.1f, 0.75f, 20f);
+      this.list_stats = new ScrollableListBase(ListStrategies.Vertical, typeof (GachaChampionStatItem), rect, new Rectangle?(rect), 1f, 1, 12f, 27f, false, 0.1f, 0.1f, 0.75f, 20f);
       this.list_stats.Name = "list_stats";
       this.list_stats.X = 380f;
       this.list_stats.Y = 332f;
@@ -99,7 +100,7 @@ namespace UserInterface.Menus.Gacha.Controls
       this.tf_type.Width = 350f;
       // Text is right-aligned only for Modern Standard Arabic; every other language is
       // left-aligned.
-      this.tf_type.Align = LocalizationManager.CurrentLanguage.LanguageCode == LanguageInfo.ArabicModernStandard.LanguageCode ? TextFormatAlign.RIGHT : TextFormatAlign.LEFT;
+      this.tf_type.Align = LocalizationManager.CurrentLanguage.LanguageCode == LanguageInfo.ArabicModernStandard.LanguageCode ? TextFormatAlign.Right : TextFormatAlign.Left;
       this.tf_type.IsUpperCase = true;
       this.tf_type.UseDefaultShadow = false;
       this.mc_content.AddChild((DisplayObject) this.tf_type);
@@ -111,7 +112,7 @@ namespace UserInterface.Menus.Gacha.Controls
       this.tf_name.FontSize = 100;
       this.tf_name.TextColor = 15396086U;
       this.tf_name.Width = 610f;
-      this.tf_name.Align = LocalizationManager.CurrentLanguage.LanguageCode == LanguageInfo.ArabicModernStandard.LanguageCode ? TextFormatAlign.RIGHT : TextFormatAlign.LEFT;
+      this.tf_name.Align = LocalizationManager.CurrentLanguage.LanguageCode == LanguageInfo.ArabicModernStandard.LanguageCode ? TextFormatAlign.Right : TextFormatAlign.Left;
       this.tf_name.IsUpperCase = true;
       this.tf_name.UseDefaultShadow = false;
       this.mc_content.AddChild((DisplayObject) this.tf_name);

@@ -213,7 +213,7 @@ namespace UserInterface.Menus.Gacha.Controls
             tf_groupDesc.Y = 150;
             tf_groupDesc.Width = 520;
             tf_groupDesc.Height = 100;
-            tf_groupDesc.Align = TextFormatAlign.CENTER;
+            tf_groupDesc.Align = TextFormatAlign.Center;
             tf_groupDesc.FontName = "Roboto-Bold";
             tf_groupDesc.FontSize = 30;
             tf_groupDesc.TextColor = 0x808CFE;
@@ -249,7 +249,7 @@ namespace UserInterface.Menus.Gacha.Controls
             tf_gachaDesc.Y = 112;
             tf_gachaDesc.Width = 700;
             tf_gachaDesc.Height = 100;
-            tf_gachaDesc.Align = TextFormatAlign.LEFT;
+            tf_gachaDesc.Align = TextFormatAlign.Left;
             tf_gachaDesc.FontName = "Roboto-Bold";
             tf_gachaDesc.FontSize = 30;
             tf_gachaDesc.TextColor = 0x808CFE;
@@ -297,7 +297,7 @@ namespace UserInterface.Menus.Gacha.Controls
             tf_shardAmount.FontName = "BebasNeue";
             tf_shardAmount.FontSize = 50;
             tf_shardAmount.TextColor = 0xEAECF6;
-            tf_shardAmount.Align = TextFormatAlign.LEFT;
+            tf_shardAmount.Align = TextFormatAlign.Left;
             mc_shardAmountHolder.AddChild(tf_shardAmount);
             
             mc_shardIcon = new ImageLoaderBase(120, 120);
@@ -325,7 +325,7 @@ namespace UserInterface.Menus.Gacha.Controls
             tf_mainCurrencyValue.FontName = "BebasNeue";
             tf_mainCurrencyValue.FontSize = 80;
             tf_mainCurrencyValue.TextColor = 0xEAECF6;
-            tf_mainCurrencyValue.Align = TextFormatAlign.LEFT;
+            tf_mainCurrencyValue.Align = TextFormatAlign.Left;
             mc_mainCurrencyHolder.AddChild(tf_mainCurrencyValue);
 
             tf_mainCurrencyLabel = new TextBase();
@@ -336,7 +336,7 @@ namespace UserInterface.Menus.Gacha.Controls
             tf_mainCurrencyLabel.FontName = "Roboto";
             tf_mainCurrencyLabel.FontSize = 30;
             tf_mainCurrencyLabel.TextColor = 0xEAECF6;
-            tf_mainCurrencyLabel.Align = TextFormatAlign.RIGHT;
+            tf_mainCurrencyLabel.Align = TextFormatAlign.Right;
             tf_mainCurrencyLabel.StringID = "menu.summon_you_have";
             mc_mainCurrencyHolder.AddChild(tf_mainCurrencyLabel);
 
@@ -472,7 +472,7 @@ namespace UserInterface.Menus.Gacha.Controls
             tf_reset.FontName = "BebasNeue";
             tf_reset.FontSize = 50;
             tf_reset.TextColor = 0x8892C8;
-            tf_reset.Align = TextFormatAlign.RIGHT;
+            tf_reset.Align = TextFormatAlign.Right;
             // This is the label to the left of the countdown. Its X is switched together with the
             // timer's X between the open and closed layouts.
             tf_reset.StringID = "menu.main_left";

@@ -88,7 +88,7 @@ namespace UserInterface.Menus.Gacha.Controls
             tf_currency.FontSize = (50);
             tf_currency.TextColor = (0xEAECF6);
             tf_currency.Width = (480);
-            tf_currency.Align = (TextFormatAlign.RIGHT);
+            tf_currency.Align = (TextFormatAlign.Right);
             AddChild(tf_currency);
 
             tf_currencyCount = new TextBase();
@@ -100,7 +100,7 @@ namespace UserInterface.Menus.Gacha.Controls
             tf_currencyCount.FontSize = (26);
             tf_currencyCount.TextColor = (0x7A6DB4);
             tf_currencyCount.Width = (300);
-            tf_currencyCount.Align = (TextFormatAlign.RIGHT);
+            tf_currencyCount.Align = (TextFormatAlign.Right);
             tf_currencyCount.Visible = (false);
             AddChild(tf_currencyCount);
 

@@ -1,4 +1,4 @@
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.Flash.Text;
@@ -131,10 +131,10 @@ namespace UserInterface.Menus.Gacha.Controls
         public void Animate(int delay)
         {
             TweenLite.To(mc_holder, 465, new TweenLiteArgs(
-                x_end: 0,
-                alpha_end: 1,
+                x: 0,
+                alpha: 1,
                 delay: delay,
-                easing: Exponential.EaseIn));
+                ease: Exponential.EaseIn));
         }
 
         /// <summary>
@@ -147,8 +147,8 @@ namespace UserInterface.Menus.Gacha.Controls
             mc_holder.X = 0;
             mc_holder.Y = 40;
             TweenLite.To(mc_holder, 465, new TweenLiteArgs(
-                y_end: 0,
-                alpha_end: 1,
+                y: 0,
+                alpha: 1,
                 delay: delay));
         }
 

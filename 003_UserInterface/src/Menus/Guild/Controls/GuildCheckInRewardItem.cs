@@ -1,5 +1,4 @@
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Logging;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;

@@ -4,9 +4,8 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Engine.UI.Flash.System;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Components;
 using UserInterface.Managers;
@@ -106,7 +105,7 @@ namespace UserInterface.Menus.Guild.Controls
 				FontSize = 80,
 				TextColor = 0x4CC3FB,
 				Width = 250,
-				Align = TextFormatAlign.CENTER,
+				Align = TextFormatAlign.Center,
 				Text = "!AAA"
 			};
 			mc_nameHolder.AddChild(tf_guildAlias);
@@ -121,7 +120,7 @@ namespace UserInterface.Menus.Guild.Controls
 				FontSize = 95,
 				TextColor = 0xEAECF6,
 				Width = 600,
-				Align = TextFormatAlign.LEFT,
+				Align = TextFormatAlign.Left,
 				Text = "!GUILD NAME",
 				Filters = TextColors.LightSkyBlueShadowLarge,
 			};
@@ -145,7 +144,7 @@ namespace UserInterface.Menus.Guild.Controls
 				FontSize = 50,
 				TextColor = 0xA1BFFE,
 				Width = 405,
-				Align = TextFormatAlign.LEFT,
+				Align = TextFormatAlign.Left,
 				Filters = TextColors.BasicShadow,
 				Text = "!Level 35"
 			};
@@ -161,7 +160,7 @@ namespace UserInterface.Menus.Guild.Controls
 				FontSize = 30,
 				TextColor = 0x9698F4,
 				Width = 405,
-				Align = TextFormatAlign.LEFT,
+				Align = TextFormatAlign.Left,
 				Text = "Members: 3/50"
 			};
 			mc_nameHolder.AddChild(tf_memberNumber);
@@ -189,7 +188,7 @@ namespace UserInterface.Menus.Guild.Controls
 				FontSize = 50,
 				TextColor = 0xEAECF6,
 				Width = 670,
-				Align = TextFormatAlign.LEFT,
+				Align = TextFormatAlign.Left,
 				StringID = "guild.message_of_the_day"
 			};
 			mc_messageHolder.AddChild(tf_messageTitle);
@@ -210,8 +209,8 @@ namespace UserInterface.Menus.Guild.Controls
 				TextColor = 0x9698F4,
 				Width = 670,
 				Height = 130,
-				Align = TextFormatAlign.LEFT,
-				VAlign = TextFormatVAlign.MIDDLE,
+				Align = TextFormatAlign.Left,
+				VAlign = TextFormatVAlign.Center,
 				Multiline = true,
 				StringID = "guild.message_of_the_day_desc"
 			};
@@ -234,7 +233,7 @@ namespace UserInterface.Menus.Guild.Controls
 				FontSize = 50,
 				TextColor = 0xEAECF6,
 				Width = 670,
-				Align = TextFormatAlign.LEFT,
+				Align = TextFormatAlign.Left,
 				StringID = "guild.guild_bank",
 			};
 
@@ -266,7 +265,7 @@ namespace UserInterface.Menus.Guild.Controls
 				FontSize = 50,
 				TextColor = 0xEAECF6,
 				Width = 670,
-				Align = TextFormatAlign.CENTER,
+				Align = TextFormatAlign.Center,
 				StringID = "guild.check_in_title",
 				Filters = TextColors.BasicShadow,
 			};
@@ -282,7 +281,7 @@ namespace UserInterface.Menus.Guild.Controls
 				TextColor = 0x9698F4,
 				Width = 785,
 				Height = 130,
-				Align = TextFormatAlign.CENTER,
+				Align = TextFormatAlign.Center,
 				VAlign = TextFormatVAlign.BOTTOM,
 				Multiline = true,
 				StringID = "guild.check_in_desc"
@@ -295,7 +294,7 @@ namespace UserInterface.Menus.Guild.Controls
 			mc_checkinTimer.Textfield.FontName = "BebasNeue";
 			mc_checkinTimer.Textfield.FontSize = 65;
 			mc_checkinTimer.Textfield.TextColor = 0xFF731F;
-			mc_checkinTimer.Textfield.Align = TextFormatAlign.CENTER;
+			mc_checkinTimer.Textfield.Align = TextFormatAlign.Center;
 			// The timer is set to rewind, as the check-in panel shows a countdown.
 			mc_checkinTimer.IsRewinding = true;
 			mc_checkInRewardsHolder.AddChild(mc_checkinTimer);
@@ -304,7 +303,7 @@ namespace UserInterface.Menus.Guild.Controls
 			{
 				Name = "tf_checkinTimerLabel",
 				Y = 715,
-				Align = TextFormatAlign.CENTER,
+				Align = TextFormatAlign.Center,
 				Width = 340,
 				FontName = "Roboto",
 				FontSize = 35,
@@ -325,7 +324,7 @@ namespace UserInterface.Menus.Guild.Controls
 				Name = "tf_memberCheckedin",
 				X = 220,
 				Y = 647,
-				Align = TextFormatAlign.CENTER,
+				Align = TextFormatAlign.Center,
 				Width = 700,
 				FontName = "Roboto",
 				FontSize = 30,

@@ -1,14 +1,13 @@
 using Ixtarex.Aspects;
-using Ixtarex.Aspects.Extensions;
 using Game;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Managers;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.Guild.Controls
 {
@@ -84,7 +83,7 @@ namespace UserInterface.Menus.Guild.Controls
                 tf_alias.FontSize = 80;
                 tf_alias.TextColor = 13543423u;
                 tf_alias.UseDefaultShadow = false;
-                tf_alias.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.CENTER;
+                tf_alias.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Center;
                 // Placeholder shown until GuildAlias is set; IsUpperCase below also applies to
                 // assigned values.
                 tf_alias.Text = "AAA";

@@ -77,7 +77,7 @@ namespace UserInterface.Menus.Guild.Controls {
             tf_guildStatsTitle.FontSize = 50;
             tf_guildStatsTitle.TextColor = 0xeaecf6;
             tf_guildStatsTitle.Width = 862f;
-            tf_guildStatsTitle.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.CENTER;
+            tf_guildStatsTitle.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Center;
             tf_guildStatsTitle.Filters = TextColors.BasicShadow;
             mc_guildStats.AddChild(tf_guildStatsTitle);
 
@@ -90,7 +90,7 @@ namespace UserInterface.Menus.Guild.Controls {
             tf_guildStatsDesc.TextColor = 0x9698f4;
             tf_guildStatsDesc.Width = 662f;
             tf_guildStatsDesc.Height = 130f;
-            tf_guildStatsDesc.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.CENTER;
+            tf_guildStatsDesc.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Center;
             tf_guildStatsDesc.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.BOTTOM;
             tf_guildStatsDesc.Multiline = true;
             tf_guildStatsDesc.StringID = "guild.current_level_desc";
@@ -123,7 +123,7 @@ namespace UserInterface.Menus.Guild.Controls {
             tf_guildUpgradedStatsTitle.FontSize = 50;
             tf_guildUpgradedStatsTitle.TextColor = 0xeaecf6;
             tf_guildUpgradedStatsTitle.Width = 862f;
-            tf_guildUpgradedStatsTitle.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.CENTER;
+            tf_guildUpgradedStatsTitle.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Center;
             // Placeholder text; RefreshData replaces it with the localized next-level title.
             tf_guildUpgradedStatsTitle.Text = "!Guild Level 1";
             tf_guildUpgradedStatsTitle.Filters = TextColors.BasicShadow;
@@ -144,7 +144,7 @@ namespace UserInterface.Menus.Guild.Controls {
             tf_guildUpgradedStatsDesc.TextColor = 0x9698f4;
             tf_guildUpgradedStatsDesc.Width = 662f;
             tf_guildUpgradedStatsDesc.Height = 130f;
-            tf_guildUpgradedStatsDesc.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.CENTER;
+            tf_guildUpgradedStatsDesc.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Center;
             tf_guildUpgradedStatsDesc.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.BOTTOM;
             tf_guildUpgradedStatsDesc.Multiline = true;
             tf_guildUpgradedStatsDesc.StringID = "guild.upgrade_next_level_desc";
@@ -183,7 +183,7 @@ namespace UserInterface.Menus.Guild.Controls {
             tf_guildBankTitle.FontSize = 35;
             tf_guildBankTitle.TextColor = 0xeaecf6;
             tf_guildBankTitle.Width = 300f;
-            tf_guildBankTitle.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.RIGHT;
+            tf_guildBankTitle.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Right;
             tf_guildBankTitle.IsUpperCase = true;
             tf_guildBankTitle.StringID = "guild.guild_bank";
             mc_guildBankHolder.AddChild(tf_guildBankTitle);
@@ -228,7 +228,7 @@ namespace UserInterface.Menus.Guild.Controls {
             tf_accessLabel.Width = 600f;
             tf_accessLabel.Height = 100f;
             tf_accessLabel.Multiline = true;
-            tf_accessLabel.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.CENTER;
+            tf_accessLabel.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Center;
             tf_accessLabel.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.BOTTOM;
             tf_accessLabel.StringID = "guild.upgrade_button_no_access";
             base.AddChild(tf_accessLabel);

@@ -1,8 +1,6 @@
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Components;
-using UserInterface.Menus.Commons;
-using UserInterface.Menus.Commons.Controls;
 using Game;
 using UserInterface.Managers;
 

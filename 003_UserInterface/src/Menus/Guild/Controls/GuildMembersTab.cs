@@ -77,7 +77,7 @@ namespace UserInterface.Menus.Guild.Controls
 			tf_members.FontSize = 50;
 			tf_members.TextColor = 9869556u;
 			tf_members.Width = 530f;
-			tf_members.Align = TextFormatAlign.LEFT;
+			tf_members.Align = TextFormatAlign.Left;
 			base.AddChild(tf_members);
 			// Mask rectangle is larger than the list's visible area and starts at negative
 			// offsets, so items near the edges are not clipped.
@@ -106,7 +106,7 @@ namespace UserInterface.Menus.Guild.Controls
 			tf_dailyRewardTitle.FontSize = 50;
 			tf_dailyRewardTitle.TextColor = 15396086u;
 			tf_dailyRewardTitle.Width = 400f;
-			tf_dailyRewardTitle.Align = TextFormatAlign.CENTER;
+			tf_dailyRewardTitle.Align = TextFormatAlign.Center;
 			tf_dailyRewardTitle.Filters = TextColors.LightBlueShadowLarge;
 			tf_dailyRewardTitle.StringID = "menu.inbox_message_daily_reward";
 			mc_rewardHolder.AddChild(tf_dailyRewardTitle);
@@ -116,7 +116,7 @@ namespace UserInterface.Menus.Guild.Controls
 			btn_sendGift.Y = 53f;
 			btn_sendGift.AssetBackground.ScaleX = 0.85f;
 			btn_sendGift.AssetBackground.ScaleY = 0.85f;
-			btn_sendGift.Textfield.Align = TextFormatAlign.LEFT;
+			btn_sendGift.Textfield.Align = TextFormatAlign.Left;
 			btn_sendGift.Textfield.Width = 205f;
 			btn_sendGift.Textfield.X = 40f;
 			btn_sendGift.Textfield.Y = 45f;
@@ -178,7 +178,7 @@ namespace UserInterface.Menus.Guild.Controls
 			tf_rewardAmount.FontName = "BebasNeue";
 			tf_rewardAmount.FontSize = 45;
 			tf_rewardAmount.Width = 140f;
-			tf_rewardAmount.Align = TextFormatAlign.LEFT;
+			tf_rewardAmount.Align = TextFormatAlign.Left;
 			// Placeholder amount shown until GuildRewardsAmount is written from outside.
 			tf_rewardAmount.Text = "10";
 			mc_rewardHolder.AddChild(tf_rewardAmount);

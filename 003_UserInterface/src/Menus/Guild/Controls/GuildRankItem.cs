@@ -62,7 +62,7 @@ namespace UserInterface.Menus.Guild.Controls
 			this.tf_rank.TextColor = 15396086U;
 			this.tf_rank.Filters = TextColors.BasicShadow;
 			this.tf_rank.IsUpperCase = false;
-			this.tf_rank.Align = TextFormatAlign.RIGHT;
+			this.tf_rank.Align = TextFormatAlign.Right;
 			AddChild(this.tf_rank);
 			
 			this.tf_alias = new TextBase();
@@ -74,7 +74,7 @@ namespace UserInterface.Menus.Guild.Controls
 			this.tf_alias.FontSize = 60;
 			this.tf_alias.TextColor = 13543423U;
 			this.tf_alias.UseDefaultShadow = false;
-			this.tf_alias.Align = TextFormatAlign.RIGHT;
+			this.tf_alias.Align = TextFormatAlign.Right;
 			this.tf_alias.IsUpperCase = true;
 			AddChild(this.tf_alias);
 			
@@ -90,7 +90,7 @@ namespace UserInterface.Menus.Guild.Controls
 			this.tf_userName.TextColor = 15396086U;
 			this.tf_userName.UseDefaultShadow = false;
 			this.tf_userName.IsUpperCase = true;
-			this.tf_userName.Align = TextFormatAlign.LEFT;
+			this.tf_userName.Align = TextFormatAlign.Left;
 			this.AddChild(this.tf_userName);
 			
 			this.tf_userLevel = new TextBase();
@@ -103,7 +103,7 @@ namespace UserInterface.Menus.Guild.Controls
 			this.tf_userLevel.TextColor = 10600446U;
 			this.tf_userLevel.UseDefaultShadow = false;
 			this.tf_userLevel.IsUpperCase = false;
-			this.tf_userLevel.Align = TextFormatAlign.LEFT;
+			this.tf_userLevel.Align = TextFormatAlign.Left;
 			this.AddChild(this.tf_userLevel);
 			
 			this.tf_members = new TextBase();
@@ -116,7 +116,7 @@ namespace UserInterface.Menus.Guild.Controls
 			this.tf_members.TextColor = 10600446U;
 			this.tf_members.UseDefaultShadow = false;
 			this.tf_members.IsUpperCase = false;
-			this.tf_members.Align = TextFormatAlign.LEFT;
+			this.tf_members.Align = TextFormatAlign.Left;
 			this.AddChild(this.tf_members);
 			
 			this.mc_battleRating = new BitmapBase(menuGuild.guild_ranking_icon_BR);
@@ -134,7 +134,7 @@ namespace UserInterface.Menus.Guild.Controls
 			this.tf_battleRating.FontSize = 80;
 			this.tf_battleRating.UseDefaultShadow = false;
 			this.tf_battleRating.IsUpperCase = false;
-			this.tf_battleRating.Align = TextFormatAlign.RIGHT;
+			this.tf_battleRating.Align = TextFormatAlign.Right;
 			this.AddChild(this.tf_battleRating);
 			
 			// The row ignores the mouse entirely, so any clicks must be handled by its container.
@@ -164,19 +164,19 @@ namespace UserInterface.Menus.Guild.Controls
 					case 1:
 						this.mc_background.Img = menuGuild.guild_ranking_frame_gold;
 						this.tf_battleRating.TextColor = 15396086U;
-						this.tf_battleRating.Filters = new Filter[]{new GlowFilter(Ixtarex.Engine.Color32.FromARGB(0x66a9842au), 28, 24, 2, false)};
+						this.tf_battleRating.Filters = new Filter[]{new GlowFilter(Ixtarex.Engine.UI.Flash.Color32.FromARGB(0x66a9842au), 28, 24, 2, false)};
 						break;
 					
 					case 2:
 						this.mc_background.Img = menuGuild.guild_ranking_frame_silver;
 						this.tf_battleRating.TextColor = 15396086U;
-						this.tf_battleRating.Filters = new Filter[]{new GlowFilter(Ixtarex.Engine.Color32.FromARGB(0x6683878cu), 28, 24, 2, false)};
+						this.tf_battleRating.Filters = new Filter[]{new GlowFilter(Ixtarex.Engine.UI.Flash.Color32.FromARGB(0x6683878cu), 28, 24, 2, false)};
 						break;
 					
 					case 3:
 						this.mc_background.Img = menuGuild.guild_ranking_frame_bronze;
 						this.tf_battleRating.TextColor = 15396086U;
-						this.tf_battleRating.Filters = new Filter[]{new GlowFilter(Ixtarex.Engine.Color32.FromARGB(0x66b05237u), 28, 24, 2, false)};
+						this.tf_battleRating.Filters = new Filter[]{new GlowFilter(Ixtarex.Engine.UI.Flash.Color32.FromARGB(0x66b05237u), 28, 24, 2, false)};
 						break;
 					
 					default:

@@ -7,7 +7,6 @@ using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.Flash.Events;
 using UserInterface.Managers;
 using Ixtarex.OnlinePlatform;
-using UserInterface.Data;
 
 namespace UserInterface.Menus.Guild.Controls
 {

@@ -370,7 +370,7 @@ namespace UserInterface.Menus.Guild.Controls
                     Root.GetControl<GenericAlert>().Alert("menu.error_friends_too_many_friends", "menu.error_friend_request_title", "menu.common_btn_ok", "menu.common_btn_cancel");
                 }
             }
-            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.NO_ERROR)
+            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
             {
                 Root.GetControl<GenericAlert>().Alert("menu.social_friend_request_sent_body", "menu.social_friend_request_sent_title", "menu.common_btn_ok", "menu.common_btn_cancel");
                 // Listeners refresh the guild list only after a successful request.
@@ -391,7 +391,7 @@ namespace UserInterface.Menus.Guild.Controls
             // Only NO_ERROR and ERROR get feedback. Any other status ends the throbber silently.
             switch (obj.Status)
             {
-                case UserInterfaceRequestResponse.RequestStatus.NO_ERROR:
+                case UserInterfaceRequestResponse.RequestStatus.OK:
                     Dictionary<string, object> parameters = new Dictionary<string, object>();
 
                     parameters["name"] = PlayerName;
@@ -417,7 +417,7 @@ namespace UserInterface.Menus.Guild.Controls
 
             switch (obj.Status)
             {
-                case UserInterfaceRequestResponse.RequestStatus.NO_ERROR:
+                case UserInterfaceRequestResponse.RequestStatus.OK:
 
                     Dictionary<string, object> parameters = new Dictionary<string, object>();
 
@@ -444,7 +444,7 @@ namespace UserInterface.Menus.Guild.Controls
 
             switch (obj.Status)
             {
-                case UserInterfaceRequestResponse.RequestStatus.NO_ERROR:
+                case UserInterfaceRequestResponse.RequestStatus.OK:
 
                     Dictionary<string, object> parameters = new Dictionary<string, object>();
 

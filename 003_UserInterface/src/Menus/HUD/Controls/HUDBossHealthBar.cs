@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Ixtarex.Engine.UI.Animation.Easing;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Engine.UI.Text;
 using Game;
 using UserInterface.Assets;
 using UserInterface.Components;
@@ -123,8 +122,8 @@ namespace UserInterface.Menus.HUD.Controls
 
 					// The arrows are reset to their start positions first so every focus slides
 					// them 15 px outward from the same place.
-					TweenLite.To(mc_leftArrow, 350, new TweenLiteArgs { x = -475, }, TWEEN_TAG_FOCUSED);
-					TweenLite.To(mc_rightArrow, 350, new TweenLiteArgs { x = 325 + 15,}, TWEEN_TAG_FOCUSED);		
+					TweenLite.To(mc_leftArrow, 350, new TweenLiteArgs { X = -475, }, TWEEN_TAG_FOCUSED);
+					TweenLite.To(mc_rightArrow, 350, new TweenLiteArgs { X = 325 + 15,}, TWEEN_TAG_FOCUSED);		
 				}
 				else
 				{
@@ -258,7 +257,7 @@ namespace UserInterface.Menus.HUD.Controls
 			{
 				ClearChippedTween();
 				// do not use TweenInt, it is accurate in value up to percentage one where it will reach dest faster than TweenLite
-				_chippedTween = TweenLite.To(mc_barChippedFill.Bitmap, (int)(FullChipDuration * (ChippedPercent - Percent)), new TweenLiteArgs { scaleX = Percent, ease = Linear.EaseNone });
+				_chippedTween = TweenLite.To(mc_barChippedFill.Bitmap, (int)(FullChipDuration * (ChippedPercent - Percent)), new TweenLiteArgs { ScaleX = Percent, Ease = Linear.EaseNone });
 			}
 		}
 

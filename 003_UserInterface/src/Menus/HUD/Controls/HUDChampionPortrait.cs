@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Animation.Easing;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Flash.Accessibility;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Engine.UI.PixelPerfectCollision;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.HUD.Controls
@@ -290,12 +288,12 @@ namespace UserInterface.Menus.HUD.Controls
 				if (kvp.Value.Count > 0) {
 					HUDChampionPortraitBuff buffItem = null;
 					switch (kvp.Key.Type) {
-						case Game.BuffType.BUFF:
+						case Game.BuffType.Buff:
 							// Buffs and debuffs keep separate counters, because each row has its
 							// own pool and positions.
 							buffItem = GetBuffItem (kvp.Key.Type, iBuffIndex++);
 							break;
-						case Game.BuffType.DEBUFF:
+						case Game.BuffType.Debuff:
 							buffItem = GetBuffItem (kvp.Key.Type, iDebuffIndex++);
 							break;
 					}
@@ -354,7 +352,7 @@ namespace UserInterface.Menus.HUD.Controls
 		/// </summary>
 		private HUDChampionPortraitBuff GetBuffItem(Game.BuffType type, int index)
 		{
-			if (type == Game.BuffType.BUFF) {
+			if (type == Game.BuffType.Buff) {
 				if (BuffList.Count <= index) {
 					var buffItem = new HUDChampionPortraitBuff ();
 					buffItem.Name = "buffItem_" + index;

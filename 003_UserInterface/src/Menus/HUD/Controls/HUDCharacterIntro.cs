@@ -8,7 +8,7 @@ using System;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Animation.Easing;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 
 namespace UserInterface.Menus.HUD.Controls
 {
@@ -187,7 +187,7 @@ namespace UserInterface.Menus.HUD.Controls
                 DurationSlideIn,
                 new TweenLiteArgs(
                     x: TopStripeX - distance,
-                    easing: Quintic.EaseIn
+                    ease: Quintic.EaseIn
                 ),
                 cancellationToken: _cancellationToken);
 
@@ -197,7 +197,7 @@ namespace UserInterface.Menus.HUD.Controls
                 new TweenLiteArgs(
                     x: BottomStripeX + distance,
                     delay: DurationDelay,
-                    easing: Quintic.EaseIn
+                    ease: Quintic.EaseIn
                 ),
                 cancellationToken: _cancellationToken);
 
@@ -210,8 +210,8 @@ namespace UserInterface.Menus.HUD.Controls
                new TweenLiteArgs(
                    x: TextFieldX - distance,
                    delay: DurationDelay * 2,
-                   easing: Quintic.EaseIn,
-                   onCompleteHandler: (tween, param) => PlayHangIn(distance, viewport)
+                   ease: Quintic.EaseIn,
+                   onComplete: (tween, param) => PlayHangIn(distance, viewport)
                ),
                cancellationToken: _cancellationToken);
         }
@@ -223,7 +223,7 @@ namespace UserInterface.Menus.HUD.Controls
                 DurationHangIn,
                 new TweenLiteArgs(
                     x: TopStripeX,
-                    easing: Linear.EaseNone
+                    ease: Linear.EaseNone
                 ),
                 cancellationToken: _cancellationToken);
 
@@ -233,7 +233,7 @@ namespace UserInterface.Menus.HUD.Controls
                 new TweenLiteArgs(
                     x: BottomStripeX,
                     delay: DurationDelay,
-                    easing: Linear.EaseNone
+                    ease: Linear.EaseNone
                 ),
                 cancellationToken: _cancellationToken);
 
@@ -245,8 +245,8 @@ namespace UserInterface.Menus.HUD.Controls
                new TweenLiteArgs(
                    x: TextFieldX,
                    delay: DurationDelay,
-                   easing: Linear.EaseNone,
-                   onCompleteHandler: (tween, param) => PlaySlideOut(distance, viewport)
+                   ease: Linear.EaseNone,
+                   onComplete: (tween, param) => PlaySlideOut(distance, viewport)
                ),
                cancellationToken: _cancellationToken);
         }
@@ -258,7 +258,7 @@ namespace UserInterface.Menus.HUD.Controls
                 DurationSlideOut,
                 new TweenLiteArgs(
                     x: viewport.X - mc_topStripe.Width,
-                    easing: Quintic.EaseOut
+                    ease: Quintic.EaseOut
                 ),
                 cancellationToken: _cancellationToken);
 
@@ -268,7 +268,7 @@ namespace UserInterface.Menus.HUD.Controls
                 new TweenLiteArgs(
                     x: viewport.Right,
                     delay: DurationDelay,
-                    easing: Quintic.EaseOut
+                    ease: Quintic.EaseOut
                 ),
                 cancellationToken: _cancellationToken);
 
@@ -278,7 +278,7 @@ namespace UserInterface.Menus.HUD.Controls
                new TweenLiteArgs(
                    x: viewport.Right,
                    delay: DurationDelay * 2,
-                   easing: Quintic.EaseOut
+                   ease: Quintic.EaseOut
                ),
                cancellationToken: _cancellationToken);
 
@@ -289,7 +289,7 @@ namespace UserInterface.Menus.HUD.Controls
                 this,
                 DurationDelay * 2,
                 new TweenLiteArgs(
-                    onCompleteHandler: AnimationComplete
+                    onComplete: AnimationComplete
                 ),
                 cancellationToken: _cancellationToken);
         }

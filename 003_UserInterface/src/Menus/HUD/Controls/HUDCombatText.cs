@@ -8,8 +8,9 @@ using Ixtarex.Engine;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Game;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using UserInterface.Components;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace UserInterface.Menus.HUD.Controls
 {
@@ -107,7 +108,7 @@ namespace UserInterface.Menus.HUD.Controls
             this.mc_combatTextBg = new Sprite();
             // The background is an 800 by 80 rectangle filled with alpha zero, so it takes up
             // space but draws nothing visible.
-            this.mc_combatTextBg.Graphics.BeginFill(Ixtarex.Engine.Color32.FromARGB(0U));
+            this.mc_combatTextBg.Graphics.BeginFill(Ixtarex.Engine.UI.Flash.Color32.FromARGB(0U));
             this.mc_combatTextBg.Graphics.DrawRect(0f, 0f, 800f, 80f);
             this.mc_combatTextBg.Graphics.EndFill();
             this.mc_combatTextBg.Name = "mc_combatTextBg";
@@ -119,7 +120,7 @@ namespace UserInterface.Menus.HUD.Controls
             textFormat.FontSize = 80;
             textFormat.FontName = "Roboto-Bold";
             textFormat.Color = 15396086U;
-            textFormat.Valign = TextFormatVAlign.MIDDLE;
+            textFormat.Valign = TextFormatVAlign.Center;
             this.tf_combatText.TextFormat = textFormat;
             this.tf_combatText.Width = 800f;
             // This centres the 800-wide text field on the holder's origin, giving X = -400. The
@@ -128,7 +129,7 @@ namespace UserInterface.Menus.HUD.Controls
             this.tf_combatText.Y = 0f;
             this.tf_combatText.Filters = new Filter[]
             {
-                new GlowFilter(Ixtarex.Engine.Color32.FromARGB(2130706432U), 6f, 6f, 5f, false)
+                new GlowFilter(Ixtarex.Engine.UI.Flash.Color32.FromARGB(2130706432U), 6f, 6f, 5f, false)
             };
             this.tf_combatText.AntiSpillType = AntiSpillType.NO_ANTI_SPILL;
             this.tf_combatText.SupportsEmbeddedImage = false;
@@ -254,7 +255,7 @@ namespace UserInterface.Menus.HUD.Controls
                                 }
                             }
                             break;
-                            case Element.Water:
+                            case Element.WATER:
                             {
                                 if(targetCharacterElement == Element.Holy)
                                 {
@@ -264,7 +265,7 @@ namespace UserInterface.Menus.HUD.Controls
                             break;
                             case Element.Holy:
                             {
-                                if(targetCharacterElement == Element.Water)
+                                if(targetCharacterElement == Element.WATER)
                                 {
                                     this.mc_strongDamage.Visible = true;
                                 }

@@ -159,7 +159,7 @@ else
          this.tf_label.Width = 300f;
          this.tf_label.RotationZ = -4f;
          this.tf_label.TextColor = 0xFFE75C;
-         this.tf_label.Align = global::Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
+         this.tf_label.Align = global::Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
          this.tf_label.Filters = global::UserInterface.Config.TextColors.BasicShadow;
          this.tf_label.StringID = "hud.hud_combo";
          this.mc_content.AddChild(this.tf_label);
@@ -172,15 +172,15 @@ else
          this.tf_bonus.Width = 280f;
          this.tf_bonus.RotationZ = -4f;
          this.tf_bonus.TextColor = 0xFF4242;
-         this.tf_bonus.Align = global::Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
+         this.tf_bonus.Align = global::Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
          this.tf_bonus.Filters = global::UserInterface.Config.TextColors.BasicShadow;
          this.mc_content.AddChild(this.tf_bonus);
          this.tf_value = new global::UserInterface.Components.BitmapText();
          this.tf_value.Name = "tf_value";
          this.tf_value.FontName = global::UserInterface.Components.BitmapFont.ComboNormal;
          this.tf_value.FontSize = (int)140;
-         this.tf_value.Align = global::Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
-         this.tf_value.VAlign = global::Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.CENTER;
+         this.tf_value.Align = global::Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
+         this.tf_value.VAlign = global::Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.Center;
          this.tf_value.Y = -90f;
          this.mc_valueHolder = new global::Ixtarex.Engine.UI.Flash.Display.Sprite();
          this.mc_valueHolder.Name = "mc_valueHolder";

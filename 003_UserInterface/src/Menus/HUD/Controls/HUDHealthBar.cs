@@ -14,6 +14,7 @@ using System.Collections.Concurrent;
 using System.Linq;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace UserInterface.Menus.HUD.Controls
 {
@@ -425,7 +426,7 @@ namespace UserInterface.Menus.HUD.Controls
             tf_debug.FontSize = 32;
             tf_debug.TextColor = 0xEAECF6;
             tf_debug.Align = TextFormatAlign.Center;
-            tf_debug.VAlign = TextFormatVAlign.Middle;
+            tf_debug.VAlign = TextFormatVAlign.Center;
             tf_debug.Multiline = true;
             tf_debug.AntiSpillType = AntiSpillType.None;
             tf_debug.Multiline = true;

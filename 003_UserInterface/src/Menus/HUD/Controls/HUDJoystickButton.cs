@@ -8,7 +8,6 @@ using UserInterface.Utilities;
 using System;
 using Event = Ixtarex.Engine.UI.Flash.Events.Event;
 using Ixtarex.Engine.UI.Flash.Events;
-using UserInterface.ODP;
 using Ixtarex.Aspects;
 
 namespace UserInterface.Menus.HUD.Controls

@@ -1,33 +1,18 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
-using Assets;
 using Ixtarex.Aspects;
 using Game;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
-using Ixtarex.Engine.Utils;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.Utils;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Config;
-using UserInterface.Menus.Common;
-using UserInterface.Menus.Common.Containers.Popups;
-using UserInterface.Menus.Common.Controls;
-using UserInterface.Menus.Common.Hints;
-using UserInterface.Menus.Common.Options;
-using UserInterface.Menus.HUD.Content;
-using UserInterface.Menus.HUD.Content.Popups;
-using UserInterface.Menus.HUD.Feedback;
-using UserInterface.Menus.HUD.Items;
-using UserInterface.Relay;
-using UserInterface.Utils;
 
 namespace UserInterface.Menus.HUD.Controls
 {

@@ -16,6 +16,7 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.VFX;
 using Game;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace UserInterface.Menus.HUD.Controls
 {
@@ -1246,7 +1247,7 @@ namespace UserInterface.Menus.HUD.Controls
 			{
 				case Element.DARK:
 					return Assets.commonMisc.gradientMap_dark;
-				case Element.FIRE:
+				case Element.Fire:
 					return Assets.commonMisc.gradientMap_fire;
 				case Element.LUM:
 					return Assets.commonMisc.gradientMap_light;

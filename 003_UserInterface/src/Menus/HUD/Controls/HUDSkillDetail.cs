@@ -9,6 +9,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Components;
 using UserInterface.Managers;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.HUD.Controls
 {
@@ -116,11 +117,11 @@ namespace UserInterface.Menus.HUD.Controls
             tf_description.TextColor = 15396086u;
             tf_description.Width = textWidth;
             tf_description.Align = TextFormatAlign.Left;
-            tf_description.VAlign = TextFormatVAlign.Middle;
+            tf_description.VAlign = TextFormatVAlign.Center;
             tf_description.UseDefaultShadow = false;
             // The description has no anti-spill handling and is multiline, so its TextHeight grows
             // with the text and the backdrop grows with it.
-            tf_description.AntiSpillType = AntiSpillType.NONE;
+            tf_description.AntiSpillType = AntiSpillType.None;
             tf_description.Multiline = true;
             AddChild(tf_description);
         }

@@ -1,5 +1,6 @@
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Events;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace UserInterface.Menus.HUD.Controls
 {

@@ -7,7 +7,6 @@ using UserInterface.Components;
 using UserInterface.Utilities;
 
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Math.Color;
 using Ixtarex.Engine.UI.Flash.Display;
 namespace UserInterface.Menus.HUD.Controls
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ixtarex.Engine.UI.Flash.Display; // I.e.: DisplayObject, MovieClip, Sprite, SimpleButton, InteractiveObject, MultitouchMode, Graphics.
-using Ixtarex.Util.Extensions;
+using static Ixtarex.Util.Extensions;
 using Ixtarex.Engine; // I.e.: Vector2.
 using Ixtarex.Engine.UI.Flash.Geom; // I.e.: Rectangle.
 using Ixtarex.Engine.UI.Animation.Easing; // I.e.: Linear.
@@ -416,10 +416,10 @@ namespace UserInterface.Menus.HUD.Controls
             mc_pingHolder.AddChild(mc_icon);
 
             // A 40 ms pulse to 1.15 scale that plays back once, about 80 ms in all.
-            TweenLite.To(mc_icon, 40, new TweenLiteArgs { scaleX = 1.15f, scaleY = 1.15f, repeat = 1, yoyo = true });
+            TweenLite.To(mc_icon, 40, new TweenLiteArgs { ScaleX = 1.15f, ScaleY = 1.15f, Repeat = 1, UseYoyo = true });
             // This tween animates nothing and only waits 1200 ms before removing the marker. The
             // parent check skips removal if the marker has already been detached.
-            TweenLite.To(mc_icon, 1200, new TweenLiteArgs { ease = Linear.EaseNone, onComplete = (tween, param) => { if (tween.Target.Parent != null) mc_pingHolder.RemoveChild(tween.Target); } });
+            TweenLite.To(mc_icon, 1200, new TweenLiteArgs { Ease = Linear.EaseNone, OnComplete = (tween, param) => { if (tween.Target.Parent != null) mc_pingHolder.RemoveChild(tween.Target); } });
         }
 
         public void PlayRingAnimation(int index, Vector2 position, uint color)
@@ -442,7 +442,7 @@ namespace UserInterface.Menus.HUD.Controls
             // index*350. The third ring finishes 2200 ms after the ping. It is removed on
             // completion unless it is already detached.
             TweenLite.To(mc_ring, 1500,
-                new TweenLiteArgs { scaleX = 0.7f, scaleY = 0.7f, alpha = 0.1f, delay = index * 350, ease = Linear.EaseNone, onComplete = (tween, param) => { if (tween.Target.Parent != null) mc_pingHolder.RemoveChild(tween.Target); }, onStart = (tween, param) => { tween.Target.Visible = true; } });
+                new TweenLiteArgs { ScaleX = 0.7f, ScaleY = 0.7f, Alpha = 0.1f, Delay = index * 350, Ease = Linear.EaseNone, OnComplete = (tween, param) => { if (tween.Target.Parent != null) mc_pingHolder.RemoveChild(tween.Target); }, OnStart = (tween, param) => { tween.Target.Visible = true; } });
         }
     }
 }

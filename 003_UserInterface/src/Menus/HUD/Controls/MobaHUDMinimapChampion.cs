@@ -4,14 +4,12 @@ namespace UserInterface.Menus.HUD.Controls
     using Ixtarex.Aspects;
     using UserInterface.Components;
     using Ixtarex.Engine.UI.Controls;
-    using Ixtarex.Engine.UI.Flash.Assets;
     using Ixtarex.Engine.UI.Flash.Text;
     using Ixtarex.Engine.UI.Flash.Display;
     using Ixtarex.Engine.UI.Flash.Filters;
     using Ixtarex.Engine.UI.Flash.Geom;
     using Ixtarex.Engine.UI;
     using Ixtarex.Engine;
-    using Ixtarex.Engine.DebugSupport;
     using UserInterface.Utilities;
     using Game;
 

@@ -20,7 +20,6 @@ using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.GearItem;
 using UserInterface.Controls.Tutorial;
 using UserInterface.Utilities;
-using UserInterface.VO;
 
 namespace UserInterface.Menus.HUD.Controls
 {

@@ -88,7 +88,7 @@ namespace UserInterface.Menus.HUD.Controls
 			btn_incentivize.Textfield.FontSize    	  				= 35;
 			btn_incentivize.Textfield.X							  	= 35;
 			btn_incentivize.Textfield.Y							    = 25;
-			btn_incentivize.Textfield.Align			  				= TextFormatAlign.LEFT;
+			btn_incentivize.Textfield.Align			  				= TextFormatAlign.Left;
 			btn_incentivize.Textfield.Width			     			= 120;
 			btn_incentivize.Label				  					= "";
 
@@ -196,7 +196,7 @@ namespace UserInterface.Menus.HUD.Controls
 
 			// A timeout gets its own alert and any other failure gets the generic one; success
 			// does nothing more here.
-			if( obj.Status != AdsRequestResponse.RequestStatus.RequestedSuccessful)
+			if( obj.Status != AdsRequestResponse.RequestStatus.Success)
 			{
 				if( obj.Status == AdsRequestResponse.RequestStatus.TimeoutFail)
 					root?.TimeoutAlert();

@@ -1,11 +1,9 @@
-using Ixtarex.Engine.DataStructures;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Controls;
-using UserInterface.Localization;
 using UserInterface.Menus;
 using UserInterface.Menus.Help.Controls;
 

@@ -1,6 +1,4 @@
 using Ixtarex.Aspects;
-using Ixtarex.Engine.DataStructures;
-using Ixtarex.Engine.EngineManager;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
@@ -8,7 +6,6 @@ using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Controls;
-using UserInterface.Localization;
 using UserInterface.Menus.Help.Controls;
 
 namespace UserInterface.Menus.Help.Controls

@@ -7,7 +7,6 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
 using UserInterface.Components;
-using Utils.TextTable;
 
 namespace UserInterface.Menus.Help.Controls
 {

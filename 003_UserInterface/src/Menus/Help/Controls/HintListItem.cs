@@ -8,8 +8,6 @@ using System;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.ToggleButtons;
-using Utils.TextTable;
 
 namespace UserInterface.Menus.Help.Controls
 {
@@ -39,8 +37,8 @@ namespace UserInterface.Menus.Help.Controls
          tf_description.Height = DEFAULT_HEIGHT;
          // The text starts 40 px to the right of the item origin so it clears the bullet at X -8.
          tf_description.X = 20 + 20;
-         tf_description.Align = TextFormatAlign.LEFT;
-         tf_description.VAlign = TextFormatVAlign.TOP;
+         tf_description.Align = TextFormatAlign.Left;
+         tf_description.VAlign = TextFormatVAlign.Top;
          tf_description.FontSize = 30;
          tf_description.FontName = "Roboto";
          tf_description.TextColor = 0xEAECF6;

@@ -94,7 +94,7 @@ namespace UserInterface.Menus.Inventory.Controls
 			}
 			if (_vfxManager != null)
 			{
-				vfx_instance = _vfxManager.GetInstance("3d/VFX/menus/gear/vfx_menus_gear_br_red_highlight_big.bdae", VFXManager.ReleaseMode.Manual);
+				vfx_instance = _vfxManager.GetInstance("3d/VFX/menus/gear/vfx_menus_gear_br_red_highlight_big.bdae", VFXManager.ReleaseMode.MANUAL);
 				vfx_instance.Name = "mc_instance";
 				vfx_instance.Loop = false;
 				vfx_instance.UniformScale = 100;

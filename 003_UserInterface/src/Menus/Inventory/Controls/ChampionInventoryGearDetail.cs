@@ -16,6 +16,7 @@ using UserInterface.Controls.GearItem;
 using UserInterface.Managers;
 using Game;
 using Ixtarex.Engine.UI.Controls;
+using Ixtarex.Engine.UI.Flash;
 namespace UserInterface.Menus.Inventory.Controls
 {
     using global::Ixtarex.Aspects;

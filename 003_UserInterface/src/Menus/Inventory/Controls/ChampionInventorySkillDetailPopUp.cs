@@ -11,7 +11,6 @@ using UserInterface.Managers;
 
 //Bridges
 using UserInterface.Bridges.PlayerProfile.VO;
-using UserInterface.Bridges.Resources.VO;
 
 namespace UserInterface.Menus.Inventory.Controls
 {
@@ -141,7 +140,7 @@ namespace UserInterface.Menus.Inventory.Controls
             this.tf_skillDetail.FontSize = 30;
             this.tf_skillDetail.TextColor = 0x8892C8;
             this.tf_skillDetail.Align = TextFormatAlign.Left;
-            this.tf_skillDetail.VAlign = TextFormatVAlign.Middle;
+            this.tf_skillDetail.VAlign = TextFormatVAlign.Center;
             this.tf_skillDetail.AntiSpillType = AntiSpillType.AntiSpillTypeHigh;
             this.tf_skillDetail.Multiline = true;
             this.tf_skillDetail.UseDefaultShadow = false;

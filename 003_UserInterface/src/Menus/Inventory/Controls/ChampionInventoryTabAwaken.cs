@@ -2,7 +2,7 @@ using System;
 
 using System.Linq;
 using UserInterface.Components;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 
 namespace UserInterface.Menus.Inventory.Controls
 {
@@ -164,7 +164,7 @@ namespace UserInterface.Menus.Inventory.Controls
 			this.tf_desc.FontName = "Roboto-Bold";
 			this.tf_desc.FontSize = 30;
 			this.tf_desc.TextColor = 8950472;
-			this.tf_desc.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
+			this.tf_desc.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
 			this.tf_desc.StringID = "menu.champions_ascend_tip";
 			this.AddChild(this.tf_desc);
 
@@ -207,7 +207,7 @@ namespace UserInterface.Menus.Inventory.Controls
 			this.tf_materialLabel.FontName = "Roboto-Bold";
 			this.tf_materialLabel.FontSize = 35;
 			this.tf_materialLabel.TextColor = 15396086;
-			this.tf_materialLabel.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
+			this.tf_materialLabel.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
 			this.tf_materialLabel.StringID = "menu.champions_ascend_materials_label";
 			this.AddChild(this.tf_materialLabel);
 
@@ -224,7 +224,7 @@ namespace UserInterface.Menus.Inventory.Controls
             tf_awakeningSkill.FontName = "Roboto";
             tf_awakeningSkill.FontSize = 35;
             tf_awakeningSkill.TextColor = 15396086;
-            tf_awakeningSkill.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
+            tf_awakeningSkill.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
             mc_awakeningBonus.AddChild(tf_awakeningSkill);
 
             mc_awakeningSkill = new UserInterface.Controls.SkillIcon.SkillIcon(162f);
@@ -242,7 +242,7 @@ namespace UserInterface.Menus.Inventory.Controls
             tf_awakeningLabel.FontName = "Roboto";
             tf_awakeningLabel.FontSize = 35;
             tf_awakeningLabel.TextColor = 8950472;
-            tf_awakeningLabel.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
+            tf_awakeningLabel.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
             tf_awakeningLabel.StringID = "menu.champions_ascend_new_leader_trait";
             tf_awakeningLabel.Filters = UserInterface.Config.TextColors.BasicShadow;
             mc_awakeningBonus.AddChild(tf_awakeningLabel);
@@ -273,7 +273,7 @@ namespace UserInterface.Menus.Inventory.Controls
             tf_statName.FontSize 	    = 30;
             tf_statName.TextColor 	    = 15396086;
             tf_statName.Width           = 400;
-            tf_statName.Align 		    = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
+            tf_statName.Align 		    = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
             item.AddChild(tf_statName);
 
 			return item;

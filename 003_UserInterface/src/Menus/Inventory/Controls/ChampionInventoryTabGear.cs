@@ -6,7 +6,7 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Media;
@@ -490,7 +490,7 @@ namespace UserInterface.Menus.Inventory.Controls
 			tf_equippedSet.FontSize = 26;
 			tf_equippedSet.TextColor = 15396086u;
 			tf_equippedSet.Align = TextFormatAlign.Center;
-			tf_equippedSet.VAlign = TextFormatVAlign.Middle;
+			tf_equippedSet.VAlign = TextFormatVAlign.Center;
 			mc_gearSlotHolder.AddChild(tf_equippedSet);
 			list_gearSetBonus = new ListBase();
 			list_gearSetBonus.Name = "list_gearSetBonus";

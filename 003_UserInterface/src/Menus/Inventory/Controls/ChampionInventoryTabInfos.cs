@@ -1,7 +1,6 @@
 using System;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.UI.Flash.Bitmap;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Text;
@@ -12,6 +11,7 @@ using UserInterface.Controls.FreemiumBar.Controls;
 using UserInterface.Controls.StarComponent;
 using UserInterface.Managers;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.Inventory.Controls
 {

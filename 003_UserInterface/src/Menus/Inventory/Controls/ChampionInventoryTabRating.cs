@@ -2,7 +2,6 @@ using System;
 using Game;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Events;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Text;

@@ -1,11 +1,9 @@
 using System;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.OnlinePlatform.Core.DataStructures;
 using System.Collections.Generic;
 using UserInterface.Components;
 using UserInterface.Utilities;
@@ -13,9 +11,9 @@ using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Managers;
 using UserInterface.Assets;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Menus.Specifics.PopUps;
 using UserInterface.Controls.FreemiumBar.Controls;
 using Game;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.Inventory.Controls
 {
@@ -228,7 +226,7 @@ namespace UserInterface.Menus.Inventory.Controls
             tf_skillName.FontSize = 100;
             tf_skillName.TextColor = 0xeaecf6;
             tf_skillName.Align = TextFormatAlign.Left;
-            tf_skillName.VAlign = TextFormatVAlign.Bottom;
+            tf_skillName.VAlign = TextFormatVAlign.BOTTOM;
             tf_skillName.UseDefaultShadow = false;
             tf_skillName.IsUpperCase = true;
             tf_skillName.Filters = new Filter[] {

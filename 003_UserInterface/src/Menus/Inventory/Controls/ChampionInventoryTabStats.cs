@@ -4,19 +4,15 @@ using Ixtarex.Aspects;
 
 namespace UserInterface.Menus.Inventory.Controls
 {
-    using Ixtarex.Engine.Math;
     using UserInterface.Controls;
     using UserInterface.Controls.CommonButtons;
     using UserInterface.Controls.CommonMisc;
-    using UserInterface.Localization;
     using Ixtarex.Engine.UI.Controls;
     using Ixtarex.Engine.UI.Flash.Display;
     using Ixtarex.Engine.UI.Flash.Filters;
     using Ixtarex.Engine.UI.Flash.Geom;
     using Ixtarex.Engine.UI.Flash.Text;
-    using UserInterface.Commands;
     using UserInterface.Components;
-    using UserInterface.Controls.CommonActionButtons;
 
     /// <summary>
     /// Stats page of the hero inventory: three tabs, a vertical stat list and two buttons.
@@ -97,7 +93,7 @@ namespace UserInterface.Menus.Inventory.Controls
             this.AddChild(this.list_tabs);
             Rectangle view = new Rectangle(0f, 0f, 968f, 364f);
             // The 968x364 rectangle serves as both view arguments. Each row is a ChampionStatItem.
-            this.list_stats = new ScrollableListBase(ListStrategies.VERTICAL, typeof(ChampionStatItem), view, view, 1f, 2, 13f, 29f, false, 0.1f, 0.1f, 0.75f, 20f);
+            this.list_stats = new ScrollableListBase(ListStrategies.Vertical, typeof(ChampionStatItem), view, view, 1f, 2, 13f, 29f, false, 0.1f, 0.1f, 0.75f, 20f);
             this.list_stats.Name = "list_stats";
             this.list_stats.X = 233f;
             this.list_stats.Y = 558f;
@@ -112,10 +108,10 @@ namespace UserInterface.Menus.Inventory.Controls
             // Both scales get 0.72, so the button shrinks evenly. AlignButtons reads
             // AssetBackground.Width for its centring.
             this.btn_evolve.ScaleX = (this.btn_evolve.ScaleY = 0.72f);
-            this.btn_evolve.Textfield.Align = TextFormatAlign.LEFT;
-            this.btn_evolve.Textfield.Filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[1]{new GlowFilter(Ixtarex.Engine.Color32.FromARGB(1711276032u), 6f, 6f, 2f, false)
+            this.btn_evolve.Textfield.Align = TextFormatAlign.Left;
+            this.btn_evolve.Textfield.Filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[1]{new GlowFilter(Ixtarex.Engine.UI.Flash.Color32.FromARGB(1711276032u), 6f, 6f, 2f, false)
             };
-            this.btn_evolve.Textfield.AntiSpillType = AntiSpillType.NONE;
+            this.btn_evolve.Textfield.AntiSpillType = AntiSpillType.None;
             this.btn_evolve.LabelID = "menu.champions_info_btn_promote";
             this.btn_evolve.SfxTouchEnd = "sfx_ui_button_special";
             this.AddChild(this.btn_evolve);
@@ -131,11 +127,11 @@ namespace UserInterface.Menus.Inventory.Controls
             this.btn_powerUp.X = 230f;
             this.btn_powerUp.Y = 833f;
             this.btn_powerUp.ScaleX = (this.btn_powerUp.ScaleY = 0.72f);
-            this.btn_powerUp.Textfield.Align = TextFormatAlign.LEFT;
-            this.btn_powerUp.Textfield.AntiSpillType = AntiSpillType.NONE;
+            this.btn_powerUp.Textfield.Align = TextFormatAlign.Left;
+            this.btn_powerUp.Textfield.AntiSpillType = AntiSpillType.None;
             this.btn_powerUp.LabelID = "menu.champions_info_btn_train";
             this.btn_powerUp.SfxTouchEnd = "sfx_ui_button_special";
-            this.btn_powerUp.Textfield.Filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[1]{new GlowFilter(Ixtarex.Engine.Color32.FromARGB(1711276032u), 6f, 6f, 2f, false)
+            this.btn_powerUp.Textfield.Filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[1]{new GlowFilter(Ixtarex.Engine.UI.Flash.Color32.FromARGB(1711276032u), 6f, 6f, 2f, false)
             };
             this.AddChild(this.btn_powerUp);
             UserInterface.Components.BitmapBase btn_powerUp_icon = new UserInterface.Components.BitmapBase(UserInterface.Assets.menuHeroInventory.icon_btn_powerup);

@@ -8,7 +8,6 @@ using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
 using UserInterface.Controls.ChampionPortraitItem;
-using UserInterface.Controls.GenericToggle;
 
 namespace UserInterface.Menus.Inventory.Controls
 {

@@ -10,7 +10,7 @@ using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
@@ -254,7 +254,7 @@ namespace UserInterface.Menus.Inventory.Controls
 
 		private void UnsummonConfirmHandler(object sender, PopUpAnswer args)
 		{
-			if (args.Action == PopUpAction.YES)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				// The throbber key must match the one ended in UnsummonCallbackHandler, or the
 				// busy indicator stays up.
@@ -268,12 +268,12 @@ namespace UserInterface.Menus.Inventory.Controls
 			// Ended before the status checks so every outcome, including failure, clears the
 			// indicator.
 			Root.GetControl<Throbber>().TransactionEnd("UnsummonChampion");
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.NO_CONNECTION)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY)
 			{
 				Root.TimeoutAlert();
 				return;
 			}
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.SUCCESS)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
 			{
 				// The popup stays open on any failure so the player can retry or cancel.
 				UnsummonCallback?.Invoke();

@@ -77,8 +77,8 @@ namespace UserInterface.Menus.Inventory.Controls
                 tf.FontName = "Roboto";
                 tf.FontSize = 26;
                 tf.TextColor = 0xEAECF6;
-                tf.Align = TextFormatAlign.LEFT;
-                tf.VAlign = TextFormatVAlign.CENTER;
+                tf.Align = TextFormatAlign.Left;
+                tf.VAlign = TextFormatVAlign.Center;
                 AddChild(tf);
             }
             else
@@ -91,8 +91,8 @@ namespace UserInterface.Menus.Inventory.Controls
                 tf.FontName = "Roboto";
                 tf.FontSize = 26;
                 tf.TextColor = 0xEAECF6;
-                tf.Align = TextFormatAlign.LEFT;
-                tf.VAlign = TextFormatVAlign.CENTER;
+                tf.Align = TextFormatAlign.Left;
+                tf.VAlign = TextFormatVAlign.Center;
                 AddChild(tf);
 
 

@@ -8,7 +8,6 @@ using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Managers;
-using UserInterface.Menus.Inventory.Renderers;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Inventory.Controls

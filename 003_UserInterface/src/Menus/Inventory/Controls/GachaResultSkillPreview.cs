@@ -129,7 +129,7 @@ namespace UserInterface.Menus.Inventory.Controls
 			tf_description.Multiline = true;
 			tf_description.UseDefaultShadow = false;
 			tf_description.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
-			tf_description.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.Middle;
+			tf_description.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.Center;
 			tf_description.AntiSpillType = Ixtarex.Engine.UI.Flash.Text.AntiSpillType.TextSpill;
 			mc_content.AddChild(tf_description);
 

@@ -5,7 +5,6 @@ using Ixtarex.Aspects;
 namespace UserInterface.Menus.Inventory.Controls
 {
     using UserInterface.Controls;
-    using UserInterface.Localization;
     using Ixtarex.Engine.UI.Flash.Display;
     using Ixtarex.Engine.UI.Flash.Events;
     using Ixtarex.Engine.UI.Flash.Filters;
@@ -13,7 +12,6 @@ namespace UserInterface.Menus.Inventory.Controls
     using Ixtarex.Engine.UI.Flash.Text;
     using UserInterface.Assets;
     using UserInterface.Components;
-    using UserInterface.Controls.CommonActionButtons;
 
     /// <summary>
     /// Gear stat row: a dot marker, then the stat name, then the value placed just after the name's
@@ -69,7 +67,7 @@ namespace UserInterface.Menus.Inventory.Controls
             this.tf_statValue.FontName = "Roboto";
             this.tf_statValue.FontSize = 30;
             this.tf_statValue.TextColor = 0xEAECF6;
-            this.tf_statValue.Align = TextFormatAlign.LEFT;
+            this.tf_statValue.Align = TextFormatAlign.Left;
             this.tf_statValue.UseDefaultShadow = false;
             this.AddChild(this.tf_statValue);
             this.tf_statName = new TextBase();
@@ -79,7 +77,7 @@ namespace UserInterface.Menus.Inventory.Controls
             this.tf_statName.FontName = "Roboto";
             this.tf_statName.FontSize = 30;
             this.tf_statName.TextColor = 0x8892C8;
-            this.tf_statName.Align = TextFormatAlign.LEFT;
+            this.tf_statName.Align = TextFormatAlign.Left;
             this.tf_statName.UseDefaultShadow = false;
             this.AddChild(this.tf_statName);
         }

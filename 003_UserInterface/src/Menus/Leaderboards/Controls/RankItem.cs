@@ -14,6 +14,7 @@ using UserInterface.Config;
 using UserInterface.Controls.FreemiumBar.Controls;
 using UserInterface.Managers;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.Leaderboards.Controls
 {
@@ -119,7 +120,7 @@ namespace UserInterface.Menus.Leaderboards.Controls
                 FontSize = 60,
                 TextColor = 13543423u,
                 UseDefaultShadow = false,
-                Align = TextFormatAlign.CENTER,
+                Align = TextFormatAlign.Center,
                 IsUpperCase = true,
                 Visible = false
             };
@@ -135,7 +136,7 @@ namespace UserInterface.Menus.Leaderboards.Controls
                 TextColor = 10600446u,
                 UseDefaultShadow = false,
                 IsUpperCase = false,
-                Align = TextFormatAlign.LEFT
+                Align = TextFormatAlign.Left
             };
             AddChild(this.tf_members);
             mc_battleRatingIcon = new BitmapBase(menuGuild.guild_ranking_icon_BR)
@@ -156,7 +157,7 @@ namespace UserInterface.Menus.Leaderboards.Controls
                 TextColor = 15396086u,
                 Filters = TextColors.BasicShadow,
                 IsUpperCase = false,
-                Align = TextFormatAlign.CENTER
+                Align = TextFormatAlign.Center
             };
             AddChild(this.tf_rank);
             // Placed relative to the normal frame's height. Frames swapped in later by
@@ -172,7 +173,7 @@ namespace UserInterface.Menus.Leaderboards.Controls
                 TextColor = 15396086u,
                 UseDefaultShadow = false,
                 IsUpperCase = true,
-                Align = TextFormatAlign.LEFT
+                Align = TextFormatAlign.Left
             };
             AddChild(this.tf_userName);
             tf_userLevel = new TextBase
@@ -186,7 +187,7 @@ namespace UserInterface.Menus.Leaderboards.Controls
                 TextColor = 10600446u,
                 UseDefaultShadow = false,
                 IsUpperCase = false,
-                Align = TextFormatAlign.LEFT
+                Align = TextFormatAlign.Left
             };
             AddChild(this.tf_userLevel);
             mc_battleRating = new BattleRating
@@ -207,7 +208,7 @@ namespace UserInterface.Menus.Leaderboards.Controls
                 FontSize = 80,
                 UseDefaultShadow = false,
                 IsUpperCase = false,
-                Align = TextFormatAlign.CENTER
+                Align = TextFormatAlign.Center
             };
             AddChild(this.tf_score);
             // Only the portrait background area is used for hit testing, so clicks elsewhere on

@@ -86,7 +86,7 @@ namespace UserInterface.Menus.Loading.Controls
 			tf_championName.FontSize = 140;
 			tf_championName.TextColor = 0xeaecf6;
 			tf_championName.Filters = TextColors.LightBlueShadowLarge;
-			tf_championName.Align = TextFormatAlign.left;
+			tf_championName.Align = TextFormatAlign.Left;
 			AddChild(tf_championName);
 
 			list_hints.ItemData             += HintsItemDataHandler;

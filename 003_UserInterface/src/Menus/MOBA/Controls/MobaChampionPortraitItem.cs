@@ -2,7 +2,7 @@ namespace UserInterface.Menus.MOBA.Controls
 {
 	using Ixtarex.Aspects;
 	using Ixtarex.Engine.UI.Animation.Easing;
-	using Ixtarex.Engine.UI.Animation.Tween;
+	using static Ixtarex.Engine.UI.Animation.Tween;
 	using Ixtarex.Engine.UI.Flash.Display;
 
 	using UserInterface.Bridges.PlayerProfile.VO;

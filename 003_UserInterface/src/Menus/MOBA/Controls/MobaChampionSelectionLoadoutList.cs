@@ -55,7 +55,7 @@ namespace UserInterface.Menus.MOBA.Controls
 				name.FontName = "BebasNeue";
 				name.FontSize = 40;
 				name.TextColor = 0x8892C8;
-				name.Align = TextFormatAlign.CENTER;
+				name.Align = TextFormatAlign.Center;
 				name.Filters = TextColors.BasicShadow;
 				name.Width = 250;
 				mc_namesHolder.AddChild(name);
@@ -81,7 +81,7 @@ namespace UserInterface.Menus.MOBA.Controls
 			name1.FontName = "BebasNeue";
 			name1.FontSize = 50;
 			name1.TextColor = 0x8892C8;
-			name1.Align = TextFormatAlign.LEFT;
+			name1.Align = TextFormatAlign.Left;
 			name1.Width = 250;
 			mc_namesHolder.AddChild(name1);
 			list_names.Add(name1);

@@ -5,7 +5,6 @@ namespace UserInterface.Menus.MOBA.Controls
 
 	using UserInterface.Assets;
 	using UserInterface.Components;
-	using UserInterface.Controls.LabelBox;
 
 	public class MobaInvitationPlayerItem : MobaLobbyPlayerItem, IFastAccess
 	{

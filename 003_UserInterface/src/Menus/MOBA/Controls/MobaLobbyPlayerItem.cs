@@ -180,7 +180,7 @@ namespace UserInterface.Menus.MOBA.Controls
 			// Every tap phase except End is stopped here, so taps on the row don't reach the list
 			// behind it. End is let through because the invite button re-dispatches its TouchEnd
 			// as a tap.
-			if (touchEvent.Type != TouchEventArgs.TouchType.End)
+			if (touchEvent.Type != TouchEventArgs.TouchType.END)
 			{
 				touchEvent.StopImmediatePropaggation();
 			}

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UserInterface.Controls.TeamLoadoutList;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using UserInterface.Controls.ChampionPortraitItem;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Display;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UserInterface.Controls.TeamLoadoutList;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using UserInterface.Controls.ChampionPortraitItem;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Bridges.PlayerProfile.VO;

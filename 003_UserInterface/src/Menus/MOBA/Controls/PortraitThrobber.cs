@@ -2,11 +2,10 @@ namespace UserInterface.Menus.MOBA.Controls
 {
 	using System;
 	using Ixtarex.Aspects;
-	using Ixtarex.Engine.UI.Animation.Tween;
+	using static Ixtarex.Engine.UI.Animation.Tween;
 	using Ixtarex.Engine.UI.Flash.Display;
 
 	using UserInterface.Utilities;
-	using UserInterface.Utilities.Assets;
 
 	/// <summary>
 	/// Centred throbber drawn over a portrait: a dimmed backing rectangle with three dots that

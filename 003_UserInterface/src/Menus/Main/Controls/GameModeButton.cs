@@ -5,11 +5,10 @@ using System.Linq;
 using Game;
 
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
 
@@ -20,7 +19,7 @@ using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Config;
 using UserInterface.Utilities;
-using UserInterface.Utilities.Attributes;
+using Ixtarex.Engine.UI.Flash;
 
 
 
@@ -383,12 +382,12 @@ namespace UserInterface.Menus.Main.Controls
 		/// </summary>
 		private void UnlockModeCallback(UserInterfaceRequestResponse obj)
 		{
-			if(obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
+			if(obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert(false);
 				return;
 			}
-			else if(obj.Status == UserInterfaceRequestResponse.RequestStatus.UNKNOWN)
+			else if(obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
 			{
 				Root.UnknownAlert(false);
 				return;

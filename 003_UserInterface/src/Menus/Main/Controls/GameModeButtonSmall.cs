@@ -1,14 +1,12 @@
 using UserInterface;
 using Ixtarex.Aspects;
 using UserInterface.Config;
-using UserInterface.Utils;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Managers;
 using Ixtarex.Engine.UI.Flash.Geom;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Game;
-using Ixtarex.Engine.Logging.Unity;
 using UserInterface.Controls.CommonButtons;
 using Ixtarex.Engine.UI.Flash.Text;
 

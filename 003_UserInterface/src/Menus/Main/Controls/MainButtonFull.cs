@@ -10,7 +10,7 @@ using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 
 using Ixtarex.Aspects;
-using Ixtarex.Aspects.Internal;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.Main.Controls
 {

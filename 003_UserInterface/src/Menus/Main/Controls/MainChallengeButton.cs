@@ -4,20 +4,12 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using UserInterface.Bridges.Tutorial;
 using UserInterface.Components;
-using UserInterface.Components.Common.Draggables;
 using UserInterface.Components.Interfaces;
-using UserInterface.Components.Tween.Interfaces;
 using UserInterface.Config;
-using UserInterface.Controls.CommonBars;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.Tutorial;
 using UserInterface.Managers;
-using UserInterface.Managers.BaseManager.Logic.Container;
-using UserInterface.Managers.SoundManager.Logic;
-using UserInterface.Menus.PopUps.Logic;
-using UserInterface.Sounds;
-using UserInterface.Storage.EngineTextureManager;
 using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
@@ -25,6 +17,7 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.VFX;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.Main.Controls
 {

@@ -6,9 +6,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Game;
-using UserInterface.Utils;
 using UserInterface.Managers;
-using Ixtarex.Engine.Logging.Unity;
 using UserInterface.Controls.CommonButtons;
 
 namespace UserInterface.Menus.Main.Controls

@@ -9,8 +9,6 @@ using UserInterface.Components;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Game;
-using UserInterface.Utils;
-using Ixtarex.Engine.Logging.Unity;
 using UserInterface.Controls.CommonButtons;
 
 namespace UserInterface.Menus.Main.Controls
@@ -113,7 +111,7 @@ namespace UserInterface.Menus.Main.Controls
 			gachaTitle.Name = "gachaTitle";
 			gachaTitle.X = 35f;
 			gachaTitle.Y = 145f;
-			gachaTitle.Align = TextFormatAlign.LEFT;
+			gachaTitle.Align = TextFormatAlign.Left;
 			gachaTitle.Leading = -3;
 			gachaTitle.FontName = "BebasNeue";
 			gachaTitle.FontSize = 80;

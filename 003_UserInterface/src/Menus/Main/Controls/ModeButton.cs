@@ -5,14 +5,13 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
-using UserInterface.Bridges.GDS.VO;
 using UserInterface.Bridges.Mission.VO;
-using UserInterface.Bridges.Profile.VO;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Managers;
 using UserInterface.Menus.SOLO.Controls;
 using UserInterface.Utilities;
+using Ixtarex.Engine.UI.Flash;
 
 
 namespace UserInterface.Menus.Main.Controls
@@ -149,7 +148,7 @@ namespace UserInterface.Menus.Main.Controls
             tf_description.FontSize = 29;
             tf_description.TextColor = ColorEngine.Gray_143;
             tf_description.Multiline = true;
-            tf_description.AntiSpillType = AntiSpillType.NONE;
+            tf_description.AntiSpillType = AntiSpillType.None;
             // Korean text needs positive leading instead of -4, presumably so its glyphs do not
             // overlap between lines.
             if (LocalizationManager.CurrentLanguage.LanguageCode == LanguageInfo.Korean.LanguageCode)

@@ -5,23 +5,17 @@ using System.Linq;
 using Game;
 
 using Ixtarex.Engine;
-using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Animation;
 
 using UserInterface.Config;
-using UserInterface.Extensions;
 using UserInterface.Managers;
 using UserInterface.Components;
 using UserInterface.Utilities;
-using UserInterface.Controls.Productivity;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Events;
 using UserInterface.Controls.Throbber;
-using UserInterface.Menus.Main.Common;
 using UserInterface.Bridges.Shop.VO;
-using UserInterface.Interfaces;
 
 namespace UserInterface.Menus.Main.Controls
 {
@@ -470,7 +464,7 @@ namespace UserInterface.Menus.Main.Controls
                 return;
             }
 
-            if (response.Status == Game.UserInterfaceRequestResponse.RequestStatus.Success)
+            if (response.Status == Game.UserInterfaceRequestResponse.RequestStatus.OK)
             {
                 LoadEventImage(response.Path, response.Id);
             }

@@ -4,7 +4,7 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile.VO;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using UserInterface.Bridges.Sound;
 using UserInterface.Components;
 using UserInterface.Config;

@@ -1,7 +1,6 @@
 using Ixtarex.Aspects;
 using UserInterface.Assets;
 using UserInterface.Controls.ChampionPortraitItem;
-using UserInterface.Controls.ChampionRarityIcon;
 using UserInterface.Controls.StarComponent;
 using UserInterface.Utilities;
 

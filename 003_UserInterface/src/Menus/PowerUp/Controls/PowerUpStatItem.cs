@@ -1,10 +1,8 @@
 using System;
 using Ixtarex;
-using Ixtarex.Engine.Graphics;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.Flash.Utils;
 using UserInterface.Components;
 using UserInterface.Utilities;
 using BlendMode = Ixtarex.Engine.UI.Flash.Display.BlendMode;

@@ -1,5 +1,4 @@
 using Ixtarex.Aspects;
-using Ixtarex.Engine.UI.Events;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Assets;
 using UserInterface.Bridges;
@@ -62,7 +61,7 @@ namespace UserInterface.Menus.Research.Controls
             small_overlay.Name = "mc_lockedBackground";
             mc_locked.AddChild(small_overlay);
 
-            Sprite big_overlay = Draw.DrawRoundRectangle(-167, -190, 374, 380);
+            Sprite big_overlay = Draw.DrawRoundRectangle(-167, -190, 374, 380, 0);
             big_overlay.Name = "mc_lockedOutline";
             big_overlay.X = 262;
             big_overlay.Y = 350;

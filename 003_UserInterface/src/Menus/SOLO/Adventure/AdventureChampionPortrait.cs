@@ -2,7 +2,6 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Controls.ChampionPortraitItem;
-using UserInterface.Characters;
 using UserInterface.Controls;
 
 namespace UserInterface.Menus.SOLO.Adventure

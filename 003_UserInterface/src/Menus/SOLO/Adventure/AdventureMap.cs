@@ -7,8 +7,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Game;
 
 using UserInterface.Assets;
-using UserInterface.Config.Global;
-using UserInterface.Menus.SOLO.Missions.VO;
+using static UserInterface.Config.Global;
 
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Bridges;
@@ -23,7 +22,7 @@ using Ixtarex.Engine.UI.VFX;
 
 using UserInterface;
 
-using Vector2 = Ixtarex.Engine.Vector2;
+using Vector2 = Ixtarex.Engine.UI.Flash.Geom.Vector2;
 
 namespace UserInterface.Menus.SOLO.Adventure
 {
@@ -357,8 +356,8 @@ namespace UserInterface.Menus.SOLO.Adventure
                         // _pathAnimationDuration. Destroy kills it through the same cancellation
                         // token.
                         TweenLite.To(this, _pathAnimationDuration, new TweenLiteArgs(
-                            onUpdateHandler: OnPathwayUpdate,
-                            cancelationToken: this));
+                            onUpdate: OnPathwayUpdate,
+                            cancellationToken: this));
 
                         // For a repeatable previous mission the path still animates, but no
                         // completion effect is played on its node.

@@ -5,8 +5,6 @@ namespace UserInterface.Menus.SOLO.Adventure
     using Ixtarex.Aspects;
     using Game;
     using Ixtarex.Engine;
-    using Ixtarex.Engine.UI.Auxiliary;
-    using Ixtarex.Engine.UI.Resources;
     using Ixtarex.Engine.UI.VFX;
     using Ixtarex.Engine.UI.Flash.Display;
     using Ixtarex.Engine.UI.Flash.Geom;

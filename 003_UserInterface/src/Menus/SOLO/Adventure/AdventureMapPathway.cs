@@ -8,7 +8,6 @@ using UserInterface.Bridges.Mission.VO;
 using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Controls;
-using UserInterface.Core;
 using UserInterface.Assets;
 
 namespace UserInterface.Menus.SOLO.Adventure

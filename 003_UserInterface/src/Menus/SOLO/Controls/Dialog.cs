@@ -4,11 +4,9 @@ using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.UI.Flash.Interface;
 using System;
 using System.Collections.Generic;
 using UserInterface.Assets;
-using UserInterface.Bridges.Base;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Mission;
 using UserInterface.Bridges.Mission.VO;
@@ -124,7 +122,7 @@ namespace UserInterface.Menus.SOLO.Controls
 			this.dialogs = base.Root.GetBridge<MissionBridge>().GetMissionDialogs("unassigned", "unassigned", this.dialogTrigger);
 			// The skip button is placed differently in OnFocusIn depending on whether the menu
 			// beneath is a HUD.
-			this.isCalledByHud = (base.MenuStack.TargetMenu is HUD || base.MenuStack.TargetMenu is MobaHUD);
+			this.isCalledByHud = (base.MenuStack.TargetMenu is HUD.HUD || base.MenuStack.TargetMenu is MobaHUD);
 		}
 
 		protected override void OnFocusIn(object sender, EventArgs e)
@@ -144,8 +142,8 @@ namespace UserInterface.Menus.SOLO.Controls
 				{
 					// On iPhone X the skip button sits 200 units further from the right edge, 225
 					// instead of 25.
-					this.btn_skipTransition.Anchor(Control.HAnchorType.HA_RIGHT, (float)(25 + (base.Root.IsDeviceIphoneX ? 200 : 0)));
-					this.btn_skipTransition.Anchor(Control.VAnchorType.VA_BOTTOM, 50f);
+					this.btn_skipTransition.Anchor(Control.HAnchorType.Right, (float)(25 + (base.Root.IsDeviceIphoneX ? 200 : 0)));
+					this.btn_skipTransition.Anchor(Control.VAnchorType.Bottom, 50f);
 				}
 				else
 				{

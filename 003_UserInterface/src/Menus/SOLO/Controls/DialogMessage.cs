@@ -95,8 +95,8 @@ namespace UserInterface.Menus.SOLO.Controls
             tf_content.Name = "tf_content";
             tf_content.Width = 660;
             tf_content.Height = 218;
-            tf_content.Align = TextFormatAlign.CENTER;
-            tf_content.VAlign = TextFormatVAlign.MIDDLE;
+            tf_content.Align = TextFormatAlign.Center;
+            tf_content.VAlign = TextFormatVAlign.Center;
             tf_content.Multiline = true;
             tf_content.FontName = "Roboto";
             tf_content.FontSize = 39;

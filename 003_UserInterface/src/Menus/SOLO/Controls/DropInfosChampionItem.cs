@@ -3,7 +3,6 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.Flash.TextFormatSpace;
 using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;

@@ -2,14 +2,9 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Utilities;
-using UserInterface.Layers;
 using UserInterface.Components;
 using UserInterface.Managers;
-using UserInterface.Skins;
 using UserInterface.Controls;
-using Ixtarex.Engine.UI.PL.Controllers;
-using UserInterface.Commands;
-using UserInterface.Backgrounds;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Controls.GearItem;
 

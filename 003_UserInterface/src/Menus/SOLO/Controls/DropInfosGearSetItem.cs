@@ -4,14 +4,9 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Utilities;
-using UserInterface.Layers;
 using UserInterface.Components;
 using UserInterface.Managers;
-using UserInterface.Skins;
 using UserInterface.Controls;
-using Ixtarex.Engine.UI.PL.Controllers;
-using UserInterface.Commands;
-using UserInterface.Backgrounds;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Controls.GearItem;
 
@@ -107,7 +102,7 @@ namespace UserInterface.Menus.SOLO.Controls
                 this.tf_gearSetValue.Width = 280;
                 this.tf_gearSetValue.Height = 130;
                 this.tf_gearSetValue.Multiline = true;
-                this.tf_gearSetValue.VAlign = TextFormatVAlign.Middle;
+                this.tf_gearSetValue.VAlign = TextFormatVAlign.Center;
                 this.tf_gearSetValue.FontName = "Roboto";
                 this.tf_gearSetValue.FontSize = 30;
                 this.tf_gearSetValue.TextColor = 0x8AAEEA;

@@ -1,5 +1,5 @@
 using Ixtarex.Aspects;
-using Ixtarex.Engine.UI.Controls.ScrollPane;
+using static Ixtarex.Engine.UI.Controls.ScrollPane;
 using Ixtarex.Engine.UI.Flash.Display;
 using System;
 using System.Collections.Generic;
@@ -9,9 +9,7 @@ using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Config;
-using UserInterface.Config.Custom;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Localization;
 
 namespace UserInterface.Menus.SOLO.Controls
 {

@@ -2,23 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtarex.Engine.UI.Animation;
-using Ixtarex.Engine.UI.Components;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Core;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Engine.Util;
 using Game;
-using Ixtarex.OnlinePlatform.Social;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Mission;
 using UserInterface.Bridges.Mission.VO;
 using UserInterface.Bridges.Sound;
 using UserInterface.Bridges.Tutorial;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.Throbber;
 using UserInterface.Managers;
 using UserInterface.Menus.Controls.CommonMisc;
@@ -583,7 +579,7 @@ namespace UserInterface.Menus.SOLO.WorldMap
             {                
                 Root.TimeoutAlert();
             }
-            else if(obj.Status == UserInterfaceRequestResponse.RequestStatus.RequestSuccess)
+            else if(obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
             {
                 UnlockNextScenario();
             }

@@ -44,7 +44,7 @@ namespace UserInterface.Menus.Setting.Controls
             tf_label.FontName = "Roboto";
             tf_label.FontSize = 30;
             tf_label.TextColor = 0x8892C8;
-            tf_label.Align = TextFormatAlign.RIGHT;
+            tf_label.Align = TextFormatAlign.Right;
             AddChild(tf_label);
 
             // Only the 86x86 box is clickable; the label lies outside this rectangle and is not.

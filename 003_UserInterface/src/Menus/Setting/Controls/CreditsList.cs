@@ -35,28 +35,28 @@ namespace UserInterface.Menus.Setting.Controls
             format_title = new TextFormat();
             format_title.FontName = "Roboto";
             format_title.FontSize = 70;
-            format_title.Align = TextFormatAlign.CENTER;
+            format_title.Align = TextFormatAlign.Center;
             format_title.Color = 0xEAECF6;
             formats[0] = format_title;
 
             format_category = new TextFormat();
             format_category.FontName = "Roboto";
             format_category.FontSize = 50;
-            format_category.Align = TextFormatAlign.CENTER;
+            format_category.Align = TextFormatAlign.Center;
             format_category.Color = 0xEAECF6;
             formats[1] = format_category;
 
             format_subCategory = new TextFormat();
             format_subCategory.FontName = "Roboto";
             format_subCategory.FontSize = 40;
-            format_subCategory.Align = TextFormatAlign.CENTER;
+            format_subCategory.Align = TextFormatAlign.Center;
             format_subCategory.Color = 0xEAECF6;
             formats[2] = format_subCategory;
 
             format_name = new TextFormat();
             format_name.FontName = "Roboto";
             format_name.FontSize = 30;
-            format_name.Align = TextFormatAlign.CENTER;
+            format_name.Align = TextFormatAlign.Center;
             format_name.Color = 0xEAECF6;
             formats[3] = format_name;
         }

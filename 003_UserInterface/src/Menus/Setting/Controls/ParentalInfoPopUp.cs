@@ -5,7 +5,7 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Utilities;

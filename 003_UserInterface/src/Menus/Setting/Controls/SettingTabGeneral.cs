@@ -152,7 +152,7 @@ namespace UserInterface.Menus.Setting.Controls
 
 			Rectangle visibleRectangle = new Rectangle(20f, 0f, 550f, 600f);
 
-			list_hudOptions = new ScrollableListBase(ListStrategies.VERTICAL, typeof(SimpleButton), visibleRectangle, new Rectangle?(visibleRectangle), 1f, 1, 30f, 0f, false, 0.1f, 0.1f, 0.75f, 20f);
+			list_hudOptions = new ScrollableListBase(ListStrategies.Vertical, typeof(SimpleButton), visibleRectangle, new Rectangle?(visibleRectangle), 1f, 1, 30f, 0f, false, 0.1f, 0.1f, 0.75f, 20f);
 
 			list_hudOptions.Name = "list_hudOptions";
 
@@ -194,7 +194,7 @@ namespace UserInterface.Menus.Setting.Controls
 
 			tf_musicLabel.FontSize = 35;
 
-			tf_musicLabel.Align = TextFormatAlign.LEFT;
+			tf_musicLabel.Align = TextFormatAlign.Left;
 
 			tf_musicLabel.TextColor = 9869556u;
 
@@ -216,7 +216,7 @@ namespace UserInterface.Menus.Setting.Controls
 
 			tf_sfxLabel.FontSize = 35;
 
-			tf_sfxLabel.Align = TextFormatAlign.LEFT;
+			tf_sfxLabel.Align = TextFormatAlign.Left;
 
 			tf_sfxLabel.TextColor = 9869556u;
 

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using Game.Bridges.Shop;
-using Ixtarex.OnlinePlatform.Notifications;
-using UserInterface.Bridges.Friends;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Shop;
 using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.Components;
 using UserInterface.Managers;
 using UserInterface.Menus.Shop;
 using Ixtarex.Aspects;
@@ -17,7 +14,6 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.Utility;
 using Ixtarex.OnlinePlatform;
 using UserInterface.Bridges.Gacha;
 
@@ -161,7 +157,7 @@ namespace UserInterface.Menus.Shop.Controls
         {
             base.CreatePromoAssets();
             mc_promo.GetChildByName("promoBg").ScaleX = 1f;
-            tf_promo.Align = TextFormatAlign.CENTER;
+            tf_promo.Align = TextFormatAlign.Center;
             tf_promo.Width = 400;
             tf_timer.X = 500;
         }

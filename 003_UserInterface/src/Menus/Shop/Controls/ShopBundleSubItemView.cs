@@ -17,8 +17,7 @@ using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Controls.GearItem;
 using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Assets;
-using UserInterface.Bridges.BattleData.VO;
-using UserInterface.Bridges.BattleData;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.Shop.Controls
 {
@@ -170,7 +169,7 @@ namespace UserInterface.Menus.Shop.Controls
                 FontName = "Roboto-Bold",
                 FontSize = 30,
 				Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left,
-				VAlign = TextFormatVAlign.Middle,
+				VAlign = TextFormatVAlign.Center,
 			};
             // Line spacing of the name depends on the language; Thai and Korean get their own
             // values, every other language uses -14.

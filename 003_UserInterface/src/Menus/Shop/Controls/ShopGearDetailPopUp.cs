@@ -1,7 +1,7 @@
 using Ixtarex.Aspects;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Utilities;
 

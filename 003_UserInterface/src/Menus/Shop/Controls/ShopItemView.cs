@@ -7,30 +7,22 @@ namespace UserInterface.Menus.Shop.Controls
 	using UserInterface.Bridges.Shop.VO;
 	using UserInterface.Components;
 	using UserInterface.Config;
-	using UserInterface.Controls.BlackMarket;
 	using UserInterface.Controls.ChampionPortraitItem;
 	using UserInterface.Controls.CommonButtons;
 	using UserInterface.Controls.GearItem;
 	using UserInterface.Controls.Rewards;
 	using UserInterface.Controls.Throbber;
-	using UserInterface.Controls.CommonComponents;
-	using UserInterface.Animation;
 	using UserInterface.Managers;
 	using UserInterface.Utilities;
-	using UserInterface.Controls.CurrencyBar;
 	using UserInterface.Controls.GenericAlert;
 
-	using Ixtarex.Engine.IO;
 	using Ixtarex.Engine.UI.Flash.Display;
 	using Ixtarex.Engine.UI.Flash;
 	using Ixtarex.Engine.UI;
 	using Ixtarex.Engine.UI.Flash.Filters;
-	using Ixtarex.Engine.Math;
-	using Ixtarex.Engine.Math.Vector;
 	using Ixtarex.Engine.UI.Flash.Text;
 	using Ixtarex.Engine.UI.Flash.Geom;
 	using Ixtarex.Engine.UI.Animation;
-	using Ixtarex.Engine.UI.Serialization;
 	using Ixtarex.Engine;
 	using Ixtarex.Aspects;
 	
@@ -256,7 +248,7 @@ namespace UserInterface.Menus.Shop.Controls
 			tf_discount.X = -63;
 			tf_discount.Y = -14;
 			tf_discount.Width = 125;
-			tf_discount.Align = TextFormatAlign.RIGHT;   
+			tf_discount.Align = TextFormatAlign.Right;   
 			tf_discount.FontName = "BebasNeue";
 			tf_discount.FontSize = 50;
 			tf_discount.TextColor = 0x71491D;
@@ -272,7 +264,7 @@ namespace UserInterface.Menus.Shop.Controls
 			tf_reset.FontName = "BebasNeue";
 			tf_reset.FontSize = 30;
 			tf_reset.TextColor = 0xC1B4EC;
-			tf_reset.Align = TextFormatAlign.CENTER;
+			tf_reset.Align = TextFormatAlign.Center;
 			tf_reset.StringID = "menu.main_left";
 			tf_reset.Visible = false;
 
@@ -348,7 +340,7 @@ namespace UserInterface.Menus.Shop.Controls
 			// This holds off a second ad request while the reward screen opens.
 			Tween.DelayedCall(1500, PostIncentivizeCallback);
 			
-			if(obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.TIME_OUT)
+			if(obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				root?.TimeoutAlert(false);
 			}
@@ -358,7 +350,7 @@ namespace UserInterface.Menus.Shop.Controls
 				{
 					root?.GetControl<GenericAlert>().Alert("menu.shop_ads_popup_fail_limit_body", "menu.shop_ads_popup_fail_limit_title", "menu.common_btn_ok", "menu.common_btn_cancel");
 				}
-				else if(obj.AdState == Game.GameAdsComponent.AdState.NOT_AVAILABLE)
+				else if(obj.AdState == Game.GameAdsComponent.AdState.NotAvailable)
 				{
 					root?.GetControl<GenericAlert>().Alert("menu.shop_ads_popup_fail_notAvailable_body", "menu.shop_ads_popup_fail_notAvailable_title", "menu.common_btn_ok", "menu.common_btn_cancel");
 				}
@@ -594,13 +586,13 @@ namespace UserInterface.Menus.Shop.Controls
 						// Two-part layout: the base amount is scaled to 0.7, and the bonus shows
 						// the total (base + bonus) next to it. Both are centred as one group.
 						tf_amount.Width = mc_background.Width * 0.5f;
-						tf_amount.Align = TextFormatAlign.LEFT;
+						tf_amount.Align = TextFormatAlign.Left;
 						tf_amount.ScaleX = 0.7f;
 						tf_amount.ScaleY = 0.7f;
 						tf_amount.Alpha = 0.7f;
 
 						tf_bonus.Width = mc_background.Width * 0.5f;
-						tf_bonus.Align = TextFormatAlign.LEFT;
+						tf_bonus.Align = TextFormatAlign.Left;
 						tf_bonus.Text = "+" + TextUtilities.FormatNumber(_itemVO.BonusAmount.Value + _itemVO.Amount, 4, 2, 1);
 
 						// Example: amount text 100 px, bonus 150 px, and a background 542 px wide.
@@ -621,7 +613,7 @@ namespace UserInterface.Menus.Shop.Controls
 						// bonus layout.
 						tf_amount.X = 45;
 						tf_amount.Width = mc_background.Width - 90;
-						tf_amount.Align = TextFormatAlign.RIGHT;
+						tf_amount.Align = TextFormatAlign.Right;
 						tf_amount.ScaleX = 1;
 						tf_amount.ScaleY = 1;
 						tf_amount.Alpha = 1;

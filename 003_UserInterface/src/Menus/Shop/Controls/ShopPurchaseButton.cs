@@ -11,10 +11,10 @@ using UserInterface.Assets;
 using UserInterface.Controls.CommonMisc;
 
 using System;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.Shop.Controls
 {
-	using Extras = Ixtarex.Aspects.Extras;
 
 	/// <summary>
 	/// ShopPurchaseButton is a base class for buttons that are suppose to purchase items from the shop with gems/golds/coupons.

@@ -85,7 +85,7 @@ namespace UserInterface.Menus.Shop.Controls
             this.AddChild(this.mc_promotionFrame);
             // The list's mask is 360 high while its viewport is 340, so rows can show slightly
             // past the scroll area.
-            this.list_subItems = new UserInterface.Components.ScrollableListBase(Ixtarex.Engine.UI.Controls.ListStrategies.VERTICAL, typeof(Ixtarex.Engine.UI.Flash.Display.Sprite), new Ixtarex.Engine.UI.Flash.Geom.Rectangle(- 150f, - 50f, 650f, 520f), new Ixtarex.Engine.UI.Flash.Geom.Rectangle(0f, 0f, 500f, 340f), 1f, 1, - 5f, 0f, false, 0.1f, 0.1f, 0.75f, 20f);
+            this.list_subItems = new UserInterface.Components.ScrollableListBase(Ixtarex.Engine.UI.Controls.ListStrategies.Vertical, typeof(Ixtarex.Engine.UI.Flash.Display.Sprite), new Ixtarex.Engine.UI.Flash.Geom.Rectangle(- 150f, - 50f, 650f, 520f), new Ixtarex.Engine.UI.Flash.Geom.Rectangle(0f, 0f, 500f, 340f), 1f, 1, - 5f, 0f, false, 0.1f, 0.1f, 0.75f, 20f);
             this.list_subItems.Name = "list_subItems";
             this.list_subItems.X = 110f;
             this.list_subItems.Y = 180f;
@@ -117,7 +117,7 @@ namespace UserInterface.Menus.Shop.Controls
             this.tf_name.TextColor = 0xEAECF6;
             // Arabic text gets no shadow filter, and the same rule is applied again on refresh.
             this.tf_name.Filters = (UserInterface.Managers.LocalizationManager.CurrentLanguage.LanguageCode == Ixtarex.Engine.LanguageInfo.ArabicModernStandard.LanguageCode) ? new Ixtarex.Engine.UI.Flash.Filters.Filter[0] : UserInterface.Config.TextColors.DeepPurpleShadowLarge;
-            this.tf_name.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
+            this.tf_name.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
             this.tf_name.Text = UserInterface.Managers.LocalizationManager.FromStringID("menu.main_popup_starter_packs_special_offer");
             this.AddChild(this.tf_name);
             this.btn_purchase.TouchEnd += new Ixtarex.Engine.UI.Flash.Display.TouchEventHandler(this.PurchaseButtonTouchEnd);
@@ -155,7 +155,7 @@ namespace UserInterface.Menus.Shop.Controls
             iconHolder.AddChild(subIcon);
             UserInterface.Components.TextBase nameTxtFld = new UserInterface.Components.TextBase();
             nameTxtFld.Name = "tf_name";
-            nameTxtFld.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
+            nameTxtFld.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
             nameTxtFld.FontName = "Roboto-Bold";
             nameTxtFld.FontSize = 30;
             nameTxtFld.IsUpperCase = false;
@@ -259,7 +259,7 @@ namespace UserInterface.Menus.Shop.Controls
         private void OnCrmConfigRefreshed(Game.UserInterfaceRequestResponse response)
         {
             UserInterface.Managers.RootManager rootManager = (UserInterface.Managers.RootManager)(this.Stage.GetChildByName(UserInterface.Config.Global.RootName));
-            if ((response.Status == Game.UserInterfaceRequestResponse.RequestStatus.TIMEOUT))
+            if ((response.Status == Game.UserInterfaceRequestResponse.RequestStatus.Timeout))
             {
                 rootManager.TimeoutAlert(true, null, null);
             }
@@ -340,7 +340,7 @@ namespace UserInterface.Menus.Shop.Controls
                 // A timeout only shows an alert. Any other failure reloads the CRM config and
                 // passes the buy result as a string, and the specific error is shown once that
                 // reload completes.
-                if ((obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.TIMEOUT))
+                if ((obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.Timeout))
                 {
                     rootManager.GetControl<UserInterface.Controls.GenericAlert.GenericAlert>().Alert("menu.error_transaction_timeout_body", "menu.error_transaction_offline_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                 }
@@ -462,7 +462,7 @@ namespace UserInterface.Menus.Shop.Controls
                 descTxtFld.Y = -55f;
                 descTxtFld.Width = 415f;
                 descTxtFld.Height = 100f;
-                descTxtFld.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
+                descTxtFld.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
                 descTxtFld.FontName = "Roboto-Bold";
                 descTxtFld.FontSize = 35;
                 descTxtFld.IsUpperCase = false;
@@ -483,7 +483,7 @@ namespace UserInterface.Menus.Shop.Controls
                 descTxtFld.Text = UserInterface.Managers.LocalizationManager.ParseStringID("menu.main_popup_starter_packs_gems_per_day", locArgs);
                 UserInterface.Components.TextBase totalTxtFld = new UserInterface.Components.TextBase();
                 totalTxtFld.Name = "tf_total";
-                totalTxtFld.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.RIGHT;
+                totalTxtFld.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Right;
                 totalTxtFld.FontName = "LatinTitle";
                 totalTxtFld.FontSize = 50;
                 totalTxtFld.IsUpperCase = false;
@@ -534,7 +534,7 @@ namespace UserInterface.Menus.Shop.Controls
             // remaining time on a new line. The index 1 skin overwrites this with its own colour.
             this.tf_time.HtmlText = (("<font color=\'#808CFE\'>" + UserInterface.Managers.LocalizationManager.FromStringID("menu.main_left")) 
                         + ("</font> \n" + this.ItemVO.RemainedTimeStr));
-            this.tf_name.Align = (UserInterface.Managers.LocalizationManager.CurrentLanguage.LanguageCode == Ixtarex.Engine.LanguageInfo.ArabicModernStandard.LanguageCode) ? Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.RIGHT : Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
+            this.tf_name.Align = (UserInterface.Managers.LocalizationManager.CurrentLanguage.LanguageCode == Ixtarex.Engine.LanguageInfo.ArabicModernStandard.LanguageCode) ? Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Right : Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.Left;
             // Index 1 switches to the second skin: shadow, timer colour, background and frame.
             // Other indexes keep the first skin set in the constructor. The first skin is never
             // restored here, so a card moved from index 1 to another index keeps the second one.

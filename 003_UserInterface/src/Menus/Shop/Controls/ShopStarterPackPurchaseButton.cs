@@ -1,16 +1,13 @@
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Tracking;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.Flash.Ui;
 using Ixtarex.OnlinePlatform;
 using UserInterface.Bridges.Shop;
 using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Managers;
-using UserInterface.Controls.Components;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Shop.Controls
@@ -74,7 +71,7 @@ namespace UserInterface.Menus.Shop.Controls
                     tf_label.Width = 205;
                     tf_cost.Width = 195f;
                     tf_cost.X = 230;
-                    tf_cost.Align = TextFormatAlign.CENTER;
+                    tf_cost.Align = TextFormatAlign.Center;
 
                     //hide the space where the currency icon
                     mc_currencyIcon.Visible = false;

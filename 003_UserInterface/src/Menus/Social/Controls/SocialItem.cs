@@ -6,7 +6,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.OnlinePlatform.SocialApi;
+using static Ixtarex.OnlinePlatform.SocialApi;
 using UserInterface.Assets;
 using UserInterface.Bridges.Social.VO;
 using UserInterface.Components;

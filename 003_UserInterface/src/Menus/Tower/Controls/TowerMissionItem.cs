@@ -1,4 +1,3 @@
-using UserInterface.Menus.Tower.Extensions;
 using UserInterface.Components;
 using UserInterface.Assets;
 using UserInterface.Managers;

@@ -1,25 +1,20 @@
 using System;
 
 using UserInterface.Bridges.PlayerProfile.VO;
-using UserInterface.Menus.Tower.Extensions;
 using Game;
 using UserInterface.Assets;
 using UserInterface.Bridges.Gameplay;
-using UserInterface.Bridges.Tower;
 using UserInterface.Components;
 using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.Rewards;
 using UserInterface.Managers;
 using UserInterface.Utilities;
-using Ixtarex.Utils.Logs;
 using Ixtarex.Engine.UI.Flash;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
-using UserInterface.Alert;
 using UserInterface.Menus.Help;
 using UserInterface.Menus.SOLO.WorldMap.Controls;
-using UserInterface.Menus.CommonTeam.Team;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
 
@@ -188,7 +183,7 @@ namespace UserInterface.Menus.Tower.Controls
             if (rootMng != null)
             {
                 GameplayBridge gameBridge = rootMng.GetBridge<GameplayBridge>();
-                gameBridge.SetDifficulyExposed(LevelType.LEVEL_TOWER, ScenarioVO.ScenarioID, _difficulty = _difficulty == Difficulty.HEROIC ? Difficulty.NORMAL : _difficulty + 1);
+                gameBridge.SetDifficulyExposed(LevelType.LEVEL_TOWER, ScenarioVO.ScenarioID, _difficulty = _difficulty == Difficulty.HEROIC ? Difficulty.Normal : _difficulty + 1);
             }
 
             // Update difficulty

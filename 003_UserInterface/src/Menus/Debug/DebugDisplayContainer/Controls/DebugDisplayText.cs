@@ -8,6 +8,7 @@ using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Utilities;
 using Ixtarex.Aspects;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace UserInterface.Menus.Debug.DebugDisplayContainer.Controls
 {

@@ -1,6 +1,5 @@
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.UI.Handlers;
 using System.Collections.Generic;
 using UserInterface;
 using UserInterface.Components;

@@ -3,7 +3,6 @@ using UserInterface.Menus.SOLO.Controls;
 using UserInterface.Config;
 using UserInterface.Assets;
 using UserInterface.Utilities;
-using Ixtarex.Engine.UI.Handlers;
 using UserInterface.Bridges.Mission.VO;
 using UserInterface.Components;
 

@@ -11,14 +11,14 @@ using UserInterface.Menus.TeamSelection;
 
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.Flash.Events;
-using Ixtarex.Engine.UI.Flash.Accessibility;
 using Ixtarex.Engine;
+using Ixtarex.Engine.UI.Flash;
 
 namespace UserInterface.Menus.SOLO.WorldMap.Controls
 {
@@ -227,7 +227,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			{
 				// Boss levels show only one portrait, however large the loadout is. Otherwise
 				// there is one portrait per loadout entry.
-				list_enemies.ItemCount= ScenarioVO.LevelType == Game.LevelType.BOSS ? 1 : _missionVO.Difficulties[(int)ScenarioVO.Difficulty].LoadoutVO.Count;
+				list_enemies.ItemCount= ScenarioVO.LevelType == Game.LevelType.Boss ? 1 : _missionVO.Difficulties[(int)ScenarioVO.Difficulty].LoadoutVO.Count;
 			}
 			else
 			{

@@ -7,9 +7,7 @@ using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Core;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.Utils;
 
 using UserInterface.Components;
 using UserInterface.Components.Interfaces;
@@ -45,7 +43,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 		protected uint _bgColor					= 0xffffff;
 		protected float _listWidth				= 910;
 
-		protected Difficulty _difficulty			= Difficulty.NORMAL;
+		protected Difficulty _difficulty			= Difficulty.Normal;
 		private bool _isOpen					= false;
 		protected ScenarioVO _scenarioVO			= null;
 
@@ -89,7 +87,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 		{
 			this.MouseEnabled = false;
 
-			_difficulty = Difficulty.NORMAL;
+			_difficulty = Difficulty.Normal;
 
 			mc_holder = new Sprite();
 			mc_holder.MouseEnabled = false;
@@ -415,7 +413,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 		{
 			// Cycles NORMAL, then each following value up to LEGENDARY, then back to NORMAL, so
 			// the fourth, empty entry in _difficullyLocIds is never used by this handler.
-			_difficulty = _difficulty == Difficulty.LEGENDARY? Difficulty.NORMAL : _difficulty + 1;
+			_difficulty = _difficulty == Difficulty.Legendary? Difficulty.Normal : _difficulty + 1;
 
 			btn_difficulty.LabelID = _difficullyLocIds[(int)_difficulty];
 			ScenarioVO.Difficulty = _difficulty;
@@ -519,7 +517,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 						// opening and TouchEnd handlers are not stacked on repeated refreshes
 						// while open.
 						btn_dropInfos.Visible = btn_dropInfos.MouseChildren = btn_dropInfos.MouseEnabled = true;
-						btn_difficulty.Visible = btn_difficulty.MouseChildren = btn_difficulty.MouseEnabled = _scenarioVO.LevelType == LevelType.NORMAL;
+						btn_difficulty.Visible = btn_difficulty.MouseChildren = btn_difficulty.MouseEnabled = _scenarioVO.LevelType == LevelType.Normal;
 						list_missions.Visible = list_missions.MouseChildren = list_missions.MouseEnabled = true;
 						btn_lore.Visible = btn_lore.MouseChildren = btn_lore.MouseEnabled = true;
 						AddHandlers();

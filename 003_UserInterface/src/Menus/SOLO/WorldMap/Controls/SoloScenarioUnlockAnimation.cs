@@ -8,7 +8,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
     using UserInterface.Components;
     using UserInterface.Utilities;
     using Ixtarex.Engine.UI.Flash.Filters;
-    using Ixtarex.Engine.UI.Animation.Tween;
+    using static Ixtarex.Engine.UI.Animation.Tween;
     using Ixtarex.Engine.UI.Flash.Geom;
     using Ixtarex.Aspects;
 
@@ -301,7 +301,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
         {
             // The translation by (-x, -y) lines the bitmap fill up with the cell at (x, y), so
             // each piece shows its own slice of the source.
-            var transformMatrix = Matrix.ScaleRotationTranslationMatrix(new Ixtarex.Engine.Vector3(1, 1, 1), new Ixtarex.Engine.Vector3(0, 0, 0), new Ixtarex.Engine.Vector3(-x, -y, 0));
+            var transformMatrix = Matrix.ScaleRotationTranslationMatrix(new Ixtarex.Engine.UI.Flash.Geom.Vector3(1, 1, 1), new Ixtarex.Engine.UI.Flash.Geom.Vector3(0, 0, 0), new Ixtarex.Engine.UI.Flash.Geom.Vector3(-x, -y, 0));
             Sprite mc_particle = new Sprite();
             mc_particle.Name = name;
             Sprite mc_part = new Sprite();

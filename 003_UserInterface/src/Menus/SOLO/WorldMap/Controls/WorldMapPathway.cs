@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using Ixtarex.Engine;
 using System.Linq;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace UserInterface.Menus.SOLO.WorldMap.Controls
 {

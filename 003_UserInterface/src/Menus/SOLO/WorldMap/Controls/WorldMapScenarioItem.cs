@@ -6,8 +6,6 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.FlashBridge;
-using Ixtarex.Engine.UI.Managers;
 using Ixtarex.Engine.UI.VFX;
 using System.Collections.Generic;
 using UserInterface.Bridges.Gameplay;
@@ -19,7 +17,6 @@ using UserInterface.Components.Interfaces;
 using UserInterface.Config;
 using UserInterface.Controls.StarComponent;
 using UserInterface.Managers;
-using Function = UserInterface.Managers.Function;
 
 namespace UserInterface.Menus.SOLO.WorldMap.Controls
 {
@@ -400,7 +397,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			btn_difficulty.X = 840;
 			btn_difficulty.Y = 165;
 
-			btn_difficulty.Textfield.Filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[] { new Ixtarex.Engine.UI.Flash.Filters.GlowFilter(Ixtarex.Engine.Color32.FromARGB(0x66000000), 6, 6, 2) };
+			btn_difficulty.Textfield.Filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[] { new Ixtarex.Engine.UI.Flash.Filters.GlowFilter(Ixtarex.Engine.UI.Flash.Color32.FromARGB(0x66000000), 6, 6, 2) };
 			btn_difficulty.LabelID = _difficullyLocIds[(int)Difficulty.Normal];
 
 			var l_leveltext = new TextBase();
@@ -713,7 +710,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 
 							// The difficulty button is shown and touchable only for non-Challenge
 							// scenarios.
-							btn_difficulty.Visible = btn_difficulty.MouseChildren = btn_difficulty.MouseEnabled = (_scenarioVO.LevelType == LevelType.Challenge) ? false : true;
+							btn_difficulty.Visible = btn_difficulty.MouseChildren = btn_difficulty.MouseEnabled = (_scenarioVO.LevelType == LevelType.CHALLENGE) ? false : true;
 
 							mc_paths.Visible = list_missions.Visible = list_missions.MouseChildren = list_missions.MouseEnabled = true;
 							btn_lore.Visible = btn_lore.MouseChildren = btn_lore.MouseEnabled = true;

@@ -5,8 +5,6 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
-using UserInterface.Bridges.SOLO;
-using UserInterface.Bridges.SOLO.VO;
 using UserInterface.Components;
 using UserInterface.Managers;
 

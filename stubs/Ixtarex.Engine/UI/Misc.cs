@@ -1,0 +1,116 @@
+// Stand-in of small engine services the UI calls: menu manager, Collada cache, file streams, keyboard keys, debug/load attributes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace Ixtarex.Engine
+{
+	/// <summary>Application-level calls of the menus (device back, restart, FPS recording, fonts).</summary>
+	public static class MenuManager
+	{
+		/// <summary>What the device was asked to do, in order (nothing is exited or restarted here).</summary>
+		public static readonly List<string> Requests = new List<string>();
+
+		public static bool IsRecordingFps { get; private set; }
+		public static string FpsRecordName { get; private set; }
+
+		static void Request(string what)
+		{
+			lock (Requests) Requests.Add(what);
+		}
+
+		public static void ShowCannotGoBack() => Request("CannotGoBack");
+		public static void MinimizeAppAndroid() => Request("Minimize");
+		public static void RestartAppAndroid() => Request("Restart");
+		public static void ExitAppAndroid() => Request("Exit");
+		public static void ClearFonts() => Request("ClearFonts");
+
+		public static void RecordFpsStart(string name) { FpsRecordName = name; IsRecordingFps = true; }
+		public static void RecordFpsPause() { IsRecordingFps = false; }
+		public static void RecordFpsResume() { IsRecordingFps = FpsRecordName != null; }
+	}
+
+	public static class ColladaManager
+	{
+		public static bool KeepInCacheEnabled { get; private set; } = true;
+
+		public static void KeepInCache(bool keep) { KeepInCacheEnabled = keep; }
+	}
+
+	/// <summary>The game's packed file system; here files under <see cref="Root"/> (the current directory by default).</summary>
+	public static class GlfStream
+	{
+		public static string Root { get; set; } = "";
+
+		static string Full(string path) => Path.Combine(Root, path ?? "");
+
+		public static bool Exists(string path) => File.Exists(Full(path));
+
+		public static IEnumerable<string> EnumerateFiles(string path, string pattern, bool recursive)
+		{
+			string full = Full(path);
+			if (!Directory.Exists(full))
+			{
+				return Enumerable.Empty<string>();
+			}
+			return Directory.EnumerateFiles(full, pattern, recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly)
+				.Select(f => Root.Length > 0 ? Path.GetRelativePath(Root, f) : f);
+		}
+	}
+
+	/// <summary>Device keys. The console screen's "key back" comes in through <see cref="Release"/>.</summary>
+	public static class Keyboard
+	{
+		public enum Key
+		{
+			Back,
+			Menu,
+			Enter,
+			Escape,
+			Space,
+			END,
+			NUM4,
+			I,
+		}
+
+		/// <summary>Raised when a key is released (the host's input manager listens to it).</summary>
+		public static event Action<Key> KeyReleased;
+
+		public static void Release(Key key) => KeyReleased?.Invoke(key);
+	}
+}
+
+namespace Ixtarex.Engine.UI.Diagnostics
+{
+	/// <summary>Shows a member in the debug menus under a category.</summary>
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method, AllowMultiple = true)]
+	public class DebugAttribute : Attribute
+	{
+		public DebugAttribute(string category) { Category = category; }
+		public string Category { get; }
+	}
+
+	/// <summary>The range a debug value may take.</summary>
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+	public class DebugRangeAttribute : Attribute
+	{
+		public DebugRangeAttribute(float min, float max, float defaultValue, float step)
+		{
+			Min = min; Max = max; Default = defaultValue; Step = step;
+		}
+
+		public float Min { get; }
+		public float Max { get; }
+		public float Default { get; }
+		public float Step { get; }
+	}
+}
+
+namespace Ixtarex.Engine.UI.Flash.Display
+{
+	public static class BlendModeExtensions
+	{
+		public static int ToInt(this BlendMode mode) => (int)mode;
+	}
+}
