@@ -106,6 +106,12 @@ namespace Ixtarex.Engine
 
 		public GameObject AddChild(string name) => new GameObject(World, name, this);
 
+		/// <summary>A child object made from a model or effect file (named after the file, the file as its template).</summary>
+		public GameObject AddGameObjectFromFile(string path)
+		{
+			return new GameObject(World, System.IO.Path.GetFileNameWithoutExtension(path), this) { Template = new GameObjectTemplate { SourceName = path } };
+		}
+
 		internal void Attach(Component component)
 		{
 			components.Add(component);
@@ -115,8 +121,14 @@ namespace Ixtarex.Engine
 		internal void Detach(Component component) => components.Remove(component);
 
 		/// <summary>Destroys the components of this object and of its children, then leaves the parent.</summary>
+		bool disposed;
+
+		/// <summary>True once the object was destroyed.</summary>
+		public bool IsDisposed() => disposed;
+
 		public void Destroy()
 		{
+			disposed = true;
 			foreach (var child in children.ToList()) child.Destroy();
 			foreach (var c in components.ToList()) World.DestroyComponent(c);
 			Parent = null;

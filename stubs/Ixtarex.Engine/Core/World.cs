@@ -177,7 +177,8 @@ namespace Ixtarex.Engine
 		public ServerComponent Server => Find<ServerComponent>();
 		public ClientComponent Client => Find<ClientComponent>();
 		public AuthenticationComponent Authentication => Find<AuthenticationComponent>();
-		public SynchronizationComponent Synchronization => Find<SynchronizationComponent>();
+		/// <summary>The level's synchronization; every level has one (added to the scene when first asked for).</summary>
+		public SynchronizationComponent Synchronization => Find<SynchronizationComponent>() ?? SceneComponents.AddComponent<SynchronizationComponent>();
 		public LocalizationComponent Localization => Find<LocalizationComponent>();
 		public LocalizationFormatterComponent LocalizationFormatter => Find<LocalizationFormatterComponent>();
 		public MatchmakingComponent Matchmaking => Find<MatchmakingComponent>();

@@ -91,7 +91,11 @@ namespace Ixtarex.Engine
 		{
 			Disconnect();
 			CurrentClientLink = link;
-			return ConnectLinkAsync(link, CancellationToken);
+			using (World.Context.Scope())
+			{
+				// the link's steps go on in the frames of the application, like the rest of the world
+				return ConnectLinkAsync(link, CancellationToken);
+			}
 		}
 
 		async Task ConnectLinkAsync(ClientLink link, CancellationToken ct)

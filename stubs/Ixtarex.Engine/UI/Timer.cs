@@ -49,8 +49,9 @@ namespace Ixtarex.Engine
 
 	public class KeyboardEventArgs : EventArgs
 	{
-		public KeyboardEventArgs(float keyboardHeight) { KeyboardHeight = keyboardHeight; }
+		public KeyboardEventArgs(float keyboardHeight, float screenHeight) { KeyboardHeight = keyboardHeight; ScreenHeight = screenHeight; }
 		public float KeyboardHeight { get; }
+		public float ScreenHeight { get; }
 	}
 
 	/// <summary>The device's soft keyboard: shown while an input text field has focus.</summary>
@@ -72,7 +73,11 @@ namespace Ixtarex.Engine
 			}
 			IsKeyboardVisible = visible;
 			var handler = visible ? KeyboardWillShow : KeyboardWillHide;
-			handler?.Invoke(null, new KeyboardEventArgs(visible ? SoftKeyboardHeight : 0));
+			float screen = FlashEngine.Instance.TouchManager.ActiveStage?.StageHeight ?? 0;
+			handler?.Invoke(null, new KeyboardEventArgs(visible ? SoftKeyboardHeight : 0, screen));
 		}
+
+		/// <summary>Shows or hides the soft keyboard.</summary>
+		public static void ShowKeyboard(bool show) => SetKeyboardVisible(show);
 	}
 }

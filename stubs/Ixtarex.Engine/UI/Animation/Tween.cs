@@ -127,8 +127,8 @@ namespace Ixtarex.Engine.UI.Animation
 			return new Tween(target, duration, delay, properties, ease, null, null, cancellationToken);
 		}
 
-		public static Tween DelayedCall(float delay, DelayedDelegate callback, object param = null, TweenCancellationToken cancellationToken = null)
-			=> new Tween(null, 0, delay, null, null, callback, param, cancellationToken);
+		public static Tween DelayedCall(float delay, DelayedDelegate callback, object param = null, TweenCancellationToken tweenCancellationToken = null)
+			=> new Tween(null, 0, delay, null, null, callback, param, tweenCancellationToken);
 
 		/// <summary>Stops every tween of the target (without completing them).</summary>
 		public static void KillTweensOf(object target)

@@ -151,6 +151,8 @@ namespace Ixtarex.Engine.UI.Controls
 	{
 		public MenuEventArgs() { }
 		public MenuEventArgs(object param) { Param = param; }
+		public MenuEventArgs(int id, object param) { Id = id; Param = param; }
+		public int Id { get; set; }
 		public object Param { get; set; }
 	}
 
@@ -201,7 +203,7 @@ namespace Ixtarex.Engine.UI.Controls
 			layers[type] = layer;
 		}
 
-		public Menu Push(Type type, object param = null)
+		public Menu Push(Type type, object p = null)
 		{
 			if (type == null || !layers.TryGetValue(type, out var layer))
 			{
@@ -219,7 +221,7 @@ namespace Ixtarex.Engine.UI.Controls
 			{
 				layer.AddChild(menu);
 				stack.Add(menu);
-				menu.RaisePush(param);
+				menu.RaisePush(p);
 				previous?.RaiseFocusOut();
 				UpdateVisibility();
 				menu.RaiseFocusIn();
@@ -325,19 +327,19 @@ namespace Ixtarex.Engine.UI.Controls
 		public bool Success { get; }
 	}
 
-	public enum ScaleModes
-	{
-		Stretch,
-		ExactFit,
-		Centered,
-		SizeFit,
-		CENTER_INSIDE,
-		NO_SCALE,
-	}
-
 	/// <summary>Loads an image file into a bitmap that fills its bounds by the scale mode.</summary>
 	public class ImageLoader : Control
 	{
+		public enum ScaleModes
+		{
+			Stretch,
+			ExactFit,
+			Centered,
+			SizeFit,
+			CENTER_INSIDE,
+			NO_SCALE,
+		}
+
 		public ImageLoader() : this(new Rectangle()) { }
 
 		public ImageLoader(Rectangle bounds)

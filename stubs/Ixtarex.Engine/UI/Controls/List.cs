@@ -68,7 +68,7 @@ namespace Ixtarex.Engine.UI.Controls
 		protected Sprite hitzone;
 
 		readonly ObjectList items = new ObjectList();
-		int itemCount;
+		protected int itemCount;
 
 		public ListView() : this(typeof(Sprite)) { }
 
@@ -98,7 +98,7 @@ namespace Ixtarex.Engine.UI.Controls
 		public event ItemDisposedDelegate ItemDisposed;
 		public event EventHandler ItemCountSet;
 
-		public IntList SelectedIndexes { get; } = new IntList();
+		public IntList SelectedIndexes { get; set; } = new IntList();
 
 		/// <summary>0 means no limit.</summary>
 		public int MaxSelectableItems { get; set; } = 1;
@@ -411,8 +411,12 @@ namespace Ixtarex.Engine.UI.Controls
 			}
 		}
 
-		/// <summary>The index of the first item in view.</summary>
-		public int Value => FirstVisibleItemIndex;
+		/// <summary>The index of the first item in view; setting it scrolls there.</summary>
+		public int Value
+		{
+			get => FirstVisibleItemIndex;
+			set => DisplayList(value);
+		}
 
 		/// <summary>The count of items in view.</summary>
 		public int VisibleItems => GetAllDisplayItems().Count(IsInView);

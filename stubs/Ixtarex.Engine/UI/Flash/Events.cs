@@ -112,6 +112,14 @@ namespace Ixtarex.Engine.UI.Flash.Events
 			throw new FastAccessException(token);
 		}
 
+		protected void ___SetFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+		protected object ___GetFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
+		protected static int ___GetToken(FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
+		protected static int GetFastToken(FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
+		protected static int FastAccessToken(FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
+		protected static int __bdx(FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
+		protected static int qj(FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
+
 		/// <summary>Lookup of the engine level of the chain: it declares no member, so every key is unknown (-1).</summary>
 		protected static int __ne3d4c169e652bd281002979e(FastTokenKey fastTokenKey, int level)
 		{

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace Ixtarex.Engine.UI.Flash.Filters
 {
@@ -93,21 +94,22 @@ namespace Ixtarex.Engine.UI.Flash.Filters
 		protected override void Write(BinaryWriter w) { w.Write(Color.ToARGB()); w.Write(Distance); w.Write(Angle); w.Write(Strength); w.Write(Inner); }
 	}
 
-	/// <summary>A 4x5 colour matrix (identity by default).</summary>
+	/// <summary>A colour matrix: the 4x4 part (identity by default) and the offsets (Matrix4).</summary>
 	public class ColorMatrixFilter : Filter
 	{
-		public ColorMatrixFilter()
-		{
-			Matrix = new float[] { 1, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0, 0, 1, 0 };
-		}
-
-		public ColorMatrixFilter(float[] matrix) { Matrix = matrix; }
-
-		public float[] Matrix { get; set; }
+		public Matrix Matrix { get; set; } = Matrix.Identity;
+		public Vector4 Matrix4 { get; set; }
 
 		public override FilterID ID => FilterID.ColorMatrix;
 
-		protected override void Write(BinaryWriter w) { foreach (var f in Matrix) w.Write(f); }
+		protected override void Write(BinaryWriter w)
+		{
+			var m = Matrix;
+			foreach (var f in new[] { m.M11, m.M12, m.M13, m.M14, m.M21, m.M22, m.M23, m.M24, m.M31, m.M32, m.M33, m.M34, m.M41, m.M42, m.M43, m.M44, Matrix4.X, Matrix4.Y, Matrix4.Z, Matrix4.W })
+			{
+				w.Write(f);
+			}
+		}
 	}
 
 	/// <summary>Maps colours through a gradient bitmap.</summary>

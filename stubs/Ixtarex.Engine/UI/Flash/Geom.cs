@@ -29,6 +29,8 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 		public static Vector2 operator *(Vector2 a, float f) => new Vector2(a.X * f, a.Y * f);
 		public static Vector2 operator *(float f, Vector2 a) => new Vector2(a.X * f, a.Y * f);
 		public static Vector2 operator /(Vector2 a, float f) => new Vector2(a.X / f, a.Y / f);
+		public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.X * b.X, a.Y * b.Y);
+		public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.X / b.X, a.Y / b.Y);
 		public static bool operator ==(Vector2 a, Vector2 b) => a.X == b.X && a.Y == b.Y;
 		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 		public bool Equals(Vector2 o) => this == o;
@@ -99,6 +101,15 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 		public float M41, M42, M43, M44;
 
 		public static readonly Matrix Identity = new Matrix { M11 = 1, M22 = 1, M33 = 1, M44 = 1 };
+
+		public Matrix(float m11, float m12, float m13, float m14, float m21, float m22, float m23, float m24,
+			float m31, float m32, float m33, float m34, float m41, float m42, float m43, float m44)
+		{
+			M11 = m11; M12 = m12; M13 = m13; M14 = m14;
+			M21 = m21; M22 = m22; M23 = m23; M24 = m24;
+			M31 = m31; M32 = m32; M33 = m33; M34 = m34;
+			M41 = m41; M42 = m42; M43 = m43; M44 = m44;
+		}
 
 		public static float Deg2Rad(float deg) => deg * (float)System.Math.PI / 180f;
 		public static float Rad2Deg(float rad) => rad * 180f / (float)System.Math.PI;
@@ -281,10 +292,31 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 
 		public bool IsValid => Width >= 0 && Height >= 0 && !float.IsNaN(X) && !float.IsNaN(Y);
 
-		public float Left => X;
-		public float Top => Y;
-		public float Right => X + Width;
-		public float Bottom => Y + Height;
+		/// <summary>Moving the left edge keeps the right edge (the width changes).</summary>
+		public float Left
+		{
+			get => X;
+			set { Width += X - value; X = value; }
+		}
+
+		/// <summary>Moving the top edge keeps the bottom edge (the height changes).</summary>
+		public float Top
+		{
+			get => Y;
+			set { Height += Y - value; Y = value; }
+		}
+
+		public float Right
+		{
+			get => X + Width;
+			set => Width = value - X;
+		}
+
+		public float Bottom
+		{
+			get => Y + Height;
+			set => Height = value - Y;
+		}
 		public Vector2 Center => new Vector2(X + Width / 2, Y + Height / 2);
 		public Vector2 Size => new Vector2(Width, Height);
 
@@ -330,6 +362,10 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 			RedMultiplier = r; GreenMultiplier = g; BlueMultiplier = b; AlphaMultiplier = a;
 			RedOffset = ro; GreenOffset = go; BlueOffset = bo; AlphaOffset = ao;
 		}
+
+		/// <summary>Each vector is (multiplier, offset) of one channel.</summary>
+		public ColorTransform(Vector2 red, Vector2 green, Vector2 blue, Vector2 alpha)
+			: this(red.X, green.X, blue.X, alpha.X, red.Y, green.Y, blue.Y, alpha.Y) { }
 
 		public static readonly ColorTransform Identity = new ColorTransform(1, 1, 1, 1);
 

@@ -9,6 +9,10 @@ namespace Ixtarex.Engine.UI.Flash.Media
 	/// <summary>A sprite that shows 3D content (effects, models) inside the UI.</summary>
 	public class WorldDisplay : Sprite
 	{
+		GameObject rootObject;
+
+		/// <summary>The game object under which the 3D content of this display is placed.</summary>
+		public GameObject RootObject => rootObject ??= Stage?.World != null ? new GameObject(Stage.World, Name) : null;
 	}
 }
 
@@ -69,19 +73,17 @@ namespace Ixtarex.Engine.UI.VFX
 	/// <summary>An effect instance: a display object naming its model file, played with frames.</summary>
 	public class VFX : DisplayObject
 	{
-		public VFX(string filename, VFXManager manager = null)
+		public VFX(GameObject gameObject, string filename)
 		{
+			GameObject = gameObject;
 			Filename = filename;
-			Manager = manager;
 			Name = System.IO.Path.GetFileNameWithoutExtension(filename ?? "");
-			if (manager?.World != null)
-			{
-				GameObject = new GameObject(manager.World, Name);
-			}
 		}
 
 		public string Filename { get; }
-		public VFXManager Manager { get; }
+
+		/// <summary>Milliseconds played of the current clip.</summary>
+		public float Time { get; set; }
 		public GameObject GameObject { get; }
 		public VFXAnimator AnimatorComponent { get; } = new VFXAnimator();
 		public float UniformScale { get; set; } = 1;
@@ -111,6 +113,7 @@ namespace Ixtarex.Engine.UI.VFX
 		{
 			if (IsPlaying)
 			{
+				Time += (float)dt.TotalMilliseconds;
 				AnimatorComponent.Advance((float)dt.TotalMilliseconds);
 			}
 		}
@@ -150,7 +153,7 @@ namespace Ixtarex.Engine.UI.VFX
 
 		public VFX GetInstance(string filename, ReleaseMode mode = ReleaseMode.None)
 		{
-			var vfx = new VFX(filename, this);
+			var vfx = new VFX(World != null ? new GameObject(World, System.IO.Path.GetFileNameWithoutExtension(filename ?? "")) : null, filename);
 			if (mode == ReleaseMode.RemovedFromStage)
 			{
 				vfx.RemovedFromStage += (s, e) => ReleaseInstance(vfx);
@@ -196,7 +199,7 @@ namespace Ixtarex.Engine.UI.VFX
 			Loop = loop;
 			for (int i = 0; i < count; ++i)
 			{
-				free.Push(new VFX(filename) { Loop = loop });
+				free.Push(new VFX(null, filename) { Loop = loop });
 			}
 		}
 
@@ -205,7 +208,7 @@ namespace Ixtarex.Engine.UI.VFX
 
 		public VFX GetInstance()
 		{
-			var vfx = free.Count > 0 ? free.Pop() : new VFX(Filename) { Loop = Loop };
+			var vfx = free.Count > 0 ? free.Pop() : new VFX(null, Filename) { Loop = Loop };
 			AddChild(vfx);
 			vfx.Play();
 			return vfx;
@@ -276,6 +279,12 @@ namespace Ixtarex.Engine.UI.Flash.Media
 					PlaybackChanged?.Invoke(this, new VideoPlaybackEventArgs(VideoPlaybackEventArgs.StatusCode.PLAYBACK_STARTED));
 				}
 			}
+		}
+
+		/// <summary>Goes to this time (milliseconds) of the video.</summary>
+		public void Seek(float ms)
+		{
+			played = ms;
 		}
 
 		public override void Advance(ref TimeSpan dt)

@@ -91,6 +91,13 @@ namespace Ixtarex.Engine.UI.Flash.Text
 		public TextFormatAlign Align { get; set; }
 		public TextFormatVAlign Valign { get; set; }
 		public Color32 Color32 { get; set; }
+
+		/// <summary>The colour as 0xRRGGBB (opaque).</summary>
+		public uint Color
+		{
+			get => Color32.ToARGB() & 0xFFFFFF;
+			set => Color32 = Color32.FromARGB(0xFF000000 | value);
+		}
 		public int Leading { get; set; }
 		public int LetterSpacing { get; set; }
 	}

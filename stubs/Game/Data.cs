@@ -1,0 +1,399 @@
+// Stand-in of the game host: the game's data records (heroes, gear, levels, rewards, inbox...), read from the JSON files in data/.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ixtarex.Engine;
+
+namespace Game
+{
+    public class Stats
+    {
+        public enum Type { None, ACC, ATK, Accuracy, Armor, Attack, AttackSpeed, CDMG, CRIT, CritChance, Critical, CriticalDamage, Defense, Evasion, FinalControl, HEALTH, HP, InitialSpeed, Magic, MaxHealth, MaxHp, MoveSpeed, RES, SPD, Speed_Growth }
+        public Dictionary<Type, float> Values { get; set; } = new Dictionary<Type, float>();
+        public float this[Type type] { get => Values.TryGetValue(type, out var v) ? v : 0f; set => Values[type] = value; }
+        public Stats Copy() => new Stats { Values = new Dictionary<Type, float>(Values) };
+    }
+
+    public class HeroDef
+    {
+        public int UniqueID { get; set; }
+        public string HeroID { get; set; }
+        public int Level { get; set; } = 1;
+        public int Star { get; set; }
+        public int XP { get; set; }
+        public int MaxLevel { get; set; } = 30;
+        public bool IsLocked { get; set; }
+        public bool IsRep { get; set; }
+        public bool IsLending { get; set; }
+        public Dictionary<string, SkillInstance> Skillups { get; set; } = new Dictionary<string, SkillInstance>();
+        public List<GearInstance> Gear { get; set; } = new List<GearInstance>(new GearInstance[6]);
+        public List<int> GearUIDs => Gear.Select(g => g?.UniqueID ?? 0).ToList();
+        public Stats BaseStats { get; set; } = new Stats();
+        public Stats PreCombatStats { get; set; } = new Stats();
+        public Stats MOBABaseStats { get; set; } = new Stats();
+        public Stats MOBAFinalStats { get; set; } = new Stats();
+        public int Instance => UniqueID;
+        public bool IsLockedV2() => IsLocked;
+        public bool IsInLoadout(PlayerProfileComponent profile, string loadoutName) => profile?.GetLoadout(loadoutName)?.TeamIds.Contains(UniqueID) ?? false;
+        public HeroDef Clone() { var c = (HeroDef)MemberwiseClone(); c.Skillups = new Dictionary<string, SkillInstance>(Skillups); c.Gear = Gear.ToList(); return c; }
+
+        /// <summary>Puts the profile's gear equipped on this hero into its slots.</summary>
+        public void SetGear(IEnumerable<GearInstance> all)
+        {
+            Gear = new List<GearInstance>(new GearInstance[6]);
+            foreach (var g in all.Where(g => g.HeroUniqueID == UniqueID && g.SlotIndex >= 0 && g.SlotIndex < 6)) Gear[g.SlotIndex] = g;
+        }
+    }
+
+    public class HeroData
+    {
+        public string HeroID { get; set; }
+        public string LocId { get; set; }
+        public string IconPath { get; set; }
+        public string TemplatePath { get; set; }
+        public string Family { get; set; }
+        public Element Element { get; set; }
+        public string CharacterClass { get; set; }
+        public Universe Universe { get; set; }
+        public bool Awakened { get; set; }
+        public string AwakenedHeroID { get; set; }
+        public bool CanBeAwakened { get; set; }
+        public bool CanBePoweredUp { get; set; } = true;
+        public bool CanBeUsedInCombat { get; set; } = true;
+        public bool CanBeAcquired { get; set; } = true;
+        public bool DebugHero { get; set; }
+        public bool MOBACompatible { get; set; }
+        public float LeaderTraitPercentageBoost { get; set; }
+        public Stats.Type? LeaderTraitStat { get; set; }
+        public int MinStar { get; set; } = 1;
+        public int MaxStar { get; set; } = 6;
+        public int ZeroBasedMinStar => MinStar - 1;
+        public int ZeroBasedMaxStar => MaxStar - 1;
+        public int ZeroBasedDefaultLevel { get; set; }
+        public List<GearSetData.Type> RecommandedGear { get; set; } = new List<GearSetData.Type>();
+        public Dictionary<SkillComponent.SkillHudPositionId, SkillData> Skills { get; set; } = new Dictionary<SkillComponent.SkillHudPositionId, SkillData>();
+        public List<HeroStrength> Strengths { get; set; } = new List<HeroStrength>();
+        public Dictionary<string, int> AwakeningCost { get; set; } = new Dictionary<string, int>();
+        public List<AwakeningBonusDisplayInfo> AwakeningBonuses { get; set; } = new List<AwakeningBonusDisplayInfo>();
+        public Stats BaseStats { get; set; } = new Stats();
+    }
+
+    public class SkillData
+    {
+        public string SkillID { get; set; }
+        public string LocId { get; set; }
+        public string DescriptionLocId { get; set; }
+        public string IconPath { get; set; }
+        public bool IsLeaderSkill { get; set; }
+        public bool IsTinted { get; set; }
+        public string LeaderSkillElement { get; set; }
+        public string SkillUpTable { get; set; }
+        public List<SkillUpData> SkillUps { get; set; } = new List<SkillUpData>();
+    }
+
+    public class SkillInstance { public string SkillID { get; set; } public int Level { get; set; } }
+    public class SkillUpData { public int SkillUpLevel { get; set; } public string StringID { get; set; } public float BonusValue_flat { get; set; } public float BonusValue_percent { get; set; } }
+
+    public class HeroStrength
+    {
+        public static Dictionary<QualityType, uint> QualityColors = new Dictionary<QualityType, uint> { { QualityType.Balanced, 0xFFFFFF }, { QualityType.QUALITY_HIGH, 0x7FD13B }, { QualityType.QUALITY_AMAZING, 0xF2B233 } };
+        public TagType Tag { get; set; }
+        public QualityType Quality { get; set; }
+        public string TagStrId { get; set; }
+        public string QualityStrId { get; set; }
+        public string DescStrId { get; set; }
+        public string IconImagePath { get; set; }
+        public string FrameImagePath { get; set; }
+    }
+
+    public class StrengthData { public bool UseAdjective { get; set; } public QualityType MinShownQualityType { get; set; } }
+    public class AwakeningBonusDisplayInfo { public string DisplayText { get; set; } public SkillData Skill { get; set; } }
+    public class HeroCollectionInfo { public bool Obtained { get => ObtainedDate > default(DateTime); set => ObtainedDate = value ? DateTime.UtcNow : default(DateTime); } public DateTime ObtainedDate { get; set; } public DateTime ObtainedAwakened { get; set; } public HeroVote HeroVote { get; set; } }
+
+    public class HeroVotes
+    {
+        public Dictionary<HeroVote, int> Counts { get; set; } = new Dictionary<HeroVote, int>();
+        public int NbVote => Counts.Values.Sum();
+        public void Add(HeroVote vote) => Counts[vote] = (Counts.TryGetValue(vote, out var n) ? n : 0) + 1;
+        public float GetVotePourcentage(HeroVote vote) => NbVote == 0 ? 0f : (Counts.TryGetValue(vote, out var n) ? n : 0) * 100f / NbVote;
+    }
+
+    public class InventoryInstance { public int Instance { get; set; } }
+    public enum Universe { Default, Classic, Modern }
+
+    public class GearSetData
+    {
+        public enum Type { NONE, GEARSET_NONE, Unknown, Type1, Type2, Type3, Type4, Type5, Type6, Type7, Type8, Type9, Type10 }
+        public enum Slot { Weapon, Helmet, Armor, Gloves, Boots, Ring, Count }
+    }
+
+    public class Rarity { public enum Type { Common, Rare, Epic, Legendary } }
+    public class MainStats { public GearStatsType Type { get; set; } public float Value { get; set; } }
+    public class SubStats { public GearStatsType Type { get; set; } public float Value { get; set; } }
+    public class GearStats { public GearStatsType Type { get; set; } public float Value { get; set; } }
+    public class GearStatsDefinition { public GearStatsType Type { get; set; } public Stats.Type GameStatsType { get; set; } public bool IsPercent { get; set; } }
+    public class GearSetEffect { public GearSetData.Type GearSetType { get; set; } public int NumGear { get; set; } public GearStatsType StatsType { get; set; } public float StatsValue { get; set; } }
+
+    public class GearInstance
+    {
+        public const int MAX_LEVEL = 15;
+        public int UniqueID { get; set; }
+        public int Instance => UniqueID;
+        public GearSetData.Type GearSetType { get; set; }
+        public int SlotIndex { get; set; }
+        public int Star { get; set; }
+        public int DisplayStar { get; set; } = 1;
+        public int MaxStar { get; set; } = 6;
+        public int Level { get; set; }
+        public int DisplayLevel { get; set; }
+        public int Xp { get; set; }
+        public Rarity.Type RarityType { get; set; }
+        public bool Equipped { get; set; }
+        public int HeroUniqueID { get; set; }
+        public bool IsNew { get; set; }
+        public MainStats MainStats { get; set; } = new MainStats();
+        public List<SubStats> SubStats { get; set; } = new List<SubStats>();
+        public int SubStatsUpgradeCount { get; set; }
+        public void ClearNew() => IsNew = false;
+    }
+
+    public class LevelRewardData
+    {
+        public enum RewardType { Currency, Energy, Hero, Gear, Shard, XP }
+        public string Id { get; set; }
+        public int Amount { get; set; }
+        public int Star { get; set; }
+        public int GetAmount(PlayerProfileComponent profile) => GetAmount(profile, true);
+        public int GetAmount(PlayerProfileComponent profile, bool isBonusAllowed) => isBonusAllowed && profile != null ? (int)(Amount * (1f + profile.GetBoost(Id) / 100f)) : Amount;
+        public RewardType GetRewardType() => Id == null ? RewardType.Currency : Id == "XP" ? RewardType.XP : Id.StartsWith("hero:", StringComparison.Ordinal) ? RewardType.Hero : Id.StartsWith("gear:", StringComparison.Ordinal) ? RewardType.Gear : Id.StartsWith("Shard", StringComparison.Ordinal) ? RewardType.Shard : Id.StartsWith("Energy", StringComparison.Ordinal) ? RewardType.Energy : RewardType.Currency;
+    }
+
+    public class CurrencyReward : LevelRewardData { }
+    public class EnergyReward : LevelRewardData { }
+    public class BoostReward : LevelRewardData { }
+
+    /// <summary>A hero reward id: "hero:HEROID[:STAR[:LEVEL]]".</summary>
+    public class HeroReward : LevelRewardData
+    {
+        public int Level { get; set; } = 1;
+        public static HeroReward ParseId(string id)
+        {
+            var parts = (id ?? "").Split(':');
+            if (parts.Length < 2 || parts[0] != "hero") return new HeroReward();
+            return new HeroReward { Id = parts[1], Star = parts.Length > 2 && int.TryParse(parts[2], out var s) ? s : 0, Level = parts.Length > 3 && int.TryParse(parts[3], out var l) ? l : 1 };
+        }
+    }
+
+    /// <summary>A gear reward id: "gear:SET:SLOT:STAR[:RARITY]".</summary>
+    public class GearReward : LevelRewardData
+    {
+        public GearSetData.Type GearSet { get; set; }
+        public GearStatsType MainStatsType { get; set; }
+        public int SlotIndex { get; set; }
+        public Rarity.Type Rarity { get; set; }
+        public bool GenerateFixedSubStats { get; set; }
+        public static GearReward Parse(string id)
+        {
+            var p = (id ?? "").Split(':');
+            var r = new GearReward { Id = id };
+            if (p.Length > 1) Enum.TryParse(p[1], out r.gearSet);
+            if (p.Length > 2) int.TryParse(p[2], out r.slot);
+            if (p.Length > 3) int.TryParse(p[3], out r.star);
+            if (p.Length > 4) Enum.TryParse(p[4], out r.rarity);
+            r.GearSet = r.gearSet; r.SlotIndex = r.slot; r.Star = r.star; r.Rarity = r.rarity;
+            return r;
+        }
+        GearSetData.Type gearSet; int slot; int star; Rarity.Type rarity;
+        public object GenerateInstance(World world) => world?.GetGlobalComponent<GearDataComponent>()?.GenerateGear(GearSet, MainStatsType, SlotIndex, Star, Rarity)
+            ?? new GearInstance { GearSetType = GearSet, SlotIndex = SlotIndex, Star = Star, DisplayStar = Star + 1, RarityType = Rarity, MainStats = new MainStats { Type = MainStatsType } };
+    }
+
+    public class RolledGearReward : LevelRewardData { public GearInstance gearInstance { get; set; } }
+    public class HeroItem : LevelRewardData { public string HeroId { get; set; } }
+    public class CurrencyShopItem : LevelRewardData { public Dictionary<string, int> Bonus { get; set; } = new Dictionary<string, int>(); }
+    public class RefillEnergyItem : LevelRewardData { }
+    public class ShopStarterPackBundleItem : LevelRewardData { }
+
+    public class ShopItem
+    {
+        public enum BuyResult { Success, Canceled, ENERGY_FULL, ERROR, ERROR_INVALID_ITEM, ERROR_MAX_HEALTH, EnergyStackFull, Failure, INVENTORY_IS_FULL, ItemCannotBeBought, NOT_ENOUGH_CURRENCY, NOT_ENOUGH_INVENTORY, NOT_ENOUGH_ITEM_FOR_CRAFTING, NO_CONNECTION, OVER_BUY_LIMITATION, PAYMENT_ALREADY_IN_PROGRESS, PAYMENT_LEVEL_LIMIT_EXCEEDED, PAYMENT_LIMIT_EXCEEDED, PAYMENT_STILL_PROCESSING, Purchased, SHOP_CONFIG_LIMIT_UPDATED, TIMED_OUT, TOO_MANY_ITEM, UnknownCanceled, UnknownCannotClaim, UnknownItemAlreadyOwned, UnknownOk, UnknownPendingPurchase, UpgradableItemPartiallyUpgraded }
+        public string LocId { get; set; }
+        public string Image { get; set; }
+    }
+
+    public class InboxMessage
+    {
+        public enum ClaimResult { SUCCESS, Claimed, InboxMessageDeleted, InboxMessageRead, Unclaimed }
+        public enum Sender { UNKNOWN, ADMIN, INBOX_MASTER, KING_OF_THE_HILL, SEASON_MANAGER }
+        public enum Category { Rewards, News, System }
+        public string Id { get; set; }
+        public string From { get; set; }
+        public string Title { get; set; }
+        public string Subtitle { get; set; }
+        public string Message { get; set; }
+        public Category MessageCategory { get; set; }
+        public DateTime CreationDate { get; set; }
+        public DateTime ExpirationDate { get; set; }
+        public bool IsRead { get; set; }
+        public ClaimResult Status { get; set; } = ClaimResult.Unclaimed;
+        public List<LevelRewardData> Rewards { get; set; } = new List<LevelRewardData>();
+    }
+
+    public class LevelDescriptor
+    {
+        public LevelType LevelType { get; set; }
+        public string Scenario { get; set; }
+        public string Mission { get; set; }
+        public Difficulty Difficulty { get; set; }
+    }
+
+    public class DifficultyData
+    {
+        public Difficulty Level { get; set; }
+        public string Type { get; set; }
+        public int Capacity { get; set; } = 4;
+        public string EnergyId { get; set; } = "Energy";
+        public int EnergyQty { get; set; }
+        public Rarity.Type? GearsMaxRarity { get; set; }
+        public int? GearsMaxTiers { get; set; }
+        public int? IndexSlot { get; set; }
+        public List<LoadoutData> Loadouts { get; set; } = new List<LoadoutData>();
+        public string LootTableGroup { get; set; }
+        public string MenuLoadout { get; set; }
+        public List<LevelRewardData> Rewards { get; set; } = new List<LevelRewardData>();
+    }
+
+    public class LevelData
+    {
+        public LevelType LevelType { get; set; }
+        public string Scenario { get; set; }
+        public string Mission { get; set; }
+        public string Type { get; set; }
+        public string DifficultyGroup { get; set; }
+        public bool IsRepeatable { get; set; } = true;
+        public string MissionTipStringID { get; set; }
+        public string LevelPath { get; set; }
+        public int PlayerXP { get; set; }
+        public int HeroXP { get; set; }
+        public List<DifficultyData> Difficulties { get; set; } = new List<DifficultyData>();
+        public List<LevelRewardData> ClaimRewards { get; set; } = new List<LevelRewardData>();
+    }
+
+    public class RivalData : LevelData
+    {
+        public int Level { get; set; }
+        public int UnlockAtPlayerLevel { get; set; }
+        public List<LevelRewardData> Rewards { get; set; } = new List<LevelRewardData>();
+    }
+
+    public class LoadoutData { public string ChampionID { get; set; } public int ZeroBasedLevel { get; set; } public int ZeroBasedTier { get; set; } public int? BattleRatingOverride { get; set; } public HeroData ChampionDef { get; set; } }
+    public class LoadoutDataSimplified { public string ChampionID { get; set; } public int Level { get; set; } public int Tier { get; set; } }
+
+    public class LoadingHintData
+    {
+        public string Id { get; set; }
+        public LoadingHintType LoadingHintType { get; set; }
+        public string Title { get; set; }
+        public string Image1 { get; set; }
+        public string Image2 { get; set; }
+        public string Image3 { get; set; }
+        public string SubTitle1 { get; set; }
+        public string SubTitle2 { get; set; }
+        public string SubTitle3 { get; set; }
+        public string SubDesc1 { get; set; }
+        public string SubDesc2 { get; set; }
+        public string SubDesc3 { get; set; }
+        public List<LevelType> LevelTypes { get; set; } = new List<LevelType>();
+    }
+
+    public class GachaPayment { public string PrimaryCurrencyId { get; set; } public int PrimaryCurrencyQty { get; set; } public string SecondaryCurrencyId { get; set; } public int SecondaryCurrencyQty { get; set; } public int Draws { get; set; } = 1; }
+
+    public class ChampionLootTableData { public string HeroId { get; set; } public int Star { get; set; } public float Rate { get; set; } }
+    public class LootTable { public List<ChampionLootTableData> LootTableDataList { get; set; } = new List<ChampionLootTableData>(); }
+
+    public class GachaData
+    {
+        public string Id { get; set; }
+        public string DebugName { get; set; }
+        public GachaTab TabId { get; set; }
+        public int DisplayOrder { get; set; }
+        public bool DisplayIfNoCurrency { get; set; } = true;
+        public string TitleId { get; set; }
+        public string Description { get; set; }
+        public string TipId { get; set; }
+        public string Icon { get; set; }
+        public string Image { get; set; }
+        public bool DownloadedImage { get; set; }
+        public string FrameColor { get; set; }
+        public string TextColor { get; set; }
+        public int MinStar { get; set; }
+        public int MaxStar { get; set; }
+        public string LootTableName { get; set; }
+        public LootTable LootTable { get; set; } = new LootTable();
+        public List<GachaPayment> Payments { get; set; } = new List<GachaPayment>();
+    }
+
+    public class EvolutionCostData
+    {
+        public string CurrencyId { get; set; } = "Soft";
+        public int CurrencyQty { get; set; }
+        public int MaterialCount { get; set; }
+        public int MaterialStar { get; set; }
+        public Dictionary<int, int> GetEvolutionRequirements() => new Dictionary<int, int> { { MaterialStar, MaterialCount } };
+    }
+
+    public class BlackMarketSlot
+    {
+        public class SlotItem { public string Id { get; set; } public int Amount { get; set; } = 1; public int SellPrice { get; set; } public string Currency { get; set; } = "Hard"; }
+        public bool Available { get; set; }
+        public bool Bought { get; set; }
+        public SlotItem Item { get; set; }
+    }
+
+    public class Building
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+        public BuildingType Type { get; set; }
+        public List<BuildingLevel> Levels { get; set; } = new List<BuildingLevel>();
+    }
+    public class BuildingLevel { public Dictionary<string, int> Cost { get; set; } = new Dictionary<string, int>(); public float Value { get; set; } }
+    public class HeroBuilding : Building { public Element Element { get; set; } public Stats.Type Stat { get; set; } }
+    public class PlayerBuilding : Building { public PlayerStats.Type Stat { get; set; } }
+
+    public class Currency { public enum Type { Soft, Hard, XPMultiplierHard } public string Id { get; set; } public string LocId { get; set; } public string EffectiveIconPath { get; set; } }
+    public class Energy { public enum Type { Default, Energy, EnergyPVP, SELF } public string Id { get; set; } public string LocId { get; set; } public string EffectiveIconPath { get; set; } public int Max { get; set; } }
+    public class CurrencyLimit { public int AcquiredAmount { get; set; } }
+    public class CurrencyChangedEventArgs : EventArgs { public string ChangedCurrency { get; set; } public int OldAmount { get; set; } public int NewAmount { get; set; } }
+    public class EnergyChangedEventArgs : EventArgs { public string ChangedEnergy { get; set; } }
+    public class PlayerLevelUpEventArgs : EventArgs { public int OldLevel { get; set; } public int NewLevel { get; set; } public int HardCurrReward { get; set; } }
+
+    public class PlayerStats { public enum Type { None, DOUBLEELIXIR, DOUBLEGOLD, DOUBLEPVP_VICTORY, DOUBLEXP, ESSENCE_DROP_CHANCE_BOOST, PVP_CURRENCY_BOOST, TYPE_COINS_COUNTER, TYPE_REFILL_POTION_COUNT, TYPE_WAR_CURRENCY, TYPE_XP_PLAYER_COUNTER } }
+    public class PlayerBoost { }
+    public class PlayerStatBoostModifier : PlayerBoost
+    {
+        public PlayerStatBoostModifier() { }
+        public PlayerStatBoostModifier(PlayerStats.Type type, TimeSpan duration, float percent) { Type = type; Expiration = DateTime.UtcNow + duration; Percent = percent; }
+        public PlayerStats.Type Type { get; set; }
+        public DateTime Expiration { get; set; }
+        public float Percent { get; set; }
+    }
+
+    public class UserDetails { public int Age { get; set; } public DateTime? Birthdate { get; set; } public string Gender { get; set; } }
+    public class QuestionMarkData { public string TitleID { get; set; } public List<string> DescID { get; set; } = new List<string>(); }
+    public class Tracking { public enum IncomeSource { Default, Shop, Mission, Gacha } }
+
+    public class TimeLimitedEvent { public string Id { get; set; } public DateTime StartDate { get; set; } public DateTime EndDate { get; set; } }
+    public class TimeLimitedArenaEvent : TimeLimitedEvent { }
+    public class TimeLimitedMobaEvent : TimeLimitedEvent { }
+    public class TimeLimitedLeaderboardEvent : TimeLimitedEvent { public string LeaderboardId { get; set; } }
+    public class TimeLimitedChampionEvent : TimeLimitedEvent { }
+    public class TimeLimitedElementalDungeonEvent : TimeLimitedEvent { }
+    public class TimeLimitedExclusiveSummon : TimeLimitedEvent { public string GachaId { get; set; } }
+    public class TimeLimitedCalendarEvent : TimeLimitedEvent { public string CalendarID { get; set; } }
+    public class TimeLimitedBoostEvent : TimeLimitedEvent { public Dictionary<string, float> Boosts { get; set; } = new Dictionary<string, float>(); }
+
+    public class ClanCheckInRewardData { public int Step { get; set; } public List<LevelRewardData> LevelRewardData { get; set; } = new List<LevelRewardData>(); }
+    public class PlayerGuideTab { public string TabImgTitleString { get; set; } public string ImgPath1 { get; set; } public string ImgPath2 { get; set; } public string[] ParagraphStrIds { get; set; } = new string[0]; public string Redirect { get; set; } }
+    public class DialogData { }
+}

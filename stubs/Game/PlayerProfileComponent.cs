@@ -1,0 +1,1172 @@
+// Stand-in of the game host: the player's profile, loaded from data/profile.json; its operations change it by the rules of the game database.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Ixtarex.Engine;
+
+namespace Game
+{
+    public partial class PlayerProfileComponent : ProfileComponent
+    {
+        public enum EventType { Arena, Moba }
+        public enum LegalProfile { Adult, Child, HighProfileFriend, Restricted, Standard, T2, UNDER_13_CONFIRMED }
+        public enum MaintenanceType { None, Maintenance }
+        public enum EventStatus { EVENT_START, EVENT_END, EVENT_MAINTENANCE }
+
+        public class ArenaOpponent
+        {
+            public string FedId { get; set; }
+            public bool IsDefeated { get; set; }
+            public MatcherComponent.MatcherPlayerProfileItem ArenaOpponentInfo { get; set; }
+        }
+        public class ArenaRankResult : UserInterfaceRequestResponse { public int Rank { get; set; } }
+        public class CalendarResult : UserInterfaceRequestResponse { public List<LevelRewardData> resultList { get; set; } = new List<LevelRewardData>(); }
+        public class ChampionLending { public string FedId { get; set; } public HeroDef Hero { get; set; } }
+        public class ChampionLendingResponse : UserInterfaceRequestResponse { public ChampionLending ChampionLending { get; set; } }
+        public class ChangePlayerNameResponse
+        {
+            public enum RequestStatus { OK, TIMEOUT }
+            public enum ResultStatus { OK, ERROR_INVALID_NAME }
+            public RequestStatus Status { get; set; }
+            public ResultStatus SubStatus { get; set; }
+        }
+        public class DailyLoginInfos { public int CurrentRewardIdx { get; set; } public DateTime LastClaim { get; set; } }
+        public class EventStatusResponse : UserInterfaceRequestResponse { public EventStatus EventStatus { get; set; } }
+        public class Loadout
+        {
+            public List<int> TeamIds { get; set; } = new List<int>();
+            public string FriendFedId { get; set; } = "";
+            public int LeaderTraitIdx { get; set; }
+        }
+        public class MobaRewardEventArgs : EventArgs { public int EloModification { get; set; } }
+        public class RefreshArenaOpponentListResult : UserInterfaceRequestResponse
+        {
+            public enum Result { OK, NotEnoughResource }
+            public Result ResultState { get; set; }
+        }
+        public class RefreshHeroesVoteResult : UserInterfaceRequestResponse { public Dictionary<string, HeroVotes> HeroVotes { get; set; } = new Dictionary<string, HeroVotes>(); }
+        public class SpendingEventInfo
+        {
+            public class Milestone { public int Objective { get; set; } public bool Displayed { get; set; } public List<LevelRewardData> Rewards { get; set; } = new List<LevelRewardData>(); }
+            public string Currency { get; set; }
+            public int Amount { get; set; }
+            public DateTime EndDate { get; set; }
+            public string Text { get; set; }
+            public string Title { get; set; }
+            public List<Milestone> Milestones { get; set; } = new List<Milestone>();
+        }
+        public class VoteResult : UserInterfaceRequestResponse { public string HeroId { get; set; } public HeroVote HeroVote { get; set; } }
+        public class MobaSectionData { public int EloScore { get; set; } }
+        public class BlackMarketData
+        {
+            public List<BlackMarketSlot> Slots { get; set; } = new List<BlackMarketSlot>();
+            public DateTime SlotExpiration { get; set; }
+            public DateTime NextSlotRefreshAttempt { get; set; }
+        }
+
+        #region State (profile.json)
+        public string PlayerName { get; set; }
+        public int XP { get; set; }
+        public bool IsDeveloper { get; set; }
+        public bool ShowCheatMenus { get; set; }
+        public bool IsAnnoyingPerson { get; set; }
+        public bool TutorialReady { get; set; } = true;
+        public int CreationVersion { get; set; }
+        public LegalProfile MyLegalProfile { get; set; } = LegalProfile.Adult;
+        public bool HasLegalProfileChanged { get; set; }
+        public UserDetails MyUserDetails { get; set; } = new UserDetails();
+        public bool BirthdateNeeded { get; set; }
+        public Dictionary<string, int> Currencies { get; set; } = new Dictionary<string, int>();
+        public Dictionary<string, int> Energies { get; set; } = new Dictionary<string, int>();
+        public Dictionary<string, int> MaxEnergies { get; set; } = new Dictionary<string, int>();
+        public Dictionary<string, int> Shards { get; set; } = new Dictionary<string, int>();
+        public List<HeroDef> Heroes { get; set; } = new List<HeroDef>();
+        public List<GearInstance> Gear { get; set; } = new List<GearInstance>();
+        public int MaxHeroes { get; set; } = 100;
+        public int MaxGear { get; set; } = 200;
+        public Dictionary<string, Loadout> LoadoutInfos { get; set; } = new Dictionary<string, Loadout>();
+        public List<InboxMessage> InboxMessages { get; set; } = new List<InboxMessage>();
+        public Dictionary<string, DailyLoginInfos> DailyLogin { get; set; } = new Dictionary<string, DailyLoginInfos>();
+        public DateTime LastLoginForCalendar { get; set; }
+        public List<string> CompletedMissions { get; set; } = new List<string>();
+        public List<string> ClaimedMissions { get; set; } = new List<string>();
+        public List<string> UnlockedModes { get; set; } = new List<string>();
+        public Dictionary<string, int> UnlockedScenarios { get; set; } = new Dictionary<string, int>();
+        public Dictionary<string, string> LastDifficulty { get; set; } = new Dictionary<string, string>();
+        public Dictionary<string, HeroCollectionInfo> HeroCollection { get; set; } = new Dictionary<string, HeroCollectionInfo>();
+        public List<string> NewHeroCollection { get; set; } = new List<string>();
+        public Dictionary<string, HeroVotes> HeroVotes { get; set; } = new Dictionary<string, HeroVotes>();
+        public Dictionary<string, DateTime> LastVotes { get; set; } = new Dictionary<string, DateTime>();
+        public Dictionary<string, int> BuildingLevels { get; set; } = new Dictionary<string, int>();
+        public List<PlayerBoost> PlayerBoosts { get; set; } = new List<PlayerBoost>();
+        public Dictionary<string, CurrencyLimit> MOBACurrencyLimits { get; set; } = new Dictionary<string, CurrencyLimit>();
+        public MobaSectionData MobaSection { get; set; } = new MobaSectionData();
+        public bool MobaUnlocked { get; set; }
+        public int ArenaScore { get; set; }
+        public int ArenaRank { get; set; }
+        public int MobaRank { get; set; }
+        public int ArenaScoreFailureResult { get; set; }
+        public int FreeArenaRefreshes { get; set; } = 1;
+        public int ArenaRefreshCost { get; set; } = 10;
+        public string ArenaRefreshCurrency { get; set; } = "Hard";
+        public List<ArenaOpponent> ArenaOpponentList { get; set; }
+        public string SelectedArenaOpponent { get; set; }
+        public DateTime NextFreeRefresh { get; set; }
+        public string ArenaDefenseLoadoutParamName { get; set; } = "defense";
+        public Dictionary<string, DateTime?> AvailableEvent { get; set; } = new Dictionary<string, DateTime?>();
+        public Dictionary<string, DateTime?> InMaintenanceEvent { get; set; } = new Dictionary<string, DateTime?>();
+        public BlackMarketData BlackMarket { get; set; } = new BlackMarketData();
+        public int BlackMarketRefreshCost { get; set; } = 20;
+        public string BlackMarketCurrency { get; set; } = "Hard";
+        public Dictionary<string, int> Purchases { get; set; } = new Dictionary<string, int>();
+        public List<string> VisibleGacha { get; set; } = new List<string>();
+        public List<ChampionLending> ChampionLendings { get; set; } = new List<ChampionLending>();
+        public DateTime NextAvailableClanJoin { get; set; }
+        public DateTime LastSentGift { get; set; }
+        public List<LevelRewardData> ClanGiftReward { get; set; }
+        public bool HasNewItemsAfterRestartingApp { get; set; }
+        public bool HasNewItemsInInboxAfterRestartingApp { get; set; }
+        public string LastItemId { get; set; }
+        public bool IsGoogleRedeem { get; set; }
+        public bool CheatModeRequested { get; set; }
+        public bool DebugProgressionUnlocked { get; set; }
+        public RandomLootType DebugRandomLootType { get; set; }
+        public bool IsVoteInfoInitialized { get; set; }
+        public LevelDescriptor PreMissionState { get; set; }
+        public SpendingEventInfo SpendingEvent { get; set; }
+        public List<TimeLimitedEvent> TimeLimitedEvents { get; set; } = new List<TimeLimitedEvent>();
+        public DateTime? ServerTime { get; set; }
+        #endregion
+
+        public event EventHandler<CurrencyChangedEventArgs> OnCurrencyChanged;
+        public event EventHandler<EnergyChangedEventArgs> OnEnergyChanged;
+        public event EventHandler<PlayerLevelUpEventArgs> OnPlayerLevelUp;
+        public event EventHandler PlayerProfileUpdate;
+        public event EventHandler ItemPurchasedInInbox;
+        public event EventHandler CrmRefreshed;
+        public event EventHandler InboxRefreshed;
+        public event EventHandler SocialRefreshed;
+        public event EventHandler<MobaRewardEventArgs> MobaRewardEarnedEvent;
+
+        /// <summary>Set by a test's own call only: a real-money purchase answers paid.</summary>
+        public static bool TestPaymentsPaid { get; set; }
+
+        GameDatabase Db => World?.GetGameDatabase();
+        MetaComponent Meta => World?.GetGlobalComponent<MetaComponent>();
+
+        /// <summary>Marks the profile loaded (ProfileLoaded goes to the world's handlers).</summary>
+        public void MarkLoaded()
+        {
+            IsInitialized = true;
+            RaiseProfileLoaded();
+        }
+
+        public DateTime GetServerTime() => ServerTime ?? DateTime.UtcNow;
+
+        #region Currencies and energies
+        public int GetCurrencyAmount(string id) => id != null && Currencies.TryGetValue(id, out var v) ? v : 0;
+        public int GetEnergyAmount(string id) => id != null && Energies.TryGetValue(id, out var v) ? v : 0;
+        public int GetMaxEnergyById(string id) => id != null && MaxEnergies.TryGetValue(id, out var v) ? v : 0;
+        public TimeSpan GetEnergyTimer(string id) => GetEnergyAmount(id) >= GetMaxEnergyById(id) ? TimeSpan.Zero : TimeSpan.FromMinutes(5);
+        public int GetShardAmount(string id) => id != null && Shards.TryGetValue(id, out var v) ? v : 0;
+        public bool HasEnoughCurrency(string id, int quantity) => GetAmountOf(id) >= quantity;
+        public float GetBoost(string currencyType) => PlayerBoosts.OfType<PlayerStatBoostModifier>().Where(b => b.Type.ToString() == currencyType && b.Expiration > GetServerTime()).Sum(b => b.Percent);
+
+        int GetAmountOf(string id) => Energies.ContainsKey(id ?? "") ? GetEnergyAmount(id) : Shards.ContainsKey(id ?? "") ? GetShardAmount(id) : GetCurrencyAmount(id);
+
+        /// <summary>Adds (or with a negative amount takes) a currency, energy or shard and raises the matching event.</summary>
+        public void AddCurrency(string id, int amount)
+        {
+            if (string.IsNullOrEmpty(id) || amount == 0) return;
+            if (Energies.ContainsKey(id) || (Meta?.EnergyTypes.Contains(id) ?? false))
+            {
+                Energies[id] = GetEnergyAmount(id) + amount;
+                OnEnergyChanged?.Invoke(this, new EnergyChangedEventArgs { ChangedEnergy = id });
+                return;
+            }
+            if (Shards.ContainsKey(id) || id.StartsWith("Shard", StringComparison.Ordinal))
+            {
+                Shards[id] = GetShardAmount(id) + amount;
+                return;
+            }
+            int old = GetCurrencyAmount(id);
+            Currencies[id] = old + amount;
+            OnCurrencyChanged?.Invoke(this, new CurrencyChangedEventArgs { ChangedCurrency = id, OldAmount = old, NewAmount = old + amount });
+        }
+
+        bool TrySpend(Dictionary<string, int> cost)
+        {
+            if (cost == null) return true;
+            if (cost.Any(c => GetAmountOf(c.Key) < c.Value)) return false;
+            foreach (var c in cost) AddCurrency(c.Key, -c.Value);
+            return true;
+        }
+
+        bool TrySpend(string id, int amount) => TrySpend(new Dictionary<string, int> { { id, amount } });
+        #endregion
+
+        #region Player level
+        public int GetPlayerLevel() => Meta?.GetPlayerLevelForXP(XP) ?? 1;
+        public int GetPlayerExpToCurrentLevel() => Meta?.GetPlayerXPForLevel(GetPlayerLevel()) ?? 0;
+        public int GetPlayerExpToNextLevel() => Meta?.GetPlayerXPForLevel(GetPlayerLevel() + 1) ?? 0;
+        public int GetPlayerProfileBattleRating() => Heroes.OrderByDescending(h => Meta?.GetChampionBattleRating(h) ?? 0).Take(4).Sum(h => Meta?.GetChampionBattleRating(h) ?? 0);
+
+        public void AddPlayerXP(int amount)
+        {
+            int oldLevel = GetPlayerLevel();
+            XP += amount;
+            int newLevel = GetPlayerLevel();
+            if (newLevel > oldLevel)
+            {
+                int reward = (newLevel - oldLevel) * (Meta?.LevelUpHardReward ?? 0);
+                AddCurrency("Hard", reward);
+                OnPlayerLevelUp?.Invoke(this, new PlayerLevelUpEventArgs { OldLevel = oldLevel, NewLevel = newLevel, HardCurrReward = reward });
+            }
+        }
+        #endregion
+
+        #region Rewards
+        public LevelRewardData GetReward(KeyValuePair<string, int> item) => new LevelRewardData { Id = item.Key, Amount = item.Value };
+        public LevelRewardData GetReward(KeyValuePair<string, int> item, bool isBonusAllowed) => GetReward(item);
+
+        /// <summary>Grants rewards: currencies, energies and shards by id, heroes ("hero:ID"), gear ("gear:SET:SLOT:STAR"), player XP ("XP").</summary>
+        public void Grant(IEnumerable<LevelRewardData> rewards)
+        {
+            foreach (var r in rewards ?? Enumerable.Empty<LevelRewardData>())
+            {
+                if (r?.Id == null) continue;
+                if (r.Id == "XP") AddPlayerXP(r.Amount);
+                else if (HeroReward.ParseId(r.Id) is HeroReward hr && hr.Id != null) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddHero(hr.Id, hr.Star, hr.Level);
+                else if (r.Id.StartsWith("gear:", StringComparison.Ordinal)) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddGear(GearReward.Parse(r.Id).GenerateInstance(World) as GearInstance);
+                else AddCurrency(r.Id, r.Amount);
+            }
+            PlayerProfileUpdate?.Invoke(this, EventArgs.Empty);
+        }
+
+        public HeroDef AddHero(string heroId, int star, int level)
+        {
+            var def = Db?.MakeHeroDef(heroId, star, level) ?? new HeroDef { HeroID = heroId, Star = star, Level = level };
+            def.UniqueID = Heroes.Count == 0 ? 1 : Heroes.Max(h => h.UniqueID) + 1;
+            Heroes.Add(def);
+            var unawakened = Db?.GetUnawakenedHeroId(heroId) ?? heroId;
+            if (!HeroCollection.ContainsKey(unawakened))
+            {
+                HeroCollection[unawakened] = new HeroCollectionInfo { Obtained = true };
+                NewHeroCollection.Add(unawakened);
+            }
+            return def;
+        }
+
+        public void AddGear(GearInstance gear)
+        {
+            if (gear == null) return;
+            gear.UniqueID = Gear.Count == 0 ? 1 : Gear.Max(g => g.UniqueID) + 1;
+            Gear.Add(gear);
+        }
+        #endregion
+
+        #region Heroes
+        public HeroDef GetHero(int uniqueID) => Heroes.FirstOrDefault(h => h.UniqueID == uniqueID);
+        public HeroData GetHeroData(string heroId) => Db?.GetHeroData(heroId);
+        public HeroDef GetHeroRep() => Heroes.FirstOrDefault(h => h.IsRep) ?? Heroes.FirstOrDefault();
+        public bool IsHeroRep(HeroDef def) => def != null && def.IsRep;
+        public bool IsHeroLending(HeroDef def) => def != null && def.IsLending;
+        public HeroDef GetAwakenedHeroDef(int uniqueID)
+        {
+            var hero = GetHero(uniqueID);
+            var awakenedId = Db?.GetAwakenedHeroId(hero?.HeroID);
+            return hero == null || awakenedId == null ? null : Db.MakeHeroDef(awakenedId, hero.Star, hero.Level);
+        }
+        public HeroDef GetUnawakenedHeroDef(int uniqueID)
+        {
+            var hero = GetHero(uniqueID);
+            return hero == null ? null : Db?.MakeHeroDef(Db.GetUnawakenedHeroId(hero.HeroID), hero.Star, hero.Level);
+        }
+        public Dictionary<string, int> GetHeroAwakeningEssence(string heroId) => GetHeroData(heroId)?.AwakeningCost ?? new Dictionary<string, int>();
+        public void ViewNewHero(string heroId) => NewHeroCollection.Remove(heroId);
+
+        Dictionary<string, int> PowerUpCost(HeroDef target, List<int> materials) => new Dictionary<string, int> { { "Soft", (Meta?.PowerUpCostPerMaterial ?? 0) * (target.Star + 1) * materials.Count } };
+        int MaterialXP(List<int> materials) => materials.Select(GetHero).Where(h => h != null).Sum(h => Meta?.GetMaterialXP(h) ?? 0);
+
+        public HeroDef PreviewPowerUp(int targetUniqueID, List<int> materialUniqueIDs, out Dictionary<string, int> cost, out int numSkillUps)
+        {
+            var target = GetHero(targetUniqueID);
+            cost = target == null ? new Dictionary<string, int>() : PowerUpCost(target, materialUniqueIDs);
+            numSkillUps = materialUniqueIDs.Select(GetHero).Count(h => h != null && target != null && h.HeroID == target.HeroID);
+            if (target == null) return null;
+            var preview = target.Clone();
+            preview.XP += MaterialXP(materialUniqueIDs);
+            preview.Level = Math.Min(preview.MaxLevel, Meta?.GetLevelForXP(preview.Star, preview.XP) ?? preview.Level);
+            return preview;
+        }
+
+        public HeroDef PreviewPowerUp(int targetUniqueID, List<int> materialUniqueIDs, out Dictionary<string, int> cost, out int numSkillUps, bool unused) => PreviewPowerUp(targetUniqueID, materialUniqueIDs, out cost, out numSkillUps);
+
+        public void PowerUpHero(int targetUniqueID, List<int> materialUniqueIDs, Action<PowerUpUserInterfaceRequestResponse> callback)
+        {
+            var target = GetHero(targetUniqueID);
+            var response = new PowerUpUserInterfaceRequestResponse();
+            if (target == null || materialUniqueIDs.Any(id => GetHero(id) == null || id == targetUniqueID)) response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR;
+            else if (target.Level >= target.MaxLevel) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SubStatus = PowerUpStatus.MAX_LEVEL_REACHED; }
+            else
+            {
+                var preview = PreviewPowerUp(targetUniqueID, materialUniqueIDs, out var cost, out var skillUps);
+                if (!TrySpend(cost)) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SubStatus = PowerUpStatus.NOT_ENOUGH_CURRENCY; }
+                else
+                {
+                    target.XP = preview.XP;
+                    target.Level = preview.Level;
+                    Heroes.RemoveAll(h => materialUniqueIDs.Contains(h.UniqueID));
+                    response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
+                    PlayerProfileUpdate?.Invoke(this, EventArgs.Empty);
+                }
+            }
+            callback?.Invoke(response);
+        }
+
+        public HeroDef PreviewEvolution(int targetUniqueID, List<int> materialUniqueIDs, out EvolutionCostData costData, out int numSkillups, out bool hasEnoughExp, out bool hasEnoughMaterial)
+        {
+            var target = GetHero(targetUniqueID);
+            costData = Meta?.GetEvolutionCost(target?.Star ?? 0) ?? new EvolutionCostData();
+            numSkillups = 0;
+            hasEnoughExp = target != null && target.Level >= target.MaxLevel;
+            hasEnoughMaterial = target != null && materialUniqueIDs.Select(GetHero).Count(h => h != null && h.Star >= target.Star) >= target.Star;
+            if (target == null) return null;
+            var preview = target.Clone();
+            preview.Star = Math.Min(target.Star + 1, Meta?.MaxStar ?? 6);
+            preview.Level = 1;
+            preview.XP = 0;
+            return preview;
+        }
+
+        public void EvolveHero(int targetUniqueID, List<int> materialUniqueIDs, Action<EvolutionUserInterfaceRequestResponse> callback)
+        {
+            var response = new EvolutionUserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
+            var target = GetHero(targetUniqueID);
+            var preview = PreviewEvolution(targetUniqueID, materialUniqueIDs, out var cost, out _, out var enoughExp, out var enoughMaterial);
+            if (target == null || target.Star >= (Meta?.MaxStar ?? 6)) response.SubStatus = EvolutionStatus.EVO_ATTRIBUTE_MAX_REACHED;
+            else if (!enoughExp || !enoughMaterial) response.SubStatus = EvolutionStatus.NOT_ENOUGH_MATERIAL;
+            else if (!TrySpend(cost.CurrencyId, cost.CurrencyQty)) response.SubStatus = EvolutionStatus.NOT_ENOUGH_CURRENCY;
+            else
+            {
+                target.Star = preview.Star; target.Level = 1; target.XP = 0;
+                Heroes.RemoveAll(h => materialUniqueIDs.Contains(h.UniqueID));
+                response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
+                PlayerProfileUpdate?.Invoke(this, EventArgs.Empty);
+            }
+            callback?.Invoke(response);
+        }
+
+        public void AwakenHero(int uniqueID, Action<AwakeningUserInterfaceRequestResponse> callback)
+        {
+            var response = new AwakeningUserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
+            var hero = GetHero(uniqueID);
+            var awakenedId = Db?.GetAwakenedHeroId(hero?.HeroID);
+            if (hero != null && awakenedId != null)
+            {
+                if (!TrySpend(GetHeroAwakeningEssence(hero.HeroID))) response.SubStatus = AwakeningStatus.ErrorNotEnoughResources;
+                else
+                {
+                    hero.HeroID = awakenedId;
+                    response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
+                    response.NewHero = new InventoryInstance { Instance = hero.UniqueID };
+                    PlayerProfileUpdate?.Invoke(this, EventArgs.Empty);
+                }
+            }
+            callback?.Invoke(response);
+        }
+
+        public void UnsummonHero(int uniqueID, Action<UnsummonRequestResponse> callback)
+        {
+            var hero = GetHero(uniqueID);
+            var response = new UnsummonRequestResponse();
+            if (hero == null || hero.IsLocked || LoadoutInfos.Values.Any(l => l.TeamIds.Contains(uniqueID))) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SubStatus = UnsummonStatus.INVALID; }
+            else
+            {
+                Heroes.Remove(hero);
+                AddCurrency("Soft", (Meta?.UnsummonSoftPerStar ?? 0) * (hero.Star + 1));
+                response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
+            }
+            callback?.Invoke(response);
+        }
+
+        public void SetHeroProperties(int uniqueID, bool isLocked, bool isRep, bool isLending, Action<SetHeroPropertiesResponse> callback)
+        {
+            var hero = GetHero(uniqueID);
+            var response = new SetHeroPropertiesResponse { Status = SetHeroPropertiesResponse.RequestStatus.OK };
+            if (hero == null) response.SubStatus = SetHeroPropertiesStatus.ErrorIsMaterialHero;
+            else
+            {
+                hero.IsLocked = isLocked;
+                if (isRep) Heroes.ForEach(h => h.IsRep = h == hero);
+                if (isLending) Heroes.ForEach(h => h.IsLending = h == hero); else hero.IsLending = false;
+            }
+            callback?.Invoke(response);
+        }
+
+        public bool IsChampionUsed(string fedId) => LoadoutInfos.Values.Any(l => l.FriendFedId == fedId && !string.IsNullOrEmpty(fedId));
+        public bool CanHaveChampionLending(LevelType levelType) => levelType != LevelType.Arena && levelType != LevelType.MOBA;
+        public HeroDef GetChampionLending(string fedId) => ChampionLendings.FirstOrDefault(c => c.FedId == fedId)?.Hero;
+        public Task GetChampionLendingTask(CancellationToken ct, string fedId, Action<ChampionLendingResponse> callback)
+        {
+            var lending = ChampionLendings.FirstOrDefault(c => c.FedId == fedId);
+            callback?.Invoke(new ChampionLendingResponse { Status = lending != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR, ChampionLending = lending });
+            return Task.CompletedTask;
+        }
+        #endregion
+
+        #region Gear
+        GearInstance GetGear(int uid) => Gear.FirstOrDefault(g => g.UniqueID == uid);
+
+        public void EquipGear(int gearUID, int championUID, Action<UserInterfaceRequestResponse> callback)
+        {
+            var gear = GetGear(gearUID);
+            var hero = GetHero(championUID);
+            if (gear == null || hero == null) { callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.ERROR)); return; }
+            var previous = Gear.FirstOrDefault(g => g.HeroUniqueID == championUID && g.SlotIndex == gear.SlotIndex);
+            if (previous != null) { previous.HeroUniqueID = 0; previous.Equipped = false; }
+            gear.HeroUniqueID = championUID;
+            gear.Equipped = true;
+            hero.SetGear(Gear);
+            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+        }
+
+        public void UnequipGear(int gearUID, int championUID, Action<UserInterfaceRequestResponseUnequipGearStatus> callback)
+        {
+            var gear = GetGear(gearUID);
+            var response = new UserInterfaceRequestResponseUnequipGearStatus { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
+            if (gear != null && gear.HeroUniqueID == championUID)
+            {
+                int price = World?.GetGlobalComponent<GearDataComponent>()?.GetUnequipPrice(gear) ?? 0;
+                if (!TrySpend("Soft", price)) response.SubStatus = UnequipGearStatus.ErrorNotEnoughResources;
+                else
+                {
+                    gear.HeroUniqueID = 0; gear.Equipped = false;
+                    GetHero(championUID)?.SetGear(Gear);
+                    response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
+                }
+            }
+            callback?.Invoke(response);
+        }
+
+        public void SellGear(int gearUID, Action<UserInterfaceRequestResponse> callback)
+        {
+            var gear = GetGear(gearUID);
+            if (gear == null || gear.Equipped) { callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.ERROR)); return; }
+            Gear.Remove(gear);
+            foreach (var p in World?.GetGlobalComponent<GearDataComponent>()?.GetSellPrices(gear.GearSetType, gear.RarityType, gear.DisplayStar, gear.SlotIndex + 1) ?? new Dictionary<string, int>()) AddCurrency(p.Key, p.Value);
+            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+        }
+
+        public void PowerUpGear(int gearUID, Action<GearPowerUpUserInterfaceRequestResponse> callback)
+        {
+            var gear = GetGear(gearUID);
+            var response = new GearPowerUpUserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
+            if (gear != null && gear.Level < GearInstance.MAX_LEVEL)
+            {
+                int cost = Meta?.GetGearPowerUpCostValueOld(gear.Star, gear.Level) ?? 0;
+                if (!TrySpend("Soft", cost)) response.SubStatus = GearPowerUpStatus.InsufficientMaterials;
+                else
+                {
+                    gear.Level++;
+                    gear.DisplayLevel = gear.Level;
+                    response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
+                    response.PowerUpSuccessed = true;
+                    response.SubStats = gear.SubStats;
+                }
+            }
+            callback?.Invoke(response);
+        }
+
+        public void PowerUpGearMultipleTimes(int gearUID, int repetition, Action<List<GearPowerUpUserInterfaceRequestResponse>> callback)
+        {
+            var list = new List<GearPowerUpUserInterfaceRequestResponse>();
+            for (int i = 0; i < repetition; i++)
+            {
+                GearPowerUpUserInterfaceRequestResponse r = null;
+                PowerUpGear(gearUID, x => r = x);
+                list.Add(r);
+                if (r.Status != UserInterfaceRequestResponse.RequestStatus.OK) break;
+            }
+            callback?.Invoke(list);
+        }
+
+        public Dictionary<GearSetData.Type, List<GearSetEffect>> GetChampionActivatedGearSetEffects(int championUID)
+        {
+            var data = World?.GetGlobalComponent<GearDataComponent>();
+            return Gear.Where(g => g.HeroUniqueID == championUID).GroupBy(g => g.GearSetType)
+                .ToDictionary(g => g.Key, g => (data?.GetGearSetEffects(g.Key) ?? new List<GearSetEffect>()).Where(e => e.NumGear <= g.Count()).ToList());
+        }
+
+        public List<GearSetEffect> GetGearEffectByTypes(List<GearSetData.Type> types)
+        {
+            var data = World?.GetGlobalComponent<GearDataComponent>();
+            return (types ?? new List<GearSetData.Type>()).SelectMany(t => data?.GetGearSetEffects(t) ?? new List<GearSetEffect>()).ToList();
+        }
+
+        public GearInstance GenerateFakeGear(GearSetData.Type gearSet, GearStatsType mainStats, int slotIndex, int tier, Rarity.Type rarity)
+            => new GearInstance { GearSetType = gearSet, SlotIndex = slotIndex, Star = tier, DisplayStar = tier + 1, RarityType = rarity, MainStats = new MainStats { Type = mainStats } };
+        #endregion
+
+        #region Shop, black market, gacha
+        public void BuyItem(string itemId, Action<BuyItemUserInterfaceRequestResponse> callback, bool isIap = false)
+        {
+            var crm = World?.CRM?.GetUserComponent<GameCrmComponent>();
+            var item = crm?.GetStoreItem(itemId);
+            var response = new BuyItemUserInterfaceRequestResponse { ShopId = itemId, IsIAP = isIap, Status = UserInterfaceRequestResponse.RequestStatus.OK };
+            if (item == null) response.Result = ShopItem.BuyResult.ERROR_INVALID_ITEM;
+            else if (IsOverBuyLimit(itemId, item.Limitation, item.LimitationCount, item.LimitationDays)) response.Result = ShopItem.BuyResult.OVER_BUY_LIMITATION;
+            else if (item.IsIap && !TestPaymentsPaid) response.Result = ShopItem.BuyResult.Canceled;
+            else if (!item.IsIap && !TrySpend(item.Currency, item.Price)) response.Result = ShopItem.BuyResult.NOT_ENOUGH_CURRENCY;
+            else
+            {
+                Purchases[itemId] = (Purchases.TryGetValue(itemId, out var n) ? n : 0) + 1;
+                LastItemId = itemId;
+                if (item.ToInbox)
+                {
+                    InboxMessages.Add(new InboxMessage { Id = "shop-" + itemId + "-" + Purchases[itemId], From = "Shop", Title = item.LocId, CreationDate = GetServerTime(), ExpirationDate = GetServerTime().AddDays(30), Rewards = item.Rewards.ToList() });
+                    HasNewItemsInInboxAfterRestartingApp = true;
+                    ItemPurchasedInInbox?.Invoke(this, EventArgs.Empty);
+                }
+                else Grant(item.Rewards);
+                response.Result = ShopItem.BuyResult.Success;
+            }
+            callback?.Invoke(response);
+        }
+
+        public bool IsOverBuyLimit(string itemId, BuyLimitation limitation, int count, int days)
+            => limitation != BuyLimitation.NoBuyLimit && count > 0 && Purchases.TryGetValue(itemId ?? "", out var n) && n >= count;
+
+        public bool IsBlackMarketExpired() => BlackMarket.SlotExpiration <= GetServerTime();
+
+        public void OpenBlackMarket(bool forceRefresh, Action<OpenBlackMarketResult> callback)
+        {
+            var result = new OpenBlackMarketResult { Status = UserInterfaceRequestResponse.RequestStatus.OK, SubResult = BlackMarketRefreshResult.SUCCESS };
+            if (forceRefresh || IsBlackMarketExpired())
+            {
+                if (forceRefresh && !TrySpend(BlackMarketCurrency, BlackMarketRefreshCost)) result.SubResult = BlackMarketRefreshResult.ERROR_NOT_ENOUGH_CURRENCY;
+                else
+                {
+                    var pool = Db?.BlackMarketItems ?? new List<BlackMarketSlot.SlotItem>();
+                    var rng = new Random(XP + Purchases.Values.Sum() + BlackMarket.Slots.Count + (int)GetServerTime().Ticks);
+                    for (int i = 0; i < BlackMarket.Slots.Count; i++)
+                    {
+                        if (BlackMarket.Slots[i].Available && pool.Count > 0) BlackMarket.Slots[i] = new BlackMarketSlot { Available = true, Item = pool[rng.Next(pool.Count)] };
+                    }
+                    BlackMarket.SlotExpiration = GetServerTime().AddHours(8);
+                }
+            }
+            callback?.Invoke(result);
+        }
+
+        public void BuyBlackMarketItem(int itemIndex, Action<UserInterfaceRequestResponse> callback)
+        {
+            var response = new BlackMarketBuyItemResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
+            var slot = itemIndex >= 0 && itemIndex < BlackMarket.Slots.Count ? BlackMarket.Slots[itemIndex] : null;
+            if (slot == null || !slot.Available || slot.Item == null) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_INVALID_SLOT;
+            else if (slot.Bought) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_BOUGHT;
+            else if (IsBlackMarketExpired()) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_EXPIRED;
+            else if (!TrySpend(slot.Item.Currency, slot.Item.SellPrice)) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_NOT_ENOUGH_CURRENCY;
+            else
+            {
+                slot.Bought = true;
+                Grant(new[] { new LevelRewardData { Id = slot.Item.Id, Amount = slot.Item.Amount } });
+                response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
+                response.BlackMarketStatus = BlackMarketOperationResult.SUCCESS;
+            }
+            callback?.Invoke(response);
+        }
+
+        public Dictionary<string, int> GetNextBlackMarketSlotUpgradeCost() => new Dictionary<string, int> { { BlackMarketCurrency, BlackMarketRefreshCost * (BlackMarket.Slots.Count(s => s.Available) + 1) } };
+
+        public void BuyBlackMarketSlot(Action<UserInterfaceRequestResponse> callback)
+        {
+            var response = new BlackMarketBuySlotResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
+            var locked = BlackMarket.Slots.FirstOrDefault(s => !s.Available);
+            if (locked == null) response.SubStatus = BuyBlackMarketSlotResult.SUCCESS;
+            else if (!TrySpend(GetNextBlackMarketSlotUpgradeCost())) response.SubStatus = BuyBlackMarketSlotResult.ERROR_NOT_ENOUGH_CURRENCY;
+            else { locked.Available = true; response.Status = UserInterfaceRequestResponse.RequestStatus.OK; }
+            callback?.Invoke(response);
+        }
+
+        public List<GachaData> FilteredVisibleGacha(int mask)
+            => (Db?.Gacha ?? new List<GachaData>()).Where(g => (mask & (1 << (int)g.TabId)) != 0 && (VisibleGacha.Count == 0 || VisibleGacha.Contains(g.Id)) && (g.DisplayIfNoCurrency || g.Payments.Any(p => HasEnoughCurrency(p.PrimaryCurrencyId, p.PrimaryCurrencyQty)))).OrderBy(g => g.DisplayOrder).ToList();
+        public void ResetVisibleGachaList() => VisibleGacha.Clear();
+        public Dictionary<string, int> GetOwnedShards() => Shards.Where(s => s.Value > 0).ToDictionary(s => s.Key, s => s.Value);
+        public int GetChampionShardCost(string shardId) => Db?.ShardChampionCost ?? 0;
+        #endregion
+
+        #region Missions and levels
+        static string MissionKey(LevelType levelType, string scenario, string mission, int difficulty) => $"{levelType}/{scenario}/{mission}/{difficulty}";
+        static string MissionKey(LevelType levelType, string scenario, string mission, Difficulty difficulty) => MissionKey(levelType, scenario, mission, difficulty.ToInt());
+
+        public bool IsMissionCompleted(LevelType levelType, string scenario, string mission, Difficulty difficulty) => CompletedMissions.Contains(MissionKey(levelType, scenario, mission, difficulty));
+        public bool IsMissionCompleted(LevelType levelType, string scenario, string mission, int difficulty) => CompletedMissions.Contains(MissionKey(levelType, scenario, mission, difficulty));
+        public bool IsMissionUnlocked(LevelType levelType, string scenario, string mission, Difficulty difficulty) => DebugProgressionUnlocked || IsUnlocked(levelType, scenario, mission, difficulty.ToInt());
+        public bool IsMissionUnlocked(LevelType levelType, string scenario, string mission, int difficulty) => DebugProgressionUnlocked || IsUnlocked(levelType, scenario, mission, difficulty);
+        public bool IsMissionLocked(LevelType levelType, string scenario, string mission, int difficulty) => !IsMissionUnlocked(levelType, scenario, mission, difficulty);
+        public bool IsMissionLocked(LevelType levelType, string scenario, string mission, Difficulty difficulty) => !IsMissionUnlocked(levelType, scenario, mission, difficulty);
+        public bool IsMissionInCooldown(LevelType levelType, string scenario, string mission, int difficulty) => GetMissionNextAttemptDateTime(levelType, scenario, mission, difficulty) > GetServerTime();
+        public bool IsMissionInCooldown(LevelType levelType, string scenario, string mission, Difficulty difficulty) => IsMissionInCooldown(levelType, scenario, mission, difficulty.ToInt());
+        public Dictionary<string, DateTime> MissionCooldowns { get; set; } = new Dictionary<string, DateTime>();
+        public DateTime GetMissionNextAttemptDateTime(LevelType levelType, string scenario, string mission, int difficulty) => MissionCooldowns.TryGetValue(MissionKey(levelType, scenario, mission, difficulty), out var d) ? d : DateTime.MinValue;
+        public DateTime GetMissionNextAttemptDateTime(LevelType levelType, string scenario, string mission, Difficulty difficulty) => GetMissionNextAttemptDateTime(levelType, scenario, mission, difficulty.ToInt());
+        public bool IsMissionClaimable(string scenario, string mission, Difficulty difficulty) => IsMissionCompleted(LevelType.SP_ADVENTURE, scenario, mission, difficulty) && (World?.GetGlobalComponent<MissionComponent>()?.GetLevelData(LevelType.SP_ADVENTURE, scenario, mission)?.ClaimRewards.Count ?? 0) > 0;
+        public bool IsMissionClaimed(string scenario, string mission, Difficulty difficulty) => ClaimedMissions.Contains(MissionKey(LevelType.SP_ADVENTURE, scenario, mission, difficulty));
+        public bool IsScenarioCleared(LevelType levelType, string scenario) => IsScenarioCleared(levelType, scenario, Difficulty.Normal);
+        public bool IsScenarioCleared(LevelType levelType, string scenario, Difficulty difficulty)
+        {
+            var missions = World?.GetGlobalComponent<MissionComponent>()?.GetMissions(levelType, scenario) ?? new List<LevelData>();
+            return missions.Count > 0 && missions.All(m => IsMissionCompleted(levelType, scenario, m.Mission, difficulty));
+        }
+        public Difficulty GetScenarioHighestUnlockedDifficulty(LevelType levelType, string scenario)
+            => new[] { Difficulty.Legendary, Difficulty.Epic, Difficulty.Normal }.FirstOrDefault(d => d == Difficulty.Normal || IsScenarioCleared(levelType, scenario, d - 1));
+        public Difficulty GetLastDifficulty(LevelType levelType, string scenario) => LastDifficulty.TryGetValue($"{levelType}/{scenario}", out var d) && Enum.TryParse(d, out Difficulty r) ? r : Difficulty.Normal;
+        public bool IsNewMode(LevelType levelType) => UnlockedModes.Contains(levelType.ToString()) && !UnlockedModes.Contains("seen:" + levelType);
+        public void ClearNewStatus(LevelType levelType, string scenario) { if (!UnlockedModes.Contains("seen:" + levelType)) UnlockedModes.Add("seen:" + levelType); }
+
+        bool IsUnlocked(LevelType levelType, string scenario, string mission, int difficulty)
+        {
+            var mc = World?.GetGlobalComponent<MissionComponent>();
+            var missions = mc?.GetMissions(levelType, scenario) ?? new List<LevelData>();
+            int index = missions.FindIndex(m => m.Mission == mission);
+            if (index < 0) return false;
+            if (!int.TryParse(scenario, out int s)) s = 1;
+            int unlocked = UnlockedScenarios.TryGetValue(levelType.ToString(), out var u) ? u : 1;
+            if (s > unlocked) return false;
+            return index == 0 || IsMissionCompleted(levelType, scenario, missions[index - 1].Mission, difficulty);
+        }
+
+        public void UnlockMode(LevelType levelType, Action<UserInterfaceRequestResponse> callback)
+        {
+            if (!UnlockedModes.Contains(levelType.ToString())) UnlockedModes.Add(levelType.ToString());
+            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+        }
+
+        public void UnlockScenarioWithCallback(LevelType levelType, int scenarioIndex, Difficulty difficulty, Action<UserInterfaceRequestResponse> callback)
+        {
+            int count = World?.GetGlobalComponent<MissionComponent>()?.GetScenarioCount(levelType) ?? 0;
+            bool ok = scenarioIndex <= count && (scenarioIndex <= 1 || IsScenarioCleared(levelType, (scenarioIndex - 1).ToString(), difficulty));
+            if (ok) UnlockedScenarios[levelType.ToString()] = Math.Max(scenarioIndex, UnlockedScenarios.TryGetValue(levelType.ToString(), out var u) ? u : 1);
+            callback?.Invoke(new UserInterfaceRequestResponse(ok ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
+        }
+
+        public string MakeLoadoutName(LevelType levelType, string scenarioId, string additionalInfos) => $"{levelType}_{scenarioId}_{additionalInfos}";
+        public Loadout GetLoadout(string loadoutId) => LoadoutInfos.TryGetValue(loadoutId ?? "", out var l) ? l : null;
+
+        public void StartMission(LevelType levelType, string scenarioID, string missionID, Difficulty difficulty, List<int> teamIDs, string friendRep, int leaderTraitIdx, Action<StartMissionResult> callback, MissionRedirection redirection, bool debug = false)
+        {
+            var result = new StartMissionResult { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
+            var mc = World?.GetGlobalComponent<MissionComponent>();
+            var level = mc?.GetLevelData(levelType, scenarioID, missionID);
+            var diff = level?.Difficulties.FirstOrDefault(d => d.Level == difficulty) ?? level?.Difficulties.FirstOrDefault();
+            if (level == null) result.SubStatus = StartMissionStatus.IdNotFound;
+            else if (!debug && !IsMissionUnlocked(levelType, scenarioID, missionID, difficulty)) result.SubStatus = StartMissionStatus.LevelLocked;
+            else if (teamIDs == null || teamIDs.Count == 0 || teamIDs.Any(id => GetHero(id) == null)) result.SubStatus = StartMissionStatus.TeamNotComplete;
+            else if (Heroes.Count > MaxHeroes) result.SubStatus = StartMissionStatus.INVENTORY_CHAMPION_FULL;
+            else if (Gear.Count > MaxGear) result.SubStatus = StartMissionStatus.INVENTORY_GEAR_FULL;
+            else if (diff != null && !debug && !TrySpend(diff.EnergyId, diff.EnergyQty)) result.SubStatus = StartMissionStatus.InsufficientEnergy;
+            else
+            {
+                LoadoutInfos[MakeLoadoutName(levelType, scenarioID, "")] = new Loadout { TeamIds = teamIDs.ToList(), FriendFedId = friendRep ?? "", LeaderTraitIdx = leaderTraitIdx };
+                LastDifficulty[$"{levelType}/{scenarioID}"] = difficulty.ToString();
+                PreMissionState = new LevelDescriptor { LevelType = levelType, Scenario = scenarioID, Mission = missionID, Difficulty = difficulty };
+                mc.CurrentLevelDescriptor = PreMissionState;
+                result.Status = UserInterfaceRequestResponse.RequestStatus.OK;
+                result.SubStatus = StartMissionStatus.SUCCESS;
+                callback?.Invoke(result);
+                LoadLevelTransaction(level.LevelPath ?? mc.BattleLevelPath);
+                return;
+            }
+            callback?.Invoke(result);
+        }
+
+        public void StartMission(LevelType levelType, string scenarioID, string missionID, Difficulty difficulty, List<int> teamIDs, string friendRep, int leaderTraitIdx, Action<StartMissionResult> callback, MissionRedirection redirection)
+            => StartMission(levelType, scenarioID, missionID, difficulty, teamIDs, friendRep, leaderTraitIdx, callback, redirection, false);
+
+        public void StartArenaMission(List<int> loadout, string oppFedId, int leaderTraitIdx, Action<StartMissionResult> callback, MissionRedirection redirection)
+        {
+            var opponent = ArenaOpponentList?.FirstOrDefault(o => o.FedId == oppFedId);
+            var result = new StartMissionResult { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
+            if (opponent == null) result.SubStatus = StartMissionStatus.IdNotFound;
+            else if (loadout == null || loadout.Count == 0 || loadout.Any(id => GetHero(id) == null)) result.SubStatus = StartMissionStatus.TeamNotComplete;
+            else if (!TrySpend("EnergyPVP", 1)) result.SubStatus = StartMissionStatus.InsufficientEnergy;
+            else
+            {
+                SelectedArenaOpponent = oppFedId;
+                LoadoutInfos[MakeLoadoutName(LevelType.Arena, "1", "")] = new Loadout { TeamIds = loadout.ToList(), LeaderTraitIdx = leaderTraitIdx };
+                PreMissionState = new LevelDescriptor { LevelType = LevelType.Arena, Scenario = "1", Mission = "1", Difficulty = Difficulty.Normal };
+                var mc = World?.GetGlobalComponent<MissionComponent>();
+                if (mc != null) mc.CurrentLevelDescriptor = PreMissionState;
+                result.Status = UserInterfaceRequestResponse.RequestStatus.OK;
+                result.SubStatus = StartMissionStatus.SUCCESS;
+                callback?.Invoke(result);
+                LoadLevelTransaction(mc?.BattleLevelPath ?? "battle");
+                return;
+            }
+            callback?.Invoke(result);
+        }
+
+        /// <summary>Ends the mission of PreMissionState: a victory completes it, grants its rewards and player XP, and unlocks the next; arena fights change the score.</summary>
+        public void EndMission(MissionResult.Status status, bool timeout, Action<MissionResult> callback)
+        {
+            var state = PreMissionState;
+            var result = new MissionResult { StatusCode = status };
+            var mc = World?.GetGlobalComponent<MissionComponent>();
+            if (state == null) { result.StatusCode = MissionResult.Status.Defeat; result.ErrorMessage = "no mission started"; callback?.Invoke(result); return; }
+            if (state.LevelType == LevelType.Arena)
+            {
+                var k = World?.GetGlobalComponent<ArenaTableComponent>()?.K_Rating ?? 0;
+                int delta = status == MissionResult.Status.Victory ? k : ArenaScoreFailureResult;
+                ArenaScore = Math.Max(0, ArenaScore + delta);
+                var opponent = ArenaOpponentList?.FirstOrDefault(o => o.FedId == SelectedArenaOpponent);
+                if (opponent != null && status == MissionResult.Status.Victory) opponent.IsDefeated = true;
+            }
+            else if (status == MissionResult.Status.Victory)
+            {
+                var key = MissionKey(state.LevelType, state.Scenario, state.Mission, state.Difficulty);
+                if (!CompletedMissions.Contains(key)) CompletedMissions.Add(key);
+                var level = mc?.GetLevelData(state.LevelType, state.Scenario, state.Mission);
+                result.Rewards = (level?.Difficulties.FirstOrDefault(d => d.Level == state.Difficulty) ?? level?.Difficulties.FirstOrDefault())?.Rewards ?? new List<LevelRewardData>();
+                Grant(result.Rewards);
+                var team = GetLoadout(MakeLoadoutName(state.LevelType, state.Scenario, ""));
+                foreach (var hero in team?.TeamIds.Select(GetHero).Where(h => h != null) ?? Enumerable.Empty<HeroDef>())
+                {
+                    hero.XP += level?.HeroXP ?? 0;
+                    hero.Level = Math.Min(hero.MaxLevel, Meta?.GetLevelForXP(hero.Star, hero.XP) ?? hero.Level);
+                }
+                AddPlayerXP(level?.PlayerXP ?? 0);
+            }
+            callback?.Invoke(result);
+        }
+
+        public void ClaimScenarioMission(string scenarioID, string missionID, Difficulty difficulty, Action<ClaimScenarioMissionResult> callback)
+        {
+            var result = new ClaimScenarioMissionResult { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
+            if (IsMissionClaimable(scenarioID, missionID, difficulty) && !IsMissionClaimed(scenarioID, missionID, difficulty))
+            {
+                ClaimedMissions.Add(MissionKey(LevelType.SP_ADVENTURE, scenarioID, missionID, difficulty));
+                result.Rewards = World.GetGlobalComponent<MissionComponent>().GetLevelData(LevelType.SP_ADVENTURE, scenarioID, missionID).ClaimRewards;
+                Grant(result.Rewards);
+                result.Status = UserInterfaceRequestResponse.RequestStatus.OK;
+            }
+            callback?.Invoke(result);
+        }
+
+        public string GetFailureHint(LevelData levelData, Difficulty difficulty, List<int> teamIds)
+        {
+            var team = (teamIds ?? new List<int>()).Select(GetHero).Where(h => h != null).ToList();
+            if (team.Count < (levelData?.Difficulties.FirstOrDefault()?.Capacity ?? 1)) return "hint.failure_team_not_full";
+            if (team.Any(h => h.Level < h.MaxLevel / 2)) return "hint.failure_power_up";
+            if (team.Any(h => !Gear.Any(g => g.HeroUniqueID == h.UniqueID))) return "hint.failure_gear";
+            return "hint.failure_evolve";
+        }
+
+        /// <summary>Loads a level through the world: the host's level loader swaps the root by the level's data.</summary>
+        public void LoadLevelTransaction(string levelPath) => LoadLevelTransaction(LevelArguments.FromFile(levelPath));
+
+        public void LoadLevelTransaction(LevelArguments level)
+        {
+            World?.LoadLevel(level, World.CancellationToken).ContinueWith(t => { _ = t.Exception; });
+        }
+
+        public void LoadLevelTransactionFromIndex(int index, Action<LoadLevelTransactionResult> callback = null)
+        {
+            var path = World?.GetGlobalComponent<MissionComponent>()?.GetLevelPathFromIndex(index);
+            if (path == null) { callback?.Invoke(LoadLevelTransactionResult.ServerError); return; }
+            callback?.Invoke(LoadLevelTransactionResult.OK);
+            LoadLevelTransaction(path);
+        }
+        #endregion
+
+        #region Arena and MOBA
+        public bool IsArenaOpponentLoaded() => ArenaOpponentList != null;
+        public bool CanRefreshOpponentList() => FreeArenaRefreshes > 0 || NextFreeRefresh <= GetServerTime();
+
+        public void LoadArenaOpponent(Action<UserInterfaceRequestResponse> callback)
+        {
+            if (ArenaOpponentList == null) ArenaOpponentList = PickOpponents();
+            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+        }
+
+        List<ArenaOpponent> PickOpponents()
+        {
+            var all = World?.GetGlobalComponent<ArenaTableComponent>()?.Opponents ?? new List<ArenaOpponent>();
+            return all.OrderBy(o => Math.Abs((o.ArenaOpponentInfo?.Score ?? 0) - ArenaScore)).ThenBy(o => o.FedId).Take(3).Select(o => new ArenaOpponent { FedId = o.FedId, ArenaOpponentInfo = o.ArenaOpponentInfo }).ToList();
+        }
+
+        public void GetArenaOpponent(bool isFreeRefresh, Action<RefreshArenaOpponentListResult> callback)
+        {
+            var result = new RefreshArenaOpponentListResult { Status = UserInterfaceRequestResponse.RequestStatus.OK };
+            if (isFreeRefresh && CanRefreshOpponentList()) { FreeArenaRefreshes = Math.Max(0, FreeArenaRefreshes - 1); NextFreeRefresh = GetServerTime().AddMinutes(30); }
+            else if (!TrySpend(ArenaRefreshCurrency, ArenaRefreshCost)) { result.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; result.ResultState = RefreshArenaOpponentListResult.Result.NotEnoughResource; callback?.Invoke(result); return; }
+            var all = World?.GetGlobalComponent<ArenaTableComponent>()?.Opponents ?? new List<ArenaOpponent>();
+            var current = ArenaOpponentList?.Select(o => o.FedId).ToList() ?? new List<string>();
+            ArenaOpponentList = all.Where(o => !current.Contains(o.FedId)).Concat(all.Where(o => current.Contains(o.FedId))).Take(3).Select(o => new ArenaOpponent { FedId = o.FedId, ArenaOpponentInfo = o.ArenaOpponentInfo }).ToList();
+            callback?.Invoke(result);
+        }
+
+        public void GetArenaRank(Action<ArenaRankResult> callback) => callback?.Invoke(new ArenaRankResult { Status = UserInterfaceRequestResponse.RequestStatus.OK, Rank = World?.GetGlobalComponent<LeaderboardsComponent>()?.RankOf("arena", FedId.ToString(), ArenaScore) ?? ArenaRank });
+        public void GetMobaRank(Action<ArenaRankResult> callback) => callback?.Invoke(new ArenaRankResult { Status = UserInterfaceRequestResponse.RequestStatus.OK, Rank = World?.GetGlobalComponent<LeaderboardsComponent>()?.RankOf("moba", FedId.ToString(), MobaSection.EloScore) ?? MobaRank });
+        public void GetArenaScore(Action<int> callback) => callback?.Invoke(ArenaScore);
+
+        public void SetArenaDefense(List<int> uniqueIDs, int leaderTraitIdx, Action<UserInterfaceRequestResponse> callback)
+        {
+            bool ok = uniqueIDs != null && uniqueIDs.Count > 0 && uniqueIDs.All(id => GetHero(id) != null);
+            if (ok) LoadoutInfos[MakeLoadoutName(LevelType.Arena, "0", ArenaDefenseLoadoutParamName)] = new Loadout { TeamIds = uniqueIDs.ToList(), LeaderTraitIdx = leaderTraitIdx };
+            callback?.Invoke(new UserInterfaceRequestResponse(ok ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
+        }
+
+        string CurrentEventKey(EventType type) => type == EventType.Arena ? "arena" : "moba";
+        public string GetCurrentEventId(EventType type) => AvailableEvent.Keys.FirstOrDefault(k => k.StartsWith(CurrentEventKey(type), StringComparison.Ordinal)) ?? CurrentEventKey(type);
+        public int GetCurrentEventIndex(EventType type) => AvailableEvent.Keys.Where(k => k.StartsWith(CurrentEventKey(type), StringComparison.Ordinal)).Count();
+        public int DebugGetCurrentSeasonIndex(EventType type) => GetCurrentEventIndex(type);
+        public bool IsCurrentEventAvailable(EventType type) => AvailableEvent.TryGetValue(GetCurrentEventId(type), out var end) && end > GetServerTime();
+        public Task GetEventStatusTask(CancellationToken ct, EventType type, Action<EventStatusResponse> callback)
+        {
+            var status = IsCurrentEventAvailable(type) ? EventStatus.EVENT_START : InMaintenanceEvent.ContainsKey(GetCurrentEventId(type)) ? EventStatus.EVENT_MAINTENANCE : EventStatus.EVENT_END;
+            callback?.Invoke(new EventStatusResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK, EventStatus = status });
+            return Task.CompletedTask;
+        }
+        public bool IsMobaEnabled() => MobaUnlocked;
+        public bool IsMobaAlwaysActive() => false;
+        public bool HasActiveMobaEvent() => IsCurrentEventAvailable(EventType.Moba);
+        public DateTime GetActiveMobaEventEndDate() => AvailableEvent.TryGetValue(GetCurrentEventId(EventType.Moba), out var d) && d.HasValue ? d.Value : GetServerTime();
+        public DateTime GetNextMobaEventStartDate() => GetActiveMobaEventEndDate().AddDays(1);
+
+        public void CheckForMOBACurrencyLimit(MOBADataComponent data, ref MOBADataComponent.MobaRewardData reward)
+        {
+            if (reward == null || data == null) return;
+            var cap = data.MobaRewardsWeeklyCap?.RewardAmount ?? int.MaxValue;
+            MOBACurrencyLimits.TryGetValue(reward.PvPCurrency ?? "", out var limit);
+            int acquired = limit?.AcquiredAmount ?? 0;
+            reward.CurrencyAmount = Math.Max(0, Math.Min(reward.CurrencyAmount, cap - acquired));
+        }
+
+        public void AddMobaResult(int eloModification, MOBADataComponent.MobaRewardData reward)
+        {
+            MobaSection.EloScore += eloModification;
+            if (reward != null)
+            {
+                AddCurrency(reward.PvPCurrency, reward.CurrencyAmount);
+                if (!MOBACurrencyLimits.TryGetValue(reward.PvPCurrency ?? "", out var limit)) MOBACurrencyLimits[reward.PvPCurrency ?? ""] = limit = new CurrencyLimit();
+                limit.AcquiredAmount += reward.CurrencyAmount;
+            }
+            MobaRewardEarnedEvent?.Invoke(this, new MobaRewardEventArgs { EloModification = eloModification });
+        }
+        #endregion
+
+        #region Inbox, achievements, daily logins
+        public bool IsExpired(InboxMessage message) => message.ExpirationDate < GetServerTime();
+        public void ReadInboxMessage(string messageId)
+        {
+            var msg = InboxMessages.FirstOrDefault(m => m.Id == messageId);
+            if (msg != null) { msg.IsRead = true; if (msg.Status != InboxMessage.ClaimResult.Claimed && msg.Rewards.Count == 0) msg.Status = InboxMessage.ClaimResult.InboxMessageRead; }
+        }
+
+        public void ClaimInboxMessage(string messageId, Action<ClaimInboxMessageResponse> callback)
+        {
+            var msg = InboxMessages.FirstOrDefault(m => m.Id == messageId);
+            var response = new ClaimInboxMessageResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
+            if (msg == null || IsExpired(msg)) response.SubStatus = InboxMessage.ClaimResult.InboxMessageDeleted;
+            else if (msg.Status == InboxMessage.ClaimResult.Claimed) response.SubStatus = InboxMessage.ClaimResult.Claimed;
+            else
+            {
+                Grant(msg.Rewards);
+                response.Rewards = msg.Rewards.ToList();
+                msg.IsRead = true;
+                msg.Status = InboxMessage.ClaimResult.Claimed;
+                response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
+                response.SubStatus = InboxMessage.ClaimResult.SUCCESS;
+                InboxRefreshed?.Invoke(this, EventArgs.Empty);
+            }
+            callback?.Invoke(response);
+        }
+
+        public void ClaimAllInboxMessages(Action<ClaimAllInboxMessagesResponse> callback)
+        {
+            var response = new ClaimAllInboxMessagesResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK, SubStatus = InboxMessage.ClaimResult.SUCCESS };
+            foreach (var msg in InboxMessages.Where(m => m.Status != InboxMessage.ClaimResult.Claimed && m.Rewards.Count > 0 && !IsExpired(m)).ToList())
+            {
+                ClaimInboxMessage(msg.Id, r => response.Rewards.AddRange(r.Rewards));
+            }
+            callback?.Invoke(response);
+        }
+
+        public void FlagDeletedInboxMessage(Action<UserInterfaceRequestResponse> callback)
+        {
+            foreach (var msg in InboxMessages.Where(m => m.IsRead && (m.Rewards.Count == 0 || m.Status == InboxMessage.ClaimResult.Claimed))) msg.Status = InboxMessage.ClaimResult.InboxMessageDeleted;
+            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+        }
+
+        public void ClaimAchievement(AchievementType type, string id, Action<UserInterfaceRequestResponse> callback)
+        {
+            var achievement = World?.GetGlobalComponent<AchievementComponent>()?.Find(type, id);
+            if (achievement == null || achievement.state != AchievementState.State.COMPLETED) { callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.ERROR)); return; }
+            achievement.state = AchievementState.State.CLAIMED;
+            Grant(achievement.Rewards);
+            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+        }
+
+        public void CompleteAchievementDebug(AchievementType type, string id, Action<UserInterfaceRequestResponse> callback)
+        {
+            var achievement = World?.GetGlobalComponent<AchievementComponent>()?.Find(type, id);
+            if (achievement != null && achievement.state == AchievementState.State.ACTIVE) { achievement.progression = (uint)achievement.RequiredAmount; achievement.state = AchievementState.State.COMPLETED; }
+            callback?.Invoke(new UserInterfaceRequestResponse(achievement != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
+        }
+
+        public static void DebugClaimAllAchievement(AchievementType type)
+        {
+            var world = GameApplication.Instance?.World;
+            var profile = world?.GetProfile();
+            foreach (var a in world?.GetGlobalComponent<AchievementComponent>()?.All(type) ?? new List<AchievementData>())
+            {
+                if (a.state == AchievementState.State.COMPLETED) profile?.ClaimAchievement(type, a.Id, null);
+            }
+        }
+
+        public List<TimeLimitedCalendarEvent> GetCurrentDailyLogins() => GetActiveTLE<TimeLimitedCalendarEvent>();
+
+        /// <summary>Claims today's reward of each active calendar once a day.</summary>
+        public Task GetAllNextDailyLoginRewardTask(CancellationToken ct, Action<CalendarResult> callback)
+        {
+            var result = new CalendarResult { Status = UserInterfaceRequestResponse.RequestStatus.OK };
+            var component = World?.GetGlobalComponent<DailyLoginRewardComponent>();
+            if ((GetServerTime().Date - LastLoginForCalendar.Date).TotalDays <= 0) result.Status = UserInterfaceRequestResponse.RequestStatus.ALREADY_DONE;
+            else
+            {
+                foreach (var calendar in component?.CalendarDefinitions.Values ?? Enumerable.Empty<DailyLoginRewardComponent.Calendar>())
+                {
+                    if (!DailyLogin.TryGetValue(calendar.CalendarID, out var info)) DailyLogin[calendar.CalendarID] = info = new DailyLoginInfos();
+                    var day = calendar.RewardInfoList.ElementAtOrDefault(info.CurrentRewardIdx);
+                    if (day == null) continue;
+                    Grant(day.RewardList);
+                    result.resultList.AddRange(day.RewardList);
+                    info.CurrentRewardIdx++;
+                    info.LastClaim = GetServerTime();
+                }
+                LastLoginForCalendar = GetServerTime();
+            }
+            callback?.Invoke(result);
+            return Task.CompletedTask;
+        }
+
+        public List<T> GetActiveTLE<T>() where T : TimeLimitedEvent => TimeLimitedEvents.OfType<T>().Where(e => e.EndDate > GetServerTime()).ToList();
+        public List<TimeLimitedBoostEvent> GetAllActiveTLEBoostEvent() => GetActiveTLE<TimeLimitedBoostEvent>();
+        public TimeLimitedEvent GetEventById<T>(string id) where T : TimeLimitedEvent => TimeLimitedEvents.OfType<T>().FirstOrDefault(e => e.Id == id);
+        public SpendingEventInfo GetSpendingEventInfo(bool active) => SpendingEvent != null && (!active || SpendingEvent.EndDate > GetServerTime()) ? SpendingEvent : null;
+        #endregion
+
+        #region Votes, research, clan gifts
+        public bool CanVoteToday(string championID) => !LastVotes.TryGetValue(championID ?? "", out var d) || d.Date < GetServerTime().Date;
+
+        public void PostHeroVote(string championID, HeroVote heroVote, Action<VoteResult> callback)
+        {
+            var result = new VoteResult { HeroId = championID, HeroVote = heroVote, Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
+            if (CanVoteToday(championID)) { Vote(championID, heroVote); LastVotes[championID] = GetServerTime(); result.Status = UserInterfaceRequestResponse.RequestStatus.OK; }
+            callback?.Invoke(result);
+        }
+
+        public void Vote(string heroId, HeroVote vote)
+        {
+            if (!HeroVotes.TryGetValue(heroId ?? "", out var votes)) HeroVotes[heroId] = votes = new HeroVotes();
+            votes.Add(vote);
+            if (HeroCollection.TryGetValue(heroId, out var info)) info.HeroVote = vote;
+        }
+
+        public void RefreshHeroesVote(Action<RefreshHeroesVoteResult> callback)
+        {
+            IsVoteInfoInitialized = true;
+            callback?.Invoke(new RefreshHeroesVoteResult { Status = UserInterfaceRequestResponse.RequestStatus.OK, HeroVotes = HeroVotes });
+        }
+
+        public void LevelUpBuilding(string buildingId, Action<ResearchLevelUpResponse> callback)
+        {
+            var response = new ResearchLevelUpResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
+            var building = World?.GetGlobalComponent<ResearchComponent>()?.Buildings.TryGetValue(buildingId ?? "", out var b) == true ? b : null;
+            int level = BuildingLevels.TryGetValue(buildingId ?? "", out var l) ? l : 0;
+            if (building == null) response.SubStatus = ResearchLevelUpResult.Locked;
+            else if (level >= building.Levels.Count) response.SubStatus = ResearchLevelUpResult.MaxLevel;
+            else if (!TrySpend(building.Levels[level].Cost)) response.SubStatus = ResearchLevelUpResult.NotEnoughCurrency;
+            else { BuildingLevels[buildingId] = level + 1; response.Status = UserInterfaceRequestResponse.RequestStatus.OK; response.SubStatus = ResearchLevelUpResult.OK; }
+            callback?.Invoke(response);
+        }
+
+        public List<LevelRewardData> GetClanGiftReward() => ClanGiftReward;
+        public void CollectClanGiftReward(Action<UserInterfaceRequestResponse> callback)
+        {
+            var rewards = ClanGiftReward;
+            if (rewards != null) { Grant(rewards); ClanGiftReward = null; }
+            callback?.Invoke(new UserInterfaceRequestResponse(rewards != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ALREADY_DONE));
+        }
+        #endregion
+
+        #region Account, names, settings
+        public bool IsBirthdateNeeded() => BirthdateNeeded;
+
+        public void SetUserDetails(UserDetails details, Action<SetUserDetailsResponse> callback)
+        {
+            var response = new SetUserDetailsResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK };
+            if (details == null || details.Age <= 0 || details.Age > 130) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SetUserDetailsResult = SetUserDetailsResultType.InvalidAge; }
+            else
+            {
+                MyUserDetails = details;
+                var old = MyLegalProfile;
+                MyLegalProfile = details.Age < 13 ? LegalProfile.Child : details.Age < 18 ? LegalProfile.Standard : LegalProfile.Adult;
+                HasLegalProfileChanged = old != MyLegalProfile;
+                BirthdateNeeded = false;
+            }
+            response.IsBirthdateNeeded = BirthdateNeeded;
+            callback?.Invoke(response);
+        }
+
+        public void ChangePlayername(string name, bool free, Action<ChangePlayerNameResponse> callback)
+        {
+            var response = new ChangePlayerNameResponse();
+            if (string.IsNullOrWhiteSpace(name) || name.Length < 3 || name.Length > 16 || !name.All(char.IsLetterOrDigit)) response.SubStatus = ChangePlayerNameResponse.ResultStatus.ERROR_INVALID_NAME;
+            else if (!free && !TrySpend("Hard", Meta?.NameChangeCost ?? 0)) response.SubStatus = ChangePlayerNameResponse.ResultStatus.ERROR_INVALID_NAME;
+            else { PlayerName = name; PlayerProfileUpdate?.Invoke(this, EventArgs.Empty); }
+            callback?.Invoke(response);
+        }
+
+        public void SetDefaultPlayername(Action<UserInterfaceRequestResponse> callback)
+        {
+            if (string.IsNullOrEmpty(PlayerName)) PlayerName = "Player" + Math.Abs(FedId.ToString().GetHashCode() % 10000);
+            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+        }
+
+        public void GetPlayerProfile(string fedId, Action<GetPlayerProfileResponse> callback)
+        {
+            var matcher = World?.GetGlobalComponent<MatcherComponent>();
+            var item = matcher?.Find(fedId) ?? (fedId == FedId.ToString() ? MakeOwnProfileItem() : null);
+            callback?.Invoke(new GetPlayerProfileResponse { Status = item != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR, PlayerProfile = item });
+        }
+
+        MatcherComponent.MatcherPlayerProfileItem MakeOwnProfileItem() => new MatcherComponent.MatcherPlayerProfileItem { FedId = FedId.ToString(), PlayerName = PlayerName, Level = GetPlayerLevel(), BattleRating = GetPlayerProfileBattleRating(), ArenaRank = ArenaRank, MobaRank = MobaRank };
+
+        public void RefreshCrmConfig(Action<UserInterfaceRequestResponse> callback)
+        {
+            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+            CrmRefreshed?.Invoke(this, EventArgs.Empty);
+        }
+        public void RefreshCrmConfig(Action<UserInterfaceRequestResponse> callback, bool force) => RefreshCrmConfig(callback);
+
+        public void RaiseSocialRefreshed() => SocialRefreshed?.Invoke(this, EventArgs.Empty);
+
+        public void SetHasNewItemsAfterRestartingApp() => SetHasNewItemsAfterRestartingApp(false, false, null);
+        public void SetHasNewItemsAfterRestartingApp(bool value) => SetHasNewItemsAfterRestartingApp(value, value, null);
+        public void SetHasNewItemsAfterRestartingApp(bool items, bool inbox, string itemId)
+        {
+            HasNewItemsAfterRestartingApp = items;
+            HasNewItemsInInboxAfterRestartingApp = inbox;
+            if (itemId != null) LastItemId = itemId;
+        }
+
+        public void ResetLocalSave() => World?.LocalStorage?.Clear();
+        public static void ResetOnlineProfile() { }
+        #endregion
+
+        #region Ads (no ad is ever available on this device)
+        public bool IsAdRewardMultiplierActive() => false;
+        public int GetAdRewardMultiplier() => 1;
+        public TimeSpan GetAdRewardMultiplierDisabledTime() => TimeSpan.Zero;
+        public void DisableAdRewardMultiplier() { }
+        public Task ShowIncentivized(string pointcut, Action<GameAdsComponent.AdsRequestResponse> callback, int? index)
+        {
+            callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = GameAdsComponent.AdsRequestResponse.RequestStatus.TimeoutFail, AdState = GameAdsComponent.AdState.NotAvailable });
+            return Task.CompletedTask;
+        }
+        public void TriggerAdPointcut(string pointcut, CancellationToken ct, Action<GameAdsComponent.AdsRequestResponse> callback)
+            => callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = GameAdsComponent.AdsRequestResponse.RequestStatus.Success, AdState = GameAdsComponent.AdState.NotAvailable });
+        public void ShowInterstitial(string pointcut, Action<GameAdsComponent.AdsRequestResponse> callback)
+            => callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = GameAdsComponent.AdsRequestResponse.RequestStatus.TimeoutFail, AdState = GameAdsComponent.AdState.NotAvailable });
+        public void HideAd(Action<GameAdsComponent.AdsRequestResponse> callback) => callback?.Invoke(new GameAdsComponent.AdsRequestResponse { AdState = GameAdsComponent.AdState.NotAvailable });
+        #endregion
+
+        #region Debug (developer profile)
+        public void DebugAddCurrency(string currency, int amount, Action<UserInterfaceRequestResponse> callback) { AddCurrency(currency, amount); callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK)); }
+        public void DebugAddEnergy(string energy, int amount, Action<UserInterfaceRequestResponse> callback) { Energies[energy] = GetEnergyAmount(energy); AddCurrency(energy, amount); callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK)); }
+        public void DebugAddShard(string shard, int amount, Action<UserInterfaceRequestResponse> callback) { Shards[shard] = GetShardAmount(shard) + amount; callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK)); }
+        public void DebugAddPlayerLevel(int levels, Action<UserInterfaceRequestResponse> callback) { AddPlayerXP(Math.Max(0, (Meta?.GetPlayerXPForLevel(GetPlayerLevel() + levels) ?? XP) - XP)); callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK)); }
+        public void DebugResetAllCurrencies(Action<UserInterfaceRequestResponse> callback) { foreach (var k in Currencies.Keys.ToList()) AddCurrency(k, -GetCurrencyAmount(k)); callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK)); }
+        public void DebugSetRandomLootGiverType(RandomLootType type) => DebugRandomLootType = type;
+        public void DebugUnlockProgression(bool unlocked, Action<UserInterfaceRequestResponse> callback) { DebugProgressionUnlocked = unlocked; callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK)); }
+        public void ResetSocialChestsDebug(Action<UserInterfaceRequestResponse> callback) => callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+
+        public void DebugAddHero(string heroId, int star, Action<UserInterfaceRequestResponse> callback)
+        {
+            var ids = heroId == "all" ? (Db?.Heroes.Keys.ToList() ?? new List<string>()) : new List<string> { heroId };
+            foreach (var id in ids) AddHero(id, star, 1);
+            callback?.Invoke(new UserInterfaceRequestResponse(ids.Count > 0 ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
+        }
+
+        public void DebugAddGear(GearSetData.Type gearSet, int slotIndex, int tier, Rarity.Type rarity, Action<UserInterfaceRequestResponse> callback)
+        {
+            AddGear(GenerateFakeGear(gearSet, GearStatsType.Unknown, slotIndex, tier, rarity));
+            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+        }
+
+        public void DebugAddCustomGear(GearSetData.Type gearSet, int slotIndex, int tier, Rarity.Type rarity, int? zeroBasedLevel, GearStatsType mainStats, List<GearStatsType> subStats, Action<UserInterfaceRequestResponse> callback)
+        {
+            var gear = GenerateFakeGear(gearSet, mainStats, slotIndex, tier, rarity);
+            gear.Level = zeroBasedLevel ?? 0;
+            gear.SubStats = (subStats ?? new List<GearStatsType>()).Select(s => new SubStats { Type = s }).ToList();
+            AddGear(gear);
+            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+        }
+
+        public void DebugAddRandomGears(int quantity, Action<UserInterfaceRequestResponse> callback)
+        {
+            var rng = new Random(Gear.Count + quantity);
+            var sets = (Db?.GearSets ?? new List<GearSetData.Type>());
+            for (int i = 0; i < quantity && sets.Count > 0; i++) AddGear(GenerateFakeGear(sets[rng.Next(sets.Count)], GearStatsType.Unknown, rng.Next(6), rng.Next(6), Rarity.Type.Common));
+            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+        }
+
+        public void Debug_HeroAction(int uniqueID, DebugHeroAction action, Action<UserInterfaceRequestResponse> callback)
+        {
+            var hero = GetHero(uniqueID);
+            switch (action)
+            {
+                case DebugHeroAction.DEBUG_HERO_LEVEL_UP: if (hero != null && hero.Level < hero.MaxLevel) hero.Level++; break;
+                case DebugHeroAction.DEBUG_HERO_MAX_LEVEL: if (hero != null) hero.Level = hero.MaxLevel; break;
+                case DebugHeroAction.DEBUG_HERO_STAR_UP: if (hero != null) hero.Star = Math.Min(hero.Star + 1, Meta?.MaxStar ?? 6); break;
+                case DebugHeroAction.DEBUG_HERO_STAR_DOWN: if (hero != null) hero.Star = Math.Max(0, hero.Star - 1); break;
+                case DebugHeroAction.DEBUG_HERO_REMOVE_ONE: if (hero != null) Heroes.Remove(hero); break;
+                case DebugHeroAction.DEBUG_HERO_REMOVE_ALL: Heroes.Clear(); break;
+                case DebugHeroAction.DEBUG_HERO_AWAKE: if (hero != null) AwakenHero(uniqueID, null); break;
+                case DebugHeroAction.DEBUG_HERO_UNLOCK_ALL: DebugAddHero("all", 0, null); break;
+            }
+            callback?.Invoke(new UserInterfaceRequestResponse(hero != null || action == DebugHeroAction.DEBUG_HERO_REMOVE_ALL || action == DebugHeroAction.DEBUG_HERO_UNLOCK_ALL ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
+        }
+
+        public void Debug_GearAction(int gearUID, DebugGearAction action, Action<UserInterfaceRequestResponse> callback)
+        {
+            var gear = GetGear(gearUID);
+            if (gear != null)
+            {
+                if (action == DebugGearAction.DEBUG_GEAR_LEVEL_UP) gear.Level = Math.Min(GearInstance.MAX_LEVEL, gear.Level + 1);
+                else if (action == DebugGearAction.DEBUG_GEAR_MAX_LEVEL) gear.Level = GearInstance.MAX_LEVEL;
+                else Gear.Remove(gear);
+            }
+            callback?.Invoke(new UserInterfaceRequestResponse(gear != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
+        }
+
+        public void DebugSkipProgressionTo(LevelType levelType, int scenarioID, int missionID, Difficulty difficulty, Action<UserInterfaceRequestResponse> callback)
+        {
+            var mc = World?.GetGlobalComponent<MissionComponent>();
+            for (int s = 1; s <= scenarioID; s++)
+                foreach (var m in mc?.GetMissions(levelType, s.ToString()) ?? new List<LevelData>())
+                {
+                    if (s == scenarioID && int.TryParse(m.Mission, out int mi) && mi >= missionID) break;
+                    var key = MissionKey(levelType, s.ToString(), m.Mission, difficulty);
+                    if (!CompletedMissions.Contains(key)) CompletedMissions.Add(key);
+                }
+            UnlockedScenarios[levelType.ToString()] = Math.Max(1, scenarioID);
+            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+        }
+        #endregion
+    }
+}
