@@ -17,7 +17,7 @@ namespace Game
         public List<LoadingHintData> LoadingHints { get; set; } = new List<LoadingHintData>();
         public Dictionary<string, StrengthData> StrengthsData { get; set; } = new Dictionary<string, StrengthData>();
         public List<GachaData> Gacha { get; set; } = new List<GachaData>();
-        public List<BlackMarketSlot.SlotItem> BlackMarketItems { get; set; } = new List<BlackMarketSlot.SlotItem>();
+        public List<LevelRewardData> BlackMarketItems { get; set; } = new List<LevelRewardData>();
         public List<GearSetData.Type> GearSets { get; set; } = new List<GearSetData.Type>();
         public int ShardChampionCost { get; set; }
         public List<string> DebugLevelList { get; set; } = new List<string>();
@@ -26,7 +26,11 @@ namespace Game
         public string GetUnawakenedHeroId(string heroId) => Heroes.Values.FirstOrDefault(h => h.AwakenedHeroID == heroId)?.HeroID ?? heroId;
         public string GetAwakenedHeroId(string heroId) => GetHeroData(heroId)?.CanBeAwakened == true ? GetHeroData(heroId).AwakenedHeroID : null;
         public List<AwakeningBonusDisplayInfo> GetAwakeningBonusDisplayInfo(string heroId) => GetHeroData(heroId)?.AwakeningBonuses ?? new List<AwakeningBonusDisplayInfo>();
+        public LoadingHintData GetLoadingHintData(string id) => LoadingHints.FirstOrDefault(h => h.Id == id);
         public LoadingHintData GetLoadingHintData(LevelDescriptor level) => LoadingHints.FirstOrDefault(h => level != null && h.LevelTypes.Contains(level.LevelType)) ?? LoadingHints.FirstOrDefault();
+        public SkillData GetSkillData(string skillId) => Heroes.Values.SelectMany(h => h.Skills.Values).FirstOrDefault(s => s.SkillID == skillId);
+        public Dictionary<string, QuestionMarkData> QuestionMarks { get; set; } = new Dictionary<string, QuestionMarkData>();
+        public QuestionMarkData GetQuestionMarkData(string hintId) => QuestionMarks.TryGetValue(hintId ?? "", out var q) ? q : null;
         public List<SkillUpData> GetSkillUpData(string skillId) => Heroes.Values.SelectMany(h => h.Skills.Values).FirstOrDefault(s => s.SkillID == skillId)?.SkillUps ?? new List<SkillUpData>();
 
         public Dictionary<string, object> GetSkillDescriptionConstants(string heroId, string skillId, Stats stats, int? level)
@@ -100,14 +104,14 @@ namespace Game
     public class MissionComponent : Component
     {
         public class LevelInfo { public string Path { get; set; } public string RootClass { get; set; } public string Kind { get; set; } }
-        public class DungeonInfo { public string DungeonName { get; set; } public string SEMId { get; set; } public List<DayOfWeek> Days { get; set; } = new List<DayOfWeek>(); }
+        public class DungeonInfo { public int Priority { get; set; } public string DungeonName { get; set; } public string SEMId { get; set; } public List<DayOfWeek> Days { get; set; } = new List<DayOfWeek>(); }
 
         public List<LevelInfo> Levels { get; set; } = new List<LevelInfo>();
         public List<LevelData> Missions { get; set; } = new List<LevelData>();
         public List<RivalData> RivalsList { get; set; } = new List<RivalData>();
         public Dictionary<string, DungeonInfo> Dungeons { get; set; } = new Dictionary<string, DungeonInfo>();
         public Dictionary<string, DungeonInfo> ChampionEvents { get; set; } = new Dictionary<string, DungeonInfo>();
-        public Dictionary<string, List<LevelRewardData>> Rewards { get; set; } = new Dictionary<string, List<LevelRewardData>>();
+        public List<LevelRewardData> Rewards { get; set; } = new List<LevelRewardData>();
         public string HubLevelPath { get; set; } = "hub";
         public string BattleLevelPath { get; set; } = "battle";
         public LevelDescriptor CurrentLevelDescriptor { get; set; }
@@ -142,8 +146,9 @@ namespace Game
             var gacha = World?.GetGameDatabase()?.Gacha.FirstOrDefault(g => g.Id == gachaId);
             var payment = gacha?.Payments.ElementAtOrDefault(paymentIndex);
             var response = new GachaUserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
-            if (profile == null || payment == null) response.SubStatus = ShopItem.BuyResult.ERROR_INVALID_ITEM;
-            else if (!profile.HasEnoughCurrency(payment.PrimaryCurrencyId, payment.PrimaryCurrencyQty)) response.SubStatus = ShopItem.BuyResult.NOT_ENOUGH_CURRENCY;
+            if (profile == null || payment == null) response.SubStatus = GachaStatus.ERROR_INVALID_GACHA;
+            else if (profile.Heroes.Count + Math.Max(1, payment.Draws) > profile.MaxHeroes) response.SubStatus = GachaStatus.ERROR_INVENTORY_FULL;
+            else if (!profile.HasEnoughCurrency(payment.PrimaryCurrencyId, payment.PrimaryCurrencyQty)) response.SubStatus = GachaStatus.ERROR_NOT_ENOUGH_CURRENCY;
             else
             {
                 profile.AddCurrency(payment.PrimaryCurrencyId, -payment.PrimaryCurrencyQty);
@@ -156,9 +161,10 @@ namespace Game
                     response.RewardsData.Add(reward);
                 }
                 profile.Grant(response.RewardsData);
+                World.GetGlobalComponent<AchievementComponent>()?.Progress("gacha", 1);
                 response.RewardData = response.RewardsData.FirstOrDefault();
                 response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
-                response.SubStatus = ShopItem.BuyResult.Success;
+                response.SubStatus = GachaStatus.SUCCESS;
             }
             callback?.Invoke(response);
         }
@@ -176,8 +182,8 @@ namespace Game
             var response = new GachaUserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
             int cost = profile?.GetChampionShardCost(shardId) ?? 0;
             string heroId = shardId?.StartsWith("Shard_", StringComparison.Ordinal) == true ? shardId.Substring(6) : null;
-            if (profile == null || heroId == null || World.GetGameDatabase()?.GetHeroData(heroId) == null) response.SubStatus = ShopItem.BuyResult.ERROR_INVALID_ITEM;
-            else if (profile.GetShardAmount(shardId) < cost) response.SubStatus = ShopItem.BuyResult.NOT_ENOUGH_CURRENCY;
+            if (profile == null || heroId == null || World.GetGameDatabase()?.GetHeroData(heroId) == null) response.SubStatus = GachaStatus.ERROR_INVALID_GACHA;
+            else if (profile.GetShardAmount(shardId) < cost) response.SubStatus = GachaStatus.ERROR_NOT_ENOUGH_CURRENCY;
             else
             {
                 profile.Shards[shardId] -= cost;
@@ -185,14 +191,14 @@ namespace Game
                 response.RewardsData.Add(response.RewardData);
                 profile.Grant(response.RewardsData);
                 response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
-                response.SubStatus = ShopItem.BuyResult.Success;
+                response.SubStatus = GachaStatus.SUCCESS;
             }
             callback?.Invoke(response);
         }
     }
 
     /// <summary>The shop of the CRM configuration (data/crm.json), built on the engine's CRM user component.</summary>
-    public class GameCrmComponent : CrmBaseComponent
+    public class GameCrmComponent : Ixtarex.Engine.CRMComponent
     {
         public class GameNewsFeedItem
         {
@@ -203,6 +209,7 @@ namespace Game
             public string LongDescription { get; set; }
             public string Image { get; set; }
             public string AltImage { get; set; }
+            public string SmallImage { get; set; }
             public bool IsIrisAsset { get; set; }
             public uint Color { get; set; }
             public Dictionary<string, string> Colors { get; set; } = new Dictionary<string, string>();
@@ -248,6 +255,30 @@ namespace Game
         public bool PointcutsEnabled { get; private set; }
 
         StoreEntry Entry(string id) => id != null && Entries.TryGetValue(id, out var e) ? e : null;
+
+        /// <summary>
+        /// With a session, reads the CRM configuration through the platform's CrmService: a config that holds a store replaces
+        /// the data file's (its "Entries" too). Without a session the data file's configuration stays. Answers CONNECTIVITY on failure.
+        /// </summary>
+        public async Task<UserInterfaceRequestResponse.RequestStatus> Refresh(CancellationToken ct)
+        {
+            var service = Session?.GetService<CrmService>();
+            if (service == null) return UserInterfaceRequestResponse.RequestStatus.OK;
+            try
+            {
+                var config = await service.GetCRM().Refresh(ct);
+                if (config?["iap_store"] != null || config?["offline_store"] != null)
+                {
+                    CrmConfig = config.ToObject<CrmConfig>();
+                    if (config["Entries"] is Newtonsoft.Json.Linq.JObject entries) Entries = entries.ToObject<Dictionary<string, StoreEntry>>();
+                }
+                return UserInterfaceRequestResponse.RequestStatus.OK;
+            }
+            catch (Exception e) when (!(e is OperationCanceledException))
+            {
+                return UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY;
+            }
+        }
 
         /// <summary>The purchase terms of an item; its rewards are the item's bundle items (or the item itself).</summary>
         public StoreEntry GetStoreItem(string id)
@@ -335,7 +366,7 @@ namespace Game
         public class AchivementEventArgs : EventArgs { }
         public List<AchievementData> Achievements { get; set; } = new List<AchievementData>();
         public bool IsInit { get; private set; }
-        public event EventHandler AchievementInitializedEvent;
+        public event EventHandler<AchivementEventArgs> AchievementInitializedEvent;
 
         public override void OnStart() { base.OnStart(); IsInit = true; AchievementInitializedEvent?.Invoke(this, new AchivementEventArgs()); }
         public AchievementData Find(AchievementType type, string id) => Achievements.FirstOrDefault(a => a.Type == type && a.Id == id);
@@ -343,10 +374,10 @@ namespace Game
         public List<AchievementData> GetActiveDailyList() => All(AchievementType.DAILY).Where(a => a.state != AchievementState.State.CLAIMED).ToList();
         public List<AchievementData> GetActiveAchievementList(bool includeClaimed) => All(AchievementType.ACHIEVEMENT).Where(a => includeClaimed || a.state != AchievementState.State.CLAIMED).ToList();
         public List<AchievementData> GetActiveChallengeList() => All(AchievementType.Challenge);
-        public void CompleteActiveChallengeDebug(Action<UserInterfaceRequestResponse> callback)
+        public static void CompleteActiveChallengeDebug(Action<UserInterfaceRequestResponse> callback)
         {
-            var active = All(AchievementType.Challenge).FirstOrDefault(a => a.state == AchievementState.State.ACTIVE);
-            if (active != null) { active.progression = (uint)active.RequiredAmount; active.state = AchievementState.State.COMPLETED; }
+            var active = GameApplication.Instance?.World?.GetGlobalComponent<AchievementComponent>()?.All(AchievementType.Challenge).FirstOrDefault(a => a.state == AchievementState.State.ACTIVE);
+            if (active != null) { active.progression = active.RequiredAmount; active.state = AchievementState.State.COMPLETED; }
             callback?.Invoke(new UserInterfaceRequestResponse(active != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
         }
         /// <summary>No platform account is signed in: nothing is unlocked on the platform.</summary>
@@ -372,7 +403,7 @@ namespace Game
         public string MenuRedirection { get; set; }
         public string ProgressKey { get; set; }
         public uint progression { get; set; }
-        public int RequiredAmount { get; set; }
+        public uint RequiredAmount { get; set; }
         public AchievementState.State state { get; set; }
         public bool IsNew { get; set; }
         public int OverrideCount { get; set; }
@@ -397,6 +428,7 @@ namespace Game
         {
             public enum CalendarType { MAIN, MONTHLY, EVENT }
             public string CalendarID { get; set; }
+            public int Priority { get; set; }
             public CalendarType Type { get; set; }
             public string TitleID { get; set; }
             public string DescID { get; set; }
@@ -520,9 +552,8 @@ namespace Game
         public string GetFormattedStatsValue(GearStatsType type, float value) => GetGearStatsDefinition(type).IsPercent ? $"{value:0.#}%" : $"{value:0}";
         public int GetNumSubStatsByLevel(int level) => Math.Min(4, level / 3);
         public GearStatsType GetRandomGearStatsBySlotIndex(int slotIndex) => SlotMainStats.TryGetValue(slotIndex, out var l) && l.Count > 0 ? l[0] : GearStatsType.Attack;
-        public Dictionary<string, int> GetSellPrices(GearSetData.Type set, Rarity.Type rarity, int displayStar, int slot) => new Dictionary<string, int> { { "Soft", SellPricePerStar * displayStar * (1 + (int)rarity) } };
-        public int GetUnequipPrice(int star) => UnequipPricePerStar * (star + 1);
-        public int GetUnequipPrice(GearInstance gear) => GetUnequipPrice(gear.Star);
+        public KeyValuePair<string, int> GetSellPrices(GearSetData.Type set, Rarity.Type rarity, int displayStar, int slot) => new KeyValuePair<string, int>("Soft", SellPricePerStar * displayStar * (1 + (int)rarity));
+        public KeyValuePair<string, int> GetUnequipPrice(int star) => new KeyValuePair<string, int>("Soft", UnequipPricePerStar * (star + 1));
     }
 
     public class LootInfoComponent : Component
@@ -629,6 +660,7 @@ namespace Game
     /// <summary>Player-guide topics (data/guide.json).</summary>
     public class PlayerGuideComponent : Component
     {
+        public class PlayerGuideTab { public string TabTitleString { get; set; } public string TabImgTitleString { get; set; } public string ImgPath1 { get; set; } public string ImgPath2 { get; set; } public string[] ParagraphStrIds { get; set; } = new string[0]; public string Redirect { get; set; } }
         public class PlayerGuideTopic { public string Id { get; set; } public string TopicTitleString { get; set; } public List<PlayerGuideTab> Tabs { get; set; } = new List<PlayerGuideTab>(); }
         public List<PlayerGuideTopic> Topics { get; set; } = new List<PlayerGuideTopic>();
     }
@@ -636,7 +668,8 @@ namespace Game
     /// <summary>MOBA rewards (data/arena.json "Moba").</summary>
     public class MOBADataComponent : Component
     {
-        public class MobaRewardData { public string PvPCurrency { get; set; } public int CurrencyAmount { get; set; } }
+        /// <summary>A MOBA reward: soft currency (CurrencyAmount) and PvP currency (PvPCurrency), both amounts.</summary>
+        public class MobaRewardData { public int PvPCurrency { get; set; } public int CurrencyAmount { get; set; } }
         public class MobaRewardWeeklyCap { public int RewardAmount { get; set; } }
         public Dictionary<string, MobaRewardData> MobaRewards { get; set; } = new Dictionary<string, MobaRewardData>();
         public Dictionary<string, MobaRewardWeeklyCap> MobaRewardsWeeklyCap { get; set; } = new Dictionary<string, MobaRewardWeeklyCap>();
@@ -653,12 +686,12 @@ namespace Game
             var ids = mc?.GetTodayActiveDungeonScenario(World.GetProfile()) ?? new List<int>();
             return new SectionEvent { Type = ActivityJournalType.Dungeon, DailyDungeon = ids.Count > 0 ? ids[0] : (int?)null, Expiration = DateTime.UtcNow.Date.AddDays(1) };
         }
-        public static List<ActivityJournalEventInfo> GetMainSectionEvent() => World?.GetGlobalComponent<LiveOpsData>()?.MainEvents ?? new List<ActivityJournalEventInfo>();
-        public static List<ActivityJournalEventInfo> GetAnnouncementSectionEvent() => World?.GetGlobalComponent<LiveOpsData>()?.Announcements ?? new List<ActivityJournalEventInfo>();
+        public static ActivityJournalEventInfo GetMainSectionEvent() => World?.GetGlobalComponent<LiveOpsData>()?.MainEvents.FirstOrDefault(e => e.Expiration > (World.GetProfile()?.GetServerTime() ?? DateTime.UtcNow));
+        public static ActivityJournalEventInfo GetAnnouncementSectionEvent() => World?.GetGlobalComponent<LiveOpsData>()?.Announcements.FirstOrDefault(e => e.Expiration > (World.GetProfile()?.GetServerTime() ?? DateTime.UtcNow));
         public static List<SocialDataObject> GetTopArenaFriends() => (World?.Social?.GetUserComponent<GameSocialComponent>()?.SocialData ?? new List<SocialDataObject>()).Where(f => f.Type == SocialConnectionType.Friend).OrderByDescending(f => f.ArenaScore ?? 0).Take(3).ToList();
     }
 
-    public class ActivityJournalEventInfo { public string Id { get; set; } public ActivityJournalType Type { get; set; } public DateTime Expiration { get; set; } public string Redirection { get; set; } }
+    public class ActivityJournalEventInfo { public int? DailyDungeon { get; set; } public string Id { get; set; } public ActivityJournalType Type { get; set; } public DateTime Expiration { get; set; } public string Redirection { get; set; } }
 
     /// <summary>Live-ops events of the journal (data/liveops.json).</summary>
     public class LiveOpsData : Component
@@ -668,16 +701,14 @@ namespace Game
     }
 
     /// <summary>Ads: this device has none, every request answers not available.</summary>
-    public class GameAdsComponent : Component
+    public class GameAdsComponent : CrmBaseComponent
     {
         public enum AdState { NotAvailable, Disable, ENABLED, Failed, Limit, Limited, LimitReached, Loading, NotLoaded, Prepared, READY, REF_LIMIT }
-        public class AdsRequestResponse
+        public class AdsRequestResponse : UserInterfaceRequestResponse
         {
-            public enum RequestStatus { Success, Timeout, TimeoutFail }
-            public RequestStatus Status { get; set; }
             public AdState AdState { get; set; }
         }
-        public class AdsRewardReceivedRequestResponse { public LevelRewardData Reward { get; set; } }
+        public class AdsRewardReceivedRequestResponse : AdsRequestResponse { public LevelRewardData Reward { get; set; } }
         public bool HandleBackKey() => false;
     }
 

@@ -8,9 +8,10 @@ namespace Game
 {
     public class Stats
     {
-        public enum Type { None, ACC, ATK, Accuracy, Armor, Attack, AttackSpeed, CDMG, CRIT, CritChance, Critical, CriticalDamage, Defense, Evasion, FinalControl, HEALTH, HP, InitialSpeed, Magic, MaxHealth, MaxHp, MoveSpeed, RES, SPD, Speed_Growth }
+        public enum Type { None, ACC, ATK, Accuracy, Armor, Attack, AttackSpeed, CDMG, CRIT, CritChance, Critical, CriticalDamage, Defense, Evasion, FinalControl, HEALTH, HP, InitialSpeed, Magic, MaxHealth, MaxHp, MoveSpeed, RES, SPD, Speed_Growth, Vigor, Speed, CriticalChance, MastCrit, RetAtt, Resistance, ResCrit, Health, MagicAttack, MagicDefence, PhysicalDefence }
         public Dictionary<Type, float> Values { get; set; } = new Dictionary<Type, float>();
         public float this[Type type] { get => Values.TryGetValue(type, out var v) ? v : 0f; set => Values[type] = value; }
+        public float this[int type] { get => this[(Type)type]; set => this[(Type)type] = value; }
         public Stats Copy() => new Stats { Values = new Dictionary<Type, float>(Values) };
     }
 
@@ -53,7 +54,7 @@ namespace Game
         public string TemplatePath { get; set; }
         public string Family { get; set; }
         public Element Element { get; set; }
-        public string CharacterClass { get; set; }
+        public CharacterComponent.CharClass CharacterClass { get; set; }
         public Universe Universe { get; set; }
         public bool Awakened { get; set; }
         public string AwakenedHeroID { get; set; }
@@ -108,7 +109,7 @@ namespace Game
 
     public class StrengthData { public bool UseAdjective { get; set; } public QualityType MinShownQualityType { get; set; } }
     public class AwakeningBonusDisplayInfo { public string DisplayText { get; set; } public SkillData Skill { get; set; } }
-    public class HeroCollectionInfo { public bool Obtained { get => ObtainedDate > default(DateTime); set => ObtainedDate = value ? DateTime.UtcNow : default(DateTime); } public DateTime ObtainedDate { get; set; } public DateTime ObtainedAwakened { get; set; } public HeroVote HeroVote { get; set; } }
+    public class HeroCollectionInfo { public DateTime Obtained { get; set; } public DateTime ObtainedAwakened { get; set; } public HeroVote HeroVote { get; set; } }
 
     public class HeroVotes
     {
@@ -123,13 +124,13 @@ namespace Game
 
     public class GearSetData
     {
-        public enum Type { NONE, GEARSET_NONE, Unknown, Type1, Type2, Type3, Type4, Type5, Type6, Type7, Type8, Type9, Type10 }
+        public enum Type { NONE, GEARSET_NONE, Unknown, Type1, Type2, Type3, Type4, Type5, Type6, Type7, Type8, Type9, Type10, Max, Count = Max }
         public enum Slot { Weapon, Helmet, Armor, Gloves, Boots, Ring, Count }
     }
 
-    public class Rarity { public enum Type { Common, Rare, Epic, Legendary } }
-    public class MainStats { public GearStatsType Type { get; set; } public float Value { get; set; } }
-    public class SubStats { public GearStatsType Type { get; set; } public float Value { get; set; } }
+    public class Rarity { public enum Type { COMMON, RARE, EPIC, Legendary, ULTRA } }
+    public class MainStats : GearStats { }
+    public class SubStats : GearStats { }
     public class GearStats { public GearStatsType Type { get; set; } public float Value { get; set; } }
     public class GearStatsDefinition { public GearStatsType Type { get; set; } public Stats.Type GameStatsType { get; set; } public bool IsPercent { get; set; } }
     public class GearSetEffect { public GearSetData.Type GearSetType { get; set; } public int NumGear { get; set; } public GearStatsType StatsType { get; set; } public float StatsValue { get; set; } }
@@ -137,13 +138,13 @@ namespace Game
     public class GearInstance
     {
         public const int MAX_LEVEL = 15;
+        public const int MaxStar = 6;
         public int UniqueID { get; set; }
         public int Instance => UniqueID;
         public GearSetData.Type GearSetType { get; set; }
         public int SlotIndex { get; set; }
         public int Star { get; set; }
         public int DisplayStar { get; set; } = 1;
-        public int MaxStar { get; set; } = 6;
         public int Level { get; set; }
         public int DisplayLevel { get; set; }
         public int Xp { get; set; }
@@ -155,17 +156,20 @@ namespace Game
         public List<SubStats> SubStats { get; set; } = new List<SubStats>();
         public int SubStatsUpgradeCount { get; set; }
         public void ClearNew() => IsNew = false;
+        public GearInstance Clone() { var c = (GearInstance)MemberwiseClone(); c.SubStats = SubStats.ToList(); return c; }
     }
 
     public class LevelRewardData
     {
-        public enum RewardType { Currency, Energy, Hero, Gear, Shard, XP }
         public string Id { get; set; }
         public int Amount { get; set; }
         public int Star { get; set; }
         public int GetAmount(PlayerProfileComponent profile) => GetAmount(profile, true);
         public int GetAmount(PlayerProfileComponent profile, bool isBonusAllowed) => isBonusAllowed && profile != null ? (int)(Amount * (1f + profile.GetBoost(Id) / 100f)) : Amount;
-        public RewardType GetRewardType() => Id == null ? RewardType.Currency : Id == "XP" ? RewardType.XP : Id.StartsWith("hero:", StringComparison.Ordinal) ? RewardType.Hero : Id.StartsWith("gear:", StringComparison.Ordinal) ? RewardType.Gear : Id.StartsWith("Shard", StringComparison.Ordinal) ? RewardType.Shard : Id.StartsWith("Energy", StringComparison.Ordinal) ? RewardType.Energy : RewardType.Currency;
+        public int SellPrice { get; set; }
+        public string SellCurrency { get; set; } = "Hard";
+        /// <summary>The reward's kind by name: HeroReward, GearReward, EnergyReward or CurrencyReward.</summary>
+        public string GetRewardType() => Id == null ? "CurrencyReward" : Id.StartsWith("hero:", StringComparison.Ordinal) ? "HeroReward" : Id.StartsWith("gear:", StringComparison.Ordinal) ? "GearReward" : Id.StartsWith("Energy", StringComparison.Ordinal) ? "EnergyReward" : "CurrencyReward";
     }
 
     public class CurrencyReward : LevelRewardData { }
@@ -176,11 +180,12 @@ namespace Game
     public class HeroReward : LevelRewardData
     {
         public int Level { get; set; } = 1;
-        public static HeroReward ParseId(string id)
+        /// <summary>The hero id, star and level of a reward id (null id when it is no hero reward).</summary>
+        public static (string, int?, int?) ParseId(string id)
         {
             var parts = (id ?? "").Split(':');
-            if (parts.Length < 2 || parts[0] != "hero") return new HeroReward();
-            return new HeroReward { Id = parts[1], Star = parts.Length > 2 && int.TryParse(parts[2], out var s) ? s : 0, Level = parts.Length > 3 && int.TryParse(parts[3], out var l) ? l : 1 };
+            if (parts.Length < 2 || parts[0] != "hero") return (null, null, null);
+            return (parts[1], parts.Length > 2 && int.TryParse(parts[2], out var s) ? s : (int?)null, parts.Length > 3 && int.TryParse(parts[3], out var l) ? l : (int?)null);
         }
     }
 
@@ -209,10 +214,9 @@ namespace Game
     }
 
     public class RolledGearReward : LevelRewardData { public GearInstance gearInstance { get; set; } }
-    public class HeroItem : LevelRewardData { public string HeroId { get; set; } }
-    public class CurrencyShopItem : LevelRewardData { public Dictionary<string, int> Bonus { get; set; } = new Dictionary<string, int>(); }
-    public class RefillEnergyItem : LevelRewardData { }
-    public class ShopStarterPackBundleItem : LevelRewardData { }
+    public class HeroItem : ShopItem { public string HeroId { get; set; } }
+    public class CurrencyShopItem : ShopItem { public Dictionary<string, int> Bonus { get; set; } = new Dictionary<string, int>(); }
+    public class RefillEnergyItem : ShopItem { }
 
     public class ShopItem
     {
@@ -260,6 +264,7 @@ namespace Game
         public List<LoadoutData> Loadouts { get; set; } = new List<LoadoutData>();
         public string LootTableGroup { get; set; }
         public string MenuLoadout { get; set; }
+        public List<DialogMission> DialogMission { get; set; } = new List<DialogMission>();
         public List<LevelRewardData> Rewards { get; set; } = new List<LevelRewardData>();
     }
 
@@ -273,6 +278,7 @@ namespace Game
         public bool IsRepeatable { get; set; } = true;
         public string MissionTipStringID { get; set; }
         public string LevelPath { get; set; }
+        public List<string> LoadingHintId { get; set; } = new List<string>();
         public int PlayerXP { get; set; }
         public int HeroXP { get; set; }
         public List<DifficultyData> Difficulties { get; set; } = new List<DifficultyData>();
@@ -283,7 +289,7 @@ namespace Game
     {
         public int Level { get; set; }
         public int UnlockAtPlayerLevel { get; set; }
-        public List<LevelRewardData> Rewards { get; set; } = new List<LevelRewardData>();
+        public List<CurrencyReward> Rewards { get; set; } = new List<CurrencyReward>();
     }
 
     public class LoadoutData { public string ChampionID { get; set; } public int ZeroBasedLevel { get; set; } public int ZeroBasedTier { get; set; } public int? BattleRatingOverride { get; set; } public HeroData ChampionDef { get; set; } }
@@ -308,7 +314,7 @@ namespace Game
 
     public class GachaPayment { public string PrimaryCurrencyId { get; set; } public int PrimaryCurrencyQty { get; set; } public string SecondaryCurrencyId { get; set; } public int SecondaryCurrencyQty { get; set; } public int Draws { get; set; } = 1; }
 
-    public class ChampionLootTableData { public string HeroId { get; set; } public int Star { get; set; } public float Rate { get; set; } }
+    public class ChampionLootTableData { public string HeroId { get; set; } public int Star { get; set; } public int Tier => Star + 1; public float Rate { get; set; } }
     public class LootTable { public List<ChampionLootTableData> LootTableDataList { get; set; } = new List<ChampionLootTableData>(); }
 
     public class GachaData
@@ -344,10 +350,9 @@ namespace Game
 
     public class BlackMarketSlot
     {
-        public class SlotItem { public string Id { get; set; } public int Amount { get; set; } = 1; public int SellPrice { get; set; } public string Currency { get; set; } = "Hard"; }
         public bool Available { get; set; }
         public bool Bought { get; set; }
-        public SlotItem Item { get; set; }
+        public LevelRewardData Item { get; set; }
     }
 
     public class Building
@@ -357,11 +362,11 @@ namespace Game
         public BuildingType Type { get; set; }
         public List<BuildingLevel> Levels { get; set; } = new List<BuildingLevel>();
     }
-    public class BuildingLevel { public Dictionary<string, int> Cost { get; set; } = new Dictionary<string, int>(); public float Value { get; set; } }
+    public class BuildingLevel { public float Cost { get; set; } public string CostCurrency { get; set; } = "Soft"; public float Value { get; set; } public List<string> BuildingsToUnlock { get; set; } = new List<string>(); }
     public class HeroBuilding : Building { public Element Element { get; set; } public Stats.Type Stat { get; set; } }
     public class PlayerBuilding : Building { public PlayerStats.Type Stat { get; set; } }
 
-    public class Currency { public enum Type { Soft, Hard, XPMultiplierHard } public string Id { get; set; } public string LocId { get; set; } public string EffectiveIconPath { get; set; } }
+    public class Currency { public enum Type { Soft, Hard, XPMultiplierHard } public string Id { get; set; } public string LocId { get; set; } public string EffectiveIconPath { get; set; } public int WeeklyLimit { get; set; } }
     public class Energy { public enum Type { Default, Energy, EnergyPVP, SELF } public string Id { get; set; } public string LocId { get; set; } public string EffectiveIconPath { get; set; } public int Max { get; set; } }
     public class CurrencyLimit { public int AcquiredAmount { get; set; } }
     public class CurrencyChangedEventArgs : EventArgs { public string ChangedCurrency { get; set; } public int OldAmount { get; set; } public int NewAmount { get; set; } }
@@ -373,10 +378,10 @@ namespace Game
     public class PlayerStatBoostModifier : PlayerBoost
     {
         public PlayerStatBoostModifier() { }
-        public PlayerStatBoostModifier(PlayerStats.Type type, TimeSpan duration, float percent) { Type = type; Expiration = DateTime.UtcNow + duration; Percent = percent; }
+        public PlayerStatBoostModifier(PlayerStats.Type type, TimeSpan duration, int percent) { Type = type; Expiration = DateTime.UtcNow + duration; Percent = percent; }
         public PlayerStats.Type Type { get; set; }
         public DateTime Expiration { get; set; }
-        public float Percent { get; set; }
+        public int Percent { get; set; }
     }
 
     public class UserDetails { public int Age { get; set; } public DateTime? Birthdate { get; set; } public string Gender { get; set; } }
@@ -384,9 +389,9 @@ namespace Game
     public class Tracking { public enum IncomeSource { Default, Shop, Mission, Gacha } }
 
     public class TimeLimitedEvent { public string Id { get; set; } public DateTime StartDate { get; set; } public DateTime EndDate { get; set; } }
-    public class TimeLimitedArenaEvent : TimeLimitedEvent { }
-    public class TimeLimitedMobaEvent : TimeLimitedEvent { }
     public class TimeLimitedLeaderboardEvent : TimeLimitedEvent { public string LeaderboardId { get; set; } }
+    public class TimeLimitedArenaEvent : TimeLimitedLeaderboardEvent { }
+    public class TimeLimitedMobaEvent : TimeLimitedLeaderboardEvent { }
     public class TimeLimitedChampionEvent : TimeLimitedEvent { }
     public class TimeLimitedElementalDungeonEvent : TimeLimitedEvent { }
     public class TimeLimitedExclusiveSummon : TimeLimitedEvent { public string GachaId { get; set; } }
@@ -394,6 +399,13 @@ namespace Game
     public class TimeLimitedBoostEvent : TimeLimitedEvent { public Dictionary<string, float> Boosts { get; set; } = new Dictionary<string, float>(); }
 
     public class ClanCheckInRewardData { public int Step { get; set; } public List<LevelRewardData> LevelRewardData { get; set; } = new List<LevelRewardData>(); }
-    public class PlayerGuideTab { public string TabImgTitleString { get; set; } public string ImgPath1 { get; set; } public string ImgPath2 { get; set; } public string[] ParagraphStrIds { get; set; } = new string[0]; public string Redirect { get; set; } }
     public class DialogData { }
+    public class DialogMission { public DialogComponent.DialogTrigger TriggerType { get; set; } public bool IsBoss { get; set; } public List<DialogComponent.Dialog> DialogList { get; set; } = new List<DialogComponent.Dialog>(); }
+
+    public static class StatsTypeExtensions
+    {
+        static readonly Stats.Type[] Percent = { Stats.Type.CritChance, Stats.Type.CriticalDamage, Stats.Type.CRIT, Stats.Type.CDMG, Stats.Type.Accuracy, Stats.Type.ACC, Stats.Type.RES, Stats.Type.Evasion };
+        public static bool IsPercentageStat(this Stats.Type type) => Array.IndexOf(Percent, type) >= 0;
+        public static bool IsDecimalStat(this Stats.Type type) => type == Stats.Type.AttackSpeed || type == Stats.Type.MoveSpeed;
+    }
 }

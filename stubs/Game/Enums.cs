@@ -8,7 +8,6 @@ namespace Game
     public enum BuyLimitation { DAILY, MONTHLY, MULTIPLE_DAY, MULTIPLE_WEEK, NoBuyLimit, WEEKLY }
     public enum CharacterRole { AI, Ally, BOSS, CHARACTERROLE_ALLY, CHARACTERROLE_ENEMY, CHARACTERROLE_NEUTRAL, Client, CombatPet, Default, Enemy, MIN_BOSS, Neutral, Player }
     public enum ClanHierarchy { LEADER, MEMBER, NONE, OFFICER, Soldier }
-    public enum ClanNotifictionType { ClanUserContribution, KickMember, LevelUpdate, UserJoinedClan, UserLeftClan, UserLevelUp, UserPositionChanged }
     public enum CombatTextEasingBehaviorTypes { In, InOut }
     public enum CombatTextEasingTypes { Back, Bounce, Circular, Cubic, Elastic, Exponential, Linear, Quadratic, Quartic, Quintic, Sine }
     public enum CombatTextType { Combat_Log_You, CriticalDamage, Damage_Magic, Damage_Physical, Default, SimpleDamage, Status }
@@ -16,12 +15,11 @@ namespace Game
     public enum DebugGearAction { DEBUG_GEAR_LEVEL_UP, DEBUG_GEAR_MAX_LEVEL, DEBUG_GEAR_REMOVE }
     public enum DebugHeroAction { DEBUG_HERO_AWAKE, DEBUG_HERO_LEVEL_UP, DEBUG_HERO_MAX_LEVEL, DEBUG_HERO_REMOVE_ALL, DEBUG_HERO_REMOVE_ONE, DEBUG_HERO_STAR_DOWN, DEBUG_HERO_STAR_UP, DEBUG_HERO_UNLOCK_ALL }
     public enum DungeonScenario { Bull_Dark, BULL_DEMON_DARK, BULL_DEMON_FIRE, BULL_DEMON_GOLD, BULL_DEMON_LIGHT, BULL_DEMON_NATURE, BULL_DEMON_WATER, Bull_Fire, Bull_Light, Bull_Nature, Bull_Neutral, Bull_Water, DRAGON, SPIDER }
-    public enum Element { None, ALL, DARK, DARKNESS, Earth, ELEMENT_COUNT, Fire, Hero, Holy, LIGHT, LUM, NATURE, NEUTRAL, Shadow, TWILIGHT, Void, WATER, Wind, Zoo }
+    public enum Element { Count = -1, None, ALL, DARK, DARKNESS, Earth, ELEMENT_COUNT, Fire, Hero, Holy, LIGHT, LUM, NATURE, NEUTRAL, Shadow, TWILIGHT, Void, WATER, Wind, Zoo }
     public enum FriendRequestStatus { ALREADY_REQUESTED, ALREADY_SENT, CANNOT_ADD_MORE_FRIENDS, FAILED, FRIENDS_LIST_FULL, TOO_MANY_FRIENDS, TOO_MANY_REQUESTS_SENT }
     public enum GachaTab { Control, PERMANENT, Premium, RESOURCES }
     public enum GameMode { CHASE, COMBAT_TRAINING, CoopMatchmaking, CRYSTAL_DEFENCE, ESCORT_PRINCESS, GAME_MODE_TRAINING, GAUNTLET, GAUNTLET_KILLCOUNT, MOBA, Moba, ModeLondonEscape, MultiplayerMatchmaking, PREY, PRINCESS, RAID_MOBA, SAFE_ZONE, SINGLE_PLAYER_CAMPAIGN, TutorialPlay }
     public enum GearStatsType { Unknown, Attack, Defense, Health, Speed, CritChance, CriticalDamage, Accuracy, Resistance }
-    public enum GroupInviteFriendStatus { Accept, Decline, InModeNotAvailable, InModeOver, InPvp, InRoom }
     public enum HeroVote { None, Bad, Neutral, Good, USEFUL, AMAZING }
     public enum LevelType { ADVENTURE, ADVENTURE_MC, Arena, ArenaEvent, AsyncPVP, Boss, BOSS_DUNGEON, BOSS_FIGHT, BOSS_PVP, BossMemorial, Campaign, CHALLENGE, Challengers, ChampionEvent, Colosseum, CTF, DAILY_DUNGEON, DUEL_DEATHMATCH_MEDIUM, DUEL_DEATHMATCH_SMALL, Dungeon, DUNGEON_BOSS, DungeonBossOrTrial, DungeonChallenge, Foo, GroupPlay, Hunt, LEVEL_ARENA, LEVEL_TOWER, LEVEL_TYPE_MOBA_EVENT, LEVEL_WORLDMAP, LVL_TYPE_BOSS, LVL_TYPE_BOSS_SPECIAL_EVENT, LVL_TYPE_COOP, LVL_TYPE_ULTIMATE_BLITZ, MAIN, MOBA, MOBA_CAPTURE_POINT_SMALL, MobaCasual, MobaCompetitive, MobaLobby, MOBARandom, MobaRival, MONTHLY_TOWER, Normal, ONE_V_ONE, PVP, PVP_RANKING, Raid, Rival, RivalArena, Rivals, Scenario, SCENARIO_TOWER, SinglePlayer, SOLO, SP_ADVENTURE, THREE_V_THREE, Tower, Trial, TW_SIEGE_MEDIUM, WEEKLY_RAID }
     public enum LoadingHintType { CHAMPION, NORMAL }
@@ -33,8 +31,6 @@ namespace Game
     public enum OffscreenMarkerType { Ally, Enemy }
     public enum QualityType { Balanced, QUALITY_HIGH, QUALITY_AMAZING }
     public enum RandomLootType { NORMAL, x10, x2, x3, x5 }
-    public enum Sns { FACEBOOK, FB, GAMECENTER, GOOGLE_PLAY_GAMES, GooglePlus }
-    public enum SnsResult { SUCCESS, Invalid, NotSignedIn }
     public enum SocialConnectionSubtype { Artificial, SearchedByFedID }
     public enum SocialConnectionType { Friend, ReceivedRequest, SentRequest, Suggested }
     public enum TagType { Unrated }

@@ -11,7 +11,7 @@ namespace Game
     public partial class PlayerProfileComponent : ProfileComponent
     {
         public enum EventType { Arena, Moba }
-        public enum LegalProfile { Adult, Child, HighProfileFriend, Restricted, Standard, T2, UNDER_13_CONFIRMED }
+        public enum LegalProfile { Adult, OneParty, Child, HighProfileFriend, Restricted, Standard, T2, UNDER_13_CONFIRMED }
         public enum MaintenanceType { None, Maintenance }
         public enum EventStatus { EVENT_START, EVENT_END, EVENT_MAINTENANCE }
 
@@ -22,14 +22,12 @@ namespace Game
             public MatcherComponent.MatcherPlayerProfileItem ArenaOpponentInfo { get; set; }
         }
         public class ArenaRankResult : UserInterfaceRequestResponse { public int Rank { get; set; } }
-        public class CalendarResult : UserInterfaceRequestResponse { public List<LevelRewardData> resultList { get; set; } = new List<LevelRewardData>(); }
-        public class ChampionLending { public string FedId { get; set; } public HeroDef Hero { get; set; } }
-        public class ChampionLendingResponse : UserInterfaceRequestResponse { public ChampionLending ChampionLending { get; set; } }
-        public class ChangePlayerNameResponse
+        public class CalendarResult : UserInterfaceRequestResponse { public List<string> resultList { get; set; } = new List<string>(); public List<LevelRewardData> Rewards { get; set; } = new List<LevelRewardData>(); }
+        public class ChampionLending : HeroData { public string FedId { get; set; } public HeroDef Hero { get; set; } }
+        public class ChampionLendingResponse : UserInterfaceRequestResponse { public HeroDef ChampionLending { get; set; } }
+        public class ChangePlayerNameResponse : UserInterfaceRequestResponse
         {
-            public enum RequestStatus { OK, TIMEOUT }
             public enum ResultStatus { OK, ERROR_INVALID_NAME }
-            public RequestStatus Status { get; set; }
             public ResultStatus SubStatus { get; set; }
         }
         public class DailyLoginInfos { public int CurrentRewardIdx { get; set; } public DateTime LastClaim { get; set; } }
@@ -67,7 +65,11 @@ namespace Game
         }
 
         #region State (profile.json)
+        /// <summary>The player's federation id as the UI compares it (text of the user component's credential).</summary>
+        public new string FedId => base.FedId.ToString();
         public string PlayerName { get; set; }
+        public string Alias { get; set; }
+        public bool ShowAgeBlock { get; set; }
         public int XP { get; set; }
         public bool IsDeveloper { get; set; }
         public bool ShowCheatMenus { get; set; }
@@ -115,8 +117,8 @@ namespace Game
         public string SelectedArenaOpponent { get; set; }
         public DateTime NextFreeRefresh { get; set; }
         public string ArenaDefenseLoadoutParamName { get; set; } = "defense";
-        public Dictionary<string, DateTime?> AvailableEvent { get; set; } = new Dictionary<string, DateTime?>();
-        public Dictionary<string, DateTime?> InMaintenanceEvent { get; set; } = new Dictionary<string, DateTime?>();
+        public Dictionary<string, DateTime> AvailableEvent { get; set; } = new Dictionary<string, DateTime>();
+        public Dictionary<string, DateTime> InMaintenanceEvent { get; set; } = new Dictionary<string, DateTime>();
         public BlackMarketData BlackMarket { get; set; } = new BlackMarketData();
         public int BlackMarketRefreshCost { get; set; } = 20;
         public string BlackMarketCurrency { get; set; } = "Hard";
@@ -136,7 +138,15 @@ namespace Game
         public bool IsVoteInfoInitialized { get; set; }
         public LevelDescriptor PreMissionState { get; set; }
         public SpendingEventInfo SpendingEvent { get; set; }
-        public List<TimeLimitedEvent> TimeLimitedEvents { get; set; } = new List<TimeLimitedEvent>();
+        public List<TimeLimitedCalendarEvent> CalendarEvents { get; set; } = new List<TimeLimitedCalendarEvent>();
+        public List<TimeLimitedBoostEvent> BoostEvents { get; set; } = new List<TimeLimitedBoostEvent>();
+        public List<TimeLimitedChampionEvent> ChampionEvents { get; set; } = new List<TimeLimitedChampionEvent>();
+        public List<TimeLimitedElementalDungeonEvent> DungeonEvents { get; set; } = new List<TimeLimitedElementalDungeonEvent>();
+        public List<TimeLimitedExclusiveSummon> ExclusiveSummons { get; set; } = new List<TimeLimitedExclusiveSummon>();
+        public List<TimeLimitedArenaEvent> ArenaEvents { get; set; } = new List<TimeLimitedArenaEvent>();
+        public List<TimeLimitedMobaEvent> MobaEvents { get; set; } = new List<TimeLimitedMobaEvent>();
+        /// <summary>Every time-limited event of the profile (the lists above, by kind).</summary>
+        public IEnumerable<TimeLimitedEvent> TimeLimitedEvents => CalendarEvents.Cast<TimeLimitedEvent>().Concat(BoostEvents).Concat(ChampionEvents).Concat(DungeonEvents).Concat(ExclusiveSummons).Concat(ArenaEvents).Concat(MobaEvents);
         public DateTime? ServerTime { get; set; }
         #endregion
 
@@ -165,6 +175,9 @@ namespace Game
 
         public DateTime GetServerTime() => ServerTime ?? DateTime.UtcNow;
 
+        void Notify(GameNotificationComponent.Notification.NotificationName name, string textId, object variable)
+            => World?.GetGlobalComponent<GameNotificationComponent>()?.Push(new GameNotificationComponent.Notification { NotifName = name, TextID = textId, Variables = new List<object> { variable } });
+
         #region Currencies and energies
         public int GetCurrencyAmount(string id) => id != null && Currencies.TryGetValue(id, out var v) ? v : 0;
         public int GetEnergyAmount(string id) => id != null && Energies.TryGetValue(id, out var v) ? v : 0;
@@ -172,7 +185,7 @@ namespace Game
         public TimeSpan GetEnergyTimer(string id) => GetEnergyAmount(id) >= GetMaxEnergyById(id) ? TimeSpan.Zero : TimeSpan.FromMinutes(5);
         public int GetShardAmount(string id) => id != null && Shards.TryGetValue(id, out var v) ? v : 0;
         public bool HasEnoughCurrency(string id, int quantity) => GetAmountOf(id) >= quantity;
-        public float GetBoost(string currencyType) => PlayerBoosts.OfType<PlayerStatBoostModifier>().Where(b => b.Type.ToString() == currencyType && b.Expiration > GetServerTime()).Sum(b => b.Percent);
+        public int GetBoost(string currencyType) => (int)PlayerBoosts.OfType<PlayerStatBoostModifier>().Where(b => b.Type.ToString() == currencyType && b.Expiration > GetServerTime()).Sum(b => b.Percent);
 
         int GetAmountOf(string id) => Energies.ContainsKey(id ?? "") ? GetEnergyAmount(id) : Shards.ContainsKey(id ?? "") ? GetShardAmount(id) : GetCurrencyAmount(id);
 
@@ -229,7 +242,7 @@ namespace Game
 
         #region Rewards
         public LevelRewardData GetReward(KeyValuePair<string, int> item) => new LevelRewardData { Id = item.Key, Amount = item.Value };
-        public LevelRewardData GetReward(KeyValuePair<string, int> item, bool isBonusAllowed) => GetReward(item);
+        public LevelRewardData GetReward(KeyValuePair<string, int> item, Tracking.IncomeSource source) => GetReward(item);
 
         /// <summary>Grants rewards: currencies, energies and shards by id, heroes ("hero:ID"), gear ("gear:SET:SLOT:STAR"), player XP ("XP").</summary>
         public void Grant(IEnumerable<LevelRewardData> rewards)
@@ -238,7 +251,7 @@ namespace Game
             {
                 if (r?.Id == null) continue;
                 if (r.Id == "XP") AddPlayerXP(r.Amount);
-                else if (HeroReward.ParseId(r.Id) is HeroReward hr && hr.Id != null) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddHero(hr.Id, hr.Star, hr.Level);
+                else if (HeroReward.ParseId(r.Id) is var hr && hr.Item1 != null) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddHero(hr.Item1, hr.Item2 ?? r.Star, hr.Item3 ?? 1);
                 else if (r.Id.StartsWith("gear:", StringComparison.Ordinal)) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddGear(GearReward.Parse(r.Id).GenerateInstance(World) as GearInstance);
                 else AddCurrency(r.Id, r.Amount);
             }
@@ -253,7 +266,7 @@ namespace Game
             var unawakened = Db?.GetUnawakenedHeroId(heroId) ?? heroId;
             if (!HeroCollection.ContainsKey(unawakened))
             {
-                HeroCollection[unawakened] = new HeroCollectionInfo { Obtained = true };
+                HeroCollection[unawakened] = new HeroCollectionInfo { Obtained = GetServerTime() };
                 NewHeroCollection.Add(unawakened);
             }
             return def;
@@ -270,6 +283,7 @@ namespace Game
         #region Heroes
         public HeroDef GetHero(int uniqueID) => Heroes.FirstOrDefault(h => h.UniqueID == uniqueID);
         public HeroData GetHeroData(string heroId) => Db?.GetHeroData(heroId);
+        public HeroData GetHeroData(HeroDef hero) => Db?.GetHeroData(hero?.HeroID);
         public HeroDef GetHeroRep() => Heroes.FirstOrDefault(h => h.IsRep) ?? Heroes.FirstOrDefault();
         public bool IsHeroRep(HeroDef def) => def != null && def.IsRep;
         public bool IsHeroLending(HeroDef def) => def != null && def.IsLending;
@@ -298,11 +312,23 @@ namespace Game
             if (target == null) return null;
             var preview = target.Clone();
             preview.XP += MaterialXP(materialUniqueIDs);
-            preview.Level = Math.Min(preview.MaxLevel, Meta?.GetLevelForXP(preview.Star, preview.XP) ?? preview.Level);
+            preview.Level = Math.Min(preview.MaxLevel, Math.Max(target.Level, Meta?.GetLevelForXP(preview.Star, preview.XP) ?? preview.Level));
             return preview;
         }
 
-        public HeroDef PreviewPowerUp(int targetUniqueID, List<int> materialUniqueIDs, out Dictionary<string, int> cost, out int numSkillUps, bool unused) => PreviewPowerUp(targetUniqueID, materialUniqueIDs, out cost, out numSkillUps);
+        /// <summary>The gear after one more power-up: level + 1; a new sub-stat every third level, else the last sub-stat grows.</summary>
+        public GearInstance PreviewPowerUp(int gearUID, out bool hasNewStats, out bool hasIncreasedStats)
+        {
+            var gear = GetGear(gearUID);
+            hasNewStats = hasIncreasedStats = false;
+            if (gear == null || gear.Level >= GearInstance.MAX_LEVEL) return gear;
+            var preview = (GearInstance)gear.Clone();
+            preview.Level++;
+            preview.DisplayLevel = preview.Level;
+            hasNewStats = preview.Level % 3 == 0;
+            hasIncreasedStats = !hasNewStats && preview.SubStats.Count > 0;
+            return preview;
+        }
 
         public void PowerUpHero(int targetUniqueID, List<int> materialUniqueIDs, Action<PowerUpUserInterfaceRequestResponse> callback)
         {
@@ -332,7 +358,8 @@ namespace Game
             costData = Meta?.GetEvolutionCost(target?.Star ?? 0) ?? new EvolutionCostData();
             numSkillups = 0;
             hasEnoughExp = target != null && target.Level >= target.MaxLevel;
-            hasEnoughMaterial = target != null && materialUniqueIDs.Select(GetHero).Count(h => h != null && h.Star >= target.Star) >= target.Star;
+            var rule = costData;
+            hasEnoughMaterial = target != null && materialUniqueIDs.Select(GetHero).Count(h => h != null && h != target && h.Star >= rule.MaterialStar) >= rule.MaterialCount;
             if (target == null) return null;
             var preview = target.Clone();
             preview.Star = Math.Min(target.Star + 1, Meta?.MaxStar ?? 6);
@@ -406,13 +433,16 @@ namespace Game
             callback?.Invoke(response);
         }
 
+        public void SetHeroProperties(int uniqueID, bool isLocked, bool isRep, bool isLending, Action<UserInterfaceRequestResponse> callback)
+            => SetHeroProperties(uniqueID, isLocked, isRep, isLending, (Action<SetHeroPropertiesResponse>)(r => callback?.Invoke(new UserInterfaceRequestResponse(r.Status == SetHeroPropertiesResponse.RequestStatus.OK && r.SubStatus == SetHeroPropertiesStatus.OK ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR))));
+
         public bool IsChampionUsed(string fedId) => LoadoutInfos.Values.Any(l => l.FriendFedId == fedId && !string.IsNullOrEmpty(fedId));
         public bool CanHaveChampionLending(LevelType levelType) => levelType != LevelType.Arena && levelType != LevelType.MOBA;
         public HeroDef GetChampionLending(string fedId) => ChampionLendings.FirstOrDefault(c => c.FedId == fedId)?.Hero;
         public Task GetChampionLendingTask(CancellationToken ct, string fedId, Action<ChampionLendingResponse> callback)
         {
             var lending = ChampionLendings.FirstOrDefault(c => c.FedId == fedId);
-            callback?.Invoke(new ChampionLendingResponse { Status = lending != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR, ChampionLending = lending });
+            callback?.Invoke(new ChampionLendingResponse { Status = lending != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR, ChampionLending = lending?.Hero });
             return Task.CompletedTask;
         }
         #endregion
@@ -439,8 +469,8 @@ namespace Game
             var response = new UserInterfaceRequestResponseUnequipGearStatus { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
             if (gear != null && gear.HeroUniqueID == championUID)
             {
-                int price = World?.GetGlobalComponent<GearDataComponent>()?.GetUnequipPrice(gear) ?? 0;
-                if (!TrySpend("Soft", price)) response.SubStatus = UnequipGearStatus.ErrorNotEnoughResources;
+                var price = World?.GetGlobalComponent<GearDataComponent>()?.GetUnequipPrice(gear.Star) ?? new KeyValuePair<string, int>("Soft", 0);
+                if (!TrySpend(price.Key, price.Value)) response.SubStatus = UnequipGearStatus.ErrorNotEnoughResources;
                 else
                 {
                     gear.HeroUniqueID = 0; gear.Equipped = false;
@@ -456,7 +486,8 @@ namespace Game
             var gear = GetGear(gearUID);
             if (gear == null || gear.Equipped) { callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.ERROR)); return; }
             Gear.Remove(gear);
-            foreach (var p in World?.GetGlobalComponent<GearDataComponent>()?.GetSellPrices(gear.GearSetType, gear.RarityType, gear.DisplayStar, gear.SlotIndex + 1) ?? new Dictionary<string, int>()) AddCurrency(p.Key, p.Value);
+            var price = World?.GetGlobalComponent<GearDataComponent>()?.GetSellPrices(gear.GearSetType, gear.RarityType, gear.DisplayStar, gear.SlotIndex + 1);
+            if (price != null) AddCurrency(price.Value.Key, price.Value.Value);
             callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
         }
 
@@ -474,7 +505,7 @@ namespace Game
                     gear.DisplayLevel = gear.Level;
                     response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                     response.PowerUpSuccessed = true;
-                    response.SubStats = gear.SubStats;
+                    response.SubStats = gear.SubStats.LastOrDefault();
                 }
             }
             callback?.Invoke(response);
@@ -529,6 +560,7 @@ namespace Game
                     InboxMessages.Add(new InboxMessage { Id = "shop-" + itemId + "-" + Purchases[itemId], From = "Shop", Title = item.LocId, CreationDate = GetServerTime(), ExpirationDate = GetServerTime().AddDays(30), Rewards = item.Rewards.ToList() });
                     HasNewItemsInInboxAfterRestartingApp = true;
                     ItemPurchasedInInbox?.Invoke(this, EventArgs.Empty);
+                    Notify(GameNotificationComponent.Notification.NotificationName.TYPE_INBOX_MESSAGE, "notification.inbox_message", InboxMessages.Last());
                 }
                 else Grant(item.Rewards);
                 response.Result = ShopItem.BuyResult.Success;
@@ -549,7 +581,7 @@ namespace Game
                 if (forceRefresh && !TrySpend(BlackMarketCurrency, BlackMarketRefreshCost)) result.SubResult = BlackMarketRefreshResult.ERROR_NOT_ENOUGH_CURRENCY;
                 else
                 {
-                    var pool = Db?.BlackMarketItems ?? new List<BlackMarketSlot.SlotItem>();
+                    var pool = Db?.BlackMarketItems ?? new List<LevelRewardData>();
                     var rng = new Random(XP + Purchases.Values.Sum() + BlackMarket.Slots.Count + (int)GetServerTime().Ticks);
                     for (int i = 0; i < BlackMarket.Slots.Count; i++)
                     {
@@ -568,7 +600,7 @@ namespace Game
             if (slot == null || !slot.Available || slot.Item == null) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_INVALID_SLOT;
             else if (slot.Bought) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_BOUGHT;
             else if (IsBlackMarketExpired()) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_EXPIRED;
-            else if (!TrySpend(slot.Item.Currency, slot.Item.SellPrice)) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_NOT_ENOUGH_CURRENCY;
+            else if (!TrySpend(slot.Item.SellCurrency, slot.Item.SellPrice)) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_NOT_ENOUGH_CURRENCY;
             else
             {
                 slot.Bought = true;
@@ -595,7 +627,7 @@ namespace Game
             => (Db?.Gacha ?? new List<GachaData>()).Where(g => (mask & (1 << (int)g.TabId)) != 0 && (VisibleGacha.Count == 0 || VisibleGacha.Contains(g.Id)) && (g.DisplayIfNoCurrency || g.Payments.Any(p => HasEnoughCurrency(p.PrimaryCurrencyId, p.PrimaryCurrencyQty)))).OrderBy(g => g.DisplayOrder).ToList();
         public void ResetVisibleGachaList() => VisibleGacha.Clear();
         public Dictionary<string, int> GetOwnedShards() => Shards.Where(s => s.Value > 0).ToDictionary(s => s.Key, s => s.Value);
-        public int GetChampionShardCost(string shardId) => Db?.ShardChampionCost ?? 0;
+        public int? GetChampionShardCost(string shardId) => Db == null || Db.ShardChampionCost <= 0 ? (int?)null : Db.ShardChampionCost;
         #endregion
 
         #region Missions and levels
@@ -616,6 +648,7 @@ namespace Game
         public bool IsMissionClaimable(string scenario, string mission, Difficulty difficulty) => IsMissionCompleted(LevelType.SP_ADVENTURE, scenario, mission, difficulty) && (World?.GetGlobalComponent<MissionComponent>()?.GetLevelData(LevelType.SP_ADVENTURE, scenario, mission)?.ClaimRewards.Count ?? 0) > 0;
         public bool IsMissionClaimed(string scenario, string mission, Difficulty difficulty) => ClaimedMissions.Contains(MissionKey(LevelType.SP_ADVENTURE, scenario, mission, difficulty));
         public bool IsScenarioCleared(LevelType levelType, string scenario) => IsScenarioCleared(levelType, scenario, Difficulty.Normal);
+        public bool IsScenarioCleared(LevelType levelType, int scenarioIndex, Difficulty difficulty) => IsScenarioCleared(levelType, scenarioIndex.ToString(), difficulty);
         public bool IsScenarioCleared(LevelType levelType, string scenario, Difficulty difficulty)
         {
             var missions = World?.GetGlobalComponent<MissionComponent>()?.GetMissions(levelType, scenario) ?? new List<LevelData>();
@@ -641,7 +674,7 @@ namespace Game
 
         public void UnlockMode(LevelType levelType, Action<UserInterfaceRequestResponse> callback)
         {
-            if (!UnlockedModes.Contains(levelType.ToString())) UnlockedModes.Add(levelType.ToString());
+            if (!UnlockedModes.Contains(levelType.ToString())) { UnlockedModes.Add(levelType.ToString()); Notify(GameNotificationComponent.Notification.NotificationName.TYPE_NEW_GAME_MODE, "notification.new_game_mode", (int)levelType); }
             callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
         }
 
@@ -649,6 +682,7 @@ namespace Game
         {
             int count = World?.GetGlobalComponent<MissionComponent>()?.GetScenarioCount(levelType) ?? 0;
             bool ok = scenarioIndex <= count && (scenarioIndex <= 1 || IsScenarioCleared(levelType, (scenarioIndex - 1).ToString(), difficulty));
+            if (ok) Notify(GameNotificationComponent.Notification.NotificationName.TYPE_NEW_SCENARIO_UNLOCKED, "notification.new_scenario", scenarioIndex);
             if (ok) UnlockedScenarios[levelType.ToString()] = Math.Max(scenarioIndex, UnlockedScenarios.TryGetValue(levelType.ToString(), out var u) ? u : 1);
             callback?.Invoke(new UserInterfaceRequestResponse(ok ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
         }
@@ -735,9 +769,10 @@ namespace Game
                 foreach (var hero in team?.TeamIds.Select(GetHero).Where(h => h != null) ?? Enumerable.Empty<HeroDef>())
                 {
                     hero.XP += level?.HeroXP ?? 0;
-                    hero.Level = Math.Min(hero.MaxLevel, Meta?.GetLevelForXP(hero.Star, hero.XP) ?? hero.Level);
+                    hero.Level = Math.Min(hero.MaxLevel, Math.Max(hero.Level, Meta?.GetLevelForXP(hero.Star, hero.XP) ?? hero.Level));
                 }
                 AddPlayerXP(level?.PlayerXP ?? 0);
+                World?.GetGlobalComponent<AchievementComponent>()?.Progress("mission_won", 1);
             }
             callback?.Invoke(result);
         }
@@ -767,16 +802,18 @@ namespace Game
         /// <summary>Loads a level through the world: the host's level loader swaps the root by the level's data.</summary>
         public void LoadLevelTransaction(string levelPath) => LoadLevelTransaction(LevelArguments.FromFile(levelPath));
 
+        /// <summary>The level loads on the next frame, so the UI code that asked for it finishes on the current level first.</summary>
         public void LoadLevelTransaction(LevelArguments level)
         {
-            World?.LoadLevel(level, World.CancellationToken).ContinueWith(t => { _ = t.Exception; });
+            var world = World;
+            world?.Context.Post(_ => world.LoadLevel(level, world.CancellationToken).ContinueWith(t => { _ = t.Exception; }), null);
         }
 
         public void LoadLevelTransactionFromIndex(int index, Action<LoadLevelTransactionResult> callback = null)
         {
             var path = World?.GetGlobalComponent<MissionComponent>()?.GetLevelPathFromIndex(index);
-            if (path == null) { callback?.Invoke(LoadLevelTransactionResult.ServerError); return; }
-            callback?.Invoke(LoadLevelTransactionResult.OK);
+            if (path == null) { callback?.Invoke(new LoadLevelTransactionResult { ServerError = true }); return; }
+            callback?.Invoke(new LoadLevelTransactionResult { LevelPath = path });
             LoadLevelTransaction(path);
         }
         #endregion
@@ -833,16 +870,22 @@ namespace Game
         public bool IsMobaEnabled() => MobaUnlocked;
         public bool IsMobaAlwaysActive() => false;
         public bool HasActiveMobaEvent() => IsCurrentEventAvailable(EventType.Moba);
-        public DateTime GetActiveMobaEventEndDate() => AvailableEvent.TryGetValue(GetCurrentEventId(EventType.Moba), out var d) && d.HasValue ? d.Value : GetServerTime();
+        public DateTime GetActiveMobaEventEndDate() => AvailableEvent.TryGetValue(GetCurrentEventId(EventType.Moba), out var d) ? d : GetServerTime();
         public DateTime GetNextMobaEventStartDate() => GetActiveMobaEventEndDate().AddDays(1);
 
         public void CheckForMOBACurrencyLimit(MOBADataComponent data, ref MOBADataComponent.MobaRewardData reward)
         {
             if (reward == null || data == null) return;
-            var cap = data.MobaRewardsWeeklyCap?.RewardAmount ?? int.MaxValue;
-            MOBACurrencyLimits.TryGetValue(reward.PvPCurrency ?? "", out var limit);
-            int acquired = limit?.AcquiredAmount ?? 0;
-            reward.CurrencyAmount = Math.Max(0, Math.Min(reward.CurrencyAmount, cap - acquired));
+            reward.PvPCurrency = Capped(data, "PvPCurrency", reward.PvPCurrency);
+            reward.CurrencyAmount = Capped(data, "Soft", reward.CurrencyAmount);
+        }
+
+        /// <summary>The part of an amount the weekly cap of the currency still allows.</summary>
+        int Capped(MOBADataComponent data, string currency, int amount)
+        {
+            int cap = data.MobaRewardsWeeklyCap != null && data.MobaRewardsWeeklyCap.TryGetValue(currency, out var weekly) ? weekly.RewardAmount : int.MaxValue;
+            MOBACurrencyLimits.TryGetValue(currency, out var limit);
+            return Math.Max(0, Math.Min(amount, cap - (limit?.AcquiredAmount ?? 0)));
         }
 
         public void AddMobaResult(int eloModification, MOBADataComponent.MobaRewardData reward)
@@ -850,9 +893,12 @@ namespace Game
             MobaSection.EloScore += eloModification;
             if (reward != null)
             {
-                AddCurrency(reward.PvPCurrency, reward.CurrencyAmount);
-                if (!MOBACurrencyLimits.TryGetValue(reward.PvPCurrency ?? "", out var limit)) MOBACurrencyLimits[reward.PvPCurrency ?? ""] = limit = new CurrencyLimit();
-                limit.AcquiredAmount += reward.CurrencyAmount;
+                foreach (var (currency, amount) in new[] { ("PvPCurrency", reward.PvPCurrency), ("Soft", reward.CurrencyAmount) })
+                {
+                    AddCurrency(currency, amount);
+                    if (!MOBACurrencyLimits.TryGetValue(currency, out var limit)) MOBACurrencyLimits[currency] = limit = new CurrencyLimit();
+                    limit.AcquiredAmount += amount;
+                }
             }
             MobaRewardEarnedEvent?.Invoke(this, new MobaRewardEventArgs { EloModification = eloModification });
         }
@@ -895,10 +941,10 @@ namespace Game
             callback?.Invoke(response);
         }
 
-        public void FlagDeletedInboxMessage(Action<UserInterfaceRequestResponse> callback)
+        public void FlagDeletedInboxMessage(Action<ClaimAllInboxMessagesResponse> callback)
         {
             foreach (var msg in InboxMessages.Where(m => m.IsRead && (m.Rewards.Count == 0 || m.Status == InboxMessage.ClaimResult.Claimed))) msg.Status = InboxMessage.ClaimResult.InboxMessageDeleted;
-            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+            callback?.Invoke(new ClaimAllInboxMessagesResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK });
         }
 
         public void ClaimAchievement(AchievementType type, string id, Action<UserInterfaceRequestResponse> callback)
@@ -913,7 +959,7 @@ namespace Game
         public void CompleteAchievementDebug(AchievementType type, string id, Action<UserInterfaceRequestResponse> callback)
         {
             var achievement = World?.GetGlobalComponent<AchievementComponent>()?.Find(type, id);
-            if (achievement != null && achievement.state == AchievementState.State.ACTIVE) { achievement.progression = (uint)achievement.RequiredAmount; achievement.state = AchievementState.State.COMPLETED; }
+            if (achievement != null && achievement.state == AchievementState.State.ACTIVE) { achievement.progression = achievement.RequiredAmount; achievement.state = AchievementState.State.COMPLETED; }
             callback?.Invoke(new UserInterfaceRequestResponse(achievement != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
         }
 
@@ -927,7 +973,7 @@ namespace Game
             }
         }
 
-        public List<TimeLimitedCalendarEvent> GetCurrentDailyLogins() => GetActiveTLE<TimeLimitedCalendarEvent>();
+        public Dictionary<string, DailyLoginInfos> GetCurrentDailyLogins() => GetActiveTLE<TimeLimitedCalendarEvent>().Where(e => DailyLogin.ContainsKey(e.CalendarID ?? "")).ToDictionary(e => e.CalendarID, e => DailyLogin[e.CalendarID]);
 
         /// <summary>Claims today's reward of each active calendar once a day.</summary>
         public Task GetAllNextDailyLoginRewardTask(CancellationToken ct, Action<CalendarResult> callback)
@@ -943,7 +989,8 @@ namespace Game
                     var day = calendar.RewardInfoList.ElementAtOrDefault(info.CurrentRewardIdx);
                     if (day == null) continue;
                     Grant(day.RewardList);
-                    result.resultList.AddRange(day.RewardList);
+                    result.Rewards.AddRange(day.RewardList);
+                    result.resultList.Add(calendar.CalendarID);
                     info.CurrentRewardIdx++;
                     info.LastClaim = GetServerTime();
                 }
@@ -953,9 +1000,9 @@ namespace Game
             return Task.CompletedTask;
         }
 
-        public List<T> GetActiveTLE<T>() where T : TimeLimitedEvent => TimeLimitedEvents.OfType<T>().Where(e => e.EndDate > GetServerTime()).ToList();
+        public List<T> GetActiveTLE<T>() where T : TimeLimitedEvent => TimeLimitedEvents.OfType<T>().Where(e => e.StartDate <= GetServerTime() && e.EndDate > GetServerTime()).ToList();
         public List<TimeLimitedBoostEvent> GetAllActiveTLEBoostEvent() => GetActiveTLE<TimeLimitedBoostEvent>();
-        public TimeLimitedEvent GetEventById<T>(string id) where T : TimeLimitedEvent => TimeLimitedEvents.OfType<T>().FirstOrDefault(e => e.Id == id);
+        public T GetEventById<T>(string id) where T : TimeLimitedEvent => TimeLimitedEvents.OfType<T>().FirstOrDefault(e => e.Id == id);
         public SpendingEventInfo GetSpendingEventInfo(bool active) => SpendingEvent != null && (!active || SpendingEvent.EndDate > GetServerTime()) ? SpendingEvent : null;
         #endregion
 
@@ -989,12 +1036,12 @@ namespace Game
             int level = BuildingLevels.TryGetValue(buildingId ?? "", out var l) ? l : 0;
             if (building == null) response.SubStatus = ResearchLevelUpResult.Locked;
             else if (level >= building.Levels.Count) response.SubStatus = ResearchLevelUpResult.MaxLevel;
-            else if (!TrySpend(building.Levels[level].Cost)) response.SubStatus = ResearchLevelUpResult.NotEnoughCurrency;
+            else if (!TrySpend(building.Levels[level].CostCurrency, (int)building.Levels[level].Cost)) response.SubStatus = ResearchLevelUpResult.NotEnoughCurrency;
             else { BuildingLevels[buildingId] = level + 1; response.Status = UserInterfaceRequestResponse.RequestStatus.OK; response.SubStatus = ResearchLevelUpResult.OK; }
             callback?.Invoke(response);
         }
 
-        public List<LevelRewardData> GetClanGiftReward() => ClanGiftReward;
+        public LevelRewardData GetClanGiftReward() => ClanGiftReward?.FirstOrDefault();
         public void CollectClanGiftReward(Action<UserInterfaceRequestResponse> callback)
         {
             var rewards = ClanGiftReward;
@@ -1024,10 +1071,15 @@ namespace Game
 
         public void ChangePlayername(string name, bool free, Action<ChangePlayerNameResponse> callback)
         {
-            var response = new ChangePlayerNameResponse();
-            if (string.IsNullOrWhiteSpace(name) || name.Length < 3 || name.Length > 16 || !name.All(char.IsLetterOrDigit)) response.SubStatus = ChangePlayerNameResponse.ResultStatus.ERROR_INVALID_NAME;
-            else if (!free && !TrySpend("Hard", Meta?.NameChangeCost ?? 0)) response.SubStatus = ChangePlayerNameResponse.ResultStatus.ERROR_INVALID_NAME;
-            else { PlayerName = name; PlayerProfileUpdate?.Invoke(this, EventArgs.Empty); }
+            var response = new ChangePlayerNameResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK };
+            if (string.IsNullOrWhiteSpace(name) || name.Length < 3 || name.Length > 16 || !name.All(char.IsLetterOrDigit)) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SubStatus = ChangePlayerNameResponse.ResultStatus.ERROR_INVALID_NAME; }
+            else if (!free && !TrySpend("Hard", Meta?.NameChangeCost ?? 0)) response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR;
+            else
+            {
+                PlayerName = name;
+                World?.Authentication?.Session?.GetService<Ixtarex.OnlinePlatform.SocialProfileService>()?.UpdateSocialProfile(CancellationToken, name)?.ContinueWith(t => { _ = t.Exception; });
+                PlayerProfileUpdate?.Invoke(this, EventArgs.Empty);
+            }
             callback?.Invoke(response);
         }
 
@@ -1046,12 +1098,15 @@ namespace Game
 
         MatcherComponent.MatcherPlayerProfileItem MakeOwnProfileItem() => new MatcherComponent.MatcherPlayerProfileItem { FedId = FedId.ToString(), PlayerName = PlayerName, Level = GetPlayerLevel(), BattleRating = GetPlayerProfileBattleRating(), ArenaRank = ArenaRank, MobaRank = MobaRank };
 
-        public void RefreshCrmConfig(Action<UserInterfaceRequestResponse> callback)
+        /// <summary>Refreshes the CRM configuration (through the platform when there is a session), then answers and raises CrmRefreshed.</summary>
+        public async void RefreshCrmConfig(Action<UserInterfaceRequestResponse> callback)
         {
-            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
-            CrmRefreshed?.Invoke(this, EventArgs.Empty);
+            var crm = World?.CRM?.GetUserComponent<GameCrmComponent>();
+            var status = crm == null ? UserInterfaceRequestResponse.RequestStatus.ERROR : await crm.Refresh(CancellationToken);
+            callback?.Invoke(new UserInterfaceRequestResponse(status));
+            if (status == UserInterfaceRequestResponse.RequestStatus.OK) CrmRefreshed?.Invoke(this, EventArgs.Empty);
         }
-        public void RefreshCrmConfig(Action<UserInterfaceRequestResponse> callback, bool force) => RefreshCrmConfig(callback);
+        public void RefreshCrmConfig(Action<UserInterfaceRequestResponse> callback, string reason) => RefreshCrmConfig(callback);
 
         public void RaiseSocialRefreshed() => SocialRefreshed?.Invoke(this, EventArgs.Empty);
 
@@ -1064,24 +1119,24 @@ namespace Game
             if (itemId != null) LastItemId = itemId;
         }
 
-        public void ResetLocalSave() => World?.LocalStorage?.Clear();
+        public void ResetLocalSave() { if (World != null) World.LocalStorage = new LocalStorage(null); }
         public static void ResetOnlineProfile() { }
         #endregion
 
         #region Ads (no ad is ever available on this device)
         public bool IsAdRewardMultiplierActive() => false;
         public int GetAdRewardMultiplier() => 1;
-        public TimeSpan GetAdRewardMultiplierDisabledTime() => TimeSpan.Zero;
+        public double GetAdRewardMultiplierDisabledTime() => 0;
         public void DisableAdRewardMultiplier() { }
         public Task ShowIncentivized(string pointcut, Action<GameAdsComponent.AdsRequestResponse> callback, int? index)
         {
-            callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = GameAdsComponent.AdsRequestResponse.RequestStatus.TimeoutFail, AdState = GameAdsComponent.AdState.NotAvailable });
+            callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, AdState = GameAdsComponent.AdState.NotAvailable });
             return Task.CompletedTask;
         }
         public void TriggerAdPointcut(string pointcut, CancellationToken ct, Action<GameAdsComponent.AdsRequestResponse> callback)
-            => callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = GameAdsComponent.AdsRequestResponse.RequestStatus.Success, AdState = GameAdsComponent.AdState.NotAvailable });
+            => callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK, AdState = GameAdsComponent.AdState.NotAvailable });
         public void ShowInterstitial(string pointcut, Action<GameAdsComponent.AdsRequestResponse> callback)
-            => callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = GameAdsComponent.AdsRequestResponse.RequestStatus.TimeoutFail, AdState = GameAdsComponent.AdState.NotAvailable });
+            => callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, AdState = GameAdsComponent.AdState.NotAvailable });
         public void HideAd(Action<GameAdsComponent.AdsRequestResponse> callback) => callback?.Invoke(new GameAdsComponent.AdsRequestResponse { AdState = GameAdsComponent.AdState.NotAvailable });
         #endregion
 
@@ -1121,11 +1176,11 @@ namespace Game
         {
             var rng = new Random(Gear.Count + quantity);
             var sets = (Db?.GearSets ?? new List<GearSetData.Type>());
-            for (int i = 0; i < quantity && sets.Count > 0; i++) AddGear(GenerateFakeGear(sets[rng.Next(sets.Count)], GearStatsType.Unknown, rng.Next(6), rng.Next(6), Rarity.Type.Common));
+            for (int i = 0; i < quantity && sets.Count > 0; i++) AddGear(GenerateFakeGear(sets[rng.Next(sets.Count)], GearStatsType.Unknown, rng.Next(6), rng.Next(6), Rarity.Type.COMMON));
             callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
         }
 
-        public void Debug_HeroAction(int uniqueID, DebugHeroAction action, Action<UserInterfaceRequestResponse> callback)
+        public void Debug_HeroAction(int uniqueID, DebugHeroAction action, Action<bool> callback)
         {
             var hero = GetHero(uniqueID);
             switch (action)
@@ -1139,10 +1194,10 @@ namespace Game
                 case DebugHeroAction.DEBUG_HERO_AWAKE: if (hero != null) AwakenHero(uniqueID, null); break;
                 case DebugHeroAction.DEBUG_HERO_UNLOCK_ALL: DebugAddHero("all", 0, null); break;
             }
-            callback?.Invoke(new UserInterfaceRequestResponse(hero != null || action == DebugHeroAction.DEBUG_HERO_REMOVE_ALL || action == DebugHeroAction.DEBUG_HERO_UNLOCK_ALL ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
+            callback?.Invoke(hero != null || action == DebugHeroAction.DEBUG_HERO_REMOVE_ALL || action == DebugHeroAction.DEBUG_HERO_UNLOCK_ALL);
         }
 
-        public void Debug_GearAction(int gearUID, DebugGearAction action, Action<UserInterfaceRequestResponse> callback)
+        public void Debug_GearAction(int gearUID, DebugGearAction action, Action<bool> callback)
         {
             var gear = GetGear(gearUID);
             if (gear != null)
@@ -1151,10 +1206,10 @@ namespace Game
                 else if (action == DebugGearAction.DEBUG_GEAR_MAX_LEVEL) gear.Level = GearInstance.MAX_LEVEL;
                 else Gear.Remove(gear);
             }
-            callback?.Invoke(new UserInterfaceRequestResponse(gear != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
+            callback?.Invoke(gear != null);
         }
 
-        public void DebugSkipProgressionTo(LevelType levelType, int scenarioID, int missionID, Difficulty difficulty, Action<UserInterfaceRequestResponse> callback)
+        public void DebugSkipProgressionTo(LevelType levelType, int scenarioID, int missionID, Difficulty difficulty, Action<bool> callback)
         {
             var mc = World?.GetGlobalComponent<MissionComponent>();
             for (int s = 1; s <= scenarioID; s++)
@@ -1165,7 +1220,7 @@ namespace Game
                     if (!CompletedMissions.Contains(key)) CompletedMissions.Add(key);
                 }
             UnlockedScenarios[levelType.ToString()] = Math.Max(1, scenarioID);
-            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+            callback?.Invoke(true);
         }
         #endregion
     }

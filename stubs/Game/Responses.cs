@@ -59,7 +59,7 @@ namespace Game
     {
         public GearPowerUpStatus SubStatus { get; set; }
         public bool PowerUpSuccessed { get; set; }
-        public List<SubStats> SubStats { get; set; } = new List<SubStats>();
+        public SubStats SubStats { get; set; }
     }
 
     public class OpenBlackMarketResult : UserInterfaceRequestResponse
@@ -125,7 +125,7 @@ namespace Game
 
     public class GachaUserInterfaceRequestResponse : UserInterfaceRequestResponse
     {
-        public ShopItem.BuyResult SubStatus { get; set; }
+        public GachaStatus SubStatus { get; set; }
         public LevelRewardData RewardData { get; set; }
         public List<LevelRewardData> RewardsData { get; set; } = new List<LevelRewardData>();
     }
@@ -144,6 +144,7 @@ namespace Game
 
     public class GameCmdResponse : UserInterfaceRequestResponse { }
 
+    public enum GachaStatus { SUCCESS, ERROR_NOT_ENOUGH_CURRENCY, ERROR_INVENTORY_FULL, ERROR_INVALID_GACHA }
     public enum AwakeningStatus { OK, ErrorNotEnoughResources }
     public enum EvolutionStatus { OK, EVO_ATTRIBUTE_MAX_REACHED, NOT_ENOUGH_CURRENCY, NOT_ENOUGH_MATERIAL }
     public enum PowerUpStatus { OK, MAX_LEVEL_REACHED, NOT_ENOUGH_CURRENCY }
@@ -157,6 +158,6 @@ namespace Game
     public enum StartMissionStatus { SUCCESS, ALREADY_COMPLETED, ARENA_BAD_TIME, Exception, IdNotFound, InsufficientChampionInventorySpace, InsufficientEnergy, InsufficientGearInventorySpace, INVENTORY_CHAMPION_FULL, INVENTORY_GEAR_FULL, LevelLocked, NOT_ENOUGH_HC, NotEnoughCurrency, Ok, TeamNotComplete, Unknown }
     public enum ResearchLevelUpResult { OK, NotEnoughCurrency, MaxLevel, Locked }
     public enum SetUserDetailsResultType { OK, InvalidAge }
-    public enum LoadLevelTransactionResult { OK, ServerError }
-    public enum GameClanOperationResult { OK, InsufficientFunds, JOIN1_DENIED_KICKED_TOO_RECENT, NameTaken, Profanity, Restricted, ShortName, TARGET_NOT_FOUND, USER_IS_BANNED }
+    public class LoadLevelTransactionResult { public bool ServerError { get; set; } public string LevelPath { get; set; } }
+    public enum GameClanOperationResult { OK, ClanCheckinCooldown, GuildBankMoneyNotEnough, InsufficientFunds, JOIN1_DENIED_KICKED_TOO_RECENT, NameTaken, Profanity, Restricted, ShortName, TARGET_NOT_FOUND, USER_IS_BANNED }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Game;
-using Game.PlayerProfileComponent;
+using static Game.PlayerProfileComponent;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;

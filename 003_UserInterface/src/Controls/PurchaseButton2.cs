@@ -21,7 +21,7 @@ namespace UserInterface.Controls
 
 		public int LabelFontSize = 50;
 
-		public PurchaseButton2(int iconWidth, int iconHeight, int iconX, int iconY) : base(btn_large_orange.symbolName, iconWidth, iconHeight, iconX, iconY, 400f, 64f, -5f, 75f, 64f, false, 0.74f)
+		public PurchaseButton2(int iconWidth, int iconHeight, int iconX = 0, int iconY = 0) : base(btn_large_orange.symbolName, iconWidth, iconHeight, iconX, iconY, 400f, 64f, -5f, 75f, 64f, false, 0.74f)
 		{
 		}
 

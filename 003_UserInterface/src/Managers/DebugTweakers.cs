@@ -170,7 +170,7 @@ namespace UserInterface.Managers
 		/// Type of easing displayed on the combat text
 		/// </summary>
 		[FastAccess]
-		public CombatTextEasingTypes CombatTextEasing
+		public Menus.HUD.Controls.CombatTextEasingTypes CombatTextEasing
 		{
 			get { return HUDCombatText.AnimationEasing; }
 			set { HUDCombatText.AnimationEasing = value; }

@@ -1426,23 +1426,20 @@ namespace UserInterface.Managers
             {
                 GetControl<GenericAlert>()?.Alert(bodyStrId, titleStrId ?? "", "menu.common_btn_ok",
                     "menu.common_btn_cancel",
-                    TimeoutCallback,
-                    swapConfirmAndCancel: true);
+                    TimeoutCallback);
             }
             else if (isTransaction)
             {
                 GetControl<GenericAlert>()?.Alert("menu.error_transaction_timeout_body",
                     "menu.error_transaction_offline_title",
                     "menu.common_btn_ok", "menu.common_btn_cancel",
-                    TimeoutCallback,
-                    swapConfirmAndCancel: true);
+                    TimeoutCallback);
             }
             else
             {
                 GetControl<GenericAlert>()?.Alert("menu.error_generic_timeout_body", "menu.error_generic_timeout_title",
                     "menu.common_btn_ok", "menu.common_btn_cancel",
-                    TimeoutCallback,
-                    swapConfirmAndCancel: true);
+                    TimeoutCallback);
             }
         }
 
@@ -1455,7 +1452,7 @@ namespace UserInterface.Managers
         {
             GetControl<GenericAlert>().Alert("menu.error_transaction_unknown_body",
                 "menu.error_transaction_unknown_title",
-                "menu.common_btn_ok", "menu.common_btn_cancel", swapConfirmAndCancel: true);
+                "menu.common_btn_ok", "menu.common_btn_cancel");
         }
 
         public void ChampionInventoryFullAlert()

@@ -1123,7 +1123,7 @@ namespace UserInterface.Managers
 			mc_tip.Hide();
 			if (mc_hintImage.Visible)
 			{
-				TweenMax.To(mc_hintImage, .3f * 1000, new { Alpha = 0,  onComplete = new Utilities.TweenDelegate(delegate(Utilities.ITween t, object param)
+				TweenMax.To(mc_hintImage, (int)(.3f * 1000), new { Alpha = 0,  onComplete = new Utilities.TweenDelegate(delegate(Utilities.ITween t, object param)
 				{
 					mc_hintImage.Visible = false;
 				})});
@@ -1428,13 +1428,13 @@ namespace UserInterface.Managers
 			InventoryBridge inventoryBridge = Root.GetBridge<InventoryBridge>();
 			// When no champion matches, no target is registered, and the step's target lookup
 			// finds nothing.
-			var championID = inventoryBridge.GetFirstChampionIDWithEmptyGearSlot(championInventory?.Filter, hasSetInRoster: withGear);
+			var championID = inventoryBridge.GetFirstChampionIDWithEmptyGearSlot(championInventory?.Filter, hasInventoryGear: withGear);
 			if (championID == null)
 				return;
 			championInventory.SelectChampion(championID.Value);
 			championInventory.CurrentTab = InventoryTab.Gear;
 			
-			int listIndex = inventoryBridge.GetChampionFirstEmptyGearSlot(championID.Value, false, hasSetInRoster: withGear);
+			int listIndex = inventoryBridge.GetChampionFirstEmptyGearSlot(championID.Value, false, hasInventoryGear: withGear);
 			String targetId = withGear == true ?
 							  "cID_champion_gear_empty_slot_with_gear" :
 							  "cID_champion_gear_empty_slot";

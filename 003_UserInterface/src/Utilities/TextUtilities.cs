@@ -33,7 +33,8 @@ namespace UserInterface.Utilities
                 return sign + Math.Round(abs).ToString(grouping == 1 ? "#,0" : "0", CultureInfo.InvariantCulture);
             }
             double rounded = Math.Round(abs, Math.Max(0, decimals), MidpointRounding.AwayFromZero);
-            return sign + rounded.ToString("0." + new string('#', Math.Max(0, decimals)), CultureInfo.InvariantCulture) + Suffixes[suffix];
+            string format = decimals > 0 ? "0." + new string('#', decimals) : "0";
+            return sign + rounded.ToString(format, CultureInfo.InvariantCulture) + Suffixes[suffix];
         }
 
         public static string FormatNumber(this int value)

@@ -402,9 +402,9 @@ namespace UserInterface.Utilities
 		/// </param>
 		/// <param name="tagNum">Tag number.</param>
 		/// <param name="cancellationToken">Cancellation token.</param>
-		public static TweenMax To (DisplayObject target, int duration, object vars, int tagNum = NO_TAG, object cancellationToken = null)
+		public static TweenMax To (object target, int duration, object vars, int tagNum = NO_TAG, object cancellationToken = null)
 		{
-			TweenMax tween = new TweenMax (target, duration, vars, false, tagNum, cancellationToken);
+			TweenMax tween = new TweenMax (target as DisplayObject, duration, vars, false, tagNum, cancellationToken);
 
 			tween.Start ();
 
@@ -420,9 +420,9 @@ namespace UserInterface.Utilities
 		/// <param name="vars">Variables.</param>
 		/// <param name="tagNum">Tag number.</param>
 		/// <param name="cancellationToken">Cancellation token.</param>
-		public static TweenMax From (DisplayObject target, int duration, object vars, int tagNum = NO_TAG, object cancellationToken = null)
+		public static TweenMax From (object target, int duration, object vars, int tagNum = NO_TAG, object cancellationToken = null)
 		{
-			TweenMax tween = new TweenMax (target, duration, vars, true, tagNum, cancellationToken);
+			TweenMax tween = new TweenMax (target as DisplayObject, duration, vars, true, tagNum, cancellationToken);
             
 			tween.Start ();
 

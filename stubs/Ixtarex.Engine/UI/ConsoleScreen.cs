@@ -79,7 +79,7 @@ namespace Ixtarex.Engine
 							if (target != null)
 							{
 								if (command == "tap") FlashEngine.Instance.TouchManager.Tap(target);
-								else FlashEngine.Instance.TouchManager.Hold(target);
+								else FlashEngine.Instance.TouchManager.Hold(target, RunFrames);
 							}
 							break;
 						}
@@ -111,10 +111,7 @@ namespace Ixtarex.Engine
 					case "wait":
 						if (int.TryParse(args, NumberStyles.Integer, CultureInfo.InvariantCulture, out int ms) && ms >= 0)
 						{
-							for (double t = 0; t < ms; t += FrameTime.TotalMilliseconds)
-							{
-								frame(FrameTime);
-							}
+							RunFrames(ms);
 						}
 						else
 						{
@@ -132,6 +129,14 @@ namespace Ixtarex.Engine
 			}
 			frame(FrameTime);
 			return true;
+		}
+
+		void RunFrames(int ms)
+		{
+			for (double t = 0; t < ms; t += FrameTime.TotalMilliseconds)
+			{
+				frame(FrameTime);
+			}
 		}
 
 		InteractiveObject Target(string path)

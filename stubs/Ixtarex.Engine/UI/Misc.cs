@@ -31,11 +31,25 @@ namespace Ixtarex.Engine
 		public static void RecordFpsResume() { IsRecordingFps = FpsRecordName != null; }
 	}
 
+	/// <summary>The shader defines of the device's 3D renderer (none: the console has no shaders).</summary>
+	public static class ColladaFactory
+	{
+		public static readonly HashSet<string> ShaderDefines = new HashSet<string>();
+
+		public static bool FindShaderDefine(string name) => ShaderDefines.Contains(name);
+	}
+
+	public static class GameEngineConstants
+	{
+		/// <summary>Where the UI's image files are, relative to the working directory.</summary>
+		public const string ASSETS_RELATIVEPATH = "./Menus/assets/png/";
+	}
+
 	public static class ColladaManager
 	{
-		public static bool KeepInCacheEnabled { get; private set; } = true;
+		static bool keepInCache = true;
 
-		public static void KeepInCache(bool keep) { KeepInCacheEnabled = keep; }
+		public static void KeepInCache(bool keep) { keepInCache = keep; }
 	}
 
 	/// <summary>The game's packed file system; here files under <see cref="Root"/> (the current directory by default).</summary>
@@ -81,6 +95,17 @@ namespace Ixtarex.Engine
 	}
 }
 
+namespace Ixtarex.Engine.UI
+{
+	/// <summary>Marks a class the UI loads when its name matches the pattern (a regular expression).</summary>
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public class UILoadAttribute : Attribute
+	{
+		public UILoadAttribute(string pattern) { Pattern = pattern; }
+		public string Pattern { get; }
+	}
+}
+
 namespace Ixtarex.Engine.UI.Diagnostics
 {
 	/// <summary>Shows a member in the debug menus under a category.</summary>
@@ -109,8 +134,9 @@ namespace Ixtarex.Engine.UI.Diagnostics
 
 namespace Ixtarex.Engine.UI.Flash.Display
 {
-	public static class BlendModeExtensions
+	public static class EnumExtensions
 	{
-		public static int ToInt(this BlendMode mode) => (int)mode;
+		/// <summary>The value of an enum member (BlendMode to the renderer's number).</summary>
+		public static int ToInt(this Enum value) => Convert.ToInt32(value);
 	}
 }

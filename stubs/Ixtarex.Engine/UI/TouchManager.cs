@@ -81,11 +81,15 @@ namespace Ixtarex.Engine
 			target.DispatchTouchTap(Args(TouchEventArgs.TouchType.TAP, target, id));
 		}
 
-		/// <summary>A finger held on the object past the hold delay, then lifted: begin, hold, end (no tap).</summary>
-		public void Hold(InteractiveObject target)
+		/// <summary>
+		/// A finger held on the object, then lifted: touch begin, <paramref name="wait"/> (the caller runs
+		/// HOLD_DELAY milliseconds of frames), hold, end (no tap).
+		/// </summary>
+		public void Hold(InteractiveObject target, Action<int> wait)
 		{
 			int id = nextTouchId++;
 			target.DispatchBeginTouch(Args(TouchEventArgs.TouchType.BEGIN, target, id));
+			wait(HOLD_DELAY);
 			target.DispatchTouchHold(Args(TouchEventArgs.TouchType.HOLD, target, id));
 			EndTouch(target, id);
 		}

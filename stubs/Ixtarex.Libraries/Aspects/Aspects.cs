@@ -68,6 +68,22 @@ namespace Ixtarex.Aspects
         public string Name { get; set; }
         public int Token { get; set; }
         public Type[] Dependents { get; set; }
+        public string[] PropertyName { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.All)]
+    public class WeaveAttribute : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.All)]
+    public class Go0Attribute : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.All)]
+    public class NativeClassStartAttribute : Attribute
+    {
     }
 
     [AttributeUsage(AttributeTargets.All)]

@@ -261,7 +261,7 @@ namespace UserInterface.Bridges.Challenge
                         // Otherwise it stops after opening the menus.
                         if (Root.MenuStack.GetMenuByType<Menus.SOLO.Adventure.Adventure>().CurrentScenarioMap != null)
                         {
-                            int currentMission = GameplayBrige.GetLatestRepeatableIndexFromScenario(GameplayBrige.GetCurrentScenarioId(), Difficulty.Normal);
+                            int currentMission = GameplayBrige.GetLatestRepeatableIndexFromScenario(GameplayBrige.GetCurrentScenarioId(LevelType.ADVENTURE_MC), Difficulty.Normal);
                             var scenarioList = new Managers.RedirectionHint("adventure_list_mission", "EnterView", "menu_adventure_pop_up", currentMission);
                             var battleBtn = new Managers.RedirectionHint("worldmap_btn_battle", "ClickTarget");
                             RedirectionHintManager.BeginRedirection(scenarioList, battleBtn);
@@ -451,7 +451,7 @@ namespace UserInterface.Bridges.Challenge
                         
                         int? specifiedChampionID = GetChampionUniqueIDFromMatcher(rawData.Matcher);
 
-                        var gearFilter = new PlayerProfile.GearFilter(inSlot: false, setType: GearSetData.Type.NONE, hideRepeating: true);
+                        var gearFilter = new PlayerProfile.GearFilter(isEquipped: false, gearSetType: GearSetData.Type.NONE);
                         int gearSetTypeIndex = 0;
                         
                         
@@ -467,7 +467,7 @@ namespace UserInterface.Bridges.Challenge
                         // Without a champion from the matcher, the menu's current selection is
                         // used. A -1 result is still passed through here and then returned below.
                         int champId = specifiedChampionID ?? Root.MenuStack.GetMenuByType<Menus.Inventory.ChampionInventory>().SelectedChampionUniqueID;
-                        int firstEmptySlot = InventoryBridge.GetChampionFirstEmptyGearSlot(champId, false, forceRunes:true, gearAch.CompleteGearSet);
+                        int firstEmptySlot = InventoryBridge.GetChampionFirstEmptyGearSlot(champId, false, hasInventoryGear: true, gearAch.CompleteGearSet);
                         gearFilter.SlotIndex = firstEmptySlot;
                         var gearList = InventoryBridge.GetGearCount(gearFilter);
 
@@ -691,7 +691,7 @@ namespace UserInterface.Bridges.Challenge
                         Root.MenuStack.Push(typeof(Menus.SOLO.SoloModes));
                         Root.MenuStack.Push(typeof(Menus.SOLO.Adventure.Adventure));
 
-                        string scenarioID = GameplayBrige.GetCurrentScenarioId();
+                        string scenarioID = GameplayBrige.GetCurrentScenarioId(LevelType.ADVENTURE_MC);
                         string firstMission = GameplayBrige.GetLatestRepeatableMissionIDFromScenario(scenarioID,Difficulty.Normal) ;
 
                         if (!string.IsNullOrEmpty(firstMission))

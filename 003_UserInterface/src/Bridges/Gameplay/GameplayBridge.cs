@@ -854,7 +854,7 @@ namespace UserInterface.Bridges.Gameplay
             return Profile.IsMissionUnlocked(levelType, scenarioID, missionID, difficulty);
         }
 
-        public bool IsMissionCompleted(LevelType levelType, String scenarioID, String missionID, Difficulty difficulty)
+        public bool IsMissionCompleted(LevelType levelType, String scenarioID, String missionID, Difficulty difficulty = Difficulty.Normal)
         {
             return Profile.IsMissionCompleted(levelType, scenarioID, missionID, difficulty);
         }
@@ -1409,7 +1409,7 @@ namespace UserInterface.Bridges.Gameplay
             LocalStorageManager.Save();
         }
 
-        public void AddScenarioMissionHistory(LevelType levelType, String scenarioID, String missionID, Difficulty difficulty)
+        public void AddScenarioMissionHistory(LevelType levelType, String scenarioID, String missionID, Difficulty difficulty = Difficulty.Normal)
         {
             List<string> exposedMissions = LocalStorageManager.GetData<List<string>>(LocalStorageManager.KEY_SOLO_EXPOSED_SCENARIO_MISSION);
             // levelType is concatenated through its ToString, so the tag matches the format

@@ -121,7 +121,7 @@ namespace UserInterface.Bridges.LiveOps
 			// The purchase request is sent before the throbber transaction begins; with
 			// delayThrobber the spinner is not shown at once, so quick replies may never display
 			// it.
-			Root.GetControl<Throbber>().TransactionBegin("IAPDirectPurchase", delayThrobber: true);
+			Root.GetControl<Throbber>().TransactionBegin("IAPDirectPurchase");
 		}
 		void OnItemPurchased(BuyItemUserInterfaceRequestResponse obj)
 		{
@@ -534,7 +534,7 @@ namespace UserInterface.Bridges.LiveOps
 			{
 				// Failed answers leave the state as NotLoaded but still move on to the next
 				// pointcut, so one failure does not stop the chain.
-				if (obj.Status == GameAdsComponent.AdsRequestResponse.RequestStatus.Success ||
+				if (obj.Status == GameAdsComponent.AdsRequestResponse.RequestStatus.OK ||
 					obj.Status == GameAdsComponent.AdsRequestResponse.RequestStatus.Timeout)
 				{
 					UpdateAdState(pointcut, obj.AdState);

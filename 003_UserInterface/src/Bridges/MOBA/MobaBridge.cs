@@ -377,7 +377,7 @@ namespace UserInterface.Bridges.MOBA
                 _gameClientComponent.GroupPlayRoomStartJoinMatch -= OnGroupPlayRoomStartJoinMatch;
             }
             // This range check depends on the order of the MobaStates members.
-            if (CurrentMobaState >= MobaStates.QueueStart && CurrentMobaState <= MobaStates.UserLeftGroupPlaySessionRoom)
+            if (CurrentMobaState >= MobaStates.QueueStart && CurrentMobaState <= MobaStates.CountDownEnd)
             {
                 CancelQueueRequest(false);
                 if (Root.MenuStack.Top is MobaLobby)
@@ -731,7 +731,7 @@ namespace UserInterface.Bridges.MOBA
         /// </summary>
         public void ExitGroupPlayTeamRoom()
         {
-            if (CurrentMobaState >= MobaStates.PartyAsHostStart && CurrentMobaState <= MobaStates.UserLeftGroupPlaySessionRoom)
+            if (CurrentMobaState >= MobaStates.PartyAsHostStart && CurrentMobaState <= MobaStates.CountDownEnd)
             {
                 _gameClientComponent.GroupPlayRoomInviteAccepted -= OnGroupPlayRoomInviteAccepted;
                 _gameClientComponent.GroupPlayRoomCreated -= OnGroupPlayRoomCreated;
@@ -829,7 +829,7 @@ namespace UserInterface.Bridges.MOBA
         /// state other than None or ReadyForMatch. For a null payload it receives null, although
         /// CurrentRoom keeps its previous value.
         /// </summary>
-        public void GetRoomInfoRequest(Action<MobaRoomVO> callback, bool doesTransaction = true)
+        public void GetRoomInfoRequest(Action<MobaRoomVO> callback = null, bool doesTransaction = true)
         {
             _gameMatchComponent.OnLobbyInfoUpdated -= OnRoomReadyHandler;
 
@@ -953,7 +953,7 @@ namespace UserInterface.Bridges.MOBA
         {
             if (Profile != null && Profile.Heroes != null && Profile.Heroes.Count > 0)
             {
-                var hero = Profile.GetHeroRep() ?? Root.GetBridge<InventoryBridge>().GetUnsortedInventoryDef(new ChampionFilter() { IncludeLocked = true }).ElementAtOrDefault(0);
+                var hero = Profile.GetHeroRep() ?? Root.GetBridge<InventoryBridge>().GetUnsortedInventoryDef(new ChampionFilter() { ShowLocked = true }).ElementAtOrDefault(0);
                 var selectedAvatar = hero?.HeroID ?? "bountyhunter_fire";
                 _gameClientComponent.NativeSetMobaAvatarHero(selectedAvatar);
             }

@@ -175,7 +175,7 @@ namespace UserInterface.Bridges.NotificationBridge
 
         private void FriendRequestRedirection(GameNotificationComponent.Notification notification)
         {
-            var menuParams = new SocialMenuParam(SocialMenuParam.SocialMenuTabs.PENDING_FRIENDS);
+            var menuParams = new SocialMenuParam((int)Social.SocialCategory.RequestPending);
             Root.MenuStack.Push(typeof(Menus.Social.Social), menuParams);
         }
 

@@ -1357,7 +1357,7 @@ namespace UserInterface.Bridges.PlayerProfile
 			select x).ToList<GearInstance>();
 		}
 
-		public GearVO GetGearFromRawList(int index, int exceptionId = -1)
+		public GearVO GetGearFromRawList(int index = -1, int exceptionId = -1)
 		{
 			// The bounds check uses the full Profile.Gear count, while the list indexed below is
 			// the unequipped list without exceptionId. The two counts can differ.

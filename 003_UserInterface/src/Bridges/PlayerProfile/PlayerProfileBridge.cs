@@ -28,7 +28,7 @@ using Ixtarex.OnlinePlatform;
 using UserInterface.Menus.Shop.Controls;
 
 using Game;
-using Game.MatcherComponent;
+using static Game.MatcherComponent;
 
 namespace UserInterface.Bridges.PlayerProfile
 {

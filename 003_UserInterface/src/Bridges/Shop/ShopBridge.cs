@@ -9,7 +9,7 @@ using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Bridges.Shop.VO;
 using UserInterface.Managers;
 using UserInterface.Utilities;
-using Game.Tracking;
+using static Game.Tracking;
 
 namespace UserInterface.Bridges.Shop
 {
@@ -374,7 +374,7 @@ namespace UserInterface.Bridges.Shop
             return result;
         }
 
-        public ShopItemVO GetStarterPackItem(int itemIndex)
+        public ShopItemVO GetStarterPackItem(int itemIndex = 0)
         {
             if (StarterPackItems == null || StarterPackItems.Count < 1)
                 Refresh();
@@ -574,7 +574,7 @@ namespace UserInterface.Bridges.Shop
             
             return rewardVo;
         }
-        public List<RewardVO> GetRewardsByShopId(string shopId, bool IsIAP)
+        public List<RewardVO> GetRewardsByShopId(string shopId, bool IsIAP = false)
         {
             List<RewardVO> resultList = new List<RewardVO>();
             var inventoryBridge = Root.GetBridge<InventoryBridge>();

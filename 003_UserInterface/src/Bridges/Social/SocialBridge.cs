@@ -134,7 +134,7 @@ namespace UserInterface.Bridges.Social
 
             switch((SocialCategory)categoryIndex)
             {
-                case SocialCategory.Friends:
+                case SocialCategory.Friend:
 
                     // The lending filter keeps only friends who currently offer a champion.
                     if(hasChampionLending == true)
@@ -154,14 +154,14 @@ namespace UserInterface.Bridges.Social
 
                     return socialDataList;
 
-                case SocialCategory.PendingRequests:
+                case SocialCategory.RequestPending:
                     foreach(var data in SocialComponent.SocialData.Where(x =>
                         x.Type == SocialConnectionType.ReceivedRequest &&
                         (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)))
                         socialDataList.Add(new FriendRequestVO(data));
                     return socialDataList;
 
-                case SocialCategory.SentRequests:
+                case SocialCategory.RequestSent:
                     foreach(var data in SocialComponent.SocialData.Where(x =>
                         x.Type == SocialConnectionType.SentRequest &&
                         (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)))
@@ -217,7 +217,7 @@ namespace UserInterface.Bridges.Social
 
             switch((SocialCategory)categoryIndex)
             {
-                case SocialCategory.Friends:
+                case SocialCategory.Friend:
                     if(hasChampionLanding == true)
                     {
                         return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend &&
@@ -232,12 +232,12 @@ namespace UserInterface.Bridges.Social
                                                                   x.Subtype !=
                                                                   SocialConnectionSubtype.Artificial)).Count();
 
-                case SocialCategory.PendingRequests:
+                case SocialCategory.RequestPending:
                     return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.ReceivedRequest &&
                                                                  (!ignoreArtificial || x.Subtype !=
                                                                   SocialConnectionSubtype.Artificial)).Count();
 
-                case SocialCategory.SentRequests:
+                case SocialCategory.RequestSent:
                     return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.SentRequest &&
                                                                  (!ignoreArtificial || x.Subtype !=
                                                                   SocialConnectionSubtype.Artificial)).Count();
@@ -264,12 +264,12 @@ namespace UserInterface.Bridges.Social
             // past SentRequests is shifted up by one. With four categories, UI index 2 maps to
             // AddFriend. The list and count methods do not apply this shift, so callers must pass
             // those methods the unshifted category.
-            if(DebugTweakers.EnableSocialSentRequests == false && categoryIndex >= (int)SocialCategory.SentRequests)
+            if(DebugTweakers.EnableSocialSentRequests == false && categoryIndex >= (int)SocialCategory.RequestSent)
                 categoryIndex++;
 
             switch((SocialCategory)categoryIndex)
             {
-                case SocialCategory.Friends:
+                case SocialCategory.Friend:
                     SocialDataObject data;
                     if(hasChampionLending == true)
                     {
@@ -290,14 +290,14 @@ namespace UserInterface.Bridges.Social
                                                                   SocialConnectionSubtype.Artificial)).ElementAtOrDefault(itemIndex);
                     return MakeFriendVO(data);
 
-                case SocialCategory.PendingRequests:
+                case SocialCategory.RequestPending:
                     return new FriendRequestVO(
                         SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.ReceivedRequest &&
                                                               (!ignoreArtificial || x.Subtype !=
                                                                SocialConnectionSubtype.Artificial)).ElementAtOrDefault(
                             itemIndex));
 
-                case SocialCategory.SentRequests:
+                case SocialCategory.RequestSent:
                     return new FriendSentRequestVO(
                         SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.SentRequest &&
                                                               (!ignoreArtificial || x.Subtype !=
@@ -327,23 +327,23 @@ namespace UserInterface.Bridges.Social
         {
             // Same index shift as the positional GetItem: a hidden sent-requests tab moves UI
             // indexes at or past SentRequests up by one category.
-            if(DebugTweakers.EnableSocialSentRequests == false && categoryIndex >= (int)SocialCategory.SentRequests)
+            if(DebugTweakers.EnableSocialSentRequests == false && categoryIndex >= (int)SocialCategory.RequestSent)
                 categoryIndex++;
 
             switch((SocialCategory)categoryIndex)
             {
-                case SocialCategory.Friends:
+                case SocialCategory.Friend:
                     // Friends and requests are matched by FedId, while suggestions and search
                     // results below are matched by RequestId.
                     var data = SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend).FirstOrDefault(x => x.FedId == id);
                     return MakeFriendVO(data);
 
-                case SocialCategory.PendingRequests:
+                case SocialCategory.RequestPending:
                     return new FriendRequestVO(
                         SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.ReceivedRequest)
                             .FirstOrDefault(x => x.FedId == id));
 
-                case SocialCategory.SentRequests:
+                case SocialCategory.RequestSent:
                     return new FriendSentRequestVO(
                         SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.SentRequest)
                             .FirstOrDefault(x => x.FedId == id));

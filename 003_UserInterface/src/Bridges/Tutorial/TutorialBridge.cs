@@ -420,7 +420,7 @@ namespace UserInterface.Bridges.Tutorial
 			return _targets.GetValueOrDefault(targetID, null);
 		}
 
-		public void EndTutorial(string id, bool success)
+		public void EndTutorial(string id, bool success = true)
 		{
 			_tutorialComponent.CompletedTuto(id, success);
 		}

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Game.GameAdsComponent;
+using static Game.GameAdsComponent;
 
 using Ixtarex.Aspects;
 

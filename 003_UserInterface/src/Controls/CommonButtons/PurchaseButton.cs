@@ -252,7 +252,7 @@ namespace UserInterface.Controls.CommonButtons
             // the icon.
             tf_cost.Align = TextFormatAlign.Left;
 
-            mc_currencyIcon.ImagePath = PlayerProfile.CurrencyData.GetCurrencyIconPath(_currencyId);
+            mc_currencyIcon.ImagePath = Bridges.PlayerProfile.CurrencyData.GetCurrencyIconPath(_currencyId);
             // The cost is placed beside the icon using the icon's current bounds, so the image
             // path must be set first.
             PositionUtilities.AlignTextWithIcon(tf_cost, mc_currencyIcon, mc_currencyIcon.Bounds, _distance, false, _iconX);

@@ -43,11 +43,11 @@ namespace UserInterface.Controls.CommonMisc
             get { return mc_sheet.Bitmap.BitmapData != null ? (float)mc_sheet.Bitmap.BitmapData.Height / _rows : 0f; }
         }
 
-        public SpriteSheetAnimation(string sheetPath, int columns, int rows, int frameDuration = 50, bool loop = true)
+        public SpriteSheetAnimation(string sheetPath, int columns, int rows, int duration = 50, bool loop = true)
         {
             _columns = columns < 1 ? 1 : columns;
             _rows = rows < 1 ? 1 : rows;
-            _frameDuration = frameDuration;
+            _frameDuration = duration;
             _loop = loop;
             MouseEnabled = false;
             MouseChildren = false;

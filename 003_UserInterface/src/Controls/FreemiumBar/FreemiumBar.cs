@@ -832,10 +832,10 @@ namespace UserInterface.Controls.FreemiumBar
 		{
 			this.mc_championHolder.Visible = this.DisplayType == FreemiumDisplayType.Champion;
 			this.mc_playerHolder.Visible = this.DisplayType == FreemiumDisplayType.Player || this.DisplayType == FreemiumDisplayType.SocialHub;
-			this.tf_title.Visible = this.DisplayType == FreemiumDisplayType.TextTitle || this.DisplayType == FreemiumDisplayType.CollectionBook
+			this.tf_title.Visible = this.DisplayType == FreemiumDisplayType.Title || this.DisplayType == FreemiumDisplayType.CollectionBook
 				|| this.DisplayType == FreemiumDisplayType.MobaChampionSelection;
 			// The shadow filter is kept only for the plain text title.
-			this.tf_title.Filters = this.DisplayType == FreemiumDisplayType.TextTitle ? TextColors.LightBlueShadowLarge : new Filter[0];
+			this.tf_title.Filters = this.DisplayType == FreemiumDisplayType.Title ? TextColors.LightBlueShadowLarge : new Filter[0];
 
 			// The Champion and CollectionBook layouts use the narrower background, with a 1340 px
 			// hit area, and move the currencies left to 652. Home stays visible only for

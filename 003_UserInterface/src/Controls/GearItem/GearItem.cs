@@ -139,27 +139,27 @@ namespace UserInterface.Controls.GearItem
         {
             switch (_gearVO.CurrentRarity)
             {
-                case (int)GearVO.GearRarity.COMMON:
+                case (int)Game.Rarity.Type.COMMON:
                     Colorize.Tint(mc_runeIcon, 0xEAECF6, 100);
                     Colorize.Tint(mc_runeFrame, 0xEAECF6, 100);
                     break;
 
-                case (int)GearVO.GearRarity.RARE:
+                case (int)Game.Rarity.Type.RARE:
                     Colorize.Tint(mc_runeIcon, 0x01A94F, 100);
                     Colorize.Tint(mc_runeFrame, 0x01A94F, 100);
                     break;
 
-                case (int)GearVO.GearRarity.EPIC:
+                case (int)Game.Rarity.Type.EPIC:
                     Colorize.Tint(mc_runeIcon, 0x17A2C5, 100);
                     Colorize.Tint(mc_runeFrame, 0x17A2C5, 100);
                     break;
 
-                case (int)GearVO.GearRarity.LEGEND:
+                case (int)Game.Rarity.Type.Legendary:
                     Colorize.Tint(mc_runeIcon, 0xD238EB, 100);
                     Colorize.Tint(mc_runeFrame, 0xD238EB, 100);
                     break;
 
-                case (int)GearVO.GearRarity.ULTRA:
+                case (int)Game.Rarity.Type.ULTRA:
                     Colorize.Tint(mc_runeIcon, 0xE3871A, 100);
                     Colorize.Tint(mc_runeFrame, 0xE3871A, 100);
                     break;

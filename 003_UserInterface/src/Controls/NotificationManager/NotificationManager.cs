@@ -13,7 +13,7 @@ namespace UserInterface.Controls.NotificationManager
 	using Ixtarex.Engine.UI.Flash.Text;
 	using FreemiumBar;
 	using Game;
-	using Game.GameNotificationComponent;
+	using static Game.GameNotificationComponent;
 	using Managers;
 	using Throbber;
 	using Tutorial;

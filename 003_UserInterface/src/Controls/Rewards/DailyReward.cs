@@ -12,7 +12,6 @@ using UserInterface.Controls.Rewards.Controls;
 using UserInterface.Managers;
 using UserInterface.Menus.ActivityJournal;
 
-using Game.MapComponent;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Controls;

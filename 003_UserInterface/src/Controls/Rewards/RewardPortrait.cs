@@ -299,7 +299,7 @@ namespace UserInterface.Controls.Rewards
         /// <summary>
         /// Plays Animation.
         /// </summary>
-        public void PlayAnimation(VFXManager vfxManager, int delay, string sound = null)
+        public void PlayAnimation(VFXManager vfxManager, int delay = 0, string sound = null)
         {
             // Glow
             var vfxAsset = vfxManager.GetInstance("3d/VFX/menus/reward/vfx_menus_reward_screen_portrait.bdae", VFXManager.ReleaseMode.LAST_LIST);

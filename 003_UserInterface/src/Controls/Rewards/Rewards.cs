@@ -141,13 +141,13 @@ namespace UserInterface.Controls.Rewards
 			mc_chestTop = new Sprite() { Name = "mc_chestTop" };
 			mc_chestHolder.AddChild(mc_chestTop);
 
-			BitmapBase mc_bg = new BitmapBase(menuVictory.reward_top) { Name = "mc_chestTopBg" }.CenterH();
+			BitmapBase mc_bg = new BitmapBase(menuVictory.reward_top) { Name = "mc_chestTopBg" }; mc_bg.CenterH();
 			// Moves the top half fully above the holder origin, so the two halves meet at screen
 			// center before PlayChestTransition splits them.
 			mc_bg.Bitmap.Y = -mc_bg.Bitmap.Height;
 			mc_chestTop.AddChild(mc_bg);
 
-			BitmapBase mc_separator = new BitmapBase(menuMoba.moba_queue_separator) { Name = "mc_separator", Width = 1792, Height = 3 }.CenterH();
+			BitmapBase mc_separator = new BitmapBase(menuMoba.moba_queue_separator) { Name = "mc_separator", Width = 1792, Height = 3 }; mc_separator.CenterH();
 			mc_separator.Bitmap.Y = -3;
 			// The top separator is flipped so that the pair mirrors the bottom separator across
 			// the seam.
@@ -159,10 +159,10 @@ namespace UserInterface.Controls.Rewards
 			mc_chestBottom = new Sprite() { Name = "mc_chestBottom" };
 			mc_chestHolder.AddChild(mc_chestBottom);
 
-			mc_bg = new BitmapBase(menuVictory.reward_bottom) { Name = "mc_chestBottomBg" }.CenterH(); ;
+			mc_bg = new BitmapBase(menuVictory.reward_bottom) { Name = "mc_chestBottomBg" }; mc_bg.CenterH();
 			mc_chestBottom.AddChild(mc_bg);
 
-			mc_separator = new BitmapBase(menuMoba.moba_queue_separator) { Name = "mc_separator", Width = 1792, Height = 3 }.CenterH();
+			mc_separator = new BitmapBase(menuMoba.moba_queue_separator) { Name = "mc_separator", Width = 1792, Height = 3 }; mc_separator.CenterH();
 			mc_separator.Bitmap.Y = -3;
 			Colorize.Tint(mc_separator, 0xE47FFF);
 			mc_separator.Alpha = 0.4f;

@@ -15,10 +15,10 @@ namespace UserInterface.Controls.Social
     using Config;
     using FreemiumBar.Controls;
     using Game;
-    using Game.MatcherComponent;
-    using Game.GameSocialComponent;
+    using static Game.MatcherComponent;
+    using static Game.GameSocialComponent;
     using Ixtarex.Aspects;
-    using Game.CharacterComponent;
+    using static Game.CharacterComponent;
     using Ixtarex.Engine.UI.Flash.Filters;
     using Ixtarex.Engine;
     using GenericAlert;

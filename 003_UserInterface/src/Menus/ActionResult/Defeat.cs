@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Game;
-using Game.HudComponent;
+using static Game.HudComponent;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
@@ -40,7 +40,6 @@ using UserInterface.Menus.SOLO.Adventure;
 using UserInterface.Menus.TeamSelection;
 using UserInterface.Menus.Tower;
 using UserInterface.Utilities;
-using Game.Energy;
 using Ixtarex.Engine.UI.Flash;
 
 
@@ -227,7 +226,7 @@ namespace UserInterface.Menus.ActionResult
 
             btn_replay = new PurchaseButton(Assets.commonButton.btn_large_orange,
                 90, 90, 0, 20, 0,
-                60,     20, 0, 60, done: true, scale: 0.74f)
+                60,     20, 0, 60, isCentered: true, heightboundRatio: 0.74f)
             { Name = "btn_replay", X = 1531, Y = 978, LabelID = "menu.endscenario_replay", CurrencyId = "Energy", SfxTouchEnd = "sfx_ui_confirm", Visible = false };
             AddChild(btn_replay);
 
@@ -532,7 +531,7 @@ namespace UserInterface.Menus.ActionResult
             mc_inputBlocker.Visible = true;
             // The transaction key must match the one in ReplayLevelCallback, or the throbber stays
             // open.
-            Root.GetControl<Throbber>().TransactionBegin("DefeatReplay", throbTimeout: true);
+            Root.GetControl<Throbber>().TransactionBegin("DefeatReplay");
             _gameplayBridge.ReplayLevel(ReplayLevelCallback);
             TrackingBridge.StartMissionRedirection = MissionRedirection.DefeatScreen;
         }
@@ -544,7 +543,7 @@ namespace UserInterface.Menus.ActionResult
                 return;
             }
 
-            if (Root.Environment == Managers.RootManager.EnvironmentTypes.HUB)
+            if (Root.Environment == Managers.RootManager.EnvironmentTypes.Metagame)
             {
                 TutorialBridgeRef.DispatchExitView(ViewId);
 
@@ -622,7 +621,7 @@ namespace UserInterface.Menus.ActionResult
                     break;
             }
 
-            if (Root.Environment == Managers.RootManager.EnvironmentTypes.HUB)
+            if (Root.Environment == Managers.RootManager.EnvironmentTypes.Metagame)
             {
                 TutorialBridgeRef.DispatchExitView(ViewId);
                 _gameplayBridge.LoadHUB();
@@ -678,7 +677,7 @@ namespace UserInterface.Menus.ActionResult
                     TutorialBridgeRef.DispatchExitView(ViewId);
                     break;
                 case StartMissionStatus.NotEnoughCurrency:
-                    var popUpRefill = new NotEnoughCurrencyPopUp(currencyId: Energy.Type.Energy.ToString(), menuStack: MenuStack, rootReference: Root);
+                    var popUpRefill = new NotEnoughCurrencyPopUp(currencyId: Energy.Type.Energy.ToString(), menuStack: MenuStack, root: Root);
                     popUpRefill.Name = "mc_popUp";
                     Root.LayerPopUps.AddChild(popUpRefill);
 
@@ -749,7 +748,7 @@ namespace UserInterface.Menus.ActionResult
                     break;
             }
 
-            if (Root.Environment == Managers.RootManager.EnvironmentTypes.HUB)
+            if (Root.Environment == Managers.RootManager.EnvironmentTypes.Metagame)
             {
                 _gameplayBridge.LoadHUB();
                 return;

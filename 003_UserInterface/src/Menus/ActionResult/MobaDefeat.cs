@@ -21,7 +21,7 @@ namespace UserInterface.Menus.ActionResult
     using Ixtarex.Engine.UI.Flash.Text;
     using Game;
     using static Game.MOBADataComponent;
-    using Game.PlayerProfileComponent;
+    using static Game.PlayerProfileComponent;
     using Components;
     using Managers;
     using Menus.ActionResult.Controls;

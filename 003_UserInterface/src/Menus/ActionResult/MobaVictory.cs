@@ -22,7 +22,7 @@ using UserInterface.Menus.ActionResult.Controls;
 using UserInterface.Menus.Shop;
 using UserInterface.Utilities;
 using Game;
-using Game.PlayerProfileComponent;
+using static Game.PlayerProfileComponent;
 using Ixtarex.Aspects;
 using UserInterface.Bridges.PlayerProfile;
 using Ixtarex.Engine.UI.Flash;

@@ -5,7 +5,7 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
-using Game.BattleReportComponent;
+using static Game.BattleReportComponent;
 using System;
 using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile.VO;

@@ -275,7 +275,7 @@ namespace UserInterface.Menus.ActionResult
 			mc_buttonHolder.Name = "mc_buttonHolder";
 			mc_buttonHolder.Visible = false;
 			AddChild(mc_buttonHolder);
-			btn_next = new PurchaseButton(commonButton.btn_large_orange, 90f, 90f, 0f, 20f, 0f, 60f, 20f, 0f, 60f, tweening: true, 0.74f);
+			btn_next = new PurchaseButton(commonButton.btn_large_orange, 90f, 90f, 0f, 20f, 0f, 60f, 20f, 0f, 60f, isCentered: true, 0.74f);
 			btn_next.Name = "btn_next";
 			btn_next.X = 1531f;
 			btn_next.Y = 978f;
@@ -284,7 +284,7 @@ namespace UserInterface.Menus.ActionResult
 			btn_next.Visible = false;
 			btn_next.SfxTouchEnd = "sfx_ui_confirm";
 			mc_buttonHolder.AddChild(btn_next);
-			btn_replay = new PurchaseButton(commonButton.btn_large_orange, 90f, 90f, 0f, 20f, 0f, 60f, 20f, 0f, 60f, tweening: true, 0.74f);
+			btn_replay = new PurchaseButton(commonButton.btn_large_orange, 90f, 90f, 0f, 20f, 0f, 60f, 20f, 0f, 60f, isCentered: true, 0.74f);
 			btn_replay.Name = "btn_replay";
 			btn_replay.X = 1024f;
 			btn_replay.Y = 978f;
@@ -504,7 +504,7 @@ namespace UserInterface.Menus.ActionResult
 		{
 			base.OnPush(sender, e);
 			base.Root.GetBridge<SoundBridge>().PlayMusic("m_ui_victory");
-			if (base.Root.Environment == RootManager.EnvironmentTypes.Map)
+			if (base.Root.Environment == RootManager.EnvironmentTypes.Metagame)
 			{
 				base.Root.RootClass = GetType();
 			}
@@ -670,7 +670,7 @@ namespace UserInterface.Menus.ActionResult
 			{
 				return;
 			}
-			TutorialBridgeRef.DispatchEnterView("menu_victory_complete", immediate: true);
+			TutorialBridgeRef.DispatchEnterView("menu_victory_complete", notifyComponent: true);
 			btn_report.Visible = (Root.Environment == RootManager.EnvironmentTypes.Action);
 			mc_buttonHolder.Alpha = 0f;
 			mc_buttonHolder.Visible = true;
@@ -888,7 +888,7 @@ namespace UserInterface.Menus.ActionResult
 			{
 				return;
 			}
-			if (base.Root.Environment == RootManager.EnvironmentTypes.Map)
+			if (base.Root.Environment == RootManager.EnvironmentTypes.Metagame)
 			{
 				base.Root.GetControl<Throbber>().TransactionBegin("VictoryReplay");
 				_gameplayBridge.ReplayLevel(ReplayLevelCallback);
@@ -936,7 +936,7 @@ namespace UserInterface.Menus.ActionResult
 			}
 			// From the map, the target menu and previous ids go in the temporary cache before the
 			// hub loads. The hub side uses them to reopen the right mode.
-			if (base.Root.Environment == RootManager.EnvironmentTypes.Map)
+			if (base.Root.Environment == RootManager.EnvironmentTypes.Metagame)
 			{
 				TutorialBridgeRef.DispatchExitView(ViewId);
 				switch (GameplayBridge.LevelType)
@@ -984,7 +984,7 @@ namespace UserInterface.Menus.ActionResult
 			{
 				return;
 			}
-			if (base.Root.Environment == RootManager.EnvironmentTypes.Map)
+			if (base.Root.Environment == RootManager.EnvironmentTypes.Metagame)
 			{
 				TutorialBridgeRef.DispatchExitView(ViewId);
 				switch (GameplayBridge.LevelType)

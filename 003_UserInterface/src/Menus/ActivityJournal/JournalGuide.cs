@@ -4,7 +4,7 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Game.PlayerGuideComponent;
+using static Game.PlayerGuideComponent;
 using UserInterface.Assets;
 using UserInterface.Bridges.LiveOps;
 using UserInterface.Bridges.Lore;
@@ -173,7 +173,7 @@ namespace UserInterface.Menus.ActivityJournal
 			mc_guideHolder.AddChild(mc_arrowBottom);
 
 			var mask = new Rectangle(0, -38, 480, 975);
-			list_topics = new ScrollableListBase(ListStrategies.Vertical, typeof(CommonTabButton), mask, mask, spacing: -10)
+			list_topics = new ScrollableListBase(ListStrategies.Vertical, typeof(CommonTabButton), mask, mask, verticalSpacing: -10)
 			{
 				Name = "list_topics",
 				PreventsTouchEndPropagation = false,
@@ -417,7 +417,7 @@ namespace UserInterface.Menus.ActivityJournal
 			var hintsMask = new Rectangle(0, 0, 830, 630);
 			var viewRectangle = new Rectangle(-100, 0, 900, 630);
 			list_hints = new ScrollableListBase(ListStrategies.Vertical, typeof(PlayerGuideHintItem),
-				mask, hintsMask, spacing: 35)
+				mask, hintsMask, verticalSpacing: 35)
 			{
 				Name = "list_hints",
 				X = 162,

@@ -542,7 +542,7 @@ namespace UserInterface.Menus.ActivityJournal
 				tf_eventFullDescription.Multiline = true;
 				mc_eventFullScrollPane.Content.AddChild(tf_eventFullDescription);
 
-				btn_eventFullClose = new CloseButton(Assets.commonButton.button_back);
+				btn_eventFullClose = new CloseButton(Assets.commonButton.button_back, 0.75f);
 				btn_eventFullClose.Name = "btn_eventFullClose";
 				btn_eventFullClose.X = 1716;
 				btn_eventFullClose.Y = 68;
@@ -1033,7 +1033,7 @@ namespace UserInterface.Menus.ActivityJournal
                 mc_announcementShadow.Visible = false;
                 mc_announcementTimer.Visible = false;
                 tf_announcementTimerLabel.Visible = false;
-                mc_announcementTimer.Stop();
+                mc_announcementTimer.StopTimer();
             }
 
             // Calendars are registered from the known calendar infos only when the profile holds
@@ -1149,7 +1149,7 @@ namespace UserInterface.Menus.ActivityJournal
             {
                 mc_eventTimer.Visible = false;
                 tf_eventTimerLabel.Visible = false;
-                mc_eventTimer.Stop();
+                mc_eventTimer.StopTimer();
                 tf_eventDescription.Y = 446;
                 mc_eventSeparator.Visible = false;
                 mc_eventShadow.Height = 0xBE + tf_eventDescription.TextHeight;
@@ -1262,7 +1262,7 @@ namespace UserInterface.Menus.ActivityJournal
             {
                 mc_eventFullTimer.Visible = false;
                 tf_eventFullTimerLabel.Visible = false;
-                mc_eventFullTimer.Stop();
+                mc_eventFullTimer.StopTimer();
             }
         }
 

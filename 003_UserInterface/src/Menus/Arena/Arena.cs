@@ -632,7 +632,7 @@ namespace UserInterface.Menus.Arena
       GameplayBridge.Difficulty = Difficulty.Normal;
       Root.GetBridge<GameplayBridge>().ClearUnlockable(LevelType.Arena, "");
       // Closed under the same key in ArenaStateRefreshedCallback.
-      Root.GetControl<Throbber>().TransactionBegin("RefreshArenaState", (object) null, true);
+      Root.GetControl<Throbber>().TransactionBegin("RefreshArenaState", null, true);
       this._pvpBridge.RefreshArenaState(new System.Action<PlayerProfileComponent.EventStatusResponse>(this.ArenaStateRefreshedCallback));
       if (!this.IsDataUpToDate)
       {
@@ -673,7 +673,7 @@ namespace UserInterface.Menus.Arena
       this._reservedTabIndex = new int?((int) dictionary["tabIndex"]);
     }
 
-    protected virtual void AppFocusLostHandler() => Root?.GetControl<Throbber>().TransactionBegin("AppFocusLost", (object) null, true);
+    protected virtual void AppFocusLostHandler() => Root?.GetControl<Throbber>().TransactionBegin("AppFocusLost", null, true);
 
     private void AppFocusGainedHandler()
     {
@@ -703,7 +703,7 @@ namespace UserInterface.Menus.Arena
       // and RefreshGemConfirm then requests with false instead of true.
       if (this._pvpBridge.CanRefreshOpponents())
       {
-        Root.GetControl<Throbber>().TransactionBegin("RequestArenaOpponents", (object) null, true);
+        Root.GetControl<Throbber>().TransactionBegin("RequestArenaOpponents", null, true);
         this._pvpBridge.RequestOpponents(true, new System.Action<PlayerProfileComponent.RefreshArenaOpponentListResult>(this.GetOpponentsCallback));
       }
       else
@@ -825,10 +825,10 @@ namespace UserInterface.Menus.Arena
       // Popup and ad callbacks can arrive after the menu is torn down, so Root is checked first.
       if (Root == null)
         return;
-      if (args.Action != AlertAction.Yes)
+      if (args.Action != PopUpAnswer.PopUpAction.Confirm)
         return;
       this.list_rivals.GetItemByDataIndex((int) args.Params);
-      Root.GetControl<Throbber>().TransactionBegin("pointcut_skip_challenger", (object) null, true);
+      Root.GetControl<Throbber>().TransactionBegin("pointcut_skip_challenger", null, true);
       Root.GetBridge<LiveOpsBridge>().RequestAd("pointcut_skip_challenger", new System.Action<GameAdsComponent.AdsRequestResponse>(this.IncentivizeRefreshCallback), new int?((int) args.Params));
     }
 
@@ -958,7 +958,7 @@ namespace UserInterface.Menus.Arena
       // visits reuse them.
       if (this._currentTab == ArenaTab.Rankings && this.list_rankings.ItemCount == 0)
       {
-        Root.GetControl<Throbber>().TransactionBegin("GetArenaRankings", (object) null, true);
+        Root.GetControl<Throbber>().TransactionBegin("GetArenaRankings", null, true);
         Root.GetBridge<LeaderboardsBridge>().GetOnlineLeaderboardRequest<TimeLimitedArenaEvent>(new System.Action<LeaderboardsComponent.UILeaderboardRequestResponse>(this.RankingDataCallback));
       }
       if (this._currentTab == ArenaTab.Rivals)
@@ -975,12 +975,12 @@ namespace UserInterface.Menus.Arena
       // requested from the server. Otherwise the existing list is shown.
       if (!this._pvpBridge.IsOpponentLoaded())
       {
-        Root.GetControl<Throbber>().TransactionBegin("LoadArenaOpponents", (object) null, true);
+        Root.GetControl<Throbber>().TransactionBegin("LoadArenaOpponents", null, true);
         this._pvpBridge.LoadOpponents(new System.Action<UserInterfaceRequestResponse>(this.LoadOpponentsCallback));
       }
       else if (this._pvpBridge.GetAttackTargetCount() == 0)
       {
-        Root.GetControl<Throbber>().TransactionBegin("RequestArenaOpponents", (object) null, true);
+        Root.GetControl<Throbber>().TransactionBegin("RequestArenaOpponents", null, true);
         this._pvpBridge.RequestOpponents(true, new System.Action<PlayerProfileComponent.RefreshArenaOpponentListResult>(this.GetOpponentsCallback));
       }
       else
@@ -1077,9 +1077,9 @@ namespace UserInterface.Menus.Arena
     {
       if (Root == null)
         return;
-      if (args.Action != AlertAction.Yes)
+      if (args.Action != PopUpAnswer.PopUpAction.Confirm)
         return;
-      Root.GetControl<Throbber>().TransactionBegin("RequestArenaOpponents", (object) null, true);
+      Root.GetControl<Throbber>().TransactionBegin("RequestArenaOpponents", null, true);
       this._pvpBridge.RequestOpponents(false, new System.Action<PlayerProfileComponent.RefreshArenaOpponentListResult>(this.GetOpponentsCallback));
     }
 
@@ -1126,7 +1126,7 @@ namespace UserInterface.Menus.Arena
         // GetOpponentsCallback.
         if (this._pvpBridge.GetAttackTargetCount() == 0)
         {
-          Root.GetControl<Throbber>().TransactionBegin("RequestArenaOpponents", (object) null, true);
+          Root.GetControl<Throbber>().TransactionBegin("RequestArenaOpponents", null, true);
           this._pvpBridge.RequestOpponents(true, new System.Action<PlayerProfileComponent.RefreshArenaOpponentListResult>(this.GetOpponentsCallback));
           return;
         }

@@ -22,7 +22,7 @@ namespace UserInterface.Menus.Debug
         {
             Name = "menu_championSizePositionTest";
             TitleStrId = "Champion Position Test";
-            BackgroundType = Background.BackgroundType.SeeThrough;
+            BackgroundType = UserInterface.Controls.Background.BackgroundType.SeeThrough;
         }
 
         protected override void Init()

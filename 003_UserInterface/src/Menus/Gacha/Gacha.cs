@@ -891,7 +891,7 @@ namespace UserInterface.Menus.Gacha
                     Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_slab_extended");
                     // The type name REGOLAR is used as it stands. The first two payment buttons
                     // become tutorial targets; a missing button registers null.
-                    if (item.GachaGroupVO.Type == Game.GachaType.REGOLAR)
+                    if (item.GachaGroupVO.Type == GachaGroupType.Regular)
                     {
                         var buttonGachaOne = item.ListGachaPayModes.GetItemByDataIndex(0) as GachaPaymentItem;
                         var buttonGachaTwo = item.ListGachaPayModes.GetItemByDataIndex(1) as GachaPaymentItem;
@@ -1059,7 +1059,7 @@ namespace UserInterface.Menus.Gacha
             list_gachaGroups.ResumeScrolling();
           
             Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_slab_reduced");
-            if (item.GachaGroupVO.Type == Game.GachaType.REGOLAR)
+            if (item.GachaGroupVO.Type == GachaGroupType.Regular)
             {
                 item.ListGachaPayModes.GetItemByDataIndex(0);
                 TutorialBridgeRef.UnregisterTarget("gacha_btn_purchase");

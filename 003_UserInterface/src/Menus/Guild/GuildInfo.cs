@@ -464,7 +464,7 @@ namespace UserInterface.Menus.Guild
                 case UserInterfaceRequestResponse.RequestStatus.ERROR:
                     // A check-in cooldown result is treated as expected and raises no alert, for
                     // example after a second tap.
-                    if (obj.ClanOperationResult != Managers.GamePluginManager.UserInterfaceInvokeResult.ClanCheckinCooldown)
+                    if (obj.ClanOperationResult != GameClanOperationResult.ClanCheckinCooldown)
                     {
                         Root.UnknownAlert();
                     }
@@ -490,7 +490,7 @@ namespace UserInterface.Menus.Guild
                     // Only a shortage of guild bank money gets the currency popup, which shows the
                     // upgrade cost against the current balance; any other failure gets the generic
                     // alert.
-                    if (obj.ClanOperationResult == Managers.GamePluginManager.UserInterfaceInvokeResult.GuildBankMoneyNotEnough)
+                    if (obj.ClanOperationResult == GameClanOperationResult.GuildBankMoneyNotEnough)
                     {
                         NotEnoughCurrencyPopUp popUpNot = new NotEnoughCurrencyPopUp("GuildBankMoney", MenuStack, (int?)mc_statsTab.UpgradeButton.Cost, Root, guildComponent.Clan.GetClanGuildBankMoney());
                         popUpNot.Name = "mc_popUp";
@@ -533,7 +533,7 @@ namespace UserInterface.Menus.Guild
 
         private void showKickedPopup()
         {
-            Root.GetControl<GenericAlert>().Alert("guild.got_kicked_desc", "guild.got_kicked_title", leftButtonId: "menu.common_btn_ok", rightButtonId: "menu.common_btn_no", handler: KickedFromGuildPopUpCloseHandler, autoClose: false, needCheckBox: false);
+            Root.GetControl<GenericAlert>().Alert("guild.got_kicked_desc", "guild.got_kicked_title", "menu.common_btn_ok", "menu.common_btn_no", KickedFromGuildPopUpCloseHandler, dismissAfter: false);
 
         }
 
@@ -730,7 +730,7 @@ namespace UserInterface.Menus.Guild
             switch (obj.Status)
             {
                 case UserInterfaceRequestResponse.RequestStatus.OK:
-                    Root.GetControl<GenericAlert>().Alert("guild.gc_redirect_inbox_desc", "guild.gc_inbox_title", leftButtonId: "menu.common_btn_yes", rightButtonId: "menu.common_btn_no", needCheckBox: true, handler: CollectPopUpCloseHandler);
+                    Root.GetControl<GenericAlert>().Alert("guild.gc_redirect_inbox_desc", "guild.gc_inbox_title", "menu.common_btn_yes", "menu.common_btn_no", CollectPopUpCloseHandler, showCancelButton: true);
                     break;
                 case UserInterfaceRequestResponse.RequestStatus.Timeout:
                     Root.TimeoutAlert();
@@ -875,7 +875,7 @@ namespace UserInterface.Menus.Guild
 
         private void LeaveGuildTouchEndHandler(object sender, TouchEventArgs touchEvent)
         {
-            Root.GetControl<GenericAlert>().Alert("guild.leave_guild_confirmation", "guild.leave_guild_button", leftButtonId: "menu.common_btn_yes", rightButtonId: "menu.common_btn_no", handler: LeaveGuildConfirm, needCheckBox: true);
+            Root.GetControl<GenericAlert>().Alert("guild.leave_guild_confirmation", "guild.leave_guild_button", "menu.common_btn_yes", "menu.common_btn_no", LeaveGuildConfirm, showCancelButton: true);
         }
 
         private void LeaveGuildConfirm(object sender, PopUpAnswer args)

@@ -95,14 +95,14 @@ namespace UserInterface.Menus.Guild
               typeof(SearchGuildItem),
               new Rectangle(-3f, -3f, 1955f, 878f),
               new Rectangle(0f, 0f, 1952f, 875f),
-              momentumMultiplier: 1f
-              , gridWidth: 1, spaceBetweenItemsY: 28f
-              , buffer: 0
-              , elasticTop: false
-              , elasticMultiplier: 0.1f
-              , lerpMultiplyer: 0.1f
-              , easeFactor: 0.75f
-              , threshold: 20f);
+              itemScale: 1f
+              , indexIncrement: 1, verticalSpacing: 28f
+              , horizontalSpacing: 0
+              , looped: false
+              , toNearestMultiplier: 0.1f
+              , valueToValueMultiplier: 0.1f
+              , throwMultiplier: 0.75f
+              , elasticBoundsDistance: 20f);
 
             list_guildItems.Name = "list_guildItems";
             list_guildItems.X = 48;
@@ -317,7 +317,7 @@ namespace UserInterface.Menus.Guild
         {
             // On iOS the input is focused by a simulated click. Other platforms get a direct
             // focus-in event.
-            if (PlatformInfo.CurrentPlatform == PlatformInfo.PlatformType.IOS)
+            if (Ixtarex.Engine.PlatformInfo.CurrentPlatform == Ixtarex.Engine.PlatformInfo.PlatformType.IOS)
             {
                 tf_input.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.CLICK, true, true, 0, false, default(Vector2), default(Vector2)));
             }
@@ -381,7 +381,7 @@ namespace UserInterface.Menus.Guild
                     }
                     else
                     {
-                        Root.GetControl<GenericAlert>().Alert("guild.search_guild_void", "menu.social_addfriend_error_search_empty_title", "menu.common_btn_ok", "menu.common_btn_cancel", showTextInput: false, playAlertFlash: true);
+                        Root.GetControl<GenericAlert>().Alert("guild.search_guild_void", "menu.social_addfriend_error_search_empty_title", "menu.common_btn_ok", "menu.common_btn_cancel");
                         FromSearch = false;
                         list_guildItems.ItemCount = guildComponent.GetSearchedClanCount(FromSearch);
                         list_guildItems.SelectedIndex = 0;
@@ -451,10 +451,10 @@ namespace UserInterface.Menus.Guild
             switch (obj.Status)
             {
                 case UserInterfaceRequestResponse.RequestStatus.OK:
-                    Root.GetControl<GenericAlert>().Alert("guild.join_guild_confirmation", "guild.join_guild_title", "menu.common_btn_ok", "menu.common_btn_cancel", ShowResultScreenCallback, playAlertFlash: true);
+                    Root.GetControl<GenericAlert>().Alert("guild.join_guild_confirmation", "guild.join_guild_title", "menu.common_btn_ok", "menu.common_btn_cancel", ShowResultScreenCallback);
                     break;
                 case UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY:
-                    Root.GetControl<GenericAlert>().Alert("guild.join_guild_fail_timeout_body", "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel", playAlertFlash: true);
+                    Root.GetControl<GenericAlert>().Alert("guild.join_guild_fail_timeout_body", "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel");
                     break;
                 // The server answered with a refusal, and ClanOperationResult gives the reason.
                 case UserInterfaceRequestResponse.RequestStatus.ERROR:
@@ -470,11 +470,11 @@ namespace UserInterface.Menus.Guild
                         // leaves 19 hours.
                         TimeSpan canJoinIn = bannedTime.AddHours(guildComponent.GetClanSpecs().KickHours) - Root.Profile.GetServerTime();
                         String body = LocalizationManager.FromStringID("guild.recently_kicked_body") + "<br>" + LocalizationManager.FromStringID("menu.ultimateblitz_reset_label") + " " + TextUtilities.FormatTime(canJoinIn.TotalMilliseconds);
-                        Root.GetControl<GenericAlert>().Alert(body, "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel", playAlertFlash: true);
+                        Root.GetControl<GenericAlert>().Alert(body, "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel");
                     }
                     else if (obj.ClanOperationResult == GameClanOperationResult.TARGET_NOT_FOUND)
                     {
-                        Root.GetControl<GenericAlert>().Alert("guild.join_guild_fail_full_body", "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel", playAlertFlash: true);
+                        Root.GetControl<GenericAlert>().Alert("guild.join_guild_fail_full_body", "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel");
                     }
                     else if (obj.ClanOperationResult == GameClanOperationResult.JOIN1_DENIED_KICKED_TOO_RECENT)
                     {
@@ -482,11 +482,11 @@ namespace UserInterface.Menus.Guild
                         // from the guild's kick list.
                         TimeSpan canJoinIn = Root.Profile.NextAvailableClanJoin - Root.Profile.GetServerTime();
                         String body = LocalizationManager.FromStringID("guild.recently_kicked_body") + "<br>" + LocalizationManager.FromStringID("menu.ultimateblitz_reset_label") + " " + TextUtilities.FormatTime(canJoinIn.TotalMilliseconds);
-                        Root.GetControl<GenericAlert>().Alert(body, "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel", playAlertFlash: true);
+                        Root.GetControl<GenericAlert>().Alert(body, "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel");
                     }
                     else
                     {
-                        Root.GetControl<GenericAlert>().Alert("guild.join_guild_error", "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel", playAlertFlash: true);
+                        Root.GetControl<GenericAlert>().Alert("guild.join_guild_error", "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel");
                     }
 
                     break;

@@ -12,7 +12,7 @@ using UserInterface.Controls;
 
 namespace UserInterface.Menus.HUD
 {
-    public partial class HUD : MenuBase
+    public partial class HUD : UserInterface.Components.MenuBase
     {
     }
 

@@ -22,7 +22,6 @@ using UserInterface.Utilities;
 using Game;
 using UserInterface.Config;
 using Ixtarex.Aspects;
-using Game.BattlefieldAnnouncement;
 
 namespace UserInterface.Menus.HUD
 {
@@ -250,7 +249,7 @@ namespace UserInterface.Menus.HUD
         {
             // Each intro pushes one entry. CharacterIntroComplete pops one, so overlapping intros
             // are counted.
-            TransitionTypes.Add(args.CanBeSkipped ? TransitionType.Skippable : TransitionType.Unskippable);
+            TransitionTypes.Add(args.CanBeSkipped ? TransitionType.CharacterIntroSkip : TransitionType.CharacterIntroNoSkip);
             // Only the first intro of a sequence sets TransitionID. Later ones keep it until it is
             // cleared.
             if (string.IsNullOrEmpty(TransitionID))

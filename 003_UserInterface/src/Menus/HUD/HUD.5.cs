@@ -504,11 +504,11 @@ namespace UserInterface.Menus.HUD
 			{
 				if (!TutorialBridgeRef.IsTutorialRunning)
 				{
-					Root.GetControl<GenericAlert>().Alert("menu.error_missionResult_timeout_body", "menu.error_missionResult_timeout_title", "menu.error_btn_resend", "menu.common_btn_cancel", ShowResultScreenTimeoutCallback, isPrompt: true, soundName: null, popupParams: e, clear: true);
+					Root.GetControl<GenericAlert>().Alert("menu.error_missionResult_timeout_body", "menu.error_missionResult_timeout_title", "menu.error_btn_resend", "menu.common_btn_cancel", ShowResultScreenTimeoutCallback, showCancelButton: true, callbackParam: e, dismissAfter: true);
 				}
 				else
 				{
-					Root.GetControl<GenericAlert>().Alert("menu.error_missionResult_timeout_body", "menu.error_missionResult_timeout_title", "menu.error_btn_resend", "menu.common_btn_cancel", ShowResultScreenTimeoutCallback, popupParams: e, clear: true);
+					Root.GetControl<GenericAlert>().Alert("menu.error_missionResult_timeout_body", "menu.error_missionResult_timeout_title", "menu.error_btn_resend", "menu.common_btn_cancel", ShowResultScreenTimeoutCallback, callbackParam: e, dismissAfter: true);
 				}
 			}
 			else
@@ -567,7 +567,7 @@ namespace UserInterface.Menus.HUD
 
 		private void ShowResultScreenTimeoutCallback(object sender, PopUpAnswer args)
 		{
-			if (args.Action == PopUpAnswer.Response.OK)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				var resultArgs = args.Params as HudComponent.ResultScreenEventArgs;
 				// Defeat becomes Retreat when resent, and Victory stays Victory. Any other result

@@ -282,7 +282,7 @@ namespace UserInterface.Menus.HUD
                     }
                     // A tween with no target properties serves as a 2.5 s timer that hides the
                     // warning.
-                    tween_warning = TweenLite.To(mc_warning, 2500, new TweenLiteArgs { OnComplete = (tween, param) => { mc_warning.Visible = false; tween_warning = null; }, OnCompleteScope = this });
+                    tween_warning = TweenLite.To(mc_warning, 2500, new TweenLiteArgs { OnComplete = (tween, param) => { mc_warning.Visible = false; tween_warning = null; }, CancellationToken = this });
                 }
             }
             else

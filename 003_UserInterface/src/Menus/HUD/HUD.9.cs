@@ -228,7 +228,7 @@ namespace UserInterface.Menus.HUD
 						return;
 					case 91: IphonexRightCameraOffset = (int)value;
 						return;
-					case 92: TransitionTypes = (System.Collections.Generic.List<UserInterface.Services.TransitionType>)value;
+					case 92: TransitionTypes = (System.Collections.Generic.List<UserInterface.Menus.HUD.TransitionType>)value;
 						return;
 					case 95: EncounterTextSize = (int)value;
 						return;

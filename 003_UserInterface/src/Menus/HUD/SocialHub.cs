@@ -1533,7 +1533,7 @@ namespace UserInterface.Menus.HUD
 
             // Adventure is blocked while matchmaking is between searching and the battle start
             // request, inclusive.
-            if ( mobaState >= MobaStates.FINDING_OPPONENT && mobaState <= MobaStates.REQUEST_START_BATTLE )
+            if ( mobaState >= MobaStates.QueueStart && mobaState <= MobaStates.MatchStart )
             {
                 Root.GetControl<GenericAlert>().Alert( "menu.error_transaction_unknown_body", "menu.error_transaction_offline_title", "menu.common_btn_ok", "menu.common_btn_cancel", null );
                 return;
@@ -1923,7 +1923,7 @@ namespace UserInterface.Menus.HUD
             if ( _chatBridge.Profile.MyLegalProfile != PlayerProfileComponent.LegalProfile.Standard )
                 return;
 
-            if ( message.ChatType != ChatType.GLOBAL )
+            if ( message.ChatType != ChatType.RegularChat )
                 return;
 
             string username = message.OriginalSenderName;
@@ -2152,7 +2152,7 @@ namespace UserInterface.Menus.HUD
         {
             // During matchmaking, from search up to opponent found, Back cancels the queue. In
             // every other state it asks before leaving the app.
-            if ( Root.GetBridge<MobaBridge>().CurrentMobaState >= MobaStates.FINDING_OPPONENT && Root.GetBridge<MobaBridge>().CurrentMobaState <= MobaStates.OPPONENT_FOUND )
+            if ( Root.GetBridge<MobaBridge>().CurrentMobaState >= MobaStates.QueueStart && Root.GetBridge<MobaBridge>().CurrentMobaState <= MobaStates.MatchStart )
             {
                 Root.GetBridge<MobaBridge>()?.CancelQueueRequest();
             }
@@ -2172,7 +2172,7 @@ namespace UserInterface.Menus.HUD
         private void PopUpConfirmationHandler( object sender, PopUpAnswer args )
         {
             // Only an explicit confirm quits. Cancel and dismiss do nothing.
-            if ( args.Action == PopUpAnswer.Type.CONFIRM )
+            if ( args.Action == PopUpAnswer.PopUpAction.Confirm )
             {
                 MenuManager.ExitAppAndroid();
             }

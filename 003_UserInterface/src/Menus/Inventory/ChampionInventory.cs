@@ -1204,7 +1204,7 @@ namespace UserInterface.Menus.Inventory
 
         private void GearEquipSwapConfirmationHandler ( object sender, PopUpAnswer args )
         {
-            if (args.Action == GearPopupYesNoButton.Yes)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 Root.GetControl<Throbber>().TransactionBegin("InventoryEquipGear");
 
@@ -1308,7 +1308,7 @@ namespace UserInterface.Menus.Inventory
                     item.X -= ( item.Width  * 0.25f );
                     item.Y -= ( item.Height * 0.15f );
 
-                    TweenMax.To(item, 250, new { Alpha = 1, X = itemX, Y = itemY, ScaleX = 1f, ScaleY = 1f, Ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Easing.Back.EaseOut) });
+                    TweenMax.To(item, 250, new { Alpha = 1, X = itemX, Y = itemY, ScaleX = 1f, ScaleY = 1f, Ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Ixtarex.Engine.UI.Animation.Easing.Back.EaseOut) });
 
                     // sfx
                     Root.GetBridge<SoundBridge >().PlaySFX("sfx_ui_gain-star");
@@ -1358,7 +1358,7 @@ namespace UserInterface.Menus.Inventory
 
         private void GearUnequipConfirmationHandler ( object sender, PopUpAnswer args )
         {
-            if (args.Action == GearPopupYesNoButton.Yes)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 Root?.GetControl<Throbber>()
                     .TransactionBegin("InventoryUnequipGear");
@@ -1430,7 +1430,7 @@ namespace UserInterface.Menus.Inventory
 
         private void GearSellConfirmationHandler ( object sender, PopUpAnswer args )
         {
-            if (args.Action == GearPopupYesNoButton.Yes && _inventoryBridge != null)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm && _inventoryBridge != null)
             {
                 Root?.GetControl<Throbber>().TransactionBegin("InventorySellGear");
                 _inventoryBridge?.SellGear(GetInventorySelectedGear().UniqueID, GearSellCallbackHandler);
@@ -1663,7 +1663,7 @@ namespace UserInterface.Menus.Inventory
             if (Root == null)
                 return;
 
-            if (args.Action == GearPopupYesNoButton.Yes)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 // The ascend button is passed to the throbber for this transaction.
                 Root.GetControl<Throbber>().TransactionBegin("InventoryAwaken", mc_awakenTab.ButtonAwaken);

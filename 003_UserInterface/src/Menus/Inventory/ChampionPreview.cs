@@ -17,7 +17,7 @@ using UserInterface.Controls.FreemiumBar.Controls;
 using UserInterface.Controls.StarComponent;
 using UserInterface.Managers;
 using UserInterface.Menus.Inventory.Controls;
-using Game.Stats;
+using static Game.Stats;
 
 namespace UserInterface.Menus.Inventory
 {

@@ -18,7 +18,7 @@ using UserInterface.Controls.CommonMisc;
 using UserInterface.Bridges.PlayerProfile.VO;
 
 using Ixtarex.Engine.UI.Flash.Geom;
-using Game.Stats;
+using static Game.Stats;
 
 using Newtonsoft.Json.Linq;
 

@@ -165,7 +165,7 @@ namespace UserInterface.Menus.Inventory
 			
             // Each list row is a ChampionStatItem, built by StatItemCreateHandler and filled by
             // StatsItemDataHandler.
-            this.list_stats = new __UserInterface_Dot_Components_Dot_ScrollableListBase_94__Type(__Ixtarex_Dot_Engine_Dot_UI_Dot_Controls_ListStrategies_134__Type.VERTICAL, typeof(__UserInterface_Dot_Menus_Dot_Inventory_Dot_Controls_ChampionStatItem_86__Type), new __Ixtarex_Dot_Engine_Dot_UI_Dot_Flash_Geom_Rectangle_250__Type(0, 0, 1015, 425), new __Ixtarex_Dot_Engine_Dot_UI_Dot_Flash_Geom_Rectangle_250__Type(0, 0, 1015, 425), 1, 2, 15, 30, false, 0.1f, 0.1f, 0.75f, 20f);
+            this.list_stats = new __UserInterface_Dot_Components_Dot_ScrollableListBase_94__Type(__Ixtarex_Dot_Engine_Dot_UI_Dot_Controls_ListStrategies_134__Type.Vertical, typeof(__UserInterface_Dot_Menus_Dot_Inventory_Dot_Controls_ChampionStatItem_86__Type), new __Ixtarex_Dot_Engine_Dot_UI_Dot_Flash_Geom_Rectangle_250__Type(0, 0, 1015, 425), new __Ixtarex_Dot_Engine_Dot_UI_Dot_Flash_Geom_Rectangle_250__Type(0, 0, 1015, 425), 1, 2, 15, 30, false, 0.1f, 0.1f, 0.75f, 20f);
             this.list_stats.Name = "list_stats";
             this.list_stats.X = 96;
             this.list_stats.Y = 600;

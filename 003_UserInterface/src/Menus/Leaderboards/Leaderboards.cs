@@ -7,7 +7,7 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Game;
-using Game.LeaderboardsComponent;
+using static Game.LeaderboardsComponent;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Leaderboards;
 using UserInterface.Bridges.Leaderboard.VO;

@@ -29,7 +29,7 @@ using UserInterface.Controls.FreemiumBar;
 using UserInterface.Controls.Throbber;
 using UserInterface.Menus.MOBA.Controls;
 using UserInterface.Utilities;
-using Game.MainMenuRoomComponent;
+using static Game.MainMenuRoomComponent;
 using Game;
 using UserInterface.Managers;
 using Ixtarex.Engine.UI.Flash;
@@ -142,7 +142,7 @@ namespace UserInterface.Menus.MOBA
             tf_timeLimit.Textfield.Width = 450;
             tf_timeLimit.X = 560;
             tf_timeLimit.Y = 160;
-            tf_timeLimit.Stop();
+            tf_timeLimit.StopTimer();
             tf_timeLimit.Visible = false;
             AddChild(tf_timeLimit);
 
@@ -339,7 +339,7 @@ namespace UserInterface.Menus.MOBA
         {
             base.OnPop(sender, e);
 
-            tf_timeLimit.Stop();
+            tf_timeLimit.StopTimer();
 
             // Stops the loop and the number tweens so no countdown callback runs after the menu is
             // popped.
@@ -360,7 +360,7 @@ namespace UserInterface.Menus.MOBA
             {
                 // The timer is started only once while it runs, so repeated room updates don't
                 // reset it to the server's remaining time.
-                if (!tf_timeLimit.IsPlaying)
+                if (tf_timeLimit.IsPaused)
                 {
                     tf_timeLimit.Visible = true;
                     // The remaining time is narrowed to a float in milliseconds before being
@@ -371,7 +371,7 @@ namespace UserInterface.Menus.MOBA
             }
             else
             {
-                tf_timeLimit.Stop();
+                tf_timeLimit.StopTimer();
                 tf_timeLimit.Visible = false;
             }
 

@@ -1,8 +1,8 @@
 using Game;
-using Game.ArenaTableComponent;
-using Game.GameClientComponent;
-using Game.LeaderboardsComponent;
-using Game.PlayerProfileComponent;
+using static Game.ArenaTableComponent;
+using static Game.GameClientComponent;
+using static Game.LeaderboardsComponent;
+using static Game.PlayerProfileComponent;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
@@ -583,8 +583,8 @@ namespace UserInterface.Menus.MOBA
 			// panel. The friends column is hidden, the team block is moved left into the freed
 			// space, and the battle button is relabelled as a ready toggle. The same range test is
 			// used in BattleTouchEndHandler and OnFocusIn, so all three must change together.
-			if (this._mobaBridge.CurrentMobaState >= MobaBridge.MobaState.GroupPlay_Setup &&
-			    this._mobaBridge.CurrentMobaState <= MobaBridge.MobaState.TeamMatch)
+			if (this._mobaBridge.CurrentMobaState >= MobaStates.PartyAsHostStart &&
+			    this._mobaBridge.CurrentMobaState <= MobaStates.PartyAsGuestEnd)
 			{
 				//Hide everything with party player list
 				this.mc_playersHolder.Visible = false;
@@ -624,8 +624,8 @@ namespace UserInterface.Menus.MOBA
 				// TeamMatch) owns the room: this user may kick players and a party-room request is
 				// sent. Inside that range the room already exists and this menu only joins it, so
 				// the owner setup and the enter request are skipped.
-				if (this._mobaBridge.CurrentMobaState < MobaBridge.MobaState.GroupPlay_Setup ||
-				    this._mobaBridge.CurrentMobaState > MobaBridge.MobaState.TeamMatch)
+				if (this._mobaBridge.CurrentMobaState < MobaStates.PartyAsHostStart ||
+				    this._mobaBridge.CurrentMobaState > MobaStates.PartyAsGuestEnd)
 				{
 					this.list_team.IsRoomOwner = true;
 					this.list_team.OnPlayerKicked = this.OnPlayerKickedHandler;
@@ -657,7 +657,7 @@ namespace UserInterface.Menus.MOBA
 			base.OnPop(sender, e);
 
 			//Only want to leave room if there are no other active matchmakers (ie. if we're not queueing)
-			if (this._mobaBridge.CurrentMobaState < MobaBridge.MobaState.Matchmaker_Searching)
+			if (this._mobaBridge.CurrentMobaState < MobaStates.QueueStart)
 				this._mobaBridge.ExitGroupPlayTeamRoom();
 		}
 
@@ -806,8 +806,8 @@ namespace UserInterface.Menus.MOBA
 
 		private void BattleTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
-			if (this._mobaBridge.CurrentMobaState >= MobaBridge.MobaState.GroupPlay_Setup &&
-			    this._mobaBridge.CurrentMobaState <= MobaBridge.MobaState.TeamMatch)
+			if (this._mobaBridge.CurrentMobaState >= MobaStates.PartyAsHostStart &&
+			    this._mobaBridge.CurrentMobaState <= MobaStates.PartyAsGuestEnd)
 			{
 				//Send ready
 				this._mobaBridge.SetLobbyReady(true);

@@ -706,7 +706,7 @@ namespace UserInterface.Menus.Main
             MobaStates currentMobaState = base.Root.GetBridge<MobaBridge>().CurrentMobaState;
             // Single player is blocked while the multiplayer state lies in the
             // queue-to-matchmaking range of MobaStates, which depends on the enum order.
-            if (currentMobaState >= MobaStates.QueueForRanked && currentMobaState <= MobaStates.RivalMMOMatchmakingToWait)
+            if (currentMobaState >= MobaStates.QueueStart && currentMobaState <= MobaStates.QueueEnd)
             {
                 base.Root.GetControl<GenericAlert>().Alert("menu.error_transaction_unknown_body", "menu.error_transaction_offline_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true);
                 return;
@@ -1025,7 +1025,7 @@ namespace UserInterface.Menus.Main
         {
             // While queued for a match, the back key cancels the queue rather than offering to
             // leave the game.
-            if (base.Root.GetBridge<MobaBridge>().CurrentMobaState >= MobaStates.QueueForRanked && base.Root.GetBridge<MobaBridge>().CurrentMobaState <= MobaStates.WaitForRandomMatchEnding)
+            if (base.Root.GetBridge<MobaBridge>().CurrentMobaState >= MobaStates.QueueStart && base.Root.GetBridge<MobaBridge>().CurrentMobaState <= MobaStates.QueueEnd)
             {
                 base.Root.GetBridge<MobaBridge>()?.CancelQueueRequest(true, null);
                 return;

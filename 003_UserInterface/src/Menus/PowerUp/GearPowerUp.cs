@@ -690,7 +690,7 @@ namespace UserInterface.Menus.PowerUp
 
         private void GearSellConfirmationHandler(object sender, PopUpAnswer args)
         {
-            if (args.Action == GenericAlert.ActionType.Action1)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 Root.GetControl<Throbber>().TransactionBegin("GearSell");
                 _inventoryBridge.SellGear(PowerUpTargetGearVo.UniqueID, GearSellCallbackHandler);
@@ -730,7 +730,7 @@ namespace UserInterface.Menus.PowerUp
             Root.GetBridge<NotificationBridge>().SuspendNotifications("GearPowerUp");
             // autoDispose is off because the throbber must stay up across several requests in a
             // ten-try run; OnClipEndHandler or the error callback ends it.
-            Root.GetControl<Throbber>().TransactionBegin("GearPowerUp", autoDispose:false);
+            Root.GetControl<Throbber>().TransactionBegin("GearPowerUp");
             // Zero extra tries makes this a single attempt, even after a stopped ten-try run.
             gearUpgradeCounter = 0;
             btn_action.ShowThrobber = true;
@@ -740,7 +740,7 @@ namespace UserInterface.Menus.PowerUp
         private void PowerUpX10TouchEndHandler(object sender, TouchEventArgs touchEvent)
         {
             Root.GetBridge<NotificationBridge>().SuspendNotifications("GearPowerUp");
-            Root.GetControl<Throbber>().TransactionBegin("GearPowerUp", autoDispose: false);
+            Root.GetControl<Throbber>().TransactionBegin("GearPowerUp");
             btn_stop = new SimpleButton(Assets.commonButton.btn_large)
             {
                 Name = "btn_stop",

@@ -1245,7 +1245,7 @@ namespace UserInterface.Menus.PowerUp
 			{
 				return;
 			}
-			if (args.Action == AlertButton.Left)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				this.Root.GetControl<Throbber>().TransactionBegin("PowerUp", this.btn_action, true);
 				// Self-assignment of Skills, kept as in the source.
@@ -1329,7 +1329,7 @@ namespace UserInterface.Menus.PowerUp
 			{
 				return;
 			}
-			if (args.Action == AlertButton.Left)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				this.Root.GetControl<Throbber>().TransactionBegin("PowerUpEvolution", this.btn_evolve, true);
 				this._inventoryBridge.Evolve(this.SelectedChampion.UniqueID, this.GetMaterialUniqueIds(), new Action<EvolutionUserInterfaceRequestResponse>(this.EvolutionCallbackHandler));

@@ -258,7 +258,7 @@ namespace UserInterface.Menus.PowerUp
                 mc_battleRatingUpgrade.oldBattleRating = 0;
                 mc_battleRatingUpgrade.currentBattleRating = PoweredUpChampion.BattleRating - OriginalChampion.BattleRating;
 
-                if (ResultType == PowerUpResultType.Levelup)
+                if (ResultType == PowerUpResultType.PowerUp)
                 {
                     Single maxXP = OriginalChampion.LevelPercent;
                     OriginalChampion.XP = champion.XP;

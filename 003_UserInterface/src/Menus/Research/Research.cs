@@ -68,7 +68,7 @@ namespace UserInterface.Menus.Research
         {
             base.Init();
             Rectangle scrollZone = new Rectangle(0, 0, 2048, 840);
-            list_buildings = new ScrollableListBase(ListStrategies.VerticalPages, typeof(ResearchBuildingItem), scrollZone, scrollZone, rowsCount: 1, columnsCount: 1, updatesPerSecondPage: 0f, ItemPadding: 20, bounceEnabled: false, dragThreshold: 0.1f, dragSensitivity: 0.1f, decay: 0.75f, throwVelocity: 20f)
+            list_buildings = new ScrollableListBase(ListStrategies.VerticalPages, typeof(ResearchBuildingItem), scrollZone, scrollZone, itemScale: 1, indexIncrement: 1, verticalSpacing: 0f, horizontalSpacing: 20, looped: false, toNearestMultiplier: 0.1f, valueToValueMultiplier: 0.1f, throwMultiplier: 0.75f, elasticBoundsDistance: 20f)
             {
                 Name = "list_buildings",
                 X = 48,

@@ -218,7 +218,7 @@ namespace UserInterface.Menus.SOLO
             // A locked tile swallows the tap with no navigation.
             if (btn_boss.IsUnlocked)
             {
-                MenuStack.Push(typeof(BossDungeon.BossDungeon), null);
+                MenuStack.Push(typeof(Menus.BossDungeon.BossDungeon), null);
             }
         }
         private void BlitzTouchEndHandler(object sender, TouchEventArgs touchEvent)

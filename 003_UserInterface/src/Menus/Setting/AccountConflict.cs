@@ -4,7 +4,8 @@ using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 
-using Game.GameSocialComponent;
+using static Game.GameSocialComponent;
+using static Ixtarex.Engine.SocialComponent;
 
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Setting;

@@ -362,7 +362,7 @@ namespace UserInterface.Menus.Setting
             {
                 // Items that are already on are pre-marked as selected and drawn checked when the
                 // list creates them.
-                list_boolGraphicsOptions.selectedIndexes.Add(e.ItemIndex);
+                list_boolGraphicsOptions.SelectedIndexes.Add(e.ItemIndex);
                 listItem.GetChildByName("mc_full").Visible = true;
             }
         }
@@ -448,7 +448,7 @@ namespace UserInterface.Menus.Setting
 
             if (arg)
             {
-                list_boolMiscOptions.selectedIndexes.Add(e.ItemIndex);
+                list_boolMiscOptions.SelectedIndexes.Add(e.ItemIndex);
                 listItem.GetChildByName("mc_full").Visible = true;
             }
         }
@@ -688,7 +688,7 @@ namespace UserInterface.Menus.Setting
         {
             // The selection is rebuilt from the stored values, so earlier clicks do not leave
             // stale indexes behind.
-            list_boolGraphicsOptions.selectedIndexes.Clear();
+            list_boolGraphicsOptions.SelectedIndexes.Clear();
             for (int i = 0; i <= list_boolGraphicsOptions.ItemCount - 1; i++)
             {
                 Sprite checkBox = list_boolGraphicsOptions.GetItemByDataIndex(i) as Sprite;
@@ -709,15 +709,15 @@ namespace UserInterface.Menus.Setting
 
                 if (isFull)
                 {
-                    list_boolGraphicsOptions.selectedIndexes.Add(i);
+                    list_boolGraphicsOptions.SelectedIndexes.Add(i);
                 }
                 else
                 {
-                    list_boolGraphicsOptions.selectedIndexes.Remove(i);
+                    list_boolGraphicsOptions.SelectedIndexes.Remove(i);
                 }
             }
 
-            list_boolMiscOptions.selectedIndexes.Clear();
+            list_boolMiscOptions.SelectedIndexes.Clear();
             for (int i = 0; i <= list_boolMiscOptions.ItemCount - 1; i++)
             {
                 Sprite checkBox = list_boolMiscOptions.GetItemByDataIndex(i) as Sprite;
@@ -739,11 +739,11 @@ namespace UserInterface.Menus.Setting
 
                 if (isFull)
                 {
-                    list_boolMiscOptions.selectedIndexes.Add(i);
+                    list_boolMiscOptions.SelectedIndexes.Add(i);
                 }
                 else
                 {
-                    list_boolMiscOptions.selectedIndexes.Remove(i);
+                    list_boolMiscOptions.SelectedIndexes.Remove(i);
                 }
             }
         }

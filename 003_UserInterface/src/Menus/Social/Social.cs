@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Game;
-using Game.GameSocialComponent;
+using static Game.GameSocialComponent;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;

@@ -54,7 +54,7 @@ namespace UserInterface.Menus.TeamSelection
     [Go]
     private ListSettings friendListSettings;
     [Go]
-    private ChampionFilter combatChampionFilter = new ChampionFilter(-1, -1, (List<string>) null, true, true, new bool?(true), new bool?(), -1, new bool?(), new bool?(), new bool?(), new CharacterComponent.CharClass?());
+    private ChampionFilter combatChampionFilter = new ChampionFilter(-1, -1, null, true, true, new bool?(true), new bool?(), -1, new bool?(), new bool?(), new bool?(), new CharacterComponent.CharClass?());
     [Go]
     private GameplayBridge _gameplayBridge;
     [Go]
@@ -182,7 +182,7 @@ namespace UserInterface.Menus.TeamSelection
 
       // PvP and Rivals spend PvP energy instead of the default energy.
       if (GameplayBridge.LevelType == Game.LevelType.PVP || GameplayBridge.LevelType == Game.LevelType.Rivals)
-        Energies = new List<string>{Game.Energy.EnergyPVP.ToString()};
+        Energies = new List<string>{Game.Energy.Type.EnergyPVP.ToString()};
     }
 
     [Go0]
@@ -378,7 +378,7 @@ namespace UserInterface.Menus.TeamSelection
       this.btn_battle.Name = "btn_battle";
       this.btn_battle.X = 1525f;
       this.btn_battle.Y = 990f;
-      this.btn_battle.CurrencyId = Game.Energy.Energy.ToString();
+      this.btn_battle.CurrencyId = Game.Energy.Type.Energy.ToString();
       this.btn_battle.LabelID = "menu.common_btn_battle";
       this.btn_battle.SfxTouchEnd = "sfx_ui_button_special";
       this.AddChild((DisplayObject) this.btn_battle);
@@ -527,12 +527,12 @@ namespace UserInterface.Menus.TeamSelection
       this._playerProfileBridge = Root.GetBridge<PlayerProfileBridge>();
       this._gameplayBridge = Root.GetBridge<GameplayBridge>();
       this._pvpBridge = Root.GetBridge<AsyncPVPBridge>();
-      this.RegisterTutorialTarget("teamselection_list_champions", (System.Object) this.list_champions, 0.0f, 0.0f, (Func<Rectangle, Rectangle>) null);
-      this.RegisterTutorialTarget("teamselection_list_friends", (System.Object) this.list_friendsRep, 0.0f, 0.0f, (Func<Rectangle, Rectangle>) null);
-      this.RegisterTutorialTarget("teamselection_list_team", (System.Object) this.list_team, 0.0f, 0.0f, (Func<Rectangle, Rectangle>) null);
-      this.RegisterTutorialTarget("teamselection_btn_battle", (System.Object) this.btn_battle, 0.0f, -20f, (Func<Rectangle, Rectangle>) null);
-      this.RegisterTutorialTarget("teamselection_btn_help", (System.Object) this.btn_help, 0.0f, 0.0f, (Func<Rectangle, Rectangle>) null);
-      this.RegisterTutorialTarget("teamselection_btn_friend", (System.Object) this.btn_tabFriends, 10f, 20f, (Func<Rectangle, Rectangle>) null);
+      this.RegisterTutorialTarget("teamselection_list_champions", this.list_champions, 0.0f, 0.0f, (Func<Rectangle, Rectangle>) null);
+      this.RegisterTutorialTarget("teamselection_list_friends", this.list_friendsRep, 0.0f, 0.0f, (Func<Rectangle, Rectangle>) null);
+      this.RegisterTutorialTarget("teamselection_list_team", this.list_team, 0.0f, 0.0f, (Func<Rectangle, Rectangle>) null);
+      this.RegisterTutorialTarget("teamselection_btn_battle", this.btn_battle, 0.0f, -20f, (Func<Rectangle, Rectangle>) null);
+      this.RegisterTutorialTarget("teamselection_btn_help", this.btn_help, 0.0f, 0.0f, (Func<Rectangle, Rectangle>) null);
+      this.RegisterTutorialTarget("teamselection_btn_friend", this.btn_tabFriends, 10f, 20f, (Func<Rectangle, Rectangle>) null);
 
       if (this._gameplayBridge.IsFriendRepAllowed(new Game.LevelType?()))
       {
@@ -949,7 +949,7 @@ namespace UserInterface.Menus.TeamSelection
         return;
       }
 
-      this.Root.GetControl<Throbber>().TransactionBegin("TeamSelectionStartBattle", (System.Object) this.btn_battle, true);
+      this.Root.GetControl<Throbber>().TransactionBegin("TeamSelectionStartBattle", this.btn_battle, true);
 
       // An arena battle needs a preselected opponent with a non-empty UniqueID.
       if (Root.ActiveGameMode == RootManager.MenuGameMode.Arena && this._pvpBridge.PreSelectedOpponent != null)
@@ -974,9 +974,9 @@ namespace UserInterface.Menus.TeamSelection
       if (this._gameplayBridge == null || this.Root == null)
         return;
 
-      if (args.Action == PopUpAnswerAction.PUAA_PositiveAnswer)
+      if (args.Action == PopUpAnswer.PopUpAction.Confirm)
       {
-        this.Root.GetControl<Throbber>().TransactionBegin("TeamSelectionStartBattle", (System.Object) null, true);
+        this.Root.GetControl<Throbber>().TransactionBegin("TeamSelectionStartBattle", null, true);
 
         if (Root.ActiveGameMode == RootManager.MenuGameMode.Arena)
         {
@@ -1031,7 +1031,7 @@ namespace UserInterface.Menus.TeamSelection
         // FriendRepCallback ends the throbber transaction.
         if (friendVo.IsValidRep && !friendVo.IsRepChampionLoaded)
         {
-          this.Root.GetControl<Throbber>().TransactionBegin("GetFriendChampionLending", (System.Object) null, true);
+          this.Root.GetControl<Throbber>().TransactionBegin("GetFriendChampionLending", null, true);
           this.Root.GetBridge<InventoryBridge>().GetChampionLendingTask(friendVo.Id, new Action<PlayerProfileComponent.ChampionLendingResponse>(this.FriendRepCallback));
         }
         else
@@ -1057,7 +1057,7 @@ namespace UserInterface.Menus.TeamSelection
       }
       else if (friend.IsValidRep && !friend.IsRepChampionLoaded)
       {
-        this.Root.GetControl<Throbber>().TransactionBegin("GetFriendChampionLending", (System.Object) null, true);
+        this.Root.GetControl<Throbber>().TransactionBegin("GetFriendChampionLending", null, true);
         this.Root.GetBridge<InventoryBridge>().GetChampionLendingTask(friend.Id, new Action<PlayerProfileComponent.ChampionLendingResponse>(this.FriendRepCallback));
       }
       else
@@ -1708,7 +1708,7 @@ namespace UserInterface.Menus.TeamSelection
       {
         case RootManager.MenuGameMode.Arena:
           this.btn_battle.Cost = 1f;
-          this.btn_battle.CurrencyId = Game.Energy.EnergyPVP.ToString();
+          this.btn_battle.CurrencyId = Game.Energy.Type.EnergyPVP.ToString();
           this.btn_battle.Cost = (float) this.Difficulty.EnergyQty;
           this.btn_battle.CurrencyId = this.Difficulty.EnergyId;
           if (this._pvpBridge.PreSelectedOpponent != null)
@@ -1890,9 +1890,9 @@ namespace UserInterface.Menus.TeamSelection
           {
             string energyType;
             if (GameplayBridge.LevelType == Game.LevelType.PVP || GameplayBridge.LevelType == Game.LevelType.Rivals)
-              energyType = Game.Energy.EnergyPVP.ToString();
+              energyType = Game.Energy.Type.EnergyPVP.ToString();
             else
-              energyType = Game.Energy.Energy.ToString();
+              energyType = Game.Energy.Type.Energy.ToString();
             NotEnoughCurrencyPopUp notEnoughCurrencyPopUp = new NotEnoughCurrencyPopUp(energyType, this.MenuStack, new int?(), this.Root, new int?());
             notEnoughCurrencyPopUp.Name = "mc_notEnoughEnergy";
             this.Root.LayerPopUps.AddChild((DisplayObject) notEnoughCurrencyPopUp);
@@ -2026,7 +2026,7 @@ namespace UserInterface.Menus.TeamSelection
         if (champion != null)
           intList.Add(champion.UniqueID);
       }
-      this.Root.GetControl<Throbber>().TransactionBegin("TeamSelectionFakeStartBattle", (System.Object) null, true);
+      this.Root.GetControl<Throbber>().TransactionBegin("TeamSelectionFakeStartBattle", null, true);
       this._gameplayBridge.DebugFakePlayLevel(new Action<StartMissionResult>(this.DebugFakePlayLevelCallback), intList);
     }
 

@@ -224,6 +224,29 @@ namespace Ixtarex.Engine.UI.Animation
 			Complete?.Invoke(delayedCall != null ? param : this);
 		}
 
+		/// <summary>The most derived member of that name (a class may hide its base's with "new").</summary>
+		static PropertyInfo FindProperty(Type type, string name, BindingFlags flags)
+		{
+			for (var t = type; t != null; t = t.BaseType)
+			{
+				var found = t.GetProperty(name, flags | BindingFlags.DeclaredOnly);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
+		static FieldInfo FindField(Type type, string name, BindingFlags flags)
+		{
+			for (var t = type; t != null; t = t.BaseType)
+			{
+				var found = t.GetField(name, flags | BindingFlags.DeclaredOnly);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
+		static bool IsNumber(Type t) => t == typeof(float) || t == typeof(double) || t == typeof(int) || t == typeof(long);
+
 		void Apply(double ratio)
 		{
 			if (Target == null || endValues == null)
@@ -237,13 +260,15 @@ namespace Ixtarex.Engine.UI.Animation
 				{
 					var channel = new Channel { To = Convert.ToDouble(p.GetValue(endValues)) };
 					var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.IgnoreCase;
-					channel.Property = Target.GetType().GetProperty(p.Name, flags);
-					if (channel.Property == null || !channel.Property.CanWrite)
+					// Flash's "rotation" turns about the Z axis.
+					string name = string.Equals(p.Name, "rotation", StringComparison.OrdinalIgnoreCase) ? "RotationZ" : p.Name;
+					channel.Property = FindProperty(Target.GetType(), name, flags);
+					if (channel.Property == null || !channel.Property.CanWrite || !IsNumber(channel.Property.PropertyType))
 					{
 						channel.Property = null;
-						channel.Field = Target.GetType().GetField(p.Name, flags);
+						channel.Field = FindField(Target.GetType(), name, flags);
 					}
-					if (channel.Property == null && channel.Field == null)
+					if (channel.Property == null && (channel.Field == null || !IsNumber(channel.Field.FieldType)))
 					{
 						continue;
 					}

@@ -54,14 +54,20 @@ namespace Ixtarex.Engine.UI.Controls
 		{
 			HAnchor = type;
 			HPadding = padding;
-			UpdateLayout();
+			if (Stage != null)
+			{
+				UpdateLayout();
+			}
 		}
 
 		public void Anchor(VAnchorType type, float padding)
 		{
 			VAnchor = type;
 			VPadding = padding;
-			UpdateLayout();
+			if (Stage != null)
+			{
+				UpdateLayout();
+			}
 		}
 
 		protected virtual void OnAdded() { }
@@ -194,10 +200,6 @@ namespace Ixtarex.Engine.UI.Controls
 		/// <summary>While a push or pop runs: the menu that will be on top.</summary>
 		public Menu TargetMenu { get; private set; }
 
-		public int Count => stack.Count;
-
-		public IReadOnlyList<Menu> Menus => stack;
-
 		public void RegisterMenuType(Type type, Sprite layer)
 		{
 			layers[type] = layer;
@@ -219,8 +221,8 @@ namespace Ixtarex.Engine.UI.Controls
 			TargetMenu = menu;
 			try
 			{
-				layer.AddChild(menu);
 				stack.Add(menu);
+				layer.AddChild(menu);
 				menu.RaisePush(p);
 				previous?.RaiseFocusOut();
 				UpdateVisibility();
@@ -342,34 +344,34 @@ namespace Ixtarex.Engine.UI.Controls
 
 		public ImageLoader() : this(new Rectangle()) { }
 
+		protected Bitmap bitmap;
+
 		public ImageLoader(Rectangle bounds)
 		{
 			Bounds = bounds;
-			Bitmap = new Bitmap();
-			Bitmap.Name = "bitmap";
-			AddChild(Bitmap);
+			bitmap = new Bitmap();
+			bitmap.Name = "bitmap";
+			AddChild(bitmap);
 		}
 
-		public Bitmap Bitmap { get; }
+		public Bitmap Bitmap => bitmap;
 		public BitmapData BitmapData => Bitmap.BitmapData;
 		public Rectangle Bounds { get; set; }
 		public ScaleModes ScaleMode { get; set; }
 		public string BasePath { get; set; } = "";
 		public string PrefixPath { get; set; } = "";
 
-		string imagePath;
+		protected string _imagePath;
 
 		public virtual string ImagePath
 		{
-			get => imagePath;
+			get => _imagePath;
 			set
 			{
-				imagePath = value;
+				_imagePath = value;
 				Load(value);
 			}
 		}
-
-		public event EventHandler Loaded;
 
 		/// <summary>Loads the image (BasePath + PrefixPath + path); the result tells whether the file was there.</summary>
 		public virtual async Task<ImageLoadingResult> Load(string path = "")
@@ -378,7 +380,6 @@ namespace Ixtarex.Engine.UI.Controls
 			var data = path == null ? null : await BitmapData.FromFileAsync(full);
 			Bitmap.BitmapData = data;
 			Resize();
-			Loaded?.Invoke(this, EventArgs.Empty);
 			return new ImageLoadingResult(data != null && System.IO.File.Exists(full));
 		}
 
@@ -427,22 +428,26 @@ namespace Ixtarex.Engine.UI.Controls
 		public bool ScrollHorizontally { get; set; }
 		public bool ScrollVertically { get; set; } = true;
 		public float ThrowMultiplier { get; set; } = 0.75f;
-		public Rectangle ViewBounds { get; set; }
+		/// <summary>The view the content scrolls in.</summary>
+		public Rectangle Bounds { get; set; }
 
-		public event EventHandler Change;
+		public delegate void ChangeDelegate(object sender);
+
+		/// <summary>Called when the content moved.</summary>
+		public ChangeDelegate Change;
 
 		Vector2 lastPos;
 
 		public float PositionRatioX
 		{
-			get { float range = Content.Width - ViewBounds.Width; return range > 0 ? -Content.X / range : 0; }
-			set { float range = Content.Width - ViewBounds.Width; Content.X = range > 0 ? -value * range : 0; Change?.Invoke(this, EventArgs.Empty); }
+			get { float range = Content.Width - Bounds.Width; return range > 0 ? -Content.X / range : 0; }
+			set { float range = Content.Width - Bounds.Width; Content.X = range > 0 ? -value * range : 0; Change?.Invoke(this); }
 		}
 
 		public float PositionRatioY
 		{
-			get { float range = Content.Height - ViewBounds.Height; return range > 0 ? -Content.Y / range : 0; }
-			set { float range = Content.Height - ViewBounds.Height; Content.Y = range > 0 ? -value * range : 0; Change?.Invoke(this, EventArgs.Empty); }
+			get { float range = Content.Height - Bounds.Height; return range > 0 ? -Content.Y / range : 0; }
+			set { float range = Content.Height - Bounds.Height; Content.Y = range > 0 ? -value * range : 0; Change?.Invoke(this); }
 		}
 
 		protected virtual void TouchBeginHandler(object sender, TouchEventArgs touchEvent)
@@ -464,13 +469,13 @@ namespace Ixtarex.Engine.UI.Controls
 		{
 			if (ScrollHorizontally)
 			{
-				Content.X = System.Math.Clamp(Content.X + delta.X, System.Math.Min(0, ViewBounds.Width - Content.Width), 0);
+				Content.X = System.Math.Clamp(Content.X + delta.X, System.Math.Min(0, Bounds.Width - Content.Width), 0);
 			}
 			if (ScrollVertically)
 			{
-				Content.Y = System.Math.Clamp(Content.Y + delta.Y, System.Math.Min(0, ViewBounds.Height - Content.Height), 0);
+				Content.Y = System.Math.Clamp(Content.Y + delta.Y, System.Math.Min(0, Bounds.Height - Content.Height), 0);
 			}
-			Change?.Invoke(this, EventArgs.Empty);
+			Change?.Invoke(this);
 		}
 	}
 
@@ -479,6 +484,8 @@ namespace Ixtarex.Engine.UI.Controls
 	{
 		protected Sprite handle;
 		protected Sprite slot;
+		protected float minPos;
+		protected float maxPos;
 
 		float value;
 		Vector2 lastPos;
@@ -503,16 +510,20 @@ namespace Ixtarex.Engine.UI.Controls
 
 		public bool YScroll { get; set; } = true;
 
-		public event EventHandler Change;
+		public delegate void ChangeDelegate(object sender, float newValue, float prevValue);
+
+		/// <summary>Called when Value changed.</summary>
+		public ChangeDelegate Change;
 
 		public float Value
 		{
 			get => value;
 			set
 			{
+				float previous = this.value;
 				this.value = System.Math.Clamp(value, 0, 1);
 				PlaceHandle();
-				Change?.Invoke(this, EventArgs.Empty);
+				Change?.Invoke(this, this.value, previous);
 			}
 		}
 
@@ -568,6 +579,7 @@ namespace Ixtarex.Engine.UI.Controls
 				return;
 			}
 			var s = slot.WorldBounds;
+			float previous = value;
 			if (YScroll)
 			{
 				float range = s.Height - handle.Height;
@@ -580,7 +592,7 @@ namespace Ixtarex.Engine.UI.Controls
 				handle.X = System.Math.Clamp(handle.X + deltaPos.X, s.Left, s.Left + System.Math.Max(0, range));
 				value = range > 0 ? (handle.X - s.Left) / range : 0;
 			}
-			Change?.Invoke(this, EventArgs.Empty);
+			Change?.Invoke(this, value, previous);
 		}
 	}
 }
@@ -604,16 +616,28 @@ namespace Ixtarex.Engine.UI.Controls.Drawing
 		public string Path { get; }
 		public Rectangle Center { get; }
 		public BitmapData BitmapData { get; }
-		public float ResizedWidth { get; private set; }
-		public float ResizedHeight { get; private set; }
+		float resizedWidth;
+		float resizedHeight;
+
+		public float ResizedWidth
+		{
+			get => resizedWidth;
+			set => Resize(value, resizedHeight);
+		}
+
+		public float ResizedHeight
+		{
+			get => resizedHeight;
+			set => Resize(resizedWidth, value);
+		}
 
 		public void Resize(float width, float height)
 		{
-			ResizedWidth = width > 0 ? width : BitmapData.Width;
-			ResizedHeight = height > 0 ? height : BitmapData.Height;
+			resizedWidth = width > 0 ? width : BitmapData.Width;
+			resizedHeight = height > 0 ? height : BitmapData.Height;
 			Graphics.Clear();
-			Graphics.BeginBitmapFill(BitmapData, new Rectangle(0, 0, ResizedWidth, ResizedHeight));
-			Graphics.DrawRect(0, 0, ResizedWidth, ResizedHeight);
+			Graphics.BeginBitmapFill(BitmapData, new Rectangle(0, 0, resizedWidth, resizedHeight));
+			Graphics.DrawRect(0, 0, resizedWidth, resizedHeight);
 			Graphics.EndFill();
 		}
 	}

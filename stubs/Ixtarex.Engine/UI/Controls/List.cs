@@ -112,11 +112,19 @@ namespace Ixtarex.Engine.UI.Controls
 			set
 			{
 				itemCount = System.Math.Max(0, value);
-				SelectedIndexes.RemoveAll(i => i >= itemCount);
-				Rebuild();
-				ItemCountSet?.Invoke(this, EventArgs.Empty);
+				OnItemCountSet();
 			}
 		}
+
+		/// <summary>Makes the items again for the new count and raises ItemCountSet.</summary>
+		protected virtual void OnItemCountSet()
+		{
+			SelectedIndexes.RemoveAll(i => i >= itemCount);
+			Rebuild();
+			ItemCountSet?.Invoke(this, EventArgs.Empty);
+		}
+
+		protected bool IsIndexOutOfRange(int index) => index < 0 || index >= itemCount;
 
 		public int SelectedIndex
 		{
@@ -358,6 +366,8 @@ namespace Ixtarex.Engine.UI.Controls
 	public class ScrollableListView : ListView
 	{
 		protected Vector2 lastPos;
+		protected bool isMoving;
+		protected bool isThrowing;
 		float scrollPosition;
 
 		public ScrollableListView(ListStrategies strategy, Type itemType, Rectangle listBounds, Rectangle? viewBounds = null, float itemScale = 1, int indexIncrement = 1, float verticalSpacing = 0, float horizontalSpacing = 0, bool looped = false, float toNearestMultiplier = 0.1f, float valueToValueMultiplier = 0.1f, float throwMultiplier = 0.75f, float elasticBoundsDistance = 20)
@@ -374,13 +384,38 @@ namespace Ixtarex.Engine.UI.Controls
 			hitzone.Graphics.BeginFill(0, 0);
 			hitzone.Graphics.DrawRect(setting.ViewBounds);
 			hitzone.Graphics.EndFill();
-			TouchBegin += (s, e) => lastPos = e.StagePos;
-			TouchMove += (s, e) =>
+			TouchBegin += TouchBeginHandler;
+			TouchMove += TouchMoveHandler;
+			TouchEnd += TouchEndHandler;
+		}
+
+		/// <summary>When set (the default), a touch end on the list goes no further up the display list.</summary>
+		public bool PreventsTouchEndPropagation { get; set; } = true;
+
+		protected virtual void TouchBeginHandler(object sender, TouchEventArgs e)
+		{
+			lastPos = e.StagePos;
+		}
+
+		protected virtual void TouchMoveHandler(object sender, TouchEventArgs e)
+		{
+			var delta = e.StagePos - lastPos;
+			lastPos = e.StagePos;
+			isMoving = true;
+			MoveItemsBy(delta);
+		}
+
+		protected virtual void TouchEndHandler(object sender, TouchEventArgs e)
+		{
+			if (isMoving)
 			{
-				var delta = e.StagePos - lastPos;
-				lastPos = e.StagePos;
-				MoveItemsBy(delta);
-			};
+				isMoving = false;
+				StopDrag?.Invoke(this, EventArgs.Empty);
+			}
+			if (PreventsTouchEndPropagation)
+			{
+				e.StopImmediatePropaggation();
+			}
 		}
 
 		public ListSettings Setting { get; }
@@ -391,6 +426,9 @@ namespace Ixtarex.Engine.UI.Controls
 
 		public bool IsScrollable { get; set; } = true;
 		public bool IsLocked { get; set; }
+
+		/// <summary>The data index of the holder's child at this index (every item is a child here, so the same).</summary>
+		protected int ConvertToDataIndex(int displayIndex) => GetItemIndex(holder.GetChildAt(displayIndex));
 
 		/// <summary>How far the items have been scrolled (0 at the start).</summary>
 		public float ScrollPosition => scrollPosition;
@@ -492,7 +530,9 @@ namespace Ixtarex.Engine.UI.Controls
 			base.DisplayList(startIndex);
 		}
 
-		public void StopDrag() { }
+		/// <summary>Raised when a drag of the items ends.</summary>
+		public event EventHandler StopDrag;
+
 		public void StopThrowEffect() { }
 		public void StopToNearest() { }
 		public void StartToNearest() { }
@@ -520,6 +560,7 @@ namespace Ixtarex.Engine.UI.Controls
 		}
 
 		public float LineSpacing { get; set; }
+		public StyleSheet StyleSheet { get; set; }
 		public float AutoScrollSpeed { get; set; }
 
 		protected virtual void LineDataHandler(object sender, ListViewItemEventArgs e)

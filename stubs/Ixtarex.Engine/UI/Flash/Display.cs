@@ -162,6 +162,20 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		static readonly FunctionDelegate FocusInFunc = d => (d as InteractiveObject)?.focusIn;
 		static readonly FunctionDelegate FocusOutFunc = d => (d as InteractiveObject)?.focusOut;
 
+		/// <summary>
+		/// In the capture phase each object on the path gets the event once, from the root down
+		/// (DisplayObject.DispatchCaptureEvent walks the path); the other phases bubble up.
+		/// </summary>
+		internal override void DispatchEvent(FunctionDelegate func, object sender, Event e)
+		{
+			if (e.Phase == EventPhase.Capturing)
+			{
+				Invoke(func, sender, e);
+				return;
+			}
+			base.DispatchEvent(func, sender, e);
+		}
+
 		public virtual void DispatchBeginTouch(TouchEventArgs e) => DispatchCaptureEvent(CaptureTouchBeginFunc, TouchBeginFunc, this, e);
 		public virtual void DispatchTouchEnd(TouchEventArgs e) => DispatchCaptureEvent(CaptureTouchEndFunc, TouchEndFunc, this, e);
 		public virtual void DispatchTouchMove(TouchEventArgs e) => DispatchCaptureEvent(CaptureTouchMoveFunc, TouchMoveFunc, this, e);
@@ -247,18 +261,19 @@ namespace Ixtarex.Engine.UI.Flash.Display
 
 		public DisplayObject RemoveChild(DisplayObject child)
 		{
-			if (child == null || !children.Remove(child))
+			if (child == null || !children.Contains(child))
 			{
 				return child;
 			}
-			child.Parent = null;
-			child.cachedIndex = -1;
-			ReindexChildren();
-			InvalidateCache();
 			if (child.Stage != null)
 			{
 				child.Stage = null;
 			}
+			children.Remove(child);
+			child.Parent = null;
+			child.cachedIndex = -1;
+			ReindexChildren();
+			InvalidateCache();
 			return child;
 		}
 
@@ -450,21 +465,15 @@ namespace Ixtarex.Engine.UI.Flash.Display
 	{
 		public MovieClip() : this(null) { }
 
+		/// <summary>The UI builds its clips by code: a definition gives no timeline content.</summary>
 		public MovieClip(MovieClipDefinition definition)
 		{
-			Definition = definition;
 		}
-
-		public MovieClipDefinition Definition { get; }
 
 		public bool IsPlaying { get; private set; }
 
-		public int CurrentFrame { get; private set; } = 1;
-
 		public void Play() { IsPlaying = true; }
 		public void Stop() { IsPlaying = false; }
-		public void GotoAndStop(int frame) { CurrentFrame = frame; IsPlaying = false; }
-		public void GotoAndPlay(int frame) { CurrentFrame = frame; IsPlaying = true; }
 	}
 
 	/// <summary>
@@ -564,35 +573,29 @@ namespace Ixtarex.Engine.UI.Flash.Display
 
 		public Graphics(DisplayObject owner) { this.owner = owner; }
 
+		/// <summary>The box around everything drawn since the last Clear (invalid when nothing is).</summary>
 		public Rectangle Bounds { get; private set; } = Rectangle.Invalid;
-		public uint FillColor { get; private set; }
-		public float FillAlpha { get; private set; }
-		public BitmapData FillBitmap { get; private set; }
-		public int ShapeCount { get; private set; }
 
 		Vector2 pen;
 
 		void Add(Rectangle r)
 		{
 			Bounds = Rectangle.Union(Bounds, r);
-			++ShapeCount;
 			owner?.InvalidateCache();
 		}
 
 		public void Clear()
 		{
 			Bounds = Rectangle.Invalid;
-			ShapeCount = 0;
-			FillBitmap = null;
 			owner?.InvalidateCache();
 		}
 
-		public void EnableAntiAliasing(bool enable) { }
+		public bool EnableAntiAliasing { get; set; }
 
-		public void BeginFill(uint color, float alpha = 1) { FillColor = color; FillAlpha = alpha; }
-		public void BeginFill(Color32 color) { FillColor = color.ToARGB(); FillAlpha = color.A / 255f; }
-		public void BeginBitmapFill(BitmapData bitmap, Matrix matrix, bool repeat = false, bool smooth = false) { FillBitmap = bitmap; }
-		public void BeginBitmapFill(BitmapData bitmap, Rectangle rect) { FillBitmap = bitmap; }
+		public void BeginFill(uint color, float alpha = 1) { }
+		public void BeginFill(Color32 color) { }
+		public void BeginBitmapFill(BitmapData bitmap, Matrix matrix, bool repeat = false, bool smooth = false) { }
+		public void BeginBitmapFill(BitmapData bitmap, Rectangle rect) { }
 		public void EndFill() { }
 
 		public void LineStyle(uint color, float thickness) { }
@@ -685,19 +688,9 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			}
 		}
 
-		public bool Smoothing { get; set; }
-
 		public override Rectangle UpdateLocalBounds()
 			=> bitmapData != null ? new Rectangle(0, 0, bitmapData.Width, bitmapData.Height) : new Rectangle();
 
 		public override DisplayObject GetTopMost(Vector2 localPos) => null;
-	}
-
-	/// <summary>A plain drawn shape (not interactive).</summary>
-	public class Shape : DisplayObject
-	{
-		public Shape() { Graphics = new Graphics(this); }
-		public Graphics Graphics { get; }
-		public override Rectangle UpdateLocalBounds() => Graphics.Bounds.IsValid ? Graphics.Bounds : new Rectangle();
 	}
 }

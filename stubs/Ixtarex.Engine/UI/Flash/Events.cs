@@ -65,6 +65,12 @@ namespace Ixtarex.Engine.UI.Flash.Events
 
 		internal virtual void DispatchEvent(FunctionDelegate func, object sender, Event e)
 		{
+			Invoke(func, sender, e);
+		}
+
+		/// <summary>Calls this dispatcher's listeners of the event (no walk to other objects).</summary>
+		internal void Invoke(FunctionDelegate func, object sender, Event e)
+		{
 			var handler = func(this);
 			if (handler == null)
 			{
@@ -112,6 +118,17 @@ namespace Ixtarex.Engine.UI.Flash.Events
 			throw new FastAccessException(token);
 		}
 
+		/// <summary>The key of a member of the calling class, as the woven maps write it.</summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		protected static FastTokenKey GetFastTokenKey(string member)
+		{
+			var type = new System.Diagnostics.StackFrame(1).GetMethod()?.DeclaringType;
+			return new FastTokenKey("[" + type?.Assembly.GetName().Name + ".dll]" + type?.FullName, member);
+		}
+
+		protected void BaseSetFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+		protected object BaseGetFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
+		protected static int axh(FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
 		protected void ___SetFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
 		protected object ___GetFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
 		protected static int ___GetToken(FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);

@@ -26,12 +26,8 @@ namespace Ixtarex.Engine.UI.Flash
 		public static Color32 Black => new Color32(0, 0, 0);
 		public static Color32 White => new Color32(255, 255, 255);
 		public static Color32 Red => new Color32(255, 0, 0);
-		public static Color32 Green => new Color32(0, 255, 0);
-		public static Color32 Blue => new Color32(0, 0, 255);
 		public static Color32 Cyan => new Color32(0, 255, 255);
 		public static Color32 Magenta => new Color32(255, 0, 255);
-		public static Color32 Yellow => new Color32(255, 255, 0);
-		public static Color32 Transparent => new Color32(0, 0, 0, 0);
 
 		public bool Equals(Color32 o) => ToARGB() == o.ToARGB();
 		public override bool Equals(object obj) => obj is Color32 c && Equals(c);
@@ -117,6 +113,30 @@ namespace Ixtarex.Engine.UI.Flash
 namespace Ixtarex.Engine
 {
 	using Ixtarex.Engine.UI.Flash;
+
+	/// <summary>Named UI colours (0xRRGGBB); Gray_N has N in each channel.</summary>
+	public static class ColorEngine
+	{
+		public const uint White = 0xFFFFFF;
+		public const uint Gray_88 = 88u * 0x010101;
+		public const uint Gray_143 = 143u * 0x010101;
+		public const uint Gray_159 = 159u * 0x010101;
+	}
+
+	/// <summary>A colour with float channels (0..1), as the 3D side gives it.</summary>
+	public struct Color
+	{
+		public float R;
+		public float G;
+		public float B;
+		public float A;
+
+		public Color(float r, float g, float b, float a = 1) { R = r; G = g; B = b; A = a; }
+
+		static byte Byte(float v) => (byte)System.Math.Round(System.Math.Clamp(v, 0, 1) * 255);
+
+		public Color32 ToColor32() => new Color32(Byte(R), Byte(G), Byte(B), Byte(A));
+	}
 
 	/// <summary>
 	/// The Flash runtime: settings, the touch manager and the per-frame timers. The native render calls

@@ -50,6 +50,16 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 		public static readonly Vector3 Zero = new Vector3(0, 0, 0);
 
 		public bool IsNaN => float.IsNaN(X) || float.IsNaN(Y) || float.IsNaN(Z);
+
+		/// <summary>Component selections (XY...).</summary>
+		public Swizzle Sizzle => new Swizzle(this);
+
+		public struct Swizzle
+		{
+			readonly Vector3 v;
+			public Swizzle(Vector3 v) { this.v = v; }
+			public Vector2 XY => new Vector2(v.X, v.Y);
+		}
 		public float Length => (float)System.Math.Sqrt(X * X + Y * Y + Z * Z);
 
 		public void Normalize()
@@ -86,8 +96,6 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 	{
 		public double Radians;
 		public static Angle FromDegrees(double degrees) => new Angle { Radians = degrees * System.Math.PI / 180.0 };
-		public static Angle FromRadians(double radians) => new Angle { Radians = radians };
-		public double Degrees => Radians * 180.0 / System.Math.PI;
 	}
 
 	/// <summary>
@@ -380,13 +388,15 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 				a.RedOffset * b.RedMultiplier + b.RedOffset, a.GreenOffset * b.GreenMultiplier + b.GreenOffset, a.BlueOffset * b.BlueMultiplier + b.BlueOffset, a.AlphaOffset * b.AlphaMultiplier + b.AlphaOffset);
 	}
 
-	/// <summary>A ray from Origin along Direction.</summary>
+	/// <summary>A line through Start and End.</summary>
 	public struct Line3
 	{
-		public Vector3 Origin;
-		public Vector3 Direction;
+		public Vector3 Start;
+		public Vector3 End;
 
-		public Line3(Vector3 origin, Vector3 direction) { Origin = origin; Direction = direction; }
+		public Line3(Vector3 start, Vector3 end) { Start = start; End = end; }
+
+		public Vector3 Direction => End - Start;
 	}
 
 	public struct Plane
@@ -405,8 +415,8 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 			{
 				return new Vector3(float.NaN, float.NaN, float.NaN);
 			}
-			float t = -(Vector3.Dot(Normal, line.Origin) + D) / denom;
-			return line.Origin + line.Direction * t;
+			float t = -(Vector3.Dot(Normal, line.Start) + D) / denom;
+			return line.Start + line.Direction * t;
 		}
 	}
 }

@@ -26,11 +26,54 @@ namespace Ixtarex.Engine
 	}
 }
 
+namespace Ixtarex.Engine
+{
+	/// <summary>The animator of a model placed in the world (an effect spawned by the UI): plays its clips with the world's frames.</summary>
+	public class EmbeddedAnimatorComponent : Component
+	{
+		readonly Ixtarex.Engine.UI.VFX.VFXAnimator animator;
+
+		public EmbeddedAnimatorComponent()
+		{
+			animator = new Ixtarex.Engine.UI.VFX.VFXAnimator(this);
+		}
+
+		public string CurrentClipName
+		{
+			get => animator.CurrentClipName;
+			set { animator.CurrentClipName = value; Time = 0; }
+		}
+
+		public bool Loop { get => animator.Loop; set => animator.Loop = value; }
+
+		/// <summary>Milliseconds played of the current clip.</summary>
+		public float Time { get; set; }
+
+		public event EventHandler<AnimatorEventArgs> EventHandlers
+		{
+			add => animator.EventHandlers += value;
+			remove => animator.EventHandlers -= value;
+		}
+
+		public override void OnUpdate()
+		{
+			float ms = (float)World.DeltaTime.Milliseconds;
+			Time += ms;
+			animator.Advance(ms);
+		}
+	}
+}
+
 namespace Ixtarex.Engine.UI.VFX
 {
 	/// <summary>The clips of an effect: a clip runs ClipDuration milliseconds, then raises "clipEnd".</summary>
 	public class VFXAnimator
 	{
+		readonly object sender;
+
+		public VFXAnimator() { sender = this; }
+		internal VFXAnimator(object sender) { this.sender = sender; }
+
 		public static float ClipDuration = 1000;
 
 		string currentClipName;
@@ -65,7 +108,7 @@ namespace Ixtarex.Engine.UI.VFX
 				{
 					currentClipName = null;
 				}
-				EventHandlers?.Invoke(this, new AnimatorEventArgs("clipEnd", ended));
+				EventHandlers?.Invoke(sender, new AnimatorEventArgs("clipEnd", ended));
 			}
 		}
 	}
@@ -149,8 +192,6 @@ namespace Ixtarex.Engine.UI.VFX
 
 		public World World { get; }
 
-		public IReadOnlyList<VFX> Instances => instances;
-
 		public VFX GetInstance(string filename, ReleaseMode mode = ReleaseMode.None)
 		{
 			var vfx = new VFX(World != null ? new GameObject(World, System.IO.Path.GetFileNameWithoutExtension(filename ?? "")) : null, filename);
@@ -161,8 +202,6 @@ namespace Ixtarex.Engine.UI.VFX
 			lock (instances) instances.Add(vfx);
 			return vfx;
 		}
-
-		public VFX GetInstance() => GetInstance(null);
 
 		public void ReleaseInstance(DisplayObject instance)
 		{

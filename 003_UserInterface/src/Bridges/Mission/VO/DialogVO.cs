@@ -11,7 +11,7 @@ namespace UserInterface.Bridges.Mission.VO
 		/// </summary>
 		public DialogVO( DialogComponent.Dialog dialog )
 		{
-			Align = dialog.PortraitAlign;
+			Align = (DialogAlign)dialog.PortraitAlign;
 			ContentLocId = dialog.DescStringID;
 			AssetPath = dialog.CharacterObj.ImagePath;
 			AssetType = dialog.CharacterObj.AssetType;

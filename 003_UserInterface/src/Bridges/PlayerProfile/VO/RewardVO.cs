@@ -53,7 +53,7 @@ namespace UserInterface.Bridges.PlayerProfile.VO
 		/// <summary>
 		/// A null rawData leaves every member at its default.
 		/// </summary>
-		public RewardVO(LevelRewardData rawData, InventoryBridge inventoryBridge, bool isBonusAllowed)
+		public RewardVO(LevelRewardData rawData, InventoryBridge inventoryBridge, bool isBonusAllowed = false)
 		{
 			if (rawData == null)
 			{

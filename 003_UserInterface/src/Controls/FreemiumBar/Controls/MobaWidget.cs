@@ -82,7 +82,7 @@ namespace UserInterface.Controls.FreemiumBar.Controls
             mc_blocker.X = -710;
             AddChild(mc_blocker);
 
-            mc_background = new BitmapBase(moba_widget.ASSET);
+            mc_background = new BitmapBase(moba_widget);
             mc_background.Name = "mc_background";
             AddChild(mc_background);
 
@@ -107,7 +107,7 @@ namespace UserInterface.Controls.FreemiumBar.Controls
             tf_elapsedTime.Y = 75;
             AddChild(tf_elapsedTime);
 
-            btn_close = new SimpleButton(button_close.ASSET);
+            btn_close = new SimpleButton(button_close);
             btn_close.Name = "btn_close";
             btn_close.X = 480;
             // The button is added and placed at X = 480 but drawn at near-zero alpha, so its own

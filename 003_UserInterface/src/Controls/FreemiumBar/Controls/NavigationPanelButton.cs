@@ -82,7 +82,7 @@ namespace UserInterface.Controls.FreemiumBar.Controls
             //---------------------------
             // Locked
             //---------------------------
-            mc_lockedIcon = new BitmapBase(icon_lock_small.ASSET);
+            mc_lockedIcon = new BitmapBase(icon_lock_small);
             mc_lockedIcon.Name = "mc_lockedIcon";
             mc_lockedIcon.X = 275;
             mc_lockedIcon.Y = 40;
@@ -117,7 +117,7 @@ namespace UserInterface.Controls.FreemiumBar.Controls
             //---------------------------
             // Notification
             //---------------------------
-            mc_notification = new BitmapBase(background_notification.ASSET);
+            mc_notification = new BitmapBase(background_notification);
             mc_notification.Name = "mc_notification";
             mc_notification.X = 262;
             mc_notification.Y = 34;

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Game.DataManagers;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using Game.DataManagers;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Components;

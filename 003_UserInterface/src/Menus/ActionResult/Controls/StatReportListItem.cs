@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Game.BattleReportComponent;
+using static Game.BattleReportComponent;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;

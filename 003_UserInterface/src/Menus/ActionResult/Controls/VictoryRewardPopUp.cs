@@ -193,7 +193,7 @@ namespace UserInterface.Menus.ActionResult.Controls {
                 case "HeroReward":
                     // The champion shown comes from the inventory list at index -1, not from the
                     // reward data itself.
-                    this.btn_champion.ChampionVO = Bridges.Root.GetBridge<InventoryBridge>().GetChampionFromSortedList(-1);
+                    this.btn_champion.ChampionVO = Root.GetBridge<InventoryBridge>().GetChampionFromSortedList(-1);
                     this.tf_title.Text = "New champion: " + LocalizationManager.FromStringID(this.btn_champion.ChampionVO.NameStrId);
                     this.btn_champion.Visible = true;
                     break;
@@ -204,7 +204,7 @@ namespace UserInterface.Menus.ActionResult.Controls {
                     this.mc_scrollHolder.Visible = true;
                     break;
                 case "GearReward":
-                    this.mc_gearHolder.GearVO = Bridges.Root.GetBridge<InventoryBridge>().GetGearFromRawList();
+                    this.mc_gearHolder.GearVO = Root.GetBridge<InventoryBridge>().GetGearFromRawList();
                     this.tf_title.Text = "New gear!";
                     this.mc_gearHolder.Visible = true;
                     var subStatsCount = this.mc_gearHolder.GearVO.SubStats.Count;

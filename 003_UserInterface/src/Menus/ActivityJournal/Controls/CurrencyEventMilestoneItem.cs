@@ -37,7 +37,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 
                 switch (_state)
                 {
-                    case MilestoneState.Levelled:
+                    case MilestoneState.Claimed:
                         tf_milestone.TextColor = 0xEAECF6;
                         mc_notch.Img = menuEvent.event_currency_progressBar_separator_on;
                         break;

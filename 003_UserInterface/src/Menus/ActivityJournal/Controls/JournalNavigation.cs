@@ -184,7 +184,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
             {
                 // Only group updates change the unclaimed state shown here. All other quest events
                 // are ignored.
-                case QuestEventType.QETYPE_DOQuestGroup_Updated:
+                case QuestEventType.RefreshTabs:
                     RefreshTabs();
                     break;
             }
@@ -220,12 +220,12 @@ namespace UserInterface.Menus.ActivityJournal.Controls
                             {
                                 break;
                             }
-                            item.ShowRedDot = _questBridge.CheckUnclaimedQuest(QuestType.DAILY);
+                            item.ShowRedDot = _questBridge.CheckUnclaimedQuest((int)QuestCategory.Daily);
                             break;
                         case JournalTab.Achievements:
                             if (_questBridge.IsInit)
                             {
-                                item.ShowRedDot = _questBridge.CheckUnclaimedQuest(QuestType.ACHIEVEMENT);
+                                item.ShowRedDot = _questBridge.CheckUnclaimedQuest((int)QuestCategory.Achievement);
                             }
                             break;
                     }

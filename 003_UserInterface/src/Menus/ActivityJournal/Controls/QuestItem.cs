@@ -115,7 +115,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
             mc_content.AddChild(tf_progress);
 
             var rewardWindow = new Rectangle(0, 0, 500, 100);
-            list_reward = new ScrollableListBase(ListStrategies.VERTICAL_LIST, typeof(QuestRewardItem), rewardWindow, rewardWindow, itemSpacing: 15);
+            list_reward = new ScrollableListBase(ListStrategies.VERTICAL_LIST, typeof(QuestRewardItem), rewardWindow, rewardWindow, verticalSpacing: 15);
             list_reward.IsLocked = true;
             list_reward.Name = "list_reward";
             list_reward.X = 875;

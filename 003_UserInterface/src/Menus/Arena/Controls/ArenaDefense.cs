@@ -188,7 +188,7 @@ namespace UserInterface.Menus.Arena.Controls
 			_selectedIndexes = new List<int>();
 			_selectedIDs = new List<int>();
 			// Only champions flagged as defensable are listed, both locked and unlocked.
-			Filter = new ChampionFilter(showLocked: true, showUnlocked: true, isDefensable: true);
+			Filter = new ChampionFilter(showLocked: true, canBeUsedInCombat: true);
 
 			var tutorialBridge = Root.GetBridge<TutorialBridge>();
 			// The registration key must match the one removed in Destroy, or the tutorial would

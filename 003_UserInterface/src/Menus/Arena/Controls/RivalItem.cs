@@ -1,6 +1,7 @@
 namespace UserInterface.Menus.Arena.Controls
 {
 	using Bridges.MOBA.VO;
+	using Bridges.Mission.VO;
 	using Bridges.PlayerProfile;
 	using Components;
 	using Ixtarex.Engine.UI.Flash.Display;
@@ -9,6 +10,7 @@ namespace UserInterface.Menus.Arena.Controls
 	using Ixtarex.Engine.UI.Flash.Text;
 	using Managers;
 	using System.Collections.Generic;
+	using UserInterface.Controls.CommonButtons;
 	using Utilities;
 	using Assets = Assets;
 

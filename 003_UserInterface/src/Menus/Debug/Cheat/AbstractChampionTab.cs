@@ -92,7 +92,7 @@ namespace UserInterface.Menus.Debug.Cheat
             btn_ascentionFilter.SfxTouchEnd = "sfx_ui_tabs";
             mc_content.AddChild(btn_ascentionFilter);
 
-            btn_elementFilter = new IconTextButton(assetPath: commonButton.btn_large_blue, iconPath: uiThrobber.loader_all_on, labelID: "menu.common_element_all", gap: 10);
+            btn_elementFilter = new IconTextButton(backgroundPath: commonButton.btn_large_blue, iconPath: uiThrobber.loader_all_on, labelId: "menu.common_element_all", padding: 10);
             btn_elementFilter.Name = "btn_elementFilter";
             btn_elementFilter.X = 620;
             btn_elementFilter.Y = 1055;

@@ -1,4 +1,3 @@
-using Game.Heroes;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;

@@ -3,9 +3,6 @@ using UserInterface.Controls.Background;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.StarComponent;
 using UserInterface.Controls.Throbber;
-using GameWorldExpanded.ChampionStarManager;
-using GameWorldExpanded.GlobalConfig;
-using GameWorldExpanded.GameLogic;
 using Ixtarex.Engine.UI.Flash.Geom;
 
 using Ixtarex.Aspects;

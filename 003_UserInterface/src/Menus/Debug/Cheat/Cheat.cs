@@ -117,10 +117,7 @@ namespace UserInterface.Menus.Debug.Cheat
 			this._missionBridge = Root.GetBridge<MissionBridge>();
 			this._profileBridge = Root.GetBridge<PlayerProfileBridge>();
 
-			var miscAssets = Assets.commonMisc;
-			var btnAssets = Assets.commonButton;
-
-			mc_backgroundOfTop = new BitmapBase(miscAssets.bottom_frame)
+			mc_backgroundOfTop = new BitmapBase(Assets.commonMisc.bottom_frame)
 			{
 				Name = "mc_backgroundOfTop",
 				Y = 112f
@@ -139,10 +136,10 @@ namespace UserInterface.Menus.Debug.Cheat
 															typeof(CommonTabButton),
 															viewportTabsList,
 															viewportTabsList,
-															itemSize: 1f,
-															itemsDisplayed: 1,
-															gutterX: 0f, gutterY: 2f,
-															inertia: false) {
+															itemScale: 1f,
+															indexIncrement: 1,
+															horizontalSpacing: 0f, verticalSpacing: 2f,
+															looped: false) {
 				Name  = "list_tabs",
 				X     = 0,
 				Y     = 86,
@@ -158,10 +155,10 @@ namespace UserInterface.Menus.Debug.Cheat
 			viewportTabsList = new Rectangle(0f, 0f, Global.Master.Width, 800f);
 
 			list_gachaChampions = new ScrollableListBase(ListStrategies.Horizontal, typeof(ChampionPortraitItem), viewportTabsList, viewportTabsList,
-														 itemSize: .75f,
-														 itemsDisplayed: 5,
-														 gutterX: 8f, gutterY: 8f,
-														 inertia: false)
+														 itemScale: .75f,
+														 indexIncrement: 5,
+														 horizontalSpacing: 8f, verticalSpacing: 8f,
+														 looped: false)
 			{
 				Name = "list_gachaChampions",
 				X = 48.0f,
@@ -189,10 +186,10 @@ namespace UserInterface.Menus.Debug.Cheat
 														 new Rectangle(0.0f, 25f
 																	   , 900f
 																	   , (Global.Master.Bottom - 280f - 10f)),
-														 itemSize: 1f,
-														 itemsDisplayed: 8,
-														 gutterX: 30f, gutterY: 20f,
-														 inertia: false) {
+														 itemScale: 1f,
+														 indexIncrement: 8,
+														 horizontalSpacing: 30f, verticalSpacing: 20f,
+														 looped: false) {
 				Name = "list_inventoryGears",
 				X = 640f,
 				Y = 280f,
@@ -248,7 +245,7 @@ namespace UserInterface.Menus.Debug.Cheat
 			mc_inventoryChampBtnHolder.AddChild(mc_btnHolderBg);
 			AddChild(mc_inventoryChampBtnHolder);
 
-			btn_addGearTen = new SimpleButton(btnAssets.btn_large_blue) {
+			btn_addGearTen = new SimpleButton(Assets.commonButton.btn_large_blue) {
 				Name  = "btn_addGearTen",
 				Label = "Give 10 Gear",
 				ScaleX = 0.75f,
@@ -320,7 +317,7 @@ namespace UserInterface.Menus.Debug.Cheat
 
 			// The Random buttons share their X with the list under them but sit higher (262
 			// against 318).
-			btn_gearMainStatRandom = new SimpleButton(btnAssets.btn_small)
+			btn_gearMainStatRandom = new SimpleButton(Assets.commonButton.btn_small)
 									 {
 										 Name = "btn_gearMainStatRandom",
 										 ScaleX = scale * 0.9f,
@@ -343,7 +340,7 @@ namespace UserInterface.Menus.Debug.Cheat
 								};
 			AddChild(list_gearMainStat);
 
-			btn_gearSubStatRandom = new SimpleButton(btnAssets.btn_small)
+			btn_gearSubStatRandom = new SimpleButton(Assets.commonButton.btn_small)
 									{
 										Name = "btn_gearSubStatRandom",
 										ScaleX = scale * 0.9f,
@@ -690,7 +687,7 @@ namespace UserInterface.Menus.Debug.Cheat
 		/// </summary>
 		private void FilterItemSelectHandler(object sender, ListViewItemEventArgs e)
 		{
-			(e.DisplayItem as SimpleButton).Tint(0xFF0033U,20);
+			Colorize.Tint(e.DisplayItem as SimpleButton, 0xFF0033U,20);
 			int tabIndex = list_tabs.SelectedIndex;
 			switch (tabIndex)
 			{
@@ -1074,7 +1071,7 @@ namespace UserInterface.Menus.Debug.Cheat
 
 		private void PlayChampSpwanAnimation()
 		{
-			_animationBridge.SpawnCharacterAt(_gachaHeroId, CharacterPosition.Gacha, MorphemeMessage.EggShaking);
+			_animationBridge.SpawnCharacterAt(_gachaHeroId, 0, MorphemeMessage.EggShaking);
 
 			UserInterface.Utilities.TweenDelegate cam_pan_back = (tween, param) =>
 			{
@@ -1316,7 +1313,7 @@ namespace UserInterface.Menus.Debug.Cheat
 				}
 				if (_animationBridge != null)
 				{
-					_animationBridge.UnspawnCharacterAt(CharacterPosition.Gacha);
+					_animationBridge.UnspawnCharacterAt(0);
 					_animationBridge.SetCurrentRoom(RoomTypes.Gacha, true);
 					_animationBridge = null;
 				}

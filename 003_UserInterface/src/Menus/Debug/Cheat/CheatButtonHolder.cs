@@ -17,7 +17,7 @@ namespace UserInterface.Menus.Debug.Cheat
         public float BackgroundScaleY = 1f;
         #endregion
 
-        public SimpleButton CreateItem(string backgroundPath, string buttonName, string buttonLabel, bool isCentered = false)
+        public SimpleButton CreateItem(string backgroundPath, string buttonName, string buttonLabel = null, bool isCentered = false)
         {
             var item = new SimpleButton(backgroundPath, isCentered);
             item.Name = buttonName;

@@ -29,7 +29,6 @@ using Ixtarex.Aspects;
 using UserInterface.Menus.Debug.Cheat;
 using System.Threading;
 using UserInterface.Menus.Debug.Controls;
-using Game.Loot;
 using UIAssetName = UserInterface.Assets;
 
 namespace UserInterface.Menus.Debug.Cheat
@@ -422,7 +421,7 @@ namespace UserInterface.Menus.Debug.Cheat
         {
             // A timeout is handled first, with the shared timeout alert. It returns before the
             // success check, so the profanity alert is not shown for it.
-            if (obj.Status == Game.PlayerProfileComponent.ChangePlayerNameResponse.RequestStatus.TIMEOUT)
+            if (obj.Status == Game.PlayerProfileComponent.ChangePlayerNameResponse.RequestStatus.Timeout)
             {
                 Root.TimeoutAlert();
                 return;
@@ -489,7 +488,7 @@ namespace UserInterface.Menus.Debug.Cheat
         {
             // Only a Confirm answer resets anything. The null-conditional calls let this handler
             // run even after the tab has been detached from Root.
-            if (args.Action == PopUpAnswerAction.Confirm)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 // Delete Achievement History
                 this.Root?.GetBridge<Bridges.Challenge.ChallengeBridge>()?.DebugResetAchievements();

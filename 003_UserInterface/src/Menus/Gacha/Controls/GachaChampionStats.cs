@@ -1,6 +1,6 @@
 namespace UserInterface.Menus.Gacha.Controls
 {
-  using Game.Stats;
+  using static Game.Stats;
   using Ixtarex.Engine;
   using Ixtarex.Engine.UI.Controls;
   using Ixtarex.Engine.UI.Controls.List;

@@ -161,7 +161,7 @@ namespace UserInterface.Menus.Gacha.Controls
         /// </summary>
         private async void RefreshData()
         {
-            string currencyName = PlayerProfile.CurrencyData.GetCurrencyLocId(_gachaVO.PrimaryCurrencyId);
+            string currencyName = Bridges.PlayerProfile.CurrencyData.GetCurrencyLocId(_gachaVO.PrimaryCurrencyId);
             // Shard names take the plural string id, e.g. "x_shard" becomes "x_shard_pl".
             if (!string.IsNullOrEmpty(currencyName) && currencyName.ToLower().Contains("shard"))
                 currencyName = string.Format("{0}_pl", currencyName);
@@ -188,7 +188,7 @@ namespace UserInterface.Menus.Gacha.Controls
             var primaryCurrency = _gachaVO.PrimaryCurrencyId.ToLower();
             if (primaryCurrency.Contains("shard"))
             {
-                path = PlayerProfile.CurrencyData.GetCurrencyIconPath(_gachaVO.PrimaryCurrencyId);
+                path = Bridges.PlayerProfile.CurrencyData.GetCurrencyIconPath(_gachaVO.PrimaryCurrencyId);
             }
             else if (primaryCurrency.Contains("hard"))
             {
@@ -200,7 +200,7 @@ namespace UserInterface.Menus.Gacha.Controls
             }
             else
             {
-                path = PlayerProfile.CurrencyData.GetCurrencyIconPath(_gachaVO.PrimaryCurrencyId);
+                path = Bridges.PlayerProfile.CurrencyData.GetCurrencyIconPath(_gachaVO.PrimaryCurrencyId);
             }
 
             await icon_currency.Load(path);

@@ -164,7 +164,7 @@ namespace UserInterface.Menus.Gacha.Controls
             mc_icon.Img = Strength.IconImagePath;
             // QualityColors is indexed by the quality value; a quality without an entry would
             // throw here.
-            mc_icon.Tint(HeroStrength.QualityColors[Strength.Quality]);
+            Colorize.Tint(mc_icon, HeroStrength.QualityColors[Strength.Quality]);
             mc_icon.Center();
 
             // The adjective form is used only when StrengthData exists, asks for it, and the

@@ -327,7 +327,7 @@ namespace UserInterface.Menus.Guild.Controls
 
         private void FriendRequestConfirm(object sender, PopUpAnswer args)
         {
-            if (args != null && args.Action == PopUpAnswerAction.RIGHT_BUTTON && args.Params != null)
+            if (args != null && args.Action == PopUpAnswer.PopUpAction.Confirm && args.Params != null)
             {
                 // The transaction key must match the one passed to TransactionEnd in
                 // FriendRequestCallback, or the throbber is never released.
@@ -524,7 +524,7 @@ namespace UserInterface.Menus.Guild.Controls
 
             // RIGHT_BUTTON is the confirming answer. Any other answer closes the prompt and does
             // nothing.
-            if (args.Action == PopUpAnswerAction.RIGHT_BUTTON)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 // The clan's member list is checked again at confirmation time. The player may
                 // have left between opening the menu and confirming, and then a "not in guild"
@@ -560,7 +560,7 @@ namespace UserInterface.Menus.Guild.Controls
                 return;
             }
 
-            if (args.Action == PopUpAnswerAction.RIGHT_BUTTON)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 if (GuildComponent.Clan.Members.FindIndex((x) => x.FedId == PlayerFedid) > -1)
                 {
@@ -601,7 +601,7 @@ namespace UserInterface.Menus.Guild.Controls
                 return;
             }
 
-            if (args.Action == PopUpAnswerAction.RIGHT_BUTTON)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 if (GuildComponent.Clan.Members.FindIndex((x) => x.FedId == PlayerFedid) > -1)
                 {

@@ -132,7 +132,7 @@ namespace UserInterface.Menus.HUD.Controls
 				TweenLite.To(mc_locked, 300, new TweenLiteArgs() { Alpha = 0f, Delay = 1500 }, int.MinValue, _cancellationToken);
 			};
 			mc_locked.Alpha = 0f;
-			TweenLite.To(mc_locked, 300, new TweenLiteArgs() { Alpha = 0.9f, OnCompleteDelegate = fadeOutCallback }, int.MinValue, _cancellationToken);
+			TweenLite.To(mc_locked, 300, new TweenLiteArgs() { Alpha = 0.9f, OnComplete = fadeOutCallback }, int.MinValue, _cancellationToken);
 		}
 
 		void IFastAccess.SetFastValue(int token, int level, object value)

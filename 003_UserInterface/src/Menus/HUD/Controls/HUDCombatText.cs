@@ -410,7 +410,7 @@ namespace UserInterface.Menus.HUD.Controls
 
             // The easing is chosen for each step, so each step in a chain can use a different
             // curve.
-            EaseDelegate easing = DebugGetEasing(props.EaseType, props.EaseBehavior);
+            EaseDelegate easing = DebugGetEasing((CombatTextEasingTypes)props.EaseType, (CombatTextEasingBehaviorTypes)props.EaseBehavior);
 
             // Only scale, alpha and the bezier path are tweened. The start values come from the
             // direct assignments above, applied before the tween begins.

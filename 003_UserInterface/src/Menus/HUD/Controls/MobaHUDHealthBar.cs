@@ -187,21 +187,21 @@ namespace UserInterface.Menus.HUD.Controls
 				mc_barFill.Img = menuHUD.hud_enemy_lifeBar_full;
 				mc_barFill.Bitmap.ScaleX = 1;
 				mc_barFill.Center();
-				Colorize.Tint(mc_barChippedFill, 0xFF, direct: 20);
+				Colorize.Tint(mc_barChippedFill, 0xFF, strength: 20);
 				scaleBar = CharacterType == HudHealthBarsComponent.HealthBarType.HEALTHBAR_STANDARD ? 1.6f : 0.8f;
 				break;
 			case CharacterRole.CHARACTERROLE_NEUTRAL:
 				mc_barFill.Img = menuHUD.hud_bar_life_red;
 				mc_barFill.Bitmap.ScaleX = 1;
 				mc_barFill.Center();
-				Colorize.Tint(mc_barChippedFill, 0xFF0000, direct: 20);
+				Colorize.Tint(mc_barChippedFill, 0xFF0000, strength: 20);
 				scaleBar = CharacterType == HudHealthBarsComponent.HealthBarType.HEALTHBAR_STANDARD ? 1.6f : 0.8f;
 				break;
 			case CharacterRole.CHARACTERROLE_ALLY:
 				mc_barFill.Img = menuHUD.hud_bar_life_green;
 				mc_barFill.Bitmap.ScaleX = 1;
 				mc_barFill.Center();
-				Colorize.Tint(mc_barChippedFill, 0xFF00, direct: 35);
+				Colorize.Tint(mc_barChippedFill, 0xFF00, strength: 35);
 				break;
 			default:
 				mc_bar.Visible = false;

@@ -3,7 +3,7 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using Game.GameAdsComponent;
+using static Game.GameAdsComponent;
 using UserInterface.Assets;
 using UserInterface.Bridges.LiveOps;
 using UserInterface.Bridges.Shop;
@@ -175,7 +175,7 @@ namespace UserInterface.Menus.HUD.Controls
 
 		private void IncentivizeConfirm (object sender, PopUpAnswer args)
 		{
-			if(args.Action == PopUpAnswerCallback.eGenericActions.PositiveButton_Unskippable)
+			if(args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				root?.GetBridge<LiveOpsBridge> ().RequestAd ("pointcut_xp_boost", IncentivizedBoostCallback);  
 			}
@@ -196,9 +196,9 @@ namespace UserInterface.Menus.HUD.Controls
 
 			// A timeout gets its own alert and any other failure gets the generic one; success
 			// does nothing more here.
-			if( obj.Status != AdsRequestResponse.RequestStatus.Success)
+			if( obj.Status != AdsRequestResponse.RequestStatus.OK)
 			{
-				if( obj.Status == AdsRequestResponse.RequestStatus.TimeoutFail)
+				if( obj.Status == AdsRequestResponse.RequestStatus.Timeout)
 					root?.TimeoutAlert();
 				else
 					root?.UnknownAlert();

@@ -99,9 +99,9 @@ namespace UserInterface.Menus.Inbox.Controls
 			//Reward list
 
 			var fullView = new Rectangle(0, 0, mc_background.Width - 40, 350);
-			list_reward = new ScrollableListBase(ListStrategies.LTR_UTD, typeof(RewardPortrait), fullView, fullView, itemCount: 1,
-			                                     itemWidth: 0, itemHeight: 30,
-			                                     paddingX: 0.1f, paddingY: 0.1f, circulationSpeedRatio: 0.75f, swipeOpSpeed: 20, autoScrollOnOver: false);
+			list_reward = new ScrollableListBase(ListStrategies.LTR_UTD, typeof(RewardPortrait), fullView, fullView, indexIncrement: 1,
+			                                     horizontalSpacing: 0, verticalSpacing: 30,
+			                                     toNearestMultiplier: 0.1f, valueToValueMultiplier: 0.1f, throwMultiplier: 0.75f, elasticBoundsDistance: 20, looped: false);
 			list_reward.Name = "list_reward";
 			list_reward.AddMask(new Rectangle(-10, -10, mc_background.Width - 20, 350 + 20));
 			list_reward.X = 24;
@@ -109,7 +109,7 @@ namespace UserInterface.Menus.Inbox.Controls
 			AddChild(list_reward);
 
 			//Claim Button
-			btn_claim = new SimpleButton(commonButton.btn_large_orange, displayOrangeOverGlowOnOver: false, textScale: .74f);
+			btn_claim = new SimpleButton(commonButton.btn_large_orange, isCentered: false, heightBoundRatio: .74f);
 			btn_claim.Name = "btn_claim";
 			btn_claim.X = mc_background.Width * 0.5f - btn_claim.Width * 0.5f;
 			btn_claim.Y = 635;

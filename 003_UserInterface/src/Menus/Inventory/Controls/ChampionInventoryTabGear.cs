@@ -353,7 +353,7 @@ namespace UserInterface.Menus.Inventory.Controls
 			mc_listHolder.AddChild(mc_listMask);
 			Rectangle viewBounds = new Rectangle(0f, 0f, 480f, 605f);
 			Rectangle contentBounds = new Rectangle(0f, 0f, 480f, 605f);
-			list_gearTypes = new ScrollableListBase(ListStrategies.STACKED_VERTICAL, typeof(GearTypeItem), viewBounds, contentBounds, 0.9f, 3, 18f, 18f, isScrolling: false, 0.1f, 0.1f, 0.75f, 20f);
+			list_gearTypes = new ScrollableListBase(ListStrategies.STACKED_VERTICAL, typeof(GearTypeItem), viewBounds, contentBounds, 0.9f, 3, 18f, 18f, looped: false, 0.1f, 0.1f, 0.75f, 20f);
 			list_gearTypes.Name = "list_gearTypes";
 			list_gearTypes.DeselectWhenSelected = true;
 			list_gearTypes.Visible = false;
@@ -370,7 +370,7 @@ namespace UserInterface.Menus.Inventory.Controls
 			Rectangle value = new Rectangle(0f, 0f, 480f, 605f);
 			Rectangle value2 = new Rectangle(0f, 0f, 480f, 605f);
 			Rectangle masks = new Rectangle(-30f, -25f, 510f, 630f);
-			list_gearInventory = new ScrollableListBase(ListStrategies.STACKED_VERTICAL, typeof(GearFullInfoItem), value, value2, 0.9f, 3, 18f, 18f, isScrolling: false, 0.1f, 0.1f, 0.75f, 20f);
+			list_gearInventory = new ScrollableListBase(ListStrategies.STACKED_VERTICAL, typeof(GearFullInfoItem), value, value2, 0.9f, 3, 18f, 18f, looped: false, 0.1f, 0.1f, 0.75f, 20f);
 			list_gearInventory.Name = "list_gearInventory";
 			list_gearInventory.AddMask(masks);
 			list_gearInventory.DeselectWhenSelected = true;

@@ -249,7 +249,7 @@ namespace UserInterface.Menus.Inventory.Controls
 
 		private void UnsummonTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
-			Root.GetControl<GenericAlert>().Alert("menu.champions_unsummon_warning_body", "menu.champions_unsummon_warning_title", "menu.champions_btn_unsummon", "menu.common_btn_cancel", UnsummonConfirmHandler, enableCloseButton: true, showCoins: false, null, null, displayPopUp: true);
+			Root.GetControl<GenericAlert>().Alert("menu.champions_unsummon_warning_body", "menu.champions_unsummon_warning_title", "menu.champions_btn_unsummon", "menu.common_btn_cancel", UnsummonConfirmHandler, showCloseButton: true, iconPath: null, callbackParam: null, showConfirmButton: true);
 		}
 
 		private void UnsummonConfirmHandler(object sender, PopUpAnswer args)

@@ -286,10 +286,10 @@ namespace UserInterface.Menus.Inventory.Controls
             mc_content.X = -mc_content.Width - 300;
 
 
-            TweenLite.To(mc_content, 150, new TweenLiteArgs().X(32));
+            TweenLite.To(mc_content, 150, new TweenLiteArgs(x: 32));
             // The 300 blocker fade is longer than the 150 slide, so OnShownHandler fires only
             // after both have finished. This is when IsOpening is cleared.
-            TweenLite.To(mc_blocker, 300, new TweenLiteArgs().Alpha(1, OnShownHandler));
+            TweenLite.To(mc_blocker, 300, new TweenLiteArgs(alpha: 1, onComplete: OnShownHandler));
 
             Visible = true;
             IsOpening = true;
@@ -299,8 +299,8 @@ namespace UserInterface.Menus.Inventory.Controls
         {
             // Hide plays the show animation in reverse. The pop-up is removed from its parent only
             // when the blocker fade completes, and it does not reset IsOpening.
-            TweenLite.To(mc_content, 150, new TweenLiteArgs().X(-mc_content.Width - 300));
-            TweenLite.To(mc_blocker, 300, new TweenLiteArgs().Alpha(0, OnHiddenHandler));
+            TweenLite.To(mc_content, 150, new TweenLiteArgs(x: -mc_content.Width - 300));
+            TweenLite.To(mc_blocker, 300, new TweenLiteArgs(alpha: 0, onComplete: OnHiddenHandler));
 
             IsClosing = true;
         }

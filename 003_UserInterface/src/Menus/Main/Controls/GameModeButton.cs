@@ -94,7 +94,7 @@ namespace UserInterface.Menus.Main.Controls
 			Textfield.X				= 50;
 			Textfield.Y				= 885;
 			Textfield.Width			= 490;
-			Textfield.FontName		= Assets.menuSlabs.fonts.bebasNeue;
+			Textfield.FontName		= Assets.commonFonts.BebasNeue;
 			Textfield.FontSize		= 80;
 			Textfield.TextColor		= 0xEAECF6;
 			Textfield.Filters		= new Filter[] { new GlowFilter(Color32.FromARGB(TextColors.AddAlphaToUint(0x4563B0, 153)), 36, 28, 3) };
@@ -121,7 +121,7 @@ namespace UserInterface.Menus.Main.Controls
 				// The width leaves equal margins on both sides, e.g. a 600-wide background with X
 				// 60 gives 480.
 				mc_timerAvailable.Textfield.Width		= mc_background.Width - mc_timerAvailable.X * 2;
-				mc_timerAvailable.Textfield.FontName	= Assets.menuSlabs.fonts.bebasNeue;
+				mc_timerAvailable.Textfield.FontName	= Assets.commonFonts.BebasNeue;
 				mc_timerAvailable.Textfield.FontSize	= 50;
 				mc_timerAvailable.Textfield.TextColor	= 0xFFBE4E;
 				mc_timerAvailable.IsRewinding			= true;
@@ -168,7 +168,7 @@ namespace UserInterface.Menus.Main.Controls
 					Name				= "tf_locked",
 					X					= 60,
 					Y					= 522,
-					FontName			= Assets.menuSlabs.fonts.roboto,
+					FontName			= Assets.commonFonts.Roboto,
 					FontSize			= 35,
 					TextColor			= 0xEE9E37,
 					AntiSpillType		= Ixtarex.Engine.UI.Flash.Text.AntiSpillType.Gray,
@@ -195,7 +195,7 @@ namespace UserInterface.Menus.Main.Controls
 						Y					= 520
 					};
 					mc_timerUnavailable.Textfield.Width		= mc_background.Width - mc_timerUnavailable.X * 2;
-					mc_timerUnavailable.Textfield.FontName	= Assets.menuSlabs.fonts.bebasNeue;
+					mc_timerUnavailable.Textfield.FontName	= Assets.commonFonts.BebasNeue;
 					mc_timerUnavailable.Textfield.FontSize	= 80;
 					mc_timerUnavailable.Textfield.TextColor	= 0xFFBE4E;
 					mc_timerUnavailable.IsRewinding			= true;
@@ -208,7 +208,7 @@ namespace UserInterface.Menus.Main.Controls
 						Y					= 460
 					};
 					tf_timerUnavailableLabel.Width			= mc_background.Width - tf_timerUnavailableLabel.X * 2;
-					tf_timerUnavailableLabel.FontName		= Assets.menuSlabs.fonts.roboto;
+					tf_timerUnavailableLabel.FontName		= Assets.commonFonts.Roboto;
 					tf_timerUnavailableLabel.FontSize		= 50;
 					tf_timerUnavailableLabel.TextColor		= 0xEAECF6;
 					tf_timerUnavailableLabel.StringID		= "menu.error_arena_closed_maintenance_title";
@@ -217,7 +217,7 @@ namespace UserInterface.Menus.Main.Controls
 			}
 
 			PressAnimationScale = 0.95f;
-			SfxTouchEnd			= Sounds.sfx_ui_game_mode_select;
+			SfxTouchEnd			= SoundLabels.SFX_SELECT_MODE;
 
 			AddedToStage	+= AddedToStageHandler;
 			RemovedFromStage+= RemovedFromStageHandler;

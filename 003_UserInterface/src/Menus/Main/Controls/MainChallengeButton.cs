@@ -566,7 +566,7 @@ namespace UserInterface.Menus.Main.Controls
         tween_release = null;
       };
 
-      tween_release = TweenLite.To(mc_holder, ReleaseAnimationDuration, new
+      tween_release = TweenMax.To(mc_holder, ReleaseAnimationDuration, new
       {
         ScaleX = value_ScaleX,
         ScaleY = value_ScaleY,
@@ -609,7 +609,7 @@ namespace UserInterface.Menus.Main.Controls
       }
       tween_over = null;
 
-      tween_out = TweenLite.To(mc_holder, OutAnimationDuration, new
+      tween_out = TweenMax.To(mc_holder, OutAnimationDuration, new
       {
         ScaleX = 1,
         ScaleY = 1,

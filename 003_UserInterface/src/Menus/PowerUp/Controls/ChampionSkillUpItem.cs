@@ -95,7 +95,7 @@ namespace UserInterface.Menus.PowerUp.Controls
                 Name = "mc_ring"
             };
             mc_ring.Center();
-            mc_ring.Tint(0xfdff77, 100);
+            Colorize.Tint(mc_ring, 0xfdff77, 100);
             mc_ring.ScaleX = 0.1f;
             mc_ring.ScaleY = 0.1f;
             // Centred on the skill item by using half its width and height; this relies on the

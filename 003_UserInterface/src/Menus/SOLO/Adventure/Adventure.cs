@@ -12,7 +12,7 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.VFX;
-using Game.DialogComponent;
+using static Game.DialogComponent;
 
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Mission;
@@ -142,7 +142,7 @@ namespace UserInterface.Menus.SOLO.Adventure
 			AddChild(mc_bottomBg);
 
 			Rectangle listMaskRect = new Rectangle(0, 0, Config.Global.Master.Width, 144);
-			list_tabs = new ScrollableListBase(ListStrategies.FIXED, typeof(CommonButtonTabWithIcon), listMaskRect, listMaskRect, 1f, 1, paddingHreshold: 20)
+			list_tabs = new ScrollableListBase(ListStrategies.FIXED, typeof(CommonButtonTabWithIcon), listMaskRect, listMaskRect, 1f, 1, verticalSpacing: 20)
 			{
 				Name = "list_tabs",
 				Y = 1018,
@@ -811,7 +811,7 @@ namespace UserInterface.Menus.SOLO.Adventure
 				List<DialogData> dataList = missionBridge.GetMissionDialogs(DialogTrigger.MissionLoad);
 				if (dataList.Count > 0)
 				{
-					Root.MenuStack.Push(typeof(Dialog), DialogTrigger.MissionLoad);
+					Root.MenuStack.Push(typeof(SOLO.Controls.Dialog), DialogTrigger.MissionLoad);
 					return;
 				}
 			}

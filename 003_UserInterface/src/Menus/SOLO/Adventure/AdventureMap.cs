@@ -7,7 +7,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Game;
 
 using UserInterface.Assets;
-using static UserInterface.Config.Global;
+using UserInterface.Config;
 
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Bridges;

@@ -540,8 +540,7 @@ namespace UserInterface.Menus.SOLO.Adventure
                     ScaleX = 1,
                     ScaleY = 1,
                     OnComplete = null,
-                    AutoKill = false,
-                    Target = this
+                    CancellationToken = this
                 });
         }
 
@@ -587,8 +586,7 @@ namespace UserInterface.Menus.SOLO.Adventure
                     ScaleX = scale,
                     ScaleY = scale,
                     OnComplete = onCompleteDelegate,
-                    AutoKill = false,
-                    Target = this
+                    CancellationToken = this
                 });
         }
 
@@ -628,11 +626,10 @@ namespace UserInterface.Menus.SOLO.Adventure
                     Y = posY,
                     ScaleX = scale,
                     ScaleY = scale,
-                    Reflect = true,
+                    UseYoyo = true,
                     Repeat = 1,
                     OnComplete = onCompleteDelegate,
-                    AutoKill = false,
-                    Target = this
+                    CancellationToken = this
                 });
         }
 

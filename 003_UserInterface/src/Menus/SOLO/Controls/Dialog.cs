@@ -1,4 +1,4 @@
-using Game.DialogComponent;
+using static Game.DialogComponent;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Animation;
@@ -265,16 +265,16 @@ namespace UserInterface.Menus.SOLO.Controls
 				return;
 			}
 			DialogVO dialogVO = this.dialogs[index];
-			DialogAlign align = dialogVO.Align;
+			Bridges.Mission.VO.DialogAlign align = dialogVO.Align;
 			// Strips path prefixes so AssetPath is relative to the asset root; a path with neither
 			// part stays unchanged.
 			dialogVO.AssetPath = dialogVO.AssetPath.Replace("/Data", "");
 			dialogVO.AssetPath = dialogVO.AssetPath.Replace("/Menus/assets/png/", "");
 			DialogMessage dialogMessage = null;
-			dialogMessage = ((align == DialogAlign.Left) ? this.mc_leftMsg : this.mc_rightMsg);
+			dialogMessage = ((align == Bridges.Mission.VO.DialogAlign.Left) ? this.mc_leftMsg : this.mc_rightMsg);
 			dialogMessage.IsCompleted = false;
 			dialogMessage.VO = dialogVO;
-			DialogCharacter dialogCharacter = (align == DialogAlign.Left) ? this.mc_leftToon : this.mc_rightToon;
+			DialogCharacter dialogCharacter = (align == Bridges.Mission.VO.DialogAlign.Left) ? this.mc_leftToon : this.mc_rightToon;
 			// A hidden bubble is animated in the first time that side speaks; a bubble already
 			// shown is restored to full brightness instead.
 			if (!dialogMessage.Visible)

@@ -1,4 +1,3 @@
-using Game.Database;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Assets;

@@ -566,13 +566,13 @@ namespace UserInterface.Menus.Setting.Controls
 			{
 				mc_graphicsCheckBox.Value = false;
 
-				settingBridge.ChangePowerSavingMode(status: false);
+				settingBridge.ChangePowerSavingMode(value: false);
 			}
 			else
 			{
 				mc_graphicsCheckBox.Value = true;
 
-				settingBridge.ChangePowerSavingMode(status: true);
+				settingBridge.ChangePowerSavingMode(value: true);
 			}
 
 			Root.GetControl<GenericAlert>().Alert("menu.settings_power_warning_text", "menu.settings_power_warning", "menu.common_btn_ok", "menu.common_btn_cancel");

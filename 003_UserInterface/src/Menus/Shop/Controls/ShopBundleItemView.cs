@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Game.Bridges.Shop;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Shop;
 using UserInterface.Components;
@@ -80,7 +79,7 @@ namespace UserInterface.Menus.Shop.Controls
             tf_adsGachaDisclaimer.Visible = false;
             AddChild(tf_adsGachaDisclaimer);
 
-            btn_purchase = new ShopPurchaseButton(UserInterface.Assets.commonButton.btn_large_orange, vfxWidth: 100, buttonWidth: 100);
+            btn_purchase = new ShopPurchaseButton(UserInterface.Assets.commonButton.btn_large_orange);
             btn_purchase.Name = "btn_purchase";
             btn_purchase.X = 10f;
             btn_purchase.Y = 738;

@@ -21,7 +21,7 @@ namespace UserInterface.Menus.Shop.Controls
         private Sprite mc_discountLine1;
         private Sprite mc_discountLine2;
 
-        public ShopStarterPackPurchaseButton() : base(UserInterface.Assets.commonButton.btn_large_orange, vfxWidth: 100f, buttonWidth: 100f)
+        public ShopStarterPackPurchaseButton() : base(UserInterface.Assets.commonButton.btn_large_orange)
         {
             {
                 // Dark strike line, offset one pixel right and down from the light one so it reads

@@ -225,7 +225,7 @@ namespace UserInterface.Menus.Social.Controls
         private void FriendRequestConfirm(object sender, PopUpAnswer args)
         {
             if (args != null)
-                if (args.Action == PopUpAnswer.ActionType.Confirmation)
+                if (args.Action == PopUpAnswer.PopUpAction.Confirm)
                 {
                     if (ItemVO is FriendRequestVO)
                     {
@@ -292,7 +292,7 @@ namespace UserInterface.Menus.Social.Controls
         private void RemoveFriendConfirm(object sender, PopUpAnswer args)
         {
             if (args != null)
-                if (args.Action == PopUpAnswer.ActionType.Confirmation)
+                if (args.Action == PopUpAnswer.PopUpAction.Confirm)
                 {
                     // The FriendRequestVO and FriendSentRequestVO checks come before FriendVO. If
                     // either of those types derives from FriendVO, moving the FriendVO check up

@@ -80,7 +80,7 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
             this.mc_content.Y = Global.Master.Center.Y - this.mc_background.Height * 0.5f + 30f;
             // Rows are recycled, so every row's content comes from this handler and not from
             // anything created in the constructor.
-            this.list_buffs.ItemData += new List.ItemDataDelegate(this.ListBuffItemDataHandler);
+            this.list_buffs.ItemData += new Ixtarex.Engine.UI.Controls.List.ItemDataDelegate(this.ListBuffItemDataHandler);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using Game.DialogComponent;
+using static Game.DialogComponent;
 using Ixtarex.Engine.UI.Animation.Easing;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;

@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Game;
+using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json.Linq;
+
+namespace Start
+{
+    /// <summary>
+    /// The program's start: does the host's part. It creates the application and the client world,
+    /// has the host stand-in load its data files, opens the platform session of the data's player,
+    /// loads the level that shows the root class asked for, then hands stdin/stdout to the console screen.
+    /// dotnet run --project Start -- &lt;RootClass&gt; [--data DIR] [--embedded]
+    /// </summary>
+    public static class Program
+    {
+        public const string ClientId = "1234:56789:1.0.0:start";
+
+        public static int Main(string[] args)
+        {
+            if (args.Length == 0 || args[0].StartsWith("--"))
+            {
+                Console.Error.WriteLine("usage: Start <RootClass> [--data DIR] [--embedded]");
+                return 2;
+            }
+            string rootClass = args[0];
+            int dataIndex = Array.IndexOf(args, "--data");
+            string dataDirectory = dataIndex > 0 && dataIndex + 1 < args.Length ? args[dataIndex + 1] : GameHost.DefaultDataDir;
+            bool embedded = args.Contains("--embedded");
+
+            using (var server = PlatformServer.Server.Start(PlatformServer.Server.PortFromSetting()))
+            using (var federation = new Federation(ClientId, server.EnvironmentSwitcherUrl))
+            {
+                var app = new GameApplication(new ApplicationArgs { Offline = false });
+                app.ClientId = ClientId;
+                var world = Create(app, federation, dataDirectory, rootClass, embedded);
+                ConsoleScreen.Run(Console.In, Console.Out, frame => app.RunFrame(frame));
+                world.Dispose();
+            }
+            return 0;
+        }
+
+        /// <summary>The client world with the host's components, the player's session and the first root up.</summary>
+        public static World Create(GameApplication app, Federation federation, string dataDirectory, string rootClass, bool embedded)
+        {
+            ComponentAssemblies.Add(Assembly.Load("UserInterface"));
+
+            var world = new World("Client") { IsServer = false };
+            world.ExceptionOccured += (sender, e) =>
+            {
+                Console.Out.WriteLine("error: " + e.Exception.GetType().Name + ": " + e.Exception.Message);
+                e.Cancel = true;
+            };
+
+            // The session of the data's player comes first: the host's user components (profile, CRM,
+            // social, clan) take its credential.
+            var login = JObject.Parse(File.ReadAllText(Path.Combine(dataDirectory, "profile.json")));
+            string deviceId = (string)login["DeviceId"];
+            var session = Await(app, () => federation.OpenSession(new Credential(CredentialType.device_id, deviceId), (string)login["Password"], deviceId));
+            (world.Authentication ?? world.AddGlobalComponent<AuthenticationComponent>()).SetSession(session);
+
+            // A level names its root class in the host's data; the first level is the one of the root asked for.
+            GameHost.LevelBuilt += (w, path, root) =>
+            {
+                root = w.CurrentLevel?.Data as string ?? root;
+                if (w == world && root != null)
+                {
+                    w.AddSceneComponent<SWFComponent>().RootClassName = "UserInterface." + root;
+                }
+            };
+            GameHost.Load(dataDirectory, world);
+
+            if (embedded)
+            {
+                var client = world.Client ?? world.AddGlobalComponent<ClientComponent>();
+                var link = new ClientLink(client, "Embedded");
+                link.Settings.ClientMode = ClientComponent.ClientMode.Embedded;
+                link.Settings.ServerIp = "127.0.0.1";
+                link.Settings.ServerPort = 0;
+                Run(app, () => client.ConnectLink(link));
+            }
+
+            var missions = world.GetGlobalComponent<MissionComponent>();
+            string firstLevel = missions?.Levels.FirstOrDefault(l => l.RootClass == rootClass)?.Path ?? rootClass;
+            var first = LevelArguments.FromFile(firstLevel);
+            first.Data = rootClass;
+            world.Start();
+            Run(app, () => world.LoadLevel(first, world.CancellationToken));
+            app.RunFrame(ConsoleScreen.FrameTime);
+            return world;
+        }
+
+        /// <summary>Starts the task on the application's context and runs frames until it ends (its continuations run in the frames).</summary>
+        static T Await<T>(GameApplication app, Func<Task<T>> start)
+        {
+            Task<T> task = null;
+            Run(app, () => task = start());
+            return task.Result;
+        }
+
+        static void Run(GameApplication app, Func<Task> start)
+        {
+            Task task;
+            using (app.Context.Scope())
+            {
+                task = start();
+            }
+            while (!task.IsCompleted)
+            {
+                app.RunFrame(ConsoleScreen.FrameTime);
+                Thread.Sleep(1);
+            }
+            task.GetAwaiter().GetResult();
+        }
+    }
+}
