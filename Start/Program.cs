@@ -70,10 +70,26 @@ namespace Start
                 root = w.CurrentLevel?.Data as string ?? root;
                 if (w == world && root != null)
                 {
+                    // The level's UI object holds its HUD components; a hub level has the menu rooms the UI shows.
+                    var ui = w.SceneComponents.AddChild("UI");
+                    ui.AddComponent<HudGamepadComponent>();
+                    ui.AddComponent<HudComponent>();
+                    if (w.GetGlobalComponent<MissionComponent>()?.GetLevel(path)?.Kind == "hub")
+                    {
+                        w.AddSceneComponent<SocialHUBRoomComponent>();
+                        foreach (var room in Enum.GetNames(typeof(UserInterface.Bridges.Animation.RoomTypes)))
+                        {
+                            w.SceneComponents.AddChild(room).AddComponent<MainMenuRoomComponent>();
+                        }
+                    }
                     w.AddSceneComponent<SWFComponent>().RootClassName = "UserInterface." + root;
                 }
             };
             GameHost.Load(dataDirectory, world);
+            if (world.GetGlobalComponent<ControlModeManager>() == null)
+            {
+                world.AddGlobalComponent<ControlModeManager>();
+            }
 
             if (embedded)
             {

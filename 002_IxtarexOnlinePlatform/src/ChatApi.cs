@@ -173,6 +173,11 @@ namespace Ixtarex.OnlinePlatform
             TryAdd(key, value);
         }
 
+        public T Get<T>(string key, T defaultValue)
+        {
+            return ContainsKey(key) ? Get<T>(key) : defaultValue;
+        }
+
         public T Get<T>(string key)
         {
             if (!TryGetValue(key, out var value) || value == null)

@@ -66,7 +66,7 @@ namespace Ixtarex.OnlinePlatform
         public int Quantity { get; set; }
 
         [JsonProperty("replaced_quantity")]
-        public int ReplacedQuantity { get; set; }
+        public int? ReplacedQuantity { get; set; }
     }
 
     /// <summary>An item sold for game currency.</summary>
@@ -79,7 +79,7 @@ namespace Ixtarex.OnlinePlatform
         public int Quantity { get; set; }
 
         [JsonProperty("replaced_quantity")]
-        public int ReplacedQuantity { get; set; }
+        public int? ReplacedQuantity { get; set; }
 
         [JsonProperty("hidden")]
         public bool Hidden { get; set; }
@@ -99,6 +99,6 @@ namespace Ixtarex.OnlinePlatform
         public int Quantity { get; set; }
 
         [JsonProperty("replaced_quantity")]
-        public int ReplacedQuantity { get; set; }
+        public int? ReplacedQuantity { get; set; }
     }
 }

@@ -46,6 +46,9 @@ namespace Ixtarex.OnlinePlatform
         public int LobbyPort => (int?)data["lobby_port"] ?? 0;
         public bool IsValid => !string.IsNullOrEmpty(Id);
 
+        /// <summary>The member who made the room ("owner" credential), or null.</summary>
+        public RoomUser Owner => data["owner"] == null ? null : Members.FirstOrDefault(x => x.Credential.ToString() == (string)data["owner"]) ?? new RoomUser(new Credential((string)data["owner"]));
+
         public void AddMember(RoomUser user)
         {
             Members.Add(user);
@@ -78,6 +81,19 @@ namespace Ixtarex.OnlinePlatform
 
         public Credential Credential { get; }
         public Session Session { get; }
+        public Credential FedId => Credential;
+        public string Name { get; set; }
+
+        private readonly JObject attributes = new JObject();
+
+        public object this[string key]
+        {
+            get { return attributes[key]?.ToObject<object>(); }
+            set { attributes[key] = value == null ? JValue.CreateNull() : JToken.FromObject(value); }
+        }
+
+        public bool HasAttribute(string key) => attributes[key] != null;
+        public T GetAttribute<T>(string key) => attributes[key] == null ? default(T) : attributes[key].ToObject<T>();
     }
 
     public class RoomFilter

@@ -215,14 +215,14 @@ namespace Game
         }
     }
 
-    public class HudComponent : Component
+    public partial class HudComponent : Component
     {
         public class ButtonAction { public string TextId { get; set; } public Action<string> Callback { get; set; } }
         public class ChangeAutomodeAvailabilityEventArgs : EventArgs { public bool IsAvailable { get; set; } }
         public class CharacterIntroEventArgs : EventArgs { public string CharacterName { get; set; } public string TransitionID { get; set; } public bool CanBeSkipped { get; set; } }
         public class EncounterStartEventArgs : EventArgs { public string StringToDisplay { get; set; } public string Sound { get; set; } }
         public class ErrorMessageEventArgs : EventArgs { public string Id { get; set; } public string Message { get; set; } public bool Visible { get; set; } }
-        public class FadeInFadeOutEventArgs : EventArgs { public bool FadeIn { get; set; } public float Duration { get; set; } public uint Color { get; set; } public Action EndCallback { get; set; } }
+        public class FadeInFadeOutEventArgs : EventArgs { public bool FadeIn { get; set; } public float Duration { get; set; } public Color Color { get; set; } public Action EndCallback { get; set; } }
         public class KeyPressEventArgs : EventArgs { public Keyboard.Key key { get; set; } }
         public class PlayerCharacterInfoUpdateEventArgs : EventArgs { public string id { get; set; } public GameObject playerCharacter { get; set; } public SkillComponent skill { get; set; } }
         public class ResultScreenEventArgs : EventArgs
@@ -255,7 +255,7 @@ namespace Game
         public delegate void ShowThrobberDelegate(bool isVisible, string key, bool alwaysVisible = true);
 
         public static string recordFpsName { get; set; }
-        public static int MenuBitmapTextureCacheSize { get; set; } = 32;
+        public static Vector2 MenuBitmapTextureCacheSize { get; set; } = new Vector2(2048, 2048);
         public ShowPopupDelegate OnShowErrorPopup { get; set; }
         public ShowPopupDelegate OnShowDebugPopup { get; set; }
         public ShowThrobberDelegate OnShowThrobber { get; set; }
@@ -318,7 +318,7 @@ namespace Game
         public void PlayerGiveUp() => ShowResultScreen(MissionResult.Status.Retreat, true);
     }
 
-    public class HudGamepadComponent : Component
+    public partial class HudGamepadComponent : Component
     {
         public enum HudSkillButtonId { Attack, SKILL_1, SKILL_2, SKILL_3, Active1, Active2, Active3, Spell4Button, Spell5Button, PICK_UP }
         public bool IsInCancelZone { get; set; }
@@ -327,7 +327,6 @@ namespace Game
         public void ScreenTouch(Vector2 position, bool down) => LastTouch = position;
         public void MOBACameraDragZone(Vector2 position, bool down) => LastTouch = position;
         public void UpdateJoystickButton(Vector2 ratio, bool dragging) { }
-        public void UpdateSkillButton(HudSkillButtonId id, Vector2 ratio, bool dragging, bool disabled) { }
         public string SelectedCharacter { get; private set; }
         public void OnSwitchCharacter(string characterId) => SelectedCharacter = characterId;
     }
@@ -426,6 +425,8 @@ namespace Game
         public void AddKeyReleaseListener(Action listener, Keyboard.Key key) { if (!listeners.TryGetValue(key, out var l)) listeners[key] = l = new List<Action>(); l.Add(listener); }
         public void RemoveKeyReleaseListener(Action listener, Keyboard.Key key) { if (listeners.TryGetValue(key, out var l)) l.Remove(listener); }
         public void ReleaseKey(Keyboard.Key key) { if (listeners.TryGetValue(key, out var l)) foreach (var a in l.ToList()) a(); }
+        protected override void OnCreate() { Keyboard.KeyReleased += ReleaseKey; }
+        protected override void OnDestroy() { Keyboard.KeyReleased -= ReleaseKey; }
     }
 
     public class GameLegacyPerformanceProfileComponent : Component

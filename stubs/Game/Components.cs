@@ -157,7 +157,7 @@ namespace Game
                 {
                     var row = Draw(gacha.LootTable.LootTableDataList, rng);
                     if (row == null) continue;
-                    var reward = new LevelRewardData { Id = $"hero:{row.HeroId}:{row.Star}", Amount = 1, Star = row.Star };
+                    var reward = new LevelRewardData { Id = $"hero:{row.HeroId}:{row.Star}", Amount = 1, Star = row.Star }.Typed();
                     response.RewardsData.Add(reward);
                 }
                 profile.Grant(response.RewardsData);
@@ -187,7 +187,7 @@ namespace Game
             else
             {
                 profile.Shards[shardId] -= cost;
-                response.RewardData = new LevelRewardData { Id = $"hero:{heroId}:0", Amount = 1 };
+                response.RewardData = new LevelRewardData { Id = $"hero:{heroId}:0", Amount = 1 }.Typed();
                 response.RewardsData.Add(response.RewardData);
                 profile.Grant(response.RewardsData);
                 response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
@@ -305,7 +305,7 @@ namespace Game
         {
             var e = Entry(id);
             if (e == null) return null;
-            switch (key) { case "Image": return e.Image; case "DeliveryType": return e.DeliveryType; case "Tab": return e.Tab; default: return null; }
+            switch (key) { case "Image": return e.Image; case "DeliveryType": return e.DeliveryType ?? (e.ToInbox ? "Inbox" : "Direct"); case "Tab": return e.Tab; default: return null; }
         }
         public string FindItemTab(IapStoreItem item) => Entry(item?.EntryId)?.Tab;
         public string FindItemTab(OfflineStoreItem item) => Entry(item?.Name)?.Tab;
@@ -666,7 +666,7 @@ namespace Game
     }
 
     /// <summary>MOBA rewards (data/arena.json "Moba").</summary>
-    public class MOBADataComponent : Component
+    public partial class MOBADataComponent : Component
     {
         /// <summary>A MOBA reward: soft currency (CurrencyAmount) and PvP currency (PvPCurrency), both amounts.</summary>
         public class MobaRewardData { public int PvPCurrency { get; set; } public int CurrencyAmount { get; set; } }

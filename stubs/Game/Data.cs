@@ -90,6 +90,8 @@ namespace Game
         public string LeaderSkillElement { get; set; }
         public string SkillUpTable { get; set; }
         public List<SkillUpData> SkillUps { get; set; } = new List<SkillUpData>();
+        public float Cooldown { get; set; }
+        public float Power { get; set; } = 1f;
     }
 
     public class SkillInstance { public string SkillID { get; set; } public int Level { get; set; } }
@@ -169,7 +171,23 @@ namespace Game
         public int SellPrice { get; set; }
         public string SellCurrency { get; set; } = "Hard";
         /// <summary>The reward's kind by name: HeroReward, GearReward, EnergyReward or CurrencyReward.</summary>
-        public string GetRewardType() => Id == null ? "CurrencyReward" : Id.StartsWith("hero:", StringComparison.Ordinal) ? "HeroReward" : Id.StartsWith("gear:", StringComparison.Ordinal) ? "GearReward" : Id.StartsWith("Energy", StringComparison.Ordinal) ? "EnergyReward" : "CurrencyReward";
+        public string GetRewardType() => this is HeroReward ? "HeroReward" : Id == null ? "CurrencyReward" : Id.StartsWith("hero:", StringComparison.Ordinal) ? "HeroReward" : Id.StartsWith("gear:", StringComparison.Ordinal) ? "GearReward" : Id.StartsWith("Energy", StringComparison.Ordinal) ? "EnergyReward" : "CurrencyReward";
+    }
+
+    public static class RewardKinds
+    {
+        /// <summary>The reward as the class of its kind, as the UI dispatches on it: "hero:ID:STAR:LEVEL" is a HeroReward of the bare hero id, "gear:..." a GearReward, "Energy..." an EnergyReward, any other id a CurrencyReward.</summary>
+        public static LevelRewardData Typed(this LevelRewardData r)
+        {
+            var hero = HeroReward.ParseId(r?.Id);
+            LevelRewardData typed;
+            if (hero.Item1 != null) typed = new HeroReward { Id = hero.Item1, Star = hero.Item2 ?? r.Star, Level = hero.Item3 ?? 1 };
+            else if (r == null || r.GetType() != typeof(LevelRewardData)) return r;
+            else if (r.Id?.StartsWith("gear:", StringComparison.Ordinal) == true) typed = GearReward.Parse(r.Id);
+            else typed = r.Id?.StartsWith("Energy", StringComparison.Ordinal) == true ? new EnergyReward { Id = r.Id, Star = r.Star } : new CurrencyReward { Id = r.Id, Star = r.Star };
+            typed.Amount = r.Amount; typed.SellPrice = r.SellPrice; typed.SellCurrency = r.SellCurrency;
+            return typed;
+        }
     }
 
     public class CurrencyReward : LevelRewardData { }
@@ -266,6 +284,8 @@ namespace Game
         public string MenuLoadout { get; set; }
         public List<DialogMission> DialogMission { get; set; } = new List<DialogMission>();
         public List<LevelRewardData> Rewards { get; set; } = new List<LevelRewardData>();
+        public Dictionary<string, int> Potions { get; set; } = new Dictionary<string, int>();
+        public float PotionHealPercent { get; set; }
     }
 
     public class LevelData
@@ -312,7 +332,7 @@ namespace Game
         public List<LevelType> LevelTypes { get; set; } = new List<LevelType>();
     }
 
-    public class GachaPayment { public string PrimaryCurrencyId { get; set; } public int PrimaryCurrencyQty { get; set; } public string SecondaryCurrencyId { get; set; } public int SecondaryCurrencyQty { get; set; } public int Draws { get; set; } = 1; }
+    public class GachaPayment { public string PrimaryCurrencyId { get; set; } public int PrimaryCurrencyQty { get; set; } public string SecondaryCurrencyId { get; set; } = "None"; public int SecondaryCurrencyQty { get; set; } public int Draws { get; set; } = 1; }
 
     public class ChampionLootTableData { public string HeroId { get; set; } public int Star { get; set; } public int Tier => Star + 1; public float Rate { get; set; } }
     public class LootTable { public List<ChampionLootTableData> LootTableDataList { get; set; } = new List<ChampionLootTableData>(); }
@@ -352,7 +372,8 @@ namespace Game
     {
         public bool Available { get; set; }
         public bool Bought { get; set; }
-        public LevelRewardData Item { get; set; }
+        public LevelRewardData Item { get => item; set => item = value.Typed(); }
+        LevelRewardData item;
     }
 
     public class Building
@@ -396,7 +417,7 @@ namespace Game
     public class TimeLimitedElementalDungeonEvent : TimeLimitedEvent { }
     public class TimeLimitedExclusiveSummon : TimeLimitedEvent { public string GachaId { get; set; } }
     public class TimeLimitedCalendarEvent : TimeLimitedEvent { public string CalendarID { get; set; } }
-    public class TimeLimitedBoostEvent : TimeLimitedEvent { public Dictionary<string, float> Boosts { get; set; } = new Dictionary<string, float>(); }
+    public class TimeLimitedBoostEvent : TimeLimitedEvent { public Dictionary<string, int> Boosts { get; set; } = new Dictionary<string, int>(); }
 
     public class ClanCheckInRewardData { public int Step { get; set; } public List<LevelRewardData> LevelRewardData { get; set; } = new List<LevelRewardData>(); }
     public class DialogData { }

@@ -16,7 +16,7 @@ namespace Game
         /// <summary>The data folder beside the Game assembly (stubs/Game/data copied to the output).</summary>
         public static string DefaultDataDir => Path.Combine(AppContext.BaseDirectory, "data");
 
-        static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new Newtonsoft.Json.Converters.StringEnumConverter() }, ObjectCreationHandling = ObjectCreationHandling.Replace });
+        static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new Newtonsoft.Json.Converters.StringEnumConverter(), new TutorialDefDataConverter() }, ObjectCreationHandling = ObjectCreationHandling.Replace });
 
         static JObject Read(string dataDir, string file)
         {
@@ -71,7 +71,8 @@ namespace Game
             Add<PlayerGuideComponent>(world, Read(dataDir, "guide.json"));
             Add<TutorialComponent>(world, Read(dataDir, "tutorial.json"));
             Add<LiveOpsData>(world, Read(dataDir, "liveops.json"));
-            foreach (var type in new[] { typeof(GameAdsComponent), typeof(GameNativeNotificationComponent), typeof(GamePreferencesComponent), typeof(GameNotificationComponent), typeof(AgeGatingComponent), typeof(HudComponent), typeof(GameInputManagerComponent), typeof(GameClientComponent), typeof(GameMatchmakingComponent), typeof(MultiplayerComponent), typeof(GameplayComponent), typeof(GameSpeedComponent), typeof(BattleReportComponent), typeof(GraphicsSettingsComponent), typeof(GameLegacyPerformanceProfileComponent), typeof(StatsComponent) })
+            Add<CreditsComponent>(world, Read(dataDir, "credits.json"));
+            foreach (var type in new[] { typeof(GameAdsComponent), typeof(GameNativeNotificationComponent), typeof(GamePreferencesComponent), typeof(GameNotificationComponent), typeof(AgeGatingComponent), typeof(HudComponent), typeof(GameInputManagerComponent), typeof(GameClientComponent), typeof(GameMatchmakingComponent), typeof(MultiplayerComponent), typeof(GameplayComponent), typeof(GameSpeedComponent), typeof(BattleReportComponent), typeof(GraphicsSettingsComponent), typeof(GameLegacyPerformanceProfileComponent), typeof(StatsComponent), typeof(DebugDisplayComponent) })
             {
                 if (!world.AllComponents.Any(c => c.GetType() == type)) world.AddGlobalComponent(type);
             }
@@ -127,7 +128,8 @@ namespace Game
             var rootClass = GetRootClass(world, path);
             var kind = world.GetGlobalComponent<MissionComponent>()?.GetLevel(path)?.Kind;
             var client = world.GetGlobalComponent<GameClientComponent>();
-            if (client != null) client.CurrentGameMode = kind == "battle" ? GameMode.SINGLE_PLAYER_CAMPAIGN : client.CurrentGameMode;
+            if (kind == "battle") BattleComponent.Build(world);
+            if (client != null) client.CurrentGameMode = kind == "battle" ? (world.GetGlobalComponent<GameplayComponent>()?.GameMode == GameMode.Moba ? GameMode.MOBA : GameMode.SINGLE_PLAYER_CAMPAIGN) : client.CurrentGameMode;
             LevelBuilt?.Invoke(world, path, rootClass);
             return Task.CompletedTask;
         }

@@ -251,6 +251,7 @@ namespace Game
             {
                 if (r?.Id == null) continue;
                 if (r.Id == "XP") AddPlayerXP(r.Amount);
+                else if (r is HeroReward h) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddHero(h.Id, h.Star, h.Level);
                 else if (HeroReward.ParseId(r.Id) is var hr && hr.Item1 != null) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddHero(hr.Item1, hr.Item2 ?? r.Star, hr.Item3 ?? 1);
                 else if (r.Id.StartsWith("gear:", StringComparison.Ordinal)) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddGear(GearReward.Parse(r.Id).GenerateInstance(World) as GearInstance);
                 else AddCurrency(r.Id, r.Amount);
@@ -546,7 +547,7 @@ namespace Game
         {
             var crm = World?.CRM?.GetUserComponent<GameCrmComponent>();
             var item = crm?.GetStoreItem(itemId);
-            var response = new BuyItemUserInterfaceRequestResponse { ShopId = itemId, IsIAP = isIap, Status = UserInterfaceRequestResponse.RequestStatus.OK };
+            var response = new BuyItemUserInterfaceRequestResponse { ShopId = itemId, IsIAP = isIap, Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
             if (item == null) response.Result = ShopItem.BuyResult.ERROR_INVALID_ITEM;
             else if (IsOverBuyLimit(itemId, item.Limitation, item.LimitationCount, item.LimitationDays)) response.Result = ShopItem.BuyResult.OVER_BUY_LIMITATION;
             else if (item.IsIap && !TestPaymentsPaid) response.Result = ShopItem.BuyResult.Canceled;
@@ -563,6 +564,7 @@ namespace Game
                     Notify(GameNotificationComponent.Notification.NotificationName.TYPE_INBOX_MESSAGE, "notification.inbox_message", InboxMessages.Last());
                 }
                 else Grant(item.Rewards);
+                response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                 response.Result = ShopItem.BuyResult.Success;
             }
             callback?.Invoke(response);
@@ -604,7 +606,7 @@ namespace Game
             else
             {
                 slot.Bought = true;
-                Grant(new[] { new LevelRewardData { Id = slot.Item.Id, Amount = slot.Item.Amount } });
+                Grant(new[] { slot.Item });
                 response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                 response.BlackMarketStatus = BlackMarketOperationResult.SUCCESS;
             }
@@ -802,11 +804,24 @@ namespace Game
         /// <summary>Loads a level through the world: the host's level loader swaps the root by the level's data.</summary>
         public void LoadLevelTransaction(string levelPath) => LoadLevelTransaction(LevelArguments.FromFile(levelPath));
 
-        /// <summary>The level loads on the next frame, so the UI code that asked for it finishes on the current level first.</summary>
+        /// <summary>
+        /// The level loads on the next frame, so the UI code that asked for it finishes on the current level first.
+        /// Going back from a battle to a hub passes through the loading level (its root shows a loading screen) when the data has one.
+        /// </summary>
         public void LoadLevelTransaction(LevelArguments level)
         {
             var world = World;
-            world?.Context.Post(_ => world.LoadLevel(level, world.CancellationToken).ContinueWith(t => { _ = t.Exception; }), null);
+            if (world == null) return;
+            var missions = world.GetGlobalComponent<MissionComponent>();
+            var loading = missions?.Levels.FirstOrDefault(l => l.Kind == "loading" && l.RootClass == "RootLoading");
+            bool throughLoading = loading != null && missions.GetLevel(world.CurrentLevelPath)?.Kind == "battle" && missions.GetLevel(level?.Path)?.Kind == "hub";
+            world.Context.Post(_ =>
+            {
+                var task = throughLoading
+                    ? world.LoadLevel(LevelArguments.FromFile(loading.Path), world.CancellationToken).ContinueWith(t => world.Context.Post(__ => world.LoadLevel(level, world.CancellationToken), null))
+                    : world.LoadLevel(level, world.CancellationToken);
+                task.ContinueWith(t => { _ = t.Exception; });
+            }, null);
         }
 
         public void LoadLevelTransactionFromIndex(int index, Action<LoadLevelTransactionResult> callback = null)

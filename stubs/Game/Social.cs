@@ -353,8 +353,8 @@ namespace Game
     public class GroupPlayRoomEventArgs : EventArgs { public Room RoomInfo { get; set; } }
     public class GroupPlayRoomInviteAnswerEventArgs : EventArgs { public string FedId { get; set; } public string PlayerName { get; set; } public GameClientComponent.GroupInviteFriendStatus AnswerType { get; set; } }
 
-    /// <summary>Online play (MOBA, group play): this program plays solo, so no room is ever joined; invitations and queues answer at once.</summary>
-    public class GameClientComponent : ClientComponent
+    /// <summary>Online play (MOBA, group play): rooms, invitations, queue and lobby are played in MobaPlay.cs.</summary>
+    public partial class GameClientComponent : ClientComponent
     {
         public enum GroupInviteFriendStatus { None, Online, InvitedInRoom, Declined, TimeOut, TimeOutBusy, DisbaleCoop, DisbaleMoba, Accept, Decline, InModeNotAvailable, InModeOver, InPvp, InRoom }
         public class UIRoomInfo : EventArgs { public string roomId { get; set; } public string owner { get; set; } public string ownerFedId { get; set; } }
@@ -382,31 +382,13 @@ namespace Game
         public event EventHandler<UIRoomInfo> OnAutomatchJoined;
         public event EventHandler<GameMode> StartReloadMultiplayerLevel;
 
-        public void EnterGroupPlayTeamRoom() => GroupPlayRoomCreated?.Invoke(this, new GroupPlayRoomEventArgs());
-        public void ExitGroupPlayTeamRoom() { invited.Clear(); GroupPlayRoomExit?.Invoke(this, new GroupPlayRoomEventArgs()); }
         public void ResetGroupPlay() => invited.Clear();
-        public void JoinGroupPlayTeamRoom(string roomId) => GroupPlayRoomError?.Invoke(this, new GroupPlayRoomEventArgs());
-        /// <summary>No friend is online in this program: an invitation times out.</summary>
-        public void SendGroupPlayInvitation(string fedId)
-        {
-            invited[fedId] = new InvitedFriendInfo { Status = GroupInviteFriendStatus.TimeOut, ExpireTime = DateTime.UtcNow.AddMinutes(5) };
-            GroupPlayRoomInviteAnswerReceived?.Invoke(this, new GroupPlayRoomInviteAnswerEventArgs { FedId = fedId, AnswerType = GroupInviteFriendStatus.Decline });
-        }
         public InvitedFriendInfo GetInvitedFriendInfo(string fedId) => invited.TryGetValue(fedId ?? "", out var s) ? s : null;
-        public void KickFriendFromGroupPlay(string fedId) { invited.Remove(fedId ?? ""); GroupPlayRoomInfoUpdate?.Invoke(this, new GroupPlayRoomEventArgs()); }
-        public void AnswerGroupPlayInvitation(bool blockFor5Mins, GroupInviteFriendStatus answer, string roomId, string ownerFedId) { }
-        public void SetGroupPlayReady(bool ready) => GroupPlayRoomInfoUpdate?.Invoke(this, new GroupPlayRoomEventArgs());
-        public bool NativeStartAutomatch(GameMode mode, Difficulty difficulty, Action<UserInterfaceRequestResponse> failureCallback) { CurrentGameMode = mode; return false; }
-        public void NativeStopAutomatch() => IsInMultiplayerGame = false;
-        public void NativeMarkAs(GameMatchmakingComponent.UserLobbyState state) { }
-        public void NativeOnStartPrivateMatch() { }
-        public void NativeSetMobaChampion(int uniqueId) => MobaChampion = uniqueId.ToString();
         public void NativeSetMobaAvatarHero(string heroId) => MobaAvatar = heroId;
-        public void SendResumeTSServer(bool resume) { }
         public void DebugMobaSwitchFaction(string team) { }
     }
 
-    public class GameMatchmakingComponent : Component
+    public partial class GameMatchmakingComponent : Component
     {
         public enum UserLobbyState { Active, Ready }
         public enum MultiplayerLobbyState { None, CONNECTING, SEARCHING, JOINING_TEAM, CHARACTER_SELECTION, ChooseHero, PickOpposingPlayer, ReadyForHero, ReadyForMatch, ReadyToStartMatch, COUNTDOWN }
@@ -414,7 +396,6 @@ namespace Game
         public event EventHandler<MultiplayerLobbyState> LobbyStateChanged;
         public event EventHandler MatchmakingCancelled;
         public event EventHandler<object> OnLobbyInfoUpdated;
-        public void CancelMatchmaking() { CurrentLobbyState = MultiplayerLobbyState.None; LobbyStateChanged?.Invoke(this, CurrentLobbyState); MatchmakingCancelled?.Invoke(this, EventArgs.Empty); }
         public void StopUpdateLobby() { }
     }
 
@@ -474,7 +455,7 @@ namespace Game
         public object ExitParam { get; set; }
         public List<LevelRewardData> RewardsTableList { get; set; } = new List<LevelRewardData>();
     }
-    public class HUDCmd : TutorialDefData { public string HintImage { get; set; } public string HintPosition { get; set; } public string HUDDisplayMode { get; set; } }
+    public class HUDCmd : UICmd { public string HintImage { get; set; } public string HintPosition { get; set; } public string HUDDisplayMode { get; set; } }
 
     /// <summary>The tutorials of data/tutorial.json; a tutorial runs when the profile has not completed it.</summary>
     public class TutorialComponent : Component

@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Game;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
 using Newtonsoft.Json.Linq;
 using Tests.Engine;
+using UserInterface.Bridges.Gameplay;
+using UserInterface.Managers;
 using Xunit;
 
 namespace Tests.Start
@@ -16,40 +19,91 @@ namespace Tests.Start
 		readonly PlatformServer.Server server = PlatformServer.Server.Start(0);
 		readonly Federation federation;
 		readonly GameApplication app = new GameApplication();
+		readonly StringWriter output = new StringWriter();
+		readonly ConsoleScreen screen;
 		World world;
 
 		public StartTests()
 		{
 			federation = new Federation(global::Start.Program.ClientId, server.EnvironmentSwitcherUrl);
+			screen = new ConsoleScreen(output, app.RunFrame);
 		}
 
 		static string Screen => ConsoleScreen.Dump(ConsoleScreen.ActiveStage);
+		static RootManager Root => ConsoleScreen.ActiveStage?.GetChildByName("root") as RootManager;
+		static JObject Profile(string dataDir) => JObject.Parse(File.ReadAllText(Path.Combine(dataDir, "profile.json")));
 
-		/// <summary>Starts the root and runs frames until a line of the screen starts with the menu's class name.</summary>
-		void StartRoot(string rootClass, string menu, string dataDir = null)
+		void StartRoot(string rootClass, string menu, string dataDir = null, bool embedded = false)
 		{
-			world = global::Start.Program.Create(app, federation, dataDir ?? GameHost.DefaultDataDir, rootClass, false);
-			ShowsMenu(menu);
+			world = global::Start.Program.Create(app, federation, dataDir ?? GameHost.DefaultDataDir, rootClass, embedded);
+			Shows(menu);
 		}
 
-		static void ShowsMenu(string menu)
+		/// <summary>Runs frames until a visible line of the screen is the menu's class.</summary>
+		static void Shows(string menu)
 		{
-			Frames.RunUntil(() => Screen.Contains(" " + menu + " ") || Screen.Contains("\n" + menu + " "), 10000);
+			Frames.RunUntil(() => Array.Exists(Screen.Split('\n'), l => l.TrimStart().StartsWith(menu + " ") && l.Contains(" visible ")), 10000);
 		}
 
 		[Fact]
-		public void RootMetaShowsMainWithTheDataPlayerAndOpensTheTappedMenu()
+		public void RootMetaShowsMainWithTheDataValuesAndATapOpensItsMenu()
 		{
 			StartRoot("RootMeta", "Main");
 
-			var profile = JObject.Parse(File.ReadAllText(Path.Combine(GameHost.DefaultDataDir, "profile.json")));
-			Assert.Contains((string)profile["PlayerName"], Screen);
+			var profile = Profile(GameHost.DefaultDataDir);
+			string name = "\"" + (string)profile["PlayerName"] + "\"";
+			string energy = "\"" + (int)profile["Energies"]["Energy"] + "/" + (int)profile["MaxEnergies"]["Energy"] + "\"";
+			Frames.RunUntil(() => Screen.Contains(name) && Screen.Contains(energy), 10000);
 			Assert.Equal(new Credential(CredentialType.device_id, (string)profile["DeviceId"]), world.GetProfile().FedId);
+
+			screen.Execute("tap menu_journal_today/btn_close");
+			screen.Execute("tap btn_champions");
+			Shows("ChampionInventory");
+		}
+
+		[Fact]
+		public void AMissionGoesFromTheHubIntoBattleAndBackThroughTheLevelLoads()
+		{
+			StartRoot("RootMeta", "Main");
+
+			Root.GetBridge<GameplayBridge>().PlayLevel(r => { }, new List<int> { 1, 2 }, null, LevelType.SP_ADVENTURE, "1", "1", Difficulty.Normal);
+			Shows("HUD");
+			Assert.IsType<UserInterface.RootAction>(Root);
+
+			Root.GetBridge<GameplayBridge>().LoadHUB();
+			Shows("Main");
+			Assert.IsType<UserInterface.RootMeta>(Root);
+		}
+
+		[Fact]
+		public void RootPreLoadingAsksTheAgeOfAProfileWithNone()
+		{
+			var dir = Frames.TempDir();
+			foreach (var file in Directory.GetFiles(GameHost.DefaultDataDir)) File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+			var profile = Profile(dir);
+			profile["MyUserDetails"]["Age"] = 0;
+			File.WriteAllText(Path.Combine(dir, "profile.json"), profile.ToString());
+
+			StartRoot("RootPreLoading", "AgeGating", dir);
+			screen.Execute("wait 1000");
+
+			Assert.Contains("FirstLoading", Screen);
+		}
+
+		[Fact]
+		public void EmbeddedModeLinksTheClientToAServerWorldOnLoopback()
+		{
+			StartRoot("RootAction", "HUD", embedded: true);
+
+			var link = world.Client.CurrentClientLink;
+			Assert.True(link.IsReady);
+			Assert.Equal(1, link.EmbeddedWorld.Server.ConnectedClientCount);
 		}
 
 		public void Dispose()
 		{
 			world?.Dispose();
+			foreach (var w in app.Worlds.ToArray()) w.Dispose();
 			federation.Dispose();
 			server.Dispose();
 		}

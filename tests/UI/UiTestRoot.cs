@@ -22,6 +22,7 @@ namespace Tests.UI
 			{
 				ComponentAssemblies.Assemblies.Add(typeof(RootManager).Assembly);
 			}
+			new GameApplication();
 			World = new World("UiTest");
 			GameHost.Load(GameHost.DefaultDataDir, World);
 			Host = World.AddSceneComponent<SWFComponent>();

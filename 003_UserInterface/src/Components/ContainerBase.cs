@@ -205,5 +205,7 @@ namespace UserInterface.Components
             return token;
         }
 
+        protected static int GetMemberToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => brj(fastTokenKey, level);
+        protected static int FastAccessInitializer(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => brj(fastTokenKey, level);
 }
 }

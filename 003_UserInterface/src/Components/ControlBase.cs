@@ -10,5 +10,6 @@ namespace UserInterface.Components
         public ControlBase()
         {
         }
+        protected static int brb(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
     }
 }

@@ -466,5 +466,20 @@ namespace UserInterface.Components
         private void DisplayMockup()
         {
         }
+        protected static int brk(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
+        protected static int BreakChain(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => brk(fastTokenKey, level);
+        protected static int InternalLookupFastToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => brk(fastTokenKey, level);
+        protected void InternalSetFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+        protected object InternalGetFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
+        protected void SetInheritedFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+        protected object GetInheritedFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
+        protected void SetBaseFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+        protected object GetBaseFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
+        protected void Aspect_SetFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+        protected object Aspect_GetFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
+        protected void Aspects_IFastAccess_SetFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+        protected object Aspects_IFastAccess_GetFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
+        protected void __setFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+        protected object __getFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
     }
 }

@@ -53,5 +53,6 @@ namespace UserInterface.Components
                 Root.GetBridge<SoundBridge>().PlaySFX(SFXShow);
             }
         }
+        protected static int brl(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => brj(fastTokenKey, level);
     }
 }

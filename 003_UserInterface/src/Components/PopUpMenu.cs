@@ -84,5 +84,8 @@ namespace UserInterface.Components
             mc_content.X = (Config.Global.Master.Width - mc_content.Width) * 0.5f;
             mc_content.Y = (Config.Global.Master.Height - mc_content.Height) * 0.5f;
         }
+        protected static int brm(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => brk(fastTokenKey, level);
+        protected static int ResolvePopUpMenuFastToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => brk(fastTokenKey, level);
+        protected static int GetPopUpMenuFastToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => brk(fastTokenKey, level);
     }
 }

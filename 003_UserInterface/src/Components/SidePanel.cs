@@ -81,5 +81,6 @@ namespace UserInterface.Components
 			if (Visible) Hide();
 			else Show();
 		}
+		protected static int brp(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => brj(fastTokenKey, level);
 	}
 }

@@ -21,11 +21,11 @@ namespace UserInterface.Controls
 
 		public int LabelFontSize = 50;
 
-		public PurchaseButton2(int iconWidth, int iconHeight, int iconX = 0, int iconY = 0) : base(btn_large_orange.symbolName, iconWidth, iconHeight, iconX, iconY, 400f, 64f, -5f, 75f, 64f, false, 0.74f)
+		public PurchaseButton2(int iconWidth, int iconHeight, int iconX = 0, int iconY = 0) : base(btn_large_orange, iconWidth, iconHeight, iconX, iconY, 400f, 64f, -5f, 75f, 64f, false, 0.74f)
 		{
 		}
 
-		public PurchaseButton2() : base(btn_large_orange.symbolName, 100f, 100f, 270f, 15f, 400f, 64f, -5f, 75f, 64f, false, 0.74f)
+		public PurchaseButton2() : base(btn_large_orange, 100f, 100f, 270f, 15f, 400f, 64f, -5f, 75f, 64f, false, 0.74f)
 		{
 		}
 

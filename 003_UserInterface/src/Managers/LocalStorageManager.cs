@@ -35,7 +35,7 @@ namespace UserInterface.Managers
         /// Stays null until Init runs; before that, every accessor returns a default or does
         /// nothing.
         /// </summary>
-        private static LocalStorage localStorage;
+        private static LocalStorageComponent localStorage;
 
         public static void Init(World world)
         {

@@ -1573,7 +1573,7 @@ namespace UserInterface.Managers
         /// </summary>
         public void OnBackKeyPress()
         {
-            if (Profile?.FedId.IsValid == true)
+            if (!string.IsNullOrEmpty(Profile?.FedId))
             {
                 GameAdsComponent adsComponent = Stage.World?.CRM?.GetUserComponent<GameAdsComponent>(Profile.FedId);
                 if (adsComponent != null && adsComponent.HandleBackKey())

@@ -805,8 +805,8 @@ namespace UserInterface.Managers
 			else if (GetOriginalTarget().DisplayObject is ListBase)
 			{
 				var list = (GetOriginalTarget().DisplayObject as ListBase);
-				int[] selectedIndexes = list.SelectedIndexes.Clone() as int[];
-				list.SelectedIndexes = new int[0];
+				int[] selectedIndexes = list.SelectedIndexes.ToArray();
+				list.SelectedIndexes = new List<int>();
 				return selectedIndexes;
 			}
 			return null;
@@ -822,7 +822,7 @@ namespace UserInterface.Managers
 			}
 			else if (GetOriginalTarget().DisplayObject is ListBase)
 			{
-				(GetOriginalTarget().DisplayObject as ListBase).SelectedIndexes = selectedIndexes as int[];
+				(GetOriginalTarget().DisplayObject as ListBase).SelectedIndexes = new List<int>(selectedIndexes as int[] ?? new int[0]);
 			}
 		}
 

@@ -411,6 +411,24 @@ namespace UserInterface.Utilities
 			return tween;
 		}
 
+		/// <summary>A tween of no property: calls onComplete with onCompleteParam once duration has passed.</summary>
+		public static TweenMax To (object target, int duration, TweenDelegate onComplete, object onCompleteParam = null)
+		{
+			return To (target, duration, new { OnComplete = onComplete, OnCompleteParam = onCompleteParam });
+		}
+
+		/// <summary>A tween of no property with a tag: calls onComplete once duration has passed.</summary>
+		public static TweenMax To (object target, int duration, TweenDelegate onComplete, int tagNum, object cancellationToken)
+		{
+			return To (target, duration, new { OnComplete = onComplete }, tagNum, cancellationToken);
+		}
+
+		/// <summary>A tween of no property: after delay, calls onUpdate on every update for duration.</summary>
+		public static TweenMax To (object target, int duration, int delay, TweenDelegate onUpdate, object cancellationToken, Ixtarex.Engine.UI.Animation.Tween.EaseDelegate ease)
+		{
+			return To (target, duration, new { Delay = delay, OnUpdate = onUpdate, Ease = ease }, NO_TAG, cancellationToken);
+		}
+
 		/// <summary>
 		/// Animate the object property from a specified value to the current value.
 		/// </summary>

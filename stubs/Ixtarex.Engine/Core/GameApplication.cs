@@ -77,6 +77,8 @@ namespace Ixtarex.Engine
 		}
 	}
 
+	public enum PlatformId { PC, ANDROID, IOS }
+
 	public class GameApplication
 	{
 		public static GameApplication Instance { get; private set; }
@@ -98,7 +100,9 @@ namespace Ixtarex.Engine
 		public GameObject GameDefinition => World?.Globals;
 
 		public string Country { get; set; } = "US";
-		public string PlatformId { get; set; } = "linux";
+		public PlatformId PlatformId { get; set; } = PlatformId.PC;
+		/// <summary>The device model ("PC" on a desktop).</summary>
+		public string Device { get; set; } = "PC";
 		public string Version { get; set; } = "0.0.0";
 		public string Revision { get; set; } = "0";
 		public string Silo { get; set; } = "";
@@ -119,27 +123,35 @@ namespace Ixtarex.Engine
 	/// <summary>A duration or a point on a world's clock.</summary>
 	public struct Time : IComparable<Time>
 	{
-		Time(double ms) { Milliseconds = ms; }
+		Time(double ms) { this.ms = ms; }
 
-		public double Milliseconds { get; }
-		public double Seconds => Milliseconds / 1000.0;
+		readonly double ms;
+		public float Milliseconds => (float)ms;
+		public float Seconds => (float)(ms / 1000.0);
+		public float Minutes => (float)(ms / 60000.0);
+		public float Hours => (float)(ms / 3600000.0);
 
 		public static readonly Time Zero = new Time(0);
 		public static Time FromMilliseconds(double ms) => new Time(ms);
 		public static Time FromSeconds(double s) => new Time(s * 1000.0);
 		public static Time FromHours(double h) => new Time(h * 3600000.0);
 
-		public static bool operator <(Time a, Time b) => a.Milliseconds < b.Milliseconds;
-		public static bool operator >(Time a, Time b) => a.Milliseconds > b.Milliseconds;
-		public static bool operator <=(Time a, Time b) => a.Milliseconds <= b.Milliseconds;
-		public static bool operator >=(Time a, Time b) => a.Milliseconds >= b.Milliseconds;
-		public static Time operator +(Time a, Time b) => new Time(a.Milliseconds + b.Milliseconds);
-		public static Time operator -(Time a, Time b) => new Time(a.Milliseconds - b.Milliseconds);
-		public static implicit operator TimeSpan(Time t) => TimeSpan.FromMilliseconds(t.Milliseconds);
+		public static bool operator <(Time a, Time b) => a.ms < b.ms;
+		public static bool operator >(Time a, Time b) => a.ms > b.ms;
+		public static bool operator <=(Time a, Time b) => a.ms <= b.ms;
+		public static bool operator >=(Time a, Time b) => a.ms >= b.ms;
+		public static bool operator ==(Time a, Time b) => a.ms == b.ms;
+		public static bool operator !=(Time a, Time b) => a.ms != b.ms;
+		public static Time operator +(Time a, Time b) => new Time(a.ms + b.ms);
+		public static Time operator -(Time a, Time b) => new Time(a.ms - b.ms);
+		public static Time operator *(Time a, float f) => new Time(a.ms * f);
+		public static implicit operator TimeSpan(Time t) => TimeSpan.FromMilliseconds(t.ms);
 		public static implicit operator Time(TimeSpan t) => new Time(t.TotalMilliseconds);
 
-		public int CompareTo(Time other) => Milliseconds.CompareTo(other.Milliseconds);
-		public override string ToString() => $"{Milliseconds}ms";
+		public int CompareTo(Time other) => ms.CompareTo(other.ms);
+		public override bool Equals(object obj) => obj is Time t && t.ms == ms;
+		public override int GetHashCode() => ms.GetHashCode();
+		public override string ToString() => $"{ms}ms";
 	}
 
 	public static class GameMath
@@ -148,6 +160,10 @@ namespace Ixtarex.Engine
 		public static float Max(float a, float b) => System.Math.Max(a, b);
 		public static int Min(int a, int b) => System.Math.Min(a, b);
 		public static float Min(float a, float b) => System.Math.Min(a, b);
+		public static int Abs(int a) => System.Math.Abs(a);
+		public static float Abs(float a) => System.Math.Abs(a);
+		public static float Round(float a) => (float)System.Math.Round(a);
+		public static int RoundInt(float a) => (int)System.Math.Round(a);
 		public static bool FPEqual(float a, float b) => System.Math.Abs(a - b) < 1e-5f;
 		public static bool FPEqual(double a, double b) => System.Math.Abs(a - b) < 1e-5;
 	}
@@ -174,12 +190,18 @@ namespace Ixtarex.Engine
 	}
 
 	/// <summary>Key/value settings kept on the device (a JSON file when a path is given).</summary>
-	public class LocalStorage
+	public class LocalStorage : LocalStorageComponent
+	{
+		public LocalStorage(string path) : base(path) { }
+	}
+
+	/// <summary>The world's device storage (World.LocalStorage).</summary>
+	public class LocalStorageComponent : Component
 	{
 		readonly string path;
 		JObject values = new JObject();
 
-		public LocalStorage(string path)
+		public LocalStorageComponent(string path)
 		{
 			this.path = path;
 			if (path != null && File.Exists(path))
@@ -205,7 +227,8 @@ namespace Ixtarex.Engine
 		}
 
 		public bool Contains(string key) { lock (values) return values[key] != null; }
-		public void Remove(string key) { lock (values) values.Remove(key); }
+		public bool HasMember(string key) => Contains(key);
+		public bool Remove(string key) { lock (values) return values.Remove(key); }
 
 		public void Save()
 		{

@@ -30,6 +30,7 @@ namespace Ixtarex.Engine
 		public bool IsSceneRoot { get; }
 		public GameObjectTemplate Template { get; set; }
 		public Vector3 WorldPosition { get; set; }
+		public Ixtarex.Engine.UI.Flash.Geom.Vector3 LocalPosition { get; set; }
 		public Quaternion WorldRotation { get; set; } = Quaternion.Identity;
 
 		public GameObject Parent

@@ -101,6 +101,7 @@ namespace Ixtarex.Engine
 		public LocId(string id) { Id = id ?? ""; }
 
 		public string Id { get; }
+		public bool Valid => !string.IsNullOrEmpty(Id);
 		public string TableId => Id.Contains('.') ? Id.Substring(0, Id.IndexOf('.')) : "";
 
 		public static implicit operator LocId(string id) => new LocId(id);
@@ -247,6 +248,7 @@ namespace Ixtarex.Engine
 		public string ApplyFontFromLanguage(string str, LanguageInfo language) => str;
 		public string ApplyFontAsLengthEncode(string str, LanguageInfo language, string font) => str;
 		public string ApplyIdealFont(string str, string font) => str;
+		public string ApplyIdealFont(string str, bool checkTurkishCharacters) => str;
 		public string ApplyVirtualFont(string str, string virtualFont, string font) => str;
 		public string ApplyFontSize(string str, int size) => $"<font size=\"{size}\">{str}</font>";
 		public string ApplyFontDirection(string str, LocDirection direction) => direction == LocDirection.RightToLeft ? "\u202B" + str + "\u202C" : str;

@@ -18,6 +18,8 @@ namespace Ixtarex.Engine
 	public enum ConnectivityType
 	{
 		CHAT,
+		MultiplayerMatchStarting,
+		MultiplayerMatchStarted,
 	}
 
 	public enum ConnectivityStatus
@@ -180,6 +182,18 @@ namespace Ixtarex.Engine
 		public void ShowEULA() => OpenUrl(EulaUrl);
 		public void ShowPrivacyPolicy() => OpenUrl(PrivacyPolicyUrl);
 		public void ShowTermsOfUse() => OpenUrl(TermsOfUseUrl);
+		public string GameReviewUrl { get; set; } = "https://store.example/review";
+		public string GameUpdateUrl { get; set; } = "https://store.example/update";
+		/// <summary>No store account on the device: the native review prompt is never available.</summary>
+		public bool CanShowNativeReviewPrompt() => false;
+		public void ShowNativeReviewPrompt() { }
+		public void ShowGameReview() => OpenUrl(GameReviewUrl);
+		public void ShowGameUpdate() => OpenUrl(GameUpdateUrl);
+		public delegate void NewsRefreshedHandler(int unreadNews);
+		public event NewsRefreshedHandler NewsRefreshed;
+		int unreadNews;
+		/// <summary>Set by the host when news arrive; raises NewsRefreshed.</summary>
+		public int NumberOfUnreadNews { get => unreadNews; set { unreadNews = value; NewsRefreshed?.Invoke(value); } }
 	}
 
 	/// <summary>Custom analytics hits, recorded in order.</summary>

@@ -17,6 +17,7 @@ namespace Ixtarex.Engine
 			TABLET,
 			MAC,
 			STEAM,
+			STEAM_WIN,
 		}
 
 		/// <summary>The stand-in runs as a desktop (Steam) build unless a run says otherwise.</summary>

@@ -77,7 +77,7 @@ namespace Ixtarex.Engine
 
 		public ApplicationContext Context => GameApplication.Instance?.Context ?? ApplicationContext.Default;
 		public TemporaryCache TemporaryCache { get; } = new TemporaryCache();
-		public LocalStorage LocalStorage { get; set; } = new LocalStorage(null);
+		public LocalStorageComponent LocalStorage { get; set; } = new LocalStorage(null);
 		public object BitstreamContext => this;
 
 		public CancellationToken CancellationToken => cancellation.Token;
@@ -176,6 +176,8 @@ namespace Ixtarex.Engine
 		#region Typed shortcuts
 		public ServerComponent Server => Find<ServerComponent>();
 		public ClientComponent Client => Find<ClientComponent>();
+		/// <summary>True when the world plays without a server link (no client, or an offline one).</summary>
+		public bool IsClientOffline() => Client == null || Client.CurrentClientMode == ClientComponent.ClientMode.Offline;
 		public AuthenticationComponent Authentication => Find<AuthenticationComponent>();
 		/// <summary>The level's synchronization; every level has one (added to the scene when first asked for).</summary>
 		public SynchronizationComponent Synchronization => Find<SynchronizationComponent>() ?? SceneComponents.AddComponent<SynchronizationComponent>();
@@ -459,8 +461,6 @@ namespace Ixtarex.Engine
 	{
 		public static bool IsServer(this World world) => world?.IsServer == true;
 
-		/// <summary>True when the world plays without a server link (no client, or an offline one).</summary>
-		public static bool IsClientOffline(this World world) => world?.Client == null || world.Client.CurrentClientMode == ClientComponent.ClientMode.Offline;
 	}
 
 	[Flags]

@@ -17,6 +17,14 @@ namespace Ixtarex.Util
             return string.Format(format, args);
         }
 
+        public static int FindIndex(this string value, Func<char, bool> match)
+        {
+            for (int i = 0; i < value.Length; i++)
+                if (match(value[i]))
+                    return i;
+            return -1;
+        }
+
         public static string Truncate(this string value, int maxLength)
         {
             return value.Length <= maxLength ? value : value.Substring(0, maxLength);

@@ -19,6 +19,10 @@ namespace Ixtarex.Util
                 TaskContinuationOptions.OnlyOnFaulted);
         }
 
+        public static void FireAndForget(this Task task,
+            [CallerFilePath] string file = "", [CallerMemberName] string member = "", [CallerLineNumber] int line = 0)
+            => task.FireAndForgetTask(file, member, line);
+
         public static void CancelAndRenew(ref CancellationTokenSource source)
         {
             var old = source;

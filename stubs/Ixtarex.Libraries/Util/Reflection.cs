@@ -29,6 +29,8 @@ namespace Ixtarex.Util
 
         public static FieldOrPropertyInfo GetFieldOrProperty(Type type, string name, BindingFlags flags)
         {
+            // tween settings name members in lower camel case ("alpha", "scaleX")
+            flags |= BindingFlags.IgnoreCase;
             var propertyInfo = type.GetProperty(name, flags);
             if (propertyInfo != null)
                 return new FieldOrPropertyInfo(propertyInfo);

@@ -166,4 +166,10 @@ namespace UserInterface.Bridges.Animation
             }
         }
     }
+
+    /// <summary>Character spawn positions of the animation room (the gacha uses position 0).</summary>
+    public static class CharacterPosition
+    {
+        public const int Gacha = 0;
+    }
 }

@@ -193,12 +193,12 @@ namespace UserInterface.Bridges.MOBA
 
                     break;
                 case GameMatchmakingComponent.MultiplayerLobbyState.ReadyToStartMatch:
-                    TrackingManager.TrackOnlineConnectivity(ConnectivityType.MultiplayerMatchStarting, ConnectivityStatus.Success, "");
+                    TrackingManager.TrackOnlineConnectivity(ConnectivityType.MultiplayerMatchStarting, ConnectivityStatus.SUCCESS, "");
                     timeSpent = Profile.GetServerTime() - timeSpentWaiting;
                     // The reported duration runs from the last step that was marked to the match
                     // start, in seconds. For example, if the last mark was at 12:00:00 and the
                     // match starts at 12:00:42, the value reported is "42".
-                    TrackingManager.TrackOnlineConnectivity(ConnectivityType.MultiplayerMatchStarted, ConnectivityStatus.Success, timeSpent.TotalSeconds.ToString());
+                    TrackingManager.TrackOnlineConnectivity(ConnectivityType.MultiplayerMatchStarted, ConnectivityStatus.SUCCESS, timeSpent.TotalSeconds.ToString());
 
                     break;
             }
@@ -1201,6 +1201,15 @@ namespace UserInterface.Bridges.MOBA
             }
 
             return ret;
+        }
+
+        /// <summary>
+        /// The HUD latency colour: 0 (green) under 150 ms, 1 (yellow) under 300 ms, else 2 (red).
+        /// </summary>
+        public int GetLatencyCondition()
+        {
+            int latency = GetLatencyValue();
+            return latency < 150 ? 0 : (latency < 300 ? 1 : 2);
         }
     }
 }

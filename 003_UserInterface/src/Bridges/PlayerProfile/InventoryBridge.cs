@@ -1702,6 +1702,14 @@ namespace UserInterface.Bridges.PlayerProfile
 			return new GearVO(base.Profile.GenerateFakeGear(gearSet, this._gearComponent.GetRandomGearStatsBySlotIndex(slotIndex), slotIndex, tier, rarity));
 		}
 
+		public List<GearInstance> DebugGetGearInventoryList(int gearSetIndex, int slotIndex, int rarityIndex)
+		{
+			// Index 0 means "any"; a nonzero index n selects the value n-1, as in DebugGetAllChampionList.
+			return (from gear in base.Profile.Gear
+			where (gearSetIndex == 0 || (int)gear.GearSetType == gearSetIndex - 1) && (slotIndex == 0 || gear.SlotIndex == slotIndex - 1) && (rarityIndex == 0 || (int)gear.RarityType == rarityIndex - 1)
+			select gear).ToList<GearInstance>();
+		}
+
 		public int DebugGetGearInventoryCount(int gearSetIndex, int slotIndex, int rarityIndex)
 		{
 			return this.DebugGetGearInventoryList(gearSetIndex, slotIndex, rarityIndex).Count<GearInstance>();

@@ -23,6 +23,7 @@ namespace UserInterface.Bridges.Shop
 		Ads,
 		AdsGacha,
 		CrmDefined,
+		IAP,
 		Count
 	}
 }

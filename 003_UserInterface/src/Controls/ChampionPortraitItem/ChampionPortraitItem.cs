@@ -771,5 +771,6 @@ namespace UserInterface.Controls.ChampionPortraitItem
       else
         this.mc_selectedIcon.Img = UserInterface.Assets.uiHeroPortrait.icon_portrait_selection;
     }
+      protected static int bqi(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => brv(fastTokenKey, level);
   }
 }

@@ -458,5 +458,6 @@ static private Dictionary<FastTokenKey, int> _GetFastToken_FastAccessMap;
 
 #endregion
 
+        protected static int bpw(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => GetFastToken(fastTokenKey, level);
     }
 }

@@ -184,5 +184,6 @@ namespace UserInterface.Controls.CommonButtons
 			if(MouseEnabled) mc_content.Alpha = 1;
 			else mc_content.Alpha = 0.5f;
 		}
+		protected static int bpy(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => brv(fastTokenKey, level);
 	}
 }

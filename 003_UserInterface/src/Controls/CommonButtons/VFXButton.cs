@@ -158,5 +158,6 @@ namespace UserInterface.Controls.CommonButtons
             // Own children are detached before the base teardown runs.
             base.Destroy();
         }
+        protected static int bpq(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => bpy(fastTokenKey, level);
     }
 }

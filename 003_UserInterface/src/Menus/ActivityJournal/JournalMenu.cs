@@ -115,5 +115,6 @@ namespace UserInterface.Menus.ActivityJournal
             return value;
         }
         #endregion
+        protected static int bgt(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => GetFastToken(fastTokenKey, level);
     }
 }

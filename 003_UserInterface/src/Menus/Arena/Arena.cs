@@ -366,7 +366,7 @@ namespace UserInterface.Menus.Arena
       child6.Y = 252f;
       this.mc_rivalsHolder.AddChild((DisplayObject) child6);
       Rectangle rect8 = new Rectangle(0.0f, 0.0f, 1290f, 852f);
-      this.list_rivals = new ScrollableListBase((IListStrategy) new TopAlignedListStrategy(), typeof (RivalItem), rect8, new Rectangle?(), 1f, 1, 24f, 0.0f, false, 0.1f, 0.1f, 0.75f, 20f);
+      this.list_rivals = new ScrollableListBase((IListStrategy) new TopAlignedList(), typeof (RivalItem), rect8, new Rectangle?(), 1f, 1, 24f, 0.0f, false, 0.1f, 0.1f, 0.75f, 20f);
       this.list_rivals.Name = "list_rivals";
       this.list_rivals.X = 48f;
       this.list_rivals.Y = 302f;

@@ -81,7 +81,7 @@ namespace UserInterface.Menus.Arena
 
 			// Rivals List
 			Rectangle list_view_area = new Rectangle(0f, 0f, 1360f-70, 852);
-			list_rivals = new ScrollableListBase((IListStrategy)new TopAlignedListStrategy(), typeof(RivalItem), list_view_area, null, 1f, 1, 24f, 0f, false, 0.1f, 0.1f, 0.75f, 20f);
+			list_rivals = new ScrollableListBase((IListStrategy)new Ixtarex.Engine.UI.Controls.List.TopAlignedList(), typeof(RivalItem), list_view_area, null, 1f, 1, 24f, 0f, false, 0.1f, 0.1f, 0.75f, 20f);
 			list_rivals.Name = "list_rivals";
 			list_rivals.X = 48f;
 			list_rivals.Y = 302f;

@@ -218,7 +218,7 @@ namespace UserInterface.Menus.HUD
 			if (this.mc_skillDetail != null)
 			{
 				this.mc_skillDetail.Visible = false;
-				Sprite parent = this.mc_skillDetail.Parent;
+				Sprite parent = (Sprite)this.mc_skillDetail.Parent;
 				if (parent != null)
 				{
 					parent.RemoveChild(this.mc_skillDetail);
@@ -429,7 +429,7 @@ namespace UserInterface.Menus.HUD
 				if (this.mc_skillDetail != null)
 				{
 					this.mc_skillDetail.Visible = false;
-					Sprite parent = this.mc_skillDetail.Parent;
+					Sprite parent = (Sprite)this.mc_skillDetail.Parent;
 					if (parent != null)
 					{
 						parent.RemoveChild(this.mc_skillDetail);

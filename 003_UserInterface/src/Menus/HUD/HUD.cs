@@ -294,5 +294,6 @@ namespace UserInterface.Menus.HUD
         protected Sprite mc_healthBarsHolder;
         protected HUDBossHealthBar mc_bossHealthBar;
         protected Sprite mc_offScreenIndicatorsHolder;
+        protected static int aua(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => brk(fastTokenKey, level);
     }
 }

@@ -77,7 +77,7 @@ namespace UserInterface.Menus.Inbox
             tf_empty.Visible = false;
 
             // Messages list
-            list_message = new ScrollableListBase(new TopAlignedListStrategy(), typeof(Controls.InboxMessageItem), new Rectangle(0, -30, 1024, 1043), new Rectangle(0, 0, 1024, 876));
+            list_message = new ScrollableListBase(new TopAlignedList(), typeof(Controls.InboxMessageItem), new Rectangle(0, -30, 1024, 1043), new Rectangle(0, 0, 1024, 876));
             list_message.Name = "list_message";
             list_message.X = MSG_LIST_X;
             list_message.Y = MSG_LIST_Y;

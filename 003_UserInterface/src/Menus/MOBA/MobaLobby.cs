@@ -583,7 +583,7 @@ namespace UserInterface.Menus.MOBA
 			// panel. The friends column is hidden, the team block is moved left into the freed
 			// space, and the battle button is relabelled as a ready toggle. The same range test is
 			// used in BattleTouchEndHandler and OnFocusIn, so all three must change together.
-			if (this._mobaBridge.CurrentMobaState >= MobaStates.PartyAsHostStart &&
+			if (this._mobaBridge.CurrentMobaState >= MobaStates.PartyAsGuestStart &&
 			    this._mobaBridge.CurrentMobaState <= MobaStates.PartyAsGuestEnd)
 			{
 				//Hide everything with party player list
@@ -624,7 +624,7 @@ namespace UserInterface.Menus.MOBA
 				// TeamMatch) owns the room: this user may kick players and a party-room request is
 				// sent. Inside that range the room already exists and this menu only joins it, so
 				// the owner setup and the enter request are skipped.
-				if (this._mobaBridge.CurrentMobaState < MobaStates.PartyAsHostStart ||
+				if (this._mobaBridge.CurrentMobaState < MobaStates.PartyAsGuestStart ||
 				    this._mobaBridge.CurrentMobaState > MobaStates.PartyAsGuestEnd)
 				{
 					this.list_team.IsRoomOwner = true;
@@ -806,7 +806,7 @@ namespace UserInterface.Menus.MOBA
 
 		private void BattleTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
-			if (this._mobaBridge.CurrentMobaState >= MobaStates.PartyAsHostStart &&
+			if (this._mobaBridge.CurrentMobaState >= MobaStates.PartyAsGuestStart &&
 			    this._mobaBridge.CurrentMobaState <= MobaStates.PartyAsGuestEnd)
 			{
 				//Send ready

@@ -231,7 +231,7 @@ namespace UserInterface.Menus.Setting
 			}
 			else
 				tween_reset = Utilities.TweenMax.To(this, _duration, 
-				                                    new Ref<TweenDelegate>(OnResetHandler));
+				                                    new { OnComplete = (TweenDelegate)OnResetHandler });
 
 		}
 		

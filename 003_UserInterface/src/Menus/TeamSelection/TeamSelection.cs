@@ -965,7 +965,7 @@ namespace UserInterface.Menus.TeamSelection
       else
       {
         SoloScenarioItem.missionItemPool.Clear();
-        this._gameplayBridge.PlayLevel(new Action<StartMissionResult>(this.PlayLevelCallback), intList, repID, new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.HARD, this.TeamLeaderIndex);
+        this._gameplayBridge.PlayLevel(new Action<StartMissionResult>(this.PlayLevelCallback), intList, repID, new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.ALL, this.TeamLeaderIndex);
       }
     }
 
@@ -994,7 +994,7 @@ namespace UserInterface.Menus.TeamSelection
           string repID = string.Empty;
           if (this.list_friendsRep.SelectedIndex >= 0)
             repID = this.Root.GetBridge<SocialBridge>().GetItem(0, this.list_friendsRep.SelectedIndex, false, true)?.Id ?? string.Empty;
-          this._gameplayBridge.PlayLevel(new Action<StartMissionResult>(this.PlayLevelCallback), args.Params as List<int>, repID, new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.HARD, this.TeamLeaderIndex);
+          this._gameplayBridge.PlayLevel(new Action<StartMissionResult>(this.PlayLevelCallback), args.Params as List<int>, repID, new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.ALL, this.TeamLeaderIndex);
         }
       }
     }
@@ -1583,7 +1583,7 @@ namespace UserInterface.Menus.TeamSelection
       this.list_champions.ItemCount = this._championList.Count;
       this.TitleStrId = this._gameplayBridge.GetMenuTitleStrId(new Game.LevelType?());
       this.RefreshFreemiumBarDisplay();
-      this.Difficulty = this._gameplayBridge.GetDifficulty(new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.HARD);
+      this.Difficulty = this._gameplayBridge.GetDifficulty(new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.ALL);
       this.list_team.ItemCount = this.Difficulty.Capacity;
       // A 5-slot team is taller, so the leader panel drops from 874 to 894 and the battle button
       // from 990 to 1003.
@@ -1723,7 +1723,7 @@ namespace UserInterface.Menus.TeamSelection
         default:
           this.btn_battle.Cost = (float) this.Difficulty.EnergyQty;
           this.btn_battle.CurrencyId = this.Difficulty.EnergyId;
-          vos = this._gameplayBridge.GetEnemyLoadout(new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.HARD);
+          vos = this._gameplayBridge.GetEnemyLoadout(new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.ALL);
           this.RefreshElementIcons(vos);
           this.list_opponents.SetLoadout(this.Difficulty.LoadoutVO, 5);
           this.list_opponents.Type = LoadoutTypes.NPCTeam;

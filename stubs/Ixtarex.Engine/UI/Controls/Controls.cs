@@ -102,8 +102,13 @@ namespace Ixtarex.Engine.UI.Controls
 		public virtual void Hide() { Visible = false; }
 	}
 
+	/// <summary>A control shown on demand: it starts hidden, Show and Hide switch it.</summary>
 	public class UIContainer : Control
 	{
+		public UIContainer()
+		{
+			Visible = false;
+		}
 	}
 
 	/// <summary>A control with a label text field (tf).</summary>
@@ -412,24 +417,43 @@ namespace Ixtarex.Engine.UI.Controls
 		}
 	}
 
-	/// <summary>A pane whose content is dragged to scroll inside the view.</summary>
+	/// <summary>
+	/// A pane whose content is dragged to scroll inside the view. The view is the child "mc_bounds"
+	/// (Bounds) and the content is clipped by the child "mc_mask"; the UI sizes both (they start 1x1).
+	/// </summary>
 	public class ScrollPane : Control
 	{
 		public ScrollPane()
 		{
-			Content = new Sprite { Name = "content" };
+			Bounds = UnitSprite("mc_bounds");
+			AddChild(Bounds);
+			Content = new Sprite { Name = "mc_content" };
 			AddChild(Content);
+			var mask = UnitSprite("mc_mask");
+			AddChild(mask);
+			Content.Mask = mask;
 			TouchBegin += TouchBeginHandler;
 			TouchMove += TouchMoveHandler;
 			TouchEnd += TouchEndHandler;
 		}
 
+		static Sprite UnitSprite(string name)
+		{
+			var sprite = new Sprite { Name = name };
+			sprite.Graphics.BeginFill(0xFF000000);
+			sprite.Graphics.DrawRect(0, 0, 1, 1);
+			sprite.Graphics.EndFill();
+			return sprite;
+		}
+
 		public Sprite Content { get; }
+
+		/// <summary>The view the content scrolls in.</summary>
+		public Sprite Bounds { get; }
+
 		public bool ScrollHorizontally { get; set; }
 		public bool ScrollVertically { get; set; } = true;
 		public float ThrowMultiplier { get; set; } = 0.75f;
-		/// <summary>The view the content scrolls in.</summary>
-		public Rectangle Bounds { get; set; }
 
 		public delegate void ChangeDelegate(object sender);
 
@@ -465,7 +489,7 @@ namespace Ixtarex.Engine.UI.Controls
 		protected virtual void TouchEndHandler(object sender, TouchEventArgs touchEvent) { }
 
 		/// <summary>Moves the content, kept inside the view.</summary>
-		public void ScrollBy(Vector2 delta)
+		void ScrollBy(Vector2 delta)
 		{
 			if (ScrollHorizontally)
 			{

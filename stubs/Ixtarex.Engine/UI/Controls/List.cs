@@ -58,7 +58,7 @@ namespace Ixtarex.Engine.UI.Controls
 	/// holder, filled through ItemData, and its touches become ItemTap / ItemTouchEnd / ItemHold and
 	/// selection changes.
 	/// </summary>
-	public class ListView : UIContainer
+	public class ListView : Control
 	{
 		public const int INVALID_INDEX = -1;
 
@@ -124,7 +124,7 @@ namespace Ixtarex.Engine.UI.Controls
 			ItemCountSet?.Invoke(this, EventArgs.Empty);
 		}
 
-		protected bool IsIndexOutOfRange(int index) => index < 0 || index >= itemCount;
+		protected bool IsIndexOutOfRange(int index) => index < 0 || index >= items.Count;
 
 		public int SelectedIndex
 		{
@@ -145,21 +145,26 @@ namespace Ixtarex.Engine.UI.Controls
 			}
 		}
 
+		/// <summary>
+		/// The list keeps the display items it made (a list made with 5 items and set to 4 still has its 5th, hidden):
+		/// the items of the count are shown and filled again, missing ones are made, surplus ones are hidden.
+		/// </summary>
 		void Rebuild()
 		{
-			for (int i = holder.NumChildren - 1; i >= 0; --i)
+			for (int i = 0; i < items.Count; ++i)
 			{
-				RemoveDisplayItem(i);
+				items[i].Visible = i < itemCount;
 			}
-			items.Clear();
-			holder.RemoveAllChildren();
-			for (int i = 0; i < itemCount; ++i)
+			for (int i = items.Count; i < itemCount; ++i)
 			{
-				var item = AddItem(i);
-				if (item != null)
+				if (AddItem(i) == null)
 				{
-					ItemData?.Invoke(this, new ListViewItemEventArgs(i, item));
+					break;
 				}
+			}
+			for (int i = 0; i < itemCount && i < items.Count; ++i)
+			{
+				ItemData?.Invoke(this, new ListViewItemEventArgs(i, items[i]));
 			}
 		}
 
@@ -178,6 +183,11 @@ namespace Ixtarex.Engine.UI.Controls
 			if (item == null)
 			{
 				return null;
+			}
+			if (string.IsNullOrEmpty(item.Name))
+			{
+				// An item its list leaves unnamed is named by its data index, so the console screen can tap it.
+				item.Name = "item_" + dataIndex;
 			}
 			items.Add(item);
 			holder.AddChild(item);
@@ -547,15 +557,15 @@ namespace Ixtarex.Engine.UI.Controls
 			ItemData += LineDataHandler;
 		}
 
-		System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
+		string[] lines = new string[0];
 
-		public System.Collections.Generic.List<string> Lines
+		public string[] Lines
 		{
 			get => lines;
 			set
 			{
-				lines = value ?? new System.Collections.Generic.List<string>();
-				ItemCount = lines.Count;
+				lines = value ?? new string[0];
+				ItemCount = lines.Length;
 			}
 		}
 
@@ -565,7 +575,7 @@ namespace Ixtarex.Engine.UI.Controls
 
 		protected virtual void LineDataHandler(object sender, ListViewItemEventArgs e)
 		{
-			if (e.DisplayItem is Textfield line && e.ItemIndex < lines.Count)
+			if (e.DisplayItem is Textfield line && e.ItemIndex < lines.Length)
 			{
 				line.HtmlText = lines[e.ItemIndex];
 			}

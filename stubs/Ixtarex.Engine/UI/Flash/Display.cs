@@ -310,25 +310,14 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			return false;
 		}
 
-		/// <summary>The first child with this name; with recursive, the first in draw order in the whole subtree.</summary>
-		public DisplayObject GetChildByName(string name, bool recursive = false)
+		/// <summary>The first child with this name.</summary>
+		public DisplayObject GetChildByName(string name)
 		{
 			foreach (var child in children)
 			{
 				if (child.Name == name)
 				{
 					return child;
-				}
-			}
-			if (recursive)
-			{
-				foreach (var child in children)
-				{
-					var found = (child as DisplayObjectContainer)?.GetChildByName(name, true);
-					if (found != null)
-					{
-						return found;
-					}
 				}
 			}
 			return null;
@@ -497,8 +486,8 @@ namespace Ixtarex.Engine.UI.Flash.Display
 
 		public World World => Component?.World;
 
-		public float StageWidth { get; private set; }
-		public float StageHeight { get; private set; }
+		public int StageWidth { get; private set; }
+		public int StageHeight { get; private set; }
 		public Rectangle StageRect => new Rectangle(0, 0, StageWidth, StageHeight);
 		public Vector2 StageSize => new Vector2(StageWidth, StageHeight);
 
@@ -510,8 +499,8 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			{
 				return;
 			}
-			StageWidth = width;
-			StageHeight = height;
+			StageWidth = (int)width;
+			StageHeight = (int)height;
 			InvalidateCache();
 			StageResized?.Invoke(this, EventArgs.Empty);
 		}
@@ -662,6 +651,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
 
 		public void Clear() { FlashEngine.Instance.AddDirtyBitmapData(this); }
 		public void Draw(DisplayObject source, Matrix matrix) { FlashEngine.Instance.AddDirtyBitmapData(this); }
+		public void Draw(DisplayObject source, Matrix? matrix, ColorTransform? colorTransform) { FlashEngine.Instance.AddDirtyBitmapData(this); }
 		public void RenderList() { }
 		public void Display(DisplayParams displayParams) { }
 		public void Dispose() { IsDisposed = true; }

@@ -49,6 +49,9 @@ namespace Ixtarex.Engine
 		/// <summary>Milliseconds played of the current clip.</summary>
 		public float Time { get; set; }
 
+		/// <summary>How fast the clips play (1: real time).</summary>
+		public float TimeScale { get; set; } = 1;
+
 		public event EventHandler<AnimatorEventArgs> EventHandlers
 		{
 			add => animator.EventHandlers += value;
@@ -57,7 +60,7 @@ namespace Ixtarex.Engine
 
 		public override void OnUpdate()
 		{
-			float ms = (float)World.DeltaTime.Milliseconds;
+			float ms = (float)World.DeltaTime.Milliseconds * TimeScale;
 			Time += ms;
 			animator.Advance(ms);
 		}

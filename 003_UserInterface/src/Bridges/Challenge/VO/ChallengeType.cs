@@ -34,6 +34,7 @@ namespace UserInterface.Bridges.Challenge.VO
 		Tower,
 		Arena,
 		Advertisement,
+		ArenaEvents,
 		Count
 	}
 }

@@ -6,6 +6,8 @@ namespace UserInterface.Bridges.Mission.VO
 	public enum StageType
 	{
 		Regular,
-		Rewards
+		Rewards,
+		ENERGY,
+		NPE
 	}
 }

@@ -1,7 +1,7 @@
 namespace UserInterface.Bridges.PlayerProfile.VO
 {
 	/// <summary>
-	/// Reward kinds. The listed members run from 0 to 23, which is why Count is pinned to 24.
+	/// Reward kinds. The listed members run from 0 to 25, which is why Count is pinned to 26.
 	/// Update it if a member is added.
 	/// </summary>
 	public enum RewardType
@@ -30,6 +30,8 @@ namespace UserInterface.Bridges.PlayerProfile.VO
 		EnergyMaxUp,
 		GuildCurrency,
 		HealthPotion,
-		Count = 24
+		WorldBossCurrency,
+		ItemShort,
+		Count = 26
 	}
 }

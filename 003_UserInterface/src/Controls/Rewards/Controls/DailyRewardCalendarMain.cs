@@ -228,7 +228,7 @@ namespace UserInterface.Controls.Rewards.Controls
     {
       (param as ClaimText).Visible = true;
       (param as ClaimText).Animate();
-      Tween.DelayedCall(ClaimPostDelay, DisplayNextCalendarReward, cancellationToken: _cancellationToken);
+      Tween.DelayedCall(ClaimPostDelay, DisplayNextCalendarReward, tweenCancellationToken: _cancellationToken);
     }
 
     private void DisplayNextCalendarReward(object param)

@@ -146,7 +146,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
             Rectangle listMask = new Rectangle(0, 0, 1932f, 450);
             // The visible mask is inset 16 on the left and top, 14 narrower, and 26 taller than
             // the list area.
-            Rectangle listMaskInner = new Rectangle(listMask.x - 16, listMask.y - 16, listMask.width - 14, listMask.height + 26);
+            Rectangle listMaskInner = new Rectangle(listMask.X - 16, listMask.Y - 16, listMask.Width - 14, listMask.Height + 26);
             list_rewards = new ScrollableListBase(ListStrategies.ListStrategiesFixed, typeof(CurrencyEventRewardItem), listMask, null, 1f, 1, 0f, 17f, false, 0.1f, 0.1f, 0.75f, 20);
             {
                 list_rewards.Name = "list_rewards";

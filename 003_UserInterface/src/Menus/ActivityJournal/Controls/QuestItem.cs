@@ -395,5 +395,6 @@ namespace UserInterface.Menus.ActivityJournal.Controls
                 root.GetBridge<QuestBridge>().DispatchEvent(this,QuestEventType.RefreshData);
             }
         }
+        protected static int bhf(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
     }
 }

@@ -42,7 +42,7 @@ namespace UserInterface.Menus.BossDungeon.Controls
 
                 // Keeps the frame 84 wider than the background, matching the width used when the
                 // frame was built in Init.
-                mc_frame.ResizedWidth = _bgWidth + 84;
+                ((NineSliceBase)mc_frame).ResizedWidth = _bgWidth + 84;
 
                 Draw.DrawRectangle(_bgWidth, _bgHeight, _bgColor, mc_background);
                 // The mask gets the same size as the background, so the content stays clipped to

@@ -1135,14 +1135,14 @@ namespace UserInterface.Menus.Debug.Cheat
 			int? level;
 			// No level selected sends null. Otherwise the level is index*3, so index 2 gives level
 			// 6.
-			if ( list_gearLevel.SelectedIndexes.Length == 0 )
+			if ( list_gearLevel.SelectedIndexes.Count == 0 )
 				level = null;
 			else
 				level = list_gearLevel.SelectedIndex * 3;
 			
 			GearStatsType               mainStat;
 
-			int[] mstat_vals = list_gearMainStat.SelectedIndexes;
+			int[] mstat_vals = list_gearMainStat.SelectedIndexes.ToArray();
 			// No main stat selected sends -1 cast to GearStatsType.
 			if (  mstat_vals.Length == 0 ) // no main 
 				mainStat = (GearStatsType)( -1 );
@@ -1151,7 +1151,7 @@ namespace UserInterface.Menus.Debug.Cheat
 
 			// Sub stats stay null when none are chosen, which is different from an empty list.
 			List<GearStatsType> subStats = null;
-			int[] sstat_vals = list_gearSubStat.SelectedIndexes;
+			int[] sstat_vals = list_gearSubStat.SelectedIndexes.ToArray();
 			if (sstat_vals.Length != 0)
 			{
 				subStats = new List<GearStatsType>();

@@ -66,6 +66,7 @@ namespace UserInterface.Menus.Guild.Controls
         /// </summary>
         public delegate void GuildRefreshDelegate(object sender, EventArgs args);
         public event GuildRefreshDelegate GuildRefresh;
+        public event EventHandler HideHandler;
 
         /// <summary>
         /// Player Passed From Array
@@ -498,6 +499,7 @@ namespace UserInterface.Menus.Guild.Controls
             btn_promote.TouchEnd -= OnPromoteTouchEndHandler;
             btn_demote.TouchEnd -= OnDemoteTouchEndHandler;
             btn_kick.TouchEnd -= OnKickTouchEndHandler;
+            HideHandler?.Invoke(this, EventArgs.Empty);
         }
 
         private void OnKickTouchEndHandler(object sender, TouchEventArgs touchEvent)

@@ -466,5 +466,6 @@ namespace UserInterface.Menus.HUD.Controls
 		}
 
 		#endregion
+		protected static int TokenOf(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => axu(fastTokenKey, level);
 	}
 }

@@ -174,12 +174,12 @@ namespace UserInterface.Menus.Inventory.Controls
             ClosePreview();
             // The delays step up by 50 (200, 250, 300, 350), so the separator, label, list and
             // button come in one after another.
-            TweenMax.To(mc_separator, 200, new CallbackInfo(1, 456, 200), Int32.MinValue, null);
+            TweenMax.To(mc_separator, 200, new { Alpha = 1, Y = 456, Delay = 200 }, Int32.MinValue, null);
             // This target is 495, while the constructor places the label at 494, so the label
             // settles 1 unit lower than its first layout.
-            TweenMax.To(tf_ratingLabel, 200, new CallbackInfo(1, 495, 250), Int32.MinValue, null);
-            TweenMax.To(list_rating, 200, new CallbackInfo(1, 544, 300), Int32.MinValue, null);
-            TweenMax.To(btn_updateRating, 200, new CallbackInfo(1, 836, 350), Int32.MinValue, null);
+            TweenMax.To(tf_ratingLabel, 200, new { Alpha = 1, Y = 495, Delay = 250 }, Int32.MinValue, null);
+            TweenMax.To(list_rating, 200, new { Alpha = 1, Y = 544, Delay = 300 }, Int32.MinValue, null);
+            TweenMax.To(btn_updateRating, 200, new { Alpha = 1, Y = 836, Delay = 350 }, Int32.MinValue, null);
 
             // Each strength row starts 65 later than the one above it: row 0 at 100, row 3 at 295.
             // The cast assumes every list item was made by StrengthItemCreationHandler.
@@ -353,10 +353,10 @@ namespace UserInterface.Menus.Inventory.Controls
 
             TweenDelegate Show = delegate (ITween tween, object param)
             {
-                this.tween_updated = TweenMax.To(this.tf_updated, 2000, new CallbackInfo(0, Hide), Int32.MinValue, null);
+                this.tween_updated = TweenMax.To(this.tf_updated, 2000, new { Alpha = 0, OnComplete = Hide }, Int32.MinValue, null);
             };
 
-            this.tween_updated = TweenMax.To(this.tf_updated, 3000, new CallbackInfo(1, Show), Int32.MinValue, null);
+            this.tween_updated = TweenMax.To(this.tf_updated, 3000, new { Alpha = 1, OnComplete = Show }, Int32.MinValue, null);
         }
 
         /// <summary>

@@ -401,5 +401,6 @@ namespace UserInterface.Menus.Main.Controls
 		{
 			RefreshData();
 		}
+		protected static int ary(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => bpn(fastTokenKey, level);
 	}
 }

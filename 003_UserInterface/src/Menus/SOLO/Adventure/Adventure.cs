@@ -808,7 +808,7 @@ namespace UserInterface.Menus.SOLO.Adventure
 			MissionBridge missionBridge = Root.GetBridge<MissionBridge>();
 			if (missionBridge.HasNewDialog())
 			{
-				List<DialogData> dataList = missionBridge.GetMissionDialogs(DialogTrigger.MissionLoad);
+				var dataList = missionBridge.GetMissionDialogs(dialogTrigger: DialogTrigger.MissionLoad);
 				if (dataList.Count > 0)
 				{
 					Root.MenuStack.Push(typeof(SOLO.Controls.Dialog), DialogTrigger.MissionLoad);

@@ -332,7 +332,7 @@ namespace UserInterface.Menus.Shop.Controls
                 this.isWaitingForInboxDelivery = true;
                 // The cancellation token is this card. That lets the inbox handler stop the timer
                 // with KillAllByCancelationToken(this).
-                UserInterface.Utilities.TweenMax.To(this, 10000, new q<UserInterface.Utilities.TweenDelegate, ShopStarterPackItem>(this.OnStarterPackPurchasedHanlder, this), Int32.MinValue, null);
+                UserInterface.Utilities.TweenMax.To(this, 10000, new { OnComplete = (UserInterface.Utilities.TweenDelegate)this.OnStarterPackPurchasedHanlder, CancellationToken = this }, Int32.MinValue, null);
                 return;
             }
             else

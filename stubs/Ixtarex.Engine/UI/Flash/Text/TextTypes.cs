@@ -84,7 +84,7 @@ namespace Ixtarex.Engine.UI.Flash.Text
 		SubPixel,
 	}
 
-	public class TextFormat
+	public struct TextFormat
 	{
 		public string FontName { get; set; }
 		public int FontSize { get; set; }

@@ -240,5 +240,6 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			}
 			list_enemies.ItemData -= EnemiesItemDataHandler;
 		}
+		protected static int alm(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
 	}
 }

@@ -844,5 +844,6 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 
 			}
 		}
+		protected static int aln(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
 	}
 }

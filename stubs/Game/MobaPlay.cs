@@ -1,0 +1,363 @@
+// Stand-in of the game host: MOBA group play and matchmaking (the game's server). The player's party room holds the
+// friends who accept (online friends accept, offline ones time out); the queue matches the party with players of the
+// data (arena.json: the arena opponents, their defense champions as their picks) into two teams and walks the lobby
+// through ready check, champion selection and countdown, raising the room, lobby and match events; then the match plays.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json.Linq;
+
+namespace Game
+{
+    public partial class MOBADataComponent
+    {
+        public class GroupPlayInvite { public string roomId { get; set; } public string owner { get; set; } public string ownerFedId { get; set; } public float AfterSeconds { get; set; } }
+        public float QueueSeconds { get; set; } = 2;
+        public float ReadySeconds { get; set; } = 20;
+        public float SelectionSeconds { get; set; } = 30;
+        public float CountdownSeconds { get; set; } = 3;
+        /// <summary>Invitations friends send to the player, each once the run has lasted its seconds in a hub level.</summary>
+        public List<GroupPlayInvite> Invites { get; set; } = new List<GroupPlayInvite>();
+    }
+
+    public partial class GameMatchmakingComponent
+    {
+        /// <summary>A player of a matched lobby.</summary>
+        public class LobbyPlayer
+        {
+            public string Id { get; set; }
+            public string Name { get; set; }
+            public int Level { get; set; }
+            public string Team { get; set; }
+            public bool IsBot { get; set; }
+            public bool IsReady { get; set; }
+            public bool IsChampionSelected { get; set; }
+            public string AvatarHeroId { get; set; }
+            public string SelectedHeroId { get; set; }
+            public int SelectedHeroLevel { get; set; }
+            public int SelectedHeroStar { get; set; }
+        }
+
+        public List<LobbyPlayer> Players { get; } = new List<LobbyPlayer>();
+        public bool IsMatchStarting { get; set; }
+        DateTime stateStart;
+        DateTime stateEnd;
+        DateTime lobbyStart;
+
+        public void SetState(MultiplayerLobbyState state, float seconds)
+        {
+            var now = World?.GetWorldServerTime() ?? DateTime.UtcNow;
+            if (state == MultiplayerLobbyState.SEARCHING) lobbyStart = now;
+            CurrentLobbyState = state;
+            stateStart = now;
+            stateEnd = now.AddSeconds(seconds);
+        }
+
+        public bool StateTimeOver => (World?.GetWorldServerTime() ?? DateTime.UtcNow) >= stateEnd;
+
+        public void RaiseLobbyStateChanged(MultiplayerLobbyState state) => LobbyStateChanged?.Invoke(this, state);
+
+        /// <summary>The lobby's room information, in the form the game's server sends it.</summary>
+        public void RaiseLobbyInfo()
+        {
+            var now = World?.GetWorldServerTime() ?? DateTime.UtcNow;
+            var teams = new[] { "Player", "Enemy" }.Select(team => new JArray(Players.Where(p => p.Team == team).Select(p => new JObject
+            {
+                ["id"] = p.Id, ["orderId"] = Players.IndexOf(p), ["name"] = p.Name, ["level"] = p.Level, ["team"] = p.Team,
+                ["isReadyConfirmed"] = p.IsReady, ["isChampionSelected"] = p.IsChampionSelected, ["avatarHeroId"] = p.AvatarHeroId,
+                ["selectedHeroId"] = p.SelectedHeroId, ["selectedHeroLevel"] = p.SelectedHeroLevel, ["selectedHeroStar"] = p.SelectedHeroStar,
+            })));
+            var room = new JObject
+            {
+                ["lobbyState"] = CurrentLobbyState.ToString(),
+                ["expectedLobbyTime"] = TimeSpan.FromSeconds(World?.GetGlobalComponent<MOBADataComponent>()?.QueueSeconds ?? 0),
+                ["currentStateEndTime"] = stateEnd,
+                ["serverTime"] = now,
+                ["inLobbySince"] = (int)(now - lobbyStart).TotalSeconds,
+                ["players"] = new JArray(teams),
+            };
+            OnLobbyInfoUpdated?.Invoke(this, room);
+        }
+
+        public void CancelMatchmaking()
+        {
+            Players.Clear();
+            IsMatchStarting = false;
+            CurrentLobbyState = MultiplayerLobbyState.None;
+            LobbyStateChanged?.Invoke(this, CurrentLobbyState);
+            MatchmakingCancelled?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    public partial class GameClientComponent
+    {
+        Room room;
+        readonly HashSet<string> readyMembers = new HashSet<string>();
+        readonly HashSet<MOBADataComponent.GroupPlayInvite> raisedInvites = new HashSet<MOBADataComponent.GroupPlayInvite>();
+        readonly List<UIRoomInfo> receivedInvites = new List<UIRoomInfo>();
+        bool queued;
+        float time;
+
+        GameMatchmakingComponent Matchmaking => World?.GetGlobalComponent<GameMatchmakingComponent>();
+        MOBADataComponent Data => World?.GetGlobalComponent<MOBADataComponent>() ?? new MOBADataComponent();
+        PlayerProfileComponent Profile => World?.GetProfile();
+        string MyFedId => (string)(Profile?.FedId ?? "");
+
+        Room NewRoom(string id, string ownerFedId, string ownerName)
+        {
+            var r = new Room(new JObject { ["id"] = id, ["name"] = ownerName, ["owner"] = ownerFedId });
+            r.AddMember(new RoomUser(new Credential(ownerFedId)) { Name = ownerName });
+            return r;
+        }
+
+        RoomUser Member(string fedId, string name, int level, string avatarHeroId)
+        {
+            var user = new RoomUser(new Credential(fedId)) { Name = name };
+            user["level"] = level;
+            user["avatarHeroId"] = avatarHeroId;
+            user["lobbyReady"] = readyMembers.Contains(fedId);
+            return user;
+        }
+
+        RoomUser Me() => Member(MyFedId, Profile?.PlayerName, Profile?.GetPlayerLevel() ?? 1, MobaAvatar ?? Profile?.GetHeroRep()?.HeroID);
+
+        void RaiseRoom()
+        {
+            foreach (var m in room?.Members ?? new List<RoomUser>()) m["lobbyReady"] = readyMembers.Contains((string)m.FedId);
+            GroupPlayRoomInfoUpdate?.Invoke(this, new GroupPlayRoomEventArgs { RoomInfo = room });
+        }
+
+        /// <summary>The player's own party room.</summary>
+        public void EnterGroupPlayTeamRoom()
+        {
+            readyMembers.Clear();
+            room = NewRoom("room-" + MyFedId, MyFedId, Profile?.PlayerName);
+            room.Members[0] = Me();
+            GroupPlayRoomCreated?.Invoke(this, new GroupPlayRoomEventArgs { RoomInfo = room });
+        }
+
+        public void ExitGroupPlayTeamRoom()
+        {
+            invited.Clear();
+            readyMembers.Clear();
+            room = null;
+            GroupPlayRoomExit?.Invoke(this, new GroupPlayRoomEventArgs());
+        }
+
+        /// <summary>Joins the room of an invitation received; any other room answers an error.</summary>
+        public void JoinGroupPlayTeamRoom(string roomId)
+        {
+            var invite = receivedInvites.FirstOrDefault(i => i.roomId == roomId);
+            if (invite == null)
+            {
+                GroupPlayRoomError?.Invoke(this, new GroupPlayRoomEventArgs());
+                return;
+            }
+            receivedInvites.Remove(invite);
+            var friend = World?.Social?.GetUserComponent<GameSocialComponent>()?.SocialData.FirstOrDefault(f => f.FedId == invite.ownerFedId);
+            readyMembers.Clear();
+            readyMembers.Add(invite.ownerFedId);
+            room = NewRoom(invite.roomId, invite.ownerFedId, invite.owner);
+            room.Members[0] = Member(invite.ownerFedId, invite.owner, friend?.Level ?? 1, friend?.ChampionLending?.HeroID);
+            room.AddMember(Me());
+            GroupPlayRoomInviteAccepted?.Invoke(this, new GroupPlayRoomEventArgs { RoomInfo = room });
+            RaiseRoom();
+        }
+
+        /// <summary>An online friend accepts and joins the room; an offline one lets the invitation time out.</summary>
+        public void SendGroupPlayInvitation(string fedId)
+        {
+            var friend = World?.Social?.GetUserComponent<GameSocialComponent>()?.SocialData.FirstOrDefault(f => f.FedId == fedId);
+            var answer = friend == null || !friend.IsOnline ? GroupInviteFriendStatus.TimeOut : GroupInviteFriendStatus.Accept;
+            invited[fedId] = new InvitedFriendInfo { Status = answer, ExpireTime = DateTime.UtcNow.AddMinutes(answer == GroupInviteFriendStatus.Accept ? 0 : 5) };
+            GroupPlayRoomInviteAnswerReceived?.Invoke(this, new GroupPlayRoomInviteAnswerEventArgs { FedId = fedId, PlayerName = friend?.Name ?? fedId, AnswerType = answer });
+            if (answer == GroupInviteFriendStatus.Accept && room != null && !room.Members.Any(m => (string)m.FedId == fedId))
+            {
+                room.AddMember(Member(fedId, friend.Name, friend.Level, friend.ChampionLending?.HeroID));
+                RaiseRoom();
+            }
+        }
+
+        public void KickFriendFromGroupPlay(string fedId)
+        {
+            invited.Remove(fedId ?? "");
+            room?.Members.RemoveAll(m => (string)m.FedId == fedId);
+            RaiseRoom();
+        }
+
+        public void AnswerGroupPlayInvitation(bool blockFor5Mins, GroupInviteFriendStatus answer, string roomId, string ownerFedId)
+        {
+            receivedInvites.RemoveAll(i => i.roomId == roomId || i.ownerFedId == ownerFedId || i.roomId == ownerFedId);
+        }
+
+        /// <summary>In a friend's room the owner is ready: once the player is ready too, the owner starts the match search.</summary>
+        public void SetGroupPlayReady(bool ready)
+        {
+            if (ready) readyMembers.Add(MyFedId); else readyMembers.Remove(MyFedId);
+            RaiseRoom();
+            if (room != null && room.Members.All(m => readyMembers.Contains((string)m.FedId))) GroupPlayRoomStartJoinMatch?.Invoke(this, new GroupPlayRoomEventArgs { RoomInfo = room });
+        }
+
+        /// <summary>Starts the search: the player needs a champion that can play the mode; the match is found after the data's queue time.</summary>
+        public bool NativeStartAutomatch(GameMode mode, Difficulty difficulty, Action<UserInterfaceRequestResponse> failureCallback)
+        {
+            CurrentGameMode = mode;
+            var db = World?.GetGameDatabase();
+            bool eligible = Profile?.Heroes.Any(h => db?.GetHeroData(h.HeroID)?.MOBACompatible == true) == true;
+            if (!eligible || Matchmaking == null)
+            {
+                failureCallback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.ERROR));
+                return false;
+            }
+            queued = true;
+            Matchmaking.Players.Clear();
+            Matchmaking.SetState(GameMatchmakingComponent.MultiplayerLobbyState.SEARCHING, Data.QueueSeconds);
+            return true;
+        }
+
+        public void NativeStopAutomatch()
+        {
+            queued = false;
+            IsInMultiplayerGame = false;
+            if (Matchmaking != null && Matchmaking.CurrentLobbyState != GameMatchmakingComponent.MultiplayerLobbyState.None && !Matchmaking.IsMatchStarting)
+            {
+                Matchmaking.Players.Clear();
+                Matchmaking.SetState(GameMatchmakingComponent.MultiplayerLobbyState.None, 0);
+            }
+        }
+
+        /// <summary>Teams of the match: the party on the player's side, then the data's players by closest level, each to the smaller team.</summary>
+        void MakeTeams()
+        {
+            var mm = Matchmaking;
+            var party = room?.Members.Select(m => (string)m.FedId).ToList() ?? new List<string> { MyFedId };
+            if (!party.Contains(MyFedId)) party.Insert(0, MyFedId);
+            var social = World?.Social?.GetUserComponent<GameSocialComponent>()?.SocialData ?? new List<SocialDataObject>();
+            foreach (var id in party)
+            {
+                var friend = social.FirstOrDefault(f => f.FedId == id);
+                var owner = room?.Members.FirstOrDefault(m => (string)m.FedId == id);
+                mm.Players.Add(id == MyFedId
+                    ? new GameMatchmakingComponent.LobbyPlayer { Id = id, Name = Profile?.PlayerName, Level = Profile?.GetPlayerLevel() ?? 1, Team = "Player", AvatarHeroId = MobaAvatar }
+                    : new GameMatchmakingComponent.LobbyPlayer { Id = id, Name = friend?.Name ?? owner?.Name ?? id, Level = friend?.Level ?? 1, Team = "Player", IsBot = true, AvatarHeroId = friend?.ChampionLending?.HeroID ?? MobaAvatar });
+            }
+            int level = Profile?.GetPlayerLevel() ?? 1;
+            var pool = World?.GetGlobalComponent<ArenaTableComponent>()?.Opponents.Select(o => o.ArenaOpponentInfo).Where(o => o != null && o.HeroesDefenseList.Count > 0 && !party.Contains(o.FedId)) ?? Enumerable.Empty<MatcherComponent.MatcherPlayerProfileItem>();
+            foreach (var p in pool.OrderBy(o => Math.Abs(o.Level - level)).ThenBy(o => o.FedId))
+            {
+                var hero = p.HeroesDefenseList.First();
+                int allies = mm.Players.Count(x => x.Team == "Player"), enemies = mm.Players.Count(x => x.Team == "Enemy");
+                mm.Players.Add(new GameMatchmakingComponent.LobbyPlayer { Id = p.FedId, Name = p.PlayerName, Level = p.Level, Team = enemies <= allies ? "Enemy" : "Player", IsBot = true, AvatarHeroId = hero.ChampionID, SelectedHeroId = hero.ChampionID, SelectedHeroLevel = hero.Level, SelectedHeroStar = hero.Tier });
+            }
+            // Friends play the champion they lend, or the player's avatar.
+            foreach (var p in mm.Players.Where(x => x.IsBot && x.SelectedHeroId == null)) { p.SelectedHeroId = p.AvatarHeroId; p.SelectedHeroLevel = p.Level; }
+        }
+
+        public void NativeMarkAs(GameMatchmakingComponent.UserLobbyState state)
+        {
+            var me = Matchmaking?.Players.FirstOrDefault(p => p.Id == MyFedId);
+            if (me == null) return;
+            if (state == GameMatchmakingComponent.UserLobbyState.Ready) me.IsReady = true;
+            else if (me.SelectedHeroId != null) me.IsChampionSelected = true;
+            Matchmaking.RaiseLobbyInfo();
+        }
+
+        /// <summary>Leaving the match server (not resuming it) takes the player back to the hub level.</summary>
+        public void SendResumeTSServer(bool resume)
+        {
+            if (!resume) Profile?.LoadLevelTransactionFromIndex(-1);
+        }
+
+        public void NativeOnStartPrivateMatch() => Matchmaking?.RaiseLobbyInfo();
+
+        public void NativeSetMobaChampion(int uniqueId)
+        {
+            MobaChampion = uniqueId.ToString();
+            var hero = Profile?.GetHero(uniqueId);
+            var me = Matchmaking?.Players.FirstOrDefault(p => p.Id == MyFedId);
+            if (me != null && hero != null)
+            {
+                me.SelectedHeroId = hero.HeroID;
+                me.SelectedHeroLevel = hero.Level;
+                me.SelectedHeroStar = hero.Star;
+                Matchmaking.RaiseLobbyInfo();
+            }
+        }
+
+        /// <summary>Walks the lobby: found after the queue time; a ready check bots answer at once; champion selection; countdown; the match.</summary>
+        public override void OnUpdate()
+        {
+            base.OnUpdate();
+            time += (float)(World.DeltaTime.Milliseconds / 1000.0);
+            var kind = World.GetGlobalComponent<MissionComponent>()?.GetLevel(World.CurrentLevelPath)?.Kind;
+            foreach (var invite in Data.Invites.Where(i => !raisedInvites.Contains(i) && time >= i.AfterSeconds && kind == "hub").ToList())
+            {
+                raisedInvites.Add(invite);
+                var info = new UIRoomInfo { roomId = invite.roomId, owner = invite.owner, ownerFedId = invite.ownerFedId };
+                receivedInvites.Add(info);
+                GroupPlayRoomInviteReceived?.Invoke(this, info);
+            }
+
+            var mm = Matchmaking;
+            if (mm == null || !queued) return;
+            var me = mm.Players.FirstOrDefault(p => p.Id == MyFedId);
+            switch (mm.CurrentLobbyState)
+            {
+                case GameMatchmakingComponent.MultiplayerLobbyState.SEARCHING:
+                    if (!mm.StateTimeOver) break;
+                    MakeTeams();
+                    if (mm.Players.All(p => p.Team == "Player")) break;
+                    IsInMultiplayerGame = true;
+                    // A match found by the multiplayer search is a MOBA match.
+                    if (CurrentGameMode == GameMode.MultiplayerMatchmaking) CurrentGameMode = GameMode.MOBA;
+                    mm.SetState(GameMatchmakingComponent.MultiplayerLobbyState.JOINING_TEAM, Data.ReadySeconds);
+                    OnAutomatchJoined?.Invoke(this, new UIRoomInfo { roomId = "match-" + MyFedId, owner = Profile?.PlayerName, ownerFedId = MyFedId });
+                    mm.RaiseLobbyStateChanged(GameMatchmakingComponent.MultiplayerLobbyState.ChooseHero);
+                    mm.RaiseLobbyInfo();
+                    break;
+                case GameMatchmakingComponent.MultiplayerLobbyState.JOINING_TEAM:
+                    if (me != null && me.IsReady)
+                    {
+                        foreach (var p in mm.Players.Where(p => p.IsBot)) p.IsReady = true;
+                        mm.SetState(GameMatchmakingComponent.MultiplayerLobbyState.CHARACTER_SELECTION, Data.SelectionSeconds);
+                        mm.RaiseLobbyStateChanged(GameMatchmakingComponent.MultiplayerLobbyState.ReadyForHero);
+                        mm.RaiseLobbyInfo();
+                    }
+                    else if (mm.StateTimeOver)
+                    {
+                        // The ready check ran out: the match is dropped.
+                        queued = false;
+                        IsInMultiplayerGame = false;
+                        mm.CancelMatchmaking();
+                    }
+                    break;
+                case GameMatchmakingComponent.MultiplayerLobbyState.CHARACTER_SELECTION:
+                    if (me != null && me.IsChampionSelected)
+                    {
+                        foreach (var p in mm.Players.Where(p => p.IsBot)) p.IsChampionSelected = true;
+                        mm.SetState(GameMatchmakingComponent.MultiplayerLobbyState.COUNTDOWN, Data.CountdownSeconds);
+                        mm.RaiseLobbyInfo();
+                    }
+                    else if (mm.StateTimeOver)
+                    {
+                        queued = false;
+                        IsInMultiplayerGame = false;
+                        mm.CancelMatchmaking();
+                    }
+                    break;
+                case GameMatchmakingComponent.MultiplayerLobbyState.COUNTDOWN:
+                    if (!mm.StateTimeOver) break;
+                    queued = false;
+                    mm.IsMatchStarting = true;
+                    mm.RaiseLobbyStateChanged(GameMatchmakingComponent.MultiplayerLobbyState.ReadyToStartMatch);
+                    if (Profile != null) Profile.PreMissionState = null;
+                    World.GetGlobalComponent<GameplayComponent>().GameMode = GameMode.Moba;
+                    CurrentGameMode = GameMode.MOBA;
+                    Profile?.LoadLevelTransaction(World.GetGlobalComponent<MissionComponent>()?.BattleLevelPath ?? "battle");
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using Game;
+using Xunit;
+
+namespace Tests.Jobs.Hub
+{
+	/// <summary>U1: the Main hub of RootMeta, its buttons, tabs, top bar and back key, run as the program runs it.</summary>
+	[Collection("Engine")]
+	public sealed class MainHubTests
+	{
+		/// <summary>Starts the hub and answers what its first focus shows: the daily login (JournalToday) and the push notification prompt.</summary>
+		static HubRun StartHub()
+		{
+			var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000");
+			return run;
+		}
+
+		[Fact]
+		public void FirstFocusClaimsTheDailyLoginAndTheButtonsAndTabsOpenTheirMenus()
+		{
+			using var run = StartHub();
+			var profile = run.World.GetProfile();
+			Assert.Equal(4, profile.DailyLogin["main"].CurrentRewardIdx);
+
+			run.Do("tap btn_shop", "wait 1000");
+			Assert.Contains("ShopView menu_shop visible", run.Shows("ShopView"));
+			run.Do("tap btn_home", "wait 1000");
+			run.Do("tap btn_tab1", "wait 1000");
+			Assert.Contains("Inbox menu_inbox visible", run.Shows("Inbox"));
+			run.Do("key back", "wait 1000", "tap btn_tab2", "wait 1000");
+			Assert.Contains("DailyQuests menu_dailyQuests visible", run.Shows("DailyQuests"));
+		}
+
+		[Fact]
+		public void BackKeyOnTheHubAsksToLeaveTheGame()
+		{
+			using var run = StartHub();
+			run.Do("key back", "wait 500");
+			var screen = run.Shows("GenericAlert");
+			Assert.Contains("\"android.STR_EXIT_GAME_AND\"", screen);
+		}
+	}
+}
