@@ -191,7 +191,8 @@ namespace Game
     public class SkillComponent : Component
     {
         public enum Type { Active, PASSIVE }
-        public enum SkillHudPositionId { BasicAttack, Attack, SKILL_0, SKILL_1, SKILL_2, SKILL_3, Skill4, Skill5, LEADER, PASSIVE_1 }
+        /// <summary>The HUD's skill slots: the basic attack is slot 0 (the inventory's SKILL_0), the leader skill the passive slot.</summary>
+        public enum SkillHudPositionId { SKILL_0, SKILL_1, SKILL_2, SKILL_3, PASSIVE_1, Attack, Skill4, Skill5, BasicAttack = SKILL_0, LEADER = PASSIVE_1 }
         public class SkillState
         {
             public string SkillID { get; set; }
@@ -351,8 +352,15 @@ namespace Game
         public void PlayCameraAnimation(string clip, bool loop) { }
         public void PauseCameraAnimation() { }
         public void ResumeCameraAnimation() { }
-        public Task<GameObject> SpawnVFXAtPosition(int position, string templatePath) => Task.FromResult(GameObject?.AddChild(templatePath));
-        public Task<GameObject> SpawnVFXAtPosition(Vector3 position, string templatePath) => Task.FromResult(GameObject?.AddChild(templatePath));
+        public Task<GameObject> SpawnVFXAtPosition(int position, string templatePath) => Task.FromResult(SpawnVFX(templatePath));
+        public Task<GameObject> SpawnVFXAtPosition(Vector3 position, string templatePath) => Task.FromResult(SpawnVFX(templatePath));
+        /// <summary>A VFX template becomes a child object with its animator, as the engine's template loader gives it.</summary>
+        GameObject SpawnVFX(string templatePath)
+        {
+            var go = GameObject?.AddChild(templatePath);
+            go?.AddComponent<EmbeddedAnimatorComponent>();
+            return go;
+        }
     }
 
     public class MinimapComponent : Component

@@ -15,6 +15,7 @@ namespace Game
         public bool IsListened => PlayerCharacterInfoUpdateEvent != null;
         public void UpdatePlayerCharacterInfo(GameObject character) => PlayerCharacterInfoUpdateEvent?.Invoke(this, new PlayerCharacterInfoUpdateEventArgs { id = character.Name, playerCharacter = character });
         public void UpdateSkillInfo(SkillComponent.SkillHudPositionId position, SkillComponent.SkillState skill, bool characterSwitch) => SkillInfoUpdateEvent?.Invoke(this, new SkillInfoUpdateEventArgs { HudPosition = position, SkillToUpdate = skill, CharacterSwitch = characterSwitch });
+        public void ChangeAutomodeAvailability(bool available) => ChangeAutomodeAvailabilityEvent?.Invoke(this, new ChangeAutomodeAvailabilityEventArgs { IsAvailable = available });
         public void ChangeCharacter(GameObject character) => CharacterChangedEvent?.Invoke(this, character);
         public void NotifySkillUsedByAI(SkillComponent.SkillHudPositionId position) => SkillUsedByAIEvent?.Invoke(this, new SkillUsedByAIEventArgs { HudPosition = position });
         public void NotifyMOBAKill(CharacterComponent killer, CharacterComponent dead, int playerScore, int enemyScore)
@@ -204,7 +205,8 @@ namespace Game
         Vector2 ScreenPosition(Fighter f)
         {
             var list = f.IsAlly ? Allies : Enemies;
-            return new Vector2(f.IsAlly ? 500f : 1500f, 400f + 250f * list.IndexOf(f));
+            // Screen positions are ratios of the screen: the team on the left, the enemies on the right.
+            return new Vector2(f.IsAlly ? 0.25f : 0.75f, 0.3f + 0.2f * list.IndexOf(f));
         }
 
         HealthBarInfoChangedEventArgs HealthBarInfo<T>(Fighter f, T args, List<CombatText> texts = null) where T : HealthBarInfoChangedEventArgs
@@ -219,7 +221,7 @@ namespace Game
                 HealthAmount = f.Character.Health.Amount,
                 MaxHealth = f.Character.Health.Max,
                 CharacterScreenPos = ScreenPosition(f),
-                HealthBarScreenPos = ScreenPosition(f) - new Vector2(0f, 150f),
+                HealthBarScreenPos = ScreenPosition(f) - new Vector2(0f, 0.1f),
                 Damageable = f.Character,
                 BuffsToUpdate = f.Character.Buff,
                 CombatTexts = texts ?? new List<CombatText>(),
@@ -230,6 +232,7 @@ namespace Game
         /// <summary>Introduces the fighters to the HUD once it listens: health bars, portraits, the selected champion's skills.</summary>
         void Begin()
         {
+            var hud = Hud;
             IsStarted = true;
             foreach (var f in Allies.Concat(Enemies)) HealthBars.Register((HealthBarRegisterEventArgs)HealthBarInfo(f, new HealthBarRegisterEventArgs { IsNew = true }));
             foreach (var f in Allies) Hud.UpdatePlayerCharacterInfo(f.GameObject);
@@ -238,6 +241,7 @@ namespace Game
             // A result shown another way (the player gave up) ends the fight too.
             Hud.ShowResultScreenEvent += (sender, e) => Result = Result ?? (e.GameResult == HudComponent.ResultScreenEventArgs.Result.Victory ? MissionResult.Status.Victory : MissionResult.Status.Retreat);
             if (Selected != null) Select(Selected);
+            hud.ChangeAutomodeAvailability(hud.IsAutomodeAvailable);
         }
 
         void Select(Fighter f)

@@ -376,8 +376,8 @@ namespace Game
         public List<AchievementData> GetActiveChallengeList() => All(AchievementType.Challenge);
         public static void CompleteActiveChallengeDebug(Action<UserInterfaceRequestResponse> callback)
         {
-            var active = GameApplication.Instance?.World?.GetGlobalComponent<AchievementComponent>()?.All(AchievementType.Challenge).FirstOrDefault(a => a.state == AchievementState.State.ACTIVE);
-            if (active != null) { active.progression = active.RequiredAmount; active.state = AchievementState.State.COMPLETED; }
+            var active = GameApplication.Instance?.World?.GetGlobalComponent<AchievementComponent>()?.All(AchievementType.Challenge).FirstOrDefault(a => a.state == AchievementState.State.Ready);
+            if (active != null) { active.progression = active.RequiredAmount; active.state = AchievementState.State.Awarded; }
             callback?.Invoke(new UserInterfaceRequestResponse(active != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
         }
         /// <summary>No platform account is signed in: nothing is unlocked on the platform.</summary>
@@ -386,10 +386,11 @@ namespace Game
         /// <summary>Adds progress to the matching active quests; a quest whose goal is met becomes COMPLETED.</summary>
         public void Progress(string key, int amount)
         {
-            foreach (var a in Achievements.Where(a => a.ProgressKey == key && a.state == AchievementState.State.ACTIVE))
+            foreach (var a in Achievements.Where(a => a.ProgressKey == key && (a.state == AchievementState.State.ACTIVE || a.state == AchievementState.State.Ready)))
             {
                 a.progression += (uint)amount;
-                if (a.progression >= a.RequiredAmount) a.state = AchievementState.State.COMPLETED;
+                // A challenge met is Awarded (claimable), a quest COMPLETED.
+                if (a.progression >= a.RequiredAmount) a.state = a.Type == AchievementType.Challenge ? AchievementState.State.Awarded : AchievementState.State.COMPLETED;
             }
         }
     }
@@ -410,7 +411,8 @@ namespace Game
         public string OverrideIcon { get; set; }
         public int Priority { get; set; }
         public AchievementMatcher Matcher { get; set; }
-        public List<LevelRewardData> Rewards { get; set; } = new List<LevelRewardData>();
+        List<LevelRewardData> rewards = new List<LevelRewardData>();
+        public List<LevelRewardData> Rewards { get => rewards; set => rewards = value?.Select(r => r.Typed()).ToList(); }
     }
 
     public class AchievementState { public enum State { ACTIVE, Awarded, CLAIMED, COMPLETED, Ready } }

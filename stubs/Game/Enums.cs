@@ -1,4 +1,5 @@
 // Stand-in of the game host: the host's enums, one spelling per value (the one the UI's callers use).
+using System.Linq;
 namespace Game
 {
     public enum AchievementType { ACHIEVEMENT, Challenge, DAILY, Invalid, TimeBased }
@@ -32,7 +33,13 @@ namespace Game
     public enum OffscreenMarkerType { Ally, Enemy }
     public enum QualityType { Balanced, QUALITY_HIGH, QUALITY_AMAZING }
     public enum RandomLootType { NORMAL, x10, x2, x3, x5 }
-    public enum SocialConnectionSubtype { Artificial, SearchedByFedID }
+    public enum SocialConnectionSubtype { None, Artificial, SearchedByFedID }
     public enum SocialConnectionType { Friend, ReceivedRequest, SentRequest, Suggested }
     public enum TagType { Unrated }
-    public enum Difficulty { Normal, Epic, Legendary, ALL, EASY, ELITE, EXTREME, HARD, Hell, HEROIC, Legend, MEDIUM, VERY_HARD, EasyMode }}
+    public enum Difficulty { Normal, Epic, Legendary, ALL, EASY, ELITE, EXTREME, HARD, Hell, HEROIC, Legend, MEDIUM, VERY_HARD, EasyMode }
+    public static class LevelTypeExtensions
+    {
+        /// <summary>The first declared name of a level type (its aliases print as any of their names): the key the profile's data uses.</summary>
+        public static string Key(this LevelType levelType) => typeof(LevelType).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).First(f => (LevelType)f.GetValue(null) == levelType).Name;
+    }
+}

@@ -123,7 +123,7 @@ namespace Game
             if (global != null)
             {
                 db.Heroes = global.Heroes; db.LoadingHints = global.LoadingHints; db.StrengthsData = global.StrengthsData; db.Gacha = global.Gacha;
-                db.BlackMarketItems = global.BlackMarketItems; db.GearSets = global.GearSets; db.ShardChampionCost = global.ShardChampionCost; db.DebugLevelList = global.DebugLevelList;
+                db.BlackMarketItems = global.BlackMarketItems; db.GearSets = global.GearSets; db.ShardChampionCost = global.ShardChampionCost; db.DebugLevelList = global.DebugLevelList; db.QuestionMarks = global.QuestionMarks;
             }
             var rootClass = GetRootClass(world, path);
             var kind = world.GetGlobalComponent<MissionComponent>()?.GetLevel(path)?.Kind;

@@ -633,7 +633,7 @@ namespace Game
         #endregion
 
         #region Missions and levels
-        static string MissionKey(LevelType levelType, string scenario, string mission, int difficulty) => $"{levelType}/{scenario}/{mission}/{difficulty}";
+        static string MissionKey(LevelType levelType, string scenario, string mission, int difficulty) => $"{levelType.Key()}/{scenario}/{mission}/{difficulty}";
         static string MissionKey(LevelType levelType, string scenario, string mission, Difficulty difficulty) => MissionKey(levelType, scenario, mission, difficulty.ToInt());
 
         public bool IsMissionCompleted(LevelType levelType, string scenario, string mission, Difficulty difficulty) => CompletedMissions.Contains(MissionKey(levelType, scenario, mission, difficulty));
@@ -658,9 +658,9 @@ namespace Game
         }
         public Difficulty GetScenarioHighestUnlockedDifficulty(LevelType levelType, string scenario)
             => new[] { Difficulty.Legendary, Difficulty.Epic, Difficulty.Normal }.FirstOrDefault(d => d == Difficulty.Normal || IsScenarioCleared(levelType, scenario, d - 1));
-        public Difficulty GetLastDifficulty(LevelType levelType, string scenario) => LastDifficulty.TryGetValue($"{levelType}/{scenario}", out var d) && Enum.TryParse(d, out Difficulty r) ? r : Difficulty.Normal;
-        public bool IsNewMode(LevelType levelType) => UnlockedModes.Contains(levelType.ToString()) && !UnlockedModes.Contains("seen:" + levelType);
-        public void ClearNewStatus(LevelType levelType, string scenario) { if (!UnlockedModes.Contains("seen:" + levelType)) UnlockedModes.Add("seen:" + levelType); }
+        public Difficulty GetLastDifficulty(LevelType levelType, string scenario) => LastDifficulty.TryGetValue($"{levelType.Key()}/{scenario}", out var d) && Enum.TryParse(d, out Difficulty r) ? r : Difficulty.Normal;
+        public bool IsNewMode(LevelType levelType) => UnlockedModes.Contains(levelType.Key()) && !UnlockedModes.Contains("seen:" + levelType.Key());
+        public void ClearNewStatus(LevelType levelType, string scenario) { if (!UnlockedModes.Contains("seen:" + levelType.Key())) UnlockedModes.Add("seen:" + levelType.Key()); }
 
         bool IsUnlocked(LevelType levelType, string scenario, string mission, int difficulty)
         {
@@ -669,14 +669,14 @@ namespace Game
             int index = missions.FindIndex(m => m.Mission == mission);
             if (index < 0) return false;
             if (!int.TryParse(scenario, out int s)) s = 1;
-            int unlocked = UnlockedScenarios.TryGetValue(levelType.ToString(), out var u) ? u : 1;
+            int unlocked = UnlockedScenarios.TryGetValue(levelType.Key(), out var u) ? u : 1;
             if (s > unlocked) return false;
             return index == 0 || IsMissionCompleted(levelType, scenario, missions[index - 1].Mission, difficulty);
         }
 
         public void UnlockMode(LevelType levelType, Action<UserInterfaceRequestResponse> callback)
         {
-            if (!UnlockedModes.Contains(levelType.ToString())) { UnlockedModes.Add(levelType.ToString()); Notify(GameNotificationComponent.Notification.NotificationName.TYPE_NEW_GAME_MODE, "notification.new_game_mode", (int)levelType); }
+            if (!UnlockedModes.Contains(levelType.Key())) { UnlockedModes.Add(levelType.Key()); Notify(GameNotificationComponent.Notification.NotificationName.TYPE_NEW_GAME_MODE, "notification.new_game_mode", (int)levelType); }
             callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
         }
 
@@ -685,11 +685,11 @@ namespace Game
             int count = World?.GetGlobalComponent<MissionComponent>()?.GetScenarioCount(levelType) ?? 0;
             bool ok = scenarioIndex <= count && (scenarioIndex <= 1 || IsScenarioCleared(levelType, (scenarioIndex - 1).ToString(), difficulty));
             if (ok) Notify(GameNotificationComponent.Notification.NotificationName.TYPE_NEW_SCENARIO_UNLOCKED, "notification.new_scenario", scenarioIndex);
-            if (ok) UnlockedScenarios[levelType.ToString()] = Math.Max(scenarioIndex, UnlockedScenarios.TryGetValue(levelType.ToString(), out var u) ? u : 1);
+            if (ok) UnlockedScenarios[levelType.Key()] = Math.Max(scenarioIndex, UnlockedScenarios.TryGetValue(levelType.Key(), out var u) ? u : 1);
             callback?.Invoke(new UserInterfaceRequestResponse(ok ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
         }
 
-        public string MakeLoadoutName(LevelType levelType, string scenarioId, string additionalInfos) => $"{levelType}_{scenarioId}_{additionalInfos}";
+        public string MakeLoadoutName(LevelType levelType, string scenarioId, string additionalInfos) => $"{levelType.Key()}_{scenarioId}_{additionalInfos}";
         public Loadout GetLoadout(string loadoutId) => LoadoutInfos.TryGetValue(loadoutId ?? "", out var l) ? l : null;
 
         public void StartMission(LevelType levelType, string scenarioID, string missionID, Difficulty difficulty, List<int> teamIDs, string friendRep, int leaderTraitIdx, Action<StartMissionResult> callback, MissionRedirection redirection, bool debug = false)
@@ -700,14 +700,15 @@ namespace Game
             var diff = level?.Difficulties.FirstOrDefault(d => d.Level == difficulty) ?? level?.Difficulties.FirstOrDefault();
             if (level == null) result.SubStatus = StartMissionStatus.IdNotFound;
             else if (!debug && !IsMissionUnlocked(levelType, scenarioID, missionID, difficulty)) result.SubStatus = StartMissionStatus.LevelLocked;
-            else if (teamIDs == null || teamIDs.Count == 0 || teamIDs.Any(id => GetHero(id) == null)) result.SubStatus = StartMissionStatus.TeamNotComplete;
+            // The team lists an empty slot as -1.
+            else if (teamIDs == null || teamIDs.All(id => id < 0) || teamIDs.Any(id => id >= 0 && GetHero(id) == null)) result.SubStatus = StartMissionStatus.TeamNotComplete;
             else if (Heroes.Count > MaxHeroes) result.SubStatus = StartMissionStatus.INVENTORY_CHAMPION_FULL;
             else if (Gear.Count > MaxGear) result.SubStatus = StartMissionStatus.INVENTORY_GEAR_FULL;
             else if (diff != null && !debug && !TrySpend(diff.EnergyId, diff.EnergyQty)) result.SubStatus = StartMissionStatus.InsufficientEnergy;
             else
             {
                 LoadoutInfos[MakeLoadoutName(levelType, scenarioID, "")] = new Loadout { TeamIds = teamIDs.ToList(), FriendFedId = friendRep ?? "", LeaderTraitIdx = leaderTraitIdx };
-                LastDifficulty[$"{levelType}/{scenarioID}"] = difficulty.ToString();
+                LastDifficulty[$"{levelType.Key()}/{scenarioID}"] = difficulty.ToString();
                 PreMissionState = new LevelDescriptor { LevelType = levelType, Scenario = scenarioID, Mission = missionID, Difficulty = difficulty };
                 mc.CurrentLevelDescriptor = PreMissionState;
                 result.Status = UserInterfaceRequestResponse.RequestStatus.OK;
@@ -727,7 +728,7 @@ namespace Game
             var opponent = ArenaOpponentList?.FirstOrDefault(o => o.FedId == oppFedId);
             var result = new StartMissionResult { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
             if (opponent == null) result.SubStatus = StartMissionStatus.IdNotFound;
-            else if (loadout == null || loadout.Count == 0 || loadout.Any(id => GetHero(id) == null)) result.SubStatus = StartMissionStatus.TeamNotComplete;
+            else if (loadout == null || loadout.All(id => id < 0) || loadout.Any(id => id >= 0 && GetHero(id) == null)) result.SubStatus = StartMissionStatus.TeamNotComplete;
             else if (!TrySpend("EnergyPVP", 1)) result.SubStatus = StartMissionStatus.InsufficientEnergy;
             else
             {
@@ -965,7 +966,7 @@ namespace Game
         public void ClaimAchievement(AchievementType type, string id, Action<UserInterfaceRequestResponse> callback)
         {
             var achievement = World?.GetGlobalComponent<AchievementComponent>()?.Find(type, id);
-            if (achievement == null || achievement.state != AchievementState.State.COMPLETED) { callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.ERROR)); return; }
+            if (achievement == null || (achievement.state != AchievementState.State.COMPLETED && achievement.state != AchievementState.State.Awarded)) { callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.ERROR)); return; }
             achievement.state = AchievementState.State.CLAIMED;
             Grant(achievement.Rewards);
             callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
@@ -1234,7 +1235,7 @@ namespace Game
                     var key = MissionKey(levelType, s.ToString(), m.Mission, difficulty);
                     if (!CompletedMissions.Contains(key)) CompletedMissions.Add(key);
                 }
-            UnlockedScenarios[levelType.ToString()] = Math.Max(1, scenarioID);
+            UnlockedScenarios[levelType.Key()] = Math.Max(1, scenarioID);
             callback?.Invoke(true);
         }
         #endregion

@@ -126,6 +126,9 @@ namespace Game
         public void GetFriendByName(string name, Action<SuggestedFriendListResponse> callback)
         {
             var found = Directory.Where(s => (s.Name ?? "").IndexOf(name ?? "", StringComparison.OrdinalIgnoreCase) >= 0 || s.FedId == name).ToList();
+            // The found players are listed (the add-friend tab's search category) until the next search.
+            SocialData.RemoveAll(s => s.Subtype == SocialConnectionSubtype.SearchedByFedID);
+            SocialData.AddRange(found.Select(f => new SocialDataObject { FedId = f.FedId, RequestId = f.FedId, Name = f.Name, Level = f.Level, Avatar = f.Avatar, BattleRating = f.BattleRating, ArenaScore = f.ArenaScore, Type = SocialConnectionType.Suggested, Subtype = SocialConnectionSubtype.SearchedByFedID }));
             var response = new SuggestedFriendListResponse { Status = found.Count > 0 ? Ok : Error, SuggestedFriends = found };
             if (found.Count == 0) response.SubStatus = FriendRequestStatus.FAILED;
             else if (found.All(f => SocialData.Any(s => s.FedId == f.FedId && s.Type == SocialConnectionType.SentRequest))) response.SubStatus = FriendRequestStatus.ALREADY_SENT;

@@ -57,6 +57,7 @@ namespace Tests.Start
 			Assert.Equal(new Credential(CredentialType.device_id, (string)profile["DeviceId"]), world.GetProfile().FedId);
 
 			screen.Execute("tap menu_journal_today/btn_close");
+			screen.Execute("wait 800");
 			screen.Execute("tap btn_champions");
 			Shows("ChampionInventory");
 		}

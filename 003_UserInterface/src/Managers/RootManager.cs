@@ -528,13 +528,13 @@ namespace UserInterface.Managers
                 _label.MouseEnabled = false;
                 TweenMax.To(_label, 600, new
                 {
-                    delay = 1000,
-                    alpha = 0.1f,
-                    y = _label.Y - 60,
-                    onComplete = new TweenDelegate((tween, param) => { tween.Target?.Parent?.RemoveChild(tween.Target); })
+                    Delay = 1000,
+                    Alpha = 0.1f,
+                    Y = _label.Y - 60,
+                    OnComplete = new TweenDelegate((tween, param) => { tween.Target?.Parent?.RemoveChild(tween.Target); })
                 });
 
-                TweenMax.To(_control, 50, new {scaleX = 0.5f, scaleY = 1, yoyo = true});
+                TweenMax.To(_control, 50, new {ScaleX = 0.5f, ScaleY = 1, UseYoyo = true});
             }
         }
 
@@ -568,7 +568,7 @@ namespace UserInterface.Managers
 
             TweenMax.To(this, 300, new
             {
-                onComplete = new TweenDelegate(OnFocusRegained)
+                OnComplete = new TweenDelegate(OnFocusRegained)
             });
         }
 

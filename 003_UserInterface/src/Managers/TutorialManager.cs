@@ -1057,7 +1057,7 @@ namespace UserInterface.Managers
 
 			// The touch block is removed 500 ms after a tutorial ends. A tutorial starting within
 			// that window cancels the delayed removal in AddTouchCaptureListeners.
-			tween_removeListenersDelayCall = Utilities.TweenMax.To(this, 500, new { onComplete = tempTweenHandler}, int.MinValue, _cancellationToken);
+			tween_removeListenersDelayCall = Utilities.TweenMax.To(this, 500, new { OnComplete = tempTweenHandler}, int.MinValue, _cancellationToken);
 		}
 
 		private float GetBlockerAlpha()
@@ -1123,7 +1123,7 @@ namespace UserInterface.Managers
 			mc_tip.Hide();
 			if (mc_hintImage.Visible)
 			{
-				TweenMax.To(mc_hintImage, (int)(.3f * 1000), new { Alpha = 0,  onComplete = new Utilities.TweenDelegate(delegate(Utilities.ITween t, object param)
+				TweenMax.To(mc_hintImage, (int)(.3f * 1000), new { Alpha = 0,  OnComplete = new Utilities.TweenDelegate(delegate(Utilities.ITween t, object param)
 				{
 					mc_hintImage.Visible = false;
 				})});
@@ -1279,7 +1279,7 @@ namespace UserInterface.Managers
 			});
 			// The name pop-up is pushed after 500 ms. It is cancelled with the tutorial through
 			// the token, and the lambda checks for teardown.
-			Utilities.TweenMax.To(this, 500, new { onComplete = tempTweenHandler}, int.MinValue, _cancellationToken);
+			Utilities.TweenMax.To(this, 500, new { OnComplete = tempTweenHandler}, int.MinValue, _cancellationToken);
 			return new TutorialCommandResult(false);
 		}
 

@@ -132,7 +132,7 @@ namespace UserInterface.Utilities
 			FieldOrPropertyInfo pi;
 
 			for (int i = 0; i < res.Length; i++) {
-				string s = res [i].Name;
+				string s = char.ToUpperInvariant (res [i].Name [0]) + res [i].Name.Substring (1);
 
 				switch (s) {
 				case str_useFrame:

@@ -225,7 +225,7 @@ namespace Ixtarex.Engine
 			sb.Append(" (").Append(Num(obj.X)).Append(", ").Append(Num(obj.Y)).Append(')');
 			if (obj is Textfield tf)
 			{
-				sb.Append(" \"").Append(tf.Text.Replace("\n", "\\n")).Append('"');
+				sb.Append(" \"").Append((tf.Text ?? "").Replace("\n", "\\n")).Append('"');
 			}
 			var container = obj as DisplayObjectContainer;
 			if (!obj.Visible)

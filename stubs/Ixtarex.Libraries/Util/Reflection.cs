@@ -35,7 +35,8 @@ namespace Ixtarex.Util
             if (propertyInfo != null)
                 return new FieldOrPropertyInfo(propertyInfo);
             var fieldInfo = type.GetField(name, flags);
-            return fieldInfo != null ? new FieldOrPropertyInfo(fieldInfo) : null;
+            // A name the type lacks gives an info that reads null and writes nothing (tween settings may name no member of the target).
+            return new FieldOrPropertyInfo(fieldInfo);
         }
     }
 
@@ -56,13 +57,13 @@ namespace Ixtarex.Util
         }
 
         public MemberInfo Member => (MemberInfo)propertyInfo ?? fieldInfo;
-        public string Name => Member.Name;
+        public string Name => Member?.Name;
         public bool IsProperty => propertyInfo != null;
-        public Type FieldOrPropertyType => propertyInfo != null ? propertyInfo.PropertyType : fieldInfo.FieldType;
+        public Type FieldOrPropertyType => propertyInfo != null ? propertyInfo.PropertyType : fieldInfo?.FieldType ?? typeof(object);
 
         public object GetValue(object target)
         {
-            return propertyInfo != null ? propertyInfo.GetValue(target) : fieldInfo.GetValue(target);
+            return propertyInfo != null ? propertyInfo.GetValue(target) : fieldInfo?.GetValue(target);
         }
 
         public void SetValue(object target, object value)
@@ -70,7 +71,7 @@ namespace Ixtarex.Util
             if (propertyInfo != null)
                 propertyInfo.SetValue(target, value);
             else
-                fieldInfo.SetValue(target, value);
+                fieldInfo?.SetValue(target, value);
         }
 
         public override bool Equals(object obj)

@@ -33,6 +33,24 @@ namespace Tests.Jobs.Hub
 			Assert.Contains("DailyQuests menu_dailyQuests visible", run.Shows("DailyQuests"));
 		}
 
+		/// <summary>U1 challenge widget and U34 Rewards: the Awarded challenge of quests.json is claimed once, its hero shown on Rewards and added to the profile.</summary>
+		[Fact]
+		public void ClaimingTheAwardedChallengeShowsItsRewardsAndGrantsThemOnce()
+		{
+			using var run = StartHub();
+			var profile = run.World.GetProfile();
+			int heroes = profile.Heroes.Count;
+
+			run.Do("tap btn_challenge/btn_claim", "wait 1000");
+			var screen = run.Shows("Rewards");
+			Assert.Contains("ChampionPortraitItem mc_championPortrait visible", screen);
+			Assert.Equal(heroes + 1, profile.Heroes.Count);
+
+			run.Do("tap menu_rewards/btn_close", "wait 1000");
+			Assert.Contains("Main menu_main visible", HubRun.Screen);
+			Assert.DoesNotContain("SimpleButton btn_claim visible", HubRun.Screen);
+		}
+
 		[Fact]
 		public void BackKeyOnTheHubAsksToLeaveTheGame()
 		{

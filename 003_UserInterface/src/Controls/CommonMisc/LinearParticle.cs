@@ -73,12 +73,12 @@ namespace UserInterface.Controls.CommonMisc
                     r.Next(400, 800),
                     new
                     {
-                        delay = r.Next(0, 100),
-                        alpha = 0.1f,
-                        scaleX = 2f,
-                        scaleY = 2f,
+                        Delay = r.Next(0, 100),
+                        Alpha = 0.1f,
+                        ScaleX = 2f,
+                        ScaleY = 2f,
                         bezierVector = new { x = r.Next(3, boundsX), y = r.Next(160, 200), scaleX = 2f },
-                        repeat = -1
+                        Repeat = -1
                     }, int.MinValue
                 );
 

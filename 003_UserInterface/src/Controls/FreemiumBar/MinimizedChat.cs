@@ -189,8 +189,8 @@ namespace UserInterface.Controls.FreemiumBar
 
 			// Fade in over 1500, hold 1500, then fade out once through yoyo. The frame tween is
 			// not stored, so only the content tween is killed on the next message.
-			tween_chat = TweenMax.To(mc_content, 1500, new { repeatDelay = 1500, alpha = 1, repeat = 1, yoyo = true }, int.MinValue, null);
-			TweenMax.To(mc_chatFrame, 1500, new { repeatDelay = 1500, alpha = 1, repeat = 1, yoyo = true }, int.MinValue, null);
+			tween_chat = TweenMax.To(mc_content, 1500, new { repeatDelay = 1500, Alpha = 1, Repeat = 1, UseYoyo = true }, int.MinValue, null);
+			TweenMax.To(mc_chatFrame, 1500, new { repeatDelay = 1500, Alpha = 1, Repeat = 1, UseYoyo = true }, int.MinValue, null);
 		}
 
 		private void TouchEndHandler(object sender, TouchEventArgs touchEvent)

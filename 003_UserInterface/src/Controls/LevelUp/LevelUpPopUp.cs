@@ -439,7 +439,7 @@ namespace UserInterface.Controls.LevelUp
       };
 
       // A tween on this with no animated properties serves only as a timer for its onComplete.
-      TweenMax.To(this, 80, new { onComplete = test1, cancelationToken = this });
+      TweenMax.To(this, 80, new { OnComplete = test1, CancellationToken = this });
     }
 
     /// <summary>
@@ -469,10 +469,10 @@ namespace UserInterface.Controls.LevelUp
         mc_btnHolder.Visible = true;
       };
 
-      TweenMax.To(this, _DELAY_FOR_BG_FLASH_, new { onComplete = test2, cancelationToken = this });
-      TweenMax.To(this, _DELAY_FOR_REWARD_, new { onComplete = test3, cancelationToken = this });
-      TweenMax.To(this, _DELAY_FOR_LEVEL_, new { onComplete = test4, cancelationToken = this });
-      TweenMax.To(this, 2900, new { onComplete = test7, cancelationToken = this });
+      TweenMax.To(this, _DELAY_FOR_BG_FLASH_, new { OnComplete = test2, CancellationToken = this });
+      TweenMax.To(this, _DELAY_FOR_REWARD_, new { OnComplete = test3, CancellationToken = this });
+      TweenMax.To(this, _DELAY_FOR_LEVEL_, new { OnComplete = test4, CancellationToken = this });
+      TweenMax.To(this, 2900, new { OnComplete = test7, CancellationToken = this });
 
       //Play VFX
       PlayVFX("3d/VFX/menus/levelup/vfx_menus_level_up.bdae",1024,655,100);
@@ -495,9 +495,9 @@ namespace UserInterface.Controls.LevelUp
       mc_wings.Visible = true;
       mc_wings.Alpha = 0;
 
-      TweenMax.To(mc_ring, 500, new { scaleX = 1.5f, scaleY = 1.5f, alpha = 0.5f, cancelationToken = this });
-      TweenMax.To(mc_ringBg, 300, new { delay = 100, scaleX = 0.8f, scaleY = 0.8f, alpha = 0.25f, cancelationToken = this });
-      TweenMax.To(mc_wings, 500, new { delay = 200, scaleX = 1.0f, scaleY = 1.0f, cancelationToken = this });
+      TweenMax.To(mc_ring, 500, new { ScaleX = 1.5f, ScaleY = 1.5f, Alpha = 0.5f, CancellationToken = this });
+      TweenMax.To(mc_ringBg, 300, new { Delay = 100, ScaleX = 0.8f, ScaleY = 0.8f, Alpha = 0.25f, CancellationToken = this });
+      TweenMax.To(mc_wings, 500, new { Delay = 200, ScaleX = 1.0f, ScaleY = 1.0f, CancellationToken = this });
     }
 
     private void PlayBackgroundFlash()
@@ -506,7 +506,7 @@ namespace UserInterface.Controls.LevelUp
       mc_background.Alpha = 0;
       // Fades the background from 0 to 0.97 over one second, so a trace of the scene behind stays
       // visible.
-      TweenMax.To(mc_background, 1000, new { alpha = 0.97f, cancelationToken = this });
+      TweenMax.To(mc_background, 1000, new { Alpha = 0.97f, CancellationToken = this });
     }
     
     /// <summary>
@@ -554,7 +554,7 @@ namespace UserInterface.Controls.LevelUp
 
           list_particles.Add(it);
           mc_particleHolder.AddChild(it);
-          TweenMax tween = TweenMax.To(it, 1000, new { delay = rd.Next(100, 1000), alpha = 1f, rotation = 180, scaleX = 1.5f, scaleY = 1.5f, blur = 0.1f, glow = 0.5f, repeatDelay = 0.3f, bezier = new { x = rd.Next(400, 800), y = rd.Next(-110, 20), alpha = 3.0f }, repeat = -1, cancelationToken = this });
+          TweenMax tween = TweenMax.To(it, 1000, new { Delay = rd.Next(100, 1000), Alpha = 1f, rotation = 180, ScaleX = 1.5f, ScaleY = 1.5f, blur = 0.1f, glow = 0.5f, repeatDelay = 0.3f, Bezier = new { X = rd.Next(400, 800), Y = rd.Next(-110, 20), Alpha = 3.0f }, Repeat = -1, CancellationToken = this });
           list_tweens.Add(tween);
         }
 
@@ -567,7 +567,7 @@ namespace UserInterface.Controls.LevelUp
           it.Alpha = 0;
           list_particles.Add(it);
           mc_particleHolder.AddChild(it);
-          TweenMax tween = TweenMax.To(it, 1000, new { delay = rd.Next(100, 1000), alpha = 1f, rotation = 180, scaleX = 1.5f, scaleY = 1.5f, blur = 0.1f, glow = 0.5f, repeatDelay = 0.3f, bezier = new { x = rd.Next(400, 800), y = rd.Next(70, 200), alpha = 3.0f }, repeat = -1, cancelationToken = this });
+          TweenMax tween = TweenMax.To(it, 1000, new { Delay = rd.Next(100, 1000), Alpha = 1f, rotation = 180, ScaleX = 1.5f, ScaleY = 1.5f, blur = 0.1f, glow = 0.5f, repeatDelay = 0.3f, Bezier = new { X = rd.Next(400, 800), Y = rd.Next(70, 200), Alpha = 3.0f }, Repeat = -1, CancellationToken = this });
           list_tweens.Add(tween);
         }
       }
@@ -624,7 +624,7 @@ namespace UserInterface.Controls.LevelUp
 
           list_particles.Add(it);
 
-          TweenMax tween = TweenMax.From(it, 700, new { delay = rd.Next(50, 900), alpha = 1f, rotation = 180, scaleX = 2.25f, scaleY = 2.25f, blur = 0.2f, glow = 0.5f, repeatDelay = 1.3f, bezier = new { x = rd.Next(400, 600), y = rd.Next(-110, 20), alpha = 3.0f }, onStart = addCircle, onComplete = removeCircle, cancelationToken = this });
+          TweenMax tween = TweenMax.From(it, 700, new { Delay = rd.Next(50, 900), Alpha = 1f, rotation = 180, ScaleX = 2.25f, ScaleY = 2.25f, blur = 0.2f, glow = 0.5f, repeatDelay = 1.3f, Bezier = new { X = rd.Next(400, 600), Y = rd.Next(-110, 20), Alpha = 3.0f }, OnStart = addCircle, OnComplete = removeCircle, CancellationToken = this });
           list_tweens.Add(tween);
         }
 
@@ -637,7 +637,7 @@ namespace UserInterface.Controls.LevelUp
           it.Alpha = 0.3f;
           list_particles.Add(it);
 
-          TweenMax tween = TweenMax.From(it, 700, new { delay = rd.Next(50, 900), alpha = 1f, rotation = 180, scaleX = 2.25f, scaleY = 2.25f, blur = 0.2f, glow = 0.5f, repeatDelay = 1.3f, bezier = new { x = rd.Next(400, 600), y = rd.Next(70, 200), alpha = 3.0f }, onStart = addCircle, onComplete = removeCircle, cancelationToken = this });
+          TweenMax tween = TweenMax.From(it, 700, new { Delay = rd.Next(50, 900), Alpha = 1f, rotation = 180, ScaleX = 2.25f, ScaleY = 2.25f, blur = 0.2f, glow = 0.5f, repeatDelay = 1.3f, Bezier = new { X = rd.Next(400, 600), Y = rd.Next(70, 200), Alpha = 3.0f }, OnStart = addCircle, OnComplete = removeCircle, CancellationToken = this });
           list_tweens.Add(tween);
         }
       }
@@ -672,11 +672,11 @@ namespace UserInterface.Controls.LevelUp
       mc_centerFlash.ScaleY = 1.5f;
       // Pulses endlessly with yoyo. It is ended by returnToIdle when the one-second holder zoom
       // completes.
-      tween_centerFlash = TweenMax.To(mc_centerFlash, 100, new { delay = 3.0f, scale = 2f, repeat = -1, yoyo = true, cancelationToken = this });
+      tween_centerFlash = TweenMax.To(mc_centerFlash, 100, new { Delay = 3.0f, scale = 2f, Repeat = -1, UseYoyo = true, CancellationToken = this });
 
       mc_centerFlashHolder.ScaleX = 0.8f;
       mc_centerFlashHolder.ScaleY = 0.8f;
-      TweenMax.To(mc_centerFlashHolder, 1000, new { scaleX = 2.5f, scaleY = 2.5f, onComplete = returnToIdle, cancelationToken = this });
+      TweenMax.To(mc_centerFlashHolder, 1000, new { ScaleX = 2.5f, ScaleY = 2.5f, OnComplete = returnToIdle, CancellationToken = this });
     }
 
     /// <summary>
@@ -697,11 +697,11 @@ namespace UserInterface.Controls.LevelUp
       mc_rewardBgMid.Alpha = 0.75f;
       mc_rewardBgTop.Alpha = 0;
 
-      TweenMax.To(mc_rewardBg, 2100, new { alpha = 0.75f, repeat = -1, yoyo = true, cancelationToken = this });
-      TweenMax.To(mc_rewardBgMid, 1500, new { alpha = 0f, repeat = -1, yoyo = true, cancelationToken = this });
-      TweenMax.To(mc_rewardBgTop, 900, new { alpha = 0.75f, repeat = -1, yoyo = true, cancelationToken = this });
+      TweenMax.To(mc_rewardBg, 2100, new { Alpha = 0.75f, Repeat = -1, UseYoyo = true, CancellationToken = this });
+      TweenMax.To(mc_rewardBgMid, 1500, new { Alpha = 0f, Repeat = -1, UseYoyo = true, CancellationToken = this });
+      TweenMax.To(mc_rewardBgTop, 900, new { Alpha = 0.75f, Repeat = -1, UseYoyo = true, CancellationToken = this });
 
-      TweenMax.To(mc_rewardHolder, 1000, new { alpha = 1, cancelationToken = this });
+      TweenMax.To(mc_rewardHolder, 1000, new { Alpha = 1, CancellationToken = this });
       for (int i = 0; i < list_reward.ItemCount; i++)
       {
         // Items that the list has not created return null and are skipped, so only realised cards
@@ -720,7 +720,7 @@ namespace UserInterface.Controls.LevelUp
       mc_levelUpValueHolder.Visible = true;
       // The value scales from 4x back to its normal size in 250 ms. The Back ease overshoots
       // slightly before it settles.
-      TweenMax.From(mc_levelUpValueTopHolder, 250, new { scaleX = 4f, scaleY = 4f, ease = new EaseDelegate(Ixtarex.Engine.UI.Animation.Easing.Back.EaseOut), cancelationToken = this });
+      TweenMax.From(mc_levelUpValueTopHolder, 250, new { ScaleX = 4f, ScaleY = 4f, Ease = new EaseDelegate(Ixtarex.Engine.UI.Animation.Easing.Back.EaseOut), CancellationToken = this });
     }
 
     private void RefreshData()

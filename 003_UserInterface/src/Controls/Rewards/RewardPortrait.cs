@@ -331,7 +331,7 @@ namespace UserInterface.Controls.Rewards
                 };
             // The holder grows from 0.6 to 1.2 while fading in. The Back ease makes it overshoot
             // slightly before settling.
-            TweenMax.To(mc_portraitHolder, 400, new { delay = delay, alpha = 1f, scaleX = 1.2f, scaleY = 1.2f, ease = new EaseDelegate(Back.EaseOut) });
+            TweenMax.To(mc_portraitHolder, 400, new { Delay = delay, Alpha = 1f, ScaleX = 1.2f, ScaleY = 1.2f, Ease = new EaseDelegate(Back.EaseOut) });
 
             // Play Light Animation
             if (_rewardVo.Type != RewardType.RefillEnergy && _rewardVo.Type != RewardType.EnergyMaxUp && _rewardVo.Amount != 0)
@@ -343,7 +343,7 @@ namespace UserInterface.Controls.Rewards
                 TweenMax.To(
                     this,
                     500,
-                    new { delay = delay, Amount = _rewardVo.Amount });
+                    new { Delay = delay, Amount = _rewardVo.Amount });
             }
 
             // Gear has no light overlay, because RefreshData hides mc_light for gear. Its content
@@ -353,24 +353,24 @@ namespace UserInterface.Controls.Rewards
                 TweenMax.From(
                     mc_gearItem.Content,
                     1000,
-                    new { delay = delay, brightness = 1f });
+                    new { Delay = delay, Brightness = 1f });
             }
             else
             {
                 TweenMax.To(
                     mc_light,
                     1300,
-                    new { delay = delay, alpha = 0 });
+                    new { Delay = delay, Alpha = 0 });
             }
 
             // Call Delegate
-            TweenMax.To(this, delay, new { onComplete = fDelegate });
+            TweenMax.To(this, delay, new { OnComplete = fDelegate });
 
             // Alpha
             TweenMax.From(
                 tf_amount,
                 500,
-                new { delay = delay, alpha = 0.5f });
+                new { Delay = delay, Alpha = 0.5f });
 
             // Touches are blocked until the reveal delay has passed, so a tap cannot open details
             // on a hidden tile. The re-enable tween is cancellable through _cancellationToken.
@@ -380,7 +380,7 @@ namespace UserInterface.Controls.Rewards
                     MouseEnabled = true;
                 };
 
-            TweenMax.To(this, delay, new { onComplete = enableMouseDelegate }, cancellationToken: _cancellationToken);
+            TweenMax.To(this, delay, new { OnComplete = enableMouseDelegate }, cancellationToken: _cancellationToken);
         }
 
         public override void Show()

@@ -341,7 +341,7 @@ namespace UserInterface.Controls.Rewards
 
 				Alpha = 0f;
 				// The opening sequence starts only after this 500 ms fade-in completes.
-				TweenMax.To(this, 500, new { Alpha = 1f, OnComplete = new TweenDelegate(PlayAnimation), CancelationToken = this });
+				TweenMax.To(this, 500, new { Alpha = 1f, OnComplete = new TweenDelegate(PlayAnimation), CancellationToken = this });
 			}
 		}
 
@@ -532,20 +532,20 @@ namespace UserInterface.Controls.Rewards
 
 			// A zero-length tween, so the chest appears on the next tween tick rather than in this
 			// call.
-			TweenMax.To(this, 0, new { OnComplete = playChestAppearanceCallback, CancelationToken = this });
-			TweenMax.To(this, DELAY_FOR_LINE_FLASH, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playLineFlashCallback, CancelationToken = this });
-			TweenMax.To(this, DELAY_FOR_SCREEN_FLASH, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playScreenFlashCallback, CancelationToken = this });
-			TweenMax.To(this, DELAY_FOR_CHEST_TRANSITION, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playChestTransitionCallback, CancelationToken = this });
-			TweenMax.To(this, DELAY_FOR_TITLE_TRANSITION, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playTitleTransitionCallback, CancelationToken = this });
-			TweenMax.To(this, DELAY_FOR_TITLE_FLASH, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playTitleFlashCallback, CancelationToken = this });
-			TweenMax.To(this, DELAY_FOR_RAYS, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playRaysCallback, CancelationToken = this });
-			TweenMax.To(this, DELAY_FOR_BUTTION_TRANSITION, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playButtonTransitionCallback, CancelationToken = this });
-			TweenMax.To(this, DELAY_FOR_GEAR_INFO, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playGearInfoCallback, CancelationToken = this });
+			TweenMax.To(this, 0, new { OnComplete = playChestAppearanceCallback, CancellationToken = this });
+			TweenMax.To(this, DELAY_FOR_LINE_FLASH, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playLineFlashCallback, CancellationToken = this });
+			TweenMax.To(this, DELAY_FOR_SCREEN_FLASH, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playScreenFlashCallback, CancellationToken = this });
+			TweenMax.To(this, DELAY_FOR_CHEST_TRANSITION, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playChestTransitionCallback, CancellationToken = this });
+			TweenMax.To(this, DELAY_FOR_TITLE_TRANSITION, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playTitleTransitionCallback, CancellationToken = this });
+			TweenMax.To(this, DELAY_FOR_TITLE_FLASH, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playTitleFlashCallback, CancellationToken = this });
+			TweenMax.To(this, DELAY_FOR_RAYS, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playRaysCallback, CancellationToken = this });
+			TweenMax.To(this, DELAY_FOR_BUTTION_TRANSITION, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playButtonTransitionCallback, CancellationToken = this });
+			TweenMax.To(this, DELAY_FOR_GEAR_INFO, new { OnUpdate = new TweenDelegate(OnAnimationUpdate), OnComplete = playGearInfoCallback, CancellationToken = this });
 		}
 
 		private void PlayChestAppearance()
 		{
-			TweenMax.From(mc_chestHolder, 300, new { Alpha = 0.1f, CancelationToken = this });
+			TweenMax.From(mc_chestHolder, 300, new { Alpha = 0.1f, CancellationToken = this });
 			mc_chestHolder.Visible = true;
 		}
 
@@ -560,34 +560,34 @@ namespace UserInterface.Controls.Rewards
 
 		private void PlayLineFlash()
 		{
-			TweenMax.From(mc_glowLine, 1400, new { ScaleX = 8.0f, ScaleY = 8.0f, CancelationToken = this });
+			TweenMax.From(mc_glowLine, 1400, new { ScaleX = 8.0f, ScaleY = 8.0f, CancellationToken = this });
 			mc_glowLine.Visible = true;
 		}
 
 		private void PlayScreenFlash()
 		{
-			TweenMax.From(mc_screenFlash, 650, new { Alpha = 0.45f, CancelationToken = this });
+			TweenMax.From(mc_screenFlash, 650, new { Alpha = 0.45f, CancellationToken = this });
 			mc_screenFlash.Visible = true;
 		}
 
 		private void PlayChestTransition()
 		{
-			TweenMax.To(mc_chestTop, 400, new { Y = -300.0f, CancelationToken = this });
-			TweenMax.To(mc_chestBottom, 400, new { Y = 300.0f, CancelationToken = this });
+			TweenMax.To(mc_chestTop, 400, new { Y = -300.0f, CancellationToken = this });
+			TweenMax.To(mc_chestBottom, 400, new { Y = 300.0f, CancellationToken = this });
 		}
 
 		private void PlayTitleTransition()
 		{
 			// The title shrinks from 8x scale and fades in from 0.4 alpha while dropping from Y
 			// 400 to its resting place.
-			TweenMax.From(mc_titleHolder, 200, new { Alpha = 0.4f, Y = 400, ScaleX = 8, ScaleY = 8, Ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Sine.EaseOut), CancelationToken = this });
+			TweenMax.From(mc_titleHolder, 200, new { Alpha = 0.4f, Y = 400, ScaleX = 8, ScaleY = 8, Ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Sine.EaseOut), CancellationToken = this });
 			mc_titleHolder.Visible = true;
 		}
 
 		private void PlayTitleFlash()
 		{
 			// With Repeat 1 and Yoyo, the title brightens to white and back once, 800 ms in all.
-			TweenMax.To(mc_titleHolder, 400, new { ColorR = 1.0f, ColorG = 1.0f, ColorB = 1.0f, Repeat = 1, Yoyo = true, CancelationToken = this });
+			TweenMax.To(mc_titleHolder, 400, new { ColorR = 1.0f, ColorG = 1.0f, ColorB = 1.0f, Repeat = 1, UseYoyo = true, CancellationToken = this });
 		}
 
 		protected virtual void PlayRays()
@@ -625,7 +625,7 @@ namespace UserInterface.Controls.Rewards
 			// close the menu or start a sale.
 			mc_btnHolder.MouseEnabled = false;
 			mc_btnHolder.MouseChildren = false;
-			TweenMax.From(mc_btnHolder, 400, new { Y = 850, Alpha = 0.1f, CancelationToken = this, OnComplete = new TweenDelegate((ITween tween, object param) => { mc_btnHolder.MouseEnabled = true; mc_btnHolder.MouseChildren = true; }) });
+			TweenMax.From(mc_btnHolder, 400, new { Y = 850, Alpha = 0.1f, CancellationToken = this, OnComplete = new TweenDelegate((ITween tween, object param) => { mc_btnHolder.MouseEnabled = true; mc_btnHolder.MouseChildren = true; }) });
 			list_boosters.Visible = list_boosters.ItemCount > 0;
 			
 		}

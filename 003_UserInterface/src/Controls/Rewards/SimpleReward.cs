@@ -41,7 +41,7 @@ namespace UserInterface.Controls.Rewards
 			float moveAmount = (Width + mc_reward.AmountField.TextWidth);
             // Shifts left by half the width gained at 1.5x scale, plus 25, while rising 100 over
             // 1500 ms.
-            TweenMax.To(mc_reward, 1500, new { delay = 0, x = 0 - ((moveAmount * 1.5 - moveAmount) / 2f) + 25, y = -100, scaleX = 1.5f, scaleY = 1.5f,   onComplete = completeDelegate});
+            TweenMax.To(mc_reward, 1500, new { Delay = 0, X = 0 - ((moveAmount * 1.5 - moveAmount) / 2f) + 25, Y = -100, ScaleX = 1.5f, ScaleY = 1.5f,   OnComplete = completeDelegate});
 		}
 	}
 }

@@ -461,7 +461,7 @@ namespace UserInterface.Menus.ActionResult
                 Root.GetControl<Background>().Alpha = 0.1f;
                 // The background fades from 0.1 to 0.8 over 500 ms. On later focus changes it is
                 // set straight to 0.8 further down.
-                TweenMax.To(Root.GetControl<Background>(), 500, new { alpha = 0.8F });
+                TweenMax.To(Root.GetControl<Background>(), 500, new { Alpha = 0.8F });
 
                 Tween.DelayedCall(1100, PlayTitleAnimation, tweenCancellationToken: tweenCancellationToken);
                 Tween.DelayedCall(2100, PlayTipAnimation, tweenCancellationToken: tweenCancellationToken);
@@ -821,15 +821,15 @@ namespace UserInterface.Menus.ActionResult
             }
 
             // Each button slides in from x = 1536 to the position set in Init over 300 ms.
-            TweenMax.From(btn_mainMenu, 300, new { x = 1536, delay = 0F });
-            TweenMax.From(btn_mode, 300, new { x = 1536, delay = 0F });
-            TweenMax.From(btn_replay, 300, new { x = 1536, delay = 0F });
+            TweenMax.From(btn_mainMenu, 300, new { X = 1536, Delay = 0F });
+            TweenMax.From(btn_mode, 300, new { X = 1536, Delay = 0F });
+            TweenMax.From(btn_replay, 300, new { X = 1536, Delay = 0F });
 
             // Alpha is set before the tween because RefreshData left it at 0. Visibility stays as
             // RefreshData decided, so the link button appears only when there is a matching
             // failure hint.
             btn_link.Alpha = 1;
-            TweenMax.From(btn_link, 300, new { x = 1536, delay = 0F });
+            TweenMax.From(btn_link, 300, new { X = 1536, Delay = 0F });
 
             btn_mainMenu.Visible = true;
             btn_mode.Visible = true;
@@ -894,7 +894,7 @@ namespace UserInterface.Menus.ActionResult
             // advance. PlayButtonsAnimation turns input back on.
             MouseEnabled = false;
             MouseChildren = false;
-            TweenMax.To(tf_continue, 300, new { alpha = 1F });
+            TweenMax.To(tf_continue, 300, new { Alpha = 1F });
             Stage.TouchEnd += StageTouchEndHandler;
 
         }
@@ -949,8 +949,8 @@ namespace UserInterface.Menus.ActionResult
             }
 
             mc_arenaScore.Show();
-            TweenMax.To(mc_tipHolder, 150, new { alpha = 0 });
-            TweenMax.From(mc_arenaScore, 300, new { x = 2048 });
+            TweenMax.To(mc_tipHolder, 150, new { Alpha = 0 });
+            TweenMax.From(mc_arenaScore, 300, new { X = 2048 });
 
             Tween.DelayedCall(1000, PlayButtonsAnimation, tweenCancellationToken: tweenCancellationToken);
         }
@@ -961,7 +961,7 @@ namespace UserInterface.Menus.ActionResult
             // instead of flashing at full opacity.
             mc_tipHolder.Alpha = 0F;
 
-            TweenMax.To(mc_tipHolder, 300, new { alpha = 1F });
+            TweenMax.To(mc_tipHolder, 300, new { Alpha = 1F });
             mc_tipHolder.Visible = true;
         }
 
@@ -979,16 +979,16 @@ namespace UserInterface.Menus.ActionResult
 
             // Pulses the decorative title between alpha 0.6 and 1 and repeats until it is faded
             // out at 725 ms.
-            TweenMax.To(tf_defeatDeco, 500, new { delay = 0, alpha = 0.6f, alpha_ = 1, repeat = true, owner = this });
-            TweenMax.From(mc_titleHolder, 200, new { delay = 0, blurX = 0f, blurY = 4f, blurX_ = 4f, owner = this });
-            TweenMax.To(mc_decotitleHolder, 300, new { delay = 0, blurX = 0f, blurY = 4f, blurX_ = 4f, owner = this });
+            TweenMax.To(tf_defeatDeco, 500, new { Delay = 0, Alpha = 0.6f, alpha_ = 1, Repeat = true, owner = this });
+            TweenMax.From(mc_titleHolder, 200, new { Delay = 0, blurX = 0f, blurY = 4f, blurX_ = 4f, owner = this });
+            TweenMax.To(mc_decotitleHolder, 300, new { Delay = 0, blurX = 0f, blurY = 4f, blurX_ = 4f, owner = this });
             // The title starts at Y 530 and rises to 205 after 750 ms. At about that time the two
             // title texts fade out and the mission name fades in at 800 ms.
-            TweenMax.To(mc_titleHolder, 275, new { delay = 750, y = 205 });
+            TweenMax.To(mc_titleHolder, 275, new { Delay = 750, Y = 205 });
 
-            TweenMax.To(tf_defeat, 100, new { delay = 725, alpha = 0 });
-            TweenMax.To(tf_defeatDeco, 100, new { delay = 725, alpha = 0 });
-            TweenMax.To(tf_missionName, 200, new { delay = 800, alpha = 1f });
+            TweenMax.To(tf_defeat, 100, new { Delay = 725, Alpha = 0 });
+            TweenMax.To(tf_defeatDeco, 100, new { Delay = 725, Alpha = 0 });
+            TweenMax.To(tf_missionName, 200, new { Delay = 800, Alpha = 1f });
         }
 
         private void RefreshData()

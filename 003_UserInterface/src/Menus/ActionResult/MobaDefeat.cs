@@ -438,7 +438,7 @@ namespace UserInterface.Menus.ActionResult
             _cooldown = 10;
             // Counts Cooldown from 10 down to 0 over 10000 ms, so the shown number drops about
             // once a second; at 0 the screen advances as if tapped.
-            tween_timer = TweenMax.To(this, 10000, new { Cooldown = 0, onComplete = new TweenDelegate(OnCooldownEndHandler), ease = new Tween.EaseDelegate(Linear.EaseNone) });
+            tween_timer = TweenMax.To(this, 10000, new { Cooldown = 0, OnComplete = new TweenDelegate(OnCooldownEndHandler), Ease = new Tween.EaseDelegate(Linear.EaseNone) });
 
         }
 
@@ -556,18 +556,18 @@ namespace UserInterface.Menus.ActionResult
             tf_defeatDeco.Alpha = 0;
             mc_titleHolder.ScaleX = 1.5f;
             mc_titleHolder.ScaleY = 1.5f;
-            TweenMax.To(Root.GetControl<Background>(), 800, new { alpha = 0.7f });
-            TweenMax.To(tf_defeatDeco, 500, new { delay = 300, scale = 0.6f, autoAlpha = 1, visible = true });
+            TweenMax.To(Root.GetControl<Background>(), 800, new { Alpha = 0.7f });
+            TweenMax.To(tf_defeatDeco, 500, new { Delay = 300, scale = 0.6f, autoAlpha = 1, visible = true });
             // From-tween: the title starts four times larger and transparent and settles at its
             // current 1.5 scale set just above.
-            TweenMax.From(mc_titleHolder, 500, new { delay = 300, alpha = 0f, scaleX = 4f, scaleY = 4f});
+            TweenMax.From(mc_titleHolder, 500, new { Delay = 300, Alpha = 0f, ScaleX = 4f, ScaleY = 4f});
 
             // The decorative copy grows and fades out over the real title, giving the impact
             // effect.
-            TweenMax.To(mc_decotitleHolder, 700, new { delay = 300, alpha = 0f, scaleX = 4f, scaleY = 4f});
+            TweenMax.To(mc_decotitleHolder, 700, new { Delay = 300, Alpha = 0f, ScaleX = 4f, ScaleY = 4f});
 
             // When the continue hint has faded in, taps and the countdown are enabled.
-            TweenMax.To(tf_continue, 300, new { delay = 1200, alpha = 1f, onComplete = new TweenDelegate(OnIntroAnimationEndHandler) });
+            TweenMax.To(tf_continue, 300, new { Delay = 1200, Alpha = 1f, OnComplete = new TweenDelegate(OnIntroAnimationEndHandler) });
         }
         
         void PlayDescAnimation(object param)
@@ -576,7 +576,7 @@ namespace UserInterface.Menus.ActionResult
             list_descriptions.ItemCount = 2;
 
             list_descriptions.Visible = true;
-            TweenMax.From(mc_descriptionHolder, 300, new { x = -1024, alpha = 0f });
+            TweenMax.From(mc_descriptionHolder, 300, new { X = -1024, Alpha = 0f });
             mc_descriptionHolder.Visible = true;
         }
 
@@ -588,7 +588,7 @@ namespace UserInterface.Menus.ActionResult
             // Setting ItemCount creates the items and fires item data, which fills CurrencyValue
             // before it is read below.
             list_rewards.ItemCount = BasicRewards.Count;
-            TweenMax.From(list_rewards, 300, new { x = 3072, alpha = 0f });
+            TweenMax.From(list_rewards, 300, new { X = 3072, Alpha = 0f });
 
             bool isSfxPlaying = false;
             // Any finished count-up stops the looped sound, even if others are still running.
@@ -610,7 +610,7 @@ namespace UserInterface.Menus.ActionResult
                     }
 
                     // Counts the shown value up from 0 to the reward amount over 500 ms.
-                    TweenMax.From(reward, 500, new { delay = 100, currencyValue = 0, onComplete = endFunc });
+                    TweenMax.From(reward, 500, new { Delay = 100, currencyValue = 0, OnComplete = endFunc });
                 }
 
             }
@@ -620,7 +620,7 @@ namespace UserInterface.Menus.ActionResult
         void PlayButtonsAnimation(object param)
         {
             // Buttons slide up from y 558 while fading in.
-            TweenMax.From(mc_buttonHolder, 300, new { y = 558, alpha = 0 });
+            TweenMax.From(mc_buttonHolder, 300, new { Y = 558, Alpha = 0 });
             mc_buttonHolder.Visible = true;
         }
 

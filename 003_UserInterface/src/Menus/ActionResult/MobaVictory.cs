@@ -310,7 +310,7 @@ namespace UserInterface.Menus.ActionResult
 			// Set on the field, not the property, so the label is not updated here; the tween's
 			// first frame writes it. Ten seconds over 10000 ms, falling linearly to 0.
 			_cooldown = 10;
-			tween_timer = TweenMax.To(this, 10000, new { Cooldown = 0, onComplete = new TweenDelegate(OnCooldownEndHandler), ease = new Tween.EaseDelegate(Linear.EaseNone) });
+			tween_timer = TweenMax.To(this, 10000, new { Cooldown = 0, OnComplete = new TweenDelegate(OnCooldownEndHandler), Ease = new Tween.EaseDelegate(Linear.EaseNone) });
         }
         void OnCooldownEndHandler(ITween tween, object param)
         {
@@ -406,16 +406,16 @@ namespace UserInterface.Menus.ActionResult
             mc_titleHolder.ScaleX = 1.25f;
             mc_titleHolder.ScaleY = 1.25f;
             TweenMax.To(Root.GetControl<Background>(), 800, new { Alpha = 0.7f });
-            TweenMax.To(tf_victoryDeco, 500, new { delay = 300, Alpha = 0.6f, repeat = 1, yoyo = true });
+            TweenMax.To(tf_victoryDeco, 500, new { Delay = 300, Alpha = 0.6f, Repeat = 1, UseYoyo = true });
             // From-tween: the title starts at Y 0 scaled 4x and settles at the Y 500 and 1.25
             // scale set above, while the deco copy moves the other way and fades out as its
             // children grow.
-            TweenMax.From(mc_titleHolder, 500, new { delay = 300, Y = 0f, ScaleX = 4f, ScaleY = 4f });
-            TweenMax.To(mc_decotitleHolder, 700, new { delay = 300, Y = 0f, ScaleX = 4f, ScaleY = 4f });
+            TweenMax.From(mc_titleHolder, 500, new { Delay = 300, Y = 0f, ScaleX = 4f, ScaleY = 4f });
+            TweenMax.To(mc_decotitleHolder, 700, new { Delay = 300, Y = 0f, ScaleX = 4f, ScaleY = 4f });
 
             // The tap prompt fades in last, at 1200 ms, and its end starts the input and the
             // countdown.
-            TweenMax.To(tf_continue, 300, new { delay = 1200, Alpha = 1.0f, onComplete = new TweenDelegate(OnIntroAnimationEndHandler) });
+            TweenMax.To(tf_continue, 300, new { Delay = 1200, Alpha = 1.0f, OnComplete = new TweenDelegate(OnIntroAnimationEndHandler) });
         }
         void PlayDescAnimation(object param)
         {
@@ -455,7 +455,7 @@ namespace UserInterface.Menus.ActionResult
                         Root.GetBridge<SoundBridge>().PlayLoopedSFX("sfx_ui_hero_XP_increase", false);
                     }
                     // Counts up from 0 to the final value over 500 ms after a 100 ms delay.
-                    TweenMax.From(item, 500, new { delay = 100, CurrencyValue = 0, onComplete = onComplete });
+                    TweenMax.From(item, 500, new { Delay = 100, CurrencyValue = 0, OnComplete = onComplete });
                 }
             }
             list_rewards.Visible = true;

@@ -539,8 +539,8 @@ namespace UserInterface.Menus.ActionResult
 				base.Root.GetControl<Background>().Alpha = 0.1f;
 				TweenMax.To(base.Root.GetControl<Background>(), 500, new
 				{
-					alpha = 0.8f,
-					cancelationToken = this
+					Alpha = 0.8f,
+					CancellationToken = this
 				}, int.MinValue, null);
 				Tween.DelayedCall(1580f, PlayTitleAnimation, null, tweenCancellationToken);
 				Tween.DelayedCall(2700f, PlayHeroAnimation, null, tweenCancellationToken);
@@ -681,16 +681,16 @@ namespace UserInterface.Menus.ActionResult
 			mc_buttonHolder.MouseEnabled = false;
 			TweenMax.From(btn_report, 300, new
 			{
-				alpha = 0,
-				cancelationToken = this
+				Alpha = 0,
+				CancellationToken = this
 			}, int.MinValue, null);
 			TweenMax.To(mc_buttonHolder, 400, new
 			{
-				delay = 0,
-				alpha = 1,
-				y = 50,
-				cancelationToken = this,
-				onComplete = new TweenDelegate(delegate
+				Delay = 0,
+				Alpha = 1,
+				Y = 50,
+				CancellationToken = this,
+				OnComplete = new TweenDelegate(delegate
 				{
 					mc_skipExp.Visible = false;
 					RemoveBlocker();
@@ -760,9 +760,9 @@ namespace UserInterface.Menus.ActionResult
 		{
 			TweenMax.From(list_rewards, 300, new
 			{
-				x = 3072,
-				alpha = 0f,
-				cancelationToken = this
+				X = 3072,
+				Alpha = 0f,
+				CancellationToken = this
 			}, int.MinValue, null);
 			for (int i = 0; i < list_rewards.ItemCount; i++)
 			{
@@ -773,9 +773,9 @@ namespace UserInterface.Menus.ActionResult
 				{
 					TweenMax.From(victoryRewardItem, 500, new
 					{
-						x = 100,
+						X = 100,
 						autoAlpha = 0,
-						cancelationToken = this
+						CancellationToken = this
 					}, int.MinValue, null);
 				}
 			}
@@ -787,9 +787,9 @@ namespace UserInterface.Menus.ActionResult
 			RefreshData();
 			TweenMax.From(list_champions, 300, new
 			{
-				x = -1024,
-				alpha = 0f,
-				cancelationToken = this
+				X = -1024,
+				Alpha = 0f,
+				CancellationToken = this
 			}, int.MinValue, null);
 			list_champions.Visible = true;
 		}
@@ -805,47 +805,47 @@ namespace UserInterface.Menus.ActionResult
 			tf_missionName.Alpha = 0f;
 			TweenMax.To(tf_victoryDeco, 500, new
 			{
-				delay = 0,
-				alpha = 0.6f,
-				repeat = 1,
-				yoyo = true,
-				cancelationToken = this
+				Delay = 0,
+				Alpha = 0.6f,
+				Repeat = 1,
+				UseYoyo = true,
+				CancellationToken = this
 			}, int.MinValue, null);
 			TweenMax.From(mc_titleHolder, 200, new
 			{
-				delay = 0,
-				alpha = 0f,
-				scaleX = 4f,
-				scaleY = 4f,
-				cancelationToken = this
+				Delay = 0,
+				Alpha = 0f,
+				ScaleX = 4f,
+				ScaleY = 4f,
+				CancellationToken = this
 			}, int.MinValue, null);
 			TweenMax.To(mc_decotitleHolder, 300, new
 			{
-				delay = 0,
-				alpha = 0f,
-				scaleX = 4f,
-				scaleY = 4f,
-				cancelationToken = this
+				Delay = 0,
+				Alpha = 0f,
+				ScaleX = 4f,
+				ScaleY = 4f,
+				CancellationToken = this
 			}, int.MinValue, null);
 			TweenMax.To(mc_titleHolder, 275, new
 			{
-				delay = 750,
-				y = 240
+				Delay = 750,
+				Y = 240
 			}, int.MinValue, null);
 			TweenMax.To(tf_victory, 100, new
 			{
-				delay = 725,
-				alpha = 0
+				Delay = 725,
+				Alpha = 0
 			}, int.MinValue, null);
 			TweenMax.To(tf_victoryDeco, 100, new
 			{
-				delay = 725,
-				alpha = 0
+				Delay = 725,
+				Alpha = 0
 			}, int.MinValue, null);
 			TweenMax.To(tf_missionName, 350, new
 			{
-				delay = 750,
-				alpha = 1
+				Delay = 750,
+				Alpha = 1
 			}, int.MinValue, null);
 		}
 
@@ -1148,8 +1148,8 @@ namespace UserInterface.Menus.ActionResult
 				{
 					tint = 12303291,
 					amount = 1,
-					yoyo = true,
-					cancelationToken = this
+					UseYoyo = true,
+					CancellationToken = this
 				}, int.MinValue, null);
 				base.Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_hero_level_up");
 				PlayExpAnimation(victoryRewardChampionItem, 0f, championVO.LevelPercent, 0);
@@ -1167,8 +1167,8 @@ namespace UserInterface.Menus.ActionResult
 				{
 					tint = 12303291,
 					amount = 1,
-					yoyo = true,
-					cancelationToken = this
+					UseYoyo = true,
+					CancellationToken = this
 				}, int.MinValue, null);
 			}
 			// animationCnt counts bar tweens still running across all champions. The next step
@@ -1321,11 +1321,11 @@ namespace UserInterface.Menus.ActionResult
 			// level-up segments also run faster.
 			list_tween.Add(TweenMax.To(item, (int)(animationSpeed * (Math.Min(xpTo, 1f) - xpFrom)), new
 			{
-				delay = delay,
+				Delay = delay,
 				levelPercent = Math.Min(xpTo, 1f),
-				onComplete = new TweenDelegate(ExpAnimationCompleHandler),
-				onCompleteParams = item,
-				cancelationToken = this
+				OnComplete = new TweenDelegate(ExpAnimationCompleHandler),
+				OnCompleteParam = item,
+				CancellationToken = this
 			}, int.MinValue, null));
 			// A single looped XP sound is shared by all bars. The flag stops it being started
 			// again for each champion. It is stopped when animationCnt reaches 0.
@@ -1417,9 +1417,9 @@ namespace UserInterface.Menus.ActionResult
 							TweenMax.To(btn_mode, 500, new
 							{
 								saturation = 0.2f,
-								repeat = -1,
-								yoyo = true,
-								cancelationToken = this
+								Repeat = -1,
+								UseYoyo = true,
+								CancellationToken = this
 							}, int.MinValue, null);
 						}
 						btn_next.Alpha = 0.3f;
@@ -1489,7 +1489,7 @@ namespace UserInterface.Menus.ActionResult
 				MouseChildren = false;
 				TweenMax.To(tf_continue, 300, new
 				{
-					alpha = 1f
+					Alpha = 1f
 				}, int.MinValue, null);
 				// This one-time stage listener removes itself on the first touch and then shows
 				// the arena score comparison.
@@ -1533,13 +1533,13 @@ namespace UserInterface.Menus.ActionResult
 			mc_arenaScore.Show();
 			TweenMax.To(mc_rewardHolder, 150, new
 			{
-				alpha = 0
+				Alpha = 0
 			}, int.MinValue, null);
 			// The reward panel fades out while the score panel slides in. The ad offer follows 1 s
 			// later.
 			TweenMax.From(mc_arenaScore, 300, new
 			{
-				x = 2048
+				X = 2048
 			}, int.MinValue, null);
 			Tween.DelayedCall(1000f, ShowIncentivizedRewards, null, tweenCancellationToken);
 		}

@@ -237,14 +237,14 @@ namespace UserInterface.Menus.BossDungeon
 					TweenMax.To(dungeonScenarioItem, 150, new
 					{
 						bgWidth = DungeonScenarioItem.BG_WIDTH_MAX,
-						onComplete = new TweenDelegate(delegate(ITween tween, object param)
+						OnComplete = new TweenDelegate(delegate(ITween tween, object param)
 						{
 							TutorialBridgeRef.DispatchEnterView("menu_boss_dungeon_opened", true);
 							this.list_scenarios.DeltaX = deltaX;
 							base.Stage.MouseEnabled = true;
 							base.Stage.MouseChildren = true;
 						}),
-						onUpdate = new TweenDelegate(delegate(ITween tween, object param)
+						OnUpdate = new TweenDelegate(delegate(ITween tween, object param)
 						{
 							this.list_scenarios.DeltaX = deltaX * ((TweenMax)tween).Ratio;
 						})
@@ -277,7 +277,7 @@ namespace UserInterface.Menus.BossDungeon
 				TweenMax.To(this._currentScenario, 150, new
 				{
 					bgWidth = DungeonScenarioItem.BG_WIDTH_MIN,
-					onComplete = new TweenDelegate(delegate(ITween tween, object param)
+					OnComplete = new TweenDelegate(delegate(ITween tween, object param)
 					{
 						base.Stage.MouseEnabled = true;
 						base.Stage.MouseChildren = true;

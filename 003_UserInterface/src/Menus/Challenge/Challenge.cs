@@ -366,8 +366,8 @@ namespace UserInterface.Menus.Challenge
                 list_items2.X = list_items1.X + list_items1.Width - 110;
             };
 
-            TweenMax.To(this.list_items2, 200, new { onUpdate = delegateMethodPrev });
-            TweenMax.To(this.list_items1, 200, new { x = -1665, onComplete = new TweenDelegate(OnPagingCompleteHandler) });
+            TweenMax.To(this.list_items2, 200, new { OnUpdate = delegateMethodPrev });
+            TweenMax.To(this.list_items1, 200, new { X = -1665, OnComplete = new TweenDelegate(OnPagingCompleteHandler) });
         }
 
         private void PrevBtnTouchEndHandler(object sender, TouchEventArgs touchEvent)
@@ -393,8 +393,8 @@ namespace UserInterface.Menus.Challenge
                 list_items2.X = list_items1.X - list_items1.Width + 110;
             };
 
-            TweenMax.To(this.list_items2, 200, new { onUpdate = delegateMethodNext });
-            TweenMax.To(this.list_items1, 200, new { x = 1945, onComplete = new TweenDelegate(OnPagingCompleteHandler) });
+            TweenMax.To(this.list_items2, 200, new { OnUpdate = delegateMethodNext });
+            TweenMax.To(this.list_items1, 200, new { X = 1945, OnComplete = new TweenDelegate(OnPagingCompleteHandler) });
         }
 
         /// <summary>

@@ -594,19 +594,19 @@ namespace UserInterface.Menus.Gacha
                                 TweenMax.To(
                                     this, 2500, new
                                     {
-                                        onComplete = new TweenDelegate((tween, param) =>
+                                        OnComplete = new TweenDelegate((tween, param) =>
                                         {
                                             Root.GetBridge<SoundBridge>().PlaySFX("sfx_gacha_anim_step_2");
                                         }),
-                                        cancelationToken = this
+                                        CancellationToken = this
                                     }
                                 );
                                 tween_video = TweenMax.To(
                                     this, 6300 - tweenRandomOffset, new
                                     {
-                                        onComplete = new TweenDelegate(SpawnChampion),
-                                        onCompleteParams = rarity,
-                                        cancelationToken = this
+                                        OnComplete = new TweenDelegate(SpawnChampion),
+                                        OnCompleteParam = rarity,
+                                        CancellationToken = this
                                     }
                                 );
                                 tweenSpawnDuration = 4000;
@@ -618,29 +618,29 @@ namespace UserInterface.Menus.Gacha
                                 TweenMax.To(
                                     this, 2500, new
                                     {
-                                        onComplete = new TweenDelegate((tween, param) =>
+                                        OnComplete = new TweenDelegate((tween, param) =>
                                         {
                                             Root.GetBridge<SoundBridge>().PlaySFX("sfx_gacha_anim_step_2");
                                         }),
-                                        cancelationToken = this
+                                        CancellationToken = this
                                     }
                                 );
                                 TweenMax.To(
                                     this, 4800, new
                                     {
-                                        onComplete = new TweenDelegate((tween, param) =>
+                                        OnComplete = new TweenDelegate((tween, param) =>
                                         {
                                             Root.GetBridge<SoundBridge>().PlaySFX("sfx_gacha_anim_step_3");
                                         }),
-                                        cancelationToken = this
+                                        CancellationToken = this
                                     }
                                 );
                                 tween_video = TweenMax.To(
                                     this, 8300 - tweenRandomOffset, new
                                     {
-                                        onComplete = new TweenDelegate(SpawnChampion),
-                                        onCompleteParams = rarity,
-                                        cancelationToken = this
+                                        OnComplete = new TweenDelegate(SpawnChampion),
+                                        OnCompleteParam = rarity,
+                                        CancellationToken = this
                                     });
                                 tweenSpawnDuration = 6000;
                                 break;
@@ -651,9 +651,9 @@ namespace UserInterface.Menus.Gacha
                                 tween_video = TweenMax.To(
                                     this, 4100 - tweenRandomOffset, new
                                     {
-                                        onComplete = new TweenDelegate(SpawnChampion),
-                                        onCompleteParams = rarity,
-                                        cancelationToken = this
+                                        OnComplete = new TweenDelegate(SpawnChampion),
+                                        OnCompleteParam = rarity,
+                                        CancellationToken = this
                                     });
                                 tweenSpawnDuration = 2000;
                                 break;
@@ -677,7 +677,7 @@ namespace UserInterface.Menus.Gacha
                         };
                         
                         // The disc effect appears 2000, 4000 or 6000 ms in, for N, R and SR.
-                        TweenMax.To(this, tweenSpawnDuration, new { onComplete = onLoopStart, cancelationToken = this });
+                        TweenMax.To(this, tweenSpawnDuration, new { OnComplete = onLoopStart, CancellationToken = this });
                         
                         // The skip button is shown only after the background switch has finished.
                         await Root.GetControl<Background>().SetBackground(BackgroundType.SeeThrough);
@@ -852,7 +852,7 @@ namespace UserInterface.Menus.Gacha
                         _currentGacha.OnClose -= GachaItemCloseHandler;
                         _currentGacha.IsOpen = false;
                         _currentGacha.RefreshDisplay();
-                        TweenMax.To(_currentGacha, tweenDurationTime, new { BgWidth = GachaGroupItem.BG_WIDTH_MIN, cancelationToken = this });
+                        TweenMax.To(_currentGacha, tweenDurationTime, new { BgWidth = GachaGroupItem.BG_WIDTH_MIN, CancellationToken = this });
                         deltaX = _currentGacha.X < item.X ?
                             GachaGroupItem.BG_WIDTH_MAX - GachaGroupItem.BG_WIDTH_MIN + deltaX
                             : deltaX;
@@ -876,12 +876,12 @@ namespace UserInterface.Menus.Gacha
                         TweenMax.To(item, tweenDurationTime, new
                             {
                                 BgWidth = GachaGroupItem.BG_WIDTH_MAX,
-                                onComplete = new TweenDelegate((tween, param) => {
+                                OnComplete = new TweenDelegate((tween, param) => {
                                     list_gachaGroups.DeltaX = endX;
                                     Stage.MouseEnabled = true;
                                     Stage.MouseChildren = true;
                                 }),
-                                onUpdate = new TweenDelegate((tween, param) => {
+                                OnUpdate = new TweenDelegate((tween, param) => {
                                     list_gachaGroups.DeltaX = endX * ((TweenMax)tween).Ratio;
                                 })
                             }
@@ -976,10 +976,10 @@ namespace UserInterface.Menus.Gacha
                 if (Root.IsDeviceIphoneX)
                     TweenMax.To(this, 200, new
                     {
-                        delay = 300,
-                        onUpdate = onIphoneOffsetUpdate,
-                        cancelationToken = this,
-                        ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Linear.EaseNone)
+                        Delay = 300,
+                        OnUpdate = onIphoneOffsetUpdate,
+                        CancellationToken = this,
+                        Ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Linear.EaseNone)
                     });
             };
             
@@ -1002,8 +1002,8 @@ namespace UserInterface.Menus.Gacha
 
             // Both delays count from the spawn: 2500 ms and 1800 ms by default, or 300 ms and 0 ms
             // after a skip.
-            TweenMax.To(this, _timeSlideOffset, new { onComplete = startShiftCameraAnimationToMiddle, cancelationToken = this });
-            TweenMax.To(this, _timeInfoOffset, new { onComplete = startGachaItemAnimation, cancelationToken = this });
+            TweenMax.To(this, _timeSlideOffset, new { OnComplete = startShiftCameraAnimationToMiddle, CancellationToken = this });
+            TweenMax.To(this, _timeInfoOffset, new { OnComplete = startGachaItemAnimation, CancellationToken = this });
         }
 
         private void CloseGachaGroup(GachaGroupItem item, int animationDuration = 200)
@@ -1041,17 +1041,17 @@ namespace UserInterface.Menus.Gacha
             }
 
             
-            TweenMax.To(list_gachaGroups, animationDuration, new { DeltaX = endX, cancelationToken = this });
+            TweenMax.To(list_gachaGroups, animationDuration, new { DeltaX = endX, CancellationToken = this });
             TweenMax.To(item, animationDuration, new
             {
                 BgWidth = GachaGroupItem.BG_WIDTH_MIN,
-                onComplete = new TweenDelegate((tween, param) => {
+                OnComplete = new TweenDelegate((tween, param) => {
                     list_gachaGroups.DeltaX = endX;
                 }),
-                onUpdate = new TweenDelegate((tween, param) => {
+                OnUpdate = new TweenDelegate((tween, param) => {
                     list_gachaGroups.DeltaX = endX * ((TweenMax)tween).Ratio;
                 }),
-                cancelationToken = this
+                CancellationToken = this
             });
 
             // Scrolling was paused when the group opened, and it resumes here.

@@ -1989,12 +1989,12 @@ namespace UserInterface.Menus.HUD
             tween_chat = TweenMax.To(
                  mc_chatHolder,
                  1500,
-                 new { RepeatDelay = 1500, Alpha = 1, Repeat = 1, Yoyo = true, OnComplete = onchatComplete }
+                 new { RepeatDelay = 1500, Alpha = 1, Repeat = 1, UseYoyo = true, OnComplete = onchatComplete }
             );
             TweenMax.To(
                  mc_chatFrame,
                  1500,
-                 new { RepeatDelay = 1500, Alpha = 1, Repeat = 1, Yoyo = true }
+                 new { RepeatDelay = 1500, Alpha = 1, Repeat = 1, UseYoyo = true }
             );
         }
 

@@ -502,13 +502,13 @@ namespace UserInterface.Menus.MOBA
                 if(Root != null)
                     Root.GetBridge<SoundBridge>().PlaySFX("sfx_moba_preparing_countdown");
                 
-                TweenMax.To(tf_countdownBg, 500, new { delay = 0, alpha = 0.6f, overwrite = 1, visible = true }, TWEEN_TAG_COUNTDOWN);
+                TweenMax.To(tf_countdownBg, 500, new { Delay = 0, Alpha = 0.6f, overwrite = 1, visible = true }, TWEEN_TAG_COUNTDOWN);
                 // A From tween: the holder starts transparent and scaled up (6 by 5) and settles
                 // back to the alpha 1 and scale 1.5 set just above.
-                TweenMax.From(mc_countdownHolder, 500, new { delay = 0, alpha = 0f, ScaleX = 6f, ScaleY = 5f }, TWEEN_TAG_COUNTDOWN);
+                TweenMax.From(mc_countdownHolder, 500, new { Delay = 0, Alpha = 0f, ScaleX = 6f, ScaleY = 5f }, TWEEN_TAG_COUNTDOWN);
                 // The deco copy fades out while growing, over 700 ms, a little longer than the 500
                 // ms of the main number.
-                TweenMax.To(mc_countdownDecoHolder, 700, new { delay = 0, alpha = 0f, ScaleX = 6f, ScaleY = 5f }, TWEEN_TAG_COUNTDOWN);
+                TweenMax.To(mc_countdownDecoHolder, 700, new { Delay = 0, Alpha = 0f, ScaleX = 6f, ScaleY = 5f }, TWEEN_TAG_COUNTDOWN);
 
                 // Decremented after the text is set, so the number shown is the value before this
                 // step.
@@ -561,7 +561,7 @@ namespace UserInterface.Menus.MOBA
             // ticker: each update calls OnPlayCountdownAnimation, which shows the current value
             // only while it is above -1 and then decrements it, so the tween and the handler both
             // write the same field.
-            TweenMax.To(this, 1000, new { _countdownValue = _countdownValue + 1, onUpdate = new TweenDelegate(OnPlayCountdownAnimation), ease = new EaseDelegate(Linear.EaseNone) }, TWEEN_TAG_COUNTDOWN_LOOP);
+            TweenMax.To(this, 1000, new { _countdownValue = _countdownValue + 1, OnUpdate = new TweenDelegate(OnPlayCountdownAnimation), Ease = new EaseDelegate(Linear.EaseNone) }, TWEEN_TAG_COUNTDOWN_LOOP);
         }
 
         private void RefreshData()

@@ -533,7 +533,7 @@ namespace UserInterface.Menus.MOBA
 
 			// Repeats every 1000 units without end, so invites show friends coming online.
 			// UnregisterFocusedListeners kills it, so polling runs only while the menu has focus.
-			this.tween_friendsRefreshed = UserInterface.Utilities.TweenMax.To(this, 1000, new { repeat = -1, onRepeat = new TweenDelegate(this.OnRefreshMobaAvailablePlayers) });
+			this.tween_friendsRefreshed = UserInterface.Utilities.TweenMax.To(this, 1000, new { Repeat = -1, OnRepeat = new TweenDelegate(this.OnRefreshMobaAvailablePlayers) });
 
 		}
 

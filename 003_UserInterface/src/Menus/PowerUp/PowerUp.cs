@@ -751,20 +751,20 @@ namespace UserInterface.Menus.PowerUp
 						Gravity = 0,
 						Friction = 1.5f
 					},
-					onComplete = onCompleteLambda
+					OnComplete = onCompleteLambda
 				}, int.MinValue, null);
 			};
 			arrowContainer.Visible = true;
 			TweenMax item = TweenMax.To(arrowContainer, 800, new
 			{
-				delay = 150,
+				Delay = 150,
 				ScaleX = 1.5f,
 				ScaleY = 1.5f,
 				Y = -10,
 				Alpha = 1f,
 				Rotation = -1,
-				ease = new EaseDelegate(Exponential.EaseOut),
-				onComplete = onCompleteExplore
+				Ease = new EaseDelegate(Exponential.EaseOut),
+				OnComplete = onCompleteExplore
 			}, int.MinValue, null);
 			this.list_arrowTweens.Add(item);
 		}
@@ -1002,7 +1002,7 @@ namespace UserInterface.Menus.PowerUp
 					this.tween_expPreview = TweenMax.To(this.cmp_previewExperience, 100, new
 					{
 						Percent = 1f,
-						onComplete = new TweenDelegate(delegate(ITween tween, object param)
+						OnComplete = new TweenDelegate(delegate(ITween tween, object param)
 						{
 							this.mc_expGlow.Visible = true;
 						})
@@ -1131,7 +1131,7 @@ namespace UserInterface.Menus.PowerUp
 				this.tween_star = TweenMax.To(tween.Target, 500, new
 				{
 					Alpha = 0.5f,
-					onComplete = new TweenDelegate(this.PlayStarAnimation)
+					OnComplete = new TweenDelegate(this.PlayStarAnimation)
 				}, int.MinValue, null);
 			};
 			TweenDelegate onStep2Lambda = delegate(ITween tween, object param)
@@ -1176,9 +1176,9 @@ namespace UserInterface.Menus.PowerUp
 					Y = -1,
 					ScaleX = 1.05f,
 					ScaleY = 1.05f,
-					repeat = 1,
-					yoyo = true,
-					onComplete = onStep3Lambda
+					Repeat = 1,
+					UseYoyo = true,
+					OnComplete = onStep3Lambda
 				}, int.MinValue, null);
 			};
 			TweenDelegate onStep1Lambda = delegate(ITween tween, object param)
@@ -1191,13 +1191,13 @@ namespace UserInterface.Menus.PowerUp
 					Bezier = new float[] { 100f, -400f, 200f, -450f },
 					Rotation = 1,
 					Alpha = 0.75f,
-					onUpdate = onUpdate,
-					onComplete = onStep2Lambda
+					OnUpdate = onUpdate,
+					OnComplete = onStep2Lambda
 				}, int.MinValue, null);
 			};
 			this.tween_star = TweenMax.To(bitmap, 1200, new
 			{
-				onComplete = onStep1Lambda
+				OnComplete = onStep1Lambda
 			}, int.MinValue, null);
 			// The target star is hidden until step 1 makes it visible at the start of the fly-in.
 			bitmap.Visible = false;

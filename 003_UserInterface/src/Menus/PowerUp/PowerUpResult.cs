@@ -275,28 +275,28 @@ namespace UserInterface.Menus.PowerUp
 
                         TweenMax.To(list_tier.GetItemByDataIndex(list_tier.ItemCount - 1), 150, new
                         {
-                            scaleX = 1f,
-                            scaleY = 1,
+                            ScaleX = 1f,
+                            ScaleY = 1,
                             centered = true,
-                            cancelationToken = this
+                            CancellationToken = this
                         });
 
                         TweenMax.To(this, 800, new
                         {
-                            onComplete = new TweenDelegate(OnShowSkillUpPopUp),
-                            cancelationToken = this
+                            OnComplete = new TweenDelegate(OnShowSkillUpPopUp),
+                            CancellationToken = this
                         });
                     };
 
                     TweenMax.From(list_tier.GetItemByDataIndex(list_tier.ItemCount - 1), 500, new
                     {
-                        alpha = 0,
+                        Alpha = 0,
                         tintAmount = 0.7f,
-                        scaleX = 5f,
-                        scaleY = 5f,
-                        ease = new EaseDelegate(Exponential.EaseIn),
-                        onComplete = starAnimEnd,
-                        cancelationToken = this
+                        ScaleX = 5f,
+                        ScaleY = 5f,
+                        Ease = new EaseDelegate(Exponential.EaseIn),
+                        OnComplete = starAnimEnd,
+                        CancellationToken = this
                     });
                     
                     Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_gain-star");
@@ -350,8 +350,8 @@ namespace UserInterface.Menus.PowerUp
                 {
                     tintColor = 0x999999,
                     tintAmount = 1,
-                    yoyo = true,
-                    cancelationToken = this
+                    UseYoyo = true,
+                    CancellationToken = this
                 });
 
                 return;
@@ -476,9 +476,9 @@ namespace UserInterface.Menus.PowerUp
             list_tween.Add(TweenMax.To(item, (Int32)(animationSpeed * (Math.Min(xpTo, 1) - xpFrom)), new
             {
                 percent = Math.Min(xpTo, 1),
-                onComplete = new TweenDelegate(ExpAnimationCompleHandler),
-                onCompleteParams = item,
-                cancelationToken = this
+                OnComplete = new TweenDelegate(ExpAnimationCompleHandler),
+                OnCompleteParam = item,
+                CancellationToken = this
             }));
         }
 
@@ -507,13 +507,13 @@ namespace UserInterface.Menus.PowerUp
 
             TweenMax.To(flash, 500, new
             {
-                delay = 100,
-                alpha = 1,
+                Delay = 100,
+                Alpha = 1,
                 tintAmount = 1,
-                yoyo = true,
+                UseYoyo = true,
                 onYoyo = awakenAnimationCompleteHandler,
-                onComplete = flashFinish,
-                cancelationToken = this
+                OnComplete = flashFinish,
+                CancellationToken = this
             });
         }
     }

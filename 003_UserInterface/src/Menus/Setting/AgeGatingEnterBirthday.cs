@@ -224,13 +224,13 @@ namespace UserInterface.Menus.Setting
 			base.OnFocusIn(sender, e);
 			this.tween1 = TweenMax.To(this.mc_monthGlow, 750, new
 			{
-				alpha = 0.25f,
-				onComplete = new TweenDelegate(this.GlowMonthFadeIn)
+				Alpha = 0.25f,
+				OnComplete = new TweenDelegate(this.GlowMonthFadeIn)
 			});
 			this.tween2 = TweenMax.To(this.mc_yearGlow, 750, new
 			{
-				alpha = 0.25f,
-				onComplete = new TweenDelegate(this.GlowYearFadeIn)
+				Alpha = 0.25f,
+				OnComplete = new TweenDelegate(this.GlowYearFadeIn)
 			});
 		}
 
@@ -242,8 +242,8 @@ namespace UserInterface.Menus.Setting
 		{
 			this.tween1 = TweenMax.To(this.mc_monthGlow, 750, new
 			{
-				alpha = 1,
-				onComplete = new TweenDelegate(this.GlowMonthFadeOut)
+				Alpha = 1,
+				OnComplete = new TweenDelegate(this.GlowMonthFadeOut)
 			});
 		}
 
@@ -251,8 +251,8 @@ namespace UserInterface.Menus.Setting
 		{
 			this.tween1 = TweenMax.To(this.mc_monthGlow, 750, new
 			{
-				alpha = 0.25f,
-				onComplete = new TweenDelegate(this.GlowMonthFadeIn)
+				Alpha = 0.25f,
+				OnComplete = new TweenDelegate(this.GlowMonthFadeIn)
 			});
 		}
 
@@ -263,8 +263,8 @@ namespace UserInterface.Menus.Setting
 		{
 			this.tween2 = TweenMax.To(this.mc_yearGlow, 750, new
 			{
-				alpha = 1,
-				onComplete = new TweenDelegate(this.GlowYearFadeOut)
+				Alpha = 1,
+				OnComplete = new TweenDelegate(this.GlowYearFadeOut)
 			});
 		}
 
@@ -272,8 +272,8 @@ namespace UserInterface.Menus.Setting
 		{
 			this.tween2 = TweenMax.To(this.mc_yearGlow, 750, new
 			{
-				alpha = 0.25f,
-				onComplete = new TweenDelegate(this.GlowYearFadeIn)
+				Alpha = 0.25f,
+				OnComplete = new TweenDelegate(this.GlowYearFadeIn)
 			});
 		}
 
@@ -401,8 +401,8 @@ namespace UserInterface.Menus.Setting
 			{
 				this.tween2 = TweenMax.To(this.mc_yearGlow, 750, new
 				{
-					alpha = 1,
-					onComplete = new TweenDelegate(this.GlowYearFadeOut)
+					Alpha = 1,
+					OnComplete = new TweenDelegate(this.GlowYearFadeOut)
 				});
 				return;
 			}
@@ -424,8 +424,8 @@ namespace UserInterface.Menus.Setting
 			{
 				this.tween1 = TweenMax.To(this.mc_monthGlow, 750, new
 				{
-					alpha = 1,
-					onComplete = new TweenDelegate(this.GlowMonthFadeOut)
+					Alpha = 1,
+					OnComplete = new TweenDelegate(this.GlowMonthFadeOut)
 				});
 				return;
 			}

@@ -370,8 +370,8 @@ namespace UserInterface.Menus.Settings
             tween1 = Utilities.TweenMax.To(mc_ageGlow, 750, new
             {
                 Alpha = 1,
-                repeat = -1,
-                yoyo = true,
+                Repeat = -1,
+                UseYoyo = true,
             });
         }
 
@@ -408,8 +408,8 @@ namespace UserInterface.Menus.Settings
                 tween1 = Utilities.TweenMax.To(mc_ageGlow, 750, new
                 {
                     Alpha = 1,
-                    repeat = -1,
-                    yoyo = true
+                    Repeat = -1,
+                    UseYoyo = true
                 });
             }
             else

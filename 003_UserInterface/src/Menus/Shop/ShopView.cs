@@ -951,7 +951,7 @@ namespace UserInterface.Menus.Shop
 					if(obj.IsIAP)
 					{
 						showPopUP = true;
-						TweenMax.To(this, 10000, new { onComplete = new TweenDelegate(OnPackPurchasedHanlder), cancelationToken = this });
+						TweenMax.To(this, 10000, new { OnComplete = new TweenDelegate(OnPackPurchasedHanlder), CancellationToken = this });
 						return;
 					}
 					else
@@ -1287,7 +1287,7 @@ namespace UserInterface.Menus.Shop
 			
 			list_shop.ResumeScrolling();
 
-			TweenMax.To(this, 100, new { onComplete = new TweenDelegate(delegate(ITween tween, object param){ ((Throbber)param).TransactionEnd(key); }), onCompleteParams = Root.GetControl<Throbber>(), cancelationToken = this });
+			TweenMax.To(this, 100, new { OnComplete = new TweenDelegate(delegate(ITween tween, object param){ ((Throbber)param).TransactionEnd(key); }), OnCompleteParam = Root.GetControl<Throbber>(), CancellationToken = this });
 		}
 	}
 }

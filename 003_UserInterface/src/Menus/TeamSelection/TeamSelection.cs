@@ -580,33 +580,33 @@ namespace UserInterface.Menus.TeamSelection
       // The content is centred first, then tweened to its final X of 537.
       this.mc_contentHolder.X = Global.Master.Center.X - this.mc_contentHolder.Width * 0.5f;
       this.mc_contentHolder.Visible = true;
-      TweenMax.From((System.Object) this.list_team, 300, new { x = Global.Master.Left - this.list_team.Width, ease = new EaseDelegate(Exponential.EaseIn) });
-      TweenMax.From((System.Object) this.list_opponents, 300, new { x = Global.Master.Right + this.list_opponents.Width, ease = new EaseDelegate(Exponential.EaseIn) });
-      TweenMax.From((System.Object) this.teamBattleRating, 300, new { x = Global.Master.Left - this.list_team.Width, ease = new EaseDelegate(Exponential.EaseIn) });
-      TweenMax.From((System.Object) this.opponentBattleRating, 300, new { x = Global.Master.Right + this.list_opponents.Width, ease = new EaseDelegate(Exponential.EaseIn) });
+      TweenMax.From((System.Object) this.list_team, 300, new { X = Global.Master.Left - this.list_team.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
+      TweenMax.From((System.Object) this.list_opponents, 300, new { X = Global.Master.Right + this.list_opponents.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
+      TweenMax.From((System.Object) this.teamBattleRating, 300, new { X = Global.Master.Left - this.list_team.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
+      TweenMax.From((System.Object) this.opponentBattleRating, 300, new { X = Global.Master.Right + this.list_opponents.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
 
       if (this.isBossStage)
-        TweenMax.From((System.Object) this.mc_bossDeco, 300, new { x = Global.Master.Right + this.mc_bossDeco.Width, ease = new EaseDelegate(Exponential.EaseIn) });
+        TweenMax.From((System.Object) this.mc_bossDeco, 300, new { X = Global.Master.Right + this.mc_bossDeco.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
 
-      TweenMax.From((System.Object) this.mc_vs, 350, new { alpha = 0, delay = 250, scaleX = 8f, scaleY = 8f, ease = new EaseDelegate(Exponential.EaseIn) });
+      TweenMax.From((System.Object) this.mc_vs, 350, new { Alpha = 0, Delay = 250, ScaleX = 8f, ScaleY = 8f, Ease = new EaseDelegate(Exponential.EaseIn) });
       // This zero-change tween only fires OnStartAniVSHandler after 250, which makes the VS
       // visible just as its scale-in starts.
-      TweenMax.To((System.Object) this.mc_vs, 250, new { onComplete = new TweenDelegate(this.OnStartAniVSHandler) });
-      TweenMax.To((System.Object) this.mc_elementWheel, 800, new { delay = 1600, alpha = 1 });
-      TweenMax.To((System.Object) this.mc_teamElementHolder, 400, new { delay = 1650, alpha = 1, y = 802 });
-      TweenMax.To((System.Object) this.mc_opponentElementHolder, 400, new { delay = 1650, alpha = 1, y = 802 });
-      TweenMax.To((System.Object) this.tf_teamElementLabel, 400, new { delay = 1650, alpha = 1, y = 802 });
-      TweenMax.To((System.Object) this.tf_opponentElementLabel, 400, new { delay = 1650, alpha = 1, y = 802 });
-      TweenMax.To((System.Object) this.cmp_vfxPool, 0, new { delay = 650, alpha = 1 });
-      TweenMax.To((System.Object) this.vfx_burning, 300, new { delay = 650, uniformScale = 180, ease = new EaseDelegate(Back.EaseOut) });
+      TweenMax.To((System.Object) this.mc_vs, 250, new { OnComplete = new TweenDelegate(this.OnStartAniVSHandler) });
+      TweenMax.To((System.Object) this.mc_elementWheel, 800, new { Delay = 1600, Alpha = 1 });
+      TweenMax.To((System.Object) this.mc_teamElementHolder, 400, new { Delay = 1650, Alpha = 1, Y = 802 });
+      TweenMax.To((System.Object) this.mc_opponentElementHolder, 400, new { Delay = 1650, Alpha = 1, Y = 802 });
+      TweenMax.To((System.Object) this.tf_teamElementLabel, 400, new { Delay = 1650, Alpha = 1, Y = 802 });
+      TweenMax.To((System.Object) this.tf_opponentElementLabel, 400, new { Delay = 1650, Alpha = 1, Y = 802 });
+      TweenMax.To((System.Object) this.cmp_vfxPool, 0, new { Delay = 650, Alpha = 1 });
+      TweenMax.To((System.Object) this.vfx_burning, 300, new { Delay = 650, uniformScale = 180, Ease = new EaseDelegate(Back.EaseOut) });
       // This tween only delays the intro-complete callback by 650.
-      TweenMax.From((System.Object) this, 100, new { delay = 650, ease = new EaseDelegate(Exponential.EaseIn), onComplete = new TweenDelegate(this.OnIntroCompleteHandler) });
+      TweenMax.From((System.Object) this, 100, new { Delay = 650, Ease = new EaseDelegate(Exponential.EaseIn), OnComplete = new TweenDelegate(this.OnIntroCompleteHandler) });
       // The roster panel and tabs start fully off-screen to the left and slide in at 1000, while
       // the content slides to 537.
       this.mc_championsHolder.X = this.mc_tabHolder.X = -this.mc_championsHolder.Width;
-      TweenMax.To((System.Object) this.mc_championsHolder, 260, new { delay = 1000, x = 0 });
-      TweenMax.To((System.Object) this.mc_tabHolder, 260, new { delay = 1000, x = 0 });
-      TweenMax.To((System.Object) this.mc_contentHolder, 300, new { delay = 1000, x = 537 });
+      TweenMax.To((System.Object) this.mc_championsHolder, 260, new { Delay = 1000, X = 0 });
+      TweenMax.To((System.Object) this.mc_tabHolder, 260, new { Delay = 1000, X = 0 });
+      TweenMax.To((System.Object) this.mc_contentHolder, 300, new { Delay = 1000, X = 537 });
     }
 
     protected override void RegisterFocusedListeners()
@@ -842,12 +842,12 @@ namespace UserInterface.Menus.TeamSelection
     {
       // When a new slot was unlocked, the last team slot flashes 3 times.
       if (this.HasNewSlot)
-        TweenMax.To((System.Object) (this.list_team.GetItemByDataIndex(this.list_team.ItemCount - 1) as ChampionPortraitItem), 80, new { brightness = 0.7f, ease = new EaseDelegate(Exponential.EaseIn), repeat = 3, yoyo = true });
+        TweenMax.To((System.Object) (this.list_team.GetItemByDataIndex(this.list_team.ItemCount - 1) as ChampionPortraitItem), 80, new { Brightness = 0.7f, Ease = new EaseDelegate(Exponential.EaseIn), Repeat = 3, UseYoyo = true });
 
       this.filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[0];
 
       // The VS glow repeats forever (repeat -1). It is killed in OnPop and Destroy.
-      this.tween_vs = TweenMax.To((System.Object) this.vfx_vs, 1000, new { alpha = 1, brightness = 0.7f, blurX = 0.11f, blurY = 0.1f, repeat = -1, yoyo = true });
+      this.tween_vs = TweenMax.To((System.Object) this.vfx_vs, 1000, new { Alpha = 1, Brightness = 0.7f, blurX = 0.11f, blurY = 0.1f, Repeat = -1, UseYoyo = true });
     }
 
     private void OnStartAniVSHandler(ITween tween, object param)
@@ -1153,7 +1153,7 @@ namespace UserInterface.Menus.TeamSelection
         this.AddChild((DisplayObject) this.mc_draggingItem);
         this._dragItemIndexOfChampionsList = e.ItemIndex;
         this.list_friendsRep.IsScrollable = false;
-        TweenMax.From((System.Object) this.mc_draggingItem, 100, new { scaleX = 0.8f, scaleY = 0.8f, ease = new EaseDelegate(Back.EaseOut) });
+        TweenMax.From((System.Object) this.mc_draggingItem, 100, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
       }
     }
 
@@ -1198,8 +1198,8 @@ namespace UserInterface.Menus.TeamSelection
                 this.RemoveChampionFromTeam(current.ChampionVO, displayItem);
               }
               current.ChampionVO = this.mc_draggingItem.ChampionVO;
-              TweenMax.To((System.Object) current, 30, new { scaleX = 0.15f, scaleY = 0.15f, repeat = 1, yoyo = true, relative = true });
-              TweenMax.From((System.Object) current, 60, new { scaleX = 0.8f, scaleY = 0.8f, ease = new EaseDelegate(Back.EaseOut) });
+              TweenMax.To((System.Object) current, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
+              TweenMax.From((System.Object) current, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
               this.Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_select_hero");
               this.map_selectedIndexes.Add(this.mc_draggingItem.ChampionVO.UniqueID, this._dragItemIndexOfChampionsList);
               this.list_friendsRep.SelectedIndexes.Add(this._dragItemIndexOfChampionsList);
@@ -1338,7 +1338,7 @@ namespace UserInterface.Menus.TeamSelection
         this.AddChild((DisplayObject) this.mc_draggingItem);
         this._dragItemIndexOfChampionsList = e.ItemIndex;
         this.list_champions.IsScrollable = false;
-        TweenMax.From((System.Object) this.mc_draggingItem, 100, new { scaleX = 0.8f, scaleY = 0.8f, ease = new EaseDelegate(Back.EaseOut) });
+        TweenMax.From((System.Object) this.mc_draggingItem, 100, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
       }
     }
 
@@ -1371,8 +1371,8 @@ namespace UserInterface.Menus.TeamSelection
                 this.RemoveChampionFromTeam(current.ChampionVO, displayItem);
               }
               current.ChampionVO = this.mc_draggingItem.ChampionVO;
-              TweenMax.To((System.Object) current, 30, new { scaleX = 0.15f, scaleY = 0.15f, repeat = 1, yoyo = true, relative = true });
-              TweenMax.From((System.Object) current, 60, new { scaleX = 0.8f, scaleY = 0.8f, ease = new EaseDelegate(Back.EaseOut) });
+              TweenMax.To((System.Object) current, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
+              TweenMax.From((System.Object) current, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
               this.Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_select_hero");
               // The map entry and the list selection are added together. Later drags and taps rely
               // on both matching.
@@ -1475,7 +1475,7 @@ namespace UserInterface.Menus.TeamSelection
       this.list_team.RemoveChampion(championPortraitItem.ChampionVO);
       championPortraitItem.ChampionVO = (ChampionVO) null;
       championPortraitItem.IsEmpty = true;
-      TweenMax.From((System.Object) this.mc_draggingItem, 100, new { scaleX = 0.8f, scaleY = 0.8f, ease = new EaseDelegate(Back.EaseOut) });
+      TweenMax.From((System.Object) this.mc_draggingItem, 100, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
     }
 
     private void TeamItemDragMoveHandler(object sender, DragDropListViewItemEventArgs e)
@@ -1525,12 +1525,12 @@ namespace UserInterface.Menus.TeamSelection
             {
               this.list_team.Champions[this._dragItemIndexOfTeamList] = displayItem.ChampionVO;
               displayItemIndex.ChampionVO = displayItem.ChampionVO;
-              TweenMax.To((System.Object) displayItemIndex, 30, new { scaleX = 0.15f, scaleY = 0.15f, repeat = 1, yoyo = true, relative = true });
-              TweenMax.From((System.Object) displayItemIndex, 60, new { scaleX = 0.8f, scaleY = 0.8f, ease = new EaseDelegate(Back.EaseOut) });
+              TweenMax.To((System.Object) displayItemIndex, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
+              TweenMax.From((System.Object) displayItemIndex, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
             }
             displayItem.ChampionVO = this.mc_draggingItem.ChampionVO;
-            TweenMax.To((System.Object) displayItem, 30, new { scaleX = 0.15f, scaleY = 0.15f, repeat = 1, yoyo = true, relative = true });
-            TweenMax.From((System.Object) displayItem, 60, new { scaleX = 0.8f, scaleY = 0.8f, ease = new EaseDelegate(Back.EaseOut) });
+            TweenMax.To((System.Object) displayItem, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
+            TweenMax.From((System.Object) displayItem, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
             this.list_team.Champions[this.list_team.GetItemIndex((DisplayObject) displayItem)] = this.mc_draggingItem.ChampionVO;
             this.map_selectedIndexes.Add(this.mc_draggingItem.ChampionVO.UniqueID, this._dragItemIndexOfChampionsList);
             DragDropScrollList dragDropScrollList = this.mc_draggingItem.ChampionVO.IsFriendLending ? this.list_friendsRep : this.list_champions;
@@ -1947,8 +1947,8 @@ namespace UserInterface.Menus.TeamSelection
           // Slot 0 is drawn 1.25 times larger.
           item.ScaleX = (float) (1.0 + (idx == 0 ? 0.25 : 0.0));
           item.ScaleY = (float) (1.0 + (idx == 0 ? 0.25 : 0.0));
-          TweenMax.To((System.Object) item, 30, new { scaleX = 0.15f, scaleY = 0.15f, repeat = 1, yoyo = true, relative = true });
-          TweenMax.From((System.Object) item, 60, new { scaleX = 0.8f, scaleY = 0.8f, ease = new EaseDelegate(Back.EaseOut) });
+          TweenMax.To((System.Object) item, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
+          TweenMax.From((System.Object) item, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
         }
       }
 

@@ -388,14 +388,14 @@ namespace UserInterface.Menus.Tower
                   TweenMax.To(scenarioItem, 150, new
                                         {
                                             BgWidth = TowerScenarioItem.BG_WIDTH_MAX,
-                                            onComplete = new TweenDelegate((tween, param) =>
+                                            OnComplete = new TweenDelegate((tween, param) =>
                                             {
                                                 list_scenarios.DeltaX = deltaX;
                                                 Stage.MouseEnabled = true;
                                                 Stage.MouseChildren = true;
                                                 TutorialBridgeRef.DispatchEnterView("menu_tower_opened", true);
                                             }),
-                                            onUpdate = new TweenDelegate((tween, param) =>
+                                            OnUpdate = new TweenDelegate((tween, param) =>
                                             {
                                                 list_scenarios.DeltaX = deltaX * ((TweenMax)tween).Ratio;
                                             })
@@ -439,7 +439,7 @@ namespace UserInterface.Menus.Tower
           TweenMax.To(scenarioItem, 200, new
                                             {
                                                 BgWidth = TowerScenarioItem.BG_WIDTH_MIN,
-                                                onComplete = new TweenDelegate((tween, param) =>
+                                                OnComplete = new TweenDelegate((tween, param) =>
                                                 {
                                                     Stage.MouseEnabled = true;
                                                     Stage.MouseChildren = true;

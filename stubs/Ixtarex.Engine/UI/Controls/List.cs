@@ -84,7 +84,9 @@ namespace Ixtarex.Engine.UI.Controls
 
 		public Type ItemType { get; set; }
 
-		public CreateItemDelegate CreateItemFunction { get; set; }
+		/// <summary>Makes an item; without one set, the list's DefaultCreateItemFunction (callers such as ChatItemList call it to measure items).</summary>
+		public CreateItemDelegate CreateItemFunction { get => createItemFunction ?? DefaultCreateItemFunction; set => createItemFunction = value; }
+		CreateItemDelegate createItemFunction;
 
 		public object[] CreateItemArgs { get; set; } = new object[0];
 
@@ -179,7 +181,7 @@ namespace Ixtarex.Engine.UI.Controls
 		/// <summary>Makes the item of this data index, adds it to the holder and listens to its touches.</summary>
 		protected virtual DisplayObject AddDisplayItem(int dataIndex)
 		{
-			var item = CreateItemFunction != null ? CreateItemFunction(dataIndex, CreateItemArgs) : DefaultCreateItemFunction(dataIndex, CreateItemArgs);
+			var item = CreateItemFunction(dataIndex, CreateItemArgs);
 			if (item == null)
 			{
 				return null;

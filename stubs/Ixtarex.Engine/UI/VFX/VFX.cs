@@ -200,7 +200,8 @@ namespace Ixtarex.Engine.UI.VFX
 			var vfx = new VFX(World != null ? new GameObject(World, System.IO.Path.GetFileNameWithoutExtension(filename ?? "")) : null, filename);
 			if (mode == ReleaseMode.RemovedFromStage)
 			{
-				vfx.RemovedFromStage += (s, e) => ReleaseInstance(vfx);
+				// Already on its way off the stage: stopped and forgotten, not removed a second time.
+				vfx.RemovedFromStage += (s, e) => { vfx.Stop(); lock (instances) instances.Remove(vfx); };
 			}
 			lock (instances) instances.Add(vfx);
 			return vfx;

@@ -82,7 +82,7 @@ namespace UserInterface.Menus.ActionResult.Controls
 	                // The tween drives the Glow property up to 5 and back down once (Repeat 1 with
 	                // Yoyo) over 300, linearly. Each update also runs the delegate, which replaces
 	                // the label's filter list with an empty one.
-	                TweenMax.To(this, 300, new { Glow = 5, Repeat = 1, Yoyo = true, Ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Linear.EaseNone), OnUpdate = a });
+	                TweenMax.To(this, 300, new { Glow = 5, Repeat = 1, UseYoyo = true, Ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Linear.EaseNone), OnUpdate = a });
 				}
 				else
 				{

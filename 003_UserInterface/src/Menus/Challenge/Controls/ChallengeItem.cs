@@ -490,13 +490,13 @@ namespace UserInterface.Menus.Challenge.Controls
 			mc_completeIcon2.ScaleX = 0;
 			mc_completeIcon2.ScaleY = 0;
 
-			TweenMax.From(mc_completeIcon1, 210, new { scaleX = 3.5f, scaleY = 3.5f, rotation = -120, alpha = 0.1f });
+			TweenMax.From(mc_completeIcon1, 210, new { ScaleX = 3.5f, ScaleY = 3.5f, rotation = -120, Alpha = 0.1f });
 			var pos = tf_label.Y;
 			tf_label.Y -= 35;
 			tf_label.Alpha = 0;
-			TweenMax.To(tf_label, 120, new { delay = 210, Y = pos, alpha = 1f });
+			TweenMax.To(tf_label, 120, new { Delay = 210, Y = pos, Alpha = 1f });
 
-			TweenMax.To(mc_completeIcon2, 90, new { delay = 180, scaleX = 1f, scaleY = 1f, alpha = 1f, ease = new Tween.EaseDelegate(Back.EaseOut) });
+			TweenMax.To(mc_completeIcon2, 90, new { Delay = 180, ScaleX = 1f, ScaleY = 1f, Alpha = 1f, Ease = new Tween.EaseDelegate(Back.EaseOut) });
 
 			mc_completeIcon2.Visible = true;
 			mc_completeIcon1.Visible = true;
@@ -506,7 +506,7 @@ namespace UserInterface.Menus.Challenge.Controls
 			{
 
 
-				TweenMax.To(mc_background, 80, new { alpha = 0.4f, repeatCount = 1, yoyo = true });
+				TweenMax.To(mc_background, 80, new { Alpha = 0.4f, repeatCount = 1, UseYoyo = true });
 
 			};
 
@@ -524,8 +524,8 @@ namespace UserInterface.Menus.Challenge.Controls
 
 			// Both calls tween no properties on this item and serve only as timers: the background
 			// fade starts at 190 and the request fires at 600, counted from the tap.
-			TweenMax.To(this, 190, new { onComplete = toFadeOut });
-			TweenMax.To(this, 600, new { onComplete = toClaimFromServer });
+			TweenMax.To(this, 190, new { OnComplete = toFadeOut });
+			TweenMax.To(this, 600, new { OnComplete = toClaimFromServer });
 		}
 
 		/// <summary>

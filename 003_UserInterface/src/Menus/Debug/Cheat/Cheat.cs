@@ -1086,8 +1086,8 @@ namespace UserInterface.Menus.Debug.Cheat
 			};
 			// The camera pan and the UI restore are timed from this call, not chained one after
 			// the other.
-			TweenMax.To(this, DebugTimeSlideOffset, new { onComplete = cam_pan_back, onCompleteParams = "cam_to_side" });
-			TweenMax.To(this, DebugTimeSlideOffset + 1500, new { onComplete = cam_enable });
+			TweenMax.To(this, DebugTimeSlideOffset, new { OnComplete = cam_pan_back, OnCompleteParam = "cam_to_side" });
+			TweenMax.To(this, DebugTimeSlideOffset + 1500, new { OnComplete = cam_enable });
 		}
 		#endregion
 

@@ -200,12 +200,12 @@ namespace UserInterface.Menus.Guild.Controls
 			// Reward panel slides up by 10 to its resting Y of 0, which the constructor never
 			// sets.
 			this.mc_rewardHolder.Y = 10f;
-			TweenMax.To(this.tf_members, 200, new { alpha = 1, y = 95 }, int.MinValue, null);
-			TweenMax.To(this.mc_rewardBg, 200, new { alpha = 1 }, int.MinValue, null);
+			TweenMax.To(this.tf_members, 200, new { Alpha = 1, Y = 95 }, int.MinValue, null);
+			TweenMax.To(this.mc_rewardBg, 200, new { Alpha = 1 }, int.MinValue, null);
 			// Staggered delays (0, 0, 100, 150) bring in the header and background first, then the
 			// reward panel, then the list.
-			TweenMax.To(this.mc_rewardHolder, 200, new { alpha = 1, y = 0, delay = 100 }, int.MinValue, null);
-			TweenMax.To(this.list_members, 200, new { alpha = 1, delay = 150 }, int.MinValue, null);
+			TweenMax.To(this.mc_rewardHolder, 200, new { Alpha = 1, Y = 0, Delay = 100 }, int.MinValue, null);
+			TweenMax.To(this.list_members, 200, new { Alpha = 1, Delay = 150 }, int.MinValue, null);
 		}
 	}
 }

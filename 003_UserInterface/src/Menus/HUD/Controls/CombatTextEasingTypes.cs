@@ -1,27 +1,28 @@
 namespace UserInterface.Menus.HUD.Controls
 {
     /// <summary>
-    /// Easing curves the combat text can be tuned to (HUDCombatText.DebugGetEasing).
+    /// Easing curves the combat text can be tuned to (HUDCombatText.DebugGetEasing). The values
+    /// are in the order of the game's combat text data, which HUDCombatText casts into these.
     /// </summary>
     public enum CombatTextEasingTypes
     {
-        Linear,
-        Sine,
-        Quadratic,
+        Back,
+        Bounce,
+        Circular,
         Cubic,
+        Elastic,
+        Exponential,
+        Linear,
+        Quadratic,
         Quartic,
         Quintic,
-        Exponential,
-        Circular,
-        Elastic,
-        Back,
-        Bounce
+        Sine
     }
 
     public enum CombatTextEasingBehaviorTypes
     {
         In,
-        Out,
-        InOut
+        InOut,
+        Out
     }
 }

@@ -106,8 +106,8 @@ namespace UserInterface.Menus.Inventory.Controls
 
 			// Both tweens run at once: the first grows and moves the badge with an overshoot, the
 			// second counts the rating and moves it down.
-			TweenMax.To(mc_BattleRating, 500, new { alpha = 1, x = 878, y = 150, scaleX = 1.75, scaleY = 1.75, ease = new Tween.EaseDelegate(Back.EaseOut), cancellationToken = _cancellationToken });
-			TweenMax.To(mc_BattleRating, 600, new { battleRating = currentBattleRating, y = 400, cancellationToken = _cancellationToken });
+			TweenMax.To(mc_BattleRating, 500, new { Alpha = 1, X = 878, Y = 150, ScaleX = 1.75, ScaleY = 1.75, Ease = new Tween.EaseDelegate(Back.EaseOut), CancellationToken = _cancellationToken });
+			TweenMax.To(mc_BattleRating, 600, new { battleRating = currentBattleRating, Y = 400, CancellationToken = _cancellationToken });
 		
 			// After two seconds the badge shrinks back out; a touch anywhere ends it sooner.
 			Tween.DelayedCall(2000, RemoveNotification, null, _cancellationToken);
@@ -154,7 +154,7 @@ namespace UserInterface.Menus.Inventory.Controls
 
 		private void RemoveNotification(object param)
 		{
-			TweenMax.To(mc_BattleRating, 300, new { alpha = 0, scaleX = 0.5f, scaleY = 0.5f, x = 976, y = 226, cancellationToken = _cancellationToken, callback = new TweenDelegate(delegate (ITween t, object parameter) { EndAnimation(); }) });
+			TweenMax.To(mc_BattleRating, 300, new { Alpha = 0, ScaleX = 0.5f, ScaleY = 0.5f, X = 976, Y = 226, CancellationToken = _cancellationToken, callback = new TweenDelegate(delegate (ITween t, object parameter) { EndAnimation(); }) });
 		}
 		#endregion
 	}

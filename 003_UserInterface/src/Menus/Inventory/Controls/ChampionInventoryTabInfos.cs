@@ -403,12 +403,12 @@ namespace UserInterface.Menus.Inventory.Controls
 			// All tweens share one duration and their delays step by 50, so the panel appears left
 			// to right and then top to bottom. The target values must match the constructor's
 			// resting positions.
-			TweenMax.To(this.mc_championElement, 200, new { alpha = 1, y = 212 });
-			TweenMax.To(this.mc_elementSeparator, 200, new { alpha = 1, y = 173, delay = 50 });
-			TweenMax.To(this.tf_championName, 200, new { alpha = 1, y = 212, delay = 100 });
-			TweenMax.To(this.mc_battleRatingSeparator, 200, new { alpha = 1, y = 173, delay = 150 });
-			TweenMax.To(this.mc_battleRating, 200, new { alpha = 1, y = 170, delay = 200 });
-			TweenMax.To(this.mc_experienceHolder, 200, new { alpha = 1, y = 0, delay = 250 });
+			TweenMax.To(this.mc_championElement, 200, new { Alpha = 1, Y = 212 });
+			TweenMax.To(this.mc_elementSeparator, 200, new { Alpha = 1, Y = 173, Delay = 50 });
+			TweenMax.To(this.tf_championName, 200, new { Alpha = 1, Y = 212, Delay = 100 });
+			TweenMax.To(this.mc_battleRatingSeparator, 200, new { Alpha = 1, Y = 173, Delay = 150 });
+			TweenMax.To(this.mc_battleRating, 200, new { Alpha = 1, Y = 170, Delay = 200 });
+			TweenMax.To(this.mc_experienceHolder, 200, new { Alpha = 1, Y = 0, Delay = 250 });
 		}
 	}
 }

@@ -60,8 +60,8 @@ namespace UserInterface.Menus.MOBA.Controls
 				{
 					// Relative pop: scale grows by 0.2 and 0.15 over 60 and returns once via yoyo,
 					// while the From tween eases up from 0.95.
-					TweenMax.To(this, 60, new { scaleX = 0.2f, scaleY = 0.15f, repeat = 1, yoyo = true, relative = true });
-					TweenMax.From(this, 30, new { scaleX = 0.95f, scaleY = 0.95f, ease = new EaseDelegate(Back.EaseOut) });
+					TweenMax.To(this, 60, new { ScaleX = 0.2f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
+					TweenMax.From(this, 30, new { ScaleX = 0.95f, ScaleY = 0.95f, Ease = new EaseDelegate(Back.EaseOut) });
 				}
 				else
 				{

@@ -51,15 +51,15 @@ namespace UserInterface.Menus.MOBA.Controls
 		{
 			// Start delays of 0, 300 and 600 stagger the dots; every tween carries this token so
 			// ReleaseAnimation can kill them together.
-			TweenMax.To(this, 0, new { onComplete = new TweenDelegate(StartBlink), onCompleteParams = mc_dot1, cancelationToken = this });
-			TweenMax.To(this, 300, new { onComplete = new TweenDelegate(StartBlink), onCompleteParams = mc_dot2, cancelationToken = this });
-			TweenMax.To(this, 600, new { onComplete = new TweenDelegate(StartBlink), onCompleteParams = mc_dot3, cancelationToken = this });
+			TweenMax.To(this, 0, new { OnComplete = new TweenDelegate(StartBlink), OnCompleteParam = mc_dot1, CancellationToken = this });
+			TweenMax.To(this, 300, new { OnComplete = new TweenDelegate(StartBlink), OnCompleteParam = mc_dot2, CancellationToken = this });
+			TweenMax.To(this, 600, new { OnComplete = new TweenDelegate(StartBlink), OnCompleteParam = mc_dot3, CancellationToken = this });
 		}
 
 		private void StartBlink(ITween tween, object param)
 		{
 			// repeat -1 with yoyo fades the dot to 0 and back forever, until the token is killed.
-			TweenMax.To(param as DisplayObject, 600, new { alpha = 0f, repeat = -1, yoyo = true, cancelationToken = this });
+			TweenMax.To(param as DisplayObject, 600, new { Alpha = 0f, Repeat = -1, UseYoyo = true, CancellationToken = this });
 		}
 
 		public void ReleaseAnimation()

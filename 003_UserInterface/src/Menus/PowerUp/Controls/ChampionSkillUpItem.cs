@@ -122,8 +122,8 @@ namespace UserInterface.Menus.PowerUp.Controls
             {
                 soundBridge.PlaySFX("sfx_ui_skill_level_increased");
             };
-            TweenMax.To(mc_amountHolder, 200, new {delay = 400, alpha = 1f, scaleX = 1f, scaleY = 1f, ease = new EaseDelegate(Back.EaseOut), onComplete = onAmountAnimFinished});
-            TweenMax.To(mc_ring, 450, new {delay = 500, alpha = 0f, scaleX = 5f, scaleY = 5f});
+            TweenMax.To(mc_amountHolder, 200, new {Delay = 400, Alpha = 1f, ScaleX = 1f, ScaleY = 1f, Ease = new EaseDelegate(Back.EaseOut), OnComplete = onAmountAnimFinished});
+            TweenMax.To(mc_ring, 450, new {Delay = 500, Alpha = 0f, ScaleX = 5f, ScaleY = 5f});
         }
 
         #region IFastAccess Reflections

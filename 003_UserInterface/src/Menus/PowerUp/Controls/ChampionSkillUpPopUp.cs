@@ -157,7 +157,7 @@ namespace UserInterface.Menus.PowerUp.Controls
                 btn_close.Alpha = 0;
                 btn_close.Visible = true;
                 
-                TweenMax.To(btn_close, 500, new {alpha = 1});
+                TweenMax.To(btn_close, 500, new {Alpha = 1});
             };
 
             // Each item starts 500 ms after the previous one, e.g. the third item at 1000 ms.
@@ -170,7 +170,7 @@ namespace UserInterface.Menus.PowerUp.Controls
                 var item = list_skillUpItems.GetItemByDataIndex(i) as ChampionSkillUpItem;
                 // Tweens on this popup with no properties act only as timers that fire the item
                 // callback after i * 500 ms.
-                TweenMax.To(this, listItemAnimDelay * i, new {onComplete = onItemPlayFx, onCompleteParam = item});
+                TweenMax.To(this, listItemAnimDelay * i, new {OnComplete = onItemPlayFx, OnCompleteParam = item});
             }
 
             // Centres the row on the background, e.g. 998 px wide with 3 items gives (998 - 915) /
@@ -178,7 +178,7 @@ namespace UserInterface.Menus.PowerUp.Controls
             list_skillUpItems.X = (mc_background.Width - (list_skillUpItems.ItemCount * 305)) * 0.5f + 30;
             // Fires 500 ms after the last item has started, e.g. 3 items give 2000 ms before the
             // button fades in.
-            TweenMax.To(this, listItemAnimDelay * list_skillUpItems.ItemCount + 500, new {onComplete = onListAnimFinished});
+            TweenMax.To(this, listItemAnimDelay * list_skillUpItems.ItemCount + 500, new {OnComplete = onListAnimFinished});
         }
 
         #endregion

@@ -300,8 +300,8 @@ namespace UserInterface.Menus.SOLO.Controls
 			{
 				TweenMax.To(dialogMessage.Content, 300, new
 				{
-					brightness = 0f,
-					alpha = 1
+					Brightness = 0f,
+					Alpha = 1
 				});
 			}
 			// The side that is not speaking is dimmed to alpha 0.6 and brightness -0.2.
@@ -309,8 +309,8 @@ namespace UserInterface.Menus.SOLO.Controls
 			{
 				TweenMax.To(this.currentMessage.Content, 300, new
 				{
-					brightness = -0.2f,
-					alpha = 0.6f
+					Brightness = -0.2f,
+					Alpha = 0.6f
 				});
 			}
 			if (!dialogCharacter.Visible)

@@ -456,8 +456,8 @@ namespace UserInterface.Menus.SOLO.WorldMap
                         _currentScenario.RefreshControls();
                         // Delays the turnoff clip of the closing item by 80 so it starts partway
                         // through the 150 shrink.
-                        TweenMax.To(this, 80, new { onComplete = new TweenDelegate((t, param) => previousScenario.ChangeVFXClip("turnoff", false)) });
-                        tween_close = TweenMax.To(_currentScenario, tweenDuration, new { BgWidth = WorldMapScenarioItem.BG_WIDTH_MIN, onComplete = new TweenDelegate((t, param) => ((WorldMapScenarioItem)t.Target).ChangeVFXClip("idle", true)) });
+                        TweenMax.To(this, 80, new { OnComplete = new TweenDelegate((t, param) => previousScenario.ChangeVFXClip("turnoff", false)) });
+                        tween_close = TweenMax.To(_currentScenario, tweenDuration, new { BgWidth = WorldMapScenarioItem.BG_WIDTH_MIN, OnComplete = new TweenDelegate((t, param) => ((WorldMapScenarioItem)t.Target).ChangeVFXClip("idle", true)) });
                         // When the previously open item sits to the left, it shrinks by
                         // BG_WIDTH_MAX - BG_WIDTH_MIN while this one opens. The centring offset is
                         // widened by that amount so the new item still lands in place.
@@ -481,7 +481,7 @@ namespace UserInterface.Menus.SOLO.WorldMap
                     tween_open = TweenMax.To(item, tweenDuration, new
                     {
                         BgWidth = WorldMapScenarioItem.BG_WIDTH_MAX,
-                        onComplete = new TweenDelegate((t, param) =>
+                        OnComplete = new TweenDelegate((t, param) =>
                         {
                             list_scenarios.DeltaX = deltaX;
                             ((WorldMapScenarioItem)t.Target).ChangeVFXClip("idleon", true);
@@ -490,7 +490,7 @@ namespace UserInterface.Menus.SOLO.WorldMap
                             Stage.MouseChildren = true;
 
                         }),
-                        onUpdate = new TweenDelegate((t, param) =>
+                        OnUpdate = new TweenDelegate((t, param) =>
                         {
                             list_scenarios.DeltaX = deltaX * ((TweenMax) t).Ratio ;
                         })
@@ -525,9 +525,9 @@ namespace UserInterface.Menus.SOLO.WorldMap
             Stage.MouseEnabled = false;
             Stage.MouseChildren = false;
 
-            TweenMax.To(this, 80, new { onComplete = new TweenDelegate((t, param) => item.ChangeVFXClip("turnoff", false)) });
+            TweenMax.To(this, 80, new { OnComplete = new TweenDelegate((t, param) => item.ChangeVFXClip("turnoff", false)) });
             // Input is re-enabled only when the shrink finishes.
-            tween_close = TweenMax.To(_currentScenario, 150, new { BgWidth = WorldMapScenarioItem.BG_WIDTH_MIN, onComplete = new TweenDelegate((t, param) => { Stage.MouseEnabled = true; Stage.MouseChildren = true; ((WorldMapScenarioItem)t.Target).ChangeVFXClip("idle", true); }) });
+            tween_close = TweenMax.To(_currentScenario, 150, new { BgWidth = WorldMapScenarioItem.BG_WIDTH_MIN, OnComplete = new TweenDelegate((t, param) => { Stage.MouseEnabled = true; Stage.MouseChildren = true; ((WorldMapScenarioItem)t.Target).ChangeVFXClip("idle", true); }) });
 
             float deltaX = Master.Center.X - item.GetBounds(this).Center.X;
             float VFXDiff = WorldMapScenarioItem.BG_WIDTH_MAX - WorldMapScenarioItem.BG_WIDTH_MIN;

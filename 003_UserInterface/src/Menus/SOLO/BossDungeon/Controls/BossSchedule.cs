@@ -70,8 +70,8 @@ namespace UserInterface.Menus.SOLO.BossDungeon.Controls
 			// Slides the panel left by its background width after a 350 ms delay, over 250 ms.
 			TweenMax.To(this._holder, 250, new
 			{
-				delay = 350,
-				x = - this._background.Width
+				Delay = 350,
+				X = - this._background.Width
 			});
 		}
 

@@ -59,13 +59,13 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
             // Each step is an empty tween used only as a timer: its onComplete fires after the
             // given delay, measured from this call, so the steps start at 400, 800, 1000 and 1500.
             // All of them carry the int.MinValue tag so one KillAllByTag can stop them together.
-            TweenMax.To(this, 400, new { onComplete = (TweenDelegate)((tween, param) => { PlayLockIconFlash(); }) }, int.MinValue);
-            TweenMax.To(this, 800, new { onComplete = (TweenDelegate)((tween, param) => { PlayBackgroundFlash(); }) }, int.MinValue);
-            TweenMax.To(this, 1000, new { onComplete = (TweenDelegate)((tween, param) => { PlayBackgroundWipe(); }) }, int.MinValue);
+            TweenMax.To(this, 400, new { OnComplete = (TweenDelegate)((tween, param) => { PlayLockIconFlash(); }) }, int.MinValue);
+            TweenMax.To(this, 800, new { OnComplete = (TweenDelegate)((tween, param) => { PlayBackgroundFlash(); }) }, int.MinValue);
+            TweenMax.To(this, 1000, new { OnComplete = (TweenDelegate)((tween, param) => { PlayBackgroundWipe(); }) }, int.MinValue);
             // The 1500 end point must stay later than the other start times. The glow wipe starts
             // at 1000 and lasts up to 600, so it is still running when this fires and gets killed
             // here.
-            TweenMax.To(this, 1500, new { onComplete = new TweenDelegate(OnAllAnimationComplete) }, int.MinValue);
+            TweenMax.To(this, 1500, new { OnComplete = new TweenDelegate(OnAllAnimationComplete) }, int.MinValue);
         }
 
         void OnAllAnimationComplete(ITween tween, System.Object param)
@@ -91,7 +91,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
             BitmapBase mc_lock = mc_source.AssetLock as BitmapBase;
             var iniX = mc_lock.X;
             var iniY = mc_lock.Y;
-            TweenMax.To(mc_lock, 800, new { ease = (EaseDelegate)Ixtarex.Engine.UI.Animation.Easing.Exponential.EaseOut, onUpdate = (TweenDelegate)((targetTween, param) =>
+            TweenMax.To(mc_lock, 800, new { Ease = (EaseDelegate)Ixtarex.Engine.UI.Animation.Easing.Exponential.EaseOut, OnUpdate = (TweenDelegate)((targetTween, param) =>
              {
                  // rand.Next(-5, 5) gives -5 to 4, so the scale jitter is -0.025 to 0.02. For
                  // example, 4 gives 4 * 0.01 * 0.5 = 0.02 and a scale of 0.98.
@@ -108,7 +108,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 
         private void PlayLockIconFlash()
         {
-            TweenMax.To(mc_source.AssetLock as BitmapBase, 800, new { alpha = 0.45f, colorOffset = 1 }, int.MinValue);
+            TweenMax.To(mc_source.AssetLock as BitmapBase, 800, new { Alpha = 0.45f, colorOffset = 1 }, int.MinValue);
         }
 
         private void PlayBackgroundWipe()
@@ -131,10 +131,10 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
             mc_glow.Y = 570;
             mc_glow.Alpha = 0.5f;
             mc_source.AddChild(mc_glow);
-            TweenMax.To(mc_glow, 500, new { x = 800 }, int.MinValue);
+            TweenMax.To(mc_glow, 500, new { X = 800 }, int.MinValue);
             // This removal and the one in OnAllAnimationComplete can both run. The later one is
             // guarded by its Parent check.
-            TweenMax.To(mc_glow, 600, new { scaleY = 0, onComplete = (TweenDelegate)((tween, param) => { mc_source.RemoveChild(mc_glow); }) }, int.MinValue);
+            TweenMax.To(mc_glow, 600, new { ScaleY = 0, OnComplete = (TweenDelegate)((tween, param) => { mc_source.RemoveChild(mc_glow); }) }, int.MinValue);
         }
 
         private void PlayBackgroundFlash()
@@ -196,26 +196,26 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
                 // random delay of 0 to 899 staggers the 150 sparks.
                 TweenMax particleTween = TweenMax.From(particle, 400, new
                 {
-                    delay = randomGen.Next(0, 900),
-                    alpha = 1f,
-                    x = randomGen.Next(-1024, 1024) * 0.8f,
-                    y = randomGen.Next(-577, 577) * 0.9f,
-                    scaleX = 4f,
-                    scaleY = 4f,
+                    Delay = randomGen.Next(0, 900),
+                    Alpha = 1f,
+                    X = randomGen.Next(-1024, 1024) * 0.8f,
+                    Y = randomGen.Next(-577, 577) * 0.9f,
+                    ScaleX = 4f,
+                    ScaleY = 4f,
 
                     rotation = 180,
                     colorOffset = 0.4f,
-                    brightness = 0.5f,
+                    Brightness = 0.5f,
                     saturation = 1.3f,
-                    ease = (EaseDelegate)Sine.EaseOut,
-                    onStart = (TweenDelegate)((targetTween, param) =>
+                    Ease = (EaseDelegate)Sine.EaseOut,
+                    OnStart = (TweenDelegate)((targetTween, param) =>
                     {
                         // Sparks join the holder only when their own delay ends, so none show
                         // before their tween starts.
                         mc_particleHolder.AddChild(targetTween.Target);
                         targetTween.Target.Filters = new Filter[0];
                     }),
-                    onComplete = (TweenDelegate)((targetTween, param) =>
+                    OnComplete = (TweenDelegate)((targetTween, param) =>
                     {
                         mc_particleHolder.RemoveChild(targetTween.Target);
                     })
@@ -278,21 +278,21 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
                     y = partHeight * j;
 
                     Sprite piecesA = GenerateParticle(source, string.Format("mc_part_{0}_{1}_A", i, j), x, y, partWidth, partHeight, true);
-                    TweenMax.To(piecesA, randomGen.Next(500, 1000), new { rotationY = 359, repeat = 2, yoyo = true }, int.MinValue);
-                    TweenMax.To(piecesA, randomGen.Next(300, 500), new { rotationX = 359, repeat = 2, yoyo = true }, int.MinValue);
-                    TweenMax.To(piecesA, 600, new { onComplete = onAnimationComplete, delay = randomGen.Next(30, 100), scaleX = 5f, scaleY = 5f, alpha = 0.2f, ease = (EaseDelegate)Exponential.EaseOut, rotation = new { rotation = randomGen.Next(500, 900), value = randomGen.Next(0, 359), velocity = 3f } }, int.MinValue);
+                    TweenMax.To(piecesA, randomGen.Next(500, 1000), new { rotationY = 359, Repeat = 2, UseYoyo = true }, int.MinValue);
+                    TweenMax.To(piecesA, randomGen.Next(300, 500), new { rotationX = 359, Repeat = 2, UseYoyo = true }, int.MinValue);
+                    TweenMax.To(piecesA, 600, new { OnComplete = onAnimationComplete, Delay = randomGen.Next(30, 100), ScaleX = 5f, ScaleY = 5f, Alpha = 0.2f, Ease = (EaseDelegate)Exponential.EaseOut, rotation = new { rotation = randomGen.Next(500, 900), value = randomGen.Next(0, 359), velocity = 3f } }, int.MinValue);
                     subContainer.AddChild(piecesA);
 
                     Sprite piecesB = GenerateParticle(source, string.Format("mc_part_{0}_{1}_B", i, j), x, y, partWidth, partHeight, false);
-                    TweenMax.To(piecesB, randomGen.Next(500, 1000), new { rotationY = 359, repeat = 2, yoyo = true }, int.MinValue);
-                    TweenMax.To(piecesB, randomGen.Next(300, 500), new { rotationX = 359, repeat = 2, yoyo = true }, int.MinValue);
-                    TweenMax.To(piecesB, 600, new { onComplete = onAnimationComplete, delay = randomGen.Next(30, 100), scaleX = 5f, scaleY = 5f, alpha = 0.2f, ease = (EaseDelegate)Exponential.EaseOut, rotation = new { rotation = randomGen.Next(500, 900), value = randomGen.Next(0, 359), velocity = 3f } }, int.MinValue);
+                    TweenMax.To(piecesB, randomGen.Next(500, 1000), new { rotationY = 359, Repeat = 2, UseYoyo = true }, int.MinValue);
+                    TweenMax.To(piecesB, randomGen.Next(300, 500), new { rotationX = 359, Repeat = 2, UseYoyo = true }, int.MinValue);
+                    TweenMax.To(piecesB, 600, new { OnComplete = onAnimationComplete, Delay = randomGen.Next(30, 100), ScaleX = 5f, ScaleY = 5f, Alpha = 0.2f, Ease = (EaseDelegate)Exponential.EaseOut, rotation = new { rotation = randomGen.Next(500, 900), value = randomGen.Next(0, 359), velocity = 3f } }, int.MinValue);
                     subContainer.AddChild(piecesB);
                 }
             }
             // This tween only removes subContainer once 2000 has passed, after every piece's own
             // 600 tween (with its delay) has finished.
-            TweenMax.To(subContainer, 2000, new { onComplete = onAnimationComplete }, int.MinValue);
+            TweenMax.To(subContainer, 2000, new { OnComplete = onAnimationComplete }, int.MinValue);
             container.AddChild(subContainer);
             return container;
         }

@@ -56,7 +56,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
                 this.tween_selected = UU.TweenMax.To(
                     this.mc_selected,
                     16000,
-                    new { rotationZ = 45, repeat = -1, yoyo = true }
+                    new { rotationZ = 45, Repeat = -1, UseYoyo = true }
                 );
             }
         }

@@ -807,7 +807,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 		{
 			Utilities.TweenDelegate l_tweenTextDelegate = delegate (Utilities.ITween p_tween, object param)
 			{
-				Utilities.TweenMax.To(p_tween.Target, 200, new { scale = 0.25f, repeat = 1, yoyo = true });
+				Utilities.TweenMax.To(p_tween.Target, 200, new { scale = 0.25f, Repeat = 1, UseYoyo = true });
 			};
 
 			for (int i = 0; i < list_missions.ItemCount; i++)
@@ -817,8 +817,8 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 				l_item.Alpha = 0;
 				// Mission i starts fading in at 150 * i ms. For example, mission 2 starts at 300
 				// ms.
-				Utilities.TweenMax.To(l_item, 50, new { delay = 150 * i, alpha = 1 });
-				Utilities.TweenMax.To(l_item, 150 * i + 150, new { onUpdate = l_tweenTextDelegate });
+				Utilities.TweenMax.To(l_item, 50, new { Delay = 150 * i, Alpha = 1 });
+				Utilities.TweenMax.To(l_item, 150 * i + 150, new { OnUpdate = l_tweenTextDelegate });
 			}
 
 			// Assumes child i of mc_paths is segment i, so DrawPaths must have run with the same
@@ -830,7 +830,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 				l_item.Alpha = 0;
 				// Segment i appears at 150 * i + 150 ms, the moment mission i + 1 starts to show.
 				// For example, segment 2 appears at 450 ms.
-				Utilities.TweenMax.To(l_item, 150, new { delay = 150 * i + 150, alpha = 1 });
+				Utilities.TweenMax.To(l_item, 150, new { Delay = 150 * i + 150, Alpha = 1 });
 			}
 		}
 

@@ -171,31 +171,31 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			// Completion must stay after the longest step it should cover.
 			TweenMax.To(this, 0, new
 			{
-				onComplete = callPlayParticle
+				OnComplete = callPlayParticle
 			});
 			TweenMax.To(this, 400, new
 			{
-				onComplete = callPlayLockIconFlash
+				OnComplete = callPlayLockIconFlash
 			});
 			TweenMax.To(this, 350, new
 			{
-				onComplete = callPlayShake
+				OnComplete = callPlayShake
 			});
 			TweenMax.To(this, 1200, new
 			{
-				onComplete = callPlayBackgroundFlash
+				OnComplete = callPlayBackgroundFlash
 			});
 			TweenMax.To(this, 1400, new
 			{
-				onComplete = callPlayBackgroundWipe
+				OnComplete = callPlayBackgroundWipe
 			});
 			TweenMax.To(this, 1200, new
 			{
-				onComplete = callPlayExplosion
+				OnComplete = callPlayExplosion
 			});
 			TweenMax.To(this, 2500, new
 			{
-				onComplete = new TweenDelegate(OnAllAnimationComplete)
+				OnComplete = new TweenDelegate(OnAllAnimationComplete)
 			});
 		}
 
@@ -229,8 +229,8 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			};
 			TweenMax.To(mc_lock, 800, new
 			{
-				ease = new EaseDelegate(Exponential.EaseOut),
-				onUpdate = onUpdate
+				Ease = new EaseDelegate(Exponential.EaseOut),
+				OnUpdate = onUpdate
 			});
 		}
 
@@ -239,7 +239,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			var bitmap = mc_source.AssetLock as BitmapBase;
 			TweenMax.To(bitmap, 800, new
 			{
-				delay = 0.45f,
+				Delay = 0.45f,
 				alphaEnd = 1
 			});
 		}
@@ -270,12 +270,12 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			};
 			TweenMax.To(mc_glow, 500, new
 			{
-				x = 800
+				X = 800
 			});
 			TweenMax.To(mc_glow, 600, new
 			{
 				alphaEnd = 0,
-				onComplete = OnComplete
+				OnComplete = OnComplete
 			});
 		}
 
@@ -345,19 +345,19 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 				// then flies in to its small spot near the lock.
 				TweenMax tween = TweenMax.From(part, 400, new
 				{
-					delay = rand.Next(0, 15 * 60),
-					alpha = 1.0f,
-					x = rand.Next(-1 * 1024, 1024) * 0.8f,
-					y = rand.Next(-1 * 577, 577) * 0.9f,
-					scaleX = 4f,
-					scaleY = 4f,
+					Delay = rand.Next(0, 15 * 60),
+					Alpha = 1.0f,
+					X = rand.Next(-1 * 1024, 1024) * 0.8f,
+					Y = rand.Next(-1 * 577, 577) * 0.9f,
+					ScaleX = 4f,
+					ScaleY = 4f,
 					rotation = 180,
 					scaleStart = 0.4f,
 					alphaStart = 0.5f,
 					alphaEnd = 1.3f,
-					ease = new EaseDelegate(Sine.EaseOut),
+					Ease = new EaseDelegate(Sine.EaseOut),
 					onRestart = OnRestart,
-					onComplete = OnComplete
+					OnComplete = OnComplete
 				});
 				list_tweens.Add(tween);
 			}
@@ -428,10 +428,10 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 					// scatter the shards in different directions.
 					TweenMax.To(mcTop, 600, new
 					{
-						onComplete = OnComplete,
-						delay = rand.Next(30, 100),
-						x = 5f, y = 5f, alpha = 0.2f,
-						ease = new EaseDelegate(Exponential.EaseOut),
+						OnComplete = OnComplete,
+						Delay = rand.Next(30, 100),
+						X = 5f, Y = 5f, Alpha = 0.2f,
+						Ease = new EaseDelegate(Exponential.EaseOut),
 						BezierThrough = new { distance = rand.Next(500, 900), angle = rand.Next(0, 359), curviness = 3f },
 					});
 					(mc_container as DisplayObjectContainer).AddChild(mcTop);
@@ -447,10 +447,10 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 
 					TweenMax.To(mcBottom, 600, new
 					{
-						onComplete = OnComplete,
-						delay = rand.Next(30, 100),
-						x = 5f, y = 5f, alpha = 0.2f,
-						ease = new EaseDelegate(Exponential.EaseOut),
+						OnComplete = OnComplete,
+						Delay = rand.Next(30, 100),
+						X = 5f, Y = 5f, Alpha = 0.2f,
+						Ease = new EaseDelegate(Exponential.EaseOut),
 						BezierThrough = new { distance = rand.Next(500, 900), angle = rand.Next(0, 359), curviness = 3f },
 					});
 					(mc_container as DisplayObjectContainer).AddChild(mcBottom);
@@ -460,7 +460,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			// The container is detached after 2000, even if some shard tween is still running.
 			TweenMax.To(mc_container, 2000, new
 			{
-				onComplete = OnComplete
+				OnComplete = OnComplete
 			});
 			(spParts as DisplayObjectContainer).AddChild(mc_container);
 			return spParts;

@@ -1,0 +1,58 @@
+using System.IO;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests.Jobs.Hub
+{
+	/// <summary>U35: Setting, opened from the top bar of the hub; tabs are items 0 General, 1 Language, 2 About.</summary>
+	[Collection("Engine")]
+	public sealed class SettingTests
+	{
+		static HubRun OpenSetting(string tab)
+		{
+			var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_settings", "wait 1000", "tap menu_setting/list_tabs/" + tab, "wait 500");
+			return run;
+		}
+
+		[Fact]
+		public void ChangingTheLanguageReloadsTheHubWithTheNewStrings()
+		{
+			using var run = OpenSetting("item_1");
+			run.Do("tap btn_language1", "wait 500");
+			Assert.Contains("\"settings.popup_change_language_title\"", HubRun.Screen);
+			run.Do("tap ui_genericAlert/btn_confirm", "wait 3000");
+
+			var screen = run.Shows("Main");
+			Assert.Equal("fr", run.World.Localization.Language.LanguageCode);
+			Assert.Contains("\"Boutique\"", screen);
+		}
+
+		[Fact]
+		public void CancellingTheLanguagePromptKeepsTheLanguage()
+		{
+			using var run = OpenSetting("item_1");
+			run.Do("tap btn_language1", "wait 500", "tap ui_genericAlert/btn_cancel", "wait 3000");
+
+			Assert.Equal("en", run.World.Localization.Language.LanguageCode);
+			Assert.Contains("Setting menu_setting visible", HubRun.Screen);
+		}
+
+		[Fact]
+		public void AboutOpensLegalPagesInTheBrowserAndCreditsListTheData()
+		{
+			using var run = OpenSetting("item_2");
+			run.Do("tap btn_legal0", "wait 500", "tap btn_legal4", "wait 1000");
+
+			Assert.Contains(run.World.Browser.PrivacyPolicyUrl, run.World.Browser.OpenedUrls);
+			var credits = JObject.Parse(File.ReadAllText(Path.Combine(run.DataDir, "credits.json")));
+			var screen = run.Shows("Credits");
+			foreach (var line in credits["Lines"])
+			{
+				Assert.Contains("\"" + (string)line + "\"", screen);
+			}
+		}
+	}
+}
