@@ -467,7 +467,8 @@ namespace Game
         public List<string> Completed { get; set; } = new List<string>();
         public bool IsTutorialEnabled { get; set; } = true;
         public TutorialData Current { get; private set; }
-        public bool IsTutorialRunning => Current != null;
+        /// <summary>A tutorial runs from the load on while the profile has one not completed (the UI's first focus leaves the hub to it).</summary>
+        public bool IsTutorialRunning => Current != null || (IsTutorialEnabled && Tutos.Any(t => !Completed.Contains(t.Id)));
 
         public event EventHandler<TutorialEventArgs> TutorialBeginEvent;
         public event EventHandler<TutorialEventArgs> TutorialEndedEvent;

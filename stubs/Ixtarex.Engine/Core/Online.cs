@@ -68,7 +68,7 @@ namespace Ixtarex.Engine
 	{
 		public Session Session => World.Authentication?.Session;
 
-		public T GetUserComponent<T>() where T : UserComponentBase => GetUserComponent<T>(Session?.Credential ?? default(Credential));
+		public T GetUserComponent<T>() where T : UserComponentBase => GetUserComponent<T>(Session?.FedId ?? default(Credential));
 
 		public T GetUserComponent<T>(Credential fedId) where T : UserComponentBase
 		{

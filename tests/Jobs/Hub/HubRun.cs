@@ -20,10 +20,11 @@ namespace Tests.Jobs.Hub
 		public string DataDir { get; }
 
 		/// <param name="editProfile">Changes profile.json of a copy of the data files before the start.</param>
-		public HubRun(string rootClass, string menu, Action<JObject> editProfile = null)
+		/// <param name="editData">Changes that copy's folder before the start.</param>
+		public HubRun(string rootClass, string menu, Action<JObject> editProfile = null, Action<string> editData = null)
 		{
 			DataDir = GameHost.DefaultDataDir;
-			if (editProfile != null)
+			if (editProfile != null || editData != null)
 			{
 				DataDir = Frames.TempDir();
 				foreach (var file in Directory.GetFiles(GameHost.DefaultDataDir, "*", SearchOption.AllDirectories))
@@ -33,8 +34,9 @@ namespace Tests.Jobs.Hub
 					File.Copy(file, copy);
 				}
 				var profile = JObject.Parse(File.ReadAllText(Path.Combine(DataDir, "profile.json")));
-				editProfile(profile);
+				editProfile?.Invoke(profile);
 				File.WriteAllText(Path.Combine(DataDir, "profile.json"), profile.ToString());
+				editData?.Invoke(DataDir);
 			}
 			federation = new Federation(global::Start.Program.ClientId, server.EnvironmentSwitcherUrl);
 			World = global::Start.Program.Create(app, federation, DataDir, rootClass, false);

@@ -543,7 +543,7 @@ namespace UserInterface.Menus.ActionResult
                 return;
             }
 
-            if (Root.Environment == Managers.RootManager.EnvironmentTypes.Metagame)
+            if (Root.Environment == Managers.RootManager.EnvironmentTypes.Action)
             {
                 TutorialBridgeRef.DispatchExitView(ViewId);
 
@@ -621,7 +621,7 @@ namespace UserInterface.Menus.ActionResult
                     break;
             }
 
-            if (Root.Environment == Managers.RootManager.EnvironmentTypes.Metagame)
+            if (Root.Environment == Managers.RootManager.EnvironmentTypes.Action)
             {
                 TutorialBridgeRef.DispatchExitView(ViewId);
                 _gameplayBridge.LoadHUB();
@@ -748,7 +748,7 @@ namespace UserInterface.Menus.ActionResult
                     break;
             }
 
-            if (Root.Environment == Managers.RootManager.EnvironmentTypes.Metagame)
+            if (Root.Environment == Managers.RootManager.EnvironmentTypes.Action)
             {
                 _gameplayBridge.LoadHUB();
                 return;

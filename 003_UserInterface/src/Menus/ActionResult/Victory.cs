@@ -504,7 +504,7 @@ namespace UserInterface.Menus.ActionResult
 		{
 			base.OnPush(sender, e);
 			base.Root.GetBridge<SoundBridge>().PlayMusic("m_ui_victory");
-			if (base.Root.Environment == RootManager.EnvironmentTypes.Metagame)
+			if (base.Root.Environment == RootManager.EnvironmentTypes.Action)
 			{
 				base.Root.RootClass = GetType();
 			}
@@ -888,7 +888,7 @@ namespace UserInterface.Menus.ActionResult
 			{
 				return;
 			}
-			if (base.Root.Environment == RootManager.EnvironmentTypes.Metagame)
+			if (base.Root.Environment == RootManager.EnvironmentTypes.Action)
 			{
 				base.Root.GetControl<Throbber>().TransactionBegin("VictoryReplay");
 				_gameplayBridge.ReplayLevel(ReplayLevelCallback);
@@ -936,7 +936,7 @@ namespace UserInterface.Menus.ActionResult
 			}
 			// From the map, the target menu and previous ids go in the temporary cache before the
 			// hub loads. The hub side uses them to reopen the right mode.
-			if (base.Root.Environment == RootManager.EnvironmentTypes.Metagame)
+			if (base.Root.Environment == RootManager.EnvironmentTypes.Action)
 			{
 				TutorialBridgeRef.DispatchExitView(ViewId);
 				switch (GameplayBridge.LevelType)
@@ -984,7 +984,7 @@ namespace UserInterface.Menus.ActionResult
 			{
 				return;
 			}
-			if (base.Root.Environment == RootManager.EnvironmentTypes.Metagame)
+			if (base.Root.Environment == RootManager.EnvironmentTypes.Action)
 			{
 				TutorialBridgeRef.DispatchExitView(ViewId);
 				switch (GameplayBridge.LevelType)

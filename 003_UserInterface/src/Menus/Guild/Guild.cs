@@ -98,8 +98,8 @@ namespace UserInterface.Menus.Guild
 
             // Each target X sits 10 units closer to the centre than its start position in Init, so
             // changing either position means changing both.
-            TweenMax.To(btn_create, 200, new { Ease = 1, X = 390, Alpha = 100 });
-            TweenMax.To(btn_join, 200, new { Ease = 1, X = 1070, Alpha = 100 });
+            TweenMax.To(btn_create, 200, new { Ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Ixtarex.Engine.UI.Animation.Easing.Linear.EaseNone), X = 390, Alpha = 100 });
+            TweenMax.To(btn_join, 200, new { Ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Ixtarex.Engine.UI.Animation.Easing.Linear.EaseNone), X = 1070, Alpha = 100 });
         }
 
         protected override void Destroy()

@@ -7,7 +7,6 @@ using UserInterface.Assets;
 using UserInterface.Bridges.MOBA;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Managers;
 
 namespace UserInterface.Menus.MOBA
 {
@@ -19,6 +18,7 @@ namespace UserInterface.Menus.MOBA
     public class MobaInvitationPopUp : PopUpMenu
     {
         private TextBase tf_title;
+        private TextBase tf_owner;
         private TextBase tf_body;
         private SimpleButton btn_accept;
         private SimpleButton btn_decline;
@@ -54,17 +54,29 @@ namespace UserInterface.Menus.MOBA
             tf_title.StringID = "coop.invite_received_title";
             this.mc_content.AddChild(tf_title);
 
+            tf_owner = new TextBase();
+            tf_owner.Name = "tf_owner";
+            tf_owner.X = 50;
+            tf_owner.Y = 160;
+            tf_owner.Width = 900;
+            tf_owner.FontName = commonFonts.BebasNeue;
+            tf_owner.FontSize = commonFonts.FontSize40;
+            tf_owner.TextColor = 0xFFBE4E;
+            tf_owner.Align = TextFormatAlign.Center;
+            this.mc_content.AddChild(tf_owner);
+
             tf_body = new TextBase();
             tf_body.Name = "tf_body";
             tf_body.X = 50;
-            tf_body.Y = 170;
+            tf_body.Y = 220;
             tf_body.Width = 900;
-            tf_body.Height = 150;
+            tf_body.Height = 110;
             tf_body.FontName = commonFonts.Roboto;
             tf_body.FontSize = commonFonts.FontSize40;
             tf_body.TextColor = 0xEAECF6;
             tf_body.Align = TextFormatAlign.Center;
             tf_body.Multiline = true;
+            tf_body.StringID = "coop.invite_received_body";
             this.mc_content.AddChild(tf_body);
 
             btn_decline = new SimpleButton(commonButton.btn_large_grey);
@@ -109,7 +121,7 @@ namespace UserInterface.Menus.MOBA
                 this.MenuStack.Pop();
                 return;
             }
-            tf_body.Text = LocalizationManager.ParseStringID("coop.invite_received_body", Invitation.owner);
+            tf_owner.Text = Invitation.owner;
         }
 
         private void AcceptTouchEndHandler(object sender, TouchEventArgs touchEvent)

@@ -742,7 +742,7 @@ namespace UserInterface.Menus.PowerUp
 				this.mc_arrowHolder.AddChildAt(bitmapBase, 0);
 				TweenMax.To(bitmapBase, 1000, new
 				{
-					Rotation = 90,
+					RotationZ = 90,
 					Alpha = 0.25f,
 					Physics2D = new
 					{
@@ -1120,7 +1120,7 @@ namespace UserInterface.Menus.PowerUp
 				bitmapBase.Y = tween.Target.Y + yOffset + (float)rand.Next(-10, 10);
 				TweenMax.To(bitmapBase, 500, new
 				{
-					Rotation = 90,
+					RotationZ = 90,
 					Alpha = 0f
 				}, int.MinValue, null);
 			};
@@ -1158,7 +1158,7 @@ namespace UserInterface.Menus.PowerUp
 					bitmapBase.Y = tween.Target.Y + yOffset + (float)rand.Next(-10, 10);
 					TweenMax.To(bitmapBase, 950, new
 					{
-						Rotation = 90,
+						RotationZ = 90,
 						Alpha = 0f,
 						Physics2D = new
 						{

@@ -42,13 +42,11 @@ namespace UserInterface.Menus.Inventory.Controls {
                     selectionAni1 = TweenMax.From(mc_selected2, 7000, new
                     {
                         Alpha = 0,
-                        Repeat = -1,
-                        Loop = true
+                        Repeat = -1
                     }, int.MinValue, null);
                     selectionAni2 = TweenMax.To(mc_selectedHolder, 16000, new {
                         RotationZ = 45,
-                        Repeat = -1,
-                        Loop = true
+                        Repeat = -1
                     }, int.MinValue, null);
                 } else
                     mc_selectedHolder.RotationZ = 0f;

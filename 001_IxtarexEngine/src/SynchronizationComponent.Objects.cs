@@ -1,4 +1,4 @@
-// Stand-in of the engine: the part of the partial SynchronizationComponent that the first commit calls and does not hold (AddNewObjects).
+// The part of the partial SynchronizationComponent that the other two files call and do not hold (AddNewObjects).
 using System.Collections;
 using System.Collections.Generic;
 
