@@ -479,23 +479,25 @@ namespace Game
             public List<Dictionary<string, string>> Entries { get; set; } = new List<Dictionary<string, string>>();
         }
         public List<Leaderboard> Leaderboards { get; set; } = new List<Leaderboard>();
+        /// <summary>Boards of the live events (season ids of the profile's AvailableEvent) and of the guilds: fetched by id, not listed as tabs.</summary>
+        public List<Leaderboard> EventLeaderboards { get; set; } = new List<Leaderboard>();
 
         public int RankOf(string id, string fedId, int score)
         {
-            var board = Leaderboards.FirstOrDefault(l => l.LeaderboardId.Contains(id));
+            var board = Leaderboards.Concat(EventLeaderboards).FirstOrDefault(l => l.LeaderboardId.Contains(id));
             return board == null ? 0 : board.Entries.Count(e => int.TryParse(e.TryGetValue("score", out var s) ? s : "0", out var v) && v > score) + 1;
         }
 
         public void FetchLeaderBoard(Action<UILeaderboardRequestResponse> callback, string leaderboardId)
         {
-            var board = Leaderboards.FirstOrDefault(l => l.LeaderboardId == leaderboardId);
+            var board = Leaderboards.Concat(EventLeaderboards).FirstOrDefault(l => l.LeaderboardId == leaderboardId);
             if (board == null) { callback?.Invoke(new UILeaderboardRequestResponse { Status = UILeaderboardRequestResponse.RequestStatus.Failure }); return; }
             var profile = World?.GetProfile();
             var sorted = board.Entries.OrderByDescending(e => int.TryParse(e.TryGetValue("score", out var s) ? s : "0", out var v) ? v : 0).ToList();
             var entries = new List<object>();
             for (int i = 0; i < sorted.Count; i++)
             {
-                var e = sorted[i].ToDictionary(k => k.Key, k => (object)k.Value);
+                var e = sorted[i].ToDictionary(k => k.Key, k => k.Key == "battleRating" && int.TryParse(k.Value, out var rating) ? rating : (object)k.Value);
                 e["rank"] = (i + 1).ToString();
                 entries.Add(e);
             }

@@ -126,7 +126,6 @@ namespace Game
                 db.BlackMarketItems = global.BlackMarketItems; db.GearSets = global.GearSets; db.ShardChampionCost = global.ShardChampionCost; db.DebugLevelList = global.DebugLevelList; db.QuestionMarks = global.QuestionMarks;
             }
             var rootClass = GetRootClass(world, path);
-            if (Environment.GetEnvironmentVariable("JB_FC") != null) Console.Error.WriteLine("JBLEVEL " + path + " -> " + rootClass + "\n" + Environment.StackTrace);
             var kind = world.GetGlobalComponent<MissionComponent>()?.GetLevel(path)?.Kind;
             var client = world.GetGlobalComponent<GameClientComponent>();
             if (kind == "battle") BattleComponent.Build(world);

@@ -176,7 +176,7 @@ namespace Game
         public DateTime GetServerTime() => ServerTime ?? DateTime.UtcNow;
 
         void Notify(GameNotificationComponent.Notification.NotificationName name, string textId, object variable)
-            => World?.GetGlobalComponent<GameNotificationComponent>()?.Push(new GameNotificationComponent.Notification { NotifName = name, TextID = textId, Variables = new List<object> { variable } });
+            => World?.GetGlobalComponent<GameNotificationComponent>()?.Push(new GameNotificationComponent.Notification { NotifName = name, TextID = textId, Variables = new List<object> { variable }, ButtonAction = new ButtonActionBase() });
 
         #region Currencies and energies
         public int GetCurrencyAmount(string id) => id != null && Currencies.TryGetValue(id, out var v) ? v : 0;
@@ -925,7 +925,7 @@ namespace Game
         public void ReadInboxMessage(string messageId)
         {
             var msg = InboxMessages.FirstOrDefault(m => m.Id == messageId);
-            if (msg != null) { msg.IsRead = true; if (msg.Status != InboxMessage.ClaimResult.Claimed && msg.Rewards.Count == 0) msg.Status = InboxMessage.ClaimResult.InboxMessageRead; }
+            if (msg != null) { msg.IsRead = true; if (msg.Status != InboxMessage.ClaimResult.SUCCESS && msg.Rewards.Count == 0) msg.Status = InboxMessage.ClaimResult.InboxMessageRead; }
         }
 
         public void ClaimInboxMessage(string messageId, Action<ClaimInboxMessageResponse> callback)
@@ -933,15 +933,16 @@ namespace Game
             var msg = InboxMessages.FirstOrDefault(m => m.Id == messageId);
             var response = new ClaimInboxMessageResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
             if (msg == null || IsExpired(msg)) response.SubStatus = InboxMessage.ClaimResult.InboxMessageDeleted;
-            else if (msg.Status == InboxMessage.ClaimResult.Claimed) response.SubStatus = InboxMessage.ClaimResult.Claimed;
+            else if (msg.Status == InboxMessage.ClaimResult.SUCCESS) response.SubStatus = InboxMessage.ClaimResult.InboxMessageRead;
             else
             {
                 Grant(msg.Rewards);
                 response.Rewards = msg.Rewards.ToList();
                 msg.IsRead = true;
-                msg.Status = InboxMessage.ClaimResult.Claimed;
+                msg.Status = InboxMessage.ClaimResult.SUCCESS;
                 response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
-                response.SubStatus = InboxMessage.ClaimResult.SUCCESS;
+                // the UI reads "Claimed" as the answer of a claim that went through
+                response.SubStatus = InboxMessage.ClaimResult.Claimed;
                 InboxRefreshed?.Invoke(this, EventArgs.Empty);
             }
             callback?.Invoke(response);
@@ -950,16 +951,17 @@ namespace Game
         public void ClaimAllInboxMessages(Action<ClaimAllInboxMessagesResponse> callback)
         {
             var response = new ClaimAllInboxMessagesResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK, SubStatus = InboxMessage.ClaimResult.SUCCESS };
-            foreach (var msg in InboxMessages.Where(m => m.Status != InboxMessage.ClaimResult.Claimed && m.Rewards.Count > 0 && !IsExpired(m)).ToList())
+            foreach (var msg in InboxMessages.Where(m => m.Status != InboxMessage.ClaimResult.SUCCESS && m.Rewards.Count > 0 && !IsExpired(m)).ToList())
             {
                 ClaimInboxMessage(msg.Id, r => response.Rewards.AddRange(r.Rewards));
             }
+            if (response.Rewards.Count > 0) response.SubStatus = InboxMessage.ClaimResult.Claimed;
             callback?.Invoke(response);
         }
 
         public void FlagDeletedInboxMessage(Action<ClaimAllInboxMessagesResponse> callback)
         {
-            foreach (var msg in InboxMessages.Where(m => m.IsRead && (m.Rewards.Count == 0 || m.Status == InboxMessage.ClaimResult.Claimed))) msg.Status = InboxMessage.ClaimResult.InboxMessageDeleted;
+            foreach (var msg in InboxMessages.Where(m => m.IsRead && (m.Rewards.Count == 0 || m.Status == InboxMessage.ClaimResult.SUCCESS))) msg.Status = InboxMessage.ClaimResult.InboxMessageDeleted;
             callback?.Invoke(new ClaimAllInboxMessagesResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK });
         }
 
@@ -1115,14 +1117,15 @@ namespace Game
         MatcherComponent.MatcherPlayerProfileItem MakeOwnProfileItem() => new MatcherComponent.MatcherPlayerProfileItem { FedId = FedId.ToString(), PlayerName = PlayerName, Level = GetPlayerLevel(), BattleRating = GetPlayerProfileBattleRating(), ArenaRank = ArenaRank, MobaRank = MobaRank };
 
         /// <summary>Refreshes the CRM configuration (through the platform when there is a session), then answers and raises CrmRefreshed.</summary>
-        public async void RefreshCrmConfig(Action<UserInterfaceRequestResponse> callback)
+        public void RefreshCrmConfig(Action<UserInterfaceRequestResponse> callback) => RefreshCrmConfig(callback, null);
+        /// <summary>Reloads the CRM configuration; the reason (a failed purchase's result) comes back as the answer's ErrorMessage.</summary>
+        public async void RefreshCrmConfig(Action<UserInterfaceRequestResponse> callback, string reason)
         {
             var crm = World?.CRM?.GetUserComponent<GameCrmComponent>();
             var status = crm == null ? UserInterfaceRequestResponse.RequestStatus.ERROR : await crm.Refresh(CancellationToken);
-            callback?.Invoke(new UserInterfaceRequestResponse(status));
+            callback?.Invoke(new UserInterfaceRequestResponse(status) { ErrorMessage = reason });
             if (status == UserInterfaceRequestResponse.RequestStatus.OK) CrmRefreshed?.Invoke(this, EventArgs.Empty);
         }
-        public void RefreshCrmConfig(Action<UserInterfaceRequestResponse> callback, string reason) => RefreshCrmConfig(callback);
 
         public void RaiseSocialRefreshed() => SocialRefreshed?.Invoke(this, EventArgs.Empty);
 

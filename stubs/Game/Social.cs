@@ -283,7 +283,7 @@ namespace Game
             int cost = GetClanIncreaseLevelCost(Clan.GetClanLevel() + 1);
             if (Clan.Currency < cost) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.InsufficientFunds }); return; }
             Clan.Currency -= cost;
-            Clan.CustomProperties.AddOrReplace("level", Clan.GetClanLevel() + 1);
+            Clan.CustomProperties.AddOrReplace("_level", Clan.GetClanLevel() + 1);
             callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK });
         }
 
@@ -306,18 +306,18 @@ namespace Game
     /// <summary>The game's readings of a platform clan (its custom properties).</summary>
     public static class ClanExtensions
     {
-        public static string GetClanAlias(this Clan clan) => clan?.CustomProperties.TryGetValue("alias", out var v) == true ? v?.ToString() : "";
-        public static int GetClanLevel(this Clan clan) => clan?.CustomProperties.TryGetValue("level", out var v) == true ? Convert.ToInt32(v) : 1;
-        public static int GetClanBattleRating(this Clan clan) => clan?.CustomProperties.TryGetValue("battleRating", out var v) == true ? Convert.ToInt32(v) : 0;
+        public static string GetClanAlias(this Clan clan) => clan?.CustomProperties.TryGetValue("_alias", out var v) == true ? v?.ToString() : "";
+        public static int GetClanLevel(this Clan clan) => clan?.CustomProperties.TryGetValue("_level", out var v) == true ? Convert.ToInt32(v) : 1;
+        public static int GetClanBattleRating(this Clan clan) => clan?.CustomProperties.TryGetValue("_battleRating", out var v) == true ? Convert.ToInt32(v) : 0;
         public static int GetClanGuildBankMoney(this Clan clan) => clan?.Currency ?? 0;
-        public static JObject GetClanKickedMembers(this Clan clan) => clan?.CustomProperties.TryGetValue("kicked", out var v) == true && v is JObject o ? o : new JObject();
+        public static JObject GetClanKickedMembers(this Clan clan) => clan?.CustomProperties.TryGetValue("_kicked", out var v) == true && v is JObject o ? o : new JObject();
         public static ClanMember GetMe(this Clan clan, Credential me) => clan?.Members.FirstOrDefault(m => m.FedId.Equals(me));
         static T Prop<T>(ClanMember m, string key, T fallback) => m?.CustomProperties.TryGetValue(key, out var v) == true && v != null ? (T)Convert.ChangeType(v, typeof(T)) : fallback;
-        public static int GetBattleRating(this ClanMember member) => Prop(member, "battleRating", 0);
-        public static int GetContribution(this ClanMember member) => Prop(member, "contribution", 0);
-        public static int GetLevel(this ClanMember member) => Prop(member, "level", 1);
+        public static int GetBattleRating(this ClanMember member) => Prop(member, "_battleRating", 0);
+        public static int GetContribution(this ClanMember member) => Prop(member, "_contribution", 0);
+        public static int GetLevel(this ClanMember member) => Prop(member, "_level", 1);
         public static string GetAvatar(this ClanMember member) => member?.AvatarUrl;
-        public static ClanHierarchy GetRank(this ClanMember member) => Enum.TryParse(Prop(member, "rank", "MEMBER"), out ClanHierarchy r) ? r : ClanHierarchy.MEMBER;
+        public static ClanHierarchy GetRank(this ClanMember member) => Enum.TryParse(Prop(member, "_rank", "MEMBER"), out ClanHierarchy r) ? r : ClanHierarchy.MEMBER;
     }
 
     /// <summary>The global chat channel: the engine's chat client on the public "global" room, joined at start when a session is open.</summary>
@@ -512,7 +512,7 @@ namespace Game
         {
             public int Priority { get; set; }
             public enum NotificationName { TYPE_INBOX_MESSAGE, TYPE_FRIEND_REQUEST, TYPE_ACHIEVEMENT, TYPE_DAILY_QUEST, TYPE_ARENA, TYPE_NEW_GAME_MODE, TYPE_NEW_SCENARIO_UNLOCKED, TYPE_NEW_RIVAL_UNLOCKED, TYPE_NEW_RANKING_RIVAL_UNLOCKED, BuildingInProgress, Challenge, FriendlyDuelFinished }
-            public ButtonActionMethod ButtonAction { get; set; }
+            public ButtonActionBase ButtonAction { get; set; }
             public NotificationName NotifName { get; set; }
             public string TextID { get; set; }
             public List<string> TextParams { get; set; } = new List<string>();
@@ -524,11 +524,17 @@ namespace Game
     }
 
     /// <summary>A notification's button: runs a redirect or a command on the profile.</summary>
-    public class ButtonActionMethod
+    /// <summary>A notification's button: this base is a "go" to the notification's screen; ButtonActionMethod runs an action on the profile.</summary>
+    public class ButtonActionBase
     {
         public string TextId { get; set; }
+        public virtual void DoAction(PlayerProfileComponent profile, Action<UserInterfaceRequestResponse> callback) => callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+    }
+
+    public class ButtonActionMethod : ButtonActionBase
+    {
         public LevelType? UnlockMode { get; set; }
-        public void DoAction(PlayerProfileComponent profile, Action<UserInterfaceRequestResponse> callback)
+        public override void DoAction(PlayerProfileComponent profile, Action<UserInterfaceRequestResponse> callback)
         {
             if (profile != null && UnlockMode.HasValue) profile.UnlockMode(UnlockMode.Value, callback);
             else callback?.Invoke(new UserInterfaceRequestResponse(profile != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));

@@ -67,7 +67,7 @@ namespace Tests.EngineUI
 		}
 
 		[Fact]
-		public void TweensMoveWithRunningFramesAndHoldWhileTheGameIsPaused()
+		public void TweensMoveWithRunningFramesAndHoldWhilePlayingIsPaused()
 		{
 			var world = StartRoot();
 			var panel = ((TestRoot)ConsoleScreen.ActiveStage.GetChildByName("root")).GetChildByName("panel");
@@ -75,7 +75,7 @@ namespace Tests.EngineUI
 
 			world.Update(TimeSpan.FromMilliseconds(50));
 			float halfWay = panel.X;
-			world.PauseGame();
+			world.PlayMode = PlayMode.PlayingPaused;
 			world.Update(TimeSpan.FromMilliseconds(50));
 			float paused = panel.X;
 			world.ResumeGame();

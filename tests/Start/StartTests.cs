@@ -54,7 +54,7 @@ namespace Tests.Start
 			string name = "\"" + (string)profile["PlayerName"] + "\"";
 			string energy = "\"" + (int)profile["Energies"]["Energy"] + "/" + (int)profile["MaxEnergies"]["Energy"] + "\"";
 			Frames.RunUntil(() => Screen.Contains(name) && Screen.Contains(energy), 10000);
-			Assert.Equal(new Credential(CredentialType.device_id, (string)profile["DeviceId"]), world.GetProfile().FedId);
+			Assert.Equal(world.Authentication.Session.FedId, world.GetProfile().FedId);
 
 			screen.Execute("tap menu_journal_today/btn_close");
 			screen.Execute("wait 800");

@@ -218,7 +218,8 @@ namespace Ixtarex.Engine
 		public bool InDestroy { get; private set; }
 		public bool InConstantUpdate { get; private set; }
 
-		public bool IsRunning => playMode == PlayMode.Run;
+		/// <summary>A game paused by <see cref="PauseGame"/> still runs: only the components that update on pause (the UI) update.</summary>
+		public bool IsRunning => playMode == PlayMode.Run || playMode == PlayMode.Paused;
 		public bool Paused => playMode == PlayMode.Paused || playMode == PlayMode.PlayingPaused;
 		public int RenderFilterMask { get; set; } = -1;
 
@@ -240,8 +241,10 @@ namespace Ixtarex.Engine
 		public event EventHandler LoadingScene;
 		public event EventHandler<ExceptionOccuredArgs> ExceptionOccured;
 
-		public void PauseGame() => PlayMode = PlayMode.PlayingPaused;
-		public void ResumeGame() => PlayMode = PlayMode.Run;
+		/// <summary>The pause takes effect at the next frame (the HUD pauses, then shows its pause prompt while Paused is still false).</summary>
+		public void PauseGame() => pauseRequested = true;
+		public void ResumeGame() { pauseRequested = false; PlayMode = PlayMode.Run; }
+		bool pauseRequested;
 		public void Unpause() => ResumeGame();
 
 		public void RaiseAppFocusGained() => AppFocusGained?.Invoke();
@@ -267,13 +270,18 @@ namespace Ixtarex.Engine
 
 		void UpdateInContext(TimeSpan elapsed)
 		{
+			if (pauseRequested)
+			{
+				pauseRequested = false;
+				PlayMode = PlayMode.Paused;
+			}
 			Context.RunPending();
 			DeltaTime = Time.FromMilliseconds(elapsed.TotalMilliseconds);
 			TotalTime = Time.FromMilliseconds(TotalTime.Milliseconds + elapsed.TotalMilliseconds);
 			try
 			{
 				StartPending();
-				var active = AllComponents.Where(c => c.Created && c.Active && (IsRunning || c.UpdateOnLoad || (Paused && c.UpdateOnPause))).ToList();
+				var active = AllComponents.Where(c => c.Created && c.Active && (playMode == PlayMode.Run || c.UpdateOnLoad || (Paused && c.UpdateOnPause))).ToList();
 
 				constantAccumulator = Time.FromMilliseconds(constantAccumulator.Milliseconds + elapsed.TotalMilliseconds);
 				ConstantFramesInThisUpdate = (int)(constantAccumulator.Milliseconds / ConstantDeltaTime.Milliseconds);
@@ -281,7 +289,7 @@ namespace Ixtarex.Engine
 				InConstantUpdate = true;
 				try
 				{
-					for (int i = 0; i < System.Math.Max(1, ConstantFramesInThisUpdate) && IsRunning; i++)
+					for (int i = 0; i < System.Math.Max(1, ConstantFramesInThisUpdate) && playMode == PlayMode.Run; i++)
 					{
 						active.Where(c => c.Created).ToList().ForEach(c => c.OnConstantUpdate());
 					}

@@ -33,6 +33,44 @@ namespace Tests.Jobs.Hub
 			}
 		}
 
+		[Theory]
+		[InlineData("btn_ani2d", "TweenMaxTest")]
+		[InlineData("btn_ani3d", "AnimationSandbox")]
+		[InlineData("btn_vfxSandbox", "VFXDemoMenu")]
+		[InlineData("btn_sandbox", "Sandbox")]
+		[InlineData("btn_video", "MouseEnabledTest")]
+		[InlineData("btn_championSizeTest", "ChampionSizePositionTest")]
+		[InlineData("btn_loadingHints", "LoadingHintsTests")]
+		[InlineData("btn_bitmapFontTest", "BitmapFontTest")]
+		public void TheDevTabOpensItsTestMenus(string button, string menu)
+		{
+			using var run = StartHub(true);
+			run.Do("tap menu_main/btn_cheat", "wait 1000", "tap menu_cheat/list_tabs/item_5", "wait 800", "tap " + button, "wait 1000");
+			Assert.Contains(menu + " ", run.Shows(menu));
+		}
+
+		[Fact]
+		public void TheAddChampTabAddsThePickedChampionToTheProfile()
+		{
+			using var run = StartHub(true);
+			var profile = run.World.GetProfile();
+			int mages = profile.Heroes.FindAll(h => h.HeroID == "mage_water").Count;
+			run.Do("tap menu_main/btn_cheat", "wait 1000", "tap menu_cheat/list_tabs/item_0", "wait 1000");
+			Assert.Contains("\"mage_water\"", run.Shows("ChampionAddTab"));
+			run.Do("tap mc_championEditTab/item_1", "wait 300", "tap mc_championEditTab/btn_add", "wait 1000");
+			Assert.Equal(mages + 1, profile.Heroes.FindAll(h => h.HeroID == "mage_water").Count);
+		}
+
+		/// <summary>WelcomeRedirection lists the live-ops redirections of LiveOpsRedirections; accepting one redirects as a live-ops link does.</summary>
+		[Fact]
+		public void WelcomeRedirectionRunsTheChosenLiveOpsLink()
+		{
+			using var run = StartHub(true);
+			int shop = UserInterface.Utilities.ReflectionUtilities.GetConstantsValues<string>(typeof(UserInterface.Config.LiveOpsRedirections)).IndexOf("menu_shop");
+			run.Do("tap menu_main/btn_cheat", "wait 1000", "tap btn_welcomeRedirection", "wait 1000", "tap list_langugages/item_" + shop, "wait 300", "tap menu_language/btn_confirm", "wait 1500");
+			Assert.Contains("ShopView menu_shop visible", run.Shows("ShopView"));
+		}
+
 		[Fact]
 		public void ChangeNameRefusesATooShortNameAndRenamesThePlayer()
 		{

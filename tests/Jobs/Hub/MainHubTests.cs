@@ -51,6 +51,35 @@ namespace Tests.Jobs.Hub
 			Assert.DoesNotContain("SimpleButton btn_claim visible", HubRun.Screen);
 		}
 
+		/// <summary>U1 notification banner: a mode the host unlocks is announced; its Go button opens the mode.</summary>
+		[Fact]
+		public void TheBannerOfANewlyUnlockedModeOpensThatMode()
+		{
+			using var run = StartHub();
+			run.World.GetProfile().UnlockMode(LevelType.Tower, null);
+			run.Do("wait 1000");
+			var screen = run.Shows("ui_notification");
+			Assert.Contains("\"notification.new_game_mode\"", screen);
+			run.Do("tap ui_notification/btn_action", "wait 1000");
+			Assert.Contains("Tower menu_tower visible", run.Shows("Tower"));
+			Assert.Contains("SoloModes menu_SoloModes hidden", HubRun.Screen);
+		}
+
+		/// <summary>U1 MinimizedChat: shown on the hub for a OneParty legal profile only; it opens Chat.</summary>
+		[Fact]
+		public void TheMinimizedChatOfAOnePartyProfileOpensTheChat()
+		{
+			using (var adult = StartHub())
+			{
+				Assert.Contains("MinimizedChat ui_minimizedChat hidden", HubRun.Screen);
+			}
+			using var run = new HubRun("RootMeta", "JournalToday", p => p["MyLegalProfile"] = "OneParty");
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap ui_minimizedChat/icon_chat", "wait 1500");
+			Assert.Contains("Chat menu_chat visible", run.Shows("Chat"));
+		}
+
 		[Fact]
 		public void BackKeyOnTheHubAsksToLeaveTheGame()
 		{

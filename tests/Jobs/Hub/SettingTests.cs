@@ -8,9 +8,9 @@ namespace Tests.Jobs.Hub
 	[Collection("Engine")]
 	public sealed class SettingTests
 	{
-		static HubRun OpenSetting(string tab)
+		static HubRun OpenSetting(string tab, string legalProfile = null)
 		{
-			var run = new HubRun("RootMeta", "JournalToday");
+			var run = new HubRun("RootMeta", "JournalToday", legalProfile == null ? null : p => p["MyLegalProfile"] = legalProfile);
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_settings", "wait 1000", "tap menu_setting/list_tabs/" + tab, "wait 500");
@@ -38,6 +38,27 @@ namespace Tests.Jobs.Hub
 
 			Assert.Equal("en", run.World.Localization.Language.LanguageCode);
 			Assert.Contains("Setting menu_setting visible", HubRun.Screen);
+		}
+
+		[Fact]
+		public void GeneralTogglesNotificationsAndCustomerCareOpensTheBrowser()
+		{
+			using var run = OpenSetting("item_0");
+			var preferences = run.World.GetGlobalComponent<Game.GamePreferencesComponent>();
+			bool before = preferences.EnableNotifications;
+			run.Do("tap mc_notificationCheckBox", "wait 300");
+			Assert.Equal(!before, preferences.EnableNotifications);
+			run.Do("tap list_social/item_0", "wait 300");
+			Assert.Contains(run.World.Browser.CustomerCareUrl, run.World.Browser.OpenedUrls);
+			Assert.Contains("SocialNetworkButton btn_facebook hidden", HubRun.Screen);
+		}
+
+		[Fact]
+		public void SocialSignInOfferedToAT2ProfileAnswersNotSignedIn()
+		{
+			using var run = OpenSetting("item_0", "T2");
+			run.Do("tap btn_facebook", "wait 2000");
+			Assert.Contains("\"menu.settings_facebook_connect_body_NotSignedIn\"", HubRun.Screen);
 		}
 
 		[Fact]

@@ -52,6 +52,8 @@ namespace Tests.Jobs.Hub
 			var tutorials = run.World.GetGlobalComponent<TutorialComponent>();
 			Assert.False(tutorials.IsTutorialRunning);
 			Assert.Contains("tuto_powerup", tutorials.Completed);
+			run.Do("tap btn_shop", "wait 1000");
+			Assert.Contains("ShopView menu_shop visible", HubRun.Screen);
 		}
 	}
 }

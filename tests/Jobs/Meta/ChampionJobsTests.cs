@@ -28,5 +28,23 @@ namespace Tests.Jobs.Meta
 			Assert.Contains("PowerUpResult menu_powerUpResult visible", run.Shows("PowerUpResult"));
 			Assert.Equal(heroes - 1, profile.Heroes.Count);
 		}
+
+		[Fact]
+		public void GearPowerUpFromTheGearTabPaysSoftCurrencyAndRaisesTheLevel()
+		{
+			using var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_champions", "wait 1500", "tap btn_gear", "wait 1000");
+			run.Do("tap list_gearSet/item_0", "wait 1500", "tap mc_gearTab/btn_powerUp", "wait 1500");
+			run.Shows("GearPowerUp");
+			var profile = run.World.GetProfile();
+			int soft = (int)profile.GetCurrencyAmount("Soft"), levels = profile.Gear.Sum(g => g.Level);
+
+			run.Do("tap menu_gearPowerUp/btn_action", "wait 3000");
+
+			Assert.True(profile.GetCurrencyAmount("Soft") < soft);
+			Assert.Equal(levels + 1, profile.Gear.Sum(g => g.Level));
+		}
 	}
 }

@@ -78,5 +78,19 @@ namespace Tests.Jobs.Meta
 			Assert.Equal(hard, (int)profile.GetCurrencyAmount("Hard"));
 			Assert.DoesNotContain(profile.Purchases.Keys, k => k == "Soft" || k == "gems_small");
 		}
+
+		[Fact]
+		public void StarterPackFromThePromoIsAnsweredUnpaidAfterACrmRefresh()
+		{
+			using var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_promo", "wait 1500");
+			Assert.Contains("\"shop.starter_pack\"", run.Shows("ShopStarterPacks"));
+
+			run.Do("tap menu_starterPacks/item_0/btn_purchase");
+			Tests.Engine.Frames.RunUntil(() => HubRun.Screen.Contains("\"menu.error_transaction_unknown_title\""), 10000);
+			Assert.Empty(run.World.GetProfile().Purchases);
+		}
 	}
 }

@@ -554,7 +554,7 @@ namespace UserInterface.Controls.LevelUp
 
           list_particles.Add(it);
           mc_particleHolder.AddChild(it);
-          TweenMax tween = TweenMax.To(it, 1000, new { Delay = rd.Next(100, 1000), Alpha = 1f, rotation = 180, ScaleX = 1.5f, ScaleY = 1.5f, blur = 0.1f, glow = 0.5f, repeatDelay = 0.3f, Bezier = new { X = rd.Next(400, 800), Y = rd.Next(-110, 20), Alpha = 3.0f }, Repeat = -1, CancellationToken = this });
+          TweenMax tween = TweenMax.To(it, 1000, new { Delay = rd.Next(100, 1000), Alpha = 1f, RotationZ = 180, ScaleX = 1.5f, ScaleY = 1.5f, blur = 0.1f, glow = 0.5f, repeatDelay = 0.3f, Bezier = new { X = rd.Next(400, 800), Y = rd.Next(-110, 20), Alpha = 3.0f }, Repeat = -1, CancellationToken = this });
           list_tweens.Add(tween);
         }
 
@@ -567,7 +567,7 @@ namespace UserInterface.Controls.LevelUp
           it.Alpha = 0;
           list_particles.Add(it);
           mc_particleHolder.AddChild(it);
-          TweenMax tween = TweenMax.To(it, 1000, new { Delay = rd.Next(100, 1000), Alpha = 1f, rotation = 180, ScaleX = 1.5f, ScaleY = 1.5f, blur = 0.1f, glow = 0.5f, repeatDelay = 0.3f, Bezier = new { X = rd.Next(400, 800), Y = rd.Next(70, 200), Alpha = 3.0f }, Repeat = -1, CancellationToken = this });
+          TweenMax tween = TweenMax.To(it, 1000, new { Delay = rd.Next(100, 1000), Alpha = 1f, RotationZ = 180, ScaleX = 1.5f, ScaleY = 1.5f, blur = 0.1f, glow = 0.5f, repeatDelay = 0.3f, Bezier = new { X = rd.Next(400, 800), Y = rd.Next(70, 200), Alpha = 3.0f }, Repeat = -1, CancellationToken = this });
           list_tweens.Add(tween);
         }
       }
@@ -624,7 +624,7 @@ namespace UserInterface.Controls.LevelUp
 
           list_particles.Add(it);
 
-          TweenMax tween = TweenMax.From(it, 700, new { Delay = rd.Next(50, 900), Alpha = 1f, rotation = 180, ScaleX = 2.25f, ScaleY = 2.25f, blur = 0.2f, glow = 0.5f, repeatDelay = 1.3f, Bezier = new { X = rd.Next(400, 600), Y = rd.Next(-110, 20), Alpha = 3.0f }, OnStart = addCircle, OnComplete = removeCircle, CancellationToken = this });
+          TweenMax tween = TweenMax.From(it, 700, new { Delay = rd.Next(50, 900), Alpha = 1f, RotationZ = 180, ScaleX = 2.25f, ScaleY = 2.25f, blur = 0.2f, glow = 0.5f, repeatDelay = 1.3f, Bezier = new { X = rd.Next(400, 600), Y = rd.Next(-110, 20), Alpha = 3.0f }, OnStart = addCircle, OnComplete = removeCircle, CancellationToken = this });
           list_tweens.Add(tween);
         }
 
@@ -637,7 +637,7 @@ namespace UserInterface.Controls.LevelUp
           it.Alpha = 0.3f;
           list_particles.Add(it);
 
-          TweenMax tween = TweenMax.From(it, 700, new { Delay = rd.Next(50, 900), Alpha = 1f, rotation = 180, ScaleX = 2.25f, ScaleY = 2.25f, blur = 0.2f, glow = 0.5f, repeatDelay = 1.3f, Bezier = new { X = rd.Next(400, 600), Y = rd.Next(70, 200), Alpha = 3.0f }, OnStart = addCircle, OnComplete = removeCircle, CancellationToken = this });
+          TweenMax tween = TweenMax.From(it, 700, new { Delay = rd.Next(50, 900), Alpha = 1f, RotationZ = 180, ScaleX = 2.25f, ScaleY = 2.25f, blur = 0.2f, glow = 0.5f, repeatDelay = 1.3f, Bezier = new { X = rd.Next(400, 600), Y = rd.Next(70, 200), Alpha = 3.0f }, OnStart = addCircle, OnComplete = removeCircle, CancellationToken = this });
           list_tweens.Add(tween);
         }
       }

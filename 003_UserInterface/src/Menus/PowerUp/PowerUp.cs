@@ -762,7 +762,7 @@ namespace UserInterface.Menus.PowerUp
 				ScaleY = 1.5f,
 				Y = -10,
 				Alpha = 1f,
-				Rotation = -1,
+				RotationZ = -1,
 				Ease = new EaseDelegate(Exponential.EaseOut),
 				OnComplete = onCompleteExplore
 			}, int.MinValue, null);
@@ -1189,7 +1189,7 @@ namespace UserInterface.Menus.PowerUp
 					ScaleX = 6f,
 					ScaleY = 6f,
 					Bezier = new float[] { 100f, -400f, 200f, -450f },
-					Rotation = 1,
+					RotationZ = 1,
 					Alpha = 0.75f,
 					OnUpdate = onUpdate,
 					OnComplete = onStep2Lambda

@@ -490,7 +490,7 @@ namespace UserInterface.Menus.Challenge.Controls
 			mc_completeIcon2.ScaleX = 0;
 			mc_completeIcon2.ScaleY = 0;
 
-			TweenMax.From(mc_completeIcon1, 210, new { ScaleX = 3.5f, ScaleY = 3.5f, rotation = -120, Alpha = 0.1f });
+			TweenMax.From(mc_completeIcon1, 210, new { ScaleX = 3.5f, ScaleY = 3.5f, RotationZ = -120, Alpha = 0.1f });
 			var pos = tf_label.Y;
 			tf_label.Y -= 35;
 			tf_label.Alpha = 0;

@@ -1,0 +1,69 @@
+using System;
+using Game;
+using Tests.Jobs.Hub;
+using Xunit;
+
+namespace Tests.Jobs.Battle
+{
+	/// <summary>
+	/// S7, U4, U7, U12, U14, U15: an adventure mission from the hub, its team, the battle in the HUD (the host plays it from the
+	/// data: enemies attack on their own, the team through the HUD), the result screen and the way back to the hub.
+	/// </summary>
+	[Collection("Engine")]
+	public sealed class BattleJobsTests
+	{
+		/// <summary>Main -> Solo -> Adventure's first node -> Battle -> TeamSelection (3 of 5: the partial-team alert) -> the HUD.</summary>
+		static HubRun StartFirstMission()
+		{
+			var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_solo", "wait 3000", "tap node_mission1", "wait 2000");
+			Assert.Contains("\"archer_nature\"", run.Shows("mc_missionPopUp"));
+			run.Do("tap mc_missionPopUp/btn_battle", "wait 3000", "tap btn_battle", "wait 1000");
+			Assert.Contains("\"menu.teamselection_warning_partial_loadout\"", run.Shows("TeamSelection"));
+			run.Do("tap ui_genericAlert/btn_confirm");
+			var hud = run.Shows("mc_healthBar_enemy_2_priest_light");
+			Assert.Contains("RootAction root visible", hud);
+			Assert.Contains("tf_debugName visible (0, 70) \"mage_water\"", hud);
+			return run;
+		}
+
+		[Fact]
+		public void AttackingInTheHudWinsTheMissionAndTheVictoryLeadsBackToTheHub()
+		{
+			using var run = StartFirstMission();
+			var profile = run.World.GetProfile();
+			int soft = profile.GetCurrencyAmount("Soft"), xp = profile.XP;
+			Assert.Equal(54, profile.GetEnergyAmount("Energy"));
+
+			for (int i = 0; i < 20 && !HubRun.Screen.Contains("menu_victory"); i++)
+			{
+				run.Do("tap btn_attack", "wait 1000");
+			}
+			run.Shows("Victory");
+			Assert.Equal(soft + 800, profile.GetCurrencyAmount("Soft"));
+			Assert.Equal(xp + 60, profile.XP);
+
+			run.Do("tap menu_victory", "wait 3000", "tap btn_mainMenu");
+			Assert.Contains("RootMeta root visible", run.Shows("Main"));
+		}
+
+		[Fact]
+		public void ATeamThatDoesNotFightFallsAndTheDefeatGrantsNothing()
+		{
+			using var run = StartFirstMission();
+			var profile = run.World.GetProfile();
+			int soft = profile.GetCurrencyAmount("Soft"), xp = profile.XP;
+
+			for (int i = 0; i < 30 && !HubRun.Screen.Contains("menu_defeat"); i++)
+			{
+				run.Do("wait 5000");
+			}
+
+			Assert.Contains("Defeat menu_defeat visible", run.Shows("Defeat"));
+			Assert.Equal(soft, profile.GetCurrencyAmount("Soft"));
+			Assert.Equal(xp, profile.XP);
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using Game;
+using Ixtarex.Engine;
+using UserInterface.Managers;
+using Xunit;
+
+namespace Tests.Jobs.Hub
+{
+	/// <summary>
+	/// U40: Research is registered by RootManager, but no screen, live-ops link or command of the first commit pushes it;
+	/// the test pushes it on the hub's menu stack the way any menu is opened.
+	/// </summary>
+	[Collection("Engine")]
+	public sealed class ResearchTests
+	{
+		[Fact]
+		public void TappingABuildingLevelsItUpUntilItsLastLevel()
+		{
+			using var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000");
+			var root = (RootManager)ConsoleScreen.ActiveStage.GetChildByName("root");
+			root.MenuStack.Push(typeof(UserInterface.Menus.Research.Research));
+			run.Shows("menu_research");
+			var profile = run.World.GetProfile();
+			int soft = profile.GetCurrencyAmount("Soft");
+
+			run.Do("tap list_buildings/item_0", "wait 500");
+			Assert.Equal(1, profile.BuildingLevels["bank"]);
+			Assert.Equal(soft - 1000, profile.GetCurrencyAmount("Soft"));
+
+			run.Do("tap list_buildings/item_0", "wait 500", "tap list_buildings/item_0", "wait 500");
+			Assert.Equal(2, profile.BuildingLevels["bank"]);
+			Assert.Contains("GenericAlert ui_genericAlert visible", HubRun.Screen);
+		}
+	}
+}
