@@ -99,6 +99,13 @@ namespace Start
                 link.Settings.ServerIp = "127.0.0.1";
                 link.Settings.ServerPort = 0;
                 Run(app, () => client.ConnectLink(link));
+                // what the two worlds exchange goes to standard error, beside the logs
+                var embeddedServer = link.EmbeddedWorld.Server;
+                Console.Error.WriteLine($"embedded server on 127.0.0.1:{embeddedServer.GetEmbededServerPort()}, {embeddedServer.Connections.Count} client(s) connected");
+                embeddedServer.DataReceived += (sender, e) => Console.Error.WriteLine($"server <- client: {e.Data.Count} bytes");
+                embeddedServer.PausingServer += (sender, e) => Console.Error.WriteLine("server: paused by the client");
+                embeddedServer.ResumingServer += (sender, e) => Console.Error.WriteLine("server: resumed by the client");
+                client.DataReceived += (sender, e) => Console.Error.WriteLine($"client <- server: {e.Data.Count} bytes");
             }
 
             var missions = world.GetGlobalComponent<MissionComponent>();

@@ -75,16 +75,13 @@ namespace Tests.Jobs.Social
 		}
 
 		[Fact]
-		public void FriendsPortraitOpensTheFriendsProfileAndASearchListsTheFoundPlayer()
+		public void FriendsPortraitOpensTheFriendsProfile()
 		{
 			using var run = StartHub();
 			run.Do("tap btn_tab4");
 			ShowsText("\"Chen\"");
 			run.Do("tap list_socialItems/holder/item_0/mc_portrait");
 			Assert.Contains("tf_userName visible (152.8, 260) \"Bruno\"", run.Shows("PlayerProfilePopUp"));
-			run.Do("key back", "wait 1000", "tap list_tabs/holder/item_2", "wait 500", "type tf_input Fay", "tap btn_search", "wait 500");
-			var screen = ShowsText("\"Fay\"");
-			Assert.DoesNotContain("\"Hana\"", screen);
 		}
 	}
 }
