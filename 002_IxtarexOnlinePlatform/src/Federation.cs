@@ -712,8 +712,8 @@ namespace Ixtarex.OnlinePlatform
         {
             if (!services.ContainsKey(typeof(T)))
             {
-                // One instance per service type, created lazily with this Federation as its
-                // constructor argument and reused afterwards.
+                // One instance per service type, created lazily (services have no Federation
+                // constructor argument) and reused afterwards.
                 services[typeof(T)] = SuperActivator.CreateInstance(typeof(T), new object[0]) as Service;
             }
             return services[typeof(T)] as T;
