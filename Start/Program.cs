@@ -38,7 +38,7 @@ namespace Start
             {
                 var app = new GameApplication(new ApplicationArgs { Offline = false });
                 app.ClientId = ClientId;
-                var world = Create(app, federation, dataDirectory, rootClass, embedded);
+                var world = Create(app, federation, dataDirectory, rootClass, embedded, server.State);
                 ConsoleScreen.Run(Console.In, Console.Out, frame => app.RunFrame(frame));
                 world.Dispose();
             }
@@ -46,7 +46,8 @@ namespace Start
         }
 
         /// <summary>The client world with the host's components, the player's session and the first root up.</summary>
-        public static World Create(GameApplication app, Federation federation, string dataDirectory, string rootClass, bool embedded)
+        /// <param name="server">The state of the platform server stand-in: it gets the other players of social.json (SeedSocial).</param>
+        public static World Create(GameApplication app, Federation federation, string dataDirectory, string rootClass, bool embedded, PlatformServer.State server = null)
         {
             ComponentAssemblies.Add(Assembly.Load("UserInterface"));
 
@@ -63,6 +64,10 @@ namespace Start
             string deviceId = (string)login["DeviceId"];
             var session = Await(app, () => federation.OpenSession(new Credential(CredentialType.device_id, deviceId), (string)login["Password"], deviceId));
             (world.Authentication ?? world.AddGlobalComponent<AuthenticationComponent>()).SetSession(session);
+            if (server != null)
+            {
+                SeedSocial(server, dataDirectory, "device_id:" + deviceId);
+            }
 
             // A level names its root class in the host's data; the first level is the one of the root asked for.
             GameHost.LevelBuilt += (w, path, root) =>
@@ -116,6 +121,42 @@ namespace Start
             Run(app, () => world.LoadLevel(first, world.CancellationToken));
             app.RunFrame(ConsoleScreen.FrameTime);
             return world;
+        }
+
+        /// <summary>The other players of social.json become accounts of the server stand-in (their FedId, their name); the player's
+        /// friends there are connections, the received and sent requests pending requests of the same id.</summary>
+        public static void SeedSocial(PlatformServer.State state, string dataDirectory, string playerCredential)
+        {
+            var social = JObject.Parse(File.ReadAllText(Path.Combine(dataDirectory, "social.json")));
+            lock (state)
+            {
+                string me = state.FindAccount(playerCredential).FedId;
+                var players = social["SocialData"].Concat(social["Directory"] ?? new JArray());
+                foreach (var player in players)
+                {
+                    string fedId = (string)player["FedId"];
+                    if (!state.Accounts.ContainsKey(fedId))
+                    {
+                        state.Accounts[fedId] = new PlatformServer.Account { FedId = fedId, SocialProfile = new JObject { ["name"] = player["Name"], ["avatar"] = player["Avatar"] } };
+                    }
+                }
+                foreach (var player in social["SocialData"])
+                {
+                    string fedId = (string)player["FedId"];
+                    switch ((string)player["Type"])
+                    {
+                        case "Friend":
+                            state.Connections.Add((me, fedId, "friend"));
+                            state.Connections.Add((fedId, me, "friend"));
+                            break;
+                        case "ReceivedRequest":
+                        case "SentRequest":
+                            bool received = (string)player["Type"] == "ReceivedRequest";
+                            state.Requests.Add(new JObject { ["id"] = player["RequestId"], ["type"] = "friend", ["from"] = received ? fedId : me, ["to"] = received ? me : fedId, ["status"] = "pending" });
+                            break;
+                    }
+                }
+            }
         }
 
         /// <summary>Starts the task on the application's context and runs frames until it ends (its continuations run in the frames).</summary>

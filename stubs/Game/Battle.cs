@@ -316,7 +316,15 @@ namespace Game
             ShowResultScreenEvent?.Invoke(this, new ResultScreenEventArgs { GameResult = status == MissionResult.Status.Victory ? ResultScreenEventArgs.Result.Victory : ResultScreenEventArgs.Result.Defeat, PlayAnimation = playAnimation });
         }
 
-        public void PlayerGiveUp() => ShowResultScreen(MissionResult.Status.Retreat, true);
+        bool gaveUp;
+        /// <summary>The host ends the mission on its next update, not within the HUD's call.</summary>
+        public void PlayerGiveUp() => gaveUp = true;
+        public override void OnUpdate()
+        {
+            if (!gaveUp) return;
+            gaveUp = false;
+            ShowResultScreen(MissionResult.Status.Retreat, true);
+        }
     }
 
     public partial class HudGamepadComponent : Component

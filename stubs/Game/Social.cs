@@ -71,10 +71,11 @@ namespace Game
             else if (FriendCount >= MaxFriends) response.SubStatus = FriendRequestStatus.FRIENDS_LIST_FULL;
             else
             {
-                Through(s => s.GetAddConnectionRequest(new Credential(known.FedId), "friend", null, true, false, CancellationToken), () =>
+                SocialRequestObject sent = null;
+                Through(async s => sent = await s.GetAddConnectionRequest(new Credential(known.FedId), "friend", null, true, false, CancellationToken), () =>
                 {
                     SocialData.Remove(existing);
-                    SocialData.Add(new SocialDataObject { FedId = known.FedId, Name = known.Name, Level = known.Level, Avatar = known.Avatar, BattleRating = known.BattleRating, ArenaScore = known.ArenaScore, RequestId = "req-" + known.FedId, Type = SocialConnectionType.SentRequest });
+                    SocialData.Add(new SocialDataObject { FedId = known.FedId, Name = known.Name, Level = known.Level, Avatar = known.Avatar, BattleRating = known.BattleRating, ArenaScore = known.ArenaScore, RequestId = sent?.Id ?? "req-" + known.FedId, Type = SocialConnectionType.SentRequest });
                 }, ok => { response.Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY; callback?.Invoke(response); });
                 return;
             }

@@ -49,6 +49,31 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("RootMeta root visible", run.Shows("Main"));
 		}
 
+		static string Timer() => System.Text.RegularExpressions.Regex.Match(HubRun.Screen, "TextBase tf_timer visible \\(0, 0\\) \"([0-9:]+)\"").Groups[1].Value;
+
+		/// <summary>U12: the pause prompt stops the battle's clock; resume lets it run; give up (and yes) ends the mission in the Defeat screen, granting nothing.</summary>
+		[Fact]
+		public void PauseStopsTheBattleAndGivingUpEndsItWithoutRewards()
+		{
+			using var run = StartFirstMission();
+			var profile = run.World.GetProfile();
+			int soft = profile.GetCurrencyAmount("Soft");
+			run.Do("tap btn_pause", "wait 1000");
+			Assert.Contains("\"hud.hud_pause_resume\"", run.Shows("ui_genericAlert"));
+			string paused = Timer();
+			run.Do("wait 3000");
+			Assert.Equal(paused, Timer());
+			run.Do("tap ui_genericAlert/btn_confirm", "wait 3000");
+			Assert.NotEqual(paused, Timer());
+			Assert.Contains("GenericAlert ui_genericAlert hidden", HubRun.Screen);
+
+			run.Do("tap btn_pause", "wait 1000", "tap ui_genericAlert/btn_cancel", "wait 1000");
+			Assert.Contains("\"hud.hud_pause_popup_giveup_title\"", HubRun.Screen);
+			Assert.DoesNotContain("error", run.Do("tap ui_genericAlert/btn_cancel"));
+			Assert.Contains("Defeat menu_defeat visible", run.Shows("Defeat"));
+			Assert.Equal(soft, profile.GetCurrencyAmount("Soft"));
+		}
+
 		[Fact]
 		public void ATeamThatDoesNotFightFallsAndTheDefeatGrantsNothing()
 		{

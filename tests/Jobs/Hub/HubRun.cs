@@ -17,6 +17,7 @@ namespace Tests.Jobs.Hub
 		readonly StringWriter output = new StringWriter();
 		readonly ConsoleScreen screen;
 		public World World { get; }
+		public PlatformServer.State Server => server.State;
 		public string DataDir { get; }
 
 		/// <param name="editProfile">Changes profile.json of a copy of the data files before the start.</param>
@@ -39,7 +40,7 @@ namespace Tests.Jobs.Hub
 				editData?.Invoke(DataDir);
 			}
 			federation = new Federation(global::Start.Program.ClientId, server.EnvironmentSwitcherUrl);
-			World = global::Start.Program.Create(app, federation, DataDir, rootClass, false);
+			World = global::Start.Program.Create(app, federation, DataDir, rootClass, false, server.State);
 			screen = new ConsoleScreen(output, frame => app.RunFrame(frame));
 			Shows(menu);
 		}

@@ -1,3 +1,4 @@
+using System.Linq;
 using Game;
 using Tests.Engine;
 using Tests.Jobs.Hub;
@@ -50,6 +51,26 @@ namespace Tests.Jobs.Social
 			Frames.RunUntil(() => run.World.Social.GetUserComponent<GameSocialComponent>().SocialData.Exists(s => s.Name == "Dora" && s.Type == SocialConnectionType.Friend));
 			run.Do("tap list_tabs/holder/item_0");
 			Assert.Contains("\"Dora\"", HubRun.Screen);
+		}
+
+		[Fact]
+		public void AddingAFoundPlayerSendsARequestToTheServerAndRemovingAFriendDropsTheConnectionThere()
+		{
+			using var run = StartHub();
+			run.Do("tap btn_tab4");
+			ShowsText("\"Chen\"");
+			Frames.RunUntil(() => !HubRun.Screen.Contains("- RefreshFriends"), 10000);
+			run.Do("tap list_tabs/holder/item_2", "wait 500", "type tf_input Fay", "tap btn_search");
+			ShowsText("\"Fay\"");
+			run.Do("wait 1000", "tap list_socialItems/holder/item_0/btn_add", "wait 500", "tap ui_genericAlert/btn_confirm");
+			ShowsText("\"menu.social_friend_request_sent_title\"");
+			lock (run.Server)
+				Assert.Contains(run.Server.Requests, r => (string)r["to"] == "player-fay" && (string)r["status"] == "pending");
+
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1000", "tap list_tabs/holder/item_0", "wait 500", "tap btn_manage", "wait 500", "tap list_socialItems/holder/item_0/btn_remove", "wait 1000", "tap ui_genericAlert/btn_confirm");
+			Frames.RunUntil(() => !HubRun.Screen.Contains("\"Bruno\""), 10000);
+			lock (run.Server)
+				Assert.DoesNotContain(run.Server.Connections, c => c.To == "friend-bruno");
 		}
 
 		[Fact]

@@ -979,7 +979,7 @@ namespace UserInterface.Menus.ActionResult
 
             // Pulses the decorative title between alpha 0.6 and 1 and repeats until it is faded
             // out at 725 ms.
-            TweenMax.To(tf_defeatDeco, 500, new { Delay = 0, Alpha = 0.6f, alpha_ = 1, Repeat = true, owner = this });
+            TweenMax.To(tf_defeatDeco, 500, new { Delay = 0, Alpha = 0.6f, alpha_ = 1, Repeat = -1, owner = this });
             TweenMax.From(mc_titleHolder, 200, new { Delay = 0, blurX = 0f, blurY = 4f, blurX_ = 4f, owner = this });
             TweenMax.To(mc_decotitleHolder, 300, new { Delay = 0, blurX = 0f, blurY = 4f, blurX_ = 4f, owner = this });
             // The title starts at Y 530 and rises to 205 after 750 ms. At about that time the two
