@@ -604,8 +604,8 @@ namespace Ixtarex.Engine.UI.Controls.List
 		void Move(Vector2 deltaPos, int firstVisibleItemIndex, int firstMainItemIndex, bool applyElasticDistance, out int newFirstMainItemIndex);
 	}
 
-	/// <summary>Rows from the top of the view, IndexIncrements items a row; scrolls vertically.</summary>
-	public class TopAlignedList : IListStrategy
+	/// <summary>What both aligned strategies share: the list they lay out and its holder.</summary>
+	public abstract class AlignedListStrategy : IListStrategy
 	{
 		protected ScrollableListView list;
 		protected DisplayObjectContainer holder;
@@ -619,9 +619,17 @@ namespace Ixtarex.Engine.UI.Controls.List
 			this.holder = holder;
 		}
 
-		public virtual ScrollDirections GetScrollDirections() => ScrollDirections.VERTICAL;
+		public abstract ScrollDirections GetScrollDirections();
+		public abstract void PlaceItemBack(DisplayObject item, int index);
+		public abstract void Move(Vector2 deltaPos, int firstVisibleItemIndex, int firstMainItemIndex, bool applyElasticDistance, out int newFirstMainItemIndex);
+	}
 
-		public virtual void PlaceItemBack(DisplayObject item, int index)
+	/// <summary>Rows from the top of the view, IndexIncrements items a row; scrolls vertically.</summary>
+	public class TopAlignedList : AlignedListStrategy
+	{
+		public override ScrollDirections GetScrollDirections() => ScrollDirections.VERTICAL;
+
+		public override void PlaceItemBack(DisplayObject item, int index)
 		{
 			var children = holder.Children;
 			int column = index % Setting.IndexIncrements;
@@ -645,7 +653,7 @@ namespace Ixtarex.Engine.UI.Controls.List
 			}
 		}
 
-		public virtual void Move(Vector2 deltaPos, int firstVisibleItemIndex, int firstMainItemIndex, bool applyElasticDistance, out int newFirstMainItemIndex)
+		public override void Move(Vector2 deltaPos, int firstVisibleItemIndex, int firstMainItemIndex, bool applyElasticDistance, out int newFirstMainItemIndex)
 		{
 			newFirstMainItemIndex = firstMainItemIndex;
 			float distance = GetMoveDistance(deltaPos.Y, firstVisibleItemIndex, applyElasticDistance);
@@ -672,23 +680,11 @@ namespace Ixtarex.Engine.UI.Controls.List
 	}
 
 	/// <summary>Columns from the left of the view, IndexIncrements items a column; scrolls horizontally.</summary>
-	public class LeftAlignedList : IListStrategy
+	public class LeftAlignedList : AlignedListStrategy
 	{
-		protected ScrollableListView list;
-		protected DisplayObjectContainer holder;
+		public override ScrollDirections GetScrollDirections() => ScrollDirections.Horizontal;
 
-		protected ListSettings Setting => list.Setting;
-		protected int ItemCount => list.ItemCount;
-
-		public void Attach(ScrollableListView list, DisplayObjectContainer holder)
-		{
-			this.list = list;
-			this.holder = holder;
-		}
-
-		public virtual ScrollDirections GetScrollDirections() => ScrollDirections.Horizontal;
-
-		public virtual void PlaceItemBack(DisplayObject item, int index)
+		public override void PlaceItemBack(DisplayObject item, int index)
 		{
 			var children = holder.Children;
 			int row = index % Setting.IndexIncrements;
@@ -712,7 +708,7 @@ namespace Ixtarex.Engine.UI.Controls.List
 			}
 		}
 
-		public virtual void Move(Vector2 deltaPos, int firstVisibleItemIndex, int firstMainItemIndex, bool applyElasticDistance, out int newFirstMainItemIndex)
+		public override void Move(Vector2 deltaPos, int firstVisibleItemIndex, int firstMainItemIndex, bool applyElasticDistance, out int newFirstMainItemIndex)
 		{
 			newFirstMainItemIndex = firstMainItemIndex;
 			float distance = GetMoveDistance(deltaPos.X, firstVisibleItemIndex, applyElasticDistance);
