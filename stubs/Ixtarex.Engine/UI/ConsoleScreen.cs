@@ -15,6 +15,7 @@ namespace Ixtarex.Engine
 	///   dump                 the display tree: class, name, visibility, position, text; hidden branches folded
 	///   tap NAME[/NAME...]   touch begin, end and tap on the first visible match of the name path, in draw order
 	///   hold NAME[/...]      touch begin, hold, end
+	///   drag NAME DX DY      touch begin, a move of DX, DY stage pixels, end
 	///   type NAME TEXT       the player types TEXT into an input text field
 	///   key back             the device back key (<see cref="Keyboard.Release"/>)
 	///   wait MS              runs frames for MS milliseconds
@@ -80,6 +81,20 @@ namespace Ixtarex.Engine
 							{
 								if (command == "tap") FlashEngine.Instance.TouchManager.Tap(target);
 								else FlashEngine.Instance.TouchManager.Hold(target, RunFrames);
+							}
+							break;
+						}
+					case "drag":
+						{
+							var parts = args.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+							var target = parts.Length == 3 ? Target(parts[0]) : null;
+							if (target != null)
+							{
+								FlashEngine.Instance.TouchManager.Drag(target, new Ixtarex.Engine.UI.Flash.Geom.Vector2(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture)));
+							}
+							else if (parts.Length != 3)
+							{
+								output.WriteLine("error: drag takes NAME DX DY");
 							}
 							break;
 						}

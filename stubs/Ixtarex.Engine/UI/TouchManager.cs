@@ -94,6 +94,16 @@ namespace Ixtarex.Engine
 			EndTouch(target, id);
 		}
 
+		/// <summary>A finger put on the object, moved by <paramref name="delta"/> stage pixels and lifted: touch begin, move, end (no tap).</summary>
+		public void Drag(InteractiveObject target, Vector2 delta)
+		{
+			int id = nextTouchId++;
+			target.DispatchBeginTouch(Args(TouchEventArgs.TouchType.BEGIN, target, id));
+			var move = Args(TouchEventArgs.TouchType.MOVE, target, id);
+			target.DispatchTouchMove(new TouchEventArgs(TouchEventArgs.TouchType.MOVE, true, true, id, true, move.StagePos + delta, move.LocalPos + delta));
+			EndTouch(target, id);
+		}
+
 		void EndTouch(InteractiveObject target, int id)
 		{
 			target.DispatchTouchEnd(Args(TouchEventArgs.TouchType.END, target, id));

@@ -53,6 +53,20 @@ namespace Tests.Jobs.Hub
 			Assert.Contains("SocialNetworkButton btn_facebook hidden", HubRun.Screen);
 		}
 
+		/// <summary>A drag of the music handle sets the volume while it moves; the lift saves it, and the reopened tab shows it.</summary>
+		[Fact]
+		public void DraggingTheMusicSliderSavesTheVolumeShownOnReopening()
+		{
+			using var run = OpenSetting("item_0");
+			var preferences = run.World.GetGlobalComponent<Game.GamePreferencesComponent>();
+			run.Do("drag cmp_musicVolume/mc_handle -0.4 0", "wait 300", "key back", "wait 1000");
+			Assert.Equal(0.6f, preferences.MusicVolume, 3);
+			Assert.Equal(1f, preferences.SFXVolume);
+
+			run.Do("tap btn_settings", "wait 1000", "tap menu_setting/list_tabs/item_0", "wait 500");
+			Assert.Equal(0.6f, Ixtarex.Engine.ConsoleScreen.Find(Ixtarex.Engine.ConsoleScreen.ActiveStage, "cmp_musicVolume/mc_handle").X, 3);
+		}
+
 		[Fact]
 		public void SocialSignInOfferedToAT2ProfileAnswersNotSignedIn()
 		{

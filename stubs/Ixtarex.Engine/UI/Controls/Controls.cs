@@ -551,27 +551,27 @@ namespace Ixtarex.Engine.UI.Controls
 			}
 		}
 
-		/// <summary>Measures the slot the handle runs along.</summary>
+		/// <summary>Measures the slot the handle runs along (minPos..maxPos in this control's space).</summary>
 		protected virtual void GetBoundsAndMoveItAllAround()
-		{
-			PlaceHandle();
-		}
-
-		void PlaceHandle()
 		{
 			if (handle == null || slot == null)
 			{
 				return;
 			}
-			var s = slot.WorldBounds;
-			if (YScroll)
+			var s = slot.GetBounds(this);
+			minPos = YScroll ? s.Top : s.Left;
+			maxPos = System.Math.Max(minPos, YScroll ? s.Bottom - handle.Height : s.Right - handle.Width);
+			PlaceHandle();
+		}
+
+		void PlaceHandle()
+		{
+			if (handle == null)
 			{
-				handle.Y = s.Top + (s.Height - handle.Height) * value;
+				return;
 			}
-			else
-			{
-				handle.X = s.Left + (s.Width - handle.Width) * value;
-			}
+			float pos = minPos + (maxPos - minPos) * value;
+			if (YScroll) handle.Y = pos; else handle.X = pos;
 		}
 
 		void HandleTouchBegin(object sender, TouchEventArgs e)
@@ -595,27 +595,18 @@ namespace Ixtarex.Engine.UI.Controls
 			dragging = false;
 		}
 
-		/// <summary>Moves the handle by the drag along the slot and sets Value from where it is.</summary>
+		/// <summary>Moves the handle by the drag between minPos and maxPos and sets Value from where it is.</summary>
 		protected virtual void StartDraggingHandle(Vector2 deltaPos)
 		{
-			if (handle == null || slot == null)
+			if (handle == null)
 			{
 				return;
 			}
-			var s = slot.WorldBounds;
 			float previous = value;
-			if (YScroll)
-			{
-				float range = s.Height - handle.Height;
-				handle.Y = System.Math.Clamp(handle.Y + deltaPos.Y, s.Top, s.Top + System.Math.Max(0, range));
-				value = range > 0 ? (handle.Y - s.Top) / range : 0;
-			}
-			else
-			{
-				float range = s.Width - handle.Width;
-				handle.X = System.Math.Clamp(handle.X + deltaPos.X, s.Left, s.Left + System.Math.Max(0, range));
-				value = range > 0 ? (handle.X - s.Left) / range : 0;
-			}
+			float range = maxPos - minPos;
+			float pos = System.Math.Clamp(minPos + range * value + (YScroll ? deltaPos.Y : deltaPos.X), minPos, maxPos);
+			value = range > 0 ? (pos - minPos) / range : 0;
+			if (YScroll) handle.Y = pos; else handle.X = pos;
 			Change?.Invoke(this, value, previous);
 		}
 	}
