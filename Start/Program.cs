@@ -17,7 +17,7 @@ namespace Start
     /// loads the level that shows the root class asked for, then hands stdin/stdout to the console screen.
     /// dotnet run --project Start -- &lt;RootClass&gt; [--data DIR] [--embedded]
     /// </summary>
-    public static class Program
+    public static partial class Program
     {
         public const string ClientId = "1234:56789:1.0.0:start";
 
@@ -67,6 +67,7 @@ namespace Start
             if (server != null)
             {
                 SeedSocial(server, dataDirectory, "device_id:" + deviceId);
+                SeedProfanity(server, dataDirectory);
             }
 
             // A level names its root class in the host's data; the first level is the one of the root asked for.

@@ -1087,10 +1087,11 @@ namespace Game
             callback?.Invoke(response);
         }
 
-        public void ChangePlayername(string name, bool free, Action<ChangePlayerNameResponse> callback)
+        public void ChangePlayername(string name, bool free, Action<ChangePlayerNameResponse> callback) => FilterName(name, profane =>
         {
             var response = new ChangePlayerNameResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK };
-            if (string.IsNullOrWhiteSpace(name) || name.Length < 3 || name.Length > 16 || !name.All(char.IsLetterOrDigit)) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SubStatus = ChangePlayerNameResponse.ResultStatus.ERROR_INVALID_NAME; }
+            if (profane == null) response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR;
+            else if (string.IsNullOrWhiteSpace(name) || name.Length < 3 || name.Length > 16 || !name.All(char.IsLetterOrDigit) || profane.Value) { response.Status = UserInterfaceRequestResponse.RequestStatus.INVALID; response.SubStatus = ChangePlayerNameResponse.ResultStatus.ERROR_INVALID_NAME; }
             else if (!free && !TrySpend("Hard", Meta?.NameChangeCost ?? 0)) response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR;
             else
             {
@@ -1099,7 +1100,7 @@ namespace Game
                 PlayerProfileUpdate?.Invoke(this, EventArgs.Empty);
             }
             callback?.Invoke(response);
-        }
+        });
 
         public void SetDefaultPlayername(Action<UserInterfaceRequestResponse> callback)
         {

@@ -6,7 +6,7 @@ namespace Game
 {
     public class UserInterfaceRequestResponse
     {
-        public enum RequestStatus { OK, Timeout, ERROR, CONNECTIVITY, Busy, ALREADY_DONE, RequestPending }
+        public enum RequestStatus { OK, Timeout, ERROR, CONNECTIVITY, Busy, ALREADY_DONE, RequestPending, INVALID }
         public UserInterfaceRequestResponse() { }
         public UserInterfaceRequestResponse(RequestStatus status, string errorMessage = null) { Status = status; ErrorMessage = errorMessage; }
         public RequestStatus Status { get; set; }

@@ -84,9 +84,30 @@ namespace Tests.Jobs.Hub
 			Assert.Equal(before, profile.PlayerName);
 			Assert.Contains("ChangeName menu_changeName visible", HubRun.Screen);
 
-			run.Do("type tf_input Brightblade", "tap menu_changeName/btn_confirm", "wait 1000");
+			run.Do("type tf_input Brightblade", "tap menu_changeName/btn_confirm");
+			Tests.Engine.Frames.RunUntil(() => !HubRun.Screen.Contains("- ChangeName"));
 			Assert.Equal("Brightblade", profile.PlayerName);
 			Assert.DoesNotContain("ChangeName menu_changeName visible", HubRun.Screen);
+		}
+
+		/// <summary>A blank name leaves Confirm disabled; a name on the platform's bad-word list (profanity.json) is refused by the profanity filter with the profanity alert.</summary>
+		[Fact]
+		public void ChangeNameRefusesABlankNameAndANameThePlatformFiltersAsProfane()
+		{
+			using var run = StartHub(true);
+			var profile = run.World.GetProfile();
+			string before = profile.PlayerName;
+			run.Do("tap menu_main/btn_cheat", "wait 1000", "tap btn_changeName", "wait 1000");
+			run.Shows("ChangeName");
+			run.Do("type tf_input", "tap menu_changeName/btn_confirm", "wait 500");
+			Assert.DoesNotContain("- ChangeName", HubRun.Screen);
+
+			// The first tap takes the focus from the field, which enables Confirm.
+			run.Do("type tf_input Dingbat", "tap menu_changeName/btn_confirm", "tap menu_changeName/btn_confirm");
+			Tests.Engine.Frames.RunUntil(() => !HubRun.Screen.Contains("- ChangeName"));
+			Assert.Contains("\"menu.error_changeName_profanity_body\"", HubRun.Screen);
+			Assert.Equal(before, profile.PlayerName);
+			Assert.Contains("ChangeName menu_changeName visible", HubRun.Screen);
 		}
 	}
 }
