@@ -15,7 +15,8 @@ namespace Game
     public enum DailyQuestState { AVAILABLE, AVAILABLE_UPDATEABLE, COMPLETED, COMPLETED_UPDATEABLE, LOCKED }
     public enum DebugGearAction { DEBUG_GEAR_LEVEL_UP, DEBUG_GEAR_MAX_LEVEL, DEBUG_GEAR_REMOVE }
     public enum DebugHeroAction { DEBUG_HERO_AWAKE, DEBUG_HERO_LEVEL_UP, DEBUG_HERO_MAX_LEVEL, DEBUG_HERO_REMOVE_ALL, DEBUG_HERO_REMOVE_ONE, DEBUG_HERO_STAR_DOWN, DEBUG_HERO_STAR_UP, DEBUG_HERO_UNLOCK_ALL }
-    public enum DungeonScenario { Bull_Dark, BULL_DEMON_DARK, BULL_DEMON_FIRE, BULL_DEMON_GOLD, BULL_DEMON_LIGHT, BULL_DEMON_NATURE, BULL_DEMON_WATER, Bull_Fire, Bull_Light, Bull_Nature, Bull_Neutral, Bull_Water, DRAGON, SPIDER }
+    /// <summary>The data's dungeon scenario ids are these values (levels.json: "1" DRAGON, "2" SPIDER).</summary>
+    public enum DungeonScenario { Bull_Dark, DRAGON, SPIDER, BULL_DEMON_DARK, BULL_DEMON_FIRE, BULL_DEMON_GOLD, BULL_DEMON_LIGHT, BULL_DEMON_NATURE, BULL_DEMON_WATER, Bull_Fire, Bull_Light, Bull_Nature, Bull_Neutral, Bull_Water }
     public enum Element { Count = -1, None, ALL, DARK, DARKNESS, Earth, ELEMENT_COUNT, Fire, Hero, Holy, LIGHT, LUM, NATURE, NEUTRAL, Shadow, TWILIGHT, Void, WATER, Wind, Zoo }
     public enum FriendRequestStatus { ALREADY_REQUESTED, ALREADY_SENT, CANNOT_ADD_MORE_FRIENDS, FAILED, FRIENDS_LIST_FULL, TOO_MANY_FRIENDS, TOO_MANY_REQUESTS_SENT }
     public enum GachaTab { Control, PERMANENT, Premium, RESOURCES }
@@ -36,7 +37,8 @@ namespace Game
     public enum SocialConnectionSubtype { None, Artificial, SearchedByFedID }
     public enum SocialConnectionType { Friend, ReceivedRequest, SentRequest, Suggested }
     public enum TagType { Unrated }
-    public enum Difficulty { Normal, Epic, Legendary, ALL, EASY, ELITE, EXTREME, HARD, Hell, HEROIC, Legend, MEDIUM, VERY_HARD, EasyMode }
+    /// <summary>EASY is the UI's other name of the first difficulty (missions keep their dialogs there; the next scenario unlocks on it).</summary>
+    public enum Difficulty { Normal, Epic, Legendary, ALL, ELITE, EXTREME, HARD, Hell, HEROIC, Legend, MEDIUM, VERY_HARD, EasyMode, EASY = Normal }
     public static class LevelTypeExtensions
     {
         /// <summary>The first declared name of a level type (its aliases print as any of their names): the key the profile's data uses.</summary>

@@ -67,7 +67,7 @@ namespace Game
             Add<MOBADataComponent>(world, arena["Moba"] as JObject);
             Add<LeaderboardsComponent>(world, Read(dataDir, "leaderboards.json"));
             Add<ResearchComponent>(world, Read(dataDir, "research.json"));
-            Add<DialogComponent>(world, Read(dataDir, "dialogs.json"));
+            Add<DialogComponent>(world, Read(dataDir, "dialogs.json")).JoinMissions(world.GetGlobalComponent<MissionComponent>());
             Add<PlayerGuideComponent>(world, Read(dataDir, "guide.json"));
             Add<TutorialComponent>(world, Read(dataDir, "tutorial.json"));
             Add<LiveOpsData>(world, Read(dataDir, "liveops.json"));

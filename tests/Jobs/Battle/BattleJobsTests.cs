@@ -49,6 +49,27 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("RootMeta root visible", run.Shows("Main"));
 		}
 
+		/// <summary>U8: mission 3's battle-start lines come before its team selection, its end line before its Victory (dialogs.json).</summary>
+		[Fact]
+		public void TheStoryDialogsOfTheDataOpenAndCloseTheMission()
+		{
+			using var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("tap menu_journal_today/btn_close", "wait 1500", "tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_solo", "wait 3000");
+			run.Do("tap node_mission3", "wait 2000", "tap mc_missionPopUp/btn_battle");
+			Assert.Contains("\"dialog.1_3_ambush\"", run.Shows("tf_content"));
+			run.Do("wait 2000", "tap menu_missionDialog", "wait 2000");
+			Assert.Contains("\"dialog.1_3_stand\"", HubRun.Screen);
+			run.Do("tap menu_missionDialog", "wait 1000", "tap btn_battle", "wait 1000", "tap ui_genericAlert/btn_confirm");
+			run.Shows("HUD");
+			for (int i = 0; i < 30 && !HubRun.Screen.Contains("menu_missionDialog"); i++)
+			{
+				run.Do("tap btn_attack", "wait 1000");
+			}
+			Assert.Contains("\"dialog.1_3_outro\"", run.Shows("tf_content"));
+			run.Do("wait 2000", "tap menu_missionDialog/btn_skipTransition");
+			run.Shows("Victory");
+		}
+
 		static string Timer() => System.Text.RegularExpressions.Regex.Match(HubRun.Screen, "TextBase tf_timer visible \\(0, 0\\) \"([0-9:]+)\"").Groups[1].Value;
 
 		/// <summary>U12: the pause prompt stops the battle's clock; resume lets it run; give up (and yes) ends the mission in the Defeat screen, granting nothing.</summary>

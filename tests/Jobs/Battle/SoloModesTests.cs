@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Newtonsoft.Json.Linq;
 using Tests.Jobs.Hub;
 using Xunit;
@@ -9,9 +10,9 @@ namespace Tests.Jobs.Battle
 	[Collection("Engine")]
 	public sealed class SoloModesTests
 	{
-		static HubRun OpenSoloModes(Action<JObject> editProfile = null)
+		static HubRun OpenSoloModes(Action<JObject> editProfile = null, Action<string> editData = null)
 		{
-			var run = new HubRun("RootMeta", "JournalToday", editProfile);
+			var run = new HubRun("RootMeta", "JournalToday", editProfile, editData);
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_solo", "wait 3000", "key back", "wait 2000");
@@ -28,6 +29,48 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("tf_debug visible (15, 0) \"knight_fire\"", HubRun.Screen);
 			run.Do("wait 2000", "tap list_missions/holder/item_0/btn_battle");
 			Assert.Contains("TeamSelection menu_teamSelection visible", run.Shows("TeamSelection"));
+			// Back to the solo modes: the tower, popped, empties the mission items' shared pool.
+			run.Do("key back", "wait 1000", "key back", "wait 1000");
+			Assert.Contains("SoloModes menu_SoloModes visible", HubRun.Screen);
+		}
+
+		/// <summary>Opens the spider's dungeon (levels.json) on this day of the week only.</summary>
+		static Action<string> SpiderOn(DayOfWeek day) => dir =>
+		{
+			var levels = JObject.Parse(File.ReadAllText(Path.Combine(dir, "levels.json")));
+			levels["Dungeons"]["2"]["Days"] = new JArray(day.ToString());
+			File.WriteAllText(Path.Combine(dir, "levels.json"), levels.ToString());
+		};
+
+		/// <summary>U5: on the spider's day the data's champion event, the spider (still locked) and the dragon (every day) are listed.</summary>
+		[Fact]
+		public void TheBossTileListsTheScenariosOfTheDayAndTheDragonsSlabLeadsToItsDropsAndTeamSelection()
+		{
+			using var run = OpenSoloModes(editData: SpiderOn(DateTime.UtcNow.DayOfWeek));
+			run.Do("tap btn_boss");
+			Assert.Contains("\"menu.championevent_title\"", run.Shows("list_scenarios"));
+			Assert.Contains("tf_locked visible (-70, 825) \"menu.unlock_condition_Spider\"", HubRun.Screen);
+			run.Do("wait 1000", "tap list_scenarios/item_1/btn_close", "wait 1000");
+			Assert.Contains("ScrollableListBase list_missions hidden", HubRun.Screen);
+
+			run.Do("tap list_scenarios/item_2/btn_close", "wait 1000");
+			Assert.Contains("\"menu.bossraids_dragon_environment_name\"", HubRun.Screen);
+			run.Do("tap list_scenarios/item_2/btn_infos", "wait 1000");
+			Assert.Contains("\"champions.name_knight_fire\"", run.Shows("DropInfosPopUp"));
+			Assert.Equal("", run.Do("tap mc_popUp/btn_close", "wait 1000", "tap list_scenarios/item_2/list_missions/item_0/btn_battle"));
+			Assert.Contains("tf_cost visible (388, 64) \"10\"", run.Shows("TeamSelection"));
+		}
+
+		/// <summary>U5: on another day the spider is not listed; the champion event's hint opens its tips from the data.</summary>
+		[Fact]
+		public void OnAnotherDayOnlyTheDragonStaysAndTheEventsHintShowsItsTips()
+		{
+			using var run = OpenSoloModes(editData: SpiderOn(DateTime.UtcNow.AddDays(1).DayOfWeek));
+			run.Do("tap btn_boss");
+			Assert.Contains("\"menu.bossraids_dragon_environment_name\"", run.Shows("list_scenarios"));
+			Assert.DoesNotContain("spider", HubRun.Screen);
+			Assert.Equal("", run.Do("wait 1000", "tap list_scenarios/item_0/btn_close", "wait 1000", "tap list_scenarios/item_0/btn_hint"));
+			Assert.Contains("HintListItem item_1", run.Shows("Hints"));
 		}
 
 		[Fact]

@@ -54,8 +54,8 @@ namespace Ixtarex.Engine.UI.Controls
 	}
 
 	/// <summary>
-	/// A list of ItemCount items: each is made by CreateItemFunction (or from ItemType), added to the
-	/// holder, filled through ItemData, and its touches become ItemTap / ItemTouchEnd / ItemHold and
+	/// A list of ItemCount items: each is made by CreateItemFunction (or from ItemType), filled through
+	/// ItemData, added to the holder, and its touches become ItemTap / ItemTouchEnd / ItemHold and
 	/// selection changes.
 	/// </summary>
 	public class ListView : Control
@@ -149,24 +149,25 @@ namespace Ixtarex.Engine.UI.Controls
 
 		/// <summary>
 		/// The list keeps the display items it made (a list made with 5 items and set to 4 still has its 5th, hidden):
-		/// the items of the count are shown and filled again, missing ones are made, surplus ones are hidden.
+		/// the items of the count are shown and filled again, missing ones are made (and filled), surplus ones are hidden.
 		/// </summary>
 		void Rebuild()
 		{
-			for (int i = 0; i < items.Count; ++i)
+			int kept = items.Count;
+			for (int i = 0; i < kept; ++i)
 			{
 				items[i].Visible = i < itemCount;
 			}
-			for (int i = items.Count; i < itemCount; ++i)
+			for (int i = 0; i < itemCount && i < kept; ++i)
+			{
+				ItemData?.Invoke(this, new ListViewItemEventArgs(i, items[i]));
+			}
+			for (int i = kept; i < itemCount; ++i)
 			{
 				if (AddItem(i) == null)
 				{
 					break;
 				}
-			}
-			for (int i = 0; i < itemCount && i < items.Count; ++i)
-			{
-				ItemData?.Invoke(this, new ListViewItemEventArgs(i, items[i]));
 			}
 		}
 
@@ -178,7 +179,7 @@ namespace Ixtarex.Engine.UI.Controls
 			return (DisplayObject)Activator.CreateInstance(ItemType ?? typeof(Sprite));
 		}
 
-		/// <summary>Makes the item of this data index, adds it to the holder and listens to its touches.</summary>
+		/// <summary>Makes the item of this data index, fills it, adds it to the holder and listens to its touches.</summary>
 		protected virtual DisplayObject AddDisplayItem(int dataIndex)
 		{
 			var item = CreateItemFunction(dataIndex, CreateItemArgs);
@@ -192,6 +193,8 @@ namespace Ixtarex.Engine.UI.Controls
 				item.Name = "item_" + dataIndex;
 			}
 			items.Add(item);
+			// The item is filled before it joins the holder: items read their data when they reach the stage.
+			ItemData?.Invoke(this, new ListViewItemEventArgs(dataIndex, item));
 			holder.AddChild(item);
 			if (item is InteractiveObject io)
 			{
