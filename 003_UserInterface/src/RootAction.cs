@@ -121,7 +121,7 @@ namespace UserInterface
 
             // For async PVP the currently selected opponent is stored as the preselected one
             // before the HUD opens.
-            if (GameplayBridge.LevelType == LevelType.AsyncPVP)
+            if (GameplayBridge.LevelType == LevelType.Arena)
             {
                 var visitBridge = this.GetBridge<AsyncPVPBridge>();
                 visitBridge.PreSelectedOpponent = visitBridge.GetSelectedOpponent();

@@ -756,7 +756,7 @@ namespace Game
             if (state.LevelType == LevelType.Arena)
             {
                 var k = World?.GetGlobalComponent<ArenaTableComponent>()?.K_Rating ?? 0;
-                int delta = status == MissionResult.Status.Victory ? k : ArenaScoreFailureResult;
+                int delta = (status == MissionResult.Status.Victory ? k : 0) + ArenaScoreFailureResult;
                 ArenaScore = Math.Max(0, ArenaScore + delta);
                 var opponent = ArenaOpponentList?.FirstOrDefault(o => o.FedId == SelectedArenaOpponent);
                 if (opponent != null && status == MissionResult.Status.Victory) opponent.IsDefeated = true;
@@ -868,7 +868,7 @@ namespace Game
         public void SetArenaDefense(List<int> uniqueIDs, int leaderTraitIdx, Action<UserInterfaceRequestResponse> callback)
         {
             bool ok = uniqueIDs != null && uniqueIDs.Count > 0 && uniqueIDs.All(id => GetHero(id) != null);
-            if (ok) LoadoutInfos[MakeLoadoutName(LevelType.Arena, "0", ArenaDefenseLoadoutParamName)] = new Loadout { TeamIds = uniqueIDs.ToList(), LeaderTraitIdx = leaderTraitIdx };
+            if (ok) LoadoutInfos[MakeLoadoutName(LevelType.Arena, "1", ArenaDefenseLoadoutParamName)] = new Loadout { TeamIds = uniqueIDs.ToList(), LeaderTraitIdx = leaderTraitIdx };
             callback?.Invoke(new UserInterfaceRequestResponse(ok ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
         }
 

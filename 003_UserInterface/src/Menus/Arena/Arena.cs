@@ -644,7 +644,7 @@ namespace UserInterface.Menus.Arena
         // The first focus, or any focus after IsDataUpToDate is cleared, rebuilds every tab. Later
         // focuses only re-query arena availability.
         this.InitData();
-        Time remainedSeasonTimer = Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(LevelType.Arena);
+        Time remainedSeasonTimer = Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(LevelType.PVP);
         // A zero or negative remaining time starts no countdown and subscribes no season-end
         // handler.
         if ((double) remainedSeasonTimer.Milliseconds > 0.0)
@@ -987,7 +987,7 @@ namespace UserInterface.Menus.Arena
         this.RefreshData();
       GameplayBridge bridge = Root.GetBridge<GameplayBridge>();
       this.mc_arenaUnavailable.Visible = !this._pvpBridge.IsArenaAvailable;
-      this.mc_arenaUnavailableTimer.Timer = bridge.GetModeUnavailableTimer(LevelType.Arena);
+      this.mc_arenaUnavailableTimer.Timer = bridge.GetModeUnavailableTimer(LevelType.PVP);
       // The unavailable countdown text is hidden when no time remains, but the overlay itself
       // follows IsArenaAvailable.
       this.mc_arenaUnavailableTimer.Visible = (double) this.mc_arenaUnavailableTimer.Timer.Milliseconds > 0.0;
@@ -1001,7 +1001,7 @@ namespace UserInterface.Menus.Arena
       this._pvpBridge.GetPVPRank(new System.Action<PlayerProfileComponent.ArenaRankResult>(this.SetPVPRank));
       this.list_rewards.ItemCount = this._pvpBridge.GetLeagueCount();
       this.mc_defense.InitData();
-      this.mc_rivalsLocked.Visible = !bridge.IsModeUnlocked(LevelType.Challengers);
+      this.mc_rivalsLocked.Visible = !bridge.IsModeUnlocked(LevelType.MobaRival);
       MobaBridge bridge1 = Root.GetBridge<MobaBridge>();
       this.list_rivals.ItemCount = bridge1.GetRivalsCount();
       int availableRivalIndex = bridge.GetFirstAvailableRivalIndex(false, -1, -1);

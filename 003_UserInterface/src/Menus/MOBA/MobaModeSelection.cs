@@ -55,7 +55,7 @@ namespace UserInterface.Menus.MOBA
 			btn_moba.X = 731;
 			btn_moba.Y = 146;
 			btn_moba.LabelID = "menu.multiplayer_mode_5vs5_title";
-			btn_moba.GameModes = new LevelType[] { LevelType.MOBA_CAPTURE_POINT_SMALL };
+			btn_moba.GameModes = new LevelType[] { LevelType.MOBA };
 			AddChild(btn_moba);
 			btn_arena = new GameModeButton(UserInterface.Assets.menuSlabs.multi_arena, true);
 			btn_arena.Name = "btn_arena";
@@ -64,7 +64,7 @@ namespace UserInterface.Menus.MOBA
 			btn_arena.LabelID = "menu.multiplayer_mode_1vs1_title";
 			// The arena slab covers both duel sizes, but the season timer is read only for the
 			// small one.
-			btn_arena.GameModes = new LevelType[] { LevelType.DUEL_DEATHMATCH_SMALL, LevelType.DUEL_DEATHMATCH_MEDIUM };
+			btn_arena.GameModes = new LevelType[] { LevelType.PVP };
 			AddChild(btn_arena);
 			_mobaBridge = Root.GetBridge<MobaBridge>();
 			_gameplayBridge = Root.GetBridge<GameplayBridge>();
@@ -110,7 +110,7 @@ namespace UserInterface.Menus.MOBA
 			btn_moba.RefreshData();
 			btn_guildWar.RefreshData();
 
-			Ixtarex.Engine.Time time = Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(Game.LevelType.MOBA_CAPTURE_POINT_SMALL);
+			Ixtarex.Engine.Time time = Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(Game.LevelType.MOBA);
 			// A timer is shown only when time remains; with zero or less it keeps whatever
 			// visibility it already had.
 			if (time.Milliseconds > 0)
@@ -119,7 +119,7 @@ namespace UserInterface.Menus.MOBA
 				btn_moba.AssetTimer.ResumeTimer();
 				btn_moba.AssetTimer.Visible = true;
 			}
-			time = Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(Game.LevelType.DUEL_DEATHMATCH_SMALL);
+			time = Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(Game.LevelType.PVP);
 			if (time.Milliseconds > 0)
 			{
 				btn_arena.AssetTimer.Timer = time;
