@@ -94,7 +94,7 @@ namespace Game
 
             var profile = world.Profile.GetUserComponent<PlayerProfileComponent>();
             Populate(Read(dataDir, "profile.json"), profile);
-            foreach (var hero in profile.Heroes) hero.SetGear(profile.Gear);
+            foreach (var hero in profile.Heroes) profile.RefreshStats(hero);
             profile.MarkLoaded();
 
             world.LevelLoader = LoadLevel;

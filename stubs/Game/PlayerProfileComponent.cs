@@ -314,7 +314,7 @@ namespace Game
             var preview = target.Clone();
             preview.XP += MaterialXP(materialUniqueIDs);
             preview.Level = Math.Min(preview.MaxLevel, Math.Max(target.Level, Meta?.GetLevelForXP(preview.Star, preview.XP) ?? preview.Level));
-            return preview;
+            return RefreshStats(preview);
         }
 
         /// <summary>The gear after one more power-up: level + 1; a new sub-stat every third level, else the last sub-stat grows.</summary>
@@ -344,7 +344,7 @@ namespace Game
                 else
                 {
                     target.XP = preview.XP;
-                    target.Level = preview.Level;
+                    target.Level = preview.Level; RefreshStats(target);
                     Heroes.RemoveAll(h => materialUniqueIDs.Contains(h.UniqueID));
                     response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                     PlayerProfileUpdate?.Invoke(this, EventArgs.Empty);
@@ -366,7 +366,7 @@ namespace Game
             preview.Star = Math.Min(target.Star + 1, Meta?.MaxStar ?? 6);
             preview.Level = 1;
             preview.XP = 0;
-            return preview;
+            return RefreshStats(preview);
         }
 
         public void EvolveHero(int targetUniqueID, List<int> materialUniqueIDs, Action<EvolutionUserInterfaceRequestResponse> callback)
@@ -379,7 +379,7 @@ namespace Game
             else if (!TrySpend(cost.CurrencyId, cost.CurrencyQty)) response.SubStatus = EvolutionStatus.NOT_ENOUGH_CURRENCY;
             else
             {
-                target.Star = preview.Star; target.Level = 1; target.XP = 0;
+                target.Star = preview.Star; target.Level = 1; target.XP = 0; RefreshStats(target);
                 Heroes.RemoveAll(h => materialUniqueIDs.Contains(h.UniqueID));
                 response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                 PlayerProfileUpdate?.Invoke(this, EventArgs.Empty);
@@ -397,7 +397,7 @@ namespace Game
                 if (!TrySpend(GetHeroAwakeningEssence(hero.HeroID))) response.SubStatus = AwakeningStatus.ErrorNotEnoughResources;
                 else
                 {
-                    hero.HeroID = awakenedId;
+                    hero.HeroID = awakenedId; RefreshStats(hero);
                     response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                     response.NewHero = new InventoryInstance { Instance = hero.UniqueID };
                     PlayerProfileUpdate?.Invoke(this, EventArgs.Empty);
@@ -460,7 +460,7 @@ namespace Game
             if (previous != null) { previous.HeroUniqueID = 0; previous.Equipped = false; }
             gear.HeroUniqueID = championUID;
             gear.Equipped = true;
-            hero.SetGear(Gear);
+            RefreshStats(hero);
             callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
         }
 
@@ -475,7 +475,7 @@ namespace Game
                 else
                 {
                     gear.HeroUniqueID = 0; gear.Equipped = false;
-                    GetHero(championUID)?.SetGear(Gear);
+                    RefreshStats(GetHero(championUID));
                     response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                 }
             }

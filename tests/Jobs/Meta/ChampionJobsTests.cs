@@ -1,42 +1,90 @@
 using System.Linq;
 using Game;
+using Newtonsoft.Json.Linq;
 using Tests.Jobs.Hub;
 using Xunit;
 
 namespace Tests.Jobs.Meta
 {
-	/// <summary>U17 and U18: the champion inventory of RootMeta and the power-up it leads to, run as the program runs it.</summary>
+	/// <summary>U17-U20: the champion inventory of RootMeta and the screens it leads to, run as the program runs it.</summary>
 	[Collection("Engine")]
 	public sealed class ChampionJobsTests
 	{
+		/// <summary>Starts the hub, closes what its first focus shows and opens the champion inventory.</summary>
+		static HubRun Open(System.Action<JObject> editProfile = null)
+		{
+			var run = new HubRun("RootMeta", "JournalToday", editProfile);
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000");
+			Assert.DoesNotContain("error:", run.Do("tap btn_champions", "wait 1500"));
+			run.Shows("ChampionInventory");
+			return run;
+		}
+
+		/// <summary>Picks the inventory's champion of that list index and pushes the power-up screen in evolution mode.</summary>
+		static void Evolve(HubRun run, int champion, int material)
+		{
+			run.Do("tap list_champions/item_" + champion + "/tf_debug", "wait 800", "tap btn_evolve", "wait 1500");
+			run.Do("tap menu_champPowerUp/list_champions/item_" + material + "/tf_debug", "wait 800", "tap btn_action", "wait 800");
+		}
+
 		[Fact]
 		public void InventoryListsTheProfileHeroesAndPowerUpConsumesTheMaterial()
 		{
-			using var run = new HubRun("RootMeta", "JournalToday");
-			run.Do("tap menu_journal_today/btn_close", "wait 1500");
-			run.Shows("PushNotification");
-			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_champions", "wait 1500");
+			using var run = Open();
 			var profile = run.World.GetProfile();
-			var screen = run.Shows("ChampionInventory");
+			var screen = HubRun.Screen;
 			Assert.All(profile.Heroes, h => Assert.Contains("tf_debug visible (15, 0) \"" + h.HeroID + "\"", screen));
 
-			run.Do("tap btn_powerUp", "wait 1500", "tap menu_champPowerUp/list_champions/item_0", "wait 500", "tap btn_action", "wait 800");
+			run.Do("tap btn_powerUp", "wait 1500", "tap menu_champPowerUp/list_champions/item_0", "wait 500");
+			Assert.Contains("tf_cost visible (375.5, 64) \"300\"", HubRun.Screen);
+			run.Do("tap btn_action", "wait 800");
 			Assert.Contains("\"menu.trainchampion_popup_confirm_title\"", HubRun.Screen);
-			int heroes = profile.Heroes.Count;
+			int heroes = profile.Heroes.Count, soft = profile.GetCurrencyAmount("Soft");
 			run.Do("tap ui_genericAlert/btn_confirm", "wait 3000");
 
 			Assert.Contains("PowerUpResult menu_powerUpResult visible", run.Shows("PowerUpResult"));
 			Assert.Equal(heroes - 1, profile.Heroes.Count);
+			Assert.Equal(soft - 300, profile.GetCurrencyAmount("Soft"));
+		}
+
+		[Fact]
+		public void EvolutionPaysTheStarsCostTakesTheMaterialAndShowsTheStatDeltas()
+		{
+			using var run = Open();
+			var profile = run.World.GetProfile();
+			var archer = profile.GetHero(3);
+			int soft = profile.GetCurrencyAmount("Soft"), attack = (int)System.Math.Round(archer.BaseStats[Stats.Type.Attack]);
+
+			Evolve(run, 1, 0);
+			Assert.Contains("\"menu.promotechampion_popup_confirm_title\"", HubRun.Screen);
+			run.Do("tap ui_genericAlert/btn_confirm", "wait 3000");
+
+			var result = run.Shows("PowerUpResult");
+			Assert.Equal(2, archer.Star);
+			Assert.Null(profile.GetHero(5));
+			Assert.Equal(soft - 3000, profile.GetCurrencyAmount("Soft"));
+			Assert.Contains("tf_statValue visible (272, 22) \"" + attack + "\"", result);
+			Assert.Contains("\"" + (int)System.Math.Round(archer.BaseStats[Stats.Type.Attack]) + "\"", result);
+		}
+
+		[Fact]
+		public void EvolutionWithoutTheCurrencyOffersTheShopAndKeepsTheHero()
+		{
+			using var run = Open(p => p["Currencies"]["Soft"] = 500);
+			Evolve(run, 1, 0);
+
+			Assert.Contains("NotEnoughCurrencyPopUp", run.Shows("NotEnoughCurrencyPopUp"));
+			Assert.Equal(1, run.World.GetProfile().GetHero(3).Star);
+			Assert.NotNull(run.World.GetProfile().GetHero(5));
 		}
 
 		[Fact]
 		public void GearPowerUpFromTheGearTabPaysSoftCurrencyAndRaisesTheLevel()
 		{
-			using var run = new HubRun("RootMeta", "JournalToday");
-			run.Do("tap menu_journal_today/btn_close", "wait 1500");
-			run.Shows("PushNotification");
-			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_champions", "wait 1500", "tap btn_gear", "wait 1000");
-			run.Do("tap list_gearSet/item_0", "wait 1500", "tap mc_gearTab/btn_powerUp", "wait 1500");
+			using var run = Open();
+			run.Do("tap btn_gear", "wait 1000", "tap list_gearSet/item_0", "wait 1500", "tap mc_gearTab/btn_powerUp", "wait 1500");
 			run.Shows("GearPowerUp");
 			var profile = run.World.GetProfile();
 			int soft = (int)profile.GetCurrencyAmount("Soft"), levels = profile.Gear.Sum(g => g.Level);

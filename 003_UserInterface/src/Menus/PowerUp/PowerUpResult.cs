@@ -291,7 +291,6 @@ namespace UserInterface.Menus.PowerUp
                     TweenMax.From(list_tier.GetItemByDataIndex(list_tier.ItemCount - 1), 500, new
                     {
                         Alpha = 0,
-                        tintAmount = 0.7f,
                         ScaleX = 5f,
                         ScaleY = 5f,
                         Ease = new EaseDelegate(Exponential.EaseIn),

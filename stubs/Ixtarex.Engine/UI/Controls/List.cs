@@ -153,6 +153,8 @@ namespace Ixtarex.Engine.UI.Controls
 		/// </summary>
 		void Rebuild()
 		{
+			// Items taken out of the holder (ListBase.ClearAllItems empties it) are made again.
+			items.RemoveAll(item => item.Parent != holder);
 			for (int i = 0; i < items.Count; ++i)
 			{
 				items[i].Visible = i < itemCount;
@@ -274,6 +276,8 @@ namespace Ixtarex.Engine.UI.Controls
 			{
 				return;
 			}
+			// The tap is raised before the selection changes: its handlers compare the item with the selection so far.
+			ItemTap?.Invoke(this, new ListViewItemEventArgs(index, item));
 			if (SelectedIndexes.Contains(index))
 			{
 				if (DeselectWhenSelected)
@@ -285,7 +289,6 @@ namespace Ixtarex.Engine.UI.Controls
 			{
 				Select(index);
 			}
-			ItemTap?.Invoke(this, new ListViewItemEventArgs(index, item));
 		}
 
 		void ItemTouchEndHandler(object sender, TouchEventArgs e)

@@ -1,0 +1,33 @@
+// Stand-in of the game host: the champion rules of the profile (stats by level, star and gear) that the inventory, power-up and gear screens read.
+using System.Linq;
+
+namespace Game
+{
+    public partial class PlayerProfileComponent
+    {
+        /// <summary>
+        /// Puts the profile's gear of the hero into its slots and sets its stats from the database by its id, star and
+        /// level (as a new hero of them has), then its pre-combat stats: the base stats plus the stats of its gear.
+        /// </summary>
+        public HeroDef RefreshStats(HeroDef hero)
+        {
+            var made = hero == null ? null : Db?.MakeHeroDef(hero.HeroID, hero.Star, hero.Level);
+            if (made == null) return hero;
+            hero.SetGear(Gear);
+            hero.BaseStats = made.BaseStats;
+            hero.MOBABaseStats = made.MOBABaseStats;
+            hero.PreCombatStats = made.BaseStats.Copy();
+            var gearData = World?.GetGlobalComponent<GearDataComponent>();
+            foreach (var gear in hero.Gear.Where(g => g != null))
+            {
+                foreach (var stat in new GearStats[] { gear.MainStats }.Concat(gear.SubStats).Where(s => s != null))
+                {
+                    var definition = gearData?.StatsDefinitions.FirstOrDefault(d => d.Type == stat.Type);
+                    if (definition != null) hero.PreCombatStats[definition.GameStatsType] += stat.Value;
+                }
+            }
+            hero.MOBAFinalStats = hero.PreCombatStats.Copy();
+            return hero;
+        }
+    }
+}
