@@ -153,6 +153,8 @@ namespace Ixtarex.Engine.UI.Controls
 		/// </summary>
 		void Rebuild()
 		{
+			// Items taken out of the holder (ListBase.ClearAllItems empties it) are made again.
+			items.RemoveAll(item => item.Parent != holder);
 			int kept = items.Count;
 			for (int i = 0; i < kept; ++i)
 			{
@@ -277,6 +279,8 @@ namespace Ixtarex.Engine.UI.Controls
 			{
 				return;
 			}
+			// The tap is raised before the selection changes: its handlers compare the item with the selection so far.
+			ItemTap?.Invoke(this, new ListViewItemEventArgs(index, item));
 			if (SelectedIndexes.Contains(index))
 			{
 				if (DeselectWhenSelected)
@@ -288,7 +292,6 @@ namespace Ixtarex.Engine.UI.Controls
 			{
 				Select(index);
 			}
-			ItemTap?.Invoke(this, new ListViewItemEventArgs(index, item));
 		}
 
 		void ItemTouchEndHandler(object sender, TouchEventArgs e)
