@@ -305,7 +305,7 @@ namespace Game
         {
             var e = Entry(id);
             if (e == null) return null;
-            switch (key) { case "Image": return e.Image; case "DeliveryType": return e.DeliveryType ?? (e.ToInbox ? "Inbox" : "Direct"); case "Tab": return e.Tab; default: return null; }
+            switch (key) { case "Image": return e.Image; case "StringId": return e.LocId; case "DeliveryType": return e.DeliveryType ?? (e.ToInbox ? "Inbox" : "Direct"); case "Tab": return e.Tab; default: return null; }
         }
         public string FindItemTab(IapStoreItem item) => Entry(item?.EntryId)?.Tab;
         public string FindItemTab(OfflineStoreItem item) => Entry(item?.Name)?.Tab;

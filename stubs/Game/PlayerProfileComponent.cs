@@ -1152,8 +1152,9 @@ namespace Game
             callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, AdState = GameAdsComponent.AdState.NotAvailable });
             return Task.CompletedTask;
         }
+        /// <summary>The ad network answers on a later frame, as a real one does: nothing to show.</summary>
         public void TriggerAdPointcut(string pointcut, CancellationToken ct, Action<GameAdsComponent.AdsRequestResponse> callback)
-            => callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK, AdState = GameAdsComponent.AdState.NotAvailable });
+            => World?.Context.Post(_ => { if (!ct.IsCancellationRequested) callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK, AdState = GameAdsComponent.AdState.NotAvailable }); }, null);
         public void ShowInterstitial(string pointcut, Action<GameAdsComponent.AdsRequestResponse> callback)
             => callback?.Invoke(new GameAdsComponent.AdsRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, AdState = GameAdsComponent.AdState.NotAvailable });
         public void HideAd(Action<GameAdsComponent.AdsRequestResponse> callback) => callback?.Invoke(new GameAdsComponent.AdsRequestResponse { AdState = GameAdsComponent.AdState.NotAvailable });

@@ -76,21 +76,99 @@ namespace Tests.Jobs.Meta
 			Buy(run, "item_1");
 			Assert.Contains("NotEnoughCurrencyPopUp", run.Shows("NotEnoughCurrencyPopUp"));
 			Assert.Equal(hard, (int)profile.GetCurrencyAmount("Hard"));
-			Assert.DoesNotContain(profile.Purchases.Keys, k => k == "Soft" || k == "gems_small");
+			Assert.DoesNotContain(profile.Purchases.Keys, k => k == "Soft" || k == "hero_bundle");
 		}
 
 		[Fact]
-		public void StarterPackFromThePromoIsAnsweredUnpaidAfterACrmRefresh()
+		public void StarterPacksFromThePromoAreAnsweredUnpaidWithTheCanceledAlert()
 		{
 			using var run = new HubRun("RootMeta", "JournalToday");
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_promo", "wait 1500");
-			Assert.Contains("\"shop.starter_pack\"", run.Shows("ShopStarterPacks"));
+			var screen = run.Shows("ShopStarterPacks");
+			Assert.Contains("\"9.99\"", screen);
+			Assert.Contains("\"19.99\"", screen);
 
-			run.Do("tap menu_starterPacks/item_0/btn_purchase");
-			Tests.Engine.Frames.RunUntil(() => HubRun.Screen.Contains("\"menu.error_transaction_unknown_title\""), 10000);
+			run.Do("tap menu_starterPacks/item_1/btn_purchase");
+			Tests.Engine.Frames.RunUntil(() => HubRun.Screen.Contains("\"menu.error_transaction_canceled_body\""), 10000);
 			Assert.Empty(run.World.GetProfile().Purchases);
+		}
+
+		[Fact]
+		public void AnItemDeliveredToTheInboxIsPaidAndItsAlertOpensTheInbox()
+		{
+			using var run = OpenShop();
+			var profile = run.World.GetProfile();
+			int soft = (int)profile.GetCurrencyAmount("Soft"), messages = profile.InboxMessages.Count;
+
+			run.Do("tap menu_shop/list_tabs/item_2", "wait 800");
+			Buy(run, "item_0");
+			Assert.Equal(soft - 15000, (int)profile.GetCurrencyAmount("Soft"));
+			Assert.Equal(messages + 1, profile.InboxMessages.Count);
+
+			run.Do("tap ui_genericAlert/btn_confirm", "wait 1500");
+			Assert.Contains("\"shop.hero_archer\"", run.Shows("Inbox"));
+		}
+
+		[Fact]
+		public void AnExpiredBlackMarketOpensWithNewSlotsAndRefreshAndANewSlotArePaidInGems()
+		{
+			using var run = OpenShop(p => p["BlackMarket"]["SlotExpiration"] = "2026-01-01T00:00:00Z");
+			var profile = run.World.GetProfile();
+			int hard = (int)profile.GetCurrencyAmount("Hard");
+
+			run.Do("tap menu_shop/list_tabs/item_3", "wait 1500");
+			Assert.False(profile.IsBlackMarketExpired());
+			Assert.Contains("btn_refresh visible", HubRun.Screen);
+
+			run.Do("tap menu_shop/mc_refresh/btn_refresh", "wait 500", "tap ui_genericAlert/btn_confirm", "wait 1500");
+			Assert.Equal(hard - 3, (int)profile.GetCurrencyAmount("Hard"));
+
+			var cost = profile.GetNextBlackMarketSlotUpgradeCost()["Hard"];
+			Buy(run, "item_3");
+			Assert.Contains("\"menu.shop_slot_purchased_body\"", HubRun.Screen);
+			Assert.Equal(hard - 3 - cost, (int)profile.GetCurrencyAmount("Hard"));
+			Assert.All(profile.BlackMarket.Slots, s => Assert.True(s.Available));
+		}
+
+		[Fact]
+		public void AdItemsAreAnsweredNotAvailable()
+		{
+			using var run = OpenShop();
+			int soft = (int)run.World.GetProfile().GetCurrencyAmount("Soft");
+			run.Do("tap menu_shop/list_tabs/item_5", "wait 800", "tap menu_shop/item_0/btn_incentivize", "wait 800");
+			Assert.Contains("\"menu.shop_ads_popup_fail_notAvailable_body\"", HubRun.Screen);
+			Assert.Equal(soft, (int)run.World.GetProfile().GetCurrencyAmount("Soft"));
+		}
+
+		[Fact]
+		public void MissingGemsLeadToTheGemPacksAndMissingEmblemsToThePvpModes()
+		{
+			using var run = OpenShop(p => p["Currencies"]["Hard"] = 10);
+			run.Do("tap menu_shop/list_tabs/item_2", "wait 800");
+			Buy(run, "item_1");
+			run.Do("tap mc_popUp/btn_link", "wait 1500");
+			Assert.Contains("ShopItemView item_2 visible (0, 0)", HubRun.Screen);
+			Assert.Contains("\"shop.gems_small\"", HubRun.Screen);
+
+			run.Do("tap menu_shop/list_tabs/item_1", "wait 800");
+			Buy(run, "item_0");
+			run.Do("tap mc_popUp/btn_link", "wait 1500");
+			Assert.Contains("MobaModeSelection menu_mobaModeSelection visible", run.Shows("MobaModeSelection"));
+		}
+
+		[Fact]
+		public void ABlackMarketGearOpensItsDetailsAndCloseReturnsToTheShop()
+		{
+			using var run = OpenShop();
+			run.Do("tap menu_shop/list_tabs/item_3", "wait 800", "tap menu_shop/item_2/mc_gear", "wait 1500");
+			Assert.Contains("ShopGearDetailPopUp mc_gearDetailPopUp visible", HubRun.Screen);
+			Assert.Contains("tf_gearName visible", HubRun.Screen);
+
+			run.Do("tap mc_gearDetailPopUp/btn_close", "wait 1000");
+			Assert.DoesNotContain("ShopGearDetailPopUp", HubRun.Screen);
+			Assert.Contains("ShopView menu_shop visible", HubRun.Screen);
 		}
 	}
 }

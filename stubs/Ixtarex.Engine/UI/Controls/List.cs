@@ -148,11 +148,17 @@ namespace Ixtarex.Engine.UI.Controls
 		}
 
 		/// <summary>
-		/// The list keeps the display items it made (a list made with 5 items and set to 4 still has its 5th, hidden):
+		/// The list keeps the display items it made (a list made with 5 items and set to 4 still has its 5th, hidden, until it is set to 0):
 		/// the items of the count are shown and filled again, missing ones are made, surplus ones are hidden.
 		/// </summary>
 		void Rebuild()
 		{
+			// An emptied list lets its items go, so the next count makes them anew (ShopView makes each tab's kind of item).
+			while (itemCount == 0 && items.Count > 0)
+			{
+				RemoveDisplayItem(holder.GetChildIndex(items[0]));
+				items.RemoveAt(0);
+			}
 			for (int i = 0; i < items.Count; ++i)
 			{
 				items[i].Visible = i < itemCount;

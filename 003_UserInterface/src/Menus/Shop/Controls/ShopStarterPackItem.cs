@@ -283,6 +283,7 @@ namespace UserInterface.Menus.Shop.Controls
                             case Game.ShopItem.BuyResult.NOT_ENOUGH_ITEM_FOR_CRAFTING:
                             case Game.ShopItem.BuyResult.INVENTORY_IS_FULL:
                             case Game.ShopItem.BuyResult.TOO_MANY_ITEM:
+                            case Game.ShopItem.BuyResult.Canceled:
                                 rootManager.GetControl<UserInterface.Controls.GenericAlert.GenericAlert>().Alert("menu.error_transaction_canceled_body", "menu.error_transaction_failed_limit_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                                 break;
                             case Game.ShopItem.BuyResult.NO_CONNECTION:
