@@ -148,13 +148,19 @@ namespace Ixtarex.Engine.UI.Controls
 		}
 
 		/// <summary>
-		/// The list keeps the display items it made (a list made with 5 items and set to 4 still has its 5th, hidden):
+		/// The list keeps the display items it made (a list made with 5 items and set to 4 still has its 5th, hidden, until it is set to 0):
 		/// the items of the count are shown and filled again, missing ones are made (and filled), surplus ones are hidden.
 		/// </summary>
 		void Rebuild()
 		{
 			// Items taken out of the holder (ListBase.ClearAllItems empties it) are made again.
 			items.RemoveAll(item => item.Parent != holder);
+			// An emptied list lets its items go, so the next count makes them anew (ShopView makes each tab's kind of item).
+			while (itemCount == 0 && items.Count > 0)
+			{
+				RemoveDisplayItem(holder.GetChildIndex(items[0]));
+				items.RemoveAt(0);
+			}
 			int kept = items.Count;
 			for (int i = 0; i < kept; ++i)
 			{
