@@ -124,7 +124,7 @@ namespace Start
         }
 
         /// <summary>The other players of social.json become accounts of the server stand-in (their FedId, their name); the player's
-        /// friends there are connections, the received and sent requests pending requests of the same id.</summary>
+        /// friends there are connections, the received and sent requests pending requests of the same id; clan.json's clans are its groups.</summary>
         public static void SeedSocial(PlatformServer.State state, string dataDirectory, string playerCredential)
         {
             var social = JObject.Parse(File.ReadAllText(Path.Combine(dataDirectory, "social.json")));
@@ -140,6 +140,7 @@ namespace Start
                         state.Accounts[fedId] = new PlatformServer.Account { FedId = fedId, SocialProfile = new JObject { ["name"] = player["Name"], ["avatar"] = player["Avatar"] } };
                     }
                 }
+                PlatformServer.Social.SeedClans(state, JObject.Parse(File.ReadAllText(Path.Combine(dataDirectory, "clan.json")))["Clans"] as JArray);
                 foreach (var player in social["SocialData"])
                 {
                     string fedId = (string)player["FedId"];

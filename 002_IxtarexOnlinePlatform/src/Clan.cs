@@ -100,6 +100,7 @@ namespace Ixtarex.OnlinePlatform
         [JsonProperty(PropertyName = "type")]
         public ClanType Type { get; protected set; }
 
+        [JsonExtensionData]
         public CustomProperties CustomProperties { get; protected set; } = new CustomProperties();
 
         #endregion

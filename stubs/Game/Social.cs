@@ -190,13 +190,16 @@ namespace Game
         public delegate void ClanWallPostUpdateHandler(Ixtarex.Engine.ClanComponent sender, ClanWallPost post);
         public event ClanWallPostUpdateHandler ClanWallPostUpdate;
 
-        public Clan Clan { get; private set; }
+        Clan clan;
+        /// <summary>The player's clan; the clan chat follows it into the clan's room.</summary>
+        public Clan Clan { get => clan; private set { if (clan?.Id != value?.Id) World?.Social?.GetUserComponent<GameClanChatComponent>()?.Follow(value); clan = value; } }
         public bool HasClan => Clan != null;
         public List<Clan> SearchedClans { get; private set; } = new List<Clan>();
         public List<Clan> SuggestedClans { get; private set; } = new List<Clan>();
         public string ClanOrderByBattleRating => "battleRating";
         public string ClanOrderByContribution => "contribution";
-        public string CurrentFilter { get; private set; } = "battleRating";
+        /// <summary>GuildInfo opens sorted by contribution.</summary>
+        public string CurrentFilter { get; private set; } = "contribution";
         public ClanSpecs Specs { get; set; } = new ClanSpecs();
         public List<List<ClanStat>> LevelStats { get; set; } = new List<List<ClanStat>>();
         public List<ClanCheckInRewardData> CheckInRewards { get; set; } = new List<ClanCheckInRewardData>();
@@ -222,7 +225,12 @@ namespace Game
             if (profile != null && !profile.HasEnoughCurrency(Specs.CreationCost.Id, Specs.CreationCost.Amount)) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.InsufficientFunds }); return; }
             Run(async s =>
             {
-                Clan = await s.CreateClan(CancellationToken, data.Name, "Clan", data.Description, null, data.Membership, null, null, data.Avatar, customParams: data.CustomProperties);
+                await PublishName();
+                var clan = await s.CreateClan(CancellationToken, data.Name, "Clan", data.Description, null, data.Membership, null, null, data.Avatar, customParams: data.CustomProperties);
+                await SetRank(clan, clan.Me, ClanHierarchy.LEADER);
+                Clan = clan;
+                SortMembers();
+                _ = WatchWall(clan);
                 World.Context.Post(_ => profile?.AddCurrency(Specs.CreationCost.Id, -Specs.CreationCost.Amount), null);
             }, callback);
         }
@@ -230,39 +238,99 @@ namespace Game
         public void JoinClan(string clanId, Action<ClanOperationRequestResponse> callback)
         {
             if (Profile != null && Profile.NextAvailableClanJoin > Profile.GetServerTime()) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.JOIN1_DENIED_KICKED_TOO_RECENT }); return; }
-            Run(async s => { await s.JoinClan(CancellationToken, clanId); Clan = await s.GetClan(CancellationToken, clanId, true); }, callback);
+            Run(async s =>
+            {
+                await PublishName();
+                var joined = await s.JoinClan(CancellationToken, clanId);
+                if (!joined.IsSuccessStatusCode) throw new OnlineRequestFailedException("join refused", joined);
+                var clan = await s.GetClan(CancellationToken, clanId, true);
+                await SetRank(clan, clan.Me, ClanHierarchy.MEMBER);
+                await clan.SendNotification(CancellationToken, ClanNotifictionType.UserJoinedClan, null, null);
+                Clan = clan;
+                SortMembers();
+                _ = WatchWall(clan);
+            }, callback);
         }
 
         public void LeaveClan(Action<ClanOperationRequestResponse> callback)
         {
             if (Clan == null) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.TARGET_NOT_FOUND }); return; }
             var id = Clan.Id;
-            Run(async s => { await s.LeaveClan(id, CancellationToken); Clan = null; }, callback);
+            var clan = Clan;
+            Run(async s => { await clan.SendNotification(CancellationToken, ClanNotifictionType.UserLeftClan, null, null); await s.LeaveClan(id, CancellationToken); Clan = null; }, callback);
         }
 
         public void SearchClan(Dictionary<string, object> filters, Action<ClanOperationRequestResponse> callback)
         {
-            string keywords = filters != null && filters.TryGetValue("keywords", out var k) ? k?.ToString() : null;
-            Run(async s => { SearchedClans = await s.SearchClanByKeywords("Clan", keywords); }, callback);
+            // JoinGuild's search button passes the typed name as "input"; its first focus passes no filter and gets the suggestions.
+            string keywords = filters != null && filters.TryGetValue("input", out var k) ? k?.ToString() : null;
+            if (keywords == null) Run(async s => { SuggestedClans = (await s.SearchClan("Clan")).Where(c => c.Id != Clan?.Id).ToList(); }, callback);
+            else Run(async s => { SearchedClans = await s.SearchClanByKeywords("Clan", keywords); }, callback);
         }
 
         public int GetSearchedClanCount(bool fromSearch) => (fromSearch ? SearchedClans : SuggestedClans).Count;
         public Clan GetSearchedClanAtIndex(int index, bool fromSearch) => (fromSearch ? SearchedClans : SuggestedClans).ElementAtOrDefault(index);
-        public void SelectFilter(string filter) => CurrentFilter = filter;
+        public void SelectFilter(string filter) { CurrentFilter = filter; SortMembers(); }
+        /// <summary>The members in the order of the current filter, highest first (the list reads Clan.Members by index).</summary>
+        void SortMembers() => Clan?.Members.Sort((a, b) => CurrentFilter == ClanOrderByContribution ? b.GetContribution().CompareTo(a.GetContribution()) : b.GetBattleRating().CompareTo(a.GetBattleRating()));
         public string GetBattleRatingLeaderboardId() => "clan_battle_rating";
 
-        ClanHierarchy RankOf(string fedId) => Clan == null ? ClanHierarchy.NONE : Clan.Owner?.FedId.ToString() == fedId ? ClanHierarchy.LEADER : (Clan.Owners?.Any(o => o.FedId.ToString() == fedId) ?? false) ? ClanHierarchy.OFFICER : ClanHierarchy.MEMBER;
+        ClanHierarchy RankOf(string fedId) => Member(fedId)?.GetRank() ?? ClanHierarchy.NONE;
         ClanHierarchy MyRank => RankOf(FedId.ToString());
-        public bool CanKick(Clan clan, ClanHierarchy rank) => clan != null && MyRank < rank && MyRank != ClanHierarchy.NONE && MyRank <= ClanHierarchy.OFFICER;
+        /// <summary>Leader above officer above member.</summary>
+        static int Power(ClanHierarchy rank) => rank == ClanHierarchy.LEADER ? 3 : rank == ClanHierarchy.OFFICER ? 2 : rank == ClanHierarchy.NONE ? 0 : 1;
+        public bool CanKick(Clan clan, ClanHierarchy rank) => clan != null && Power(MyRank) >= 2 && Power(MyRank) > Power(rank);
         public bool CanPromote(Clan clan, ClanHierarchy rank) => clan != null && MyRank == ClanHierarchy.LEADER && rank == ClanHierarchy.MEMBER;
         public bool CanDemote(Clan clan, ClanHierarchy rank) => clan != null && MyRank == ClanHierarchy.LEADER && rank == ClanHierarchy.OFFICER;
         public bool CanUpgradeClanLevel() => HasClan && MyRank == ClanHierarchy.LEADER && Clan.GetClanLevel() < LevelStats.Count;
         public bool IsFriend(string fedId) => World?.Social?.GetUserComponent<GameSocialComponent>()?.SocialData.Any(s => s.FedId == fedId && s.Type == SocialConnectionType.Friend) ?? false;
 
         ClanMember Member(string fedId) => Clan?.Members.FirstOrDefault(m => m.FedId.ToString() == fedId);
-        public void KickMember(string fedId, Action<ClanOperationRequestResponse> callback) => Run(async s => { await Clan.DeleteMember(Member(fedId).FedId, CancellationToken); }, callback);
-        public void PromoteMember(string fedId, Action<ClanOperationRequestResponse> callback) => Run(async s => { await Clan.PromoteMemberToOwner(CancellationToken, Member(fedId), World.Authentication.Session); }, callback);
-        public void DemoteMember(string fedId, Action<ClanOperationRequestResponse> callback) => callback?.Invoke(new ClanOperationRequestResponse { Status = HasClan ? UserInterfaceRequestResponse.RequestStatus.ERROR : UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY, ClanOperationResult = GameClanOperationResult.Restricted });
+        public void KickMember(string fedId, Action<ClanOperationRequestResponse> callback) => Run(async s => { var kicked = Member(fedId); await Clan.DeleteMember(kicked.FedId, CancellationToken); await Clan.SendNotification(CancellationToken, ClanNotifictionType.KickMember, kicked, null); SortMembers(); }, callback);
+        /// <summary>An officer is an owner of the platform's clan; the member's "_rank" field says which rank the game shows.</summary>
+        public void PromoteMember(string fedId, Action<ClanOperationRequestResponse> callback) => Run(async s => { await Clan.PromoteMemberToOwner(CancellationToken, Member(fedId), World.Authentication.Session); await SetRank(Clan, Member(fedId), ClanHierarchy.OFFICER); SortMembers(); }, callback);
+        public void DemoteMember(string fedId, Action<ClanOperationRequestResponse> callback) => Run(async s => { await Clan.DemoteOwnerToMember(CancellationToken, Member(fedId), World.Authentication.Session); await SetRank(Clan, Member(fedId), ClanHierarchy.MEMBER); SortMembers(); }, callback);
+        async Task SetRank(Clan clan, ClanMember member, ClanHierarchy rank)
+        {
+            var fields = new CustomProperties { { "_rank", rank.ToString() } };
+            if (member == clan.Me && Profile != null) { fields["_level"] = Profile.GetPlayerLevel(); fields["_battleRating"] = Profile.GetPlayerProfileBattleRating(); }
+            await clan.UpdateMemberCustomFields(member, fields, CancellationToken);
+            if (member != clan.Me) await clan.SendNotification(CancellationToken, ClanNotifictionType.UserPositionChanged, member, null);
+        }
+
+        /// <summary>While the player is in the clan its wall is read every second: a notification posted since (a member joined, left,
+        /// was kicked or promoted, a contribution) reloads the clan from the platform and goes to the UI through ClanWallPostUpdate;
+        /// a reload without the player in it drops the clan (kicked).</summary>
+        async Task WatchWall(Clan clan)
+        {
+            string last = null;
+            bool first = true;
+            while (!CancellationToken.IsCancellationRequested && Clan?.Id == clan.Id)
+            {
+                try
+                {
+                    var posts = await clan.GetLastAlerts(CancellationToken);
+                    var fresh = posts.TakeWhile(p => p.OriginalPost.Id != last).Where(p => p.ExtraFields != null).Reverse().ToList();
+                    last = posts.FirstOrDefault()?.OriginalPost.Id ?? last;
+                    if (!first && fresh.Count > 0)
+                    {
+                        var reloaded = await Service.GetClan(CancellationToken, clan.Id, true);
+                        World.Context.Post(_ =>
+                        {
+                            if (Clan?.Id != clan.Id) return;
+                            Clan = reloaded.Me != null ? reloaded : null;
+                            SortMembers();
+                            foreach (var post in fresh) ClanWallPostUpdate?.Invoke(this, post);
+                        }, null);
+                    }
+                    first = false;
+                }
+                catch (Exception e) when (!(e is OperationCanceledException)) { Ixtarex.Logs.Log.Warning("clan wall: " + e.Message); }
+                try { await Task.Delay(1000, CancellationToken); } catch (OperationCanceledException) { return; }
+            }
+        }
+        /// <summary>The player's name goes to its social profile, which names it in the clan's member list.</summary>
+        Task PublishName() => World.Authentication.Session.GetService<SocialProfileService>().UpdateSocialProfile(CancellationToken, Profile?.PlayerName);
 
         public bool HasCheckedIn() => Profile != null && lastCheckIn.Date == Profile.GetServerTime().Date;
         public int GetCheckInCurrentStep() => Math.Min(NbCheckIn, Math.Max(0, CheckInRewards.Count - 1));
@@ -282,10 +350,9 @@ namespace Game
         {
             if (!CanUpgradeClanLevel()) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.Restricted }); return; }
             int cost = GetClanIncreaseLevelCost(Clan.GetClanLevel() + 1);
-            if (Clan.Currency < cost) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.InsufficientFunds }); return; }
-            Clan.Currency -= cost;
-            Clan.CustomProperties.AddOrReplace("_level", Clan.GetClanLevel() + 1);
-            callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK });
+            if (Clan.Currency < cost) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.GuildBankMoneyNotEnough }); return; }
+            int level = Clan.GetClanLevel() + 1;
+            Run(async s => { await Clan.DecrementField("currency", cost, CancellationToken); await Clan.SetField("_level", level, CancellationToken); }, callback);
         }
 
         public int GetClanStatCount(int level) => LevelStats.ElementAtOrDefault(level - 1)?.Count ?? 0;
@@ -351,6 +418,15 @@ namespace Game
             }
             SetCurrentUser(FedId, World?.GetProfile()?.PlayerName ?? FedId.ToString());
             base.OnStart();
+        }
+
+        /// <summary>Leaves the room of the clan the player had and joins the new clan's room (none when the player left).</summary>
+        public void Follow(Clan clan)
+        {
+            StopListeningTask();
+            if (clan == null) return;
+            SetChatRoomInfo("clan-" + clan.Id, false);
+            StartListeningTask();
         }
     }
 

@@ -212,6 +212,23 @@ namespace PlatformServer
             return Reply.NotFound("member path");
         }
 
+        /// <summary>The clans of the game's data (clan.json "Clans") with their members; a member whose "_rank" is LEADER or OFFICER is an owner, the leader first.</summary>
+        public static void SeedClans(State state, JArray clans)
+        {
+            foreach (JObject seed in clans ?? new JArray())
+            {
+                var clan = (JObject)seed.DeepClone();
+                clan["id"] = state.NewId("clan");
+                clan["category"] ??= "Clan";
+                clan["membership"] ??= "open";
+                clan["member_limit"] ??= 50;
+                clan["currency"] ??= 0;
+                var ranked = Members(clan).Where(m => (string)m["custom"]?["_rank"] == "LEADER").Concat(Members(clan).Where(m => (string)m["custom"]?["_rank"] == "OFFICER"));
+                clan["owners"] = new JArray(ranked.Select(m => (string)m["fed_id"]));
+                state.Clans[(string)clan["id"]] = clan;
+            }
+        }
+
         private static void AddMember(JObject group, string fedId)
         {
             ((JArray)group["members"]).Add(new JObject { ["fed_id"] = fedId, ["custom"] = new JObject() });

@@ -1,4 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Ixtarex.OnlinePlatform;
 using Game;
 using Tests.Engine;
 using Tests.Jobs.Hub;
@@ -23,8 +27,14 @@ namespace Tests.Jobs.Social
 		/// <summary>Runs frames (real time passes for the network) until the screen holds the text.</summary>
 		static string ShowsText(string text)
 		{
-			try { Frames.RunUntil(() => HubRun.Screen.Contains(text), 10000); } catch (System.TimeoutException) { Assert.Fail(HubRun.Screen); }
+			try { Frames.RunUntil(() => HubRun.Screen.Contains(text), 10000); } catch (System.TimeoutException) { System.IO.File.WriteAllText("/tmp/fail-" + text.Length + ".txt", HubRun.Screen); Assert.Fail(HubRun.Screen); }
 			return HubRun.Screen;
+		}
+
+		/// <summary>Runs frames until the chat client listens to the room at the server stand-in (a message sent before is not streamed to it).</summary>
+		static void Listening(HubRun run, string room)
+		{
+			Frames.RunUntil(() => { lock (run.Server) return run.Server.ChatRooms.TryGetValue(room, out var r) && r.Listeners.Count > 0; }, 10000);
 		}
 
 		[Fact]
@@ -33,6 +43,7 @@ namespace Tests.Jobs.Social
 			using var run = StartHub("OneParty");
 			run.Do("tap btn_solo", "wait 1500", "tap ui_minimizedChat/icon_chat", "wait 1000");
 			run.Shows("Chat");
+			Listening(run, "channel-global-en");
 			run.Do("type tf_input Hello guild", "tap btn_send");
 			var screen = ShowsText("tf_chatText visible (204, 0) \"Hello guild\"");
 			Assert.Contains("tf_userName visible (114, 0) \"Aria:\"", screen);
@@ -103,6 +114,149 @@ namespace Tests.Jobs.Social
 			ShowsText("\"Chen\"");
 			run.Do("tap list_socialItems/holder/item_0/mc_portrait");
 			Assert.Contains("tf_userName visible (152.8, 260) \"Bruno\"", run.Shows("PlayerProfilePopUp"));
+		}
+			[Fact]
+		public void JoinGuildSuggestsTheServersGuildsFindsOneByNameAndJoinsItThere()
+		{
+			using var run = StartHub();
+			run.Do("tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_join");
+			ShowsText("\"Sky Lancers\"");
+			run.Do("wait 1000", "type tf_input Nobody", "tap btn_search");
+			ShowsText("\"guild.search_guild_void\"");
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500", "type tf_input Wolves", "tap btn_search");
+			Frames.RunUntil(() => !HubRun.Screen.Contains("\"Sky Lancers\""), 10000);
+			Assert.Contains("tf_guildAlias visible (112, 255) \"IWF\"", HubRun.Screen);
+			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
+			ShowsText("\"guild.join_guild_confirmation\"");
+			lock (run.Server)
+				Assert.Equal(4, run.Server.Clans["clan1"]["members"].Count());
+
+			// GuildInfo's members, highest battle rating first, with their names and ranks
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1000", "tap list_tabs/holder/item_1", "wait 1000");
+			var members = Members(HubRun.Screen);
+			Assert.Equal(new[] { "Gus", "Hana", "Chen", "Aria" }, members.Select(m => m.Name));
+			Assert.Equal(new[] { "guild.member_officer", "guild.member_members", "guild.member_leader", "guild.member_members" }, members.Select(m => m.Rank));
+			run.Do("tap btn_sort", "wait 500");
+			Assert.Equal(new[] { "Chen", "Hana", "Aria", "Gus" }, Members(HubRun.Screen).Select(m => m.Name));
+		}
+
+		/// <summary>The guild members shown (name, rank string), in list order.</summary>
+		static List<(string Name, string Rank, string Item)> Members(string screen)
+		{
+			var items = Regex.Matches(screen, @"GuildMemberItem (item_\d+) visible[^\n]*\n(?:(?!GuildMemberItem)[^\n]*\n)*?\s*TextBase tf_playerName visible [^""]*""([^""]*)""(?:(?!GuildMemberItem)[^\n]*\n)*?\s*TextBase tf_memberStatus visible [^""]*""([^""]*)""");
+			return items.Select(m => (m.Groups[2].Value, m.Groups[3].Value, m.Groups[1].Value)).ToList();
+		}
+
+		/// <summary>Another player with a session of its own on the server stand-in, named in its social profile.</summary>
+		static Session OtherPlayer(HubRun run, string name)
+		{
+			return Task.Run(async () =>
+			{
+				var federation = new Federation(global::Start.Program.ClientId, run.Server.BaseUrl + "/eve");
+				var session = await federation.OpenSession(new Credential(CredentialType.device_id, "device-" + name), "secret", "device-" + name);
+				await session.GetService<SocialProfileService>().UpdateSocialProfile(default, name);
+				return session;
+			}).Result;
+		}
+
+		/// <summary>The other player joins the clan and tells its wall, as the game does.</summary>
+		static void Joins(Session player, string clanId, int battleRating)
+		{
+			Task.Run(async () =>
+			{
+				var service = player.GetService<ClanService>();
+				await service.JoinClan(default, clanId);
+				var clan = await service.GetClan(default, clanId, true);
+				await clan.UpdateMemberCustomFields(clan.Me, new CustomProperties { { "_battleRating", battleRating } }, default);
+				await clan.SendNotification(default, ClanNotifictionType.UserJoinedClan, null, null);
+			}).Wait();
+		}
+
+		static string CreateGuild(HubRun run, string name)
+		{
+			run.Do("tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_create", "wait 1000");
+			run.Do("type tf_Nameinput " + name, "type tf_Aliasinput NRD", "tap menu_createGuild/btn_create");
+			ShowsText("\"guild.create_guild_confirmation\"");
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm");
+			ShowsText("\"" + name + "\"");
+			return run.World.Clan.GetUserComponent<GameClanComponent>().Clan.Id;
+		}
+
+		[Fact]
+		public void TheLeaderPromotesDemotesAndKicksMembersWhoJoinedAtTheServer()
+		{
+			using var run = StartHub();
+			var id = CreateGuild(run, "Night Riders");
+			Joins(OtherPlayer(run, "Kai"), id, 900);
+			Joins(OtherPlayer(run, "Lea"), id, 500);
+			run.Do("wait 500", "tap list_tabs/holder/item_1");
+			ShowsText("\"Lea\"");
+			var members = Members(HubRun.Screen);
+			Assert.Equal(("Aria", "guild.member_leader"), (members.Single(m => m.Name == "Aria").Name, members.Single(m => m.Name == "Aria").Rank));
+
+			run.Do("tap list_members/holder/" + members.Single(m => m.Name == "Kai").Item, "wait 500", "tap mc_guildMembertooltip/btn_promote", "wait 500", "tap ui_genericAlert/btn_confirm");
+			ShowsText("\"guild.promote_success_title\"");
+			string kai;
+			lock (run.Server)
+			{
+				var clan = run.Server.Clans[id];
+				kai = (string)clan["members"].Single(m => run.Server.DisplayName((string)m["fed_id"]) == "Kai")["fed_id"];
+				Assert.Contains(kai, clan["owners"].Select(o => (string)o));
+			}
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500");
+			Assert.Equal("guild.member_officer", Members(HubRun.Screen).Single(m => m.Name == "Kai").Rank);
+
+			run.Do("tap list_members/holder/" + Members(HubRun.Screen).Single(m => m.Name == "Kai").Item, "wait 500", "tap mc_guildMembertooltip/btn_demote", "wait 500", "tap ui_genericAlert/btn_confirm");
+			ShowsText("\"guild.demote_success_title\"");
+			lock (run.Server)
+				Assert.DoesNotContain(kai, run.Server.Clans[id]["owners"].Select(o => (string)o));
+
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500", "tap list_members/holder/" + Members(HubRun.Screen).Single(m => m.Name == "Lea").Item, "wait 500", "tap mc_guildMembertooltip/btn_kick", "wait 500", "tap ui_genericAlert/btn_confirm");
+			ShowsText("\"guild.kick_success_title\"");
+			lock (run.Server)
+				Assert.Equal(2, run.Server.Clans[id]["members"].Count());
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500");
+			Assert.DoesNotContain("\"Lea\"", HubRun.Screen);
+		}
+			/// <summary>Another player's client says the text in the chat channel or room, through the platform's ChatService.</summary>
+		static void Says(Session player, string name, string room, bool channel, string text)
+		{
+			Task.Run(async () =>
+			{
+				var chat = player.GetService<ChatService>();
+				var joined = channel ? await chat.SubscribeToChannel(room, "en") : await chat.SubscribeToRoom(room, "en");
+				await joined.SendMessage(new ChatUser { Credential = player.FedId, Nickname = name }, "[RegularChat]" + text, ChatApi.MessageType.REGULAR, new CustomProperties(), default);
+			}).Wait();
+		}
+
+		[Fact]
+		public void AnotherPlayersMessageInTheGlobalChannelShowsInTheChatList()
+		{
+			using var run = StartHub("OneParty");
+			run.Do("tap btn_solo", "wait 1500", "tap ui_minimizedChat/icon_chat", "wait 1000");
+			run.Shows("Chat");
+			Listening(run, "channel-global-en");
+			Says(OtherPlayer(run, "Kai"), "Kai", "global", true, "Hi from Kai");
+			Assert.Contains("tf_userName visible (114, 0) \"Kai:\"", ShowsText("\"Hi from Kai\""));
+		}
+
+		[Fact]
+		public void TheGuildChannelOfAJoinedGuildCarriesTheMembersMessages()
+		{
+			using var run = StartHub("OneParty");
+			run.Do("tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_join");
+			ShowsText("\"Sky Lancers\"");
+			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
+			ShowsText("\"guild.join_guild_confirmation\"");
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1000", "tap btn_home", "wait 1000", "tap btn_solo", "wait 1500", "tap ui_minimizedChat/icon_chat", "wait 1000");
+			run.Do("tap menu_chat/list_tabs/holder/item_1", "wait 500");
+			Listening(run, "room-clan-clan1");
+			Says(OtherPlayer(run, "Kai"), "Kai", "clan-clan1", false, "Raid at nine");
+			ShowsText("\"Raid at nine\"");
+			run.Do("type tf_input On my way", "tap btn_send");
+			ShowsText("\"On my way\"");
+			lock (run.Server)
+				Assert.Contains(run.Server.ChatRooms["room-clan-clan1"].Messages, m => (string)m["message"] == "[RegularChat]On my way");
 		}
 	}
 }
