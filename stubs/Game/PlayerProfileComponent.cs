@@ -729,7 +729,7 @@ namespace Game
             var result = new StartMissionResult { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
             if (opponent == null) result.SubStatus = StartMissionStatus.IdNotFound;
             else if (loadout == null || loadout.All(id => id < 0) || loadout.Any(id => id >= 0 && GetHero(id) == null)) result.SubStatus = StartMissionStatus.TeamNotComplete;
-            else if (!TrySpend("EnergyPVP", 1)) result.SubStatus = StartMissionStatus.InsufficientEnergy;
+            else if (!TrySpend("EnergyPVP", 1)) result.SubStatus = StartMissionStatus.NOT_ENOUGH_HC;
             else
             {
                 SelectedArenaOpponent = oppFedId;

@@ -129,6 +129,16 @@ namespace Tests.Jobs.Arena
 		}
 
 		[Fact]
+		public void WithoutPvpEnergyTheFightDoesNotStart()
+		{
+			using var run = OpenArena(profile => profile["Energies"]["EnergyPVP"] = 0);
+			run.Do("tap list_attack/holder/item_0/btn_action", "wait 2000", "tap list_champions/holder/item_0", "wait 500", "tap menu_teamSelection/btn_battle", "wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1000");
+			Assert.Contains("\"menu.common_not_enough_energy_desc\"", Block("mc_notEnoughEnergy"));
+			Assert.Contains("RootMeta root visible", HubRun.Screen);
+			Assert.Null(run.World.GetProfile().SelectedArenaOpponent);
+		}
+
+		[Fact]
 		public void SetDefenseSavesThePickedTeamToTheProfile()
 		{
 			using var run = OpenArena();
