@@ -96,6 +96,19 @@ namespace Tests.Jobs.Meta
 		}
 
 		[Fact]
+		public void AnItemBoughtUpToItsDailyLimitTakesNoMorePurchases()
+		{
+			using var run = OpenShop(p => p["Purchases"] = new Newtonsoft.Json.Linq.JObject { ["Energy"] = 3 });
+			var profile = run.World.GetProfile();
+			int hard = (int)profile.GetCurrencyAmount("Hard");
+
+			Buy(run, "item_0");
+			Assert.DoesNotContain("ui_genericAlert visible", HubRun.Screen);
+			Assert.Equal(hard, (int)profile.GetCurrencyAmount("Hard"));
+			Assert.Equal(3, profile.Purchases["Energy"]);
+		}
+
+		[Fact]
 		public void AnItemDeliveredToTheInboxIsPaidAndItsAlertOpensTheInbox()
 		{
 			using var run = OpenShop();
@@ -145,7 +158,7 @@ namespace Tests.Jobs.Meta
 		[Fact]
 		public void MissingGemsLeadToTheGemPacksAndMissingEmblemsToThePvpModes()
 		{
-			using var run = OpenShop(p => p["Currencies"]["Hard"] = 10);
+			using var run = OpenShop(p => { p["Currencies"]["Hard"] = 10; p["Currencies"]["Pvp"] = 10; });
 			run.Do("tap menu_shop/list_tabs/item_2", "wait 800");
 			Buy(run, "item_1");
 			run.Do("tap mc_popUp/btn_link", "wait 1500");
