@@ -371,12 +371,11 @@ namespace Game
         }
     }
 
-    public class MinimapComponent : Component
+    public partial class MinimapComponent : Component
     {
         public class MinimapCharacter { public CharacterComponent Character { get; set; } public Vector2 Position { get; set; } public Rotation Rotation { get; set; } }
         public struct Rotation { public float Degrees { get; set; } }
         public Action<List<MinimapCharacter>> UpdateMinimap { get; set; }
-        public void UpdateMinimapCameraMovement(bool dragging, Vector2 position) { }
     }
 
     public class OffScreenMarkersComponent : Component

@@ -672,7 +672,7 @@ namespace Game
     /// <summary>MOBA rewards (data/arena.json "Moba").</summary>
     public partial class MOBADataComponent : Component
     {
-        /// <summary>A MOBA reward: soft currency (CurrencyAmount) and PvP currency (PvPCurrency), both amounts.</summary>
+        /// <summary>A MOBA reward: light/dark shards (CurrencyAmount) and PvP currency (PvPCurrency), both amounts.</summary>
         public class MobaRewardData { public int PvPCurrency { get; set; } public int CurrencyAmount { get; set; } }
         public class MobaRewardWeeklyCap { public int RewardAmount { get; set; } }
         public Dictionary<string, MobaRewardData> MobaRewards { get; set; } = new Dictionary<string, MobaRewardData>();

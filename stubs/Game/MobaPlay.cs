@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtarex.Engine;
+using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.OnlinePlatform;
 using Newtonsoft.Json.Linq;
 
@@ -18,6 +19,8 @@ namespace Game
         public float ReadySeconds { get; set; } = 20;
         public float SelectionSeconds { get; set; } = 30;
         public float CountdownSeconds { get; set; } = 3;
+        /// <summary>How long the match takes to load, on the loading level, before its battle level.</summary>
+        public float LoadingSeconds { get; set; } = 2;
         /// <summary>Invitations friends send to the player, each once the run has lasted its seconds in a hub level.</summary>
         public List<GroupPlayInvite> Invites { get; set; } = new List<GroupPlayInvite>();
     }
@@ -42,20 +45,19 @@ namespace Game
 
         public List<LobbyPlayer> Players { get; } = new List<LobbyPlayer>();
         public bool IsMatchStarting { get; set; }
-        DateTime stateStart;
-        DateTime stateEnd;
-        DateTime lobbyStart;
+        // The lobby runs on the world's clock (frames), in seconds.
+        double Clock => World?.TotalTime.Seconds ?? 0;
+        double stateEnd;
+        double lobbyStart;
 
         public void SetState(MultiplayerLobbyState state, float seconds)
         {
-            var now = World?.GetWorldServerTime() ?? DateTime.UtcNow;
-            if (state == MultiplayerLobbyState.SEARCHING) lobbyStart = now;
+            if (state == MultiplayerLobbyState.SEARCHING) lobbyStart = Clock;
             CurrentLobbyState = state;
-            stateStart = now;
-            stateEnd = now.AddSeconds(seconds);
+            stateEnd = Clock + seconds;
         }
 
-        public bool StateTimeOver => (World?.GetWorldServerTime() ?? DateTime.UtcNow) >= stateEnd;
+        public bool StateTimeOver => Clock >= stateEnd;
 
         public void RaiseLobbyStateChanged(MultiplayerLobbyState state) => LobbyStateChanged?.Invoke(this, state);
 
@@ -73,9 +75,9 @@ namespace Game
             {
                 ["lobbyState"] = CurrentLobbyState.ToString(),
                 ["expectedLobbyTime"] = TimeSpan.FromSeconds(World?.GetGlobalComponent<MOBADataComponent>()?.QueueSeconds ?? 0),
-                ["currentStateEndTime"] = stateEnd,
+                ["currentStateEndTime"] = now.AddSeconds(Math.Max(0, stateEnd - Clock)),
                 ["serverTime"] = now,
-                ["inLobbySince"] = (int)(now - lobbyStart).TotalSeconds,
+                ["inLobbySince"] = (int)(Clock - lobbyStart),
                 ["players"] = new JArray(teams),
             };
             OnLobbyInfoUpdated?.Invoke(this, room);
@@ -98,7 +100,10 @@ namespace Game
         readonly HashSet<MOBADataComponent.GroupPlayInvite> raisedInvites = new HashSet<MOBADataComponent.GroupPlayInvite>();
         readonly List<UIRoomInfo> receivedInvites = new List<UIRoomInfo>();
         bool queued;
+        // The server answers a request with the lobby's information on a later frame.
+        bool lobbyInfoDue;
         float time;
+        float matchLoadedAt = -1;
 
         GameMatchmakingComponent Matchmaking => World?.GetGlobalComponent<GameMatchmakingComponent>();
         MOBADataComponent Data => World?.GetGlobalComponent<MOBADataComponent>() ?? new MOBADataComponent();
@@ -120,6 +125,9 @@ namespace Game
             user["lobbyReady"] = readyMembers.Contains(fedId);
             return user;
         }
+
+        /// <summary>A friend's avatar champion: the one lent, else the hero of the portrait (the server sends the hero id there).</summary>
+        string AvatarOf(SocialDataObject friend) => friend?.ChampionLending?.HeroID ?? (friend?.Avatar != null ? System.IO.Path.GetFileNameWithoutExtension(friend.Avatar) : MobaAvatar ?? Profile?.GetHeroRep()?.HeroID);
 
         RoomUser Me() => Member(MyFedId, Profile?.PlayerName, Profile?.GetPlayerLevel() ?? 1, MobaAvatar ?? Profile?.GetHeroRep()?.HeroID);
 
@@ -146,8 +154,8 @@ namespace Game
             GroupPlayRoomExit?.Invoke(this, new GroupPlayRoomEventArgs());
         }
 
-        /// <summary>Joins the room of an invitation received; any other room answers an error.</summary>
-        public void JoinGroupPlayTeamRoom(string roomId)
+        /// <summary>Joins the room of an invitation received; any other room answers an error. The server answers on a later frame.</summary>
+        public void JoinGroupPlayTeamRoom(string roomId) => World.Context.Post(_ =>
         {
             var invite = receivedInvites.FirstOrDefault(i => i.roomId == roomId);
             if (invite == null)
@@ -160,11 +168,11 @@ namespace Game
             readyMembers.Clear();
             readyMembers.Add(invite.ownerFedId);
             room = NewRoom(invite.roomId, invite.ownerFedId, invite.owner);
-            room.Members[0] = Member(invite.ownerFedId, invite.owner, friend?.Level ?? 1, friend?.ChampionLending?.HeroID);
+            room.Members[0] = Member(invite.ownerFedId, invite.owner, friend?.Level ?? 1, AvatarOf(friend));
             room.AddMember(Me());
             GroupPlayRoomInviteAccepted?.Invoke(this, new GroupPlayRoomEventArgs { RoomInfo = room });
             RaiseRoom();
-        }
+        }, null);
 
         /// <summary>An online friend accepts and joins the room; an offline one lets the invitation time out.</summary>
         public void SendGroupPlayInvitation(string fedId)
@@ -175,7 +183,7 @@ namespace Game
             GroupPlayRoomInviteAnswerReceived?.Invoke(this, new GroupPlayRoomInviteAnswerEventArgs { FedId = fedId, PlayerName = friend?.Name ?? fedId, AnswerType = answer });
             if (answer == GroupInviteFriendStatus.Accept && room != null && !room.Members.Any(m => (string)m.FedId == fedId))
             {
-                room.AddMember(Member(fedId, friend.Name, friend.Level, friend.ChampionLending?.HeroID));
+                room.AddMember(Member(fedId, friend.Name, friend.Level, AvatarOf(friend)));
                 RaiseRoom();
             }
         }
@@ -240,8 +248,8 @@ namespace Game
                 var friend = social.FirstOrDefault(f => f.FedId == id);
                 var owner = room?.Members.FirstOrDefault(m => (string)m.FedId == id);
                 mm.Players.Add(id == MyFedId
-                    ? new GameMatchmakingComponent.LobbyPlayer { Id = id, Name = Profile?.PlayerName, Level = Profile?.GetPlayerLevel() ?? 1, Team = "Player", AvatarHeroId = MobaAvatar }
-                    : new GameMatchmakingComponent.LobbyPlayer { Id = id, Name = friend?.Name ?? owner?.Name ?? id, Level = friend?.Level ?? 1, Team = "Player", IsBot = true, AvatarHeroId = friend?.ChampionLending?.HeroID ?? MobaAvatar });
+                    ? new GameMatchmakingComponent.LobbyPlayer { Id = id, Name = Profile?.PlayerName, Level = Profile?.GetPlayerLevel() ?? 1, Team = "Player" }
+                    : new GameMatchmakingComponent.LobbyPlayer { Id = id, Name = friend?.Name ?? owner?.Name ?? id, Level = friend?.Level ?? 1, Team = "Player", IsBot = true, AvatarHeroId = AvatarOf(friend) });
             }
             int level = Profile?.GetPlayerLevel() ?? 1;
             var pool = World?.GetGlobalComponent<ArenaTableComponent>()?.Opponents.Select(o => o.ArenaOpponentInfo).Where(o => o != null && o.HeroesDefenseList.Count > 0 && !party.Contains(o.FedId)) ?? Enumerable.Empty<MatcherComponent.MatcherPlayerProfileItem>();
@@ -261,7 +269,7 @@ namespace Game
             if (me == null) return;
             if (state == GameMatchmakingComponent.UserLobbyState.Ready) me.IsReady = true;
             else if (me.SelectedHeroId != null) me.IsChampionSelected = true;
-            Matchmaking.RaiseLobbyInfo();
+            lobbyInfoDue = true;
         }
 
         /// <summary>Leaving the match server (not resuming it) takes the player back to the hub level.</summary>
@@ -270,7 +278,7 @@ namespace Game
             if (!resume) Profile?.LoadLevelTransactionFromIndex(-1);
         }
 
-        public void NativeOnStartPrivateMatch() => Matchmaking?.RaiseLobbyInfo();
+        public void NativeOnStartPrivateMatch() => lobbyInfoDue = true;
 
         public void NativeSetMobaChampion(int uniqueId)
         {
@@ -282,7 +290,7 @@ namespace Game
                 me.SelectedHeroId = hero.HeroID;
                 me.SelectedHeroLevel = hero.Level;
                 me.SelectedHeroStar = hero.Star;
-                Matchmaking.RaiseLobbyInfo();
+                lobbyInfoDue = true;
             }
         }
 
@@ -292,6 +300,7 @@ namespace Game
             base.OnUpdate();
             time += (float)(World.DeltaTime.Milliseconds / 1000.0);
             var kind = World.GetGlobalComponent<MissionComponent>()?.GetLevel(World.CurrentLevelPath)?.Kind;
+            if (kind == "hub") Profile?.CountMobaWeek();
             foreach (var invite in Data.Invites.Where(i => !raisedInvites.Contains(i) && time >= i.AfterSeconds && kind == "hub").ToList())
             {
                 raisedInvites.Add(invite);
@@ -300,7 +309,19 @@ namespace Game
                 GroupPlayRoomInviteReceived?.Invoke(this, info);
             }
 
+            var missions = World.GetGlobalComponent<MissionComponent>();
+            if (matchLoadedAt >= 0 && time >= matchLoadedAt)
+            {
+                matchLoadedAt = -1;
+                Profile?.LoadLevelTransaction(missions?.BattleLevelPath ?? "battle");
+            }
+
             var mm = Matchmaking;
+            if (lobbyInfoDue && mm != null)
+            {
+                lobbyInfoDue = false;
+                mm.RaiseLobbyInfo();
+            }
             if (mm == null || !queued) return;
             var me = mm.Players.FirstOrDefault(p => p.Id == MyFedId);
             switch (mm.CurrentLobbyState)
@@ -314,6 +335,8 @@ namespace Game
                     if (CurrentGameMode == GameMode.MultiplayerMatchmaking) CurrentGameMode = GameMode.MOBA;
                     mm.SetState(GameMatchmakingComponent.MultiplayerLobbyState.JOINING_TEAM, Data.ReadySeconds);
                     OnAutomatchJoined?.Invoke(this, new UIRoomInfo { roomId = "match-" + MyFedId, owner = Profile?.PlayerName, ownerFedId = MyFedId });
+                    // The player's lobby avatar is the one the join made the UI set.
+                    foreach (var p in mm.Players.Where(p => p.Id == MyFedId)) p.AvatarHeroId = MobaAvatar;
                     mm.RaiseLobbyStateChanged(GameMatchmakingComponent.MultiplayerLobbyState.ChooseHero);
                     mm.RaiseLobbyInfo();
                     break;
@@ -355,9 +378,101 @@ namespace Game
                     if (Profile != null) Profile.PreMissionState = null;
                     World.GetGlobalComponent<GameplayComponent>().GameMode = GameMode.Moba;
                     CurrentGameMode = GameMode.MOBA;
-                    Profile?.LoadLevelTransaction(World.GetGlobalComponent<MissionComponent>()?.BattleLevelPath ?? "battle");
+                    // The match's level has a minimap and pings.
+                    foreach (var type in new[] { typeof(MinimapComponent), typeof(PingComponent) })
+                        if (!World.AllComponents.Any(c => c.GetType() == type)) World.AddGlobalComponent(type);
+                    // The match loads on the loading level (its root shows the teams), then its battle level.
+                    var loading = missions?.Levels.FirstOrDefault(l => l.Kind == "loading" && l.RootClass == "RootLoading");
+                    if (loading != null)
+                    {
+                        Profile?.LoadLevelTransaction(loading.Path);
+                        matchLoadedAt = time + Data.LoadingSeconds;
+                    }
+                    else Profile?.LoadLevelTransaction(missions?.BattleLevelPath ?? "battle");
                     break;
             }
+        }
+    }
+
+    /// <summary>The minimap of the match: each living player's champion by side and slot; the camera goes where a drag puts it.</summary>
+    public partial class MinimapComponent
+    {
+        public Vector2 CameraPosition { get; private set; }
+        public bool IsCameraDragging { get; private set; }
+
+        public void UpdateMinimapCameraMovement(bool dragging, Vector2 position)
+        {
+            IsCameraDragging = dragging;
+            CameraPosition = position;
+        }
+
+        public override void OnUpdate()
+        {
+            base.OnUpdate();
+            var players = World?.GetGlobalComponent<MultiplayerComponent>()?.Players;
+            if (UpdateMinimap == null || players == null) return;
+            var characters = new List<MinimapCharacter>();
+            foreach (var side in players.Where(p => p.Character != null && p.Character.Health.Alive).GroupBy(p => p.Faction?.IsAllyWithPlayer() == true))
+            {
+                int slot = 0;
+                foreach (var p in side)
+                {
+                    p.Character.MinimapIconType = MinimapIconType.CHAMPION;
+                    characters.Add(new MinimapCharacter { Character = p.Character, Position = new Vector2(side.Key ? 0.15f : 0.85f, 0.2f + 0.15f * slot++), Rotation = new Rotation { Degrees = side.Key ? 0 : 180 } });
+                }
+            }
+            UpdateMinimap(characters);
+        }
+    }
+
+    public partial class MultiplayerComponent
+    {
+        PlayerComponent announced;
+
+        /// <summary>
+        /// The match server is the host, which answers on the next frame: the latency is a frame's time. Once the HUD listens, a
+        /// player still in the lowest MOBA league is told the match runs in beginner mode.
+        /// </summary>
+        public override void OnUpdate()
+        {
+            base.OnUpdate();
+            if (MyPlayer != null) PingValue = (int)World.DeltaTime.Milliseconds;
+            if (MyPlayer == null || MyPlayer == announced || OnEnterMobaBeginnerMode == null) return;
+            announced = MyPlayer;
+            var leagues = World.GetGlobalComponent<ArenaTableComponent>()?.GetLeagueDefinitions(PlayerProfileComponent.EventType.Moba);
+            int score = World.GetProfile()?.MobaSection.EloScore ?? 0;
+            if (leagues != null && leagues.Count(l => l.MinimumPoints <= score) <= 1) OnEnterMobaBeginnerMode(this, EventArgs.Empty);
+        }
+    }
+
+    public partial class PlayerProfileComponent
+    {
+        /// <summary>The Monday the week's MOBA amounts (MOBACurrencyLimits) were counted from.</summary>
+        public DateTime MobaLimitsWeek { get; set; }
+        readonly Dictionary<string, int> mobaMatchAmounts = new Dictionary<string, int>();
+
+        DateTime CurrentWeek { get { var d = GetServerTime().Date; return d.AddDays(-(((int)d.DayOfWeek + 6) % 7)); } }
+
+        /// <summary>What the week has acquired of a currency before the match (its result screens count its reward on top).</summary>
+        int MobaAcquired(string currency) => MobaLimitsWeek == CurrentWeek && MOBACurrencyLimits.TryGetValue(currency, out var l) ? l.AcquiredAmount : 0;
+
+        void CountMobaMatchAmount(string currency, int amount) => mobaMatchAmounts[currency] = (mobaMatchAmounts.TryGetValue(currency, out var m) ? m : 0) + amount;
+
+        /// <summary>Back in the hub, the week's amounts take the match's (a new week counts from zero again).</summary>
+        public void CountMobaWeek()
+        {
+            if (mobaMatchAmounts.Count == 0) return;
+            if (MobaLimitsWeek != CurrentWeek)
+            {
+                MOBACurrencyLimits.Clear();
+                MobaLimitsWeek = CurrentWeek;
+            }
+            foreach (var a in mobaMatchAmounts)
+            {
+                if (!MOBACurrencyLimits.TryGetValue(a.Key, out var limit)) MOBACurrencyLimits[a.Key] = limit = new CurrencyLimit();
+                limit.AcquiredAmount += a.Value;
+            }
+            mobaMatchAmounts.Clear();
         }
     }
 }

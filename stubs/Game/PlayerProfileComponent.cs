@@ -892,16 +892,15 @@ namespace Game
         public void CheckForMOBACurrencyLimit(MOBADataComponent data, ref MOBADataComponent.MobaRewardData reward)
         {
             if (reward == null || data == null) return;
-            reward.PvPCurrency = Capped(data, "PvPCurrency", reward.PvPCurrency);
-            reward.CurrencyAmount = Capped(data, "Soft", reward.CurrencyAmount);
+            reward.PvPCurrency = Capped(data, "Pvp", reward.PvPCurrency);
+            reward.CurrencyAmount = Capped(data, "LightDarkShard", reward.CurrencyAmount);
         }
 
         /// <summary>The part of an amount the weekly cap of the currency still allows.</summary>
         int Capped(MOBADataComponent data, string currency, int amount)
         {
             int cap = data.MobaRewardsWeeklyCap != null && data.MobaRewardsWeeklyCap.TryGetValue(currency, out var weekly) ? weekly.RewardAmount : int.MaxValue;
-            MOBACurrencyLimits.TryGetValue(currency, out var limit);
-            return Math.Max(0, Math.Min(amount, cap - (limit?.AcquiredAmount ?? 0)));
+            return Math.Max(0, Math.Min(amount, cap - MobaAcquired(currency)));
         }
 
         public void AddMobaResult(int eloModification, MOBADataComponent.MobaRewardData reward)
@@ -909,11 +908,10 @@ namespace Game
             MobaSection.EloScore += eloModification;
             if (reward != null)
             {
-                foreach (var (currency, amount) in new[] { ("PvPCurrency", reward.PvPCurrency), ("Soft", reward.CurrencyAmount) })
+                foreach (var (currency, amount) in new[] { ("Pvp", reward.PvPCurrency), ("LightDarkShard", reward.CurrencyAmount) })
                 {
                     AddCurrency(currency, amount);
-                    if (!MOBACurrencyLimits.TryGetValue(currency, out var limit)) MOBACurrencyLimits[currency] = limit = new CurrencyLimit();
-                    limit.AcquiredAmount += amount;
+                    CountMobaMatchAmount(currency, amount);
                 }
             }
             MobaRewardEarnedEvent?.Invoke(this, new MobaRewardEventArgs { EloModification = eloModification });

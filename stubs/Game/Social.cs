@@ -403,7 +403,7 @@ namespace Game
         public void StopUpdateLobby() { }
     }
 
-    public class MultiplayerComponent : Component
+    public partial class MultiplayerComponent : Component
     {
         public class CountdownUpdateEvent : EventArgs { public int NewValue { get; set; } }
         public PlayerComponent MyPlayer { get; set; }

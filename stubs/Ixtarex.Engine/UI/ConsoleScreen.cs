@@ -63,6 +63,8 @@ namespace Ixtarex.Engine
 			int space = line.IndexOf(' ');
 			string command = space < 0 ? line : line.Substring(0, space);
 			string args = space < 0 ? "" : line.Substring(space + 1).Trim();
+			// Input is handled on the main thread's context, as the engine's touches are: awaits started by a tap come back to a frame.
+			using var scope = (GameApplication.Instance?.Context ?? ApplicationContext.Default).Scope();
 			try
 			{
 				switch (command)

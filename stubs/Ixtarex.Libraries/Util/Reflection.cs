@@ -31,6 +31,9 @@ namespace Ixtarex.Util
         {
             // tween settings name members in lower camel case ("alpha", "scaleX")
             flags |= BindingFlags.IgnoreCase;
+            // and Flash's "rotation", which turns about the Z axis
+            if (string.Equals(name, "rotation", StringComparison.OrdinalIgnoreCase) && type.GetProperty("RotationZ", flags) != null)
+                name = "RotationZ";
             var propertyInfo = type.GetProperty(name, flags);
             if (propertyInfo != null)
                 return new FieldOrPropertyInfo(propertyInfo);
@@ -68,6 +71,9 @@ namespace Ixtarex.Util
 
         public void SetValue(object target, object value)
         {
+            // A number written to a member of another simple type (a flag, an integer) is converted to it.
+            if (value is IConvertible && FieldOrPropertyType.IsPrimitive && value.GetType() != FieldOrPropertyType)
+                value = Convert.ChangeType(value, FieldOrPropertyType);
             if (propertyInfo != null)
                 propertyInfo.SetValue(target, value);
             else

@@ -1,0 +1,152 @@
+using System;
+using System.IO;
+using Game;
+using Newtonsoft.Json.Linq;
+using Tests.Jobs.Hub;
+using Xunit;
+
+namespace Tests.Jobs.Moba
+{
+	/// <summary>
+	/// U11, U13, U16: the MOBA lobby (invites, kick), the queue, the ready check, champion selection, the match's loading
+	/// screen, the MOBA HUD and the result screens, through the host's matchmaking and match (MOBA unlocked in the profile).
+	/// </summary>
+	[Collection("Engine")]
+	public sealed class MobaJobsTests
+	{
+		/// <summary>Main -> PvP -> 5v5: the lobby, once the friends list has come from the platform server.</summary>
+		static HubRun Lobby(Action<JObject> editProfile = null)
+		{
+			var run = new HubRun("RootMeta", "JournalToday", p => { p["MobaUnlocked"] = true; p["DebugProgressionUnlocked"] = true; editProfile?.Invoke(p); });
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_pvp", "wait 1500", "tap btn_deathmatch", "wait 500");
+			Until("\"Chen\"");
+			return run;
+		}
+
+		/// <summary>Runs frames until the screen holds the text.</summary>
+		static string Until(string text, int timeoutMs = 10000)
+		{
+			Tests.Engine.Frames.RunUntil(() => HubRun.Screen.Contains(text), timeoutMs);
+			return HubRun.Screen;
+		}
+
+		/// <summary>Bruno invited, then the queue, the ready check and the pick: the loading screen lists both teams.</summary>
+		static HubRun Match(Action<JObject> editProfile = null)
+		{
+			var run = Lobby(editProfile);
+			run.Do("tap list_players/holder/item_0/btn_available", "wait 500", "tap btn_battle", "wait 500", "tap ui_genericAlert/btn_confirm");
+			run.Shows("menu_mobaMatchmaking");
+			run.Do("tap btn_ready");
+			run.Shows("menu_mobaChampionSelection");
+			run.Do("tap list_champions/holder/item_1", "wait 300", "tap btn_battle");
+			return run;
+		}
+
+		[Fact]
+		public void AnOnlineFriendJoinsTheLobbyAnOfflineOneDoesNotAndTheHostKicks()
+		{
+			using var run = Lobby();
+			run.Do("tap list_players/holder/item_0/btn_available", "wait 500");
+			Assert.Contains("tf_name_1 visible (-658, 400) \"Bruno\"", HubRun.Screen);
+			run.Do("tap list_players/holder/item_1/btn_available", "wait 500");
+			Assert.Contains("\"coop.invite_declined_body\"", Until("ui_genericAlert visible"));
+			run.Do("tap ui_genericAlert/btn_confirm", "wait 500", "tap btn_kick1", "wait 500");
+			Assert.Contains("tf_name_1 visible (-658, 400) \"\"", HubRun.Screen);
+		}
+
+		[Fact]
+		public void ReadyAndAPickLoadTheMatchWithBothTeamsThenTheMobaHud()
+		{
+			using var run = Match();
+			var loading = run.Shows("MobaLoadingScreen");
+			Assert.Contains("RootLoading root visible", loading);
+			Assert.Contains("\"Bruno\"", loading);
+			Assert.Contains("\"Tarik\"", loading);
+			Assert.Contains("\"champions.name_mage_water\"", loading);
+			Assert.Contains("RootAction root visible", run.Shows("menu_mobaHUD"));
+		}
+
+		[Fact]
+		public void TheHudHelpsABeginnerSendsPingsAndEndsInTheResultScreens()
+		{
+			using var run = Match();
+			run.Shows("menu_MOBAhelp");
+			run.Do("tap menu_MOBAhelp/btn_ok", "wait 1100", "tap btn_commandsAttack", "wait 400");
+			var hud = HubRun.Screen;
+			Assert.Matches("MobaHUDMinimapChampion mc_ally_\\w+ visible \\(61.5, ", hud);
+			Assert.Matches("MobaHUDMinimapChampion mc_enemy_\\w+ visible \\(348.5, ", hud);
+			Assert.Matches("tf_latency visible \\(-30, 35\\) \"[1-9][0-9]*\"", hud);
+			Assert.Contains("BitmapBase mc_ring", hud);
+			run.Do("tap btn_ping", "wait 400", "tap mc_hitZone_hitzone", "wait 100");
+			Assert.Contains("BitmapBase mc_icon visible (22, 30)", HubRun.Screen);
+
+			var profile = run.World.GetProfile();
+			int pvp = profile.GetCurrencyAmount("Pvp");
+			run.Shows("menu_mobaVictory", 30000);
+			Assert.Equal(pvp + 40, profile.GetCurrencyAmount("Pvp"));
+			run.Do("wait 3000", "tap menu_mobaVictory", "wait 1000", "tap menu_mobaVictory", "wait 2000");
+			Assert.Contains("\"(40 / 500 menu.common_timeperiod_perweek)\"", HubRun.Screen);
+			run.Do("tap btn_continue", "wait 1500");
+			Assert.Contains("tf_playerName visible (153, 31) \"Olaf\"", run.Shows("menu_mobaResult"));
+			run.Do("tap btn_main");
+			Assert.Contains("RootMeta root visible", run.Shows("menu_main"));
+		}
+
+		[Fact]
+		public void CancellingTheQueueLeavesItNoMatchIsFound()
+		{
+			using var run = Lobby();
+			run.Do("tap btn_battle", "wait 500", "tap ui_genericAlert/btn_confirm", "wait 500");
+			Assert.Contains("MobaWidget mc_mobaWidget visible", HubRun.Screen);
+			run.Do("tap mc_mobaWidget/btn_close", "wait 4000");
+			Assert.DoesNotContain("menu_mobaMatchmaking", HubRun.Screen);
+			Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.None, run.World.GetGlobalComponent<GameMatchmakingComponent>().CurrentLobbyState);
+		}
+
+		[Fact]
+		public void WithoutAChampionThatCanPlayTheModeTheLobbyStaysClosed()
+		{
+			using var run = new HubRun("RootMeta", "JournalToday", p => { p["MobaUnlocked"] = true; p["DebugProgressionUnlocked"] = true; },
+				dir => File.WriteAllText(Path.Combine(dir, "database.json"), File.ReadAllText(Path.Combine(dir, "database.json")).Replace("\"MOBACompatible\": true", "\"MOBACompatible\": false")));
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_pvp", "wait 1500", "tap btn_deathmatch", "wait 500");
+			Assert.Contains("\"menu.error_not_enough_moba_champions_body\"", HubRun.Screen);
+			Assert.DoesNotContain("menu_mobaLobby", HubRun.Screen);
+		}
+
+		[Fact]
+		public void TheWeeklyCapLimitsWhatAWinGrants()
+		{
+			var today = DateTime.UtcNow.Date;
+			using var run = Match(p =>
+			{
+				p["MobaLimitsWeek"] = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
+				p["MOBACurrencyLimits"] = JObject.Parse("{ \"Pvp\": { \"AcquiredAmount\": 480 } }");
+			});
+			run.Shows("menu_MOBAhelp", 15000);
+			var profile = run.World.GetProfile();
+			int pvp = profile.GetCurrencyAmount("Pvp");
+			run.Do("tap menu_MOBAhelp/btn_ok");
+			run.Shows("menu_mobaVictory", 30000);
+			Assert.Equal(pvp + 20, profile.GetCurrencyAmount("Pvp"));
+			run.Do("wait 3000", "tap menu_mobaVictory", "wait 1000", "tap menu_mobaVictory", "wait 2000");
+			Assert.Contains("\"(500 / 500 menu.common_timeperiod_perweek)\"", HubRun.Screen);
+		}
+
+		[Fact]
+		public void AcceptingAFriendsInvitationJoinsHisLobbyAsAGuest()
+		{
+			using var run = new HubRun("RootMeta", "JournalToday");
+			run.World.GetGlobalComponent<MOBADataComponent>().Invites.Add(new MOBADataComponent.GroupPlayInvite { roomId = "room-bruno", owner = "Bruno", ownerFedId = "friend-bruno" });
+			Assert.Contains("tf_owner visible (50, 160) \"Bruno\"", run.Shows("menu_mobaInvitation"));
+			run.Do("tap menu_mobaInvitation/btn_accept", "wait 500");
+			var lobby = Until("MobaLobby menu_mobaLobby visible");
+			Assert.Contains("tf_name_0 visible (-230, 95) \"Bruno\"", lobby);
+			Assert.Contains("tf_name_1 visible (-658, 400) \"Aria\"", lobby);
+			Assert.DoesNotContain("menu_mobaInvitation", lobby);
+		}
+	}
+}
