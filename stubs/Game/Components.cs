@@ -371,7 +371,8 @@ namespace Game
         public override void OnStart() { base.OnStart(); IsInit = true; AchievementInitializedEvent?.Invoke(this, new AchivementEventArgs()); }
         public AchievementData Find(AchievementType type, string id) => Achievements.FirstOrDefault(a => a.Type == type && a.Id == id);
         public List<AchievementData> All(AchievementType type) => Achievements.Where(a => a.Type == type).ToList();
-        public List<AchievementData> GetActiveDailyList() => All(AchievementType.DAILY).Where(a => a.state != AchievementState.State.CLAIMED).ToList();
+        /// <summary>Today's dailies, claimed ones included: the UI keeps them dimmed and the first stays the "complete all" quest.</summary>
+        public List<AchievementData> GetActiveDailyList() => All(AchievementType.DAILY);
         public List<AchievementData> GetActiveAchievementList(bool includeClaimed) => All(AchievementType.ACHIEVEMENT).Where(a => includeClaimed || a.state != AchievementState.State.CLAIMED).ToList();
         public List<AchievementData> GetActiveChallengeList() => All(AchievementType.Challenge);
         public static void CompleteActiveChallengeDebug(Action<UserInterfaceRequestResponse> callback)
@@ -425,7 +426,7 @@ namespace Game
     /// <summary>Daily-login calendars (data/quests.json "Calendars").</summary>
     public class DailyLoginRewardComponent : Component
     {
-        public class RewardInfo { public List<LevelRewardData> RewardList { get; set; } = new List<LevelRewardData>(); }
+        public class RewardInfo { List<LevelRewardData> rewardList = new List<LevelRewardData>(); public List<LevelRewardData> RewardList { get => rewardList; set => rewardList = value?.Select(r => r.Typed()).ToList(); } }
         public class Calendar
         {
             public enum CalendarType { MAIN, MONTHLY, EVENT }
@@ -497,7 +498,7 @@ namespace Game
             var entries = new List<object>();
             for (int i = 0; i < sorted.Count; i++)
             {
-                var e = sorted[i].ToDictionary(k => k.Key, k => k.Key == "battleRating" && int.TryParse(k.Value, out var rating) ? rating : (object)k.Value);
+                var e = sorted[i].ToDictionary(k => k.Key, k => (k.Key == "battleRating" || k.Key == "member_size") && int.TryParse(k.Value, out var rating) ? rating : (object)k.Value);
                 e["rank"] = (i + 1).ToString();
                 entries.Add(e);
             }

@@ -71,6 +71,7 @@ namespace Game
             Add<PlayerGuideComponent>(world, Read(dataDir, "guide.json"));
             Add<TutorialComponent>(world, Read(dataDir, "tutorial.json"));
             Add<LiveOpsData>(world, Read(dataDir, "liveops.json"));
+            Add<PopUpsComponent>(world, null);
             Add<CreditsComponent>(world, Read(dataDir, "credits.json"));
             foreach (var type in new[] { typeof(GameAdsComponent), typeof(GameNativeNotificationComponent), typeof(GamePreferencesComponent), typeof(GameNotificationComponent), typeof(AgeGatingComponent), typeof(HudComponent), typeof(GameInputManagerComponent), typeof(GameClientComponent), typeof(GameMatchmakingComponent), typeof(MultiplayerComponent), typeof(GameplayComponent), typeof(GameSpeedComponent), typeof(BattleReportComponent), typeof(GraphicsSettingsComponent), typeof(GameLegacyPerformanceProfileComponent), typeof(StatsComponent), typeof(DebugDisplayComponent) })
             {
@@ -84,6 +85,7 @@ namespace Game
             if (world.Clan == null) world.AddGlobalComponent<ClanManagerComponent>();
             if (world.Profile == null) world.AddGlobalComponent<ProfileManagerComponent>();
             if (world.Browser == null) world.AddGlobalComponent<BrowserComponent>();
+            if (world.TrackingHits == null) world.AddGlobalComponent<TrackingHitsComponent>();
 
             var crm = world.CRM.GetUserComponent<GameCrmComponent>();
             var crmData = Read(dataDir, "crm.json");

@@ -932,7 +932,7 @@ namespace Game
         {
             var msg = InboxMessages.FirstOrDefault(m => m.Id == messageId);
             var response = new ClaimInboxMessageResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
-            if (msg == null || IsExpired(msg)) response.SubStatus = InboxMessage.ClaimResult.InboxMessageDeleted;
+            if (msg == null || IsExpired(msg) || msg.Status == InboxMessage.ClaimResult.InboxMessageDeleted) response.SubStatus = InboxMessage.ClaimResult.InboxMessageDeleted;
             else if (msg.Status == InboxMessage.ClaimResult.SUCCESS) response.SubStatus = InboxMessage.ClaimResult.InboxMessageRead;
             else
             {
@@ -951,7 +951,7 @@ namespace Game
         public void ClaimAllInboxMessages(Action<ClaimAllInboxMessagesResponse> callback)
         {
             var response = new ClaimAllInboxMessagesResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK, SubStatus = InboxMessage.ClaimResult.SUCCESS };
-            foreach (var msg in InboxMessages.Where(m => m.Status != InboxMessage.ClaimResult.SUCCESS && m.Rewards.Count > 0 && !IsExpired(m)).ToList())
+            foreach (var msg in InboxMessages.Where(m => m.Status != InboxMessage.ClaimResult.SUCCESS && m.Status != InboxMessage.ClaimResult.InboxMessageDeleted && m.Rewards.Count > 0 && !IsExpired(m)).ToList())
             {
                 ClaimInboxMessage(msg.Id, r => response.Rewards.AddRange(r.Rewards));
             }
@@ -971,6 +971,8 @@ namespace Game
             if (achievement == null || (achievement.state != AchievementState.State.COMPLETED && achievement.state != AchievementState.State.Awarded)) { callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.ERROR)); return; }
             achievement.state = AchievementState.State.CLAIMED;
             Grant(achievement.Rewards);
+            // each daily quest claimed counts toward the "complete all" daily (quests.json "daily_claimed")
+            if (type == AchievementType.DAILY) World?.GetGlobalComponent<AchievementComponent>()?.Progress("daily_claimed", 1);
             callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
         }
 
@@ -991,7 +993,8 @@ namespace Game
             }
         }
 
-        public Dictionary<string, DailyLoginInfos> GetCurrentDailyLogins() => GetActiveTLE<TimeLimitedCalendarEvent>().Where(e => DailyLogin.ContainsKey(e.CalendarID ?? "")).ToDictionary(e => e.CalendarID, e => DailyLogin[e.CalendarID]);
+        /// <summary>The active calendar events by their event id (the UI's "sem id"), which also keys DailyLogin.</summary>
+        public Dictionary<string, DailyLoginInfos> GetCurrentDailyLogins() => GetActiveTLE<TimeLimitedCalendarEvent>().ToDictionary(e => e.Id, e => DailyLogin.TryGetValue(e.Id, out var info) ? info : new DailyLoginInfos());
 
         /// <summary>Claims today's reward of each active calendar once a day.</summary>
         public Task GetAllNextDailyLoginRewardTask(CancellationToken ct, Action<CalendarResult> callback)
@@ -1001,14 +1004,16 @@ namespace Game
             if ((GetServerTime().Date - LastLoginForCalendar.Date).TotalDays <= 0) result.Status = UserInterfaceRequestResponse.RequestStatus.ALREADY_DONE;
             else
             {
-                foreach (var calendar in component?.CalendarDefinitions.Values ?? Enumerable.Empty<DailyLoginRewardComponent.Calendar>())
+                foreach (var calendarEvent in GetActiveTLE<TimeLimitedCalendarEvent>())
                 {
-                    if (!DailyLogin.TryGetValue(calendar.CalendarID, out var info)) DailyLogin[calendar.CalendarID] = info = new DailyLoginInfos();
+                    DailyLoginRewardComponent.Calendar calendar = null;
+                    if (component == null || !component.CalendarDefinitions.TryGetValue(calendarEvent.CalendarID ?? "", out calendar)) continue;
+                    if (!DailyLogin.TryGetValue(calendarEvent.Id, out var info)) DailyLogin[calendarEvent.Id] = info = new DailyLoginInfos();
                     var day = calendar.RewardInfoList.ElementAtOrDefault(info.CurrentRewardIdx);
                     if (day == null) continue;
                     Grant(day.RewardList);
                     result.Rewards.AddRange(day.RewardList);
-                    result.resultList.Add(calendar.CalendarID);
+                    result.resultList.Add(calendarEvent.Id);
                     info.CurrentRewardIdx++;
                     info.LastClaim = GetServerTime();
                 }

@@ -254,7 +254,7 @@ namespace UserInterface.Bridges.LiveOps
 
 				case "menu_dungeon":
 				case "menu_dungeon_champion":
-					if (Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.BossMemorial))
+					if (Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.Dungeon))
 					{
 						Root.MenuStack.PopAllAbove(Root.RootClass);
 						Root.MenuStack.Push(typeof(SoloModes));
@@ -263,8 +263,8 @@ namespace UserInterface.Bridges.LiveOps
 					else
 					{
 						// The string id is built from the enum name, so renaming
-						// LevelType.BossMemorial changes which localized text is looked up.
-						Root.GetControl<GenericAlert>().Alert("menu.unlock_condition_" + LevelType.BossMemorial.ToString() + "_long", "menu.bossraids_title");
+						// LevelType.Dungeon changes which localized text is looked up.
+						Root.GetControl<GenericAlert>().Alert("menu.unlock_condition_" + LevelType.Dungeon.ToString() + "_long", "menu.bossraids_title");
 					}
 					break;
 
@@ -610,11 +610,11 @@ namespace UserInterface.Bridges.LiveOps
 			var gameplayBridge = Root.GetBridge<GameplayBridge>();
 			// With no daily dungeon set for today, dungeon id "3" is used.
 			var dungeonId = ActivityJournal.GetTodaySectionEvent().DailyDungeon?.ToString() ?? "3";
-			var scenario = gameplayBridge.GetScenario(LevelType.BossMemorial, dungeonId);
+			var scenario = gameplayBridge.GetScenario(LevelType.Dungeon, dungeonId);
 
 			return new DungeonEventVO(scenario)
 			{
-				Rewards = gameplayBridge.GetDropTableInfo(LevelType.BossMemorial, scenario.ScenarioID).EssenceList
+				Rewards = gameplayBridge.GetDropTableInfo(LevelType.Dungeon, scenario.ScenarioID).EssenceList
 			};
 		}
 		/// <summary>

@@ -841,7 +841,7 @@ namespace UserInterface.Menus.ActivityJournal
         {
             var gameplayBridge = Root.GetBridge<GameplayBridge>();
 
-            if (gameplayBridge.IsModeUnlocked(Game.LevelType.DUNGEON_BOSS))
+            if (gameplayBridge.IsModeUnlocked(Game.LevelType.Dungeon))
             {
                 // When the mode is unlocked the stack is rebuilt down to the root so Back from the
                 // dungeon goes to solo modes; team selection is added on top only when
@@ -852,9 +852,9 @@ namespace UserInterface.Menus.ActivityJournal
                 MenuStack.Push(typeof(SoloModes));
                 MenuStack.Push(typeof(BossDungeon.BossDungeon));
 
-                if (!gameplayBridge.IsModeUnlockable(Game.LevelType.DUNGEON_BOSS))
+                if (!gameplayBridge.IsModeUnlockable(Game.LevelType.Dungeon))
                 {
-                    GameplayBridge.LevelType = Game.LevelType.DUNGEON_BOSS;
+                    GameplayBridge.LevelType = Game.LevelType.Dungeon;
                     GameplayBridge.ScenarioID = CurrentDungeon?.ScenarioID;
                     GameplayBridge.MissionID = "1";
                     GameplayBridge.Difficulty = Game.Difficulty.Normal;
@@ -864,7 +864,7 @@ namespace UserInterface.Menus.ActivityJournal
             }
             else
             {
-                Root.GetControl<GenericAlert>().Alert("menu.unlock_condition_" + Game.LevelType.DUNGEON_BOSS + "_long", "menu.bossraids_title", "menu.common_btn_ok", "menu.common_btn_cancel");
+                Root.GetControl<GenericAlert>().Alert("menu.unlock_condition_" + Game.LevelType.Dungeon + "_long", "menu.bossraids_title", "menu.common_btn_ok", "menu.common_btn_cancel");
             }
         }
 

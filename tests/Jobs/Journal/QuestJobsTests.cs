@@ -1,0 +1,80 @@
+using System.Linq;
+using Game;
+using Tests.Jobs.Hub;
+using Tests.Jobs.Meta;
+using Xunit;
+
+namespace Tests.Jobs.Journal
+{
+	/// <summary>U30, U31, U32: the journal's Challenge, DailyQuests, Achievements and JournalGuide screens on quests.json and guide.json.</summary>
+	[Collection("Engine")]
+	public sealed class QuestJobsTests
+	{
+		/// <summary>Two claimed dailies fill the "complete all" quest (the first daily); the XP of one levels the player up.</summary>
+		[Fact]
+		public void ClaimingDailiesLevelsUpAndCompletesTheCompleteAllQuest()
+		{
+			using var run = HubTabJobsTests.OpenTab("btn_tab2", "DailyQuests");
+			var profile = run.World.GetProfile();
+			int level = profile.GetPlayerLevel(), hard = (int)profile.GetCurrencyAmount("Hard");
+			Assert.Contains("\"1 / 3\"", HubRun.Screen);
+
+			run.Do("tap list_quests/holder/item_0/btn_claim", "wait 2000", "tap list_quests/holder/item_0/btn_claim", "wait 4000");
+			Assert.Contains("LevelUpPopUp mc_levelUpPopUp visible", HubRun.Screen);
+			Assert.Contains("tf_levelUpValueTop visible (-512, 0) \"" + (level + 1) + "\"", HubRun.Screen);
+			run.Do("tap mc_levelUpPopUp/mc_btnHolder/btn_confirm", "wait 1000");
+			Assert.Contains("\"3 / 3\"", HubRun.Screen);
+
+			run.Do("tap item_completeAll/btn_claim", "wait 2000");
+			var all = run.World.GetGlobalComponent<AchievementComponent>().Find(AchievementType.DAILY, "daily_all");
+			Assert.Equal(AchievementState.State.CLAIMED, all.state);
+			Assert.True(profile.GetCurrencyAmount("Hard") >= hard + all.Rewards[0].Amount);
+			Assert.DoesNotContain("btn_claim visible", HubRun.Screen);
+		}
+
+		[Fact]
+		public void GoOnAnUnfinishedDailyOpensItsScreenAndAnAchievementIsClaimedOnce()
+		{
+			using var run = HubTabJobsTests.OpenTab("btn_tab2", "DailyQuests");
+			var profile = run.World.GetProfile();
+			run.Do("tap ui_journalNavigation/list_tabs/holder/item_2", "wait 1500");
+			run.Shows("Achievements");
+			int hard = (int)profile.GetCurrencyAmount("Hard");
+			run.Do("tap list_quests/holder/item_0/btn_claim", "wait 2000");
+			Assert.Equal(hard + 100, (int)profile.GetCurrencyAmount("Hard"));
+			bool again = true;
+			profile.ClaimAchievement(AchievementType.ACHIEVEMENT, "ach_collector", r => again = r.Status == UserInterfaceRequestResponse.RequestStatus.OK);
+			Assert.False(again);
+
+			run.Do("tap ui_journalNavigation/list_tabs/holder/item_1", "wait 1500", "tap list_quests/holder/item_2/btn_info", "wait 1500");
+			Assert.Contains("Gacha menu_gacha visible", run.Shows("Gacha"));
+		}
+
+		[Fact]
+		public void ChallengeChaptersPageAndStartRedirectsToTheMission()
+		{
+			using var run = HubTabJobsTests.OpenTab("btn_challenge/mc_hitzone", "Challenge");
+			Assert.Contains("\"challenge.chapter1_1_desc\"", HubRun.Screen);
+			run.Do("tap menu_challenge/btn_next", "wait 1500");
+			Assert.Contains("tf_desc visible (10, 155) \"challenge.chapter2_1_desc\"", HubRun.Screen);
+			Assert.Contains("list_items1 hidden", HubRun.Screen);
+
+			run.Do("tap menu_challenge/btn_prev", "wait 1500", "tap list_items1/holder/item_0/btn_start", "wait 1500");
+			Assert.Contains("Adventure menu_adventure visible", run.Shows("Adventure"));
+		}
+
+		[Fact]
+		public void GuideTopicsShowTheirTabsAndOnlyATabWithALinkRedirects()
+		{
+			using var run = HubTabJobsTests.OpenTab("btn_tab2", "DailyQuests");
+			run.Do("tap ui_journalNavigation/list_tabs/holder/item_3", "wait 1500", "tap list_topics/holder/item_1", "wait 800");
+			Assert.Contains("tf_hint visible (0, 0) \"guide.arena_2\"", run.Shows("JournalGuide"));
+			run.Do("tap list_tabs/holder/item_1", "wait 800");
+			Assert.Contains("tf_hint visible (0, 0) \"guide.leagues_1\"", HubRun.Screen);
+			Assert.Contains("btn_redirection hidden", HubRun.Screen);
+
+			run.Do("tap list_tabs/holder/item_0", "wait 800", "tap btn_redirection", "wait 1500");
+			Assert.Contains("MobaModeSelection menu_mobaModeSelection visible", run.Shows("MobaModeSelection"));
+		}
+	}
+}
