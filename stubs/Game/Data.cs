@@ -126,7 +126,8 @@ namespace Game
 
     public class GearSetData
     {
-        public enum Type { NONE, GEARSET_NONE, Unknown, Type1, Type2, Type3, Type4, Type5, Type6, Type7, Type8, Type9, Type10, Max, Count = Max }
+        /// <summary>The sets are 0..Count-1 (the UI lists (Type)i for i below Count); NONE, GEARSET_NONE and Unknown are one "no set / all sets" value.</summary>
+        public enum Type { Type1, Type2, Type3, Type4, Type5, Type6, Type7, Type8, Type9, Type10, Max, Count = Max, NONE = -1, GEARSET_NONE = NONE, Unknown = NONE }
         public enum Slot { Weapon, Helmet, Armor, Gloves, Boots, Ring, Count }
     }
 

@@ -714,7 +714,7 @@ namespace Game
                 result.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                 result.SubStatus = StartMissionStatus.SUCCESS;
                 callback?.Invoke(result);
-                LoadLevelTransaction(level.LevelPath ?? mc.BattleLevelPath);
+                if (!debug) LoadLevelTransaction(level.LevelPath ?? mc.BattleLevelPath);
                 return;
             }
             callback?.Invoke(result);
@@ -750,7 +750,7 @@ namespace Game
         public void EndMission(MissionResult.Status status, bool timeout, Action<MissionResult> callback)
         {
             var state = PreMissionState;
-            var result = new MissionResult { StatusCode = status };
+            var result = new MissionResult { StatusCode = MissionResult.Status.OK };
             var mc = World?.GetGlobalComponent<MissionComponent>();
             if (state == null) { result.StatusCode = MissionResult.Status.Defeat; result.ErrorMessage = "no mission started"; callback?.Invoke(result); return; }
             if (state.LevelType == LevelType.Arena)

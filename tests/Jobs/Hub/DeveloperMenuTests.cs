@@ -1,4 +1,6 @@
+using System.Linq;
 using Game;
+using Ixtarex.Engine;
 using Xunit;
 
 namespace Tests.Jobs.Hub
@@ -108,6 +110,121 @@ namespace Tests.Jobs.Hub
 			Assert.Contains("\"menu.error_changeName_profanity_body\"", HubRun.Screen);
 			Assert.Equal(before, profile.PlayerName);
 			Assert.Contains("ChangeName menu_changeName visible", HubRun.Screen);
+		}
+
+		/// <summary>TeamSelection's Fake battle (developer only) starts the mission without its level and opens MockActionPhase.</summary>
+		static HubRun FakeBattle()
+		{
+			var run = StartHub(true);
+			run.Do("tap btn_solo", "wait 3000", "tap node_mission1", "wait 2000", "tap mc_missionPopUp/btn_battle", "wait 3000", "tap btn_fakeBattle", "wait 1500");
+			Assert.Contains("MockActionPhase menu_actionPhase visible", run.Shows("MockActionPhase"));
+			return run;
+		}
+
+		[Fact]
+		public void MockActionPhaseWinGrantsTheMissionsRewardsAndReplayComesBackToLose()
+		{
+			using var run = FakeBattle();
+			var profile = run.World.GetProfile();
+			int soft = profile.GetCurrencyAmount("Soft");
+			run.Do("tap btn_win", "wait 1500");
+			Assert.Contains("Victory menu_victory visible", run.Shows("Victory"));
+			Assert.True(profile.GetCurrencyAmount("Soft") > soft);
+
+			run.Do("wait 6000", "tap btn_replay", "wait 1000");
+			Assert.Contains("MockActionPhase menu_actionPhase visible", HubRun.Screen);
+			run.Do("tap btn_lose", "wait 1500");
+			Assert.Contains("Defeat menu_defeat visible", run.Shows("Defeat"));
+		}
+
+		[Fact]
+		public void MockActionPhasePlayStartsTheMissionsBattle()
+		{
+			using var run = FakeBattle();
+			Assert.Contains("RootMeta root", HubRun.Screen);
+			run.Do("tap btn_play", "wait 3000");
+			Assert.Contains("HUD menu_HUD visible", run.Shows("HUD"));
+		}
+
+		/// <summary>The top bar's wallet (developer only): a tapped row adds its step, Take All tops every row up, Reset All empties the currencies.</summary>
+		[Fact]
+		public void TheWalletAddsToOneCurrencyTakesAllAndResetsAll()
+		{
+			using var run = StartHub(true);
+			var profile = run.World.GetProfile();
+			int hard = profile.GetCurrencyAmount("Hard"), soft = profile.GetCurrencyAmount("Soft");
+			run.Do("tap btn_wallet", "wait 1000");
+			Assert.Contains("tf_currencyName visible (0, 80) \"Hard\"", run.Shows("Wallet"));
+			run.Do("tap menu_wallet/list_currencies/item_3", "wait 300");
+			Assert.Equal(hard + 100, profile.GetCurrencyAmount("Hard"));
+			run.Do("tap btn_takeAll", "wait 300");
+			Assert.Equal(soft + 9999, profile.GetCurrencyAmount("Soft"));
+			run.Do("tap btn_resetAll", "wait 300");
+			Assert.All(profile.Currencies.Values, amount => Assert.Equal(0, amount));
+		}
+
+		static T Item<T>(string path) where T : class => ConsoleScreen.Find(ConsoleScreen.ActiveStage, path) as T;
+
+		/// <summary>The Edit Champ tab: a picked champion's star and level change in the profile (not past its max level); each action clears the pick.</summary>
+		[Fact]
+		public void TheEditChampTabRaisesThePickedChampionsStarAndLevelUpToItsMax()
+		{
+			using var run = StartHub(true);
+			var profile = run.World.GetProfile();
+			run.Do("tap menu_main/btn_cheat", "wait 1000", "tap menu_cheat/list_tabs/item_1", "wait 1000");
+			// The list is sorted by the champions' state: find a champion's item each time.
+			string ItemOf(HeroDef h) => "mc_championEditTab/list_champions/item_" + Enumerable.Range(0, profile.Heroes.Count).First(i => Item<UserInterface.Controls.ChampionPortraitItem.ChampionPortraitView>("list_champions/item_" + i).ChampionVO.UniqueID == h.UniqueID);
+			var atMax = profile.Heroes.First(h => h.Level == h.MaxLevel);
+			var below = profile.Heroes.First(h => h.Level < h.MaxLevel);
+			int star = atMax.Star, level = below.Level;
+
+			run.Do("tap " + ItemOf(atMax), "wait 300", "tap btn_starUp", "wait 500");
+			Assert.Equal(star + 1, atMax.Star);
+			Assert.Contains("Sprite mc_subMenu hidden", HubRun.Screen);
+			run.Do("tap " + ItemOf(atMax), "wait 300", "tap btn_levelUp", "wait 500", "tap " + ItemOf(below), "wait 300", "tap btn_levelUp", "wait 500");
+			Assert.Equal(atMax.MaxLevel, atMax.Level);
+			Assert.Equal(level + 1, below.Level);
+		}
+
+		/// <summary>The Add Gear tab takes the gear of the picked set, slot and level; the Edit Gear tab powers a gear up and removes it.</summary>
+		[Fact]
+		public void TheGearTabsAddThePickedGearAndPowerUpAndRemoveAGear()
+		{
+			using var run = StartHub(true);
+			var profile = run.World.GetProfile();
+			int count = profile.Gear.Count;
+			run.Do("tap menu_main/btn_cheat", "wait 1000", "tap menu_cheat/list_tabs/item_2", "wait 1000", "tap list_gearSet/item_2", "tap list_gearSlot/item_3", "tap list_gearLevel/item_2", "wait 300");
+			Assert.Contains("\"statsName.Defense +10%\"", HubRun.Screen);
+			run.Do("tap mc_gearDetail/btn_remove", "wait 500");
+			var added = profile.Gear[count];
+			Assert.Equal((GearSetData.Type.Type2, 2, 6), (added.GearSetType, added.SlotIndex, added.Level));
+
+			run.Do("tap menu_cheat/list_tabs/item_3", "wait 1000", "tap list_inventoryGears/item_0", "wait 300");
+			int uid = Item<UserInterface.Controls.GearItem.GearItem>("list_inventoryGears/item_0").GearVO.UniqueID;
+			var gear = profile.Gear.Find(g => g.UniqueID == uid);
+			int gearLevel = gear.Level;
+			run.Do("tap mc_gearPreview/btn_powerUp", "wait 500");
+			Assert.Equal(gearLevel + 1, gear.Level);
+			run.Do("tap list_inventoryGears/item_0", "wait 300", "tap mc_gearPreview/btn_remove", "wait 500");
+			Assert.DoesNotContain(gear, profile.Gear);
+		}
+
+		/// <summary>QA tab: the player level stepper applies a level (a level down is not taken back), the energy stepper sets the energy, Elo +50 and the reset to 1000.</summary>
+		[Fact]
+		public void TheQaTabSetsThePlayerLevelEnergyAndElo()
+		{
+			using var run = StartHub(true);
+			var profile = run.World.GetProfile();
+			int level = profile.GetPlayerLevel(), energy = profile.GetEnergyAmount("Energy"), elo = profile.MobaSection.EloScore;
+			run.Do("tap menu_main/btn_cheat", "wait 1000", "tap cmp_playerLevelUpDown/btn_up", "wait 300", "tap cmp_playerLevelUpDown/btn_up", "wait 300", "tap btn_levelApply", "wait 300");
+			Assert.Equal(level + 2, profile.GetPlayerLevel());
+			run.Do("tap cmp_playerLevelUpDown/btn_down", "wait 300", "tap btn_levelApply", "wait 300");
+			Assert.Equal(level + 2, profile.GetPlayerLevel());
+
+			run.Do("tap cmp_pveEnergyUpDown/btn_down", "wait 300", "tap btn_pveEnergyApply", "wait 300", "tap btn_eloPlus", "wait 300");
+			Assert.Equal((energy - 1, elo + 50), (profile.GetEnergyAmount("Energy"), profile.MobaSection.EloScore));
+			run.Do("tap btn_eloReset");
+			Assert.Equal(1000, profile.MobaSection.EloScore);
 		}
 	}
 }
