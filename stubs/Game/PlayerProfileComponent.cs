@@ -647,7 +647,9 @@ namespace Game
         public Dictionary<string, DateTime> MissionCooldowns { get; set; } = new Dictionary<string, DateTime>();
         public DateTime GetMissionNextAttemptDateTime(LevelType levelType, string scenario, string mission, int difficulty) => MissionCooldowns.TryGetValue(MissionKey(levelType, scenario, mission, difficulty), out var d) ? d : DateTime.MinValue;
         public DateTime GetMissionNextAttemptDateTime(LevelType levelType, string scenario, string mission, Difficulty difficulty) => GetMissionNextAttemptDateTime(levelType, scenario, mission, difficulty.ToInt());
-        public bool IsMissionClaimable(string scenario, string mission, Difficulty difficulty) => IsMissionCompleted(LevelType.SP_ADVENTURE, scenario, mission, difficulty) && (World?.GetGlobalComponent<MissionComponent>()?.GetLevelData(LevelType.SP_ADVENTURE, scenario, mission)?.ClaimRewards.Count ?? 0) > 0;
+        /// <summary>A mission's claim rewards can be claimed once it is won, or, for a reward stage (no energy cost), once it is unlocked.</summary>
+        public bool IsMissionClaimable(string scenario, string mission, Difficulty difficulty) => (IsMissionCompleted(LevelType.SP_ADVENTURE, scenario, mission, difficulty) || IsRewardStage(scenario, mission, difficulty) && IsMissionUnlocked(LevelType.SP_ADVENTURE, scenario, mission, difficulty)) && (World?.GetGlobalComponent<MissionComponent>()?.GetLevelData(LevelType.SP_ADVENTURE, scenario, mission)?.ClaimRewards.Count ?? 0) > 0;
+        bool IsRewardStage(string scenario, string mission, Difficulty difficulty) => World?.GetGlobalComponent<MissionComponent>()?.GetLevelData(LevelType.SP_ADVENTURE, scenario, mission)?.Difficulties.FirstOrDefault(d => d.Level == difficulty)?.EnergyQty == 0;
         public bool IsMissionClaimed(string scenario, string mission, Difficulty difficulty) => ClaimedMissions.Contains(MissionKey(LevelType.SP_ADVENTURE, scenario, mission, difficulty));
         public bool IsScenarioCleared(LevelType levelType, string scenario) => IsScenarioCleared(levelType, scenario, Difficulty.Normal);
         public bool IsScenarioCleared(LevelType levelType, int scenarioIndex, Difficulty difficulty) => IsScenarioCleared(levelType, scenarioIndex.ToString(), difficulty);
@@ -671,6 +673,8 @@ namespace Game
             if (!int.TryParse(scenario, out int s)) s = 1;
             int unlocked = UnlockedScenarios.TryGetValue(levelType.Key(), out var u) ? u : 1;
             if (s > unlocked) return false;
+            // Epic and Legendary open once the scenario is cleared one difficulty lower.
+            if ((difficulty == Difficulty.Epic.ToInt() || difficulty == Difficulty.Legendary.ToInt()) && !IsScenarioCleared(levelType, scenario, (Difficulty)(difficulty - 1))) return false;
             return index == 0 || IsMissionCompleted(levelType, scenario, missions[index - 1].Mission, difficulty);
         }
 
@@ -682,10 +686,11 @@ namespace Game
 
         public void UnlockScenarioWithCallback(LevelType levelType, int scenarioIndex, Difficulty difficulty, Action<UserInterfaceRequestResponse> callback)
         {
-            int count = World?.GetGlobalComponent<MissionComponent>()?.GetScenarioCount(levelType) ?? 0;
-            bool ok = scenarioIndex <= count && (scenarioIndex <= 1 || IsScenarioCleared(levelType, (scenarioIndex - 1).ToString(), difficulty));
-            if (ok) Notify(GameNotificationComponent.Notification.NotificationName.TYPE_NEW_SCENARIO_UNLOCKED, "notification.new_scenario", scenarioIndex);
-            if (ok) UnlockedScenarios[levelType.Key()] = Math.Max(scenarioIndex, UnlockedScenarios.TryGetValue(levelType.Key(), out var u) ? u : 1);
+            // The UI sends the 0-based index of the scenario to open: scenario "2" is index 1.
+            int count = World?.GetGlobalComponent<MissionComponent>()?.GetScenarioCount(levelType) ?? 0, scenario = scenarioIndex + 1;
+            bool ok = scenario <= count && (scenario <= 1 || IsScenarioCleared(levelType, (scenario - 1).ToString(), difficulty));
+            if (ok) Notify(GameNotificationComponent.Notification.NotificationName.TYPE_NEW_SCENARIO_UNLOCKED, "notification.new_scenario", scenario);
+            if (ok) UnlockedScenarios[levelType.Key()] = Math.Max(scenario, UnlockedScenarios.TryGetValue(levelType.Key(), out var u) ? u : 1);
             callback?.Invoke(new UserInterfaceRequestResponse(ok ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
         }
 
@@ -786,7 +791,9 @@ namespace Game
             if (IsMissionClaimable(scenarioID, missionID, difficulty) && !IsMissionClaimed(scenarioID, missionID, difficulty))
             {
                 ClaimedMissions.Add(MissionKey(LevelType.SP_ADVENTURE, scenarioID, missionID, difficulty));
-                result.Rewards = World.GetGlobalComponent<MissionComponent>().GetLevelData(LevelType.SP_ADVENTURE, scenarioID, missionID).ClaimRewards;
+                // A reward stage is done once claimed (the next mission opens).
+                if (!CompletedMissions.Contains(MissionKey(LevelType.SP_ADVENTURE, scenarioID, missionID, difficulty))) CompletedMissions.Add(MissionKey(LevelType.SP_ADVENTURE, scenarioID, missionID, difficulty));
+                result.Rewards = World.GetGlobalComponent<MissionComponent>().GetLevelData(LevelType.SP_ADVENTURE, scenarioID, missionID).ClaimRewards.Select(r => r.Typed()).ToList();
                 Grant(result.Rewards);
                 result.Status = UserInterfaceRequestResponse.RequestStatus.OK;
             }

@@ -61,7 +61,7 @@ namespace UserInterface.Bridges.Mission.VO
 
                 // A stage is an energy stage only when it costs energy. A cost of zero or less
                 // counts as NPE.
-                this.StageType = data.EnergyQty > 0 ? StageType.ENERGY : StageType.NPE;
+                this.StageType = data.EnergyQty > 0 ? StageType.Regular : StageType.Rewards;
             }
         }
     }

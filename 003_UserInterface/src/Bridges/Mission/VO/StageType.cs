@@ -6,8 +6,6 @@ namespace UserInterface.Bridges.Mission.VO
 	public enum StageType
 	{
 		Regular,
-		Rewards,
-		ENERGY,
-		NPE
+		Rewards
 	}
 }
