@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Game;
 using Tests.Jobs.Hub;
 using Xunit;
@@ -47,6 +48,31 @@ namespace Tests.Jobs.Battle
 
 			run.Do("tap menu_victory", "wait 3000", "tap btn_mainMenu");
 			Assert.Contains("RootMeta root visible", run.Shows("Main"));
+		}
+
+		/// <summary>U12: tactical mode stops the fight (x0.5 resumes it slowed); a potion, a skill, a swap to the mage (its second skill); auto mode then wins the fight.</summary>
+		[Fact]
+		public void TheHudsButtonsActOnTheBattle()
+		{
+			using var run = StartFirstMission();
+			var battle = run.World.SceneComponents.GetChildByName("UI", false).GetComponent<BattleComponent>();
+			Func<float> health = () => battle.Allies.Concat(battle.Enemies).Sum(f => f.Character.Health.Amount);
+			run.Do("tap btn_tacticalMode", "wait 500");
+			Assert.Contains("ContainerBase mc_tacticalMode visible", HubRun.Screen);
+			float before = health();
+			run.Do("wait 3000");
+			Assert.Equal(before, health());
+			run.Do("tap list_speedBtns/mc_speedBtn_1", "wait 300");
+			Assert.Equal(0.5f, run.World.GetGlobalComponent<GameSpeedComponent>().BaseSpeed);
+			run.Do("tap btn_tacticalMode", "wait 2000", "tap btn_potion", "wait 300");
+			Assert.Contains("tf_quantity visible (20, 49) \"1\"", HubRun.Screen);
+			run.Do("tap btn_skill1");
+			Assert.Contains("CircularBar mc_cooldown visible", HubRun.Screen);
+			run.Do("tap list_champions/mc_hero_1");
+			Assert.Contains("HUDSkillButton btn_skill2 visible", HubRun.Screen);
+			// Buttons take no touch for 350 ms after one was released (the UI's double-tap guard).
+			run.Do("wait 400", "tap btn_autoMode");
+			run.Shows("Victory");
 		}
 
 		/// <summary>U8: mission 3's battle-start lines come before its team selection, its end line before its Victory (dialogs.json).</summary>
