@@ -130,7 +130,8 @@ namespace Game
 
     public class GearSetData
     {
-        public enum Type { NONE, GEARSET_NONE, Unknown, Type1, Type2, Type3, Type4, Type5, Type6, Type7, Type8, Type9, Type10, Max, Count = Max }
+        // NONE, GEARSET_NONE and Unknown are the screens' spellings of "no set" (a filter of every set); the type list's index is the set.
+        public enum Type { NONE, GEARSET_NONE = NONE, Unknown = NONE, Type1, Type2, Type3, Type4, Type5, Type6, Type7, Type8, Type9, Type10, Max, Count = Max }
         public enum Slot { Weapon, Helmet, Armor, Gloves, Boots, Ring, Count }
     }
 

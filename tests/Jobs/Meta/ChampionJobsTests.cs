@@ -81,6 +81,61 @@ namespace Tests.Jobs.Meta
 		}
 
 		[Fact]
+		public void AwakeningPaysTheDataCostAndTurnsTheHeroIntoItsAwakenedForm()
+		{
+			using var run = Open();
+			var profile = run.World.GetProfile();
+			int soft = profile.GetCurrencyAmount("Soft");
+			run.Do("tap btn_awaken", "wait 1000");
+			Assert.Contains("tf_amount visible (-8, 149) \"25 / 20\"", HubRun.Screen);
+
+			run.Do("tap mc_awakenTab/btn_awaken", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 3000");
+
+			Assert.Contains("PowerUpResult menu_powerUpResult visible", run.Shows("PowerUpResult"));
+			Assert.Equal("knight_fire_awakened", profile.GetHero(1).HeroID);
+			Assert.Equal(soft - 5000, profile.GetCurrencyAmount("Soft"));
+			Assert.Equal(5, profile.GetCurrencyAmount("Essence_Fire"));
+		}
+
+		[Fact]
+		public void GearIsEquippedToTheSlotThenUnequippedForItsPrice()
+		{
+			using var run = Open();
+			var profile = run.World.GetProfile();
+			var gear = profile.Gear.First(g => g.UniqueID == 2);
+			run.Do("tap btn_gear", "wait 1000", "tap list_gearSet/item_1/mc_content", "wait 1500", "tap list_gearInventory/item_0/mc_content", "wait 1500");
+			run.Do("tap mc_selectedGear/btn_equip", "wait 1500");
+			Assert.Equal(1, gear.HeroUniqueID);
+			Assert.Same(gear, profile.GetHero(1).Gear[1]);
+			Assert.Contains("tf_inventoryCount visible (780, 180) \"1/200\"", HubRun.Screen);
+			int soft = profile.GetCurrencyAmount("Soft");
+
+			run.Do("tap mc_equippedGear/btn_remove", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 1500");
+
+			Assert.False(gear.Equipped);
+			Assert.Null(profile.GetHero(1).Gear[1]);
+			Assert.Equal(soft - 50 * (gear.Star + 1), profile.GetCurrencyAmount("Soft"));
+		}
+
+		[Fact]
+		public void GearFilterListsTheSetAndSellingTheGearPaysItsPrice()
+		{
+			using var run = Open();
+			var profile = run.World.GetProfile();
+			run.Do("tap btn_gear", "wait 1000", "tap list_gearSet/item_2/mc_content", "wait 1500");
+			run.Do("tap mc_gearTab/btn_filter", "wait 800", "tap list_gearTypes/item_2/mc_content", "wait 1000");
+			Assert.Contains("tf_emptyInventory visible", HubRun.Screen);
+			run.Do("tap mc_gearTab/btn_filter", "wait 800", "tap list_gearTypes/item_1/mc_content", "wait 1000");
+			Assert.DoesNotContain("tf_emptyInventory visible", HubRun.Screen);
+			int soft = profile.GetCurrencyAmount("Soft");
+
+			run.Do("tap list_gearInventory/item_0/mc_content", "wait 1500", "tap mc_selectedGear/btn_sell", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 1500");
+
+			Assert.DoesNotContain(profile.Gear, g => g.UniqueID == 3);
+			Assert.Equal(soft + 100 * 3 * 3, profile.GetCurrencyAmount("Soft"));
+		}
+
+		[Fact]
 		public void GearPowerUpFromTheGearTabPaysSoftCurrencyAndRaisesTheLevel()
 		{
 			using var run = Open();
