@@ -1,4 +1,5 @@
-// Stand-in of the game host: the champion rules of the profile (stats by level, star and gear) that the inventory, power-up and gear screens read.
+// Stand-in of the game host: the champion rules of the profile (stats by level, star and gear, gear power-up tries) that the inventory, power-up and gear screens read.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace Game
@@ -29,5 +30,26 @@ namespace Game
             hero.MOBAFinalStats = hero.PreCombatStats.Copy();
             return hero;
         }
+
+        /// <summary>
+        /// One paid try of a gear power-up: the try adds the success percent of the gear's level (gear.json) to its
+        /// progress (Xp); at 100 the gear gains a level and its progress starts again, below it the try fails.
+        /// </summary>
+        bool TryGearLevelUp(GearInstance gear)
+        {
+            gear.Xp += World.GetGlobalComponent<GearDataComponent>().GetPowerUpSuccessPercent(gear.Level);
+            if (gear.Xp < 100) return false;
+            gear.Xp = 0;
+            gear.Level++;
+            gear.DisplayLevel = gear.Level;
+            return true;
+        }
+    }
+
+    public partial class GearDataComponent
+    {
+        /// <summary>Percent of a level-up a power-up try gives, by the gear's level.</summary>
+        public List<int> PowerUpSuccessPercent { get; set; } = new List<int>();
+        public int GetPowerUpSuccessPercent(int level) => PowerUpSuccessPercent.ElementAtOrDefault(level);
     }
 }

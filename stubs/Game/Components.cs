@@ -541,7 +541,7 @@ namespace Game
     }
 
     /// <summary>Gear rules: generation, set effects, prices (data/gear.json).</summary>
-    public class GearDataComponent : Component
+    public partial class GearDataComponent : Component
     {
         public Dictionary<GearSetData.Type, List<GearSetEffect>> SetEffects { get; set; } = new Dictionary<GearSetData.Type, List<GearSetEffect>>();
         public List<GearStatsDefinition> StatsDefinitions { get; set; } = new List<GearStatsDefinition>();

@@ -502,10 +502,8 @@ namespace Game
                 if (!TrySpend("Soft", cost)) response.SubStatus = GearPowerUpStatus.InsufficientMaterials;
                 else
                 {
-                    gear.Level++;
-                    gear.DisplayLevel = gear.Level;
                     response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
-                    response.PowerUpSuccessed = true;
+                    response.PowerUpSuccessed = TryGearLevelUp(gear);
                     response.SubStats = gear.SubStats.LastOrDefault();
                 }
             }
@@ -1027,10 +1025,11 @@ namespace Game
         #region Votes, research, clan gifts
         public bool CanVoteToday(string championID) => !LastVotes.TryGetValue(championID ?? "", out var d) || d.Date < GetServerTime().Date;
 
+        /// <summary>Takes the day's vote for the champion (the UI counts it into the profile with Vote on OK).</summary>
         public void PostHeroVote(string championID, HeroVote heroVote, Action<VoteResult> callback)
         {
             var result = new VoteResult { HeroId = championID, HeroVote = heroVote, Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
-            if (CanVoteToday(championID)) { Vote(championID, heroVote); LastVotes[championID] = GetServerTime(); result.Status = UserInterfaceRequestResponse.RequestStatus.OK; }
+            if (CanVoteToday(championID)) { LastVotes[championID] = GetServerTime(); result.Status = UserInterfaceRequestResponse.RequestStatus.OK; }
             callback?.Invoke(result);
         }
 

@@ -136,6 +136,79 @@ namespace Tests.Jobs.Meta
 		}
 
 		[Fact]
+		public void RatingIsCountedOnceADay()
+		{
+			using var run = Open();
+			var votes = run.World.GetProfile().HeroVotes["knight_fire"];
+			run.Do("tap btn_rating", "wait 1500", "tap mc_ratingTab/btn_updateRating", "wait 1500");
+			run.Do("tap list_ratingActions/item0/mc_content", "wait 300", "tap btn_rateAction", "wait 1500");
+			Assert.Equal(7, votes.Counts[HeroVote.Good]);
+
+			run.Do("tap mc_ratingTab/btn_updateRating", "wait 1500", "tap list_ratingActions/item2/mc_content", "wait 300", "tap btn_rateAction", "wait 1500");
+
+			Assert.Contains("\"menu.champion_rating_error_once_per_day\"", HubRun.Screen);
+			Assert.Equal(1, votes.Counts[HeroVote.Bad]);
+		}
+
+		[Fact]
+		public void OptionsAreSavedToTheProfileAndUnsummonPaysTheStars()
+		{
+			using var run = Open();
+			var profile = run.World.GetProfile();
+			run.Do("tap list_champions/item_2/tf_debug", "wait 800", "tap btn_option", "wait 1000");
+			run.Do("tap mc_checkBox0/mc_empty", "tap mc_checkBox1/mc_empty", "tap mc_checkBox2/mc_empty", "wait 300", "tap ui_championOptions/btn_update", "wait 1500");
+			var mage = profile.GetHero(2);
+			Assert.True(mage.IsLocked && mage.IsRep && mage.IsLending);
+			Assert.False(profile.GetHero(1).IsRep);
+			run.Do("tap btn_option", "wait 1000");
+			Assert.Equal(3, HubRun.Screen.Split("BitmapBase mc_full visible").Length - 1);
+			int soft = profile.GetCurrencyAmount("Soft");
+
+			run.Do("tap ui_championOptions/btn_close", "wait 500", "tap list_champions/item_4/tf_debug", "wait 800", "tap btn_option", "wait 1000");
+			run.Do("tap ui_championOptions/btn_unsummon", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 1500");
+
+			Assert.Null(profile.GetHero(4));
+			Assert.Equal(soft + 250, profile.GetCurrencyAmount("Soft"));
+		}
+
+		/// <summary>Opens the gear power-up of the unequipped gear of the third slot (level 7: a try gives half a level).</summary>
+		static GearInstance OpenGearPowerUp(HubRun run)
+		{
+			run.Do("tap btn_gear", "wait 1000", "tap list_gearSet/item_2/mc_content", "wait 1500", "tap list_gearInventory/item_0/mc_content", "wait 1500");
+			run.Do("tap mc_selectedGear/btn_powerUp", "wait 1500");
+			run.Shows("GearPowerUp");
+			return run.World.GetProfile().Gear.First(g => g.UniqueID == 3);
+		}
+
+		[Fact]
+		public void GearPowerUpTenTriesUntilTheLevelIsGainedAndPaysEachTry()
+		{
+			using var run = Open();
+			var gear = OpenGearPowerUp(run);
+			int soft = run.World.GetProfile().GetCurrencyAmount("Soft");
+
+			run.Do("tap menu_gearPowerUp/btn_actionX10", "wait 10000");
+
+			Assert.Equal(8, gear.Level);
+			Assert.Equal(soft - 2 * 4800, run.World.GetProfile().GetCurrencyAmount("Soft"));
+			Assert.Contains("SimpleButton btn_actionX10 visible", HubRun.Screen);
+		}
+
+		[Fact]
+		public void StoppingTheTenTriesEndsAfterTheFailedTry()
+		{
+			using var run = Open();
+			var gear = OpenGearPowerUp(run);
+			int soft = run.World.GetProfile().GetCurrencyAmount("Soft");
+
+			run.Do("tap menu_gearPowerUp/btn_actionX10", "wait 400", "tap btn_stop", "wait 10000");
+
+			Assert.Equal(7, gear.Level);
+			Assert.Equal(soft - 4800, run.World.GetProfile().GetCurrencyAmount("Soft"));
+			Assert.DoesNotContain("btn_stop", HubRun.Screen);
+		}
+
+		[Fact]
 		public void GearPowerUpFromTheGearTabPaysSoftCurrencyAndRaisesTheLevel()
 		{
 			using var run = Open();

@@ -81,6 +81,7 @@ namespace Ixtarex.Engine.UI.VFX
 
 		string currentClipName;
 		float clipTime;
+		int clipsSet;
 
 		public bool Loop { get; set; }
 
@@ -91,6 +92,7 @@ namespace Ixtarex.Engine.UI.VFX
 			{
 				currentClipName = value;
 				clipTime = 0;
+				clipsSet++;
 			}
 		}
 
@@ -106,12 +108,15 @@ namespace Ixtarex.Engine.UI.VFX
 			if (clipTime >= ClipDuration)
 			{
 				string ended = currentClipName;
+				bool stops = !Loop;
+				int set = clipsSet;
 				clipTime = Loop ? clipTime - ClipDuration : 0;
-				if (!Loop)
+				// The handlers read the clip that ended as the current one; it stops after them unless they set another.
+				EventHandlers?.Invoke(sender, new AnimatorEventArgs("clipEnd", ended));
+				if (stops && set == clipsSet)
 				{
 					currentClipName = null;
 				}
-				EventHandlers?.Invoke(sender, new AnimatorEventArgs("clipEnd", ended));
 			}
 		}
 	}
@@ -124,6 +129,8 @@ namespace Ixtarex.Engine.UI.VFX
 			GameObject = gameObject;
 			Filename = filename;
 			Name = System.IO.Path.GetFileNameWithoutExtension(filename ?? "");
+			// A clip set on the animator plays with the frames (Play only starts the default clip).
+			NeedsAdvance = true;
 		}
 
 		public string Filename { get; }
@@ -157,7 +164,7 @@ namespace Ixtarex.Engine.UI.VFX
 
 		public override void Advance(ref TimeSpan dt)
 		{
-			if (IsPlaying)
+			if (IsPlaying || AnimatorComponent.CurrentClipName != null)
 			{
 				Time += (float)dt.TotalMilliseconds;
 				AnimatorComponent.Advance((float)dt.TotalMilliseconds);

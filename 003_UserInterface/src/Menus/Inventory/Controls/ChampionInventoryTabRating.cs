@@ -278,11 +278,11 @@ namespace UserInterface.Menus.Inventory.Controls
             string frameAsset, iconAsset;
             switch (ratingType)
             {
-                case HeroVote.USEFUL:
+                case HeroVote.Neutral:
                     frameAsset = menuHeroInventory.rating_bar_yellow;
                     iconAsset = menuHeroInventory.rating_icon_useful;
                     break;
-                case HeroVote.AMAZING:
+                case HeroVote.Good:
                     frameAsset = menuHeroInventory.rating_bar_green;
                     iconAsset = menuHeroInventory.rating_icon_amazing;
                     break;
@@ -406,10 +406,10 @@ namespace UserInterface.Menus.Inventory.Controls
 
             switch (VoteType)
             {
-                case HeroVote.USEFUL:
+                case HeroVote.Neutral:
                     voteImageAsset = menuHeroInventory.rating_icon_useful;
                     break;
-                case HeroVote.AMAZING:
+                case HeroVote.Good:
                     voteImageAsset = menuHeroInventory.rating_icon_amazing;
                     break;
                 default:
