@@ -16,7 +16,8 @@ namespace Game
     public enum DebugGearAction { DEBUG_GEAR_LEVEL_UP, DEBUG_GEAR_MAX_LEVEL, DEBUG_GEAR_REMOVE }
     public enum DebugHeroAction { DEBUG_HERO_AWAKE, DEBUG_HERO_LEVEL_UP, DEBUG_HERO_MAX_LEVEL, DEBUG_HERO_REMOVE_ALL, DEBUG_HERO_REMOVE_ONE, DEBUG_HERO_STAR_DOWN, DEBUG_HERO_STAR_UP, DEBUG_HERO_UNLOCK_ALL }
     public enum DungeonScenario { Bull_Dark, BULL_DEMON_DARK, BULL_DEMON_FIRE, BULL_DEMON_GOLD, BULL_DEMON_LIGHT, BULL_DEMON_NATURE, BULL_DEMON_WATER, Bull_Fire, Bull_Light, Bull_Nature, Bull_Neutral, Bull_Water, DRAGON, SPIDER }
-    public enum Element { Count = -1, None, ALL, DARK, DARKNESS, Earth, ELEMENT_COUNT, Fire, Hero, Holy, LIGHT, LUM, NATURE, NEUTRAL, Shadow, TWILIGHT, Void, WATER, Wind, Zoo }
+    // The screens count the elements from Fire (the default) to NEUTRAL in this order (filters, sandbox buttons).
+    public enum Element { Count = -1, Fire, WATER, NATURE, LIGHT, DARK, NEUTRAL, ELEMENT_COUNT, None, ALL, DARKNESS, Earth, Hero, Holy, LUM, Shadow, TWILIGHT, Void, Wind, Zoo }
     public enum FriendRequestStatus { ALREADY_REQUESTED, ALREADY_SENT, CANNOT_ADD_MORE_FRIENDS, FAILED, FRIENDS_LIST_FULL, TOO_MANY_FRIENDS, TOO_MANY_REQUESTS_SENT }
     public enum GachaTab { Control, PERMANENT, Premium, RESOURCES }
     public enum GameMode { CHASE, COMBAT_TRAINING, CoopMatchmaking, CRYSTAL_DEFENCE, ESCORT_PRINCESS, GAME_MODE_TRAINING, GAUNTLET, GAUNTLET_KILLCOUNT, MOBA, Moba, ModeLondonEscape, MultiplayerMatchmaking, PREY, PRINCESS, RAID_MOBA, SAFE_ZONE, SINGLE_PLAYER_CAMPAIGN, TutorialPlay }

@@ -209,6 +209,38 @@ namespace Tests.Jobs.Meta
 		}
 
 		[Fact]
+		public void CollectionBookFiltersByElementAndObtainedAndShowsTheStats()
+		{
+			using var run = Open();
+			run.Do("tap btn_collectionBook", "wait 1500");
+			Assert.Contains("tf_collectionCount visible (500, 50) \"4/5\"", run.Shows("CollectionBook"));
+
+			run.Do("tap btn_elementFilter", "wait 500", "tap btn_elementFilter", "wait 500");
+			Assert.Contains("\"mage_water\"", HubRun.Screen);
+			Assert.Contains("tf_collectionCount visible (500, 50) \"1/1\"", HubRun.Screen);
+			run.Do("tap btn_tierFilter", "wait 500");
+			Assert.Contains("tf_emptyList visible", HubRun.Screen);
+
+			run.Do("tap btn_tierFilter", "wait 500", "tap btn_tierFilter", "wait 500", "tap btn_tierFilter", "wait 500", "tap btn_tierFilter", "wait 500", "tap btn_tierFilter", "wait 500");
+			run.Do("tap menu_collectionBook/btn_stats", "wait 1500");
+			var preview = run.Shows("ChampionPreview");
+			Assert.Contains("tf_statValue visible (188, 25) \"140\"", preview);
+			Assert.Contains("\"skill.mage_frost\"", preview);
+		}
+
+		[Fact]
+		public void ChampionLocationLinkOpensTheAdventureWhereTheStoneIsFound()
+		{
+			using var run = Open();
+			run.Do("tap btn_collectionBook", "wait 1500", "tap menu_collectionBook/btn_location", "wait 1500");
+			Assert.Contains("\"menu.collection_book_location_gacha_adventure\"", run.Shows("ChampionLocation"));
+
+			run.Do("tap list_locations/item_0/btn_link", "wait 2000");
+
+			Assert.Contains("Adventure menu_adventure visible", run.Shows("Adventure"));
+		}
+
+		[Fact]
 		public void GearPowerUpFromTheGearTabPaysSoftCurrencyAndRaisesTheLevel()
 		{
 			using var run = Open();

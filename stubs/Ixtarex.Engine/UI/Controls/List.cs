@@ -238,7 +238,7 @@ namespace Ixtarex.Engine.UI.Controls
 		/// <summary>Fills every item again through ItemData.</summary>
 		public virtual void DisplayList(int startIndex = 0)
 		{
-			for (int i = 0; i < items.Count; ++i)
+			for (int i = 0; i < items.Count && i < itemCount; ++i)
 			{
 				ItemData?.Invoke(this, new ListViewItemEventArgs(i, items[i]));
 			}
