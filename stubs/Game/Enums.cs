@@ -17,12 +17,13 @@ namespace Game
     public enum DebugHeroAction { DEBUG_HERO_AWAKE, DEBUG_HERO_LEVEL_UP, DEBUG_HERO_MAX_LEVEL, DEBUG_HERO_REMOVE_ALL, DEBUG_HERO_REMOVE_ONE, DEBUG_HERO_STAR_DOWN, DEBUG_HERO_STAR_UP, DEBUG_HERO_UNLOCK_ALL }
     /// <summary>The data's dungeon scenario ids are these values (levels.json: "1" DRAGON, "2" SPIDER).</summary>
     public enum DungeonScenario { Bull_Dark, DRAGON, SPIDER, BULL_DEMON_DARK, BULL_DEMON_FIRE, BULL_DEMON_GOLD, BULL_DEMON_LIGHT, BULL_DEMON_NATURE, BULL_DEMON_WATER, Bull_Fire, Bull_Light, Bull_Nature, Bull_Neutral, Bull_Water }
-    public enum Element { Count = -1, None, ALL, DARK, DARKNESS, Earth, ELEMENT_COUNT, Fire, Hero, Holy, LIGHT, LUM, NATURE, NEUTRAL, Shadow, TWILIGHT, Void, WATER, Wind, Zoo }
+    // The screens count the elements from Fire (the default) to NEUTRAL in this order (filters, sandbox buttons).
+    public enum Element { Count = -1, Fire, WATER, NATURE, LIGHT, DARK, NEUTRAL, ELEMENT_COUNT, None, ALL, DARKNESS, Earth, Hero, Holy, LUM, Shadow, TWILIGHT, Void, Wind, Zoo }
     public enum FriendRequestStatus { ALREADY_REQUESTED, ALREADY_SENT, CANNOT_ADD_MORE_FRIENDS, FAILED, FRIENDS_LIST_FULL, TOO_MANY_FRIENDS, TOO_MANY_REQUESTS_SENT }
     public enum GachaTab { Control, PERMANENT, Premium, RESOURCES }
     public enum GameMode { CHASE, COMBAT_TRAINING, CoopMatchmaking, CRYSTAL_DEFENCE, ESCORT_PRINCESS, GAME_MODE_TRAINING, GAUNTLET, GAUNTLET_KILLCOUNT, MOBA, Moba, ModeLondonEscape, MultiplayerMatchmaking, PREY, PRINCESS, RAID_MOBA, SAFE_ZONE, SINGLE_PLAYER_CAMPAIGN, TutorialPlay }
     public enum GearStatsType { Unknown, Attack, Defense, Health, Speed, CritChance, CriticalDamage, Accuracy, Resistance }
-    public enum HeroVote { None, Bad, Neutral, Good, USEFUL, AMAZING }
+    public enum HeroVote { None, Bad, Neutral, Good }
     /// <summary>The game names one level type in several ways: the adventure (SP_ADVENTURE, the first: the solo modes' adventure tile is default(LevelType)), the tower (Tower) and the solo modes' tiles have aliases.</summary>
     public enum LevelType { SP_ADVENTURE, Arena, ArenaEvent, AsyncPVP, Boss, BOSS_DUNGEON, BOSS_FIGHT, BOSS_PVP, BossMemorial, CHALLENGE, Challengers, ChampionEvent, Colosseum, CTF, DAILY_DUNGEON, DUEL_DEATHMATCH_MEDIUM, DUEL_DEATHMATCH_SMALL, Dungeon, DUNGEON_BOSS, DungeonBossOrTrial, DungeonChallenge, Foo, GroupPlay, Hunt, LEVEL_ARENA, LEVEL_TYPE_MOBA_EVENT, LEVEL_WORLDMAP, LVL_TYPE_COOP, MAIN, MOBA, MOBA_CAPTURE_POINT_SMALL, MobaCasual, MobaCompetitive, MobaLobby, MOBARandom, MobaRival, MONTHLY_TOWER, ONE_V_ONE, PVP, PVP_RANKING, Raid, Rival, RivalArena, Rivals, SinglePlayer, THREE_V_THREE, Tower, Trial, TW_SIEGE_MEDIUM, WEEKLY_RAID, Normal = SP_ADVENTURE, Scenario = SP_ADVENTURE, SOLO = SP_ADVENTURE, ADVENTURE = SP_ADVENTURE, Campaign = SP_ADVENTURE, SCENARIO_TOWER = Tower, LEVEL_TOWER = Tower, ADVENTURE_MC = SP_ADVENTURE, LVL_TYPE_BOSS = Dungeon, LVL_TYPE_BOSS_SPECIAL_EVENT = ChampionEvent, LVL_TYPE_ULTIMATE_BLITZ = Tower }
     public enum LoadingHintType { CHAMPION, NORMAL }

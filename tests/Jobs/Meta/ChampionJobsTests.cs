@@ -81,6 +81,166 @@ namespace Tests.Jobs.Meta
 		}
 
 		[Fact]
+		public void AwakeningPaysTheDataCostAndTurnsTheHeroIntoItsAwakenedForm()
+		{
+			using var run = Open();
+			var profile = run.World.GetProfile();
+			int soft = profile.GetCurrencyAmount("Soft");
+			run.Do("tap btn_awaken", "wait 1000");
+			Assert.Contains("tf_amount visible (-8, 149) \"25 / 20\"", HubRun.Screen);
+
+			run.Do("tap mc_awakenTab/btn_awaken", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 3000");
+
+			Assert.Contains("PowerUpResult menu_powerUpResult visible", run.Shows("PowerUpResult"));
+			Assert.Equal("knight_fire_awakened", profile.GetHero(1).HeroID);
+			Assert.Equal(soft - 5000, profile.GetCurrencyAmount("Soft"));
+			Assert.Equal(5, profile.GetCurrencyAmount("Essence_Fire"));
+		}
+
+		[Fact]
+		public void GearIsEquippedToTheSlotThenUnequippedForItsPrice()
+		{
+			using var run = Open();
+			var profile = run.World.GetProfile();
+			var gear = profile.Gear.First(g => g.UniqueID == 2);
+			run.Do("tap btn_gear", "wait 1000", "tap list_gearSet/item_1/mc_content", "wait 1500", "tap list_gearInventory/item_0/mc_content", "wait 1500");
+			run.Do("tap mc_selectedGear/btn_equip", "wait 1500");
+			Assert.Equal(1, gear.HeroUniqueID);
+			Assert.Same(gear, profile.GetHero(1).Gear[1]);
+			Assert.Contains("tf_inventoryCount visible (780, 180) \"1/200\"", HubRun.Screen);
+			int soft = profile.GetCurrencyAmount("Soft");
+
+			run.Do("tap mc_equippedGear/btn_remove", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 1500");
+
+			Assert.False(gear.Equipped);
+			Assert.Null(profile.GetHero(1).Gear[1]);
+			Assert.Equal(soft - 50 * (gear.Star + 1), profile.GetCurrencyAmount("Soft"));
+		}
+
+		[Fact]
+		public void GearFilterListsTheSetAndSellingTheGearPaysItsPrice()
+		{
+			using var run = Open();
+			var profile = run.World.GetProfile();
+			run.Do("tap btn_gear", "wait 1000", "tap list_gearSet/item_2/mc_content", "wait 1500");
+			run.Do("tap mc_gearTab/btn_filter", "wait 800", "tap list_gearTypes/item_2/mc_content", "wait 1000");
+			Assert.Contains("tf_emptyInventory visible", HubRun.Screen);
+			run.Do("tap mc_gearTab/btn_filter", "wait 800", "tap list_gearTypes/item_1/mc_content", "wait 1000");
+			Assert.DoesNotContain("tf_emptyInventory visible", HubRun.Screen);
+			int soft = profile.GetCurrencyAmount("Soft");
+
+			run.Do("tap list_gearInventory/item_0/mc_content", "wait 1500", "tap mc_selectedGear/btn_sell", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 1500");
+
+			Assert.DoesNotContain(profile.Gear, g => g.UniqueID == 3);
+			Assert.Equal(soft + 100 * 3 * 3, profile.GetCurrencyAmount("Soft"));
+		}
+
+		[Fact]
+		public void RatingIsCountedOnceADay()
+		{
+			using var run = Open();
+			var votes = run.World.GetProfile().HeroVotes["knight_fire"];
+			run.Do("tap btn_rating", "wait 1500", "tap mc_ratingTab/btn_updateRating", "wait 1500");
+			run.Do("tap list_ratingActions/item0/mc_content", "wait 300", "tap btn_rateAction", "wait 1500");
+			Assert.Equal(7, votes.Counts[HeroVote.Good]);
+
+			run.Do("tap mc_ratingTab/btn_updateRating", "wait 1500", "tap list_ratingActions/item2/mc_content", "wait 300", "tap btn_rateAction", "wait 1500");
+
+			Assert.Contains("\"menu.champion_rating_error_once_per_day\"", HubRun.Screen);
+			Assert.Equal(1, votes.Counts[HeroVote.Bad]);
+		}
+
+		[Fact]
+		public void OptionsAreSavedToTheProfileAndUnsummonPaysTheStars()
+		{
+			using var run = Open();
+			var profile = run.World.GetProfile();
+			run.Do("tap list_champions/item_2/tf_debug", "wait 800", "tap btn_option", "wait 1000");
+			run.Do("tap mc_checkBox0/mc_empty", "tap mc_checkBox1/mc_empty", "tap mc_checkBox2/mc_empty", "wait 300", "tap ui_championOptions/btn_update", "wait 1500");
+			var mage = profile.GetHero(2);
+			Assert.True(mage.IsLocked && mage.IsRep && mage.IsLending);
+			Assert.False(profile.GetHero(1).IsRep);
+			run.Do("tap btn_option", "wait 1000");
+			Assert.Equal(3, HubRun.Screen.Split("BitmapBase mc_full visible").Length - 1);
+			int soft = profile.GetCurrencyAmount("Soft");
+
+			run.Do("tap ui_championOptions/btn_close", "wait 500", "tap list_champions/item_4/tf_debug", "wait 800", "tap btn_option", "wait 1000");
+			run.Do("tap ui_championOptions/btn_unsummon", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 1500");
+
+			Assert.Null(profile.GetHero(4));
+			Assert.Equal(soft + 250, profile.GetCurrencyAmount("Soft"));
+		}
+
+		/// <summary>Opens the gear power-up of the unequipped gear of the third slot (level 7: a try gives half a level).</summary>
+		static GearInstance OpenGearPowerUp(HubRun run)
+		{
+			run.Do("tap btn_gear", "wait 1000", "tap list_gearSet/item_2/mc_content", "wait 1500", "tap list_gearInventory/item_0/mc_content", "wait 1500");
+			run.Do("tap mc_selectedGear/btn_powerUp", "wait 1500");
+			run.Shows("GearPowerUp");
+			return run.World.GetProfile().Gear.First(g => g.UniqueID == 3);
+		}
+
+		[Fact]
+		public void GearPowerUpTenTriesUntilTheLevelIsGainedAndPaysEachTry()
+		{
+			using var run = Open();
+			var gear = OpenGearPowerUp(run);
+			int soft = run.World.GetProfile().GetCurrencyAmount("Soft");
+
+			run.Do("tap menu_gearPowerUp/btn_actionX10", "wait 10000");
+
+			Assert.Equal(8, gear.Level);
+			Assert.Equal(soft - 2 * 4800, run.World.GetProfile().GetCurrencyAmount("Soft"));
+			Assert.Contains("SimpleButton btn_actionX10 visible", HubRun.Screen);
+		}
+
+		[Fact]
+		public void StoppingTheTenTriesEndsAfterTheFailedTry()
+		{
+			using var run = Open();
+			var gear = OpenGearPowerUp(run);
+			int soft = run.World.GetProfile().GetCurrencyAmount("Soft");
+
+			run.Do("tap menu_gearPowerUp/btn_actionX10", "wait 400", "tap btn_stop", "wait 10000");
+
+			Assert.Equal(7, gear.Level);
+			Assert.Equal(soft - 4800, run.World.GetProfile().GetCurrencyAmount("Soft"));
+			Assert.DoesNotContain("btn_stop", HubRun.Screen);
+		}
+
+		[Fact]
+		public void CollectionBookFiltersByElementAndObtainedAndShowsTheStats()
+		{
+			using var run = Open();
+			run.Do("tap btn_collectionBook", "wait 1500");
+			Assert.Contains("tf_collectionCount visible (500, 50) \"4/5\"", run.Shows("CollectionBook"));
+
+			run.Do("tap btn_elementFilter", "wait 500", "tap btn_elementFilter", "wait 500");
+			Assert.Contains("\"mage_water\"", HubRun.Screen);
+			Assert.Contains("tf_collectionCount visible (500, 50) \"1/1\"", HubRun.Screen);
+			run.Do("tap btn_tierFilter", "wait 500");
+			Assert.Contains("tf_emptyList visible", HubRun.Screen);
+
+			run.Do("tap btn_tierFilter", "wait 500", "tap btn_tierFilter", "wait 500", "tap btn_tierFilter", "wait 500", "tap btn_tierFilter", "wait 500", "tap btn_tierFilter", "wait 500");
+			run.Do("tap menu_collectionBook/btn_stats", "wait 1500");
+			var preview = run.Shows("ChampionPreview");
+			Assert.Contains("tf_statValue visible (188, 25) \"140\"", preview);
+			Assert.Contains("\"skill.mage_frost\"", preview);
+		}
+
+		[Fact]
+		public void ChampionLocationLinkOpensTheAdventureWhereTheStoneIsFound()
+		{
+			using var run = Open();
+			run.Do("tap btn_collectionBook", "wait 1500", "tap menu_collectionBook/btn_location", "wait 1500");
+			Assert.Contains("\"menu.collection_book_location_gacha_adventure\"", run.Shows("ChampionLocation"));
+
+			run.Do("tap list_locations/item_0/btn_link", "wait 2000");
+
+			Assert.Contains("Adventure menu_adventure visible", run.Shows("Adventure"));
+		}
+
+		[Fact]
 		public void GearPowerUpFromTheGearTabPaysSoftCurrencyAndRaisesTheLevel()
 		{
 			using var run = Open();
