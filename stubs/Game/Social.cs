@@ -226,6 +226,7 @@ namespace Game
             Run(async s =>
             {
                 await PublishName();
+                data.CustomProperties.AddIfNotExists("_level", 1);
                 var clan = await s.CreateClan(CancellationToken, data.Name, "Clan", data.Description, null, data.Membership, null, null, data.Avatar, customParams: data.CustomProperties);
                 await SetRank(clan, clan.Me, ClanHierarchy.LEADER);
                 Clan = clan;
@@ -345,7 +346,8 @@ namespace Game
             callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK });
         }
 
-        public int GetClanIncreaseLevelCost(int level) => LevelCosts.ElementAtOrDefault(level - 1);
+        /// <summary>The bank money that takes the clan to the level (LevelCosts starts at level 2).</summary>
+        public int GetClanIncreaseLevelCost(int level) => LevelCosts.ElementAtOrDefault(level - 2);
         public void UpgradeClanLevel(Action<ClanOperationRequestResponse> callback)
         {
             if (!CanUpgradeClanLevel()) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.Restricted }); return; }

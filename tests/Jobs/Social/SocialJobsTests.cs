@@ -258,5 +258,106 @@ namespace Tests.Jobs.Social
 			lock (run.Server)
 				Assert.Contains(run.Server.ChatRooms["room-clan-clan1"].Messages, m => (string)m["message"] == "[RegularChat]On my way");
 		}
+			/// <summary>Joins the seeded guild Iron Wolves from JoinGuild's suggestions and opens its GuildInfo.</summary>
+		static void JoinIronWolves(HubRun run)
+		{
+			run.Do("tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_join");
+			ShowsText("\"Sky Lancers\"");
+			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
+			ShowsText("\"guild.join_guild_confirmation\"");
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm");
+			run.Shows("GuildInfo");
+			run.Do("wait 1000");
+		}
+
+		[Fact]
+		public void LeavingTheGuildAsksFirstThenLeavesItAtTheServer()
+		{
+			using var run = StartHub();
+			JoinIronWolves(run);
+			run.Do("tap btn_leaveGuild", "wait 500", "tap ui_genericAlert/btn_cancel", "wait 500");
+			Assert.True(run.World.Clan.GetUserComponent<GameClanComponent>().HasClan);
+			run.Do("tap btn_leaveGuild", "wait 500", "tap ui_genericAlert/btn_confirm");
+			Frames.RunUntil(() => !HubRun.Screen.Contains("GuildInfo menu_guildInfo visible"), 10000);
+			lock (run.Server)
+				Assert.Equal(new[] { "friend-chen", "player-gus", "player-hana" }, run.Server.Clans["clan1"]["members"].Select(m => (string)m["fed_id"]));
+		}
+
+		[Fact]
+		public void AMemberWhoIsNoFriendCanBeAskedFromTheGuildList()
+		{
+			using var run = StartHub();
+			JoinIronWolves(run);
+			run.Do("tap list_tabs/holder/item_1", "wait 1000");
+			run.Do("tap list_members/holder/" + Members(HubRun.Screen).Single(m => m.Name == "Gus").Item, "wait 500");
+			Assert.Contains("SimpleButton btn_addFriend visible", HubRun.Screen);
+			run.Do("tap mc_guildMembertooltip/btn_addFriend", "wait 500", "tap ui_genericAlert/btn_confirm");
+			Frames.RunUntil(() => { lock (run.Server) return run.Server.Requests.Any(r => (string)r["to"] == "player-gus" && (string)r["status"] == "pending"); }, 10000);
+
+			// Chen is a friend already: no add-friend button
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500");
+			run.Do("tap list_members/holder/" + Members(HubRun.Screen).Single(m => m.Name == "Chen").Item, "wait 500");
+			Assert.Contains("SimpleButton btn_addFriend hidden", HubRun.Screen);
+		}
+
+		[Fact]
+		public void CheckInRewardIsCollectedAndTheGiftGoesToEveryMemberOncePerDay()
+		{
+			using var run = StartHub();
+			JoinIronWolves(run);
+			var profile = run.World.GetProfile();
+			int guildCurrency = profile.GetCurrencyAmount("GuildCurrency");
+			run.Do("tap btn_checkIn", "wait 500", "tap btn_back", "wait 1000", "tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_join");
+			ShowsText("\"Sky Lancers\"");
+			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
+			run.Shows("GuildInfo");
+			run.Do("wait 1000", "tap list_tabs/holder/item_1", "wait 1000");
+			Assert.Contains("tf_rewardAmount visible (1940, 103) \"10\"", HubRun.Screen);
+			run.Do("tap btn_Collect", "wait 500");
+			ShowsText("\"guild.gc_redirect_inbox_desc\"");
+			Assert.Equal(guildCurrency + 10, profile.GetCurrencyAmount("GuildCurrency"));
+
+			run.Do("tap ui_genericAlert/btn_cancel", "wait 500", "tap btn_sendGift", "wait 500");
+			Assert.Equal(profile.GetServerTime().Date, profile.LastSentGift);
+		}
+
+		[Fact]
+		public void TheLeaderUpgradesTheGuildOnceMembersFilledItsBank()
+		{
+			using var run = StartHub();
+			var id = CreateGuild(run, "Night Riders");
+			run.Do("wait 1000", "tap list_tabs/holder/item_2", "wait 1000");
+			Assert.Contains("tf_statAmount visible (59, 21) \"2%\"", HubRun.Screen);
+			run.Do("tap btn_upgrade", "wait 1000");
+			Assert.Contains("tf_message visible (-169, 205) \"guild.upgrade_not_enough (5000)\"", run.Shows("NotEnoughCurrencyPopUp"));
+
+			// another member puts 6000 into the bank and tells the wall
+			var kai = OtherPlayer(run, "Kai");
+			Joins(kai, id, 900);
+			Task.Run(async () =>
+			{
+				var clan = await kai.GetService<ClanService>().GetClan(default, id, true);
+				await clan.IncrementField("currency", 6000, default);
+				await clan.SendNotification(default, ClanNotifictionType.ClanUserContribution, null, null);
+			}).Wait();
+			Frames.RunUntil(() => run.World.Clan.GetUserComponent<GameClanComponent>().Clan.Currency == 6000, 10000);
+			run.Do("tap mc_popUp/btn_close", "wait 500", "tap btn_upgrade", "wait 1000");
+			Frames.RunUntil(() => { lock (run.Server) return (int?)run.Server.Clans[id]["_level"] == 2; }, 10000);
+			lock (run.Server)
+				Assert.Equal(1000, (int)run.Server.Clans[id]["currency"]);
+			ShowsText("tf_statAmount visible (59, 21) \"4%\"");
+		}
+
+		[Fact]
+		public void TheRankingTabListsTheGuildRankingAndTheGuildsOwnRank()
+		{
+			using var run = StartHub();
+			CreateGuild(run, "Night Riders");
+			run.Do("wait 1000", "tap list_tabs/holder/item_3", "wait 1500");
+			var screen = HubRun.Screen;
+			Assert.Contains("tf_userName visible (290, -19.5) \"Dragons\"", screen);
+			Assert.Contains("tf_guildName visible (-150, -200) \"Night Riders\"", screen);
+			Assert.Contains("tf_alias visible (-150, -365) \"NRD\"", screen);
+		}
 	}
 }
