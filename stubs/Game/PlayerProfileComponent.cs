@@ -1110,7 +1110,7 @@ namespace Game
         public void GetPlayerProfile(string fedId, Action<GetPlayerProfileResponse> callback)
         {
             var matcher = World?.GetGlobalComponent<MatcherComponent>();
-            var item = matcher?.Find(fedId) ?? (fedId == FedId.ToString() ? MakeOwnProfileItem() : null);
+            var item = matcher?.Find(fedId) ?? World?.Social?.GetUserComponent<GameSocialComponent>()?.ProfileOf(fedId) ?? (fedId == FedId.ToString() ? MakeOwnProfileItem() : null);
             callback?.Invoke(new GetPlayerProfileResponse { Status = item != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR, PlayerProfile = item });
         }
 

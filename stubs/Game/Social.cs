@@ -162,6 +162,13 @@ namespace Game
             World?.GetProfile()?.RaiseSocialRefreshed();
         }
 
+        /// <summary>The public profile of a player of the lists (friends, requests, suggestions, search directory); null for others.</summary>
+        public MatcherComponent.MatcherPlayerProfileItem ProfileOf(string fedId)
+        {
+            var p = SocialData.Concat(Directory).FirstOrDefault(s => s.FedId == fedId);
+            return p == null ? null : new MatcherComponent.MatcherPlayerProfileItem { FedId = p.FedId, PlayerName = p.Name, Avatar = p.Avatar, Level = p.Level, BattleRating = p.BattleRating, Score = p.ArenaScore ?? 0 };
+        }
+
         public Task GetSocialProfileTask(CancellationToken ct, string fedId, Action<ProfileInfoResponse> callback)
         {
             var p = SocialData.Concat(Directory).FirstOrDefault(s => s.FedId == fedId);

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
 using Game;
 using Tests.Engine;
+using UserInterface.Managers;
 using Tests.Jobs.Hub;
 using Xunit;
 
@@ -358,6 +359,80 @@ namespace Tests.Jobs.Social
 			Assert.Contains("tf_userName visible (290, -19.5) \"Dragons\"", screen);
 			Assert.Contains("tf_guildName visible (-150, -200) \"Night Riders\"", screen);
 			Assert.Contains("tf_alias visible (-150, -365) \"NRD\"", screen);
+		}
+			[Fact]
+		public void DecliningAPendingRequestAndCancellingASentOneEndThemAtTheServer()
+		{
+			DebugTweakers.EnableSocialSentRequests = true;
+			try
+			{
+				using var run = StartHub();
+				run.Do("tap btn_tab4");
+				ShowsText("\"Chen\"");
+				Frames.RunUntil(() => !HubRun.Screen.Contains("- RefreshFriends"), 10000);
+				run.Do("tap list_tabs/holder/item_1", "wait 500", "tap list_socialItems/holder/item_0/btn_remove", "wait 500", "tap ui_genericAlert/btn_cancel", "wait 500");
+				Assert.Contains("\"Dora\"", HubRun.Screen);
+				run.Do("tap list_socialItems/holder/item_0/btn_remove", "wait 500", "tap ui_genericAlert/btn_confirm");
+				Frames.RunUntil(() => { lock (run.Server) return (string)run.Server.Requests.Single(r => (string)r["id"] == "req-dora")["status"] == "rejected"; }, 10000);
+				Frames.RunUntil(() => !HubRun.Screen.Contains("\"Dora\""), 10000);
+
+				run.Do("wait 1000", "tap list_tabs/holder/item_2", "wait 500");
+				Assert.Contains("\"Emil\"", HubRun.Screen);
+				run.Do("tap list_socialItems/holder/item_0/btn_remove", "wait 500", "tap ui_genericAlert/btn_confirm");
+				Frames.RunUntil(() => { lock (run.Server) return !run.Server.Requests.Any(r => (string)r["id"] == "req-emil"); }, 10000);
+				Frames.RunUntil(() => !HubRun.Screen.Contains("\"Emil\""), 10000);
+			}
+			finally { DebugTweakers.EnableSocialSentRequests = false; }
+		}
+
+		[Fact]
+		public void AGiftToAFriendGivesFriendPointsOncePerDay()
+		{
+			DebugTweakers.EnableSocialGifts = true;
+			try
+			{
+				using var run = StartHub();
+				var profile = run.World.GetProfile();
+				int points = profile.GetCurrencyAmount("FriendPoints");
+				run.Do("tap btn_tab4");
+				ShowsText("\"Chen\"");
+				Frames.RunUntil(() => !HubRun.Screen.Contains("- RefreshFriends"), 10000);
+				run.Do("tap list_socialItems/holder/item_0/btn_gift", "wait 500");
+				Assert.Equal(points + 5, profile.GetCurrencyAmount("FriendPoints"));
+				run.Do("tap list_socialItems/holder/item_0/btn_gift", "wait 500");
+				Assert.Equal(points + 5, profile.GetCurrencyAmount("FriendPoints"));
+			}
+			finally { DebugTweakers.EnableSocialGifts = false; }
+		}
+			[Fact]
+		public void AFoundPlayersProfileSendsAFriendRequestToTheServer()
+		{
+			using var run = StartHub();
+			run.Do("tap btn_tab4");
+			ShowsText("\"Chen\"");
+			Frames.RunUntil(() => !HubRun.Screen.Contains("- RefreshFriends"), 10000);
+			run.Do("tap list_tabs/holder/item_2", "wait 500", "type tf_input Fay", "tap btn_search");
+			ShowsText("\"Fay\"");
+			run.Do("wait 1000", "tap list_socialItems/holder/item_0/mc_portrait");
+			run.Shows("PlayerProfilePopUp");
+			Assert.Contains("SimpleButton btn_friend visible", HubRun.Screen);
+			run.Do("tap btn_friend", "wait 500", "tap ui_genericAlert/btn_confirm");
+			ShowsText("\"menu.social_friend_request_sent_body\"");
+			lock (run.Server)
+				Assert.Contains(run.Server.Requests, r => (string)r["to"] == "player-fay" && (string)r["status"] == "pending");
+		}
+
+		[Fact]
+		public void TheOwnProfileChangesTheRepresentativeChampion()
+		{
+			using var run = StartHub();
+			var profile = run.World.GetProfile();
+			run.Do("tap mc_avatar");
+			run.Shows("PlayerProfilePopUp");
+			run.Do("tap btn_edit", "wait 500", "tap list_inventoryChampions/holder/item_2", "wait 300", "tap btn_select", "wait 500");
+			Assert.Contains("tf_debug visible (10, 20) \"mage_water\"", HubRun.Screen);
+			Assert.Equal("mage_water", profile.GetHeroRep().HeroID);
+			Assert.Single(profile.Heroes, h => h.IsRep);
 		}
 	}
 }
