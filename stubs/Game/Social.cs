@@ -301,7 +301,7 @@ namespace Game
         async Task SetRank(Clan clan, ClanMember member, ClanHierarchy rank)
         {
             var fields = new CustomProperties { { "_rank", rank.ToString() } };
-            if (member == clan.Me && Profile != null) { fields["_level"] = Profile.GetPlayerLevel(); fields["_battleRating"] = Profile.GetPlayerProfileBattleRating(); }
+            if (member == clan.Me && Profile != null) { fields["_level"] = Profile.GetPlayerLevel(); fields["_battle_rating"] = Profile.GetPlayerProfileBattleRating(); }
             await clan.UpdateMemberCustomFields(member, fields, CancellationToken);
             if (member != clan.Me) await clan.SendNotification(CancellationToken, ClanNotifictionType.UserPositionChanged, member, null);
         }
@@ -326,6 +326,9 @@ namespace Game
                         World.Context.Post(_ =>
                         {
                             if (Clan?.Id != clan.Id) return;
+                            // a kick keeps the player out of clans for Specs.KickHours
+                            if (reloaded.Me == null && fresh.Any(p => p.ExtraFields.Type == ClanNotifictionType.KickMember && p.ExtraFields.Receiver?.FedId.ToString() == FedId.ToString()) && Profile != null)
+                                Profile.NextAvailableClanJoin = Profile.GetServerTime().AddHours(Specs.KickHours);
                             Clan = reloaded.Me != null ? reloaded : null;
                             SortMembers();
                             foreach (var post in fresh) ClanWallPostUpdate?.Invoke(this, post);
@@ -390,7 +393,7 @@ namespace Game
         public static JObject GetClanKickedMembers(this Clan clan) => clan?.CustomProperties.TryGetValue("_kicked", out var v) == true && v is JObject o ? o : new JObject();
         public static ClanMember GetMe(this Clan clan, Credential me) => clan?.Members.FirstOrDefault(m => m.FedId.Equals(me));
         static T Prop<T>(ClanMember m, string key, T fallback) => m?.CustomProperties.TryGetValue(key, out var v) == true && v != null ? (T)Convert.ChangeType(v, typeof(T)) : fallback;
-        public static int GetBattleRating(this ClanMember member) => Prop(member, "_battleRating", 0);
+        public static int GetBattleRating(this ClanMember member) => Prop(member, "_battle_rating", 0);
         public static int GetContribution(this ClanMember member) => Prop(member, "_contribution", 0);
         public static int GetLevel(this ClanMember member) => Prop(member, "_level", 1);
         public static string GetAvatar(this ClanMember member) => member?.AvatarUrl;

@@ -16,9 +16,9 @@ namespace Tests.Jobs.Social
 	public sealed class SocialJobsTests
 	{
 		/// <summary>Starts the hub (OneParty shows the chat) and closes what its first focus shows.</summary>
-		static HubRun StartHub(string legalProfile = "Adult")
+		static HubRun StartHub(string legalProfile = "Adult", System.Action<Newtonsoft.Json.Linq.JObject> editProfile = null)
 		{
-			var run = new HubRun("RootMeta", "JournalToday", p => p["MyLegalProfile"] = legalProfile);
+			var run = new HubRun("RootMeta", "JournalToday", p => { p["MyLegalProfile"] = legalProfile; editProfile?.Invoke(p); });
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000");
@@ -168,7 +168,7 @@ namespace Tests.Jobs.Social
 				var service = player.GetService<ClanService>();
 				await service.JoinClan(default, clanId);
 				var clan = await service.GetClan(default, clanId, true);
-				await clan.UpdateMemberCustomFields(clan.Me, new CustomProperties { { "_battleRating", battleRating } }, default);
+				await clan.UpdateMemberCustomFields(clan.Me, new CustomProperties { { "_battle_rating", battleRating } }, default);
 				await clan.SendNotification(default, ClanNotifictionType.UserJoinedClan, null, null);
 			}).Wait();
 		}
@@ -396,6 +396,7 @@ namespace Tests.Jobs.Social
 				int points = profile.GetCurrencyAmount("FriendPoints");
 				run.Do("tap btn_tab4");
 				ShowsText("\"Chen\"");
+				run.Do("wait 1000");
 				Frames.RunUntil(() => !HubRun.Screen.Contains("- RefreshFriends"), 10000);
 				run.Do("tap list_socialItems/holder/item_0/btn_gift", "wait 500");
 				Assert.Equal(points + 5, profile.GetCurrencyAmount("FriendPoints"));
@@ -433,6 +434,45 @@ namespace Tests.Jobs.Social
 			Assert.Contains("tf_debug visible (10, 20) \"mage_water\"", HubRun.Screen);
 			Assert.Equal("mage_water", profile.GetHeroRep().HeroID);
 			Assert.Single(profile.Heroes, h => h.IsRep);
+		}
+			[Fact]
+		public void AKickedPlayerIsToldAndKeptOutOfGuildsForADay()
+		{
+			using var run = StartHub();
+			var kai = OtherPlayer(run, "Kai");
+			var id = Task.Run(async () => (await kai.GetService<ClanService>().CreateClan(default, "Red Hawks")).Id).Result;
+			run.Do("tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_join");
+			ShowsText("\"Red Hawks\"");
+			run.Do("wait 1000", "tap list_guildItems/holder/item_2", "wait 1000");
+			Assert.Contains("tf_guildName visible (10, 75) \"Red Hawks\"", HubRun.Screen);
+			run.Do("tap mc_guildInfo/btn_join");
+			ShowsText("\"guild.join_guild_confirmation\"");
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm");
+			run.Shows("GuildInfo");
+
+			// the leader kicks the player and tells the wall
+			Task.Run(async () =>
+			{
+				var clan = await kai.GetService<ClanService>().GetClan(default, id, true);
+				var me = clan.Members.Single(m => m.Name == "Aria");
+				await clan.DeleteMember(me.FedId, default);
+				await clan.SendNotification(default, ClanNotifictionType.KickMember, me, null);
+			}).Wait();
+			ShowsText("\"guild.got_kicked_desc\"");
+			Assert.False(run.World.Clan.GetUserComponent<GameClanComponent>().HasClan);
+			Assert.True(run.World.GetProfile().NextAvailableClanJoin > run.World.GetProfile().GetServerTime().AddHours(23));
+		}
+
+		[Fact]
+		public void JoiningSoonAfterAKickIsRefused()
+		{
+			using var run = StartHub(editProfile: p => p["NextAvailableClanJoin"] = System.DateTime.UtcNow.AddHours(5));
+			run.Do("tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_join");
+			ShowsText("\"Sky Lancers\"");
+			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
+			ShowsText("guild.recently_kicked_body");
+			lock (run.Server)
+				Assert.Equal(3, run.Server.Clans["clan1"]["members"].Count());
 		}
 	}
 }
