@@ -1110,7 +1110,9 @@ namespace Game
         public void GetPlayerProfile(string fedId, Action<GetPlayerProfileResponse> callback)
         {
             var matcher = World?.GetGlobalComponent<MatcherComponent>();
-            var item = matcher?.Find(fedId) ?? World?.Social?.GetUserComponent<GameSocialComponent>()?.ProfileOf(fedId) ?? (fedId == FedId.ToString() ? MakeOwnProfileItem() : null);
+            var social = World?.Social?.GetUserComponent<GameSocialComponent>();
+            var item = matcher?.Find(fedId) ?? social?.ProfileOf(fedId) ?? (fedId == FedId.ToString() ? MakeOwnProfileItem() : null);
+            if (item == null && social != null) { social.GetPlatformProfile(fedId, callback); return; }
             callback?.Invoke(new GetPlayerProfileResponse { Status = item != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR, PlayerProfile = item });
         }
 

@@ -169,6 +169,29 @@ namespace Game
             return p == null ? null : new MatcherComponent.MatcherPlayerProfileItem { FedId = p.FedId, PlayerName = p.Name, Avatar = p.Avatar, Level = p.Level, BattleRating = p.BattleRating, Score = p.ArenaScore ?? 0 };
         }
 
+        /// <summary>Another player's public profile from the platform: the name of its social profile and the clan of its first group.</summary>
+        public async void GetPlatformProfile(string fedId, Action<GetPlayerProfileResponse> callback)
+        {
+            MatcherComponent.MatcherPlayerProfileItem item = null;
+            var session = World?.Authentication?.Session;
+            try
+            {
+                var p = session == null ? null : await session.GetService<SocialProfileService>().GetSocialProfile(CancellationToken, new Credential(fedId));
+                if (p != null)
+                {
+                    item = new MatcherComponent.MatcherPlayerProfileItem { FedId = fedId, PlayerName = p.Name ?? fedId };
+                    var group = p.Groups?.FirstOrDefault();
+                    if (group != null)
+                    {
+                        var clan = await session.GetService<ClanService>().GetClan(CancellationToken, group, false);
+                        item.ClanInfoItem = new MatcherComponent.ClanInfo { Name = clan.Name, Alias = clan.GetClanAlias(), Level = clan.GetClanLevel() };
+                    }
+                }
+            }
+            catch (Exception e) when (!(e is OperationCanceledException)) { Ixtarex.Logs.Log.Warning("profile of " + fedId + ": " + e.Message); }
+            World?.Context.Post(_ => callback?.Invoke(new GetPlayerProfileResponse { Status = item != null ? Ok : Error, PlayerProfile = item }), null);
+        }
+
         public Task GetSocialProfileTask(CancellationToken ct, string fedId, Action<ProfileInfoResponse> callback)
         {
             var p = SocialData.Concat(Directory).FirstOrDefault(s => s.FedId == fedId);

@@ -231,14 +231,22 @@ namespace Tests.Jobs.Social
 		}
 
 		[Fact]
-		public void AnotherPlayersMessageInTheGlobalChannelShowsInTheChatList()
+		public void AnotherPlayersMessageInTheGlobalChannelShowsInTheChatListAndOpensHisProfile()
 		{
 			using var run = StartHub("OneParty");
 			run.Do("tap btn_solo", "wait 1500", "tap ui_minimizedChat/icon_chat", "wait 1000");
 			run.Shows("Chat");
 			Listening(run, "channel-global-en");
-			Says(OtherPlayer(run, "Kai"), "Kai", "global", true, "Hi from Kai");
+			var kai = OtherPlayer(run, "Kai");
+			Task.Run(() => kai.GetService<ClanService>().CreateClan(default, "Red Hawks", customParams: new CustomProperties { { "_alias", "RHK" } })).Wait();
+			Says(kai, "Kai", "global", true, "Hi from Kai");
 			Assert.Contains("tf_userName visible (114, 0) \"Kai:\"", ShowsText("\"Hi from Kai\""));
+
+			// Kai's profile comes from the platform, with his guild
+			run.Do("tap list_chatItems/holder/item_0");
+			var profile = run.Shows("PlayerProfilePopUp");
+			Assert.Contains("\"Kai\"", profile);
+			Assert.Contains("\"Red Hawks\"", profile);
 		}
 
 		[Fact]
@@ -327,7 +335,10 @@ namespace Tests.Jobs.Social
 		{
 			using var run = StartHub();
 			var id = CreateGuild(run, "Night Riders");
-			run.Do("wait 1000", "tap list_tabs/holder/item_2", "wait 1000");
+			// alone in the guild: no one to gift
+			run.Do("wait 1000", "tap list_tabs/holder/item_1", "wait 500", "tap btn_sendGift");
+			ShowsText("\"guild.send_gift_failed_all_alone\"");
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500", "tap list_tabs/holder/item_2", "wait 1000");
 			Assert.Contains("tf_statAmount visible (59, 21) \"2%\"", HubRun.Screen);
 			run.Do("tap btn_upgrade", "wait 1000");
 			Assert.Contains("tf_message visible (-169, 205) \"guild.upgrade_not_enough (5000)\"", run.Shows("NotEnoughCurrencyPopUp"));
