@@ -162,6 +162,36 @@ namespace Game
             World?.GetProfile()?.RaiseSocialRefreshed();
         }
 
+        /// <summary>The public profile of a player of the lists (friends, requests, suggestions, search directory); null for others.</summary>
+        public MatcherComponent.MatcherPlayerProfileItem ProfileOf(string fedId)
+        {
+            var p = SocialData.Concat(Directory).FirstOrDefault(s => s.FedId == fedId);
+            return p == null ? null : new MatcherComponent.MatcherPlayerProfileItem { FedId = p.FedId, PlayerName = p.Name, Avatar = p.Avatar, Level = p.Level, BattleRating = p.BattleRating, Score = p.ArenaScore ?? 0 };
+        }
+
+        /// <summary>Another player's public profile from the platform: the name of its social profile and the clan of its first group.</summary>
+        public async void GetPlatformProfile(string fedId, Action<GetPlayerProfileResponse> callback)
+        {
+            MatcherComponent.MatcherPlayerProfileItem item = null;
+            var session = World?.Authentication?.Session;
+            try
+            {
+                var p = session == null ? null : await session.GetService<SocialProfileService>().GetSocialProfile(CancellationToken, new Credential(fedId));
+                if (p != null)
+                {
+                    item = new MatcherComponent.MatcherPlayerProfileItem { FedId = fedId, PlayerName = p.Name ?? fedId };
+                    var group = p.Groups?.FirstOrDefault();
+                    if (group != null)
+                    {
+                        var clan = await session.GetService<ClanService>().GetClan(CancellationToken, group, false);
+                        item.ClanInfoItem = new MatcherComponent.ClanInfo { Name = clan.Name, Alias = clan.GetClanAlias(), Level = clan.GetClanLevel() };
+                    }
+                }
+            }
+            catch (Exception e) when (!(e is OperationCanceledException)) { Ixtarex.Logs.Log.Warning("profile of " + fedId + ": " + e.Message); }
+            World?.Context.Post(_ => callback?.Invoke(new GetPlayerProfileResponse { Status = item != null ? Ok : Error, PlayerProfile = item }), null);
+        }
+
         public Task GetSocialProfileTask(CancellationToken ct, string fedId, Action<ProfileInfoResponse> callback)
         {
             var p = SocialData.Concat(Directory).FirstOrDefault(s => s.FedId == fedId);
@@ -226,6 +256,7 @@ namespace Game
             Run(async s =>
             {
                 await PublishName();
+                data.CustomProperties.AddIfNotExists("_level", 1);
                 var clan = await s.CreateClan(CancellationToken, data.Name, "Clan", data.Description, null, data.Membership, null, null, data.Avatar, customParams: data.CustomProperties);
                 await SetRank(clan, clan.Me, ClanHierarchy.LEADER);
                 Clan = clan;
@@ -293,7 +324,7 @@ namespace Game
         async Task SetRank(Clan clan, ClanMember member, ClanHierarchy rank)
         {
             var fields = new CustomProperties { { "_rank", rank.ToString() } };
-            if (member == clan.Me && Profile != null) { fields["_level"] = Profile.GetPlayerLevel(); fields["_battleRating"] = Profile.GetPlayerProfileBattleRating(); }
+            if (member == clan.Me && Profile != null) { fields["_level"] = Profile.GetPlayerLevel(); fields["_battle_rating"] = Profile.GetPlayerProfileBattleRating(); }
             await clan.UpdateMemberCustomFields(member, fields, CancellationToken);
             if (member != clan.Me) await clan.SendNotification(CancellationToken, ClanNotifictionType.UserPositionChanged, member, null);
         }
@@ -318,6 +349,9 @@ namespace Game
                         World.Context.Post(_ =>
                         {
                             if (Clan?.Id != clan.Id) return;
+                            // a kick keeps the player out of clans for Specs.KickHours
+                            if (reloaded.Me == null && fresh.Any(p => p.ExtraFields.Type == ClanNotifictionType.KickMember && p.ExtraFields.Receiver?.FedId.ToString() == FedId.ToString()) && Profile != null)
+                                Profile.NextAvailableClanJoin = Profile.GetServerTime().AddHours(Specs.KickHours);
                             Clan = reloaded.Me != null ? reloaded : null;
                             SortMembers();
                             foreach (var post in fresh) ClanWallPostUpdate?.Invoke(this, post);
@@ -345,7 +379,8 @@ namespace Game
             callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK });
         }
 
-        public int GetClanIncreaseLevelCost(int level) => LevelCosts.ElementAtOrDefault(level - 1);
+        /// <summary>The bank money that takes the clan to the level (LevelCosts starts at level 2).</summary>
+        public int GetClanIncreaseLevelCost(int level) => LevelCosts.ElementAtOrDefault(level - 2);
         public void UpgradeClanLevel(Action<ClanOperationRequestResponse> callback)
         {
             if (!CanUpgradeClanLevel()) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.Restricted }); return; }
@@ -381,7 +416,7 @@ namespace Game
         public static JObject GetClanKickedMembers(this Clan clan) => clan?.CustomProperties.TryGetValue("_kicked", out var v) == true && v is JObject o ? o : new JObject();
         public static ClanMember GetMe(this Clan clan, Credential me) => clan?.Members.FirstOrDefault(m => m.FedId.Equals(me));
         static T Prop<T>(ClanMember m, string key, T fallback) => m?.CustomProperties.TryGetValue(key, out var v) == true && v != null ? (T)Convert.ChangeType(v, typeof(T)) : fallback;
-        public static int GetBattleRating(this ClanMember member) => Prop(member, "_battleRating", 0);
+        public static int GetBattleRating(this ClanMember member) => Prop(member, "_battle_rating", 0);
         public static int GetContribution(this ClanMember member) => Prop(member, "_contribution", 0);
         public static int GetLevel(this ClanMember member) => Prop(member, "_level", 1);
         public static string GetAvatar(this ClanMember member) => member?.AvatarUrl;

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
 using Game;
 using Tests.Engine;
+using UserInterface.Managers;
 using Tests.Jobs.Hub;
 using Xunit;
 
@@ -15,9 +16,9 @@ namespace Tests.Jobs.Social
 	public sealed class SocialJobsTests
 	{
 		/// <summary>Starts the hub (OneParty shows the chat) and closes what its first focus shows.</summary>
-		static HubRun StartHub(string legalProfile = "Adult")
+		static HubRun StartHub(string legalProfile = "Adult", System.Action<Newtonsoft.Json.Linq.JObject> editProfile = null)
 		{
-			var run = new HubRun("RootMeta", "JournalToday", p => p["MyLegalProfile"] = legalProfile);
+			var run = new HubRun("RootMeta", "JournalToday", p => { p["MyLegalProfile"] = legalProfile; editProfile?.Invoke(p); });
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000");
@@ -167,7 +168,7 @@ namespace Tests.Jobs.Social
 				var service = player.GetService<ClanService>();
 				await service.JoinClan(default, clanId);
 				var clan = await service.GetClan(default, clanId, true);
-				await clan.UpdateMemberCustomFields(clan.Me, new CustomProperties { { "_battleRating", battleRating } }, default);
+				await clan.UpdateMemberCustomFields(clan.Me, new CustomProperties { { "_battle_rating", battleRating } }, default);
 				await clan.SendNotification(default, ClanNotifictionType.UserJoinedClan, null, null);
 			}).Wait();
 		}
@@ -230,14 +231,22 @@ namespace Tests.Jobs.Social
 		}
 
 		[Fact]
-		public void AnotherPlayersMessageInTheGlobalChannelShowsInTheChatList()
+		public void AnotherPlayersMessageInTheGlobalChannelShowsInTheChatListAndOpensHisProfile()
 		{
 			using var run = StartHub("OneParty");
 			run.Do("tap btn_solo", "wait 1500", "tap ui_minimizedChat/icon_chat", "wait 1000");
 			run.Shows("Chat");
 			Listening(run, "channel-global-en");
-			Says(OtherPlayer(run, "Kai"), "Kai", "global", true, "Hi from Kai");
+			var kai = OtherPlayer(run, "Kai");
+			Task.Run(() => kai.GetService<ClanService>().CreateClan(default, "Red Hawks", customParams: new CustomProperties { { "_alias", "RHK" } })).Wait();
+			Says(kai, "Kai", "global", true, "Hi from Kai");
 			Assert.Contains("tf_userName visible (114, 0) \"Kai:\"", ShowsText("\"Hi from Kai\""));
+
+			// Kai's profile comes from the platform, with his guild
+			run.Do("tap list_chatItems/holder/item_0");
+			var profile = run.Shows("PlayerProfilePopUp");
+			Assert.Contains("\"Kai\"", profile);
+			Assert.Contains("\"Red Hawks\"", profile);
 		}
 
 		[Fact]
@@ -257,6 +266,224 @@ namespace Tests.Jobs.Social
 			ShowsText("\"On my way\"");
 			lock (run.Server)
 				Assert.Contains(run.Server.ChatRooms["room-clan-clan1"].Messages, m => (string)m["message"] == "[RegularChat]On my way");
+		}
+			/// <summary>Joins the seeded guild Iron Wolves from JoinGuild's suggestions and opens its GuildInfo.</summary>
+		static void JoinIronWolves(HubRun run)
+		{
+			run.Do("tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_join");
+			ShowsText("\"Sky Lancers\"");
+			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
+			ShowsText("\"guild.join_guild_confirmation\"");
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm");
+			run.Shows("GuildInfo");
+			run.Do("wait 1000");
+		}
+
+		[Fact]
+		public void LeavingTheGuildAsksFirstThenLeavesItAtTheServer()
+		{
+			using var run = StartHub();
+			JoinIronWolves(run);
+			run.Do("tap btn_leaveGuild", "wait 500", "tap ui_genericAlert/btn_cancel", "wait 500");
+			Assert.True(run.World.Clan.GetUserComponent<GameClanComponent>().HasClan);
+			run.Do("tap btn_leaveGuild", "wait 500", "tap ui_genericAlert/btn_confirm");
+			Frames.RunUntil(() => !HubRun.Screen.Contains("GuildInfo menu_guildInfo visible"), 10000);
+			lock (run.Server)
+				Assert.Equal(new[] { "friend-chen", "player-gus", "player-hana" }, run.Server.Clans["clan1"]["members"].Select(m => (string)m["fed_id"]));
+		}
+
+		[Fact]
+		public void AMemberWhoIsNoFriendCanBeAskedFromTheGuildList()
+		{
+			using var run = StartHub();
+			JoinIronWolves(run);
+			run.Do("tap list_tabs/holder/item_1", "wait 1000");
+			run.Do("tap list_members/holder/" + Members(HubRun.Screen).Single(m => m.Name == "Gus").Item, "wait 500");
+			Assert.Contains("SimpleButton btn_addFriend visible", HubRun.Screen);
+			run.Do("tap mc_guildMembertooltip/btn_addFriend", "wait 500", "tap ui_genericAlert/btn_confirm");
+			Frames.RunUntil(() => { lock (run.Server) return run.Server.Requests.Any(r => (string)r["to"] == "player-gus" && (string)r["status"] == "pending"); }, 10000);
+
+			// Chen is a friend already: no add-friend button
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500");
+			run.Do("tap list_members/holder/" + Members(HubRun.Screen).Single(m => m.Name == "Chen").Item, "wait 500");
+			Assert.Contains("SimpleButton btn_addFriend hidden", HubRun.Screen);
+		}
+
+		[Fact]
+		public void CheckInRewardIsCollectedAndTheGiftGoesToEveryMemberOncePerDay()
+		{
+			using var run = StartHub();
+			JoinIronWolves(run);
+			var profile = run.World.GetProfile();
+			int guildCurrency = profile.GetCurrencyAmount("GuildCurrency");
+			run.Do("tap btn_checkIn", "wait 500", "tap btn_back", "wait 1000", "tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_join");
+			ShowsText("\"Sky Lancers\"");
+			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
+			run.Shows("GuildInfo");
+			run.Do("wait 1000", "tap list_tabs/holder/item_1", "wait 1000");
+			Assert.Contains("tf_rewardAmount visible (1940, 103) \"10\"", HubRun.Screen);
+			run.Do("tap btn_Collect", "wait 500");
+			ShowsText("\"guild.gc_redirect_inbox_desc\"");
+			Assert.Equal(guildCurrency + 10, profile.GetCurrencyAmount("GuildCurrency"));
+
+			run.Do("tap ui_genericAlert/btn_cancel", "wait 500", "tap btn_sendGift", "wait 500");
+			Assert.Equal(profile.GetServerTime().Date, profile.LastSentGift);
+		}
+
+		[Fact]
+		public void TheLeaderUpgradesTheGuildOnceMembersFilledItsBank()
+		{
+			using var run = StartHub();
+			var id = CreateGuild(run, "Night Riders");
+			// alone in the guild: no one to gift
+			run.Do("wait 1000", "tap list_tabs/holder/item_1", "wait 500", "tap btn_sendGift");
+			ShowsText("\"guild.send_gift_failed_all_alone\"");
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500", "tap list_tabs/holder/item_2", "wait 1000");
+			Assert.Contains("tf_statAmount visible (59, 21) \"2%\"", HubRun.Screen);
+			run.Do("tap btn_upgrade", "wait 1000");
+			Assert.Contains("tf_message visible (-169, 205) \"guild.upgrade_not_enough (5000)\"", run.Shows("NotEnoughCurrencyPopUp"));
+
+			// another member puts 6000 into the bank and tells the wall
+			var kai = OtherPlayer(run, "Kai");
+			Joins(kai, id, 900);
+			Task.Run(async () =>
+			{
+				var clan = await kai.GetService<ClanService>().GetClan(default, id, true);
+				await clan.IncrementField("currency", 6000, default);
+				await clan.SendNotification(default, ClanNotifictionType.ClanUserContribution, null, null);
+			}).Wait();
+			Frames.RunUntil(() => run.World.Clan.GetUserComponent<GameClanComponent>().Clan.Currency == 6000, 10000);
+			run.Do("tap mc_popUp/btn_close", "wait 500", "tap btn_upgrade", "wait 1000");
+			Frames.RunUntil(() => { lock (run.Server) return (int?)run.Server.Clans[id]["_level"] == 2; }, 10000);
+			lock (run.Server)
+				Assert.Equal(1000, (int)run.Server.Clans[id]["currency"]);
+			ShowsText("tf_statAmount visible (59, 21) \"4%\"");
+		}
+
+		[Fact]
+		public void TheRankingTabListsTheGuildRankingAndTheGuildsOwnRank()
+		{
+			using var run = StartHub();
+			CreateGuild(run, "Night Riders");
+			run.Do("wait 1000", "tap list_tabs/holder/item_3", "wait 1500");
+			var screen = HubRun.Screen;
+			Assert.Contains("tf_userName visible (290, -19.5) \"Dragons\"", screen);
+			Assert.Contains("tf_guildName visible (-150, -200) \"Night Riders\"", screen);
+			Assert.Contains("tf_alias visible (-150, -365) \"NRD\"", screen);
+		}
+			[Fact]
+		public void DecliningAPendingRequestAndCancellingASentOneEndThemAtTheServer()
+		{
+			DebugTweakers.EnableSocialSentRequests = true;
+			try
+			{
+				using var run = StartHub();
+				run.Do("tap btn_tab4");
+				ShowsText("\"Chen\"");
+				Frames.RunUntil(() => !HubRun.Screen.Contains("- RefreshFriends"), 10000);
+				run.Do("tap list_tabs/holder/item_1", "wait 500", "tap list_socialItems/holder/item_0/btn_remove", "wait 500", "tap ui_genericAlert/btn_cancel", "wait 500");
+				Assert.Contains("\"Dora\"", HubRun.Screen);
+				run.Do("tap list_socialItems/holder/item_0/btn_remove", "wait 500", "tap ui_genericAlert/btn_confirm");
+				Frames.RunUntil(() => { lock (run.Server) return (string)run.Server.Requests.Single(r => (string)r["id"] == "req-dora")["status"] == "rejected"; }, 10000);
+				Frames.RunUntil(() => !HubRun.Screen.Contains("\"Dora\""), 10000);
+
+				run.Do("wait 1000", "tap list_tabs/holder/item_2", "wait 500");
+				Assert.Contains("\"Emil\"", HubRun.Screen);
+				run.Do("tap list_socialItems/holder/item_0/btn_remove", "wait 500", "tap ui_genericAlert/btn_confirm");
+				Frames.RunUntil(() => { lock (run.Server) return !run.Server.Requests.Any(r => (string)r["id"] == "req-emil"); }, 10000);
+				Frames.RunUntil(() => !HubRun.Screen.Contains("\"Emil\""), 10000);
+			}
+			finally { DebugTweakers.EnableSocialSentRequests = false; }
+		}
+
+		[Fact]
+		public void AGiftToAFriendGivesFriendPointsOncePerDay()
+		{
+			DebugTweakers.EnableSocialGifts = true;
+			try
+			{
+				using var run = StartHub();
+				var profile = run.World.GetProfile();
+				int points = profile.GetCurrencyAmount("FriendPoints");
+				run.Do("tap btn_tab4");
+				ShowsText("\"Chen\"");
+				run.Do("wait 1000");
+				Frames.RunUntil(() => !HubRun.Screen.Contains("- RefreshFriends"), 10000);
+				run.Do("tap list_socialItems/holder/item_0/btn_gift", "wait 500");
+				Assert.Equal(points + 5, profile.GetCurrencyAmount("FriendPoints"));
+				run.Do("tap list_socialItems/holder/item_0/btn_gift", "wait 500");
+				Assert.Equal(points + 5, profile.GetCurrencyAmount("FriendPoints"));
+			}
+			finally { DebugTweakers.EnableSocialGifts = false; }
+		}
+			[Fact]
+		public void AFoundPlayersProfileSendsAFriendRequestToTheServer()
+		{
+			using var run = StartHub();
+			run.Do("tap btn_tab4");
+			ShowsText("\"Chen\"");
+			Frames.RunUntil(() => !HubRun.Screen.Contains("- RefreshFriends"), 10000);
+			run.Do("tap list_tabs/holder/item_2", "wait 500", "type tf_input Fay", "tap btn_search");
+			ShowsText("\"Fay\"");
+			run.Do("wait 1000", "tap list_socialItems/holder/item_0/mc_portrait");
+			run.Shows("PlayerProfilePopUp");
+			Assert.Contains("SimpleButton btn_friend visible", HubRun.Screen);
+			run.Do("tap btn_friend", "wait 500", "tap ui_genericAlert/btn_confirm");
+			ShowsText("\"menu.social_friend_request_sent_body\"");
+			lock (run.Server)
+				Assert.Contains(run.Server.Requests, r => (string)r["to"] == "player-fay" && (string)r["status"] == "pending");
+		}
+
+		[Fact]
+		public void TheOwnProfileChangesTheRepresentativeChampion()
+		{
+			using var run = StartHub();
+			var profile = run.World.GetProfile();
+			run.Do("tap mc_avatar");
+			run.Shows("PlayerProfilePopUp");
+			run.Do("tap btn_edit", "wait 500", "tap list_inventoryChampions/holder/item_2", "wait 300", "tap btn_select", "wait 500");
+			Assert.Contains("tf_debug visible (10, 20) \"mage_water\"", HubRun.Screen);
+			Assert.Equal("mage_water", profile.GetHeroRep().HeroID);
+			Assert.Single(profile.Heroes, h => h.IsRep);
+		}
+			[Fact]
+		public void AKickedPlayerIsToldAndKeptOutOfGuildsForADay()
+		{
+			using var run = StartHub();
+			var kai = OtherPlayer(run, "Kai");
+			var id = Task.Run(async () => (await kai.GetService<ClanService>().CreateClan(default, "Red Hawks")).Id).Result;
+			run.Do("tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_join");
+			ShowsText("\"Red Hawks\"");
+			run.Do("wait 1000", "tap list_guildItems/holder/item_2", "wait 1000");
+			Assert.Contains("tf_guildName visible (10, 75) \"Red Hawks\"", HubRun.Screen);
+			run.Do("tap mc_guildInfo/btn_join");
+			ShowsText("\"guild.join_guild_confirmation\"");
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm");
+			run.Shows("GuildInfo");
+
+			// the leader kicks the player and tells the wall
+			Task.Run(async () =>
+			{
+				var clan = await kai.GetService<ClanService>().GetClan(default, id, true);
+				var me = clan.Members.Single(m => m.Name == "Aria");
+				await clan.DeleteMember(me.FedId, default);
+				await clan.SendNotification(default, ClanNotifictionType.KickMember, me, null);
+			}).Wait();
+			ShowsText("\"guild.got_kicked_desc\"");
+			Assert.False(run.World.Clan.GetUserComponent<GameClanComponent>().HasClan);
+			Assert.True(run.World.GetProfile().NextAvailableClanJoin > run.World.GetProfile().GetServerTime().AddHours(23));
+		}
+
+		[Fact]
+		public void JoiningSoonAfterAKickIsRefused()
+		{
+			using var run = StartHub(editProfile: p => p["NextAvailableClanJoin"] = System.DateTime.UtcNow.AddHours(5));
+			run.Do("tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_join");
+			ShowsText("\"Sky Lancers\"");
+			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
+			ShowsText("guild.recently_kicked_body");
+			lock (run.Server)
+				Assert.Equal(3, run.Server.Clans["clan1"]["members"].Count());
 		}
 	}
 }
