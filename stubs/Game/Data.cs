@@ -170,8 +170,8 @@ namespace Game
         public int GetAmount(PlayerProfileComponent profile, bool isBonusAllowed) => isBonusAllowed && profile != null ? (int)(Amount * (1f + profile.GetBoost(Id) / 100f)) : Amount;
         public int SellPrice { get; set; }
         public string SellCurrency { get; set; } = "Hard";
-        /// <summary>The reward's kind by name: HeroReward, GearReward, EnergyReward or CurrencyReward.</summary>
-        public string GetRewardType() => this is HeroReward ? "HeroReward" : Id == null ? "CurrencyReward" : Id.StartsWith("hero:", StringComparison.Ordinal) ? "HeroReward" : Id.StartsWith("gear:", StringComparison.Ordinal) ? "GearReward" : Id.StartsWith("Energy", StringComparison.Ordinal) ? "EnergyReward" : "CurrencyReward";
+        /// <summary>The reward's kind by name: HeroReward, HeroExpReward (the team's XP, "Exp"), GearReward, EnergyReward or CurrencyReward.</summary>
+        public string GetRewardType() => this is HeroReward ? "HeroReward" : Id == null ? "CurrencyReward" : Id == "Exp" ? "HeroExpReward" : Id.StartsWith("hero:", StringComparison.Ordinal) ? "HeroReward" : Id.StartsWith("gear:", StringComparison.Ordinal) ? "GearReward" : Id.StartsWith("Energy", StringComparison.Ordinal) ? "EnergyReward" : "CurrencyReward";
     }
 
     public static class RewardKinds

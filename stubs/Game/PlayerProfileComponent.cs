@@ -771,17 +771,22 @@ namespace Game
                 var key = MissionKey(state.LevelType, state.Scenario, state.Mission, state.Difficulty);
                 if (!CompletedMissions.Contains(key)) CompletedMissions.Add(key);
                 var level = mc?.GetLevelData(state.LevelType, state.Scenario, state.Mission);
-                result.Rewards = (level?.Difficulties.FirstOrDefault(d => d.Level == state.Difficulty) ?? level?.Difficulties.FirstOrDefault())?.Rewards ?? new List<LevelRewardData>();
+                var difficulty = level?.Difficulties.FirstOrDefault(d => d.Level == state.Difficulty) ?? level?.Difficulties.FirstOrDefault();
+                result.Rewards = difficulty?.Rewards ?? new List<LevelRewardData>();
                 Grant(result.Rewards);
+                // The mission's champion XP ("Exp") is shared by the team's slots, empty ones included, as the result screen shows it.
+                result.Rewards = result.Rewards.Append(new LevelRewardData { Id = "Exp", Amount = level?.HeroXP ?? 0 }).ToList();
                 var team = GetLoadout(MakeLoadoutName(state.LevelType, state.Scenario, ""));
                 foreach (var hero in team?.TeamIds.Select(GetHero).Where(h => h != null) ?? Enumerable.Empty<HeroDef>())
                 {
-                    hero.XP += level?.HeroXP ?? 0;
+                    hero.XP += (int)Math.Round((float)(level?.HeroXP ?? 0) / Math.Max(1, team.TeamIds.Count));
                     hero.Level = Math.Min(hero.MaxLevel, Math.Max(hero.Level, Meta?.GetLevelForXP(hero.Star, hero.XP) ?? hero.Level));
                 }
                 AddPlayerXP(level?.PlayerXP ?? 0);
                 World?.GetGlobalComponent<AchievementComponent>()?.Progress("mission_won", 1);
             }
+            // The result screen reads the rewards of the mission just ended from the mission component.
+            if (mc != null) mc.Rewards = result.Rewards ?? new List<LevelRewardData>();
             callback?.Invoke(result);
         }
 
@@ -803,10 +808,11 @@ namespace Game
         public string GetFailureHint(LevelData levelData, Difficulty difficulty, List<int> teamIds)
         {
             var team = (teamIds ?? new List<int>()).Select(GetHero).Where(h => h != null).ToList();
-            if (team.Count < (levelData?.Difficulties.FirstOrDefault()?.Capacity ?? 1)) return "hint.failure_team_not_full";
-            if (team.Any(h => h.Level < h.MaxLevel / 2)) return "hint.failure_power_up";
-            if (team.Any(h => !Gear.Any(g => g.HeroUniqueID == h.UniqueID))) return "hint.failure_gear";
-            return "hint.failure_evolve";
+            // The hint ids the defeat screen knows (it offers a link for each).
+            if (team.Count < (levelData?.Difficulties.FirstOrDefault()?.Capacity ?? 1)) return "menu.failure_hints_team_not_full";
+            if (team.Any(h => h.Level < h.MaxLevel / 2)) return "menu.failure_hints_mission";
+            if (team.Any(h => !Gear.Any(g => g.HeroUniqueID == h.UniqueID))) return "menu.failure_hints_team_not_fully_geared";
+            return levelData?.LevelType == LevelType.Dungeon ? "menu.failure_hints_dungeon" : levelData?.LevelType == LevelType.Tower ? "menu.failure_hints_tower" : "menu.failure_hints_mission";
         }
 
         /// <summary>Loads a level through the world: the host's level loader swaps the root by the level's data.</summary>

@@ -14,9 +14,9 @@ namespace Tests.Jobs.Battle
 	public sealed class BattleJobsTests
 	{
 		/// <summary>Main -> Solo -> Adventure's first node -> Battle -> TeamSelection (3 of 5: the partial-team alert) -> the HUD.</summary>
-		static HubRun StartFirstMission()
+		static HubRun StartFirstMission(Action<Newtonsoft.Json.Linq.JObject> editProfile = null)
 		{
-			var run = new HubRun("RootMeta", "JournalToday");
+			var run = new HubRun("RootMeta", "JournalToday", editProfile);
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_solo", "wait 3000", "tap node_mission1", "wait 2000");
@@ -46,7 +46,7 @@ namespace Tests.Jobs.Battle
 			Assert.Equal(soft + 800, profile.GetCurrencyAmount("Soft"));
 			Assert.Equal(xp + 60, profile.XP);
 
-			run.Do("tap menu_victory", "wait 3000", "tap btn_mainMenu");
+			run.Do("tap menu_victory", "wait 6000", "tap btn_mainMenu");
 			Assert.Contains("RootMeta root visible", run.Shows("Main"));
 		}
 
@@ -96,6 +96,30 @@ namespace Tests.Jobs.Battle
 			run.Shows("Victory");
 		}
 
+		/// <summary>U14: the Victory shows the mission's rewards and the team's share of its XP; the player's level up pops up; the report and a replay follow.</summary>
+		[Fact]
+		public void TheVictoryShowsTheMissionsRewardsTheTeamsXpAndALevelUp()
+		{
+			using var run = StartFirstMission(profile =>
+			{
+				profile["XP"] = 1450;
+				profile["Heroes"][1]["XP"] = 2180;
+			});
+			run.Do("tap btn_autoMode");
+			Assert.Contains("tf_currencyAmount visible (125, 36) \"800\"", run.Shows("VictoryRewardItem"));
+			run.Do("wait 6000");
+			Assert.Contains("tf_experience visible (80, 12) \"+40 menu.common_xp\"", HubRun.Screen);
+			Assert.Contains("\"menu.common_level_up\"", HubRun.Screen);
+			run.Do("tap menu_victory", "wait 7000");
+			Assert.Contains("tf_levelUpValueTop visible (-512, 0) \"6\"", run.Shows("LevelUpPopUp"));
+			run.Do("tap mc_levelUpPopUp/btn_confirm", "wait 3000", "tap btn_report", "wait 1000");
+			Assert.Contains("\"menu.battle_report_damage\"", run.Shows("StatReport"));
+			int energy = run.World.GetProfile().GetEnergyAmount("Energy");
+			run.Do("key back", "wait 1000", "tap btn_replay", "wait 3000");
+			run.Shows("mc_healthBar_enemy_2_priest_light");
+			Assert.Equal(energy - 6, run.World.GetProfile().GetEnergyAmount("Energy"));
+		}
+
 		static string Timer() => System.Text.RegularExpressions.Regex.Match(HubRun.Screen, "TextBase tf_timer visible \\(0, 0\\) \"([0-9:]+)\"").Groups[1].Value;
 
 		/// <summary>U12: the pause prompt stops the battle's clock; resume lets it run; give up (and yes) ends the mission in the Defeat screen, granting nothing.</summary>
@@ -136,6 +160,11 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("Defeat menu_defeat visible", run.Shows("Defeat"));
 			Assert.Equal(soft, profile.GetCurrencyAmount("Soft"));
 			Assert.Equal(xp, profile.XP);
+			// U15: 3 champions of 5: the hint's link brings more to the team.
+			run.Do("wait 3000");
+			Assert.Contains("tf_tip visible (644, 375) \"menu.failure_hints_team_not_full\"", HubRun.Screen);
+			run.Do("tap btn_link", "wait 2000");
+			Assert.Contains("TeamSelection menu_teamSelection visible", run.Shows("TeamSelection"));
 		}
 	}
 }

@@ -774,7 +774,7 @@ namespace UserInterface.Menus.ActionResult
 					TweenMax.From(victoryRewardItem, 500, new
 					{
 						X = 100,
-						autoAlpha = 0,
+						Alpha = 0f,
 						CancellationToken = this
 					}, int.MinValue, null);
 				}
@@ -1146,7 +1146,7 @@ namespace UserInterface.Menus.ActionResult
 				championVO.XPForPreviousLevel = _inventoryBridge.GetXPForLevel(championVO.Star, championVO.Level);
 				TweenMax.To(victoryRewardChampionItem.LevelProgressBar, 50, new
 				{
-					tint = 12303291,
+					Tint = 12303291,
 					amount = 1,
 					UseYoyo = true,
 					CancellationToken = this
@@ -1165,7 +1165,7 @@ namespace UserInterface.Menus.ActionResult
 				base.Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_hero_level_up");
 				TweenMax.To(victoryRewardChampionItem.LevelProgressBar, 50, new
 				{
-					tint = 12303291,
+					Tint = 12303291,
 					amount = 1,
 					UseYoyo = true,
 					CancellationToken = this
@@ -1416,7 +1416,7 @@ namespace UserInterface.Menus.ActionResult
 						{
 							TweenMax.To(btn_mode, 500, new
 							{
-								saturation = 0.2f,
+								Saturation = 0.2f,
 								Repeat = -1,
 								UseYoyo = true,
 								CancellationToken = this
