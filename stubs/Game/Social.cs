@@ -222,7 +222,7 @@ namespace Game
 
         Clan clan;
         /// <summary>The player's clan; the clan chat follows it into the clan's room.</summary>
-        public Clan Clan { get => clan; private set { if (clan?.Id != value?.Id) World?.Social?.GetUserComponent<GameClanChatComponent>()?.Follow(value); clan = value; } }
+        public Clan Clan { get => clan; private set { if (clan?.Id != value?.Id) World?.Context.Post(_ => World.Social?.GetUserComponent<GameClanChatComponent>()?.Follow(value), null); clan = value; } }
         public bool HasClan => Clan != null;
         public List<Clan> SearchedClans { get; private set; } = new List<Clan>();
         public List<Clan> SuggestedClans { get; private set; } = new List<Clan>();

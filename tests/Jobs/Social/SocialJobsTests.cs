@@ -304,9 +304,10 @@ namespace Tests.Jobs.Social
 			Frames.RunUntil(() => { lock (run.Server) return run.Server.Requests.Any(r => (string)r["to"] == "player-gus" && (string)r["status"] == "pending"); }, 10000);
 
 			// Chen is a friend already: no add-friend button
-			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500");
+			ShowsText("\"menu.social_friend_request_sent_body\"");
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1000");
 			run.Do("tap list_members/holder/" + Members(HubRun.Screen).Single(m => m.Name == "Chen").Item, "wait 500");
-			Assert.Contains("SimpleButton btn_addFriend hidden", HubRun.Screen);
+			ShowsText("SimpleButton btn_addFriend hidden");
 		}
 
 		[Fact]
