@@ -561,7 +561,7 @@ namespace Ixtarex.Engine
     public enum SnsResult { SUCCESS, Invalid, NotSignedIn }
 
     /// <summary>Social-network sign-in: no account is signed in on this device, every sign-in answers Invalid.</summary>
-    public class SocialComponent : UserComponentBase
+    public partial class SocialComponent : UserComponentBase
     {
         public enum ConflictType { FidConflict, AccountConflict, ConflictPreviousLinked }
         public enum ConflictResolution { AutomaticResolution, Cancel, UseExisting, UseLocal }
@@ -574,8 +574,8 @@ namespace Ixtarex.Engine
         public event EventHandler<ConflictResolution> ConflicResolved;
         public List<Sns> Attempts { get; } = new List<Sns>();
 
-        public bool IsLoggedIn(Sns sns) => false;
-        public Task<SnsResult> Login(Sns sns, CancellationToken ct) { Attempts.Add(sns); return Task.FromResult(SnsResult.NotSignedIn); }
+        public bool IsLoggedIn(Sns sns) => linked.Contains(sns);
+        public Task<SnsResult> Login(Sns sns, CancellationToken ct) { Attempts.Add(sns); return SignIn(sns, ct); }
         public Task<SnsResult> Logout(Sns sns, CancellationToken ct, bool all) => Task.FromResult(SnsResult.Invalid);
         public Task<SnsResult> TriggerAutoLogin(Sns sns, CancellationToken ct) => Task.FromResult(SnsResult.NotSignedIn);
         public void ShowAchievement(Sns sns) => Attempts.Add(sns);

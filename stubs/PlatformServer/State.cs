@@ -23,7 +23,7 @@ namespace PlatformServer
 
         public IEnumerable<string> Credentials => Passwords.Keys;
 
-        public JObject Info() => new JObject { ["account"] = FedId.Substring("fed_id:".Length), ["credentials"] = new JArray(Credentials) };
+        public JObject Info() => new JObject { ["account"] = FedId.StartsWith("fed_id:") ? FedId.Substring("fed_id:".Length) : FedId, ["credentials"] = new JArray(Credentials) };
     }
 
     public class Token

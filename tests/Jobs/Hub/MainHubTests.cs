@@ -80,6 +80,26 @@ namespace Tests.Jobs.Hub
 			Assert.Contains("Chat menu_chat visible", run.Shows("Chat"));
 		}
 
+		/// <summary>
+		/// U1 FreemiumBar MOBA queue widget: while the host searches a match the bar shows the search on the next screen; its close
+		/// button leaves the queue. The queue is started the way MobaLobby's Battle starts it (MobaModeSelection is issue 11's).
+		/// </summary>
+		[Fact]
+		public void TheQueueWidgetShowsWhileSearchingAndItsCloseLeavesTheQueue()
+		{
+			using var run = StartHub();
+			var matchmaking = run.World.GetGlobalComponent<GameMatchmakingComponent>();
+			var root = (UserInterface.Managers.RootManager)Ixtarex.Engine.ConsoleScreen.Find(Ixtarex.Engine.ConsoleScreen.ActiveStage, "root");
+			root.GetBridge<UserInterface.Bridges.MOBA.MobaBridge>().GetQueueRequest();
+			run.Do("tap btn_shop", "wait 300");
+			Assert.Contains("MobaWidget mc_mobaWidget visible", HubRun.Screen);
+			Assert.Contains("tf_estimatedTime visible (244.5, 19) \"Searching...\"", HubRun.Screen);
+
+			run.Do("tap mc_mobaWidget/btn_close", "wait 300");
+			Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.None, matchmaking.CurrentLobbyState);
+			Assert.Contains("MobaWidget mc_mobaWidget hidden", HubRun.Screen);
+		}
+
 		[Fact]
 		public void BackKeyOnTheHubAsksToLeaveTheGame()
 		{

@@ -1,4 +1,5 @@
 using System.IO;
+using Game;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -73,6 +74,39 @@ namespace Tests.Jobs.Hub
 			using var run = OpenSetting("item_0", "T2");
 			run.Do("tap btn_facebook", "wait 2000");
 			Assert.Contains("\"menu.settings_facebook_connect_body_NotSignedIn\"", HubRun.Screen);
+		}
+
+		/// <summary>
+		/// U35 AccountConflict: a social account signed in on the device (a test's own call; otherwise sign-in answers not signed in)
+		/// that the platform has linked to another player shows both profiles; keeping this one moves the link at the server stand-in.
+		/// </summary>
+		[Fact]
+		public void ASocialAccountLinkedToAnotherPlayerAsksWhichToKeepAndKeepingThisOneMovesTheLink()
+		{
+			Ixtarex.Engine.SocialComponent.TestSignedInAccounts[Ixtarex.Engine.Sns.FACEBOOK] = "fb-fay";
+			try
+			{
+				using var run = OpenSetting("item_0", "T2");
+				PlatformServer.Account fay, me;
+				lock (run.Server)
+				{
+					fay = run.Server.Accounts["player-fay"];
+					fay.Passwords["facebook:fb-fay"] = "fb-fay";
+					me = run.Server.FindAccount(run.World.Authentication.Session.Credential.ToString());
+				}
+				run.Do("tap btn_facebook");
+				Tests.Engine.Frames.RunUntil(() => HubRun.Screen.Contains("\"Fay\""));
+				Assert.Contains("\"menu.settings_facebook_conflict_body_ConflictPreviousLinked\"", HubRun.Screen);
+				Assert.Contains("\"" + run.World.GetProfile().PlayerName + "\"", HubRun.Screen);
+
+				run.Do("wait 500", "tap mc_newProfile/btn_action");
+				Tests.Engine.Frames.RunUntil(() => HubRun.Screen.Contains("\"menu.settings_facebook_connect_body_SUCCESS\""));
+				lock (run.Server) Assert.Equal((false, true), (fay.Passwords.ContainsKey("facebook:fb-fay"), me.Passwords.ContainsKey("facebook:fb-fay")));
+			}
+			finally
+			{
+				Ixtarex.Engine.SocialComponent.TestSignedInAccounts.Clear();
+			}
 		}
 
 		[Fact]

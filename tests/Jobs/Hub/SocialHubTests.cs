@@ -1,4 +1,8 @@
+using System.IO;
+using System.Linq;
 using Game;
+using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests.Jobs.Hub
@@ -45,6 +49,49 @@ namespace Tests.Jobs.Hub
 			run.Do("tap ui_genericAlert/btn_confirm", "wait 1000");
 			Assert.Contains("CoppaLegalPlayerConnectFacebook", run.Shows("CoppaLegalPlayerConnectFacebook"));
 			Assert.False(profile.HasLegalProfileChanged);
+		}
+
+		/// <summary>U2 chat ticker: a Standard player sees another player's global chat message on the hub; tapping it opens the chat.</summary>
+		[Fact]
+		public void AnotherPlayersGlobalMessageShowsOnTheTickerThatOpensTheChat()
+		{
+			using var run = StartSocialHub("Standard");
+			// The hub's chat listens to the global channel at the server stand-in.
+			Tests.Engine.Frames.RunUntil(() => { lock (run.Server) return run.Server.ChatRooms.Values.Any(r => r.Listeners.Count > 0); });
+			var federation = run.World.Authentication.Session.Federation;
+			var other = federation.OpenSession(new Credential(CredentialType.device_id, "device-bruno"), "pw", "device-bruno").GetAwaiter().GetResult();
+			var room = other.GetService<ChatService>().SubscribeToChannel("global", "en").GetAwaiter().GetResult();
+			// The game's clients mark a player's message "[RegularChat]" (ChatMessageVO).
+			room.SendMessage(new ChatUser { Credential = other.FedId, Nickname = "Bruno" }, "[RegularChat]Tower run tonight?", ChatApi.MessageType.REGULAR, null, default).GetAwaiter().GetResult();
+
+			Tests.Engine.Frames.RunUntil(() => HubRun.Screen.Contains("\"Tower run tonight?\""), 10000);
+			Assert.Contains("Sprite mc_chatHolder visible", HubRun.Screen);
+			Assert.Contains(" Bruno: </Font>\"", HubRun.Screen);
+			run.Do("tap btn_chat", "wait 1000");
+			Assert.Contains("Chat menu_chat visible", run.Shows("Chat"));
+		}
+
+		/// <summary>U2 boost widget: shown to a Standard player when the CRM config has ads items; with no ad on this device it says so.</summary>
+		[Fact]
+		public void TheBoostWidgetOfTheAdsItemsAnswersThatNoAdIsAvailable()
+		{
+			using (var none = StartSocialHub("Standard"))
+			{
+				Assert.Contains("SocialHubIncentivizedBoost mc_incentivizedBoost hidden", HubRun.Screen);
+			}
+			using var run = new HubRun("RootSocialHub", "JournalToday", p => p["MyLegalProfile"] = "Standard", dir =>
+			{
+				var crm = JObject.Parse(File.ReadAllText(Path.Combine(dir, "crm.json")));
+				crm["Entries"]["xp_boost"] = new JObject { ["Currency"] = "Soft", ["Price"] = 0, ["Tab"] = "menu.shop_tab_ads", ["LocId"] = "shop.xp_boost" };
+				((JArray)crm["offline_store"]["items"]).Add(new JObject { ["name"] = "xp_boost", ["quantity"] = 1 });
+				File.WriteAllText(Path.Combine(dir, "crm.json"), crm.ToString());
+			});
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000");
+			Assert.Contains("SocialHubIncentivizedBoost mc_incentivizedBoost visible", HubRun.Screen);
+			run.Do("tap btn_incentivize", "wait 500");
+			Assert.Contains("\"menu.shop_ads_popup_fail_notAvailable_body\"", HubRun.Screen);
 		}
 
 		[Fact]
