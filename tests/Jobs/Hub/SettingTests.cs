@@ -80,8 +80,10 @@ namespace Tests.Jobs.Hub
 		/// U35 AccountConflict: a social account signed in on the device (a test's own call; otherwise sign-in answers not signed in)
 		/// that the platform has linked to another player shows both profiles; keeping this one moves the link at the server stand-in.
 		/// </summary>
-		[Fact]
-		public void ASocialAccountLinkedToAnotherPlayerAsksWhichToKeepAndKeepingThisOneMovesTheLink()
+		[Theory]
+		[InlineData("mc_newProfile/btn_action", "SUCCESS", true)]
+		[InlineData("btn_cancel", "Invalid", false)]
+		public void ASocialAccountLinkedToAnotherPlayerAsksWhichToKeepAndOnlyKeepingThisOneMovesTheLink(string choice, string result, bool moved)
 		{
 			Ixtarex.Engine.SocialComponent.TestSignedInAccounts[Ixtarex.Engine.Sns.FACEBOOK] = "fb-fay";
 			try
@@ -99,9 +101,9 @@ namespace Tests.Jobs.Hub
 				Assert.Contains("\"menu.settings_facebook_conflict_body_ConflictPreviousLinked\"", HubRun.Screen);
 				Assert.Contains("\"" + run.World.GetProfile().PlayerName + "\"", HubRun.Screen);
 
-				run.Do("wait 500", "tap mc_newProfile/btn_action");
-				Tests.Engine.Frames.RunUntil(() => HubRun.Screen.Contains("\"menu.settings_facebook_connect_body_SUCCESS\""));
-				lock (run.Server) Assert.Equal((false, true), (fay.Passwords.ContainsKey("facebook:fb-fay"), me.Passwords.ContainsKey("facebook:fb-fay")));
+				run.Do("wait 500", "tap menu_accountConflict/" + choice);
+				Tests.Engine.Frames.RunUntil(() => HubRun.Screen.Contains("\"menu.settings_facebook_connect_body_" + result + "\""));
+				lock (run.Server) Assert.Equal((!moved, moved), (fay.Passwords.ContainsKey("facebook:fb-fay"), me.Passwords.ContainsKey("facebook:fb-fay")));
 			}
 			finally
 			{
