@@ -148,5 +148,34 @@ namespace Tests.Jobs.Moba
 			Assert.Contains("tf_name_1 visible (-658, 400) \"Aria\"", lobby);
 			Assert.DoesNotContain("menu_mobaInvitation", lobby);
 		}
+
+		[Fact]
+		public void AFoundMatchNotReadiedInTimeIsDropped()
+		{
+			using var run = Lobby();
+			run.Do("tap btn_battle", "wait 500", "tap ui_genericAlert/btn_confirm");
+			run.Shows("menu_mobaMatchmaking");
+			run.Do("wait 21000");
+			Assert.DoesNotContain("menu_mobaMatchmaking", HubRun.Screen);
+			Assert.Contains("MobaWidget mc_mobaWidget hidden", HubRun.Screen);
+		}
+
+		[Fact]
+		public void ASoloQueueLosesAndTheDefeatLeadsToThePvpShop()
+		{
+			using var run = Lobby();
+			run.Do("tap btn_battle", "wait 500", "tap ui_genericAlert/btn_confirm");
+			run.Shows("menu_mobaMatchmaking");
+			run.Do("tap btn_ready");
+			run.Shows("menu_mobaChampionSelection");
+			run.Do("tap list_champions/holder/item_1", "wait 300", "tap btn_battle");
+			run.Shows("menu_MOBAhelp", 15000);
+			run.Do("tap menu_MOBAhelp/btn_ok");
+			run.Shows("menu_mobaDefeat", 30000);
+			run.Do("wait 3000", "tap menu_mobaDefeat", "wait 1000", "tap menu_mobaDefeat", "wait 2000");
+			Assert.Contains("\"(15 / 500 menu.common_timeperiod_perweek)\"", HubRun.Screen);
+			run.Do("tap btn_continue", "wait 1500", "tap btn_pvpShop");
+			Assert.Contains("RootMeta root visible", run.Shows("menu_shop"));
+		}
 	}
 }
