@@ -177,5 +177,21 @@ namespace Tests.Jobs.Moba
 			run.Do("tap btn_continue", "wait 1500", "tap btn_pvpShop");
 			Assert.Contains("RootMeta root visible", run.Shows("menu_shop"));
 		}
+
+		[Fact]
+		public void AGuildMemberWhoIsAnOnlineFriendJoinsFromTheGuildTab()
+		{
+			using var run = Lobby();
+			run.Server.Clans["clan-owls"] = new JObject { ["id"] = "clan-owls", ["name"] = "Night Owls", ["category"] = "Clan", ["member_limit"] = 50, ["membership"] = "open", ["currency"] = 0, ["score"] = 0,
+				["members"] = new JArray(new JObject { ["fed_id"] = "friend-bruno", ["custom"] = new JObject() }, new JObject { ["fed_id"] = "player-fay", ["custom"] = new JObject() }), ["owners"] = new JArray("friend-bruno") };
+			var clans = run.World.Clan.GetUserComponent<GameClanComponent>(run.World.GetProfile().FedId);
+			bool joined = false;
+			clans.JoinClan("clan-owls", r => joined = true);
+			Tests.Engine.Frames.RunUntil(() => joined && clans.Clan != null);
+			run.Do("tap list_filterTabs/holder/item_1", "wait 300");
+			Until("\"Fay\"");
+			run.Do("tap list_players/holder/item_0/btn_available", "wait 500");
+			Assert.Contains("tf_name_1 visible (-658, 400) \"Bruno\"", HubRun.Screen);
+		}
 	}
 }
