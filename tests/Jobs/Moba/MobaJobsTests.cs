@@ -148,5 +148,50 @@ namespace Tests.Jobs.Moba
 			Assert.Contains("tf_name_1 visible (-658, 400) \"Aria\"", lobby);
 			Assert.DoesNotContain("menu_mobaInvitation", lobby);
 		}
+
+		[Fact]
+		public void AFoundMatchNotReadiedInTimeIsDropped()
+		{
+			using var run = Lobby();
+			run.Do("tap btn_battle", "wait 500", "tap ui_genericAlert/btn_confirm");
+			run.Shows("menu_mobaMatchmaking");
+			run.Do("wait 21000");
+			Assert.DoesNotContain("menu_mobaMatchmaking", HubRun.Screen);
+			Assert.Contains("MobaWidget mc_mobaWidget hidden", HubRun.Screen);
+		}
+
+		[Fact]
+		public void ASoloQueueLosesAndTheDefeatLeadsToThePvpShop()
+		{
+			using var run = Lobby();
+			run.Do("tap btn_battle", "wait 500", "tap ui_genericAlert/btn_confirm");
+			run.Shows("menu_mobaMatchmaking");
+			run.Do("tap btn_ready");
+			run.Shows("menu_mobaChampionSelection");
+			run.Do("tap list_champions/holder/item_1", "wait 300", "tap btn_battle");
+			run.Shows("menu_MOBAhelp", 15000);
+			run.Do("tap menu_MOBAhelp/btn_ok");
+			run.Shows("menu_mobaDefeat", 30000);
+			run.Do("wait 3000", "tap menu_mobaDefeat", "wait 1000", "tap menu_mobaDefeat", "wait 2000");
+			Assert.Contains("\"(15 / 500 menu.common_timeperiod_perweek)\"", HubRun.Screen);
+			run.Do("tap btn_continue", "wait 1500", "tap btn_pvpShop");
+			Assert.Contains("RootMeta root visible", run.Shows("menu_shop"));
+		}
+
+		[Fact]
+		public void AGuildMemberWhoIsAnOnlineFriendJoinsFromTheGuildTab()
+		{
+			using var run = Lobby();
+			run.Server.Clans["clan-owls"] = new JObject { ["id"] = "clan-owls", ["name"] = "Night Owls", ["category"] = "Clan", ["member_limit"] = 50, ["membership"] = "open", ["currency"] = 0, ["score"] = 0,
+				["members"] = new JArray(new JObject { ["fed_id"] = "friend-bruno", ["custom"] = new JObject() }, new JObject { ["fed_id"] = "player-fay", ["custom"] = new JObject() }), ["owners"] = new JArray("friend-bruno") };
+			var clans = run.World.Clan.GetUserComponent<GameClanComponent>(run.World.GetProfile().FedId);
+			bool joined = false;
+			clans.JoinClan("clan-owls", r => joined = true);
+			Tests.Engine.Frames.RunUntil(() => joined && clans.Clan != null);
+			run.Do("tap list_filterTabs/holder/item_1", "wait 300");
+			Until("\"Fay\"");
+			run.Do("tap list_players/holder/item_0/btn_available", "wait 500");
+			Assert.Contains("tf_name_1 visible (-658, 400) \"Bruno\"", HubRun.Screen);
+		}
 	}
 }
