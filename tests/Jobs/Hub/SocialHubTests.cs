@@ -75,17 +75,20 @@ namespace Tests.Jobs.Hub
 		[Fact]
 		public void TheBoostWidgetOfTheAdsItemsAnswersThatNoAdIsAvailable()
 		{
-			using (var none = StartSocialHub("Standard"))
-			{
-				Assert.Contains("SocialHubIncentivizedBoost mc_incentivizedBoost hidden", HubRun.Screen);
-			}
-			using var run = new HubRun("RootSocialHub", "JournalToday", p => p["MyLegalProfile"] = "Standard", dir =>
+			using (var none = new HubRun("RootSocialHub", "JournalToday", p => p["MyLegalProfile"] = "Standard", dir =>
 			{
 				var crm = JObject.Parse(File.ReadAllText(Path.Combine(dir, "crm.json")));
-				crm["Entries"]["xp_boost"] = new JObject { ["Currency"] = "Soft", ["Price"] = 0, ["Tab"] = "menu.shop_tab_ads", ["LocId"] = "shop.xp_boost" };
-				((JArray)crm["offline_store"]["items"]).Add(new JObject { ["name"] = "xp_boost", ["quantity"] = 1 });
+				foreach (var ad in ((JObject)crm["Entries"]).Properties().Where(e => (string)e.Value["Tab"] == "menu.shop_tab_ads").ToList())
+				{
+					ad.Remove();
+				}
 				File.WriteAllText(Path.Combine(dir, "crm.json"), crm.ToString());
-			});
+			}))
+			{
+				none.Do("tap menu_journal_today/btn_close", "wait 1500");
+				Assert.Contains("SocialHubIncentivizedBoost mc_incentivizedBoost hidden", HubRun.Screen);
+			}
+			using var run = new HubRun("RootSocialHub", "JournalToday", p => p["MyLegalProfile"] = "Standard");
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000");
