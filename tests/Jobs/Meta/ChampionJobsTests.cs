@@ -240,6 +240,41 @@ namespace Tests.Jobs.Meta
 			Assert.Contains("Adventure menu_adventure visible", run.Shows("Adventure"));
 		}
 
+		/// <summary>Starts the hub and opens the shop's black market tab.</summary>
+		static HubRun OpenBlackMarket()
+		{
+			var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_shop", "wait 1500", "tap menu_shop/list_tabs/item_3", "wait 800");
+			return run;
+		}
+
+		[Fact]
+		public void RewardOfStonesOpensTheCurrencyPreviewWithTheAmountOwned()
+		{
+			using var run = OpenBlackMarket();
+			run.Do("tap menu_shop/item_1/btn_purchase", "wait 500", "tap ui_genericAlert/btn_confirm", "wait 1000", "tap ui_genericAlert/btn_confirm", "wait 3000");
+
+			run.Do("tap list_rewardItems/item_0", "wait 1500");
+
+			var preview = run.Shows("CurrencyPreview");
+			Assert.Contains("\"menu.common_currencypreview_amount " + run.World.GetProfile().GetCurrencyAmount("SummoningStone") + "\"", preview);
+			Assert.Contains("tf_amount hidden (-92, 140) \"5\"", preview);
+		}
+
+		[Fact]
+		public void BlackMarketGearOpensItsDetailWithTheSetEffectOfTheData()
+		{
+			using var run = OpenBlackMarket();
+
+			run.Do("tap menu_shop/item_2/mc_gear", "wait 1500");
+
+			var detail = run.Shows("ShopGearDetailPopUp");
+			Assert.Contains("tf_setEffect visible (40, 406) \"statsName.Defense +10%\"", detail);
+			Assert.Contains("tf_gearMainStat visible (200, 115) \"statsName.Attack +30\"", detail);
+		}
+
 		[Fact]
 		public void GearPowerUpFromTheGearTabPaysSoftCurrencyAndRaisesTheLevel()
 		{
