@@ -229,6 +229,20 @@ namespace Tests.Jobs.Meta
 		}
 
 		[Fact]
+		public void HoldingAMaterialInTheCollectionBookOpensTheBossPreviewAndRatingShowsTheVotes()
+		{
+			using var run = Open();
+			run.Do("tap btn_collectionBook", "wait 1500", "hold list_champions/item_3/tf_debug", "wait 1500");
+			var preview = run.Shows("BossPreview");
+			Assert.Contains("\"champions.name_critterevolution_neutral <font size='50'>[menu.roles_linkersupporter]</font>\"", preview);
+			Assert.Contains("tf_statValue visible (188, 25) \"90\"", preview);
+
+			run.Do("tap menu_bossPreview/btn_close", "wait 800", "tap menu_collectionBook/btn_rating", "wait 1500");
+
+			Assert.Contains("ChampionRating menu_championRating visible", run.Shows("ChampionRating"));
+		}
+
+		[Fact]
 		public void ChampionLocationLinkOpensTheAdventureWhereTheStoneIsFound()
 		{
 			using var run = Open();
