@@ -290,6 +290,18 @@ namespace Tests.Jobs.Meta
 		}
 
 		[Fact]
+		public void HintOfTheGearTabListsTheTipsOfItsPage()
+		{
+			using var run = Open();
+
+			run.Do("tap btn_gear", "wait 1000", "tap menu_championInventory/btn_hint", "wait 1500");
+
+			var hints = run.Shows("Hints");
+			Assert.Contains("tf_title visible (632, 230) \"hints.gear_title\"", hints);
+			Assert.Contains("\"hints.gear_3\"", hints);
+		}
+
+		[Fact]
 		public void GearPowerUpFromTheGearTabPaysSoftCurrencyAndRaisesTheLevel()
 		{
 			using var run = Open();
