@@ -892,7 +892,7 @@ namespace Game
         public void CheckForMOBACurrencyLimit(MOBADataComponent data, ref MOBADataComponent.MobaRewardData reward)
         {
             if (reward == null || data == null) return;
-            reward.PvPCurrency = Capped(data, "PvPCurrency", reward.PvPCurrency);
+            reward.PvPCurrency = Capped(data, "Pvp", reward.PvPCurrency);
             reward.CurrencyAmount = Capped(data, "Soft", reward.CurrencyAmount);
         }
 
@@ -909,7 +909,7 @@ namespace Game
             MobaSection.EloScore += eloModification;
             if (reward != null)
             {
-                foreach (var (currency, amount) in new[] { ("PvPCurrency", reward.PvPCurrency), ("Soft", reward.CurrencyAmount) })
+                foreach (var (currency, amount) in new[] { ("Pvp", reward.PvPCurrency), ("Soft", reward.CurrencyAmount) })
                 {
                     AddCurrency(currency, amount);
                     if (!MOBACurrencyLimits.TryGetValue(currency, out var limit)) MOBACurrencyLimits[currency] = limit = new CurrencyLimit();

@@ -56,6 +56,15 @@ namespace Ixtarex.Engine
 		/// <summary>Runs one command; false when it was "quit".</summary>
 		public bool Execute(string line)
 		{
+			// The command runs on the application's context, as the engine's input did in a frame: what its handlers await comes back on a frame.
+			using ((GameApplication.Instance?.Context ?? ApplicationContext.Default).Scope())
+			{
+				return ExecuteInContext(line);
+			}
+		}
+
+		bool ExecuteInContext(string line)
+		{
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#"))
 			{
@@ -170,7 +179,7 @@ namespace Ixtarex.Engine
 			return target;
 		}
 
-		/// <summary>The first visible object, in draw order, whose names along the path match (each name a descendant of the previous one).</summary>
+		/// <summary>The first visible object, in draw order, whose names along the path match (each name a descendant of the previous one, a child before a deeper one).</summary>
 		public static DisplayObject Find(DisplayObjectContainer root, string path)
 		{
 			if (root == null || string.IsNullOrEmpty(path))
@@ -184,11 +193,7 @@ namespace Ixtarex.Engine
 		{
 			foreach (var child in container.Children)
 			{
-				if (!child.Visible)
-				{
-					continue;
-				}
-				if (child.Name == names[index])
+				if (child.Visible && child.Name == names[index])
 				{
 					if (index == names.Length - 1)
 					{
@@ -203,7 +208,10 @@ namespace Ixtarex.Engine
 						}
 					}
 				}
-				if (child is DisplayObjectContainer sub)
+			}
+			foreach (var child in container.Children)
+			{
+				if (child.Visible && child is DisplayObjectContainer sub)
 				{
 					var found = Find(sub, names, index);
 					if (found != null)

@@ -196,7 +196,7 @@ namespace Tests.Jobs.Arena
 			run.Do("tap menu_arena/btn_hint", "wait 1500");
 			Assert.Contains("\"hints.arena_1\"", run.Shows("Hints"));
 			run.Do("key back", "wait 1000", "tap btn_pvpShop", "wait 2500");
-			Assert.Contains("tf_name visible (45, 90) \"pvp_bundle\"", run.Shows("ShopView"));
+			Assert.Contains("tf_name visible (45, 90) \"shop.pvp_bundle\"", run.Shows("ShopView"));
 		}
 	}
 }

@@ -137,7 +137,8 @@ namespace Tests.Jobs.Social
 			Assert.Equal(new[] { "Gus", "Hana", "Chen", "Aria" }, members.Select(m => m.Name));
 			Assert.Equal(new[] { "guild.member_officer", "guild.member_members", "guild.member_leader", "guild.member_members" }, members.Select(m => m.Rank));
 			run.Do("tap btn_sort", "wait 500");
-			Assert.Equal(new[] { "Chen", "Hana", "Aria", "Gus" }, Members(HubRun.Screen).Select(m => m.Name));
+			// Aria's rating is her four best champions' (stats from the data): between Chen's and Hana's
+			Assert.Equal(new[] { "Chen", "Aria", "Hana", "Gus" }, Members(HubRun.Screen).Select(m => m.Name));
 		}
 
 		/// <summary>The guild members shown (name, rank string), in list order.</summary>
