@@ -197,6 +197,13 @@ namespace Tests.Jobs.Arena
 			Assert.Contains("\"hints.arena_1\"", run.Shows("Hints"));
 			run.Do("key back", "wait 1000", "tap btn_pvpShop", "wait 2500");
 			Assert.Contains("tf_name visible (45, 90) \"shop.pvp_bundle\"", run.Shows("ShopView"));
+
+			// the bundle is priced in the PvP tokens the profile holds (60 of 120)
+			var profile = run.World.GetProfile();
+			int held = profile.GetCurrencyAmount("Pvp");
+			run.Do("tap menu_shop/item_0/btn_purchase", "wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1500");
+			Assert.Contains("\"menu.shop_item_purchased\"", Block("ui_genericAlert"));
+			Assert.Equal(held - 60, profile.GetCurrencyAmount("Pvp"));
 		}
 	}
 }
