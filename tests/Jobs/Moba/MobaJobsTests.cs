@@ -79,7 +79,16 @@ namespace Tests.Jobs.Moba
 			Assert.Matches("MobaHUDMinimapChampion mc_enemy_\\w+ visible \\(348.5, ", hud);
 			Assert.Matches("tf_latency visible \\(-30, 35\\) \"[1-9][0-9]*\"", hud);
 			Assert.Contains("BitmapBase mc_ring", hud);
-			run.Do("tap btn_ping", "wait 400", "tap mc_hitZone_hitzone", "wait 100");
+			// A finger down on the minimap takes the camera there (the map's ratio); lifted, the camera goes back to the champion.
+			var map = (Ixtarex.Engine.UI.Flash.Display.InteractiveObject)Ixtarex.Engine.ConsoleScreen.Find(Ixtarex.Engine.ConsoleScreen.ActiveStage, "mc_hitZone_hitzone");
+			var camera = run.World.GetGlobalComponent<MinimapComponent>();
+			var at = map.LocalToGlobal(map.LocalBounds.Center);
+			map.DispatchBeginTouch(new Ixtarex.Engine.UI.Flash.Display.TouchEventArgs(Ixtarex.Engine.UI.Flash.Display.TouchEventArgs.TouchType.BEGIN, true, true, 7, true, at, map.LocalBounds.Center));
+			Assert.True(camera.IsCameraDragging);
+			Assert.InRange(camera.CameraPosition.X, 0.01f, 1f);
+			map.DispatchTouchEnd(new Ixtarex.Engine.UI.Flash.Display.TouchEventArgs(Ixtarex.Engine.UI.Flash.Display.TouchEventArgs.TouchType.END, true, true, 7, true, at, map.LocalBounds.Center));
+			Assert.False(camera.IsCameraDragging);
+			run.Do("wait 400", "tap btn_ping", "wait 400", "tap mc_hitZone_hitzone", "wait 100");
 			Assert.Contains("BitmapBase mc_icon visible (22, 30)", HubRun.Screen);
 
 			var profile = run.World.GetProfile();
