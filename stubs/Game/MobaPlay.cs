@@ -1,7 +1,9 @@
 // Stand-in of the game host: MOBA group play and matchmaking (the game's server). The player's party room holds the
 // friends who accept (online friends accept, offline ones time out); the queue matches the party with players of the
 // data (arena.json: the arena opponents, their defense champions as their picks) into two teams and walks the lobby
-// through ready check, champion selection and countdown, raising the room, lobby and match events; then the match plays.
+// through ready check, champion selection and countdown, raising the room, lobby and match events on later frames (the
+// lobby runs on the world's clock); then the match loads through the loading level. The match's minimap, latency,
+// beginner mode and the weekly count of MOBA rewards are here too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
