@@ -42,20 +42,20 @@ namespace Tests.Jobs.Meta
 		{
 			using var run = OpenTab("btn_tab1", "Inbox");
 			var profile = run.World.GetProfile();
-			int pvp = (int)profile.GetCurrencyAmount("PvPCurrency");
+			int pvp = (int)profile.GetCurrencyAmount("Pvp");
 			run.Do("tap list_message/holder/item_1", "wait 500");
 			Assert.True(profile.InboxMessages.First(m => m.Id == "season-1").IsRead);
 
 			run.Do("tap btn_claimAll", "wait 2000");
 			Assert.Contains("Rewards menu_rewards visible", run.Shows("Rewards"));
-			Assert.Equal(pvp + 30, (int)profile.GetCurrencyAmount("PvPCurrency"));
+			Assert.Equal(pvp + 30, (int)profile.GetCurrencyAmount("Pvp"));
 
 			run.Do("tap menu_rewards/btn_close", "wait 1000", "tap btn_refresh", "wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1500");
 			Assert.Contains("InboxMessageItem item_1 hidden", HubRun.Screen);
 			Assert.Contains("\"inbox.welcome_title\"", HubRun.Screen);
 			run.Do("tap btn_claimAll", "wait 1500");
 			Assert.Contains("\"menu.inbox_popup_nothing_to_claim_body\"", HubRun.Screen);
-			Assert.Equal(pvp + 30, (int)profile.GetCurrencyAmount("PvPCurrency"));
+			Assert.Equal(pvp + 30, (int)profile.GetCurrencyAmount("Pvp"));
 		}
 
 		/// <summary>A shop item delivered to the inbox (crm.json "ToInbox") waits there as a message and its claim grants the hero.</summary>
