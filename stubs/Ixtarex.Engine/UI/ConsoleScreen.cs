@@ -56,15 +56,6 @@ namespace Ixtarex.Engine
 		/// <summary>Runs one command; false when it was "quit".</summary>
 		public bool Execute(string line)
 		{
-			// The command runs on the application's context, as the engine's input did in a frame: what its handlers await comes back on a frame.
-			using ((GameApplication.Instance?.Context ?? ApplicationContext.Default).Scope())
-			{
-				return ExecuteInContext(line);
-			}
-		}
-
-		bool ExecuteInContext(string line)
-		{
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#"))
 			{

@@ -294,6 +294,20 @@ namespace Tests.Jobs.Social
 		}
 
 		[Fact]
+		public void TheGuildShopSellsForGuildCurrency()
+		{
+			using var run = StartHub();
+			JoinIronWolves(run);
+			var profile = run.World.GetProfile();
+			int guild = profile.GetCurrencyAmount("GuildCurrency"), soft = profile.GetCurrencyAmount("Soft");
+			run.Do("tap btn_shop", "wait 2500");
+			Assert.Contains("\"shop.guild_soft\"", run.Shows("ShopView"));
+			run.Do("tap menu_shop/item_0/btn_purchase", "wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1500");
+			Assert.Equal(guild - 30, profile.GetCurrencyAmount("GuildCurrency"));
+			Assert.Equal(soft + 3000, profile.GetCurrencyAmount("Soft"));
+		}
+
+		[Fact]
 		public void AMemberWhoIsNoFriendCanBeAskedFromTheGuildList()
 		{
 			using var run = StartHub();
