@@ -45,6 +45,7 @@ namespace Tests.Jobs.Journal
 		public void TheNewsCycleToAnEventWhoseDetailsLeadToItsLink()
 		{
 			using var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("wait 9000"); // the first login of the day plays each calendar's claim, then shows Today
 			var news = run.World.CRM.GetUserComponent<GameCrmComponent>().NewsFeed;
 			run.Do("tap menu_journal_today/btn_next", "wait 500");
 			Assert.Contains("tf_eventName visible (58, 149) \"" + news[1].Title + "\"", HubRun.Screen);
@@ -60,6 +61,7 @@ namespace Tests.Jobs.Journal
 		public void TodaysDungeonOpensTheBossDungeonOverSoloModes()
 		{
 			using var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("wait 9000"); // the first login of the day plays each calendar's claim, then shows Today
 			Assert.Contains("tf_dungeonName visible (51, 88) \"menu.bossraids_dragon_environment_name\"", HubRun.Screen);
 			Assert.Contains("CurrencyIcon item_0 visible", HubRun.Screen);
 
@@ -72,6 +74,7 @@ namespace Tests.Jobs.Journal
 		public void ALockedDungeonAnswersWithItsUnlockCondition()
 		{
 			using var run = new HubRun("RootMeta", "JournalToday", p => p["UnlockedScenarios"]["Dungeon"] = 0);
+			run.Do("wait 9000"); // the first login of the day plays each calendar's claim, then shows Today
 			run.Do("tap menu_journal_today/mc_dungeonHolder", "wait 1000");
 			Assert.Contains("\"menu.unlock_condition_" + LevelType.Dungeon + "_long\"", HubRun.Screen);
 			Assert.DoesNotContain("menu_boss", HubRun.Screen);
@@ -82,6 +85,7 @@ namespace Tests.Jobs.Journal
 		public void TheAnnouncementRedirectsByItsType()
 		{
 			using var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("wait 9000"); // the first login of the day plays each calendar's claim, then shows Today
 			Assert.Equal(ActivityJournalType.Dungeon, ActivityJournal.GetAnnouncementSectionEvent().Type);
 			Assert.Contains("tf_announcementName visible (51, 109) \"menu.journal_event_name_dungeon\"", HubRun.Screen);
 			run.Do("tap menu_journal_today/mc_announcementHolder", "wait 1500");

@@ -129,6 +129,7 @@ namespace Tests.Jobs.Meta
 		public void JournalEventFollowsItsGotoLinkFromTheCrmNewsFeed()
 		{
 			using var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("wait 9000"); // the first login of the day plays each calendar's claim, then shows Today
 			var news = run.World.CRM.GetUserComponent<GameCrmComponent>().NewsFeed.First();
 			Assert.Equal("goto:menu_gacha", news.Redirection);
 			Assert.Contains("\"" + news.Title + "\"", HubRun.Screen);

@@ -815,16 +815,16 @@ namespace UserInterface.Menus.Main
             if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.OK)
             {
                 base.Root.GetBridge<PlayerProfileBridge>().RegisterCalendars(obj.resultList);
-                // The journal is opened with 1 as its parameter only after a successful claim has
+                // The journal is opened as the first login only after a successful claim has
                 // registered the calendars.
-                base.MenuStack.Push(typeof(JournalToday), 1);
+                base.MenuStack.Push(typeof(JournalToday), true);
                 return;
             }
             // In a developer profile with forced daily login, the journal opens even when the
             // claim did not succeed.
             if (base.Root.Profile.IsDeveloper && UserInterface.Bridges.PlayerProfile.PlayerProfileBridge.ForceDailyLogin)
             {
-                base.MenuStack.Push(typeof(JournalToday), 1);
+                base.MenuStack.Push(typeof(JournalToday), true);
                 return;
             }
             // When no daily reward is available, the flag is cleared and initialization runs again
