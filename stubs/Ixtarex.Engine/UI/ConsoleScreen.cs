@@ -172,7 +172,7 @@ namespace Ixtarex.Engine
 			return target;
 		}
 
-		/// <summary>The first visible object, in draw order, whose names along the path match (each name a descendant of the previous one).</summary>
+		/// <summary>The first visible object, in draw order, whose names along the path match (each name a descendant of the previous one, a child before a deeper one).</summary>
 		public static DisplayObject Find(DisplayObjectContainer root, string path)
 		{
 			if (root == null || string.IsNullOrEmpty(path))
@@ -186,11 +186,7 @@ namespace Ixtarex.Engine
 		{
 			foreach (var child in container.Children)
 			{
-				if (!child.Visible)
-				{
-					continue;
-				}
-				if (child.Name == names[index])
+				if (child.Visible && child.Name == names[index])
 				{
 					if (index == names.Length - 1)
 					{
@@ -205,7 +201,10 @@ namespace Ixtarex.Engine
 						}
 					}
 				}
-				if (child is DisplayObjectContainer sub)
+			}
+			foreach (var child in container.Children)
+			{
+				if (child.Visible && child is DisplayObjectContainer sub)
 				{
 					var found = Find(sub, names, index);
 					if (found != null)

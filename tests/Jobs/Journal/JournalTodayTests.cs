@@ -63,9 +63,12 @@ namespace Tests.Jobs.Journal
 			Assert.Contains("tf_dungeonName visible (51, 88) \"menu.bossraids_dragon_environment_name\"", HubRun.Screen);
 			Assert.Contains("CurrencyIcon item_0 visible", HubRun.Screen);
 
+			// BossDungeon takes the focus as it is pushed and marks the mode seen, so today's team selection goes on top of it
 			run.Do("tap menu_journal_today/mc_dungeonHolder", "wait 1500");
-			Assert.Contains("BossDungeon menu_boss visible", run.Shows("BossDungeon"));
+			Assert.Contains("TeamSelection menu_teamSelection visible", run.Shows("TeamSelection"));
 			Assert.Contains("SoloModes menu_SoloModes hidden", HubRun.Screen);
+			Assert.Contains("BossDungeon menu_boss hidden", HubRun.Screen);
+			Assert.Contains("seen:Dungeon", run.World.GetProfile().UnlockedModes);
 		}
 
 		[Fact]

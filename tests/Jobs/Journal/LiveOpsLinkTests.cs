@@ -54,7 +54,7 @@ namespace Tests.Jobs.Journal
 		[InlineData("goto:menu_achievements", "Achievements menu_achievements visible")]
 		[InlineData("goto:menu_playerguide:1:1", "tf_hint visible (0, 0) \"guide.leagues_1\"")]
 		[InlineData("goto:menu_tower", "Tower menu_tower visible")]
-		[InlineData("goto:menu_shop_bundles", "tf_name visible (45, 90) \"gems_small\"")]
+		[InlineData("goto:menu_shop_bundles", "tf_name visible (45, 90) \"shop.hero_bundle\"")]
 		public void AGotoLinkOpensTheScreenItNames(string link, string line)
 		{
 			using var run = HubTabJobsTests.OpenTab("btn_tab0", "JournalToday");

@@ -123,9 +123,9 @@ namespace Tests.Jobs.Meta
 			using var run = Open();
 			var profile = run.World.GetProfile();
 			run.Do("tap btn_gear", "wait 1000", "tap list_gearSet/item_2/mc_content", "wait 1500");
-			run.Do("tap mc_gearTab/btn_filter", "wait 800", "tap list_gearTypes/item_2/mc_content", "wait 1000");
-			Assert.Contains("tf_emptyInventory visible", HubRun.Screen);
 			run.Do("tap mc_gearTab/btn_filter", "wait 800", "tap list_gearTypes/item_1/mc_content", "wait 1000");
+			Assert.Contains("tf_emptyInventory visible", HubRun.Screen);
+			run.Do("tap mc_gearTab/btn_filter", "wait 800", "tap list_gearTypes/item_0/mc_content", "wait 1000");
 			Assert.DoesNotContain("tf_emptyInventory visible", HubRun.Screen);
 			int soft = profile.GetCurrencyAmount("Soft");
 

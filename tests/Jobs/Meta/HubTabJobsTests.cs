@@ -82,15 +82,15 @@ namespace Tests.Jobs.Meta
 		public void LeaderboardTabsOpenAPlayersProfileFromARow()
 		{
 			using var run = OpenTab("btn_tab3", "Leaderboards");
-			run.Do("tap list_rankItems/holder/item_0", "wait 1000");
-			Assert.Contains("\"menu.error_transaction_unknown_title\"", HubRun.Screen);
-			run.Do("tap ui_genericAlert/btn_confirm", "wait 500", "tap menu_leaderboard/list_tabs/holder/item_4", "wait 1500");
+			run.Do("tap list_rankItems/holder/item_0", "wait 2000");
+			Assert.Contains("tf_userName visible (152.8, 260) \"Yuna\"", run.Shows("PlayerProfilePopUp"));
+			run.Do("tap menu_playerProfile/btn_close", "wait 1000", "tap menu_leaderboard/list_tabs/holder/item_4", "wait 1500");
 			Assert.Contains("tf_alias visible (110, 60) \"DRG\"", HubRun.Screen);
 
 			run.Do("tap menu_leaderboard/list_tabs/holder/item_1", "wait 1500");
 			Assert.Contains("tf_desc visible (48, 180) \"menu.moba_rankings_desc_0\"", HubRun.Screen);
-			run.Do("tap list_rankItems/holder/item_0", "wait 2000");
-			Assert.Contains("tf_userName visible (152.8, 260) \"Chen\"", run.Shows("PlayerProfilePopUp"));
+			run.Do("tap list_rankItems/holder/item_1", "wait 1000");
+			Assert.Contains("\"menu.error_transaction_unknown_title\"", HubRun.Screen);
 		}
 
 		[Fact]

@@ -381,8 +381,9 @@ namespace Tests.Jobs.Social
 				run.Do("tap btn_tab4");
 				ShowsText("\"Chen\"");
 				Frames.RunUntil(() => !HubRun.Screen.Contains("- RefreshFriends"), 10000);
-				run.Do("tap list_tabs/holder/item_1", "wait 500", "tap list_socialItems/holder/item_0/btn_remove", "wait 500", "tap ui_genericAlert/btn_cancel", "wait 500");
+				run.Do("tap list_tabs/holder/item_1", "wait 500");
 				Assert.Contains("\"Dora\"", HubRun.Screen);
+				// the confirmation offers its Yes only (no cancel button)
 				run.Do("tap list_socialItems/holder/item_0/btn_remove", "wait 500", "tap ui_genericAlert/btn_confirm");
 				Frames.RunUntil(() => { lock (run.Server) return (string)run.Server.Requests.Single(r => (string)r["id"] == "req-dora")["status"] == "rejected"; }, 10000);
 				Frames.RunUntil(() => !HubRun.Screen.Contains("\"Dora\""), 10000);
