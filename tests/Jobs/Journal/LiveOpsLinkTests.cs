@@ -55,6 +55,7 @@ namespace Tests.Jobs.Journal
 		[InlineData("goto:menu_playerguide:1:1", "tf_hint visible (0, 0) \"guide.leagues_1\"")]
 		[InlineData("goto:menu_tower", "Tower menu_tower visible")]
 		[InlineData("goto:menu_shop_bundles", "tf_name visible (45, 90) \"shop.hero_bundle\"")]
+		[InlineData("goto:menu_promote", "Sprite mc_evolution visible (0, 86)")]
 		public void AGotoLinkOpensTheScreenItNames(string link, string line)
 		{
 			using var run = HubTabJobsTests.OpenTab("btn_tab0", "JournalToday");

@@ -214,6 +214,10 @@ namespace Tests.Jobs.Meta
 			using var run = Open();
 			run.Do("tap btn_collectionBook", "wait 1500");
 			Assert.Contains("tf_collectionCount visible (500, 50) \"4/5\"", run.Shows("CollectionBook"));
+			run.Do("tap list_champions/item_0", "wait 800", "tap menu_collectionBook/btn_scroll", "wait 1500");
+			Assert.Contains("Line0 visible (30, 0) \"The knight guards the old fortress.\"", run.Shows("ChampionLorePopUp"));
+			Assert.Contains("\"He has never lost a duel.\"", HubRun.Screen);
+			run.Do("tap menu_collectionBook/btn_scroll", "wait 1500");
 
 			run.Do("tap btn_elementFilter", "wait 500", "tap btn_elementFilter", "wait 500");
 			Assert.Contains("\"mage_water\"", HubRun.Screen);
@@ -226,6 +230,16 @@ namespace Tests.Jobs.Meta
 			var preview = run.Shows("ChampionPreview");
 			Assert.Contains("tf_statValue visible (188, 25) \"140\"", preview);
 			Assert.Contains("\"skill.mage_frost\"", preview);
+		}
+
+		/// <summary>Without a lore string for the family the lore button is hidden and the stats button takes its place.</summary>
+		[Fact]
+		public void WithoutLoreStringsTheCollectionBookHidesTheLoreButton()
+		{
+			using var run = new HubRun("RootMeta", "JournalToday", null, dir => System.IO.File.Delete(System.IO.Path.Combine(dir, "strings", "en", "lore.json")));
+			run.Do("tap menu_journal_today/btn_close", "wait 1500", "tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_champions", "wait 1500", "tap btn_collectionBook", "wait 1500");
+			Assert.Contains("SimpleButton btn_scroll hidden", run.Shows("CollectionBook"));
+			Assert.Contains("SimpleButton btn_stats visible (1914, 890)", HubRun.Screen);
 		}
 
 		[Fact]
