@@ -65,6 +65,8 @@ namespace Ixtarex.Engine
 		{
 			base.OnCreate();
 			UpdateOnLoad = true;
+			// a client is on an offline link until a link is connected
+			CurrentClientLink = new ClientLink(this, "offline");
 		}
 
 		public override void OnUpdate()
