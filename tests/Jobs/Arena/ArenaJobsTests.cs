@@ -145,12 +145,17 @@ namespace Tests.Jobs.Arena
 			var profile = run.World.GetProfile();
 			var saved = profile.MakeLoadoutName(LevelType.Arena, "1", profile.ArenaDefenseLoadoutParamName);
 			var before = profile.LoadoutInfos[saved].TeamIds.ToList();
-			run.Do("tap list_tabs/holder/item_1", "wait 1000", "tap mc_defense/btn_setDefense", "wait 500");
+			run.Do("tap list_tabs/holder/item_1", "wait 1000");
+			// The saved team is drawn on open, its leader's skill under it; unchanged, it is not sent again
+			Assert.Contains("\"knight_fire\"", Block("list_team"));
+			Assert.Contains("\"archer_nature\"", Block("list_team"));
+			Assert.Contains("\"skill.knight_lead_desc\"", Block("mc_leaderSkillHolder"));
+			run.Do("tap mc_defense/btn_setDefense", "wait 500");
 			Assert.Equal(before, profile.LoadoutInfos[saved].TeamIds);
 
-			run.Do("tap mc_defense/list_champions/holder/item_2", "wait 300", "tap mc_defense/list_champions/holder/item_4", "wait 300", "tap mc_defense/btn_setDefense", "wait 800");
+			run.Do("tap mc_defense/list_champions/holder/item_1", "wait 300", "tap mc_defense/list_champions/holder/item_2", "wait 300", "tap mc_defense/btn_setDefense", "wait 800");
 			Assert.Contains("\"mage_water\"", Block("list_team"));
-			Assert.Equal(new[] { "mage_water", "priest_light" }, profile.LoadoutInfos[saved].TeamIds.Select(id => profile.GetHero(id).HeroID));
+			Assert.Equal(new[] { "knight_fire", "mage_water" }, profile.LoadoutInfos[saved].TeamIds.Select(id => profile.GetHero(id).HeroID));
 		}
 
 		[Fact]

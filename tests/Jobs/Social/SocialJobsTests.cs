@@ -142,6 +142,26 @@ namespace Tests.Jobs.Social
 			Assert.Equal(new[] { "Chen", "Aria", "Hana", "Gus" }, Members(HubRun.Screen).Select(m => m.Name));
 		}
 
+		[Fact]
+		public void ASecondSearchShowsItsFirstGuildAndJoinJoinsThatOne()
+		{
+			using var run = StartHub();
+			run.Do("tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_join");
+			ShowsText("\"Sky Lancers\"");
+			run.Do("wait 1000", "type tf_input Wolves", "tap btn_search");
+			Frames.RunUntil(() => !HubRun.Screen.Contains("\"Sky Lancers\""), 10000);
+			// The new result set is selected at 0 again, and the panel follows it
+			run.Do("wait 1000", "type tf_input Lancers", "tap btn_search");
+			ShowsText("tf_guildAlias visible (112, 255) \"SKY\"");
+			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
+			ShowsText("\"guild.join_guild_confirmation\"");
+			lock (run.Server)
+			{
+				Assert.Equal(3, run.Server.Clans["clan2"]["members"].Count());
+				Assert.Equal(3, run.Server.Clans["clan1"]["members"].Count());
+			}
+		}
+
 		/// <summary>The guild members shown (name, rank string), in list order.</summary>
 		static List<(string Name, string Rank, string Item)> Members(string screen)
 		{

@@ -100,7 +100,24 @@ namespace Ixtarex.Engine.UI.Controls
 		public event ItemDisposedDelegate ItemDisposed;
 		public event EventHandler ItemCountSet;
 
-		public IntList SelectedIndexes { get; set; } = new IntList();
+		/// <summary>Setting it deselects the old selection and selects the given indexes, raising both events (callers seed a saved selection this way and mute the sound around it).</summary>
+		public IntList SelectedIndexes
+		{
+			get => selectedIndexes;
+			set
+			{
+				var indexes = value.ToArray();
+				foreach (var i in selectedIndexes.ToArray())
+				{
+					Deselect(i);
+				}
+				foreach (var i in indexes.Where(i => i >= 0 && i < itemCount))
+				{
+					Select(i);
+				}
+			}
+		}
+		readonly IntList selectedIndexes = new IntList();
 
 		/// <summary>0 means no limit.</summary>
 		public int MaxSelectableItems { get; set; } = 1;
@@ -140,8 +157,10 @@ namespace Ixtarex.Engine.UI.Controls
 						Deselect(i);
 					}
 				}
-				if (value >= 0 && value < itemCount && !SelectedIndexes.Contains(value))
+				// Every assignment raises the select, the same index again too (callers set 0 after a new count and expect the item's data).
+				if (value >= 0 && value < itemCount)
 				{
+					SelectedIndexes.Remove(value);
 					Select(value);
 				}
 			}
