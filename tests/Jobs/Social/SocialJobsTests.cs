@@ -116,7 +116,7 @@ namespace Tests.Jobs.Social
 			run.Do("tap list_socialItems/holder/item_0/mc_portrait");
 			Assert.Contains("tf_userName visible (152.8, 260) \"Bruno\"", run.Shows("PlayerProfilePopUp"));
 		}
-			[Fact]
+		[Fact]
 		public void JoinGuildSuggestsTheServersGuildsFindsOneByNameAndJoinsItThere()
 		{
 			using var run = StartHub();
@@ -288,7 +288,7 @@ namespace Tests.Jobs.Social
 			lock (run.Server)
 				Assert.Contains(run.Server.ChatRooms["room-clan-clan1"].Messages, m => (string)m["message"] == "[RegularChat]On my way");
 		}
-			/// <summary>Joins the seeded guild Iron Wolves from JoinGuild's suggestions and opens its GuildInfo.</summary>
+		/// <summary>Joins the seeded guild Iron Wolves from JoinGuild's suggestions and opens its GuildInfo.</summary>
 		static void JoinIronWolves(HubRun run)
 		{
 			run.Do("tap btn_cheat", "wait 1000", "tap btn_guild", "wait 1000", "tap btn_join");
@@ -407,7 +407,7 @@ namespace Tests.Jobs.Social
 			Assert.Contains("tf_guildName visible (-150, -200) \"Night Riders\"", screen);
 			Assert.Contains("tf_alias visible (-150, -365) \"NRD\"", screen);
 		}
-			[Fact]
+		[Fact]
 		public void DecliningAPendingRequestAndCancellingASentOneEndThemAtTheServer()
 		{
 			DebugTweakers.EnableSocialSentRequests = true;
@@ -453,7 +453,7 @@ namespace Tests.Jobs.Social
 			}
 			finally { DebugTweakers.EnableSocialGifts = false; }
 		}
-			[Fact]
+		[Fact]
 		public void AFoundPlayersProfileSendsAFriendRequestToTheServer()
 		{
 			using var run = StartHub();
@@ -483,7 +483,7 @@ namespace Tests.Jobs.Social
 			Assert.Equal("mage_water", profile.GetHeroRep().HeroID);
 			Assert.Single(profile.Heroes, h => h.IsRep);
 		}
-			[Fact]
+		[Fact]
 		public void AKickedPlayerIsToldAndKeptOutOfGuildsForADay()
 		{
 			using var run = StartHub();
