@@ -62,8 +62,8 @@ namespace UserInterface.Menus.MOBA
 			btn_arena.X = 110;
 			btn_arena.Y = 146;
 			btn_arena.LabelID = "menu.multiplayer_mode_1vs1_title";
-			// The arena slab covers both duel sizes, but the season timer is read only for the
-			// small one.
+			// The arena slab is the bridge's PVP mode, and its season timer is read for that
+			// mode.
 			btn_arena.GameModes = new LevelType[] { LevelType.PVP };
 			AddChild(btn_arena);
 			_mobaBridge = Root.GetBridge<MobaBridge>();
@@ -231,7 +231,7 @@ namespace UserInterface.Menus.MOBA
 			string formattedTime;
 			if (btn_moba.IsUnlocked)
 			{
-				btn_moba.ShowRedDot = _gameplayBridge.IsModeUnlockable(Game.LevelType.MOBA_CAPTURE_POINT_SMALL);
+				btn_moba.ShowRedDot = _gameplayBridge.IsModeUnlockable(Game.LevelType.MOBA);
 				// The countdown is the event boundary minus server time, so a past date yields a
 				// negative span.
 				formattedTime = TextUtilities.FormatTime((_gameplayBridge.GetActiveMobaEventEndDate() - now).TotalMilliseconds);
