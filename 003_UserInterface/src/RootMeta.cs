@@ -122,7 +122,7 @@ namespace UserInterface
                     ActiveGameMode = GetActiveGameMode(GameplayBridge.LevelType);
                     switch (GameplayBridge.LevelType)
                     {
-                        case LevelType.Boss:
+                        case LevelType.Dungeon:
                             MenuStack.Push(typeof(SoloModes));
                             MenuStack.Push(typeof(BossDungeon));
                             break;

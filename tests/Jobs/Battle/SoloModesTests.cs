@@ -55,7 +55,9 @@ namespace Tests.Jobs.Battle
 
 			run.Do("tap list_scenarios/item_2/btn_close", "wait 1000");
 			Assert.Contains("\"menu.bossraids_dragon_environment_name\"", HubRun.Screen);
-			run.Do("tap list_scenarios/item_2/btn_infos", "wait 1000");
+			run.Do("tap list_scenarios/item_2/btn_hint", "wait 1000");
+			Assert.Contains("\"hints.dragon_1\"", run.Shows("Hints"));
+			run.Do("key back", "wait 1000", "tap list_scenarios/item_2/btn_infos", "wait 1000");
 			Assert.Contains("\"champions.name_knight_fire\"", run.Shows("DropInfosPopUp"));
 			Assert.Equal("", run.Do("tap mc_popUp/btn_close", "wait 1000", "tap list_scenarios/item_2/list_missions/item_0/btn_battle"));
 			Assert.Contains("tf_cost visible (388, 64) \"10\"", run.Shows("TeamSelection"));

@@ -817,7 +817,7 @@ namespace UserInterface.Menus.TeamSelection
           this.Stage.World.TemporaryCache.SetData<string>("UI_PrevMissionId", GameplayBridge.MissionID);
           this.Stage.World.TemporaryCache.SetData<Game.Difficulty>("UI_PrevScenarioDifficulty", GameplayBridge.Difficulty);
           break;
-        case Game.LevelType.BOSS_FIGHT:
+        case Game.LevelType.Dungeon:
         case Game.LevelType.ChampionEvent:
           this.Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof (UserInterface.Menus.BossDungeon.BossDungeon));
           this.Stage.World.TemporaryCache.SetData<string>("UI_PrevDungeonBossId", GameplayBridge.ScenarioID);
@@ -887,7 +887,7 @@ namespace UserInterface.Menus.TeamSelection
       if (this.Root == null || this._gameplayBridge == null)
         return;
 
-      if (GameplayBridge.LevelType == Game.LevelType.ChampionEvent || GameplayBridge.LevelType == Game.LevelType.BOSS_FIGHT)
+      if (GameplayBridge.LevelType == Game.LevelType.ChampionEvent || GameplayBridge.LevelType == Game.LevelType.Dungeon)
       {
         ScenarioVO scenario = this._gameplayBridge.GetScenario(new Game.LevelType?(GameplayBridge.LevelType), GameplayBridge.ScenarioID);
         if (scenario != null)

@@ -237,7 +237,7 @@ namespace UserInterface.Menus.BossDungeon.Controls
             mc_separator.Y = 140;
             tf_missionName.Text = "";
 
-            if (_scenarioVO.LevelType == Game.LevelType.Boss)
+            if (_scenarioVO.LevelType == Game.LevelType.Dungeon)
             {
                 switch (credit)
                 {
