@@ -227,6 +227,14 @@ namespace Game
             return true;
         }
 
+        /// <summary>A ready check or a pick that ran out drops the match and leaves the queue.</summary>
+        void DropMatch(GameMatchmakingComponent mm)
+        {
+            queued = false;
+            IsInMultiplayerGame = false;
+            mm.CancelMatchmaking();
+        }
+
         public void NativeStopAutomatch()
         {
             queued = false;
@@ -353,9 +361,7 @@ namespace Game
                     else if (mm.StateTimeOver)
                     {
                         // The ready check ran out: the match is dropped.
-                        queued = false;
-                        IsInMultiplayerGame = false;
-                        mm.CancelMatchmaking();
+                        DropMatch(mm);
                     }
                     break;
                 case GameMatchmakingComponent.MultiplayerLobbyState.CHARACTER_SELECTION:
@@ -367,9 +373,7 @@ namespace Game
                     }
                     else if (mm.StateTimeOver)
                     {
-                        queued = false;
-                        IsInMultiplayerGame = false;
-                        mm.CancelMatchmaking();
+                        DropMatch(mm);
                     }
                     break;
                 case GameMatchmakingComponent.MultiplayerLobbyState.COUNTDOWN:
