@@ -679,7 +679,9 @@ namespace Game
         public void UnlockMode(LevelType levelType, Action<UserInterfaceRequestResponse> callback)
         {
             if (!UnlockedModes.Contains(levelType.Key())) { UnlockedModes.Add(levelType.Key()); Notify(GameNotificationComponent.Notification.NotificationName.TYPE_NEW_GAME_MODE, "notification.new_game_mode", (int)levelType); }
-            callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
+            // The mode opens at its first scenario (what IsModeUnlocked reads); a mode with no mission in the data cannot open.
+            UnlockedScenarios[levelType.Key()] = Math.Max(1, UnlockedScenarios.TryGetValue(levelType.Key(), out var u) ? u : 0);
+            callback?.Invoke(new UserInterfaceRequestResponse(IsMissionUnlocked(levelType, "1", "1", Difficulty.Normal) ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
         }
 
         public void UnlockScenarioWithCallback(LevelType levelType, int scenarioIndex, Difficulty difficulty, Action<UserInterfaceRequestResponse> callback)

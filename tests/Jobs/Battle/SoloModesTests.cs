@@ -83,5 +83,14 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("SoloModes menu_SoloModes visible", HubRun.Screen);
 			Assert.DoesNotContain("menu_tower", HubRun.Screen);
 		}
+
+		/// <summary>U3: a locked mode marked unlockable (a new mode of the profile) is unlocked by its tile and opens.</summary>
+		[Fact]
+		public void AnUnlockableTileUnlocksItsModeAndOpens()
+		{
+			using var run = OpenSoloModes(profile => { profile["UnlockedScenarios"]["Tower"] = 0; ((JArray)profile["UnlockedModes"]).Add("Tower"); });
+			run.Do("wait 2000", "tap btn_blitz");
+			Assert.Contains("\"menu.ultimateblitz_round 1-10\"", run.Shows("Tower"));
+		}
 	}
 }
