@@ -122,8 +122,10 @@ namespace Game
             }
             if (state == null) return battle;
 
-            var team = profile.GetLoadout(profile.MakeLoadoutName(state.LevelType, state.Scenario, ""))?.TeamIds ?? new List<int>();
-            foreach (var hero in team.Select(profile.GetHero).Where(h => h != null))
+            var loadout = profile.GetLoadout(profile.MakeLoadoutName(state.LevelType, state.Scenario, ""));
+            var team = loadout?.TeamIds ?? new List<int>();
+            // -2 is the slot of the friend's lent champion (Loadout.FriendFedId).
+            foreach (var hero in team.Select(id => id == -2 ? profile.GetChampionLending(loadout.FriendFedId) : profile.GetHero(id)).Where(h => h != null))
             {
                 battle.Add(true, hero.HeroID, db.MakeHeroDef(hero.HeroID, hero.Star, hero.Level), hero.Skillups);
             }

@@ -97,6 +97,8 @@ namespace Game
             var profile = world.Profile.GetUserComponent<PlayerProfileComponent>();
             Populate(Read(dataDir, "profile.json"), profile);
             foreach (var hero in profile.Heroes) profile.RefreshStats(hero);
+            // A friend's lent champion (profile.json ChampionLendings) is part of that friend's data (TeamSelection's friends tab).
+            foreach (var friend in world.Social.GetUserComponent<GameSocialComponent>().SocialData) friend.ChampionLending = profile.GetChampionLending(friend.FedId) ?? friend.ChampionLending;
             profile.MarkLoaded();
 
             world.LevelLoader = LoadLevel;

@@ -13,15 +13,22 @@ namespace Tests.Jobs.Battle
 	[Collection("Engine")]
 	public sealed class BattleJobsTests
 	{
-		/// <summary>Main -> Solo -> Adventure's first node -> Battle -> TeamSelection (3 of 5: the partial-team alert) -> the HUD.</summary>
-		static HubRun StartFirstMission(Action<Newtonsoft.Json.Linq.JObject> editProfile = null)
+		/// <summary>Main -> Solo -> Adventure's first node -> Battle -> TeamSelection (3 of 5, or a friend's lent champion too: the partial-team alert) -> the HUD.</summary>
+		static HubRun StartFirstMission(Action<Newtonsoft.Json.Linq.JObject> editProfile = null, string friend = null)
 		{
 			var run = new HubRun("RootMeta", "JournalToday", editProfile);
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_solo", "wait 3000", "tap node_mission1", "wait 2000");
 			Assert.Contains("\"archer_nature\"", run.Shows("mc_missionPopUp"));
-			run.Do("tap mc_missionPopUp/btn_battle", "wait 3000", "tap btn_battle", "wait 1000");
+			run.Do("tap mc_missionPopUp/btn_battle", "wait 3000");
+			if (friend != null)
+			{
+				run.Do("tap btn_tabFriends", "wait 1000");
+				Assert.Contains("tf_friendName visible (0, 270) \"Chen\"", HubRun.Screen);
+				run.Do("tap list_friendsRep/" + friend, "wait 1000");
+			}
+			run.Do("tap btn_battle", "wait 1000");
 			Assert.Contains("\"menu.teamselection_warning_partial_loadout\"", run.Shows("TeamSelection"));
 			run.Do("tap ui_genericAlert/btn_confirm");
 			var hud = run.Shows("mc_healthBar_enemy_2_priest_light");
@@ -33,7 +40,8 @@ namespace Tests.Jobs.Battle
 		[Fact]
 		public void AttackingInTheHudWinsTheMissionAndTheVictoryLeadsBackToTheHub()
 		{
-			using var run = StartFirstMission();
+			using var run = StartFirstMission(friend: "item_1");
+			Assert.Contains("mc_healthBar_ally_4_knight_fire visible", HubRun.Screen);
 			var profile = run.World.GetProfile();
 			int soft = profile.GetCurrencyAmount("Soft"), xp = profile.XP;
 			Assert.Equal(54, profile.GetEnergyAmount("Energy"));
