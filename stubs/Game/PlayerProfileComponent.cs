@@ -772,14 +772,20 @@ namespace Game
                 if (!CompletedMissions.Contains(key)) CompletedMissions.Add(key);
                 var level = mc?.GetLevelData(state.LevelType, state.Scenario, state.Mission);
                 var difficulty = level?.Difficulties.FirstOrDefault(d => d.Level == state.Difficulty) ?? level?.Difficulties.FirstOrDefault();
-                result.Rewards = difficulty?.Rewards ?? new List<LevelRewardData>();
-                Grant(result.Rewards);
-                // The mission's champion XP ("Exp") is shared by the team's slots, empty ones included, as the result screen shows it.
-                result.Rewards = result.Rewards.Append(new LevelRewardData { Id = "Exp", Amount = level?.HeroXP ?? 0 }).ToList();
+                // A won gear becomes a gear of the profile, handed back with its instance (the Rewards screen sells it by its id).
+                var won = (difficulty?.Rewards ?? new List<LevelRewardData>()).SelectMany(r => r.Id?.StartsWith("gear:", StringComparison.Ordinal) == true
+                    ? Enumerable.Range(0, Math.Max(1, r.Amount)).Select(i => (LevelRewardData)new RolledGearReward { Id = r.Id, Amount = 1, Star = r.Star, gearInstance = GearReward.Parse(r.Id).GenerateInstance(World) as GearInstance })
+                    : new[] { r }).ToList();
+                foreach (var gear in won.OfType<RolledGearReward>()) AddGear(gear.gearInstance);
+                result.Rewards = won;
+                Grant(result.Rewards.Where(r => !(r is RolledGearReward)));
+                // The mission's champion XP ("Exp", with its boost) is shared by the team's filled slots (a lent champion's too), as Victory computes it.
+                var exp = new LevelRewardData { Id = "Exp", Amount = level?.HeroXP ?? 0 };
+                result.Rewards = result.Rewards.Append(exp).ToList();
                 var team = GetLoadout(MakeLoadoutName(state.LevelType, state.Scenario, ""));
                 foreach (var hero in team?.TeamIds.Select(GetHero).Where(h => h != null) ?? Enumerable.Empty<HeroDef>())
                 {
-                    hero.XP += (int)Math.Round((float)(level?.HeroXP ?? 0) / Math.Max(1, team.TeamIds.Count));
+                    hero.XP += (int)Math.Round((float)exp.GetAmount(this) / Math.Max(1, team.TeamIds.Count(id => id != -1)));
                     hero.Level = Math.Min(hero.MaxLevel, Math.Max(hero.Level, Meta?.GetLevelForXP(hero.Star, hero.XP) ?? hero.Level));
                 }
                 AddPlayerXP(level?.PlayerXP ?? 0);

@@ -102,6 +102,13 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("\"dialog.1_3_outro\"", run.Shows("tf_content"));
 			run.Do("wait 2000", "tap menu_missionDialog/btn_skipTransition");
 			run.Shows("Victory");
+			// U34: the won gear (a gear of the profile now) is offered for sale on the Rewards screen.
+			var profile = run.World.GetProfile();
+			int gear = profile.Gear.Count;
+			run.Do("wait 6000");
+			Assert.Contains("PurchaseButton2 btn_sell visible", HubRun.Screen);
+			run.Do("tap btn_sell", "wait 500", "tap ui_genericAlert/btn_confirm", "wait 1000");
+			Assert.Equal(gear - 1, profile.Gear.Count);
 		}
 
 		/// <summary>U14: the Victory shows the mission's rewards and the team's share of its XP; the player's level up pops up; the report and a replay follow.</summary>
@@ -117,6 +124,7 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("tf_currencyAmount visible (125, 36) \"800\"", run.Shows("VictoryRewardItem"));
 			run.Do("wait 6000");
 			Assert.Contains("tf_experience visible (80, 12) \"+40 menu.common_xp\"", HubRun.Screen);
+			Assert.Equal(2180 + 40, run.World.GetProfile().GetHero(2).XP);
 			Assert.Contains("\"menu.common_level_up\"", HubRun.Screen);
 			run.Do("tap menu_victory", "wait 7000");
 			Assert.Contains("tf_levelUpValueTop visible (-512, 0) \"6\"", run.Shows("LevelUpPopUp"));
