@@ -420,7 +420,8 @@ namespace Game
         public bool IsTacticalModeEnabled { get; private set; }
         public bool Paused { get; private set; }
         public event EventHandler TacticalModeDisabledEvent;
-        public bool IsAvailable() => true;
+        /// <summary>Whether the battle's level (levels.json TacticalMode) offers tactical mode.</summary>
+        public bool IsAvailable() => World?.GetGlobalComponent<MissionComponent>() is MissionComponent mc && mc.CurrentLevelDescriptor is LevelDescriptor d && mc.GetLevelData(d.LevelType, d.Scenario, d.Mission)?.TacticalMode == true;
         public bool EnterTacticalMode() { IsTacticalModeEnabled = true; return true; }
         public void ExitTacticalMode() { IsTacticalModeEnabled = false; TacticalModeDisabledEvent?.Invoke(this, EventArgs.Empty); }
         public void PauseInTacticalMode() => Paused = true;

@@ -303,6 +303,8 @@ namespace Game
         public bool IsRepeatable { get; set; } = true;
         public string MissionTipStringID { get; set; }
         public string LevelPath { get; set; }
+        /// <summary>The battle offers tactical mode (the HUD shows its button; otherwise the slow-mode button).</summary>
+        public bool TacticalMode { get; set; }
         public List<string> LoadingHintId { get; set; } = new List<string>();
         public int PlayerXP { get; set; }
         public int HeroXP { get; set; }

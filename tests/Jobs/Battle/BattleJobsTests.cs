@@ -95,6 +95,10 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("\"dialog.1_3_stand\"", HubRun.Screen);
 			run.Do("tap menu_missionDialog", "wait 1000", "tap btn_battle", "wait 1000", "tap ui_genericAlert/btn_confirm");
 			run.Shows("HUD");
+			// U12: this level offers no tactical mode (levels.json): the slow-mode button stands in its place.
+			Assert.Contains("HUDTacticalButton btn_tacticalMode hidden", HubRun.Screen);
+			run.Do("tap btn_slowMode");
+			Assert.Equal(0.5f, run.World.GetGlobalComponent<GameSpeedComponent>().BaseSpeed);
 			for (int i = 0; i < 30 && !HubRun.Screen.Contains("menu_missionDialog"); i++)
 			{
 				run.Do("tap btn_attack", "wait 1000");
