@@ -9,13 +9,13 @@ namespace Tests.Jobs.Hub
 	[Collection("Engine")]
 	public sealed class TutorialTests
 	{
-		static HubRun StartWithTutorials()
+		static HubRun StartWithTutorials(params string[] completed)
 		{
 			return new HubRun("RootMeta", "TutorialManager", editData: dir =>
 			{
 				var path = Path.Combine(dir, "tutorial.json");
 				var tutorial = JObject.Parse(File.ReadAllText(path));
-				tutorial["Completed"] = new JArray("tuto_first_battle");
+				tutorial["Completed"] = new JArray(completed);
 				File.WriteAllText(path, tutorial.ToString());
 			});
 		}
@@ -23,7 +23,7 @@ namespace Tests.Jobs.Hub
 		[Fact]
 		public void TheSummonTutorialHighlightsItsTargetGrantsItsRewardsAndRedirectsToPowerUp()
 		{
-			using var run = StartWithTutorials();
+			using var run = StartWithTutorials("tuto_first_battle");
 			var profile = run.World.GetProfile();
 			int hard = (int)profile.GetCurrencyAmount("Hard");
 			run.Shows("ui_genericAlert");
@@ -43,12 +43,19 @@ namespace Tests.Jobs.Hub
 			Assert.False(run.World.GetGlobalComponent<TutorialComponent>().IsTutorialRunning);
 		}
 
+		/// <summary>A new profile: the first tutorial's tips on the hub, then the next one's prompt; its skip leaves no tip on screen.</summary>
 		[Fact]
 		public void SkippingAtThePromptCompletesEveryTutorial()
 		{
 			using var run = StartWithTutorials();
+			run.Do("wait 1000");
+			Assert.Contains("\"tutorial.first_battle_welcome\"", HubRun.Screen);
+			run.Do("tap tutorialManager/mc_blocker", "wait 1500");
+			Assert.Contains("\"tutorial.first_battle_solo\"", HubRun.Screen);
+			run.Do("tap tutorialManager/mc_blocker", "wait 1500");
 			run.Shows("ui_genericAlert");
 			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1500");
+			Assert.Contains("TutorialManager tutorialManager hidden", HubRun.Screen);
 			var tutorials = run.World.GetGlobalComponent<TutorialComponent>();
 			Assert.False(tutorials.IsTutorialRunning);
 			Assert.Contains("tuto_powerup", tutorials.Completed);
