@@ -447,9 +447,12 @@ namespace Game
 
     public class GameLegacyPerformanceProfileComponent : Component
     {
-        public LegacyPerformanceProfileComponent.Generation CurrentGeneration { get; private set; } = LegacyPerformanceProfileComponent.Generation.Gen6;
-        public void SetCurrentGeneration(LegacyPerformanceProfileComponent.Generation generation) => CurrentGeneration = generation;
-        public void RemoveOverwriteGeneration() => CurrentGeneration = LegacyPerformanceProfileComponent.Generation.Gen6;
+        /// <summary>The device's own generation (profile.json "Device"); power saving overwrites it while on.</summary>
+        public LegacyPerformanceProfileComponent.Generation Generation { get; set; } = LegacyPerformanceProfileComponent.Generation.Gen6;
+        LegacyPerformanceProfileComponent.Generation? overwrite;
+        public LegacyPerformanceProfileComponent.Generation CurrentGeneration => overwrite ?? Generation;
+        public void SetCurrentGeneration(LegacyPerformanceProfileComponent.Generation generation) => overwrite = generation;
+        public void RemoveOverwriteGeneration() => overwrite = null;
     }
 
     public class LegacyPerformanceProfileComponent { public enum Generation { Gen4, Gen5, Gen6, Gen7, Gen8 } }

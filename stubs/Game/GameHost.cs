@@ -96,6 +96,12 @@ namespace Game
 
             var profile = world.Profile.GetUserComponent<PlayerProfileComponent>();
             Populate(Read(dataDir, "profile.json"), profile);
+            // The device (profile.json "Device"): its platform, its performance generation and the saved power-saving preference.
+            var device = Read(dataDir, "profile.json")["Device"] as JObject ?? new JObject();
+            PlatformInfo.CurrentPlatform = Enum.TryParse((string)device["Platform"], out PlatformInfo.PlatformType platform) ? platform : PlatformInfo.PlatformType.STEAM;
+            Populate(device, world.GetGlobalComponent<GameLegacyPerformanceProfileComponent>());
+            world.GetGlobalComponent<GamePreferencesComponent>().SetUserPreference("PowerSavingMode", (bool?)device["PowerSavingMode"] ?? false);
+            world.GetGlobalComponent<GamePreferencesComponent>().SaveUserPreferences();
             foreach (var hero in profile.Heroes) profile.RefreshStats(hero);
             // A friend's lent champion (profile.json ChampionLendings) is part of that friend's data (TeamSelection's friends tab).
             foreach (var friend in world.Social.GetUserComponent<GameSocialComponent>().SocialData) friend.ChampionLending = profile.GetChampionLending(friend.FedId) ?? friend.ChampionLending;

@@ -8,10 +8,13 @@ namespace Tests.Jobs.Hub
 	[Collection("Engine")]
 	public sealed class PromptTests
 	{
-		[Fact]
-		public void AfterThePushPromptTheNextHubLoadAsksForARatingThatOpensTheStoreReview()
+		/// <summary>The rating prompt is the Android one on a device of the data whose platform is Android.</summary>
+		[Theory]
+		[InlineData("STEAM", "menu_ratingApps", "menu.apprating_popup_title")]
+		[InlineData("Android", "menu_ratingAppsAndroid", "android.RATEGAME_TITLE")]
+		public void AfterThePushPromptTheNextHubLoadAsksForARatingThatOpensTheStoreReview(string platform, string name, string title)
 		{
-			using var run = new HubRun("RootMeta", "JournalToday", p => ((JArray)p["CompletedMissions"]).Add("SP_ADVENTURE/2/7/0"));
+			using var run = new HubRun("RootMeta", "JournalToday", p => { ((JArray)p["CompletedMissions"]).Add("SP_ADVENTURE/2/7/0"); p["Device"]["Platform"] = platform; });
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_confirm", "wait 1000");
@@ -19,8 +22,8 @@ namespace Tests.Jobs.Hub
 
 			// A language change reloads the hub: Main's first focus again.
 			run.Do("tap btn_settings", "wait 1000", "tap menu_setting/list_tabs/item_1", "wait 500", "tap btn_language1", "wait 500", "tap ui_genericAlert/btn_confirm", "wait 4000");
-			Assert.Contains("\"menu.apprating_popup_title\"", run.Shows("RatingThisGame"));
-			run.Do("tap menu_ratingApps/btn_link", "wait 500");
+			Assert.Contains("\"" + title + "\"", run.Shows(name));
+			run.Do("tap " + name + "/btn_link", "wait 500");
 			Assert.Contains(run.World.Browser.GameReviewUrl, run.World.Browser.OpenedUrls);
 		}
 

@@ -52,6 +52,10 @@ namespace Tests.Jobs.Hub
 			run.Do("tap list_social/item_0", "wait 300");
 			Assert.Contains(run.World.Browser.CustomerCareUrl, run.World.Browser.OpenedUrls);
 			Assert.Contains("SocialNetworkButton btn_facebook hidden", HubRun.Screen);
+			// The data's device (Gen7) is offered power saving; turning it on overwrites the generation.
+			run.Do("tap mc_graphicsCheckBox", "wait 300");
+			Assert.True(preferences.PowerSavingMode);
+			Assert.Equal(LegacyPerformanceProfileComponent.Generation.Gen6, run.World.GetGlobalComponent<GameLegacyPerformanceProfileComponent>().CurrentGeneration);
 		}
 
 		/// <summary>A drag of the music handle sets the volume while it moves; the lift saves it, and the reopened tab shows it.</summary>
