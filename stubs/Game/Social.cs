@@ -610,7 +610,7 @@ namespace Game
 
         public void CompleteTutorialSideBlock(string id) { if (!Completed.Contains(id)) Completed.Add(id); }
         public static void CompleteRemainingTutorial() { var t = GameApplication.Instance?.World?.GetGlobalComponent<TutorialComponent>(); t?.CompleteAll(); }
-        void CompleteAll() { foreach (var t in Tutos) if (!Completed.Contains(t.Id)) Completed.Add(t.Id); Current = null; }
+        void CompleteAll() { var current = Current; foreach (var t in Tutos) if (!Completed.Contains(t.Id)) Completed.Add(t.Id); Current = null; if (current != null) TutorialEndedEvent?.Invoke(this, new TutorialEventArgs { Tdata = current }); }
         public static void JustEndIt() { var t = GameApplication.Instance?.World?.GetGlobalComponent<TutorialComponent>(); if (t?.Current != null) t.CompletedTuto(t.Current.Id, true); }
         public bool OnMenuOpen(string viewId) => Current != null && Current.TutorialDefName == viewId;
         public void OnDeadScreen(LevelType levelType, string missionId, string scenarioId) { if (Current != null) TutorialFailureEvent?.Invoke(this, new TutorialEventArgs { Tdata = Current }); }

@@ -1253,11 +1253,10 @@ namespace UserInterface.Managers
 		private void PromptSkipTutorialCallback(object sender, PopUpAnswer args)
 		{
 			_tutorialBridge.UnregisterExceptionTarget(Root.LayerPopUps);
-			// RIGHT skips the whole tutorial (and clears the one on screen). Any other answer continues with the next step.
+			// RIGHT skips the whole tutorial. Any other answer continues with the next step.
 			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				_tutorialBridge.SkipTutorial();
-				ClearTutorial();
 			}
 			else
 			{

@@ -204,6 +204,9 @@ namespace UserInterface.Bridges.Tutorial
 
 		private void TutorialEndedHandler(object sender, TutorialEventArgs e)
 		{
+			UITutorialEventArgs utea = new UITutorialEventArgs();
+			utea.TutorialId = e.Tdata?.Id;
+			TutorialEnd?.Invoke(this, utea);
 		}
 
 		/// <summary>
