@@ -134,7 +134,7 @@ namespace Ixtarex.OnlinePlatform
 						Listening = true;
 						state = ChatRoomState.Listening;
 						// Read returns Listening for blank lines and data lines, so only
-						// cancellation or a disconnect notice leaves this loop.
+						// cancellation, the end of the stream or a disconnect notice leaves this loop.
 						while (!cts.IsCancellationRequested && state == ChatRoomState.Listening)
 						{
 							state = await Read(streamReader, cts.Token);
@@ -333,9 +333,14 @@ namespace Ixtarex.OnlinePlatform
 			var state = ChatRoomState.Listening;
 			try
 			{
-				// Blank keep-alive lines are skipped and leave the state at Listening.
+				// Blank keep-alive lines are skipped and leave the state at Listening; the end of
+				// the stream (null) ends listening.
 				var line = await reader.ReadLineAsync(ct);
-				if (!string.IsNullOrWhiteSpace(line))
+				if (line == null)
+				{
+					state = ChatRoomState.Idle;
+				}
+				else if (!string.IsNullOrWhiteSpace(line))
 				{
 					state = ParseLine(line, ct);
 				}

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
 using Xunit;
@@ -30,6 +32,20 @@ namespace Tests.Platform
             roomA.StopListening();
             await listening.WaitAsync(Platform.Timeout);
             Assert.False(roomA.Listening);
+        }
+
+        [Fact]
+        public async Task TheEndOfTheListenStreamEndsListening()
+        {
+            using var platform = new Platform();
+            var room = await (await platform.Login("device-a")).GetService<ChatService>().SubscribeToChannel("global", "en", ct: Platform.Timeout);
+            var listening = room.StartListening(Platform.Timeout);
+            Assert.True(SpinWait.SpinUntil(() => room.Listening, 5000));
+
+            platform.State.CloseStreams();
+
+            Assert.Equal(ChatRoomState.Idle, await listening.WaitAsync(TimeSpan.FromSeconds(5)));
+            Assert.False(room.Listening);
         }
 
         [Fact]
