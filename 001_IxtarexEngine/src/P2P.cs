@@ -183,7 +183,7 @@ namespace Ixtarex.Engine
         {
             try
             {
-                discoveredSocket = new UdpClient(0);
+                var socket = discoveredSocket = new UdpClient(0);
                 try
                 {
                     discoveredSocket.EnableBroadcast = true;
@@ -219,7 +219,7 @@ namespace Ixtarex.Engine
                 }
                 finally
                 {
-                    discoveredSocket.Close();
+                    socket.Close();
                 }
             }
             catch (Exception e)

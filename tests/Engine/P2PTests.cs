@@ -29,11 +29,17 @@ namespace Tests.Engine
 			P2P.OnRoomDiscovered += discovered;
 			try
 			{
-				Frames.RunUntil(() =>
+				Func<bool> search = () =>
 				{
 					if (DateTime.Now - P2P.DiscoverTime > TimeSpan.FromMilliseconds(200)) P2P.Discover();
 					return found != null;
-				});
+				};
+				Frames.RunUntil(search);
+				// a second room search: the first search's loop closes only its own socket
+				P2P.OnRoomDiscovered -= discovered;
+				found = null;
+				P2P.OnRoomDiscovered += discovered;
+				Frames.RunUntil(search);
 				new P2PRoom(found, clientWorld).Connect();
 				Frames.RunUntil(() => client.IsConnected);
 			}
