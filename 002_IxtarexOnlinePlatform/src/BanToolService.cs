@@ -46,7 +46,7 @@ namespace Ixtarex.OnlinePlatform
         /// Only page is required; every other filter left null is passed through unchanged to the
         /// request builder.
         /// </summary>
-        public async Task RetrieveCampaigns(CancellationToken ct,
+        public async Task<string> RetrieveCampaigns(CancellationToken ct,
                                             int page, string id = null,
                                             string creatorEmailAddress = null,
                                             string action = null,
@@ -62,9 +62,9 @@ namespace Ixtarex.OnlinePlatform
 					page, id, creatorEmailAddress, action, startDate, endDate, pageLimit, campaignAccountsType))
                 {
                     var response = await Session.JsonRequest(httpRequestMessage, ct);
-                    // The indented text is computed but never returned, so a caller only learns
-                    // whether the request threw. A body that is not a JSON object gives null here.
+                    // A body that is not a JSON object gives null here.
                     var result = (response.Token as JObject)?.ToString(Newtonsoft.Json.Formatting.Indented);
+                    return result;
                 }
             }
             catch (Exception e)

@@ -149,11 +149,11 @@ namespace PlatformServer
             return Reply.Json(call.Account.Info());
         }
 
-        /// <summary>Staff actions; the staff credential and password must be those of an account.</summary>
+        /// <summary>Staff actions; the staff credential and password must be those of a staff account of the state.</summary>
         private static Reply BanTool(State state, Call call)
         {
             var staff = state.FindAccount(call.Get("staff_credential"));
-            if (staff == null || !staff.Passwords.TryGetValue(call.Get("staff_credential"), out var password) || password != call.Get("staff_password"))
+            if (staff == null || !state.Staff.Contains(staff.FedId) || !staff.Passwords.TryGetValue(call.Get("staff_credential"), out var password) || password != call.Get("staff_password"))
                 return Reply.Error(403, "not a staff account");
             if (call.PathIs("bantool", "campaigns") && call.Method == "POST")
             {

@@ -67,6 +67,8 @@ namespace PlatformServer
         public Dictionary<string, HashSet<string>> BadWords = new Dictionary<string, HashSet<string>>();
         public Dictionary<string, HashSet<string>> GoodWords = new Dictionary<string, HashSet<string>>();
         public List<JObject> Campaigns = new List<JObject>();
+        /// <summary>The fed ids of the staff accounts: only they may use the ban tool.</summary>
+        public HashSet<string> Staff = new HashSet<string>();
         public List<string> BanReasons = new List<string> { "cheating", "abuse", "spam" };
         public JObject Crm = new JObject();
         public Dictionary<string, List<JObject>> Inboxes = new Dictionary<string, List<JObject>>();

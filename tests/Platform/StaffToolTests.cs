@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
 using Newtonsoft.Json.Linq;
@@ -29,6 +30,7 @@ namespace Tests.Platform
         {
             using var platform = new Platform();
             var staff = await platform.Login("staff", "staff-password");
+            platform.State.Staff.Add(staff.FedId.ToString());
             var target = await platform.Login("target");
             var banned = false;
             target.UserBanned += (s, e) => banned = true;
@@ -36,6 +38,10 @@ namespace Tests.Platform
             banTool.BanToolCredential = "device_id:staff";
             banTool.BanToolPassword = "wrong";
             var users = new List<SuspiciousUser> { new SuspiciousUser { Credential = target.FedId, Reason = "botting" } };
+            var notStaff = target.GetService<BanToolService>();
+            notStaff.BanToolCredential = "device_id:target";
+            notStaff.BanToolPassword = "secret";
+            await Assert.ThrowsAsync<OnlineRequestFailedException>(() => notStaff.ApplyActions(Platform.Timeout, users, new List<BanToolCampaign.SanctionType> { BanToolCampaign.SanctionType.Ban }, "x"));
 
             await Assert.ThrowsAsync<OnlineRequestFailedException>(() => banTool.ApplyActions(Platform.Timeout, users, new List<BanToolCampaign.SanctionType> { BanToolCampaign.SanctionType.Ban }, "x"));
             banTool.BanToolPassword = "staff-password";
@@ -46,7 +52,8 @@ namespace Tests.Platform
             Assert.True(banned);
             Assert.Contains("botting", JArray.Parse(await banTool.RetrieveReasons(Platform.Timeout)).Values<string>());
             Assert.Contains("Ban", JArray.Parse(await banTool.RetrieveActions(Platform.Timeout)).Values<string>());
-            await banTool.RetrieveCampaigns(Platform.Timeout, 1, action: "Ban");
+            var campaigns = JObject.Parse(await banTool.RetrieveCampaigns(Platform.Timeout, 1, action: "Ban"));
+            Assert.Equal(target.FedId.ToString(), (string)campaigns["campaigns"].Single()["users"][0]["credential"]);
         }
 
         [Fact]
