@@ -136,6 +136,10 @@ namespace Ixtarex.Engine
             if (IsPublicRoom == true && Room != null)
             {
                 RoomLanguage = to.Language.LanguageCode;
+                // The join still listening in the old language ends first: a start before that
+                // would get it back from the shared task instead of joining again.
+                StopListeningTask();
+                await connectToChatRoomTask.RunTask(() => Task.CompletedTask);
                 RestartListeningTask();
             }
         }

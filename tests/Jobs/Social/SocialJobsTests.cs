@@ -54,6 +54,16 @@ namespace Tests.Jobs.Social
 		}
 
 		[Fact]
+		public void ChangingTheLanguageRejoinsTheGlobalChannelInTheNewLanguage()
+		{
+			using var run = StartHub("OneParty");
+			Listening(run, "channel-global-en");
+			run.Do("tap btn_settings", "wait 1000", "tap menu_setting/list_tabs/item_1", "wait 500", "tap btn_language1", "wait 500", "tap ui_genericAlert/btn_confirm");
+			Listening(run, "channel-global-fr");
+			Frames.RunUntil(() => run.World.Social.GetUserComponent<GameGlobalChatComponent>().RoomState == ChatRoomState.READY);
+		}
+
+		[Fact]
 		public void FriendsTabListsTheFriendsAndAcceptingAPendingRequestMakesAFriend()
 		{
 			using var run = StartHub();
