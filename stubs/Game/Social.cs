@@ -436,6 +436,8 @@ namespace Game
         public override void OnStart()
         {
             SetCurrentUser(FedId, World?.GetProfile()?.PlayerName ?? FedId.ToString());
+            // a rename (ChangeName) is the name the next messages go out under
+            if (World?.GetProfile() is PlayerProfileComponent profile) profile.PlayerProfileUpdate += (s, e) => SetCurrentUser(FedId, profile.PlayerName);
             base.OnStart();
         }
     }
@@ -452,6 +454,7 @@ namespace Game
                 AutomaticSelfStart = true;
             }
             SetCurrentUser(FedId, World?.GetProfile()?.PlayerName ?? FedId.ToString());
+            if (World?.GetProfile() is PlayerProfileComponent profile) profile.PlayerProfileUpdate += (s, e) => SetCurrentUser(FedId, profile.PlayerName);
             base.OnStart();
         }
 

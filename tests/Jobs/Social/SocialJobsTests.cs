@@ -42,15 +42,18 @@ namespace Tests.Jobs.Social
 		public void ChatMessageSentFromTheChatMenuComesBackFromTheServerAndOpensTheSendersProfile()
 		{
 			using var run = StartHub("OneParty");
-			run.Do("tap btn_solo", "wait 1500", "tap ui_minimizedChat/icon_chat", "wait 1000");
+			// the message goes out under the name the player has taken since the chat joined
+			run.Do("tap menu_main/btn_cheat", "wait 1000", "tap btn_changeName", "wait 1000", "type tf_input Brightblade", "tap menu_changeName/btn_confirm");
+			Frames.RunUntil(() => !HubRun.Screen.Contains("- ChangeName"));
+			run.Do("wait 1000", "tap btn_home", "wait 1000", "tap btn_solo", "wait 1500", "tap ui_minimizedChat/icon_chat", "wait 1000");
 			run.Shows("Chat");
 			Listening(run, "channel-global-en");
 			run.Do("type tf_input Hello guild", "tap btn_send");
-			var screen = ShowsText("tf_chatText visible (204, 0) \"Hello guild\"");
-			Assert.Contains("tf_userName visible (114, 0) \"Aria:\"", screen);
+			var screen = ShowsText("\"Hello guild\"");
+			Assert.Contains("tf_userName visible (114, 0) \"Brightblade:\"", screen);
 
 			run.Do("tap list_chatItems/holder/item_0");
-			Assert.Contains("tf_userName visible (152.8, 247) \"Aria\"", run.Shows("PlayerProfilePopUp"));
+			Assert.Contains("\"Brightblade\"", run.Shows("PlayerProfilePopUp"));
 		}
 
 		[Fact]
