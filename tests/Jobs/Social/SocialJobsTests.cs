@@ -254,13 +254,13 @@ namespace Tests.Jobs.Social
 			Assert.DoesNotContain("\"Lea\"", HubRun.Screen);
 		}
 			/// <summary>Another player's client says the text in the chat channel or room, through the platform's ChatService.</summary>
-		static void Says(Session player, string name, string room, bool channel, string text)
+		static void Says(Session player, string name, string room, bool channel, string text, string type = "RegularChat")
 		{
 			Task.Run(async () =>
 			{
 				var chat = player.GetService<ChatService>();
 				var joined = channel ? await chat.SubscribeToChannel(room, "en") : await chat.SubscribeToRoom(room, "en");
-				await joined.SendMessage(new ChatUser { Credential = player.FedId, Nickname = name }, "[RegularChat]" + text, ChatApi.MessageType.REGULAR, new CustomProperties(), default);
+				await joined.SendMessage(new ChatUser { Credential = player.FedId, Nickname = name }, "[" + type + "]" + text, ChatApi.MessageType.REGULAR, new CustomProperties(), default);
 			}).Wait();
 		}
 
@@ -294,12 +294,20 @@ namespace Tests.Jobs.Social
 			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1000", "tap btn_home", "wait 1000", "tap btn_solo", "wait 1500", "tap ui_minimizedChat/icon_chat", "wait 1000");
 			run.Do("tap menu_chat/list_tabs/holder/item_1", "wait 500");
 			Listening(run, "room-clan-clan1");
-			Says(OtherPlayer(run, "Kai"), "Kai", "clan-clan1", false, "Raid at nine");
+			var kai = OtherPlayer(run, "Kai");
+			Says(kai, "Kai", "clan-clan1", false, "", "Enter");
+			Says(kai, "Kai", "clan-clan1", false, "Raid at nine");
 			ShowsText("\"Raid at nine\"");
 			run.Do("type tf_input On my way", "tap btn_send");
 			ShowsText("\"On my way\"");
 			lock (run.Server)
 				Assert.Contains(run.Server.ChatRooms["room-clan-clan1"].Messages, m => (string)m["message"] == "[RegularChat]On my way");
+
+			// the players present: Aria, who greeted the room she joined, and Kai, whose row opens his profile
+			var users = Regex.Matches(HubRun.Screen, @"ChatUserItem (item_\d+) visible(?:(?!ChatUserItem)[^\n]*\n)*?\s*TextBase tf_userName visible [^""]*""([^""]*)""").ToDictionary(m => m.Groups[2].Value, m => m.Groups[1].Value);
+			Assert.Equal(new[] { "Aria", "Kai" }, users.Keys.OrderBy(n => n));
+			run.Do("tap list_userItems/holder/" + users["Kai"]);
+			Assert.Contains("\"Kai\"", run.Shows("PlayerProfilePopUp"));
 		}
 		/// <summary>Joins the seeded guild Iron Wolves from JoinGuild's suggestions and opens its GuildInfo.</summary>
 		static void JoinIronWolves(HubRun run)

@@ -85,6 +85,7 @@ namespace UserInterface.Bridges.Chat
         /// </summary>
         public override void Destroy()
         {
+            SendBye();
             if (_globalChatComponent != null)
             {
                 _globalChatComponent.ChatRoomJoined -= RoomJoinedHandler;
@@ -126,6 +127,10 @@ namespace UserInterface.Bridges.Chat
             // The bridge listens to its own warning event, so anyone raising ChatWarningReceived
             // also gets a generic alert shown.
             ChatWarningReceived += OnChatBridgeChatWarningReceived;
+
+            // The rooms already joined (a reload, the way back from a battle) hear the player again;
+            // a room joined later hears him in RoomJoinedHandler, and Destroy says goodbye.
+            SendHello();
         }
 
         #region EventHandlers
@@ -140,6 +145,7 @@ namespace UserInterface.Bridges.Chat
 
         private void RoomJoinedHandler(ClientChatComponent sender, ChatRoom chatRoom, ChatOperationResult result)
 	    {
+		    SendHello();
 		    RoomJoined?.Invoke(this, chatRoom, result);
 	    }
 
