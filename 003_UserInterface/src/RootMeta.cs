@@ -126,7 +126,7 @@ namespace UserInterface
                             MenuStack.Push(typeof(SoloModes));
                             MenuStack.Push(typeof(BossDungeon));
                             break;
-                        case LevelType.Normal:
+                        case LevelType.SP_ADVENTURE:
                             MenuStack.Push(typeof(SoloModes));
                             MenuStack.Push(typeof(Adventure));
                             break;

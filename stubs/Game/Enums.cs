@@ -25,7 +25,7 @@ namespace Game
     public enum GearStatsType { Unknown, Attack, Defense, Health, Speed, CritChance, CriticalDamage, Accuracy, Resistance }
     public enum HeroVote { None, Bad, Neutral, Good }
     /// <summary>The game names one level type in several ways: the adventure (SP_ADVENTURE, the first: the solo modes' adventure tile is default(LevelType)), the tower (Tower) and the solo modes' tiles have aliases.</summary>
-    public enum LevelType { SP_ADVENTURE, Arena, ArenaEvent, AsyncPVP, Boss, BOSS_DUNGEON, BOSS_FIGHT, BOSS_PVP, BossMemorial, CHALLENGE, Challengers, ChampionEvent, Colosseum, CTF, DAILY_DUNGEON, DUEL_DEATHMATCH_MEDIUM, DUEL_DEATHMATCH_SMALL, Dungeon, DUNGEON_BOSS, DungeonBossOrTrial, DungeonChallenge, Foo, GroupPlay, Hunt, LEVEL_ARENA, LEVEL_TYPE_MOBA_EVENT, LEVEL_WORLDMAP, LVL_TYPE_COOP, MAIN, MOBA, MOBA_CAPTURE_POINT_SMALL, MobaCasual, MobaCompetitive, MobaLobby, MOBARandom, MobaRival, MONTHLY_TOWER, ONE_V_ONE, PVP, PVP_RANKING, Raid, Rival, RivalArena, Rivals, SinglePlayer, THREE_V_THREE, Tower, Trial, TW_SIEGE_MEDIUM, WEEKLY_RAID, Normal = SP_ADVENTURE, Scenario = SP_ADVENTURE, SOLO = SP_ADVENTURE, ADVENTURE = SP_ADVENTURE, Campaign = SP_ADVENTURE, SCENARIO_TOWER = Tower, LEVEL_TOWER = Tower, ADVENTURE_MC = SP_ADVENTURE, LVL_TYPE_BOSS = Dungeon, LVL_TYPE_BOSS_SPECIAL_EVENT = ChampionEvent, LVL_TYPE_ULTIMATE_BLITZ = Tower }
+    public enum LevelType { SP_ADVENTURE, Arena, ArenaEvent, AsyncPVP, Boss, BOSS_DUNGEON, BOSS_FIGHT, BOSS_PVP, BossMemorial, CHALLENGE, Challengers, ChampionEvent, Colosseum, CTF, DAILY_DUNGEON, DUEL_DEATHMATCH_MEDIUM, DUEL_DEATHMATCH_SMALL, Dungeon, DUNGEON_BOSS, DungeonBossOrTrial, DungeonChallenge, Foo, GroupPlay, Hunt, LEVEL_ARENA, LEVEL_TYPE_MOBA_EVENT, LEVEL_WORLDMAP, LVL_TYPE_COOP, MAIN, MOBA, MOBA_CAPTURE_POINT_SMALL, MobaCasual, MobaCompetitive, MobaLobby, MOBARandom, MobaRival, MONTHLY_TOWER, ONE_V_ONE, PVP, PVP_RANKING, Raid, Rival, RivalArena, Rivals, SinglePlayer, THREE_V_THREE, Tower, Trial, TW_SIEGE_MEDIUM, WEEKLY_RAID }
     public enum LoadingHintType { CHAMPION, NORMAL }
     public enum MOBAPingType { AreaAttack, AreaDefence, MapAssistance, PING_ATTACK_SERVER, PING_CLICK_ATTACK, PING_CLICK_DEFEND, PING_CLICK_RALLY, PING_DEFEND_SERVER, PING_HOVER_ATTACK, PING_HOVER_ATTACK_SERVER, PING_HOVER_DEFEND, Position }
     public enum MinimapIconType { AURA, BOSS_ENEMY, BOSS_NEUTRAL, CHAMPION, CREEP_BIG, CREEP_SMALL, MINIMAP_ICON_BUFFCAMP, MINIMAP_ICON_MINIBOSS, MINION, NEXUS, SCORPION, TOWER, TURRET, TypeCaptain, TypeChampion, TypeHuge, TypeJungle, TypeMinion, TypeShield, TypeTower }
@@ -42,7 +42,7 @@ namespace Game
     public enum Difficulty { Normal, Epic, Legendary, ALL, ELITE, EXTREME, HARD, Hell, HEROIC, Legend, MEDIUM, VERY_HARD, EasyMode, EASY = Normal }
     public static class LevelTypeExtensions
     {
-        /// <summary>The first declared name of a level type (its aliases print as any of their names): the key the profile's data uses.</summary>
+        /// <summary>The name of a level type: the key the profile's data uses.</summary>
         public static string Key(this LevelType levelType) => typeof(LevelType).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).First(f => (LevelType)f.GetValue(null) == levelType).Name;
     }
 }

@@ -1350,7 +1350,7 @@ namespace UserInterface.Managers
         {
             switch (levelType)
             {
-                case LevelType.Scenario: return MenuGameMode.Scenario;
+                case LevelType.SP_ADVENTURE: return MenuGameMode.Scenario;
                 case LevelType.DUNGEON_BOSS: return MenuGameMode.DungeonBoss;
                 case LevelType.Tower: return MenuGameMode.Tower;
                 case LevelType.RivalArena: return MenuGameMode.Rivals;

@@ -79,7 +79,7 @@ namespace Tests.Jobs.Journal
 			using var run = new HubRun("RootMeta", "JournalToday", p => p["UnlockedScenarios"]["Dungeon"] = 0);
 			run.Do("wait 9000"); // the first login of the day plays each calendar's claim, then shows Today
 			run.Do("tap menu_journal_today/mc_dungeonHolder", "wait 1000");
-			Assert.Contains("\"menu.unlock_condition_" + LevelType.Dungeon + "_long\"", HubRun.Screen);
+			Assert.Contains("\"menu.unlock_condition_Dungeon_long\"", HubRun.Screen);
 			Assert.DoesNotContain("menu_boss", HubRun.Screen);
 		}
 

@@ -261,7 +261,7 @@ namespace UserInterface.Bridges.Challenge
                         // Otherwise it stops after opening the menus.
                         if (Root.MenuStack.GetMenuByType<Menus.SOLO.Adventure.Adventure>().CurrentScenarioMap != null)
                         {
-                            int currentMission = GameplayBrige.GetLatestRepeatableIndexFromScenario(GameplayBrige.GetCurrentScenarioId(LevelType.ADVENTURE_MC), Difficulty.Normal);
+                            int currentMission = GameplayBrige.GetLatestRepeatableIndexFromScenario(GameplayBrige.GetCurrentScenarioId(LevelType.SP_ADVENTURE), Difficulty.Normal);
                             var scenarioList = new Managers.RedirectionHint("adventure_list_mission", "EnterView", "menu_adventure_pop_up", currentMission);
                             var battleBtn = new Managers.RedirectionHint("worldmap_btn_battle", "ClickTarget");
                             RedirectionHintManager.BeginRedirection(scenarioList, battleBtn);
@@ -691,12 +691,12 @@ namespace UserInterface.Bridges.Challenge
                         Root.MenuStack.Push(typeof(Menus.SOLO.SoloModes));
                         Root.MenuStack.Push(typeof(Menus.SOLO.Adventure.Adventure));
 
-                        string scenarioID = GameplayBrige.GetCurrentScenarioId(LevelType.ADVENTURE_MC);
+                        string scenarioID = GameplayBrige.GetCurrentScenarioId(LevelType.SP_ADVENTURE);
                         string firstMission = GameplayBrige.GetLatestRepeatableMissionIDFromScenario(scenarioID,Difficulty.Normal) ;
 
                         if (!string.IsNullOrEmpty(firstMission))
                         {
-                            Gameplay.GameplayBridge.LevelType = LevelType.Scenario;
+                            Gameplay.GameplayBridge.LevelType = LevelType.SP_ADVENTURE;
                             Gameplay.GameplayBridge.ScenarioID = scenarioID;
                             Gameplay.GameplayBridge.MissionID = firstMission;
                             Gameplay.GameplayBridge.Difficulty = Difficulty.Normal;
@@ -808,7 +808,7 @@ namespace UserInterface.Bridges.Challenge
 
             if (rawData.Matcher is MissionAchievement || rawData.Matcher is MissionAttemptAchievement)
             {
-                LevelType levelType = LevelType.Scenario;
+                LevelType levelType = LevelType.SP_ADVENTURE;
                 string param = (rawData.Matcher is MissionAchievement) ? (rawData.Matcher as MissionAchievement).Scenario : (rawData.Matcher as MissionAttemptAchievement).Scenario;
                 string param2 = (rawData.Matcher is MissionAchievement) ? (rawData.Matcher as MissionAchievement).Mission : (rawData.Matcher as MissionAttemptAchievement).Mission;
                 Difficulty? difficulty = (rawData.Matcher is MissionAchievement) ? (rawData.Matcher as MissionAchievement).Difficulty : (rawData.Matcher as MissionAttemptAchievement).Difficulty;
@@ -831,7 +831,7 @@ namespace UserInterface.Bridges.Challenge
                 // default.
                 switch (levelType)
                 {
-                    case LevelType.Scenario:
+                    case LevelType.SP_ADVENTURE:
                     case LevelType.Dungeon:
                     case LevelType.Boss:
                     case LevelType.Tower:
@@ -1056,7 +1056,7 @@ namespace UserInterface.Bridges.Challenge
             var missionBridge = Root.GetBridge<Mission.MissionBridge>();
             var RedirectionHintManager = Root.GetControl<Managers.RedirectionHintManager>();
 
-            LevelType levelType = LevelType.Scenario;
+            LevelType levelType = LevelType.SP_ADVENTURE;
             string param = (rawData.Matcher is MissionAchievement) ? (rawData.Matcher as MissionAchievement).Scenario : (rawData.Matcher as MissionAttemptAchievement).Scenario;
             string param2 = (rawData.Matcher is MissionAchievement) ? (rawData.Matcher as MissionAchievement).Mission : (rawData.Matcher as MissionAttemptAchievement).Mission;
             Difficulty? difficulty = (rawData.Matcher is MissionAchievement) ? (rawData.Matcher as MissionAchievement).Difficulty : (rawData.Matcher as MissionAttemptAchievement).Difficulty;
@@ -1077,13 +1077,13 @@ namespace UserInterface.Bridges.Challenge
 
             switch (levelType)
             {
-                case LevelType.Scenario:
+                case LevelType.SP_ADVENTURE:
                     // Current ids are filled in only for non-Normal difficulty. For Normal, empty
                     // ids fall through to the world-map hint.
                     if (difficulty != null && difficulty != Difficulty.Normal)
                     {
-                        if (string.IsNullOrEmpty(param)) param = gameplayBridge.GetCurrentScenarioId(LevelType.Scenario, difficulty);
-                        if (string.IsNullOrEmpty(param2)) param2 = gameplayBridge.GetCurrentMissionId(LevelType.Scenario, param, difficulty);
+                        if (string.IsNullOrEmpty(param)) param = gameplayBridge.GetCurrentScenarioId(LevelType.SP_ADVENTURE, difficulty);
+                        if (string.IsNullOrEmpty(param2)) param2 = gameplayBridge.GetCurrentMissionId(LevelType.SP_ADVENTURE, param, difficulty);
                     }
 
                     if (!string.IsNullOrEmpty(param) && !string.IsNullOrEmpty(param2))
@@ -1135,11 +1135,11 @@ namespace UserInterface.Bridges.Challenge
 
                     // An unlocked, unclaimed mission goes straight to the pre-battle dialog or
                     // team selection. A claimable one falls through with only the menus open.
-                    if (gameplayBridge.IsMissionUnlocked(LevelType.Scenario, param, param2, difficulty?? Difficulty.Normal))
+                    if (gameplayBridge.IsMissionUnlocked(LevelType.SP_ADVENTURE, param, param2, difficulty?? Difficulty.Normal))
                     {
                         if (!missionBridge.IsMissionClaimable(param, param2, difficulty?? Difficulty.Normal))
                         {
-                            gameplayBridge.SetCurrentLevel(new LevelDescriptor { LevelType = LevelType.Scenario, Scenario = param, Mission = param2, Difficulty = difficulty ?? Difficulty.Normal });
+                            gameplayBridge.SetCurrentLevel(new LevelDescriptor { LevelType = LevelType.SP_ADVENTURE, Scenario = param, Mission = param2, Difficulty = difficulty ?? Difficulty.Normal });
                             Root.ActiveGameMode = global::UserInterface.Managers.RootManager.MenuGameMode.Scenario;
                             if (missionBridge.HasNewDialog(param, param2) && missionBridge.GetMissionDialogs(param, param2, DialogComponent.DialogTrigger.PreBattle).Count > 0)
                             {
@@ -1152,7 +1152,7 @@ namespace UserInterface.Bridges.Challenge
                             return;
                         }  
                     }
-                    else if (gameplayBridge.IsScenarioUnlocked(LevelType.Scenario, param))
+                    else if (gameplayBridge.IsScenarioUnlocked(LevelType.SP_ADVENTURE, param))
                     {
                         var scenario = new Managers.RedirectionHint("adventure_list_mission", "ClickTarget", null, Convert.ToInt32(param2) -1);
                         RedirectionHintManager.BeginRedirection(scenario);                        

@@ -266,7 +266,7 @@ namespace UserInterface.Bridges.Gameplay
             }
             else
             {
-                LevelType = LevelType.Normal;
+                LevelType = LevelType.SP_ADVENTURE;
                 ScenarioID = GameplayBridge.UNASSIGNED_ID;
                 MissionID = GameplayBridge.UNASSIGNED_ID;
                 Difficulty = Difficulty.ALL;
@@ -503,7 +503,7 @@ namespace UserInterface.Bridges.Gameplay
                     rewards.Add(Assets._loaded.gear_slot_01_4);
                     rewards.Add(Assets._loaded.previewHighGenericEssence);
                     break;
-                case LevelType.Normal:
+                case LevelType.SP_ADVENTURE:
                     rewards.Add(Assets._loaded.Soft);
                     rewards.Add(Assets._loaded.icon_doubleXP);
                     break;
@@ -554,7 +554,7 @@ namespace UserInterface.Bridges.Gameplay
                         redDots++;
                     }
                     break;
-                case LevelType.Normal:
+                case LevelType.SP_ADVENTURE:
                 case LevelType.MOBA:
                 case LevelType.Trial:
                 case LevelType.Foo:
@@ -650,7 +650,7 @@ namespace UserInterface.Bridges.Gameplay
 
             switch (levelType)
             {
-                case LevelType.Normal:
+                case LevelType.SP_ADVENTURE:
                     return MissionBridge.GetScenarioName(scenarioID);
                 case LevelType.Dungeon:
                     return DebugGetDungeonScenarioName(scenarioID);
@@ -826,7 +826,7 @@ namespace UserInterface.Bridges.Gameplay
             // the mission id, and a missing level gives null.
             int mission = Convert.ToInt32(missionID) + 1;
             int scenario = Convert.ToInt32(scenarioID);
-            if (levelType == LevelType.Normal || levelType == LevelType.Tower)
+            if (levelType == LevelType.SP_ADVENTURE || levelType == LevelType.Tower)
             {
                 if (mission > GetMissionCount(levelType.Value, scenarioID))
                 {
@@ -1054,13 +1054,13 @@ namespace UserInterface.Bridges.Gameplay
 
             int intVal;
             // Story tips need a scenario of 1 or more. A blank or invalid id falls back to "1".
-            if (levelType == LevelType.Normal && (!Int32.TryParse(scenarioID, out intVal) || intVal < 1))
+            if (levelType == LevelType.SP_ADVENTURE && (!Int32.TryParse(scenarioID, out intVal) || intVal < 1))
                 scenarioID = "1";
 
             String tipId;
             switch (levelType)
             {
-                case LevelType.Normal:
+                case LevelType.SP_ADVENTURE:
                     tipId = isForPause ? "hud.hud_pause_generic_body" : ("scenarios.tip_" + scenarioID + "_" + missionID);
                     break;
                 case LevelType.Tower:
@@ -1083,7 +1083,7 @@ namespace UserInterface.Bridges.Gameplay
                     break;
             }
 
-            if (levelType == LevelType.Normal)
+            if (levelType == LevelType.SP_ADVENTURE)
             {
 
                 // This uses the static Difficulty, not a parameter. The epic or legend variant is
@@ -1115,7 +1115,7 @@ namespace UserInterface.Bridges.Gameplay
                     return "menu.arena_title";
                 case LevelType.Dungeon:
                     return "menu.bossraids_title";
-                case LevelType.Normal:
+                case LevelType.SP_ADVENTURE:
                     return "menu.adventure_title";
                 case LevelType.Rivals:
                     return "menu.challengers_title";
@@ -1440,7 +1440,7 @@ namespace UserInterface.Bridges.Gameplay
                 levelType = LevelType;
 
             // Every mode returns true.
-            if (levelType == LevelType.Normal || levelType == LevelType.Tower)
+            if (levelType == LevelType.SP_ADVENTURE || levelType == LevelType.Tower)
             {
                 return true;
             }
@@ -1483,7 +1483,7 @@ namespace UserInterface.Bridges.Gameplay
             if (difficulty == null)
                 difficulty = Difficulty;
 
-            ScenarioVO scenarioVO = GetScenario(LevelType.Normal, scenarioID);
+            ScenarioVO scenarioVO = GetScenario(LevelType.SP_ADVENTURE, scenarioID);
             if (scenarioVO == null)
                 return -1;
             // Unlocked is indexed by the difficulty cast to int, which throws outside 0 to 2. The
@@ -1499,7 +1499,7 @@ namespace UserInterface.Bridges.Gameplay
             if (difficulty == null)
                 difficulty = Difficulty;
 
-            ScenarioVO scenarioVO = GetScenario(LevelType.Normal, scenarioID);
+            ScenarioVO scenarioVO = GetScenario(LevelType.SP_ADVENTURE, scenarioID);
             if (scenarioVO == null)
                 return null;
             // ElementAtOrDefault returns false for an out-of-range difficulty instead of throwing.

@@ -194,7 +194,7 @@ namespace UserInterface.Bridges.Gameplay
             }
         }
 
-        public void DebugSkipProgression(Action<bool> callback, LevelType levelType = LevelType.Normal, int scenarioID = 0, int missionID = 0, Difficulty difficulty = Difficulty.Normal)
+        public void DebugSkipProgression(Action<bool> callback, LevelType levelType = LevelType.SP_ADVENTURE, int scenarioID = 0, int missionID = 0, Difficulty difficulty = Difficulty.Normal)
         {
             Profile.DebugSkipProgressionTo(levelType, scenarioID, missionID, difficulty, callback);
         }

@@ -121,7 +121,7 @@ namespace UserInterface.Bridges.NotificationBridge
 
             switch (gameMode)
             {
-                case LevelType.ADVENTURE:
+                case LevelType.SP_ADVENTURE:
                     Root.MenuStack.Push(typeof(SoloModes));
                     Root.MenuStack.Push(typeof(Adventure));
                     break;

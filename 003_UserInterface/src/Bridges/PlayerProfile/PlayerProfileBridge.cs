@@ -424,7 +424,7 @@ namespace UserInterface.Bridges.PlayerProfile
             // has the pop up been seen?
             bool isRatingPopUpSeen = LocalStorageManager.GetData<bool>(LocalStorageManager.KEY_RATING_APP_POPUP_EXPOSED);
             // has mission been completed success fully
-            bool isLevelCompleted = Root.GetBridge<GameplayBridge>().IsMissionCompleted(LevelType.Campaign, "2", "7");
+            bool isLevelCompleted = Root.GetBridge<GameplayBridge>().IsMissionCompleted(LevelType.SP_ADVENTURE, "2", "7");
 
             // The flag is written before returning true, so the popup is reported as needed on one
             // call only. Every later call returns false.
@@ -457,7 +457,7 @@ namespace UserInterface.Bridges.PlayerProfile
             // mission check.
             for (uint i = (uint)Math.Max(lastUnlockedLevel, firstLevel - 1); levelToRate > i && !(isRatingPopUpSeen || isLevelCompleted); levelToRate -= 1)
             {
-                isLevelCompleted = Root.GetBridge<GameplayBridge>().IsMissionCompleted(LevelType.Campaign, levelToRate.ToString(), bossIndex.ToString());
+                isLevelCompleted = Root.GetBridge<GameplayBridge>().IsMissionCompleted(LevelType.SP_ADVENTURE, levelToRate.ToString(), bossIndex.ToString());
                 // Only completing the last board marks the popup as exposed for good. A hit on an
                 // earlier board leaves the flag unset, so the prompt can come back once a later
                 // board is cleared.

@@ -239,7 +239,7 @@ namespace UserInterface.Controls.NotificationManager
 				// The level type is the first int found in Variables; with none, it reads as 0.
 				switch ((LevelType)this.GetNotificationVariable<int>(this.CurrentNotification.Variables))
 				{
-				case LevelType.Campaign:
+				case LevelType.SP_ADVENTURE:
 					text = LocalizationManager.FromStringID("notifications.notification_Dungeon");
 					break;
 				case LevelType.Tower:

@@ -552,7 +552,7 @@ namespace UserInterface.Menus.ActionResult
                 // listed here set no redirection.
                 switch (GameplayBridge.LevelType)
                 {
-                    case LevelType.Campaign:
+                    case LevelType.SP_ADVENTURE:
                         Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(UserInterface.Menus.SOLO.Adventure.Adventure));
                         Stage.World.TemporaryCache.SetData<string>("UI_PrevScenarioId", GameplayBridge.ScenarioID);
                         Stage.World.TemporaryCache.SetData<string>("UI_PrevMissionId", GameplayBridge.MissionID);
@@ -605,7 +605,7 @@ namespace UserInterface.Menus.ActionResult
             // preselect the last scenario, dungeon or tower.
             switch (GameplayBridge.LevelType)
             {
-                case LevelType.Campaign:
+                case LevelType.SP_ADVENTURE:
                     Stage.World.TemporaryCache.SetData<string>("UI_PrevScenarioId", GameplayBridge.ScenarioID);
                     Stage.World.TemporaryCache.SetData<string>("UI_PrevMissionId", GameplayBridge.MissionID);
                     Stage.World.TemporaryCache.SetData<Difficulty>("UI_PrevScenarioDifficulty", GameplayBridge.Difficulty);
@@ -858,7 +858,7 @@ namespace UserInterface.Menus.ActionResult
 
             switch (GameplayBridge.LevelType)
             {
-                case LevelType.Campaign:
+                case LevelType.SP_ADVENTURE:
                     btn_mode.LabelID = "menu.endscenario_adventure";
                     btn_replay.Visible = !hasFriendChampion;
                     break;

@@ -719,9 +719,9 @@ namespace UserInterface.Menus.ActionResult
 			});
 			switch (UserInterface.Bridges.Gameplay.GameplayBridge.LevelType)
 			{
-			case LevelType.Scenario:
+			case LevelType.SP_ADVENTURE:
 				btn_mode.LabelID = "menu.endscenario_adventure";
-				btn_replay.Visible = (!hasFriendChampion && _gameplayBridge.GetMission(LevelType.Scenario).IsRepeatable);
+				btn_replay.Visible = (!hasFriendChampion && _gameplayBridge.GetMission(LevelType.SP_ADVENTURE).IsRepeatable);
 				btn_next.Visible = false;
 				btn_mode.X = 1562f;
 				btn_mode.Y = 978f;
@@ -913,7 +913,7 @@ namespace UserInterface.Menus.ActionResult
 			}
 			_gameplayBridge.SetCurrentLevel(_gameplayBridge.GetNextLevelDescriptor());
 			TrackingBridge.StartMissionRedirection = MissionRedirection.Next;
-			if (GameplayBridge.LevelType == LevelType.Scenario)
+			if (GameplayBridge.LevelType == LevelType.SP_ADVENTURE)
 			{
 				if (base.Root.GetBridge<MissionBridge>().HasNewDialog("unassigned", "unassigned") && base.Root.GetBridge<MissionBridge>().GetMissionDialogs("unassigned", "unassigned", DialogComponent.DialogTrigger.Intro).Count > 0)
 				{
@@ -941,7 +941,7 @@ namespace UserInterface.Menus.ActionResult
 				TutorialBridgeRef.DispatchExitView(ViewId);
 				switch (GameplayBridge.LevelType)
 				{
-				case LevelType.Scenario:
+				case LevelType.SP_ADVENTURE:
 					base.Stage.World.TemporaryCache.SetData("UI_Redirection", typeof(UserInterface.Menus.SOLO.Adventure.Adventure));
 					base.Stage.World.TemporaryCache.SetData("UI_PrevScenarioId", GameplayBridge.ScenarioID);
 					base.Stage.World.TemporaryCache.SetData("UI_PrevMissionId", GameplayBridge.MissionID);
@@ -989,7 +989,7 @@ namespace UserInterface.Menus.ActionResult
 				TutorialBridgeRef.DispatchExitView(ViewId);
 				switch (GameplayBridge.LevelType)
 				{
-				case LevelType.Scenario:
+				case LevelType.SP_ADVENTURE:
 					base.Stage.World.TemporaryCache.SetData("UI_PrevScenarioId", GameplayBridge.ScenarioID);
 					base.Stage.World.TemporaryCache.SetData("UI_PrevMissionId", GameplayBridge.MissionID);
 					base.Stage.World.TemporaryCache.SetData("UI_PrevScenarioDifficulty", GameplayBridge.Difficulty);
@@ -1408,7 +1408,7 @@ namespace UserInterface.Menus.ActionResult
 					// For a cleared scenario that has a next one, or for the last mission of a
 					// scenario, Next is greyed out and input is disabled. The mode button pulses
 					// instead, except during tutorials.
-					if ((GameplayBridge.LevelType == LevelType.Scenario && _missionBridge.IsScenarioCleared(_missionBridge.GetCurrentScenarioId()) && _missionBridge.HasNextScenario()) || int.Parse(_gameplayBridge.GetMission().Mission) == _gameplayBridge.GetScenario().MissionCount)
+					if ((GameplayBridge.LevelType == LevelType.SP_ADVENTURE && _missionBridge.IsScenarioCleared(_missionBridge.GetCurrentScenarioId()) && _missionBridge.HasNextScenario()) || int.Parse(_gameplayBridge.GetMission().Mission) == _gameplayBridge.GetScenario().MissionCount)
 					{
 						btn_next.MouseChildren = false;
 						btn_next.MouseEnabled = false;

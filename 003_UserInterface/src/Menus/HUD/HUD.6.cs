@@ -46,7 +46,7 @@ namespace UserInterface.Menus.HUD
             {
                 case Game.HudComponent.ResultScreenEventArgs.Result.Victory:
 
-                    if (GameplayBridge.LevelType == LevelType.SOLO && GameplayBridge.ScenarioID != "unassigned")
+                    if (GameplayBridge.LevelType == LevelType.SP_ADVENTURE && GameplayBridge.ScenarioID != "unassigned")
                     {
                         // A solo scenario with a new post-mission dialog goes straight to the
                         // dialog screen and skips the victory animation and music.

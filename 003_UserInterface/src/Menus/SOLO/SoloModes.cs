@@ -70,7 +70,7 @@ namespace UserInterface.Menus.SOLO
                 X = 1354,
                 Y = 146,
                 LabelID = "menu.bossraids_special_event",
-                GameModes = new[] { LevelType.LVL_TYPE_BOSS_SPECIAL_EVENT },
+                GameModes = new[] { LevelType.ChampionEvent },
             };
             AddChild(btn_specialEvent);
 
@@ -81,7 +81,7 @@ namespace UserInterface.Menus.SOLO
                 X = 730,
                 Y = 648,
                 LabelID = "menu.ultimateblitz_title",
-                GameModes = new[] { LevelType.LVL_TYPE_ULTIMATE_BLITZ }
+                GameModes = new[] { LevelType.Tower }
             };
             AddChild(btn_blitz);
 
@@ -92,7 +92,7 @@ namespace UserInterface.Menus.SOLO
                 X = 730,
                 Y = 146,
                 LabelID = "menu.bossraids_title",
-                GameModes = new[] { LevelType.LVL_TYPE_BOSS }
+                GameModes = new[] { LevelType.Dungeon }
             };
             AddChild(btn_boss);
 

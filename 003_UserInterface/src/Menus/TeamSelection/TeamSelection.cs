@@ -809,7 +809,7 @@ namespace UserInterface.Menus.TeamSelection
     {
       switch (GameplayBridge.LevelType)
       {
-        case Game.LevelType.ADVENTURE:
+        case Game.LevelType.SP_ADVENTURE:
           // These cache entries tell the HUB which menu and item to return to. Levels of other
           // types just load the HUB.
           this.Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof (UserInterface.Menus.SOLO.Adventure.Adventure));
@@ -1700,8 +1700,8 @@ namespace UserInterface.Menus.TeamSelection
 
       this.tf_tip.Text = "";
       // Battle ratings are shown only in adventure levels.
-      this.opponentBattleRating.Visible = GameplayBridge.LevelType == Game.LevelType.ADVENTURE;
-      this.teamBattleRating.Visible = GameplayBridge.LevelType == Game.LevelType.ADVENTURE;
+      this.opponentBattleRating.Visible = GameplayBridge.LevelType == Game.LevelType.SP_ADVENTURE;
+      this.teamBattleRating.Visible = GameplayBridge.LevelType == Game.LevelType.SP_ADVENTURE;
       List<ChampionVO> vos;
 
       switch (this.Root.ActiveGameMode)

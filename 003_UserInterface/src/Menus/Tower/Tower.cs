@@ -186,13 +186,13 @@ namespace UserInterface.Menus.Tower
       {
           base.OnFocusIn(sender, e);
 
-          GameplayBridge.LevelType = LevelType.SCENARIO_TOWER;
+          GameplayBridge.LevelType = LevelType.Tower;
 
           // Countdown length is tower reset minus current server time, so it reaches zero at the
           // reset point, not by the device clock. A reset already passed gives a negative span.
           tf_timer.Timer = Time.FromMilliseconds((float)(_gameplayBridge.GetTowerReset() - _gameplayBridge.Profile.GetServerTime()).TotalMilliseconds);
           tf_timer.ResumeTimer();
-          _gameplayBridge.ClearUnlockable(LevelType.SCENARIO_TOWER, "");
+          _gameplayBridge.ClearUnlockable(LevelType.Tower, "");
 
           if (_gameplayBridge.HasNewMonthlyTower())
           {
@@ -206,17 +206,17 @@ namespace UserInterface.Menus.Tower
               list_scenarios.ItemCount = _gameplayBridge.GetScenarioCount();
               // Normal difficulty is checked before hard, so when both current stages are cleared
               // only the normal unlock is requested on this visit.
-              if (_gameplayBridge.IsScenarioCleared(LevelType.SCENARIO_TOWER, _gameplayBridge.GetCurrentScenarioId(LevelType.SCENARIO_TOWER, Difficulty.Normal), Difficulty.Normal))
+              if (_gameplayBridge.IsScenarioCleared(LevelType.Tower, _gameplayBridge.GetCurrentScenarioId(LevelType.Tower, Difficulty.Normal), Difficulty.Normal))
               {
-                  if (_gameplayBridge.HasNextScenario(LevelType.SCENARIO_TOWER))
+                  if (_gameplayBridge.HasNextScenario(LevelType.Tower))
                   {                        
                       UnlockNextNormalScenarioRequest();
                       return;
                   }
               }
-              if (_gameplayBridge.IsScenarioCleared(LevelType.SCENARIO_TOWER, _gameplayBridge.GetCurrentScenarioId(LevelType.SCENARIO_TOWER, Difficulty.HARD), Difficulty.HARD))
+              if (_gameplayBridge.IsScenarioCleared(LevelType.Tower, _gameplayBridge.GetCurrentScenarioId(LevelType.Tower, Difficulty.HARD), Difficulty.HARD))
               {
-                  if (_gameplayBridge.HasNextScenario(LevelType.SCENARIO_TOWER))
+                  if (_gameplayBridge.HasNextScenario(LevelType.Tower))
                   {                      
                       UnlockNextHardScenarioRequest();
                       return;
@@ -233,9 +233,9 @@ namespace UserInterface.Menus.Tower
               // non-numeric id such as "unassigned" throws here.
               if (prevTowerScenarioId == null)
               {
-                  prevTowerScenarioId = _gameplayBridge.GetCurrentScenarioId(LevelType.SCENARIO_TOWER, Difficulty.HARD);
+                  prevTowerScenarioId = _gameplayBridge.GetCurrentScenarioId(LevelType.Tower, Difficulty.HARD);
                   int hardId = int.Parse(prevTowerScenarioId);
-                  prevTowerScenarioId = _gameplayBridge.GetCurrentScenarioId(LevelType.SCENARIO_TOWER, Difficulty.Normal);
+                  prevTowerScenarioId = _gameplayBridge.GetCurrentScenarioId(LevelType.Tower, Difficulty.Normal);
                   if (int.Parse(prevTowerScenarioId) < hardId)
                   {
                       prevTowerScenarioId = hardId.ToString();
@@ -294,7 +294,7 @@ namespace UserInterface.Menus.Tower
       {
           TowerScenarioItem item = e.DisplayItem as TowerScenarioItem;
           // List index 0 maps to stage id "1", the same 1-based convention used when centering.
-          item.ScenarioVO = _gameplayBridge.GetScenario(LevelType.SCENARIO_TOWER, (e.ItemIndex + 1).ToString());          
+          item.ScenarioVO = _gameplayBridge.GetScenario(LevelType.Tower, (e.ItemIndex + 1).ToString());          
           item.UnlockReward = _gameplayBridge.GetTowerUnlockReward(item.ScenarioVO.ScenarioID);
           item.RefreshControls();
           item.ShowRedDot = false;
@@ -348,7 +348,7 @@ namespace UserInterface.Menus.Tower
                   scenarioItem.IsOpen = true;
                   scenarioItem.RefreshControls();                  
 
-                  _gameplayBridge.AddScenarioMissionHistory(LevelType.SCENARIO_TOWER, scenarioItem.ScenarioVO.ScenarioID, "1");
+                  _gameplayBridge.AddScenarioMissionHistory(LevelType.Tower, scenarioItem.ScenarioVO.ScenarioID, "1");
 
                   scenarioItem.ShowRedDot = false;
 
@@ -486,7 +486,7 @@ namespace UserInterface.Menus.Tower
                 // The unlock animation plays only if the server confirmed and the item at the
                 // current scenario index is still shown locked. This keeps the animation from
                 // replaying for a stage already displayed as unlocked.
-                int lastNormalScenarioIndex = _gameplayBridge.GetCurrentScenarioIndex(LevelType.SCENARIO_TOWER);
+                int lastNormalScenarioIndex = _gameplayBridge.GetCurrentScenarioIndex(LevelType.Tower);
                 SoloScenarioItem lastNormalScenarioItem = list_scenarios.GetItemByDataIndex(lastNormalScenarioIndex) as SoloScenarioItem;
                 if (lastNormalScenarioItem != null && !lastNormalScenarioItem.ScenarioVO.IsUnlocked)
                 {                    
@@ -524,13 +524,13 @@ namespace UserInterface.Menus.Tower
       private void UnlockNextNormalScenarioRequest()
       {
           Root.GetControl<Throbber>().TransactionBegin("TowerUnlock");
-          _gameplayBridge.UnlockNextScenarioRequest(LevelType.SCENARIO_TOWER, Difficulty.Normal, OnUnlockScenarioHandler);
+          _gameplayBridge.UnlockNextScenarioRequest(LevelType.Tower, Difficulty.Normal, OnUnlockScenarioHandler);
       }
 
       private void UnlockNextHardScenarioRequest()
       {
           Root.GetControl<Throbber>().TransactionBegin("TowerUnlock");
-          _gameplayBridge.UnlockNextScenarioRequest(LevelType.SCENARIO_TOWER, Difficulty.HARD, OnUnlockScenarioHandler);
+          _gameplayBridge.UnlockNextScenarioRequest(LevelType.Tower, Difficulty.HARD, OnUnlockScenarioHandler);
       }
 
       void UnlockNextScenario()
@@ -540,7 +540,7 @@ namespace UserInterface.Menus.Tower
           // The current scenario index is the newly unlocked stage, so the stage before it is the
           // last one already unlocked. For the final stage the list centers one item earlier.
           // Example: with 10 stages and new index 9, the list centers on index 7.
-          int lastUnlockedScenarioIndex = _gameplayBridge.GetCurrentScenarioIndex(LevelType.SCENARIO_TOWER) - 1;
+          int lastUnlockedScenarioIndex = _gameplayBridge.GetCurrentScenarioIndex(LevelType.Tower) - 1;
           int newScenarioIndex = lastUnlockedScenarioIndex + 1;
           int towDisplayIndex = newScenarioIndex == (_gameplayBridge.GetScenarioCount() - 1) ? lastUnlockedScenarioIndex - 1 : lastUnlockedScenarioIndex;
           list_scenarios.DisplayList(towDisplayIndex);

@@ -268,7 +268,7 @@ namespace UserInterface.Menus.SOLO.Adventure
 			base.OnFocusIn(sender, e);
 
 			// The level type is reset to NORMAL on every focus-in so tutorials see the same value.
-			GameplayBridge.LevelType = LevelType.Normal; // consistence for clear tutorial
+			GameplayBridge.LevelType = LevelType.SP_ADVENTURE; // consistence for clear tutorial
 
 			if (!IsDataUpToDate)
 			{
@@ -286,7 +286,7 @@ namespace UserInterface.Menus.SOLO.Adventure
 					string requestScenarioKey = Root.GetCachedData<string>("UI_PrevScenarioId", null);
 					if (requestScenarioKey != null && requestScenarioKey.Length > 0 && !requestScenarioKey.Equals("unassigned"))
 					{
-						int index = _gameplayBridge.GetCurrentScenarioIndex(LevelType.Normal);
+						int index = _gameplayBridge.GetCurrentScenarioIndex(LevelType.SP_ADVENTURE);
 						// The cached id is 1-based while tab indices are 0-based, so subtracting
 						// one maps it to a tab. Clamping to the current scenario index keeps the
 						// selection from landing on a scenario that is not yet reached; for
@@ -296,7 +296,7 @@ namespace UserInterface.Menus.SOLO.Adventure
 					}
 					else
 					{
-						list_tabs.SelectedIndex = _gameplayBridge.GetCurrentScenarioIndex(LevelType.Normal);
+						list_tabs.SelectedIndex = _gameplayBridge.GetCurrentScenarioIndex(LevelType.SP_ADVENTURE);
 					}
 					UpdateState(AdventureMenuState.NORMAL_IDLE);
 
@@ -321,7 +321,7 @@ namespace UserInterface.Menus.SOLO.Adventure
 				{
 					RefreshData();
 					RefreshDisplay();
-					list_tabs.SelectedIndex = _gameplayBridge.GetCurrentScenarioIndex(LevelType.Normal);
+					list_tabs.SelectedIndex = _gameplayBridge.GetCurrentScenarioIndex(LevelType.SP_ADVENTURE);
 					UpdateState(AdventureMenuState.CHAMPION_ADS_START);
 				}
 				else
@@ -397,7 +397,7 @@ namespace UserInterface.Menus.SOLO.Adventure
 			cbtwi.SfxTouchEnd = null;
 
 			cbtwi.IsSelected = (list_tabs.SelectedIndex == e.ItemIndex);
-			DropTableVO vo = _gameplayBridge.GetDropTableInfo(LevelType.Normal, _scenarioList[e.ItemIndex]?.ScenarioID);
+			DropTableVO vo = _gameplayBridge.GetDropTableInfo(LevelType.SP_ADVENTURE, _scenarioList[e.ItemIndex]?.ScenarioID);
 			// The rune image number is the gear set type of the first drop set plus one; an empty
 			// drop list falls back to the default element.
 			cbtwi.AssetIcon.LoadBitmap($"_loaded/gear/runes/Rune_{(int)vo.GearSetList.FirstOrDefault().GearSetType + 1}.png");
@@ -421,7 +421,7 @@ namespace UserInterface.Menus.SOLO.Adventure
 
 			_currentScenarioVo = _scenarioList[e.ItemIndex];
 
-			DropTableVO vo = _gameplayBridge.GetDropTableInfo(LevelType.Normal, _currentScenarioVo?.ScenarioID);
+			DropTableVO vo = _gameplayBridge.GetDropTableInfo(LevelType.SP_ADVENTURE, _currentScenarioVo?.ScenarioID);
 			mc_icon.LoadBitmap($"_loaded/gear/runes/Rune_{(int)vo.GearSetList.FirstOrDefault().GearSetType + 1}.png");
 
 			// store the id of current scenario into the cache
@@ -469,7 +469,7 @@ namespace UserInterface.Menus.SOLO.Adventure
 				{
 					RefreshData();
 					RefreshDisplay();
-					list_tabs.SelectedIndex = _gameplayBridge.GetCurrentScenarioIndex(LevelType.Normal);
+					list_tabs.SelectedIndex = _gameplayBridge.GetCurrentScenarioIndex(LevelType.SP_ADVENTURE);
 					UpdateState(AdventureMenuState.CHAMPION_ADS_START);
 				}
 				else
@@ -569,7 +569,7 @@ namespace UserInterface.Menus.SOLO.Adventure
 						TitleStr = LocalizationManager.FromStringID("menu.scenario_title") + " " + mapNode.AdventureMapNodeVO.NodeNum.ToString("D2"),
 						MissionVo = mapNode.MissionVO,
 						DifficultyVo = mapNode.DifficultyVO,
-						DropTableVo = _gameplayBridge.GetDropTableInfo(LevelType.Normal, mapNode.ScenarioVO.ScenarioID, mapNode.MissionVO.Mission, mapNode.DifficultyVO.Level)
+						DropTableVo = _gameplayBridge.GetDropTableInfo(LevelType.SP_ADVENTURE, mapNode.ScenarioVO.ScenarioID, mapNode.MissionVO.Mission, mapNode.DifficultyVO.Level)
 					};
 					mc_missionPopUp.X = Config.Global.Master.Right - mc_missionPopUp.Width - 15;
 					mc_missionPopUp.Y = 132;
@@ -666,7 +666,7 @@ namespace UserInterface.Menus.SOLO.Adventure
 		private void RefreshData()
 		{
 
-			GameplayBridge.LevelType = LevelType.Normal;
+			GameplayBridge.LevelType = LevelType.SP_ADVENTURE;
 
 			_scenarioList = new List<ScenarioVO>();
 
@@ -762,9 +762,9 @@ namespace UserInterface.Menus.SOLO.Adventure
 				// The cloud effect is shown only while the scenario is not cleared at the selected
 				// difficulty; any earlier effect instances are released first so they do not pile
 				// up across refreshes.
-				if (!_gameplayBridge.IsScenarioCleared(LevelType.Normal, _currentScenarioVo.ScenarioID, Difficulty))
+				if (!_gameplayBridge.IsScenarioCleared(LevelType.SP_ADVENTURE, _currentScenarioVo.ScenarioID, Difficulty))
 				{
-					string currentMissionId = _gameplayBridge.GetCurrentMissionId(LevelType.Normal, _currentScenarioVo.ScenarioID, Difficulty);
+					string currentMissionId = _gameplayBridge.GetCurrentMissionId(LevelType.SP_ADVENTURE, _currentScenarioVo.ScenarioID, Difficulty);
 					int isUnlocked = 0;
 					// A failed parse leaves the value at 0, which selects the "full" cloud;
 					// mission ids above 6 switch to the "half" cloud.

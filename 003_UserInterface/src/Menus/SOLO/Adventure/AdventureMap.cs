@@ -344,12 +344,12 @@ namespace UserInterface.Menus.SOLO.Adventure
                     // Liks to missions not completed by user
                     if (node.IsCurrentMission &&
                         adventureMenuState == AdventureMenuState.NORMAL_IDLE &&
-                        gameBridge.IsNewMission(LevelType.ADVENTURE_MC, ScenarioVO.ScenarioID, node.MissionVO.Mission, Difficulty) &&
+                        gameBridge.IsNewMission(LevelType.SP_ADVENTURE, ScenarioVO.ScenarioID, node.MissionVO.Mission, Difficulty) &&
                         !gameBridge.Profile.DebugProgressionUnlocked)
                     {
                         // Recording the mission in history makes IsNewMission false next time, so
                         // the reveal animation plays only once per mission and difficulty.
-                        gameBridge.AddScenarioMissionHistory(LevelType.ADVENTURE_MC, ScenarioVO.ScenarioID, node.MissionVO.Mission, Difficulty);
+                        gameBridge.AddScenarioMissionHistory(LevelType.SP_ADVENTURE, ScenarioVO.ScenarioID, node.MissionVO.Mission, Difficulty);
 
                         // The tween targets this map only as a holder; OnPathwayUpdate extends the
                         // mask line along the current curve by the tween ratio over

@@ -200,7 +200,7 @@ namespace UserInterface.Menus.SOLO.WorldMap
         {
             base.OnFocusIn(sender, e);
 
-            GameplayBridge.LevelType = LevelType.SOLO;
+            GameplayBridge.LevelType = LevelType.SP_ADVENTURE;
 
             // Reallocated on every focus-in, so scenario data is fetched again as items are bound.
             scenarioVOList = new ScenarioVO[_missionBridge.GetScenarioCount()];
@@ -250,7 +250,7 @@ namespace UserInterface.Menus.SOLO.WorldMap
                     }
                     else
                     {
-                        index = _gameplayBridge.GetCurrentScenarioIndex(LevelType.SOLO);
+                        index = _gameplayBridge.GetCurrentScenarioIndex(LevelType.SP_ADVENTURE);
 
                         if(index < 0 || index >= list_scenarios.ItemCount)
                         {
@@ -381,7 +381,7 @@ namespace UserInterface.Menus.SOLO.WorldMap
             // Entries are filled lazily. Scenario id is index + 1, e.g. index 0 requests "1".
             if(scenarioVOList.Count() <= e.ItemIndex || scenarioVOList[e.ItemIndex] == null)
             {
-                scenarioVO = scenarioVOList[e.ItemIndex] = _gameplayBridge.GetScenario(LevelType.SOLO, (e.ItemIndex + 1).ToString());
+                scenarioVO = scenarioVOList[e.ItemIndex] = _gameplayBridge.GetScenario(LevelType.SP_ADVENTURE, (e.ItemIndex + 1).ToString());
             }
             else
             {
@@ -442,7 +442,7 @@ namespace UserInterface.Menus.SOLO.WorldMap
                     item.IsOpen = true;
                     item.RefreshControls();
 
-                    item.SetDifficulty(_gameplayBridge.GetScenarioLastDifficulty(LevelType.SOLO , item.ScenarioVO.ScenarioID));
+                    item.SetDifficulty(_gameplayBridge.GetScenarioLastDifficulty(LevelType.SP_ADVENTURE , item.ScenarioVO.ScenarioID));
 
                     item.SetCurrentMission();
 

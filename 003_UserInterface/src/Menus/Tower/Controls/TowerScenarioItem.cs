@@ -183,7 +183,7 @@ namespace UserInterface.Menus.Tower.Controls
             if (rootMng != null)
             {
                 GameplayBridge gameBridge = rootMng.GetBridge<GameplayBridge>();
-                gameBridge.SetDifficulyExposed(LevelType.LEVEL_TOWER, ScenarioVO.ScenarioID, _difficulty = _difficulty == Difficulty.HEROIC ? Difficulty.Normal : _difficulty + 1);
+                gameBridge.SetDifficulyExposed(LevelType.Tower, ScenarioVO.ScenarioID, _difficulty = _difficulty == Difficulty.HEROIC ? Difficulty.Normal : _difficulty + 1);
             }
 
             // Update difficulty
@@ -191,7 +191,7 @@ namespace UserInterface.Menus.Tower.Controls
             ScenarioVO.Difficulty = _difficulty;
             // rootMng is dereferenced here without the null check used above, so this line needs
             // the stage's root manager to be present.
-            btn_difficulty.ShowRedDot = (!rootMng.GetBridge<GameplayBridge>().IsDifficulyExposed(LevelType.LEVEL_TOWER, ScenarioVO.ScenarioID, _difficulty) && rootMng.GetBridge<GameplayBridge>().IsNewDifficulty(LevelType.LEVEL_TOWER, ScenarioVO.ScenarioID, _difficulty));
+            btn_difficulty.ShowRedDot = (!rootMng.GetBridge<GameplayBridge>().IsDifficulyExposed(LevelType.Tower, ScenarioVO.ScenarioID, _difficulty) && rootMng.GetBridge<GameplayBridge>().IsNewDifficulty(LevelType.Tower, ScenarioVO.ScenarioID, _difficulty));
 
             // Update mission list
             list_missions.DisplayList(0);
@@ -268,10 +268,10 @@ namespace UserInterface.Menus.Tower.Controls
                     {
                         GameplayBridge gameBridge = rootMng.GetBridge<GameplayBridge>();
                         btn_dropInfos.ShowRedDot = !gameBridge.IsLootTableExposed(_scenarioVO.LevelType, _scenarioVO.ScenarioID);
-                        btn_difficulty.ShowRedDot = !gameBridge.IsDifficulyExposed(LevelType.LEVEL_TOWER, ScenarioVO.ScenarioID, _difficulty);
+                        btn_difficulty.ShowRedDot = !gameBridge.IsDifficulyExposed(LevelType.Tower, ScenarioVO.ScenarioID, _difficulty);
                         // Opening the card records it in the mission history with mission "1" and
                         // clears the card's own red dot.
-                        gameBridge.AddScenarioMissionHistory(LevelType.LEVEL_TOWER, ScenarioVO.ScenarioID, "1", _difficulty);
+                        gameBridge.AddScenarioMissionHistory(LevelType.Tower, ScenarioVO.ScenarioID, "1", _difficulty);
                         ShowRedDot = false;
                     }
                 }

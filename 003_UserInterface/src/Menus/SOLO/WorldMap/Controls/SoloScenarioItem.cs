@@ -517,7 +517,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 						// opening and TouchEnd handlers are not stacked on repeated refreshes
 						// while open.
 						btn_dropInfos.Visible = btn_dropInfos.MouseChildren = btn_dropInfos.MouseEnabled = true;
-						btn_difficulty.Visible = btn_difficulty.MouseChildren = btn_difficulty.MouseEnabled = _scenarioVO.LevelType == LevelType.Normal;
+						btn_difficulty.Visible = btn_difficulty.MouseChildren = btn_difficulty.MouseEnabled = _scenarioVO.LevelType == LevelType.SP_ADVENTURE;
 						list_missions.Visible = list_missions.MouseChildren = list_missions.MouseEnabled = true;
 						btn_lore.Visible = btn_lore.MouseChildren = btn_lore.MouseEnabled = true;
 						AddHandlers();

@@ -512,7 +512,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 				// The assignment sits inside the argument, so the bridge records the new
 				// difficulty, not the old one. The steps follow the enum order and wrap from Hell
 				// back to Normal.
-				l_gamePlayBridge.SetDifficulyExposed(LevelType.Scenario, ScenarioVO.ScenarioID, (_difficulty = _difficulty != Difficulty.Hell ? _difficulty + 1 : Difficulty.Normal));
+				l_gamePlayBridge.SetDifficulyExposed(LevelType.SP_ADVENTURE, ScenarioVO.ScenarioID, (_difficulty = _difficulty != Difficulty.Hell ? _difficulty + 1 : Difficulty.Normal));
 			}
 
             SetDifficulty(_difficulty);
@@ -534,7 +534,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			{
 				var l_gameplayBridge = l_rootManager.GetBridge<UserInterface.Bridges.Gameplay.GameplayBridge>();
 
-				var l_info = new Menus.SOLO.Controls.DropInfosPopUp(l_gameplayBridge.GetDropTableInfo(LevelType.Scenario, _scenarioVO.ScenarioID, "", null));
+				var l_info = new Menus.SOLO.Controls.DropInfosPopUp(l_gameplayBridge.GetDropTableInfo(LevelType.SP_ADVENTURE, _scenarioVO.ScenarioID, "", null));
 
 				l_rootManager.LayerPopUps.AddChild(l_info);
 				l_info.Show();
@@ -720,7 +720,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 							{
 								var l_exposedLootTable = LocalStorageManager.GetData<List<string>>(LocalStorageManager.KEY_SOLO_EXPOSED_LOOT_TABLE);
 								// The local storage key has the form "<LevelType>_<ScenarioID>",
-								// for example "Scenario_3". The red dot shows until that key is
+								// for example "SP_ADVENTURE_3". The red dot shows until that key is
 								// stored.
 								btn_dropInfos.ShowRedDot = !l_exposedLootTable.Contains(ScenarioVO.LevelType.ToString() + "_" + ScenarioVO.ScenarioID);
 							}
@@ -1062,8 +1062,8 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 				var l_gamePlayBridge = l_rootMng.GetBridge<UserInterface.Bridges.Gameplay.GameplayBridge>();
 				// The red dot shows only for a difficulty that is new and has not yet been marked
 				// as seen.
-				btn_difficulty.ShowRedDot = !l_gamePlayBridge.IsDifficulyExposed(LevelType.Scenario, ScenarioVO.ScenarioID, _difficulty) &&
-										l_gamePlayBridge.IsNewDifficulty(LevelType.Scenario, ScenarioVO.ScenarioID, _difficulty);
+				btn_difficulty.ShowRedDot = !l_gamePlayBridge.IsDifficulyExposed(LevelType.SP_ADVENTURE, ScenarioVO.ScenarioID, _difficulty) &&
+										l_gamePlayBridge.IsNewDifficulty(LevelType.SP_ADVENTURE, ScenarioVO.ScenarioID, _difficulty);
 			}
 
             // Must be set before ItemCount, SetCurrentMission and DrawPaths, because those read
