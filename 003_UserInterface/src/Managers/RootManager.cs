@@ -1351,7 +1351,7 @@ namespace UserInterface.Managers
             switch (levelType)
             {
                 case LevelType.SP_ADVENTURE: return MenuGameMode.Scenario;
-                case LevelType.DUNGEON_BOSS: return MenuGameMode.DungeonBoss;
+                case LevelType.Dungeon: return MenuGameMode.DungeonBoss;
                 case LevelType.Tower: return MenuGameMode.Tower;
                 case LevelType.RivalArena: return MenuGameMode.Rivals;
                 case LevelType.Arena: return MenuGameMode.Arena;

@@ -48,6 +48,7 @@ namespace Tests.Jobs.Moba
 		public void AnOnlineFriendJoinsTheLobbyAnOfflineOneDoesNotAndTheHostKicks()
 		{
 			using var run = Lobby();
+			Assert.Matches("tf_timer visible \\(15, -17\\) \"[0-9]+d ", HubRun.Screen);
 			run.Do("tap list_players/holder/item_0/btn_available", "wait 500");
 			Assert.Contains("tf_name_1 visible (-658, 400) \"Bruno\"", HubRun.Screen);
 			run.Do("tap list_players/holder/item_1/btn_available", "wait 500");

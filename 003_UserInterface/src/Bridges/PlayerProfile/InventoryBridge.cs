@@ -596,7 +596,7 @@ namespace UserInterface.Bridges.PlayerProfile
 				// SoloModes is always pushed. The dungeon screen goes on top only if the mode is
 				// unlocked, so a locked mode leaves the player on SoloModes.
 				base.Root.MenuStack.Push(typeof(SoloModes), null);
-				if (base.Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.BOSS_DUNGEON))
+				if (base.Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.Dungeon))
 				{
 					base.Root.MenuStack.Push(typeof(UserInterface.Menus.BossDungeon.BossDungeon), null);
 				}

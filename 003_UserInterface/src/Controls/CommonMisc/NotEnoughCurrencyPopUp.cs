@@ -507,7 +507,7 @@ namespace UserInterface.Controls.CommonMisc
 						// Essence does nothing when the popup was built without a root manager.
 						if (_root != null)
 						{
-							if (_root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.BOSS_DUNGEON))
+							if (_root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.Dungeon))
 							{
 								_menuStack.PopAllAbove(root.RootClass);
 								_menuStack.Push(typeof(SoloModes));
@@ -518,7 +518,7 @@ namespace UserInterface.Controls.CommonMisc
 								// When boss dungeons are locked, the popup is already gone and an
 								// unlock-condition alert is shown instead. The string id is built
 								// from the level type's text form.
-								_root.GetControl<GenericAlert.GenericAlert>().Alert("menu.unlock_condition_" + LevelType.BOSS_DUNGEON + "_long", "menu.bossraids_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true);
+								_root.GetControl<GenericAlert.GenericAlert>().Alert("menu.unlock_condition_" + LevelType.Dungeon + "_long", "menu.bossraids_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true);
 							}
 						}
 						break;

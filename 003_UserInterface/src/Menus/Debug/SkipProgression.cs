@@ -172,7 +172,7 @@ namespace UserInterface.Menus.Debug
         {
             base.OnFocusIn(sender, e);
             /* PROTECTED REGION ID(afterFocusIn) START */
-            CurrentLevelType = LevelType.MAIN;
+            CurrentLevelType = LevelType.SP_ADVENTURE;
             CurrentDifficulty = Difficulty.Normal;
             // One button per LevelType name. Item index is cast straight back to LevelType, so
             // this relies on the enum values being 0..n-1.
@@ -371,7 +371,7 @@ namespace UserInterface.Menus.Debug
                     return "Floor " + ((scenarioIndex * 10) + (index + 1));
                 case LevelType.Boss:
                     return "Rival #" + (index + 1);
-                case LevelType.MAIN:
+                case LevelType.SP_ADVENTURE:
                 default:
                     return "Mission " + (index + 1);
             }

@@ -618,7 +618,7 @@ namespace UserInterface.Menus.MOBA
 
 				this.InitData();
 
-				this.Root.GetBridge<GameplayBridge>().ClearUnlockable(LevelType.LEVEL_TYPE_MOBA_EVENT);
+				this.Root.GetBridge<GameplayBridge>().ClearUnlockable(LevelType.MOBA);
 
 				// Only a lobby opened outside the group-play range (below GroupPlay_Setup or above
 				// TeamMatch) owns the room: this user may kick players and a party-room request is
@@ -633,7 +633,7 @@ namespace UserInterface.Menus.MOBA
 					this._mobaBridge.EnterPartyRoomRequest(this.OnPartyRoomEntered);
 				}
 
-				Ixtarex.Engine.Time seasonRemainedTime = this.Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(LevelType.LEVEL_TYPE_MOBA_EVENT);
+				Ixtarex.Engine.Time seasonRemainedTime = this.Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(LevelType.MOBA);
 				// A zero or negative remaining time leaves the timer stopped and unsubscribed, so
 				// OnMobaSeasonEnd cannot fire for a season that has already ended.
 				if (seasonRemainedTime.Milliseconds > 0)
