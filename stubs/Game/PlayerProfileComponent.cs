@@ -707,7 +707,7 @@ namespace Game
             else if (teamIDs == null || teamIDs.All(id => id < 0) || teamIDs.Any(id => id >= 0 && GetHero(id) == null)) result.SubStatus = StartMissionStatus.TeamNotComplete;
             else if (Heroes.Count > MaxHeroes) result.SubStatus = StartMissionStatus.INVENTORY_CHAMPION_FULL;
             else if (Gear.Count > MaxGear) result.SubStatus = StartMissionStatus.INVENTORY_GEAR_FULL;
-            else if (diff != null && !debug && !TrySpend(diff.EnergyId, diff.EnergyQty)) result.SubStatus = StartMissionStatus.InsufficientEnergy;
+            else if (diff != null && !debug && !TrySpend(diff.EnergyId, diff.EnergyQty)) result.SubStatus = StartMissionStatus.NOT_ENOUGH_HC;
             else
             {
                 LoadoutInfos[MakeLoadoutName(levelType, scenarioID, "")] = new Loadout { TeamIds = teamIDs.ToList(), FriendFedId = friendRep ?? "", LeaderTraitIdx = leaderTraitIdx };

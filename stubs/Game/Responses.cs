@@ -155,7 +155,7 @@ namespace Game
     public enum BlackMarketRefreshResult { SUCCESS, ERROR_CONNECTION, ERROR_NOT_ENOUGH_CURRENCY, REFRESH_WATCH_AD }
     public enum BlackMarketOperationResult { SUCCESS, ERROR_BOUGHT, ERROR_EXPIRED, ERROR_INVALID_SLOT, ERROR_NOT_ENOUGH_CURRENCY }
     public enum BuyBlackMarketSlotResult { SUCCESS, ERROR_NOT_ENOUGH_CURRENCY }
-    public enum StartMissionStatus { SUCCESS, ALREADY_COMPLETED, ARENA_BAD_TIME, Exception, IdNotFound, InsufficientChampionInventorySpace, InsufficientEnergy, InsufficientGearInventorySpace, INVENTORY_CHAMPION_FULL, INVENTORY_GEAR_FULL, LevelLocked, NOT_ENOUGH_HC, NotEnoughCurrency, Ok, TeamNotComplete, Unknown }
+    public enum StartMissionStatus { SUCCESS, ALREADY_COMPLETED, ARENA_BAD_TIME, Exception, IdNotFound, INVENTORY_CHAMPION_FULL, INVENTORY_GEAR_FULL, LevelLocked, NOT_ENOUGH_HC, TeamNotComplete, Unknown }
     public enum ResearchLevelUpResult { OK, NotEnoughCurrency, MaxLevel, Locked }
     public enum SetUserDetailsResultType { OK, InvalidAge }
     public class LoadLevelTransactionResult { public bool ServerError { get; set; } public string LevelPath { get; set; } }

@@ -30,6 +30,17 @@ namespace Tests.Jobs.Battle
 			return run;
 		}
 
+		/// <summary>U7: with too little energy for the mission, Battle offers the energy refill and spends nothing.</summary>
+		[Fact]
+		public void TooLittleEnergyOffersTheRefill()
+		{
+			using var run = new HubRun("RootMeta", "JournalToday", profile => profile["Energies"]["Energy"] = 5);
+			run.Do("tap menu_journal_today/btn_close", "wait 1500", "tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_solo", "wait 3000", "tap node_mission1", "wait 2000");
+			run.Do("tap mc_missionPopUp/btn_battle", "wait 3000", "tap btn_battle", "wait 1000", "tap ui_genericAlert/btn_confirm");
+			Assert.Contains("NotEnoughCurrencyPopUp mc_notEnoughEnergy visible", run.Shows("mc_notEnoughEnergy"));
+			Assert.Equal(5, run.World.GetProfile().GetEnergyAmount("Energy"));
+		}
+
 		[Fact]
 		public void AttackingInTheHudWinsTheMissionAndTheVictoryLeadsBackToTheHub()
 		{

@@ -676,7 +676,7 @@ namespace UserInterface.Menus.ActionResult
                     // ReplayTouchEndHandler stays up until then.
                     TutorialBridgeRef.DispatchExitView(ViewId);
                     break;
-                case StartMissionStatus.NotEnoughCurrency:
+                case StartMissionStatus.NOT_ENOUGH_HC:
                     var popUpRefill = new NotEnoughCurrencyPopUp(currencyId: Energy.Type.Energy.ToString(), menuStack: MenuStack, root: Root);
                     popUpRefill.Name = "mc_popUp";
                     Root.LayerPopUps.AddChild(popUpRefill);

@@ -1221,16 +1221,16 @@ namespace UserInterface.Menus.ActionResult
 			}
 			switch (obj.SubStatus)
 			{
-			case StartMissionStatus.Ok:
+			case StartMissionStatus.SUCCESS:
 				TutorialBridgeRef.DispatchExitView(ViewId);
 				break;
-			case StartMissionStatus.InsufficientGearInventorySpace:
+			case StartMissionStatus.INVENTORY_GEAR_FULL:
 				base.Root.GearInventoryFullAlert();
 				break;
-			case StartMissionStatus.InsufficientChampionInventorySpace:
+			case StartMissionStatus.INVENTORY_CHAMPION_FULL:
 				base.Root.ChampionInventoryFullAlert();
 				break;
-			case StartMissionStatus.InsufficientEnergy:
+			case StartMissionStatus.NOT_ENOUGH_HC:
 			{
 				NotEnoughCurrencyPopUp notEnoughCurrencyPopUp = new NotEnoughCurrencyPopUp("Energy", base.MenuStack, null, base.Root);
 				notEnoughCurrencyPopUp.Name = "mc_popUp";
