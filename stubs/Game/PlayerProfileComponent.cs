@@ -650,7 +650,7 @@ namespace Game
         bool IsRewardStage(string scenario, string mission, Difficulty difficulty) => World?.GetGlobalComponent<MissionComponent>()?.GetLevelData(LevelType.SP_ADVENTURE, scenario, mission)?.Difficulties.FirstOrDefault(d => d.Level == difficulty)?.EnergyQty == 0;
         public bool IsMissionClaimed(string scenario, string mission, Difficulty difficulty) => ClaimedMissions.Contains(MissionKey(LevelType.SP_ADVENTURE, scenario, mission, difficulty));
         public bool IsScenarioCleared(LevelType levelType, string scenario) => IsScenarioCleared(levelType, scenario, Difficulty.Normal);
-        public bool IsScenarioCleared(LevelType levelType, int scenarioIndex, Difficulty difficulty) => IsScenarioCleared(levelType, scenarioIndex.ToString(), difficulty);
+        public bool IsScenarioCleared(LevelType levelType, int scenarioIndex, Difficulty difficulty) => IsScenarioCleared(levelType, (scenarioIndex + 1).ToString(), difficulty);
         public bool IsScenarioCleared(LevelType levelType, string scenario, Difficulty difficulty)
         {
             var missions = World?.GetGlobalComponent<MissionComponent>()?.GetMissions(levelType, scenario) ?? new List<LevelData>();

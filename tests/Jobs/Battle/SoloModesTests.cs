@@ -34,6 +34,19 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("SoloModes menu_SoloModes visible", HubRun.Screen);
 		}
 
+		/// <summary>A cleared floor opens the next one on the tower's focus; its hint and drops are the tower's own.</summary>
+		[Fact]
+		public void AClearedFloorOpensTheNextWithTheTowersHintAndDrops()
+		{
+			using var run = OpenSoloModes(profile => ((JArray)profile["CompletedMissions"]).Merge(new JArray("Tower/1/1/0", "Tower/1/2/0")));
+			run.Do("tap btn_blitz", "wait 4000");
+			Assert.Contains("tf_missionNum visible (140, 84.5) \"11.\"", run.Shows("Tower"));
+			run.Do("tap item_1/btn_hint", "wait 1000");
+			Assert.Contains("\"hints.blitz_1\"", run.Shows("Hints"));
+			run.Do("key back", "wait 1000", "tap item_1/btn_infos", "wait 1000");
+			Assert.Contains("\"champions.name_mage_water\"", run.Shows("DropInfosPopUp"));
+		}
+
 		/// <summary>Opens the spider's dungeon (levels.json) on this day of the week only.</summary>
 		static Action<string> SpiderOn(DayOfWeek day) => dir =>
 		{
