@@ -687,7 +687,7 @@ namespace Game
             // The UI sends the 0-based index of the scenario to open: scenario "2" is index 1.
             int count = World?.GetGlobalComponent<MissionComponent>()?.GetScenarioCount(levelType) ?? 0, scenario = scenarioIndex + 1;
             bool ok = scenario <= count && (scenario <= 1 || IsScenarioCleared(levelType, (scenario - 1).ToString(), difficulty));
-            if (ok) Notify(GameNotificationComponent.Notification.NotificationName.TYPE_NEW_SCENARIO_UNLOCKED, "notification.new_scenario", scenario);
+            if (ok) Notify(levelType == LevelType.Dungeon ? GameNotificationComponent.Notification.NotificationName.TYPE_NEW_SCENARIO_UNLOCKED : GameNotificationComponent.Notification.NotificationName.TYPE_NEW_GAME_MODE, "notification.new_scenario", levelType == LevelType.Dungeon ? scenario : (int)levelType);
             if (ok) UnlockedScenarios[levelType.Key()] = Math.Max(scenario, UnlockedScenarios.TryGetValue(levelType.Key(), out var u) ? u : 1);
             callback?.Invoke(new UserInterfaceRequestResponse(ok ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
         }

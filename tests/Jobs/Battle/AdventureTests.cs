@@ -51,6 +51,18 @@ namespace Tests.Jobs.Battle
 			Assert.DoesNotContain("worldmap.error_difficulty_locked_title\"", HubRun.Screen.Replace("SimpleTooltip mc_tooltip hidden", ""));
 		}
 
+		/// <summary>U1: a cleared chapter opens the next one on the Adventure's focus; the banner's Go opens the Adventure, not the boss dungeon.</summary>
+		[Fact]
+		public void TheBannerOfAnOpenedChapterLeadsToTheAdventure()
+		{
+			using var run = new HubRun("RootMeta", "JournalToday", profile => ((JArray)profile["CompletedMissions"]).Merge(new JArray("SP_ADVENTURE/1/3/0", "SP_ADVENTURE/1/4/0")));
+			run.Do("tap menu_journal_today/btn_close", "wait 1500", "tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_solo", "wait 1500");
+			Assert.Contains("\"notification.new_scenario\"", run.Shows("ui_notification"));
+			run.Do("tap ui_notification/btn_action", "wait 2000");
+			Assert.Contains("tf_title visible (-35, -19) \"adventure.scenario_2\"", run.Shows("Adventure"));
+			Assert.DoesNotContain("menu_boss", HubRun.Screen);
+		}
+
 		/// <summary>Chapter 2's chest holds currencies: claimed, they show in Rewards and reach the profile.</summary>
 		[Fact]
 		public void AChestOfCurrenciesShowsTheRewardsAndGrantsThem()
