@@ -1250,14 +1250,14 @@ namespace Game
         public void DebugSkipProgressionTo(LevelType levelType, int scenarioID, int missionID, Difficulty difficulty, Action<bool> callback)
         {
             var mc = World?.GetGlobalComponent<MissionComponent>();
-            for (int s = 1; s <= scenarioID; s++)
+            for (int s = 1; s <= scenarioID + 1; s++)
                 foreach (var m in mc?.GetMissions(levelType, s.ToString()) ?? new List<LevelData>())
                 {
-                    if (s == scenarioID && int.TryParse(m.Mission, out int mi) && mi >= missionID) break;
+                    if (s == scenarioID + 1 && int.TryParse(m.Mission, out int mi) && mi > missionID + 1) break;
                     var key = MissionKey(levelType, s.ToString(), m.Mission, difficulty);
                     if (!CompletedMissions.Contains(key)) CompletedMissions.Add(key);
                 }
-            UnlockedScenarios[levelType.Key()] = Math.Max(1, scenarioID);
+            UnlockedScenarios[levelType.Key()] = Math.Max(1, scenarioID + 1);
             callback?.Invoke(true);
         }
         #endregion

@@ -26,7 +26,12 @@ namespace Tests.Jobs.Hub
 				run.Do("tap menu_main/btn_cheat", "wait 1000");
 				Assert.Contains("Cheat menu_cheat visible", run.Shows("Cheat"));
 				run.Do("tap btn_skipProgression", "wait 1000");
-				Assert.Contains("SkipProgression", run.Shows("SkipProgression"));
+				Assert.Contains("\"adventure.scenario_2\"", run.Shows("SkipProgression"));
+				Assert.Equal("", run.Do("tap list_levels/holder/item_1/list_missions/holder/item_0", "wait 1000"));
+				var profile = run.World.GetProfile();
+				// Chapter 2's first mission, locked, is sent as -1: progress up to before it.
+				Assert.True(profile.IsMissionCompleted(LevelType.SP_ADVENTURE, "1", "4", Difficulty.Normal));
+				Assert.False(profile.IsMissionCompleted(LevelType.SP_ADVENTURE, "2", "1", Difficulty.Normal));
 			}
 			using (var run = StartHub(false))
 			{
