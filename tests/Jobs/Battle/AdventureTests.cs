@@ -34,6 +34,7 @@ namespace Tests.Jobs.Battle
 			run.Do("tap list_tabs/item_1", "wait 1500", "tap btn_buff", "wait 1000");
 			Assert.Contains("tf_title visible (-35, -19) \"adventure.scenario_1\"", HubRun.Screen);
 			Assert.Contains("ActiveBuffItem item_1", run.Shows("ActiveBuffPopUp"));
+			Assert.Contains("amountText visible (160, 25) \"+50% Gold (", HubRun.Screen);
 		}
 
 		/// <summary>Chapter 1's last node is a chest (no energy cost) holding a champion: claimed, it shows in GachaResult, and chapter 2 opens.</summary>
