@@ -119,7 +119,7 @@ namespace Game
         public LevelInfo GetLevel(string path) => Levels.FirstOrDefault(l => l.Path == path);
         /// <summary>-1 is the hub; other indexes count in the level list.</summary>
         public string GetLevelPathFromIndex(int index) => index < 0 ? HubLevelPath : Levels.ElementAtOrDefault(index)?.Path;
-        public List<LevelData> GetMissions(LevelType levelType, string scenario) => (levelType == LevelType.MobaRival ? RivalsList.Cast<LevelData>() : Missions).Where(m => m.LevelType == levelType && m.Scenario == scenario).ToList();
+        public List<LevelData> GetMissions(LevelType levelType, string scenario) => (levelType == LevelType.Rivals ? RivalsList.Cast<LevelData>() : Missions).Where(m => m.LevelType == levelType && m.Scenario == scenario).ToList();
         public LevelData GetLevelData(LevelType levelType, string scenario, string mission) => GetMissions(levelType, scenario).FirstOrDefault(m => m.Mission == mission);
         public LevelData GetLevelData(LevelType levelType, string scenario, string mission, bool includeRivals, int? difficulty) => GetLevelData(levelType, scenario, mission);
         public int GetScenarioCount(LevelType levelType) => Missions.Where(m => m.LevelType == levelType).Select(m => m.Scenario).Distinct().Count();

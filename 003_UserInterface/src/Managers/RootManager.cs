@@ -1353,7 +1353,7 @@ namespace UserInterface.Managers
                 case LevelType.SP_ADVENTURE: return MenuGameMode.Scenario;
                 case LevelType.Dungeon: return MenuGameMode.DungeonBoss;
                 case LevelType.Tower: return MenuGameMode.Tower;
-                case LevelType.RivalArena: return MenuGameMode.Rivals;
+                case LevelType.Rivals: return MenuGameMode.Rivals;
                 case LevelType.Arena: return MenuGameMode.Arena;
             }
 

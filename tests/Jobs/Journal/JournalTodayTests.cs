@@ -54,7 +54,7 @@ namespace Tests.Jobs.Journal
 			Assert.Contains("tf_eventFullDescription visible (0, 0) \"" + news[1].LongDescription + "\"", HubRun.Screen);
 			run.Do("tap btn_eventFull", "wait 1500");
 			Assert.Equal("goto:menu_arena", news[1].Redirection);
-			Assert.Contains("MobaModeSelection menu_mobaModeSelection visible", run.Shows("MobaModeSelection"));
+			Assert.Contains("Arena menu_arena visible", run.Shows("menu_arena"));
 		}
 
 		[Fact]

@@ -74,7 +74,7 @@ namespace Tests.Jobs.Journal
 			Assert.Contains("btn_redirection hidden", HubRun.Screen);
 
 			run.Do("tap list_tabs/holder/item_0", "wait 800", "tap btn_redirection", "wait 1500");
-			Assert.Contains("MobaModeSelection menu_mobaModeSelection visible", run.Shows("MobaModeSelection"));
+			Assert.Contains("Arena menu_arena visible", run.Shows("menu_arena"));
 		}
 	}
 }

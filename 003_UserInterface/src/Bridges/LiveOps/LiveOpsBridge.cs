@@ -214,9 +214,9 @@ namespace UserInterface.Bridges.LiveOps
 				case "menu_arena":
 					Root.MenuStack.PopAllAbove(Root.RootClass);
 					Root.MenuStack.Push(typeof(MobaModeSelection));
-					// The Arena screen is pushed only when casual MOBA is unlocked and the arena
+					// The Arena screen is pushed only when the arena (PVP) is unlocked and
 					// is available; otherwise the player stops at mode selection.
-					if (Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.MobaCasual) && Root.GetBridge<AsyncPVPBridge>().IsArenaAvailable)
+					if (Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.PVP) && Root.GetBridge<AsyncPVPBridge>().IsArenaAvailable)
 					{
 						Root.MenuStack.Push(typeof(Arena));
 					}
@@ -302,7 +302,7 @@ namespace UserInterface.Bridges.LiveOps
 				case "menu_mobaLobby":
 					Root.MenuStack.PopAllAbove(Root.RootClass);
 					Root.MenuStack.Push(typeof(MobaModeSelection));
-					if (Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.MobaLobby) && Root.GetBridge<GameplayBridge>().IsModeAvailable(LevelType.MobaLobby))
+					if (Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.MOBA) && Root.GetBridge<GameplayBridge>().IsModeAvailable(LevelType.MOBA))
 					{
 						Root.MenuStack.Push(typeof(MobaLobby));
 					}
@@ -380,7 +380,7 @@ namespace UserInterface.Bridges.LiveOps
 				case "menu_rivals":
 					Root.MenuStack.PopAllAbove(Root.RootClass);
 					Root.MenuStack.Push(typeof(MobaModeSelection));
-					if (Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.MobaCompetitive) && Root.GetBridge<GameplayBridge>().IsModeAvailable(LevelType.MobaCompetitive))
+					if (Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.Rivals) && Root.GetBridge<GameplayBridge>().IsModeAvailable(LevelType.Rivals))
 					{
 						var menuParams = new Dictionary<string, object>();
 						menuParams["tabIndex"] = 4;

@@ -428,17 +428,17 @@ namespace UserInterface.Bridges.MOBA
                 return new RivalVO(null);
             }
             RivalVO rivalVO = new RivalVO(levelData);
-            rivalVO.IsLocked = Profile.IsMissionLocked(LevelType.MobaRival, ((LevelData)levelData).Scenario,
+            rivalVO.IsLocked = Profile.IsMissionLocked(LevelType.Rivals, ((LevelData)levelData).Scenario,
                 ((LevelData)levelData).Mission, Difficulty.EasyMode.ToInt());
 
             if (!rivalVO.IsLocked)
             {
-                bool flag = Profile.IsMissionInCooldown(LevelType.MobaRival, ((LevelData)levelData).Scenario,
+                bool flag = Profile.IsMissionInCooldown(LevelType.Rivals, ((LevelData)levelData).Scenario,
                     ((LevelData)levelData).Mission, Difficulty.EasyMode);
 
                 if (flag)
                 {
-                    rivalVO.NextAvailableTime = Profile.GetMissionNextAttemptDateTime(LevelType.MobaRival,
+                    rivalVO.NextAvailableTime = Profile.GetMissionNextAttemptDateTime(LevelType.Rivals,
                         ((LevelData)levelData).Scenario, ((LevelData)levelData).Mission, Difficulty.EasyMode);
                 }
             }
@@ -646,7 +646,7 @@ namespace UserInterface.Bridges.MOBA
         /// </summary>
         public int GetRivalsCount()
         {
-            return Root.GetBridge<GameplayBridge>().GetScenario(LevelType.MobaRival, "1").MissionCount;
+            return Root.GetBridge<GameplayBridge>().GetScenario(LevelType.Rivals, "1").MissionCount;
         }
 
         /// <summary>
@@ -659,7 +659,7 @@ namespace UserInterface.Bridges.MOBA
             {
                 return null;
             }
-            return CreateRivalVO(_missionComponent.GetLevelData(LevelType.MobaRival, "1", (index + 1).ToString(), true, default(int?)) as RivalData);
+            return CreateRivalVO(_missionComponent.GetLevelData(LevelType.Rivals, "1", (index + 1).ToString(), true, default(int?)) as RivalData);
         }
 
         /// <summary>
@@ -672,7 +672,7 @@ namespace UserInterface.Bridges.MOBA
             int num = GetRivalsCount();
             for (int i = 1; i <= num; i++)
             {
-                flag = (flag || (!Profile.IsMissionLocked(LevelType.MobaRival, "1", i.ToString(), Difficulty.EasyMode.ToInt()) && !Profile.IsMissionInCooldown(LevelType.MobaRival, "1", i.ToString(), Difficulty.EasyMode)));
+                flag = (flag || (!Profile.IsMissionLocked(LevelType.Rivals, "1", i.ToString(), Difficulty.EasyMode.ToInt()) && !Profile.IsMissionInCooldown(LevelType.Rivals, "1", i.ToString(), Difficulty.EasyMode)));
             }
             return flag;
         }

@@ -569,7 +569,7 @@ namespace UserInterface.Menus.ActionResult
                         Stage.World.TemporaryCache.SetData<string>("UI_PrevTowerId", GameplayBridge.ScenarioID);
                         Stage.World.TemporaryCache.SetData<string>("UI_PrevMissionId", GameplayBridge.MissionID);
                         break;
-                    case LevelType.Rival:
+                    case LevelType.Rivals:
                         Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(UserInterface.Menus.Arena.Rivals));
                         break;
                     case LevelType.Arena:
@@ -871,7 +871,7 @@ namespace UserInterface.Menus.ActionResult
                     btn_mode.LabelID = "menu.endscenario_tower";
                     btn_replay.Visible = !hasFriendChampion;
                     break;
-                case LevelType.Rival:
+                case LevelType.Rivals:
                     btn_mode.LabelID = "menu.endscenario_rival";
                     break;
                 case LevelType.Arena:
@@ -1027,7 +1027,7 @@ namespace UserInterface.Menus.ActionResult
 
             // PvP levels spend a different energy, so the counter switches to PvP energy for both
             // Rival and Arena.
-            if (GameplayBridge.LevelType == LevelType.Rival || GameplayBridge.LevelType == LevelType.Arena)
+            if (GameplayBridge.LevelType == LevelType.Rivals || GameplayBridge.LevelType == LevelType.Arena)
             {
                 btn_energy.Currency = Energy.Type.EnergyPVP.ToString();
                 btn_energy.IconPath = CurrencyData.GetCurrencyIconPath(Energy.Type.EnergyPVP.ToString());

@@ -406,7 +406,7 @@ namespace UserInterface.Menus.Arena
       child8.FontName = "Roboto";
       child8.FontSize = 35;
       child8.TextColor = 15638071U;
-      child8.StringID = Root.GetBridge<GameplayBridge>().GetModeUnlockStringID(LevelType.Challengers);
+      child8.StringID = Root.GetBridge<GameplayBridge>().GetModeUnlockStringID(LevelType.Rivals);
       this.mc_rivalsLocked.AddChild((DisplayObject) child8);
       this.mc_bannerHolder = new Sprite();
       this.mc_bannerHolder.Name = "mc_bannerHolder";
@@ -640,7 +640,7 @@ namespace UserInterface.Menus.Arena
         // items exist to select or fetch.
         this.list_tabs.ItemCount = this._activeTabs.Count;
         this.list_tabs.SelectedIndex = 0;
-        ((CommonTabButton) this.list_tabs.GetItemByDataIndex(4)).ShowRedDot = Root.GetBridge<GameplayBridge>().GetGameModeRedDots(LevelType.Challengers) > 0;
+        ((CommonTabButton) this.list_tabs.GetItemByDataIndex(4)).ShowRedDot = Root.GetBridge<GameplayBridge>().GetGameModeRedDots(LevelType.Rivals) > 0;
         // The first focus, or any focus after IsDataUpToDate is cleared, rebuilds every tab. Later
         // focuses only re-query arena availability.
         this.InitData();
@@ -777,17 +777,17 @@ namespace UserInterface.Menus.Arena
       // Mission history is recorded only for rivals that are both available and unlocked.
       if (!displayItem.IsAvailable || displayItem.RivalVO.IsLocked)
         return;
-      Root.GetBridge<GameplayBridge>().AddScenarioMissionHistory(LevelType.Challengers, displayItem.RivalVO.ScenarioId, displayItem.RivalVO.MissionId, displayItem.RivalVO.Difficulty);
+      Root.GetBridge<GameplayBridge>().AddScenarioMissionHistory(LevelType.Rivals, displayItem.RivalVO.ScenarioId, displayItem.RivalVO.MissionId, displayItem.RivalVO.Difficulty);
     }
 
     private void RivalsItemTapHandler(object sender, ListViewItemEventArgs e)
     {
       RivalItem displayItem = e.DisplayItem as RivalItem;
-      // An available rival starts a Challengers battle. The static GameplayBridge fields must be
+      // An available rival starts a Rivals battle. The static GameplayBridge fields must be
       // set before TeamSelection is pushed, because that menu reads them.
       if (displayItem.IsAvailable)
       {
-        GameplayBridge.LevelType = LevelType.Challengers;
+        GameplayBridge.LevelType = LevelType.Rivals;
         GameplayBridge.ScenarioID = displayItem.RivalVO.ScenarioId;
         GameplayBridge.MissionID = displayItem.RivalVO.MissionId;
         GameplayBridge.Difficulty = displayItem.RivalVO.Difficulty;
@@ -1001,7 +1001,7 @@ namespace UserInterface.Menus.Arena
       this._pvpBridge.GetPVPRank(new System.Action<PlayerProfileComponent.ArenaRankResult>(this.SetPVPRank));
       this.list_rewards.ItemCount = this._pvpBridge.GetLeagueCount();
       this.mc_defense.InitData();
-      this.mc_rivalsLocked.Visible = !bridge.IsModeUnlocked(LevelType.MobaRival);
+      this.mc_rivalsLocked.Visible = !bridge.IsModeUnlocked(LevelType.Rivals);
       MobaBridge bridge1 = Root.GetBridge<MobaBridge>();
       this.list_rivals.ItemCount = bridge1.GetRivalsCount();
       int availableRivalIndex = bridge.GetFirstAvailableRivalIndex(false, -1, -1);

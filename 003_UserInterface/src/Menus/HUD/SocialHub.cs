@@ -1195,7 +1195,7 @@ namespace UserInterface.Menus.HUD
             {
                 btn_moba.ShowRedDot = ( mobaBridge.IsAnyRivalMissionAvailable() && gameplayBridge.IsModeUnlocked( LevelType.MOBA ) ) || gameplayBridge.IsModeUnlockable( LevelType.MOBA ) || gameplayBridge.IsModeUnlockable( LevelType.BOSS_PVP ) || gameplayBridge.IsModeUnlockable( LevelType.CHALLENGE );
 
-                btn_solo.ShowRedDot = ( gameplayBridge.HasNewDailyDungeon() && gameplayBridge.IsModeUnlocked( LevelType.DAILY_DUNGEON ) ) || ( gameplayBridge.HasNewMonthlyTower() && gameplayBridge.IsModeUnlocked( LevelType.MONTHLY_TOWER ) ) || gameplayBridge.IsModeUnlockable( LevelType.DAILY_DUNGEON ) || gameplayBridge.IsModeUnlockable( LevelType.MONTHLY_TOWER );
+                btn_solo.ShowRedDot = ( gameplayBridge.HasNewDailyDungeon() && gameplayBridge.IsModeUnlocked( LevelType.Dungeon ) ) || ( gameplayBridge.HasNewMonthlyTower() && gameplayBridge.IsModeUnlocked( LevelType.Tower ) ) || gameplayBridge.IsModeUnlockable( LevelType.Dungeon ) || gameplayBridge.IsModeUnlockable( LevelType.Tower );
                 
                 // Challenge data is loaded once. ChallengeDataInitHandler then draws the display.
                 if (_challengeBridge.IsInit)

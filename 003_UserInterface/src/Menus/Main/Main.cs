@@ -929,7 +929,7 @@ namespace UserInterface.Menus.Main
             base.Root.GetBridge<MissionBridge>();
             // The multiplayer badge shows when a rival mission is available in an unlocked mode,
             // or when the mode can be unlocked.
-            this.btn_pvp.ShowRedDot = ((this.Root.GetBridge<MobaBridge>().IsAnyRivalMissionAvailable() && bridge.IsModeUnlocked(Game.LevelType.MOBARandom)) || bridge.IsModeUnlockable(Game.LevelType.MOBARandom));
+            this.btn_pvp.ShowRedDot = ((this.Root.GetBridge<MobaBridge>().IsAnyRivalMissionAvailable() && bridge.IsModeUnlocked(Game.LevelType.MOBA)) || bridge.IsModeUnlockable(Game.LevelType.MOBA));
             this.btn_solo.ShowRedDot = ((bridge.HasNewDailyDungeon() && bridge.IsModeUnlocked(Game.LevelType.SinglePlayer)) || bridge.IsModeUnlockable(Game.LevelType.SinglePlayer));
             // Challenge data must be initialized before it can be displayed; otherwise
             // initialization is requested and the display is updated from its callback.
