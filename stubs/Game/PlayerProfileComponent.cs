@@ -650,7 +650,7 @@ namespace Game
         bool IsRewardStage(string scenario, string mission, Difficulty difficulty) => World?.GetGlobalComponent<MissionComponent>()?.GetLevelData(LevelType.SP_ADVENTURE, scenario, mission)?.Difficulties.FirstOrDefault(d => d.Level == difficulty)?.EnergyQty == 0;
         public bool IsMissionClaimed(string scenario, string mission, Difficulty difficulty) => ClaimedMissions.Contains(MissionKey(LevelType.SP_ADVENTURE, scenario, mission, difficulty));
         public bool IsScenarioCleared(LevelType levelType, string scenario) => IsScenarioCleared(levelType, scenario, Difficulty.Normal);
-        public bool IsScenarioCleared(LevelType levelType, int scenarioIndex, Difficulty difficulty) => IsScenarioCleared(levelType, scenarioIndex.ToString(), difficulty);
+        public bool IsScenarioCleared(LevelType levelType, int scenarioIndex, Difficulty difficulty) => IsScenarioCleared(levelType, (scenarioIndex + 1).ToString(), difficulty);
         public bool IsScenarioCleared(LevelType levelType, string scenario, Difficulty difficulty)
         {
             var missions = World?.GetGlobalComponent<MissionComponent>()?.GetMissions(levelType, scenario) ?? new List<LevelData>();
@@ -689,7 +689,7 @@ namespace Game
             // The UI sends the 0-based index of the scenario to open: scenario "2" is index 1.
             int count = World?.GetGlobalComponent<MissionComponent>()?.GetScenarioCount(levelType) ?? 0, scenario = scenarioIndex + 1;
             bool ok = scenario <= count && (scenario <= 1 || IsScenarioCleared(levelType, (scenario - 1).ToString(), difficulty));
-            if (ok) Notify(GameNotificationComponent.Notification.NotificationName.TYPE_NEW_SCENARIO_UNLOCKED, "notification.new_scenario", scenario);
+            if (ok) Notify(levelType == LevelType.Dungeon ? GameNotificationComponent.Notification.NotificationName.TYPE_NEW_SCENARIO_UNLOCKED : GameNotificationComponent.Notification.NotificationName.TYPE_NEW_GAME_MODE, "notification.new_scenario", levelType == LevelType.Dungeon ? scenario : (int)levelType);
             if (ok) UnlockedScenarios[levelType.Key()] = Math.Max(scenario, UnlockedScenarios.TryGetValue(levelType.Key(), out var u) ? u : 1);
             callback?.Invoke(new UserInterfaceRequestResponse(ok ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
         }
@@ -709,7 +709,7 @@ namespace Game
             else if (teamIDs == null || teamIDs.All(id => id < 0) || teamIDs.Any(id => id >= 0 && GetHero(id) == null)) result.SubStatus = StartMissionStatus.TeamNotComplete;
             else if (Heroes.Count > MaxHeroes) result.SubStatus = StartMissionStatus.INVENTORY_CHAMPION_FULL;
             else if (Gear.Count > MaxGear) result.SubStatus = StartMissionStatus.INVENTORY_GEAR_FULL;
-            else if (diff != null && !debug && !TrySpend(diff.EnergyId, diff.EnergyQty)) result.SubStatus = StartMissionStatus.InsufficientEnergy;
+            else if (diff != null && !debug && !TrySpend(diff.EnergyId, diff.EnergyQty)) result.SubStatus = StartMissionStatus.NOT_ENOUGH_HC;
             else
             {
                 LoadoutInfos[MakeLoadoutName(levelType, scenarioID, "")] = new Loadout { TeamIds = teamIDs.ToList(), FriendFedId = friendRep ?? "", LeaderTraitIdx = leaderTraitIdx };
@@ -1258,14 +1258,14 @@ namespace Game
         public void DebugSkipProgressionTo(LevelType levelType, int scenarioID, int missionID, Difficulty difficulty, Action<bool> callback)
         {
             var mc = World?.GetGlobalComponent<MissionComponent>();
-            for (int s = 1; s <= scenarioID; s++)
+            for (int s = 1; s <= scenarioID + 1; s++)
                 foreach (var m in mc?.GetMissions(levelType, s.ToString()) ?? new List<LevelData>())
                 {
-                    if (s == scenarioID && int.TryParse(m.Mission, out int mi) && mi >= missionID) break;
+                    if (s == scenarioID + 1 && int.TryParse(m.Mission, out int mi) && mi > missionID + 1) break;
                     var key = MissionKey(levelType, s.ToString(), m.Mission, difficulty);
                     if (!CompletedMissions.Contains(key)) CompletedMissions.Add(key);
                 }
-            UnlockedScenarios[levelType.Key()] = Math.Max(1, scenarioID);
+            UnlockedScenarios[levelType.Key()] = Math.Max(1, scenarioID + 1);
             callback?.Invoke(true);
         }
         #endregion

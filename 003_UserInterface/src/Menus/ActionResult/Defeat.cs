@@ -552,7 +552,7 @@ namespace UserInterface.Menus.ActionResult
                 // listed here set no redirection.
                 switch (GameplayBridge.LevelType)
                 {
-                    case LevelType.Campaign:
+                    case LevelType.SP_ADVENTURE:
                         Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(UserInterface.Menus.SOLO.Adventure.Adventure));
                         Stage.World.TemporaryCache.SetData<string>("UI_PrevScenarioId", GameplayBridge.ScenarioID);
                         Stage.World.TemporaryCache.SetData<string>("UI_PrevMissionId", GameplayBridge.MissionID);
@@ -569,7 +569,7 @@ namespace UserInterface.Menus.ActionResult
                         Stage.World.TemporaryCache.SetData<string>("UI_PrevTowerId", GameplayBridge.ScenarioID);
                         Stage.World.TemporaryCache.SetData<string>("UI_PrevMissionId", GameplayBridge.MissionID);
                         break;
-                    case LevelType.Rival:
+                    case LevelType.Rivals:
                         Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(UserInterface.Menus.Arena.Rivals));
                         break;
                     case LevelType.Arena:
@@ -605,7 +605,7 @@ namespace UserInterface.Menus.ActionResult
             // preselect the last scenario, dungeon or tower.
             switch (GameplayBridge.LevelType)
             {
-                case LevelType.Campaign:
+                case LevelType.SP_ADVENTURE:
                     Stage.World.TemporaryCache.SetData<string>("UI_PrevScenarioId", GameplayBridge.ScenarioID);
                     Stage.World.TemporaryCache.SetData<string>("UI_PrevMissionId", GameplayBridge.MissionID);
                     Stage.World.TemporaryCache.SetData<Difficulty>("UI_PrevScenarioDifficulty", GameplayBridge.Difficulty);
@@ -676,7 +676,7 @@ namespace UserInterface.Menus.ActionResult
                     // ReplayTouchEndHandler stays up until then.
                     TutorialBridgeRef.DispatchExitView(ViewId);
                     break;
-                case StartMissionStatus.NotEnoughCurrency:
+                case StartMissionStatus.NOT_ENOUGH_HC:
                     var popUpRefill = new NotEnoughCurrencyPopUp(currencyId: Energy.Type.Energy.ToString(), menuStack: MenuStack, root: Root);
                     popUpRefill.Name = "mc_popUp";
                     Root.LayerPopUps.AddChild(popUpRefill);
@@ -858,7 +858,7 @@ namespace UserInterface.Menus.ActionResult
 
             switch (GameplayBridge.LevelType)
             {
-                case LevelType.Campaign:
+                case LevelType.SP_ADVENTURE:
                     btn_mode.LabelID = "menu.endscenario_adventure";
                     btn_replay.Visible = !hasFriendChampion;
                     break;
@@ -871,7 +871,7 @@ namespace UserInterface.Menus.ActionResult
                     btn_mode.LabelID = "menu.endscenario_tower";
                     btn_replay.Visible = !hasFriendChampion;
                     break;
-                case LevelType.Rival:
+                case LevelType.Rivals:
                     btn_mode.LabelID = "menu.endscenario_rival";
                     break;
                 case LevelType.Arena:
@@ -1027,7 +1027,7 @@ namespace UserInterface.Menus.ActionResult
 
             // PvP levels spend a different energy, so the counter switches to PvP energy for both
             // Rival and Arena.
-            if (GameplayBridge.LevelType == LevelType.Rival || GameplayBridge.LevelType == LevelType.Arena)
+            if (GameplayBridge.LevelType == LevelType.Rivals || GameplayBridge.LevelType == LevelType.Arena)
             {
                 btn_energy.Currency = Energy.Type.EnergyPVP.ToString();
                 btn_energy.IconPath = CurrencyData.GetCurrencyIconPath(Energy.Type.EnergyPVP.ToString());
