@@ -103,7 +103,7 @@ namespace Game
                 foreach (var p in matchmaking.Players.OrderBy(p => p.IsBot))
                 {
                     bool me = !p.IsBot;
-                    var def = me && pick != null ? db.MakeHeroDef(pick.HeroID, pick.Star, pick.Level) : db.MakeHeroDef(p.SelectedHeroId, p.SelectedHeroStar, Math.Max(1, p.SelectedHeroLevel));
+                    var def = me && pick != null ? db.MakeHeroDef(pick.HeroID, pick.Star, pick.Level) : db.MakeHeroDef(p.SelectedHeroId, p.SelectedHeroStar, p.SelectedHeroLevel);
                     var fighter = battle.Add(p.Team == "Player", def.HeroID, def, me ? pick?.Skillups : null);
                     var player = fighter.GameObject.GetComponent<PlayerComponent>() ?? fighter.GameObject.AddComponent<PlayerComponent>();
                     player.Character = fighter.Character;
@@ -144,7 +144,7 @@ namespace Game
                 var difficulty = level?.Difficulties.FirstOrDefault(d => d.Level == state.Difficulty) ?? level?.Difficulties.FirstOrDefault();
                 foreach (var enemy in difficulty?.Loadouts ?? new List<LoadoutData>())
                 {
-                    battle.Add(false, enemy.ChampionID, db.MakeHeroDef(enemy.ChampionID, enemy.ZeroBasedTier, enemy.ZeroBasedLevel + 1), null);
+                    battle.Add(false, enemy.ChampionID, db.MakeHeroDef(enemy.ChampionID, enemy.ZeroBasedTier, enemy.ZeroBasedLevel), null);
                 }
                 foreach (var p in difficulty?.Potions ?? new Dictionary<string, int>()) potions.Potions[p.Key] = p.Value;
                 battle.PotionHealPercent = difficulty?.PotionHealPercent ?? 0;
@@ -165,7 +165,7 @@ namespace Game
             character.IsChampion = true;
             character.IsPlayer = ally;
             character.Faction = new CharacterComponent.FactionInfo { Name = ally ? "player" : "enemy", IsPlayerFaction = ally, IsAlly = ally };
-            character.SpawnInfo = new CharacterComponent.SpawnInfoData { ZeroBasedLevel = def.Level - 1, ZeroBasedStar = def.Star };
+            character.SpawnInfo = new CharacterComponent.SpawnInfoData { ZeroBasedLevel = def.Level, ZeroBasedStar = def.Star };
             character.Health.Max = character.Health.Amount = Math.Max(1, def.BaseStats[Stats.Type.MaxHealth]);
             var fighter = new Fighter
             {

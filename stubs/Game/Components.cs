@@ -46,9 +46,9 @@ namespace Game
         {
             var data = GetHeroData(heroId);
             var meta = World?.GetGlobalComponent<MetaComponent>();
-            var def = new HeroDef { HeroID = heroId, Star = star, Level = Math.Max(1, level), MaxLevel = StatsComponent.GetMaxLevelForStar(star) };
+            var def = new HeroDef { HeroID = heroId, Star = star, Level = Math.Max(0, level), MaxLevel = StatsComponent.GetMaxLevelForStar(star) };
             def.XP = meta?.GetXPForLevel(star, def.Level) ?? 0;
-            foreach (var s in data?.BaseStats.Values ?? new Dictionary<Stats.Type, float>()) def.BaseStats[s.Key] = s.Value * (1f + 0.1f * (def.Level - 1)) * (1f + 0.2f * star);
+            foreach (var s in data?.BaseStats.Values ?? new Dictionary<Stats.Type, float>()) def.BaseStats[s.Key] = s.Value * (1f + 0.1f * def.Level) * (1f + 0.2f * star);
             def.PreCombatStats = def.BaseStats.Copy();
             def.MOBABaseStats = def.BaseStats.Copy();
             def.MOBAFinalStats = def.BaseStats.Copy();
@@ -67,7 +67,7 @@ namespace Game
         public List<ShopCategory> ShopCategories { get; set; } = new List<ShopCategory>();
         /// <summary>Total player XP needed for each level (index 0 = level 1).</summary>
         public List<int> PlayerXPTable { get; set; } = new List<int>();
-        /// <summary>Total hero XP for each level, the same for every star.</summary>
+        /// <summary>Total hero XP for each zero-based level (index 0 = level 0), the same for every star.</summary>
         public List<int> HeroXPTable { get; set; } = new List<int>();
         public List<EvolutionCostData> EvolutionCosts { get; set; } = new List<EvolutionCostData>();
         public int LevelUpHardReward { get; set; }
@@ -82,8 +82,8 @@ namespace Game
         public Energy GetEnergy(string id) => Energies.TryGetValue(id ?? "", out var e) ? e : new Energy { Id = id, LocId = "energy." + id, EffectiveIconPath = id + ".png" };
         public int GetPlayerLevelForXP(int xp) => Math.Max(1, PlayerXPTable.Count(x => x <= xp));
         public int GetPlayerXPForLevel(int level) => PlayerXPTable.Count == 0 ? 0 : PlayerXPTable[Math.Min(Math.Max(level, 1), PlayerXPTable.Count) - 1];
-        public int GetXPForLevel(int star, int level) => HeroXPTable.Count == 0 ? 0 : HeroXPTable[Math.Min(Math.Max(level, 1), HeroXPTable.Count) - 1];
-        public int GetLevelForXP(int star, int xp) => Math.Min(StatsComponent.GetMaxLevelForStar(star), Math.Max(1, HeroXPTable.Count(x => x <= xp)));
+        public int GetXPForLevel(int star, int level) => HeroXPTable.Count == 0 ? 0 : HeroXPTable[Math.Min(Math.Max(level, 0), HeroXPTable.Count - 1)];
+        public int GetLevelForXP(int star, int xp) => Math.Min(StatsComponent.GetMaxLevelForStar(star), Math.Max(0, HeroXPTable.Count(x => x <= xp) - 1));
         public int GetMaterialXP(HeroDef material) => MaterialXPPerStar * (material.Star + 1) + material.XP / 2;
         public EvolutionCostData GetEvolutionCost(int star) => EvolutionCosts.ElementAtOrDefault(star) ?? new EvolutionCostData { CurrencyQty = PowerUpCostPerMaterial * (star + 1), MaterialCount = star + 1, MaterialStar = star };
         public int GetGearXPForLevel(int star, int level) => 100 * (star + 1) * level;
@@ -97,7 +97,8 @@ namespace Game
     public class StatsComponent : Component
     {
         public static int MaxNumberOfStars { get; set; } = 6;
-        public static int GetMaxLevelForStar(int star) => 10 + 10 * Math.Max(0, star);
+        /// <summary>The zero-based last level of a star (the UI shows it plus one).</summary>
+        public static int GetMaxLevelForStar(int star) => 9 + 10 * Math.Max(0, star);
     }
 
     /// <summary>Levels of every mode and their missions (data/levels.json). A level names the root class the UI shows while it runs.</summary>

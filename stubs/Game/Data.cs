@@ -23,10 +23,10 @@ namespace Game
     {
         public int UniqueID { get; set; }
         public string HeroID { get; set; }
-        public int Level { get; set; } = 1;
+        public int Level { get; set; }
         public int Star { get; set; }
         public int XP { get; set; }
-        public int MaxLevel { get; set; } = 30;
+        public int MaxLevel { get; set; } = 29;
         public bool IsLocked { get; set; }
         public bool IsRep { get; set; }
         public bool IsLending { get; set; }
@@ -186,7 +186,7 @@ namespace Game
         {
             var hero = HeroReward.ParseId(r?.Id);
             LevelRewardData typed;
-            if (hero.Item1 != null) typed = new HeroReward { Id = hero.Item1, Star = hero.Item2 ?? r.Star, Level = hero.Item3 ?? 1 };
+            if (hero.Item1 != null) typed = new HeroReward { Id = hero.Item1, Star = hero.Item2 ?? r.Star, Level = hero.Item3 ?? 0 };
             else if (r == null || r.GetType() != typeof(LevelRewardData)) return r;
             else if (r.Id?.StartsWith("gear:", StringComparison.Ordinal) == true) typed = GearReward.Parse(r.Id);
             else typed = r.Id?.StartsWith("Energy", StringComparison.Ordinal) == true ? new EnergyReward { Id = r.Id, Star = r.Star } : new CurrencyReward { Id = r.Id, Star = r.Star };
@@ -202,7 +202,7 @@ namespace Game
     /// <summary>A hero reward id: "hero:HEROID[:STAR[:LEVEL]]".</summary>
     public class HeroReward : LevelRewardData
     {
-        public int Level { get; set; } = 1;
+        public int Level { get; set; }
         /// <summary>The hero id, star and level of a reward id (null id when it is no hero reward).</summary>
         public static (string, int?, int?) ParseId(string id)
         {

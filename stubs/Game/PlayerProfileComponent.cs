@@ -252,7 +252,7 @@ namespace Game
                 if (r?.Id == null) continue;
                 if (r.Id == "XP") AddPlayerXP(r.Amount);
                 else if (r is HeroReward h) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddHero(h.Id, h.Star, h.Level);
-                else if (HeroReward.ParseId(r.Id) is var hr && hr.Item1 != null) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddHero(hr.Item1, hr.Item2 ?? r.Star, hr.Item3 ?? 1);
+                else if (HeroReward.ParseId(r.Id) is var hr && hr.Item1 != null) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddHero(hr.Item1, hr.Item2 ?? r.Star, hr.Item3 ?? 0);
                 else if (r.Id.StartsWith("gear:", StringComparison.Ordinal)) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddGear(GearReward.Parse(r.Id).GenerateInstance(World) as GearInstance);
                 else AddCurrency(r.Id, r.Amount);
             }
@@ -364,7 +364,7 @@ namespace Game
             if (target == null) return null;
             var preview = target.Clone();
             preview.Star = Math.Min(target.Star + 1, Meta?.MaxStar ?? 6);
-            preview.Level = 1;
+            preview.Level = 0;
             preview.XP = 0;
             return RefreshStats(preview);
         }
@@ -379,7 +379,7 @@ namespace Game
             else if (!TrySpend(cost.CurrencyId, cost.CurrencyQty)) response.SubStatus = EvolutionStatus.NOT_ENOUGH_CURRENCY;
             else
             {
-                target.Star = preview.Star; target.Level = 1; target.XP = 0; RefreshStats(target);
+                target.Star = preview.Star; target.Level = 0; target.XP = 0; RefreshStats(target);
                 Heroes.RemoveAll(h => materialUniqueIDs.Contains(h.UniqueID));
                 response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                 PlayerProfileUpdate?.Invoke(this, EventArgs.Empty);
