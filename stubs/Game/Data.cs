@@ -122,7 +122,8 @@ namespace Game
         public Dictionary<HeroVote, int> Counts { get; set; } = new Dictionary<HeroVote, int>();
         public int NbVote => Counts.Values.Sum();
         public void Add(HeroVote vote) => Counts[vote] = (Counts.TryGetValue(vote, out var n) ? n : 0) + 1;
-        public float GetVotePourcentage(HeroVote vote) => NbVote == 0 ? 0f : (Counts.TryGetValue(vote, out var n) ? n : 0) * 100f / NbVote;
+        /// <summary>The vote's share of the hero's votes, 0-1 (the rating bar's Percent).</summary>
+        public float GetVotePourcentage(HeroVote vote) => NbVote == 0 ? 0f : (Counts.TryGetValue(vote, out var n) ? n : 0) / (float)NbVote;
     }
 
     public class InventoryInstance { public int Instance { get; set; } }

@@ -142,7 +142,9 @@ namespace Tests.Jobs.Meta
 		{
 			using var run = Open();
 			var votes = run.World.GetProfile().HeroVotes["knight_fire"];
-			run.Do("tap btn_rating", "wait 1500", "tap mc_ratingTab/btn_updateRating", "wait 1500");
+			run.Do("tap btn_rating", "wait 1500");
+			Assert.Contains("TextBase tf_label visible (0, -1.5) \"60%\"", HubRun.Screen);
+			run.Do("tap mc_ratingTab/btn_updateRating", "wait 1500");
 			run.Do("tap list_ratingActions/item0/mc_content", "wait 300", "tap btn_rateAction", "wait 1500");
 			Assert.Equal(7, votes.Counts[HeroVote.Good]);
 
