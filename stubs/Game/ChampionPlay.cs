@@ -8,7 +8,8 @@ namespace Game
     {
         /// <summary>
         /// Puts the profile's gear of the hero into its slots and sets its stats from the database by its id, star and
-        /// level (as a new hero of them has), then its pre-combat stats: the base stats plus the stats of its gear.
+        /// level (as a new hero of them has), then its pre-combat stats: the base stats plus the stats of its gear (a percent
+        /// gear value, 4 for "+4%", adds 0.04: the stats hold percent stats as ratios).
         /// </summary>
         public HeroDef RefreshStats(HeroDef hero)
         {
@@ -24,7 +25,7 @@ namespace Game
                 foreach (var stat in new GearStats[] { gear.MainStats }.Concat(gear.SubStats).Where(s => s != null))
                 {
                     var definition = gearData?.StatsDefinitions.FirstOrDefault(d => d.Type == stat.Type);
-                    if (definition != null) hero.PreCombatStats[definition.GameStatsType] += stat.Value;
+                    if (definition != null) hero.PreCombatStats[definition.GameStatsType] += definition.IsPercent ? stat.Value / 100f : stat.Value;
                 }
             }
             hero.MOBAFinalStats = hero.PreCombatStats.Copy();

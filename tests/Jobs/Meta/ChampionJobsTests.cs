@@ -38,6 +38,7 @@ namespace Tests.Jobs.Meta
 			Assert.All(profile.Heroes, h => Assert.Contains("tf_debug visible (15, 0) \"" + h.HeroID + "\"", screen));
 			Assert.Contains("tf_level visible (457, 385) \"menu.common_level_caps 12\"", screen);
 			Assert.Contains("tf_maxLevel visible (1082, 390) \"/30\"", screen);
+			Assert.Contains("tf_statValue visible (188, 25) \"0%<font color='#65fa23'> +4%</font>\"", screen);
 
 			run.Do("tap btn_powerUp", "wait 1500", "tap menu_champPowerUp/list_champions/item_0", "wait 500");
 			Assert.Contains("tf_cost visible (375.5, 64) \"300\"", HubRun.Screen);
