@@ -34,15 +34,17 @@ namespace Game
 
         /// <summary>
         /// One paid try of a gear power-up: the try adds the success percent of the gear's level (gear.json) to its
-        /// progress (Xp); at 100 the gear gains a level and its progress starts again, below it the try fails.
+        /// progress (Xp); at 100 the gear gains a level, its stats grow and its progress starts again, below it the try fails.
         /// </summary>
         bool TryGearLevelUp(GearInstance gear)
         {
-            gear.Xp += World.GetGlobalComponent<GearDataComponent>().GetPowerUpSuccessPercent(gear.Level);
+            var gearData = World.GetGlobalComponent<GearDataComponent>();
+            gear.Xp += gearData.GetPowerUpSuccessPercent(gear.Level);
             if (gear.Xp < 100) return false;
             gear.Xp = 0;
             gear.Level++;
             gear.DisplayLevel = gear.Level;
+            gearData.GrowStats(gear);
             return true;
         }
     }
@@ -52,5 +54,22 @@ namespace Game
         /// <summary>Percent of a level-up a power-up try gives, by the gear's level.</summary>
         public List<int> PowerUpSuccessPercent { get; set; } = new List<int>();
         public int GetPowerUpSuccessPercent(int level) => PowerUpSuccessPercent.ElementAtOrDefault(level);
+        /// <summary>Growth of the main stat and of a sub-stat for a level gained, per star (gear.json).</summary>
+        public int MainStatsGrowthPerStar { get; set; }
+        public int SubStatsGrowthPerStar { get; set; }
+
+        /// <summary>The sub-stat of that index of a new gear of the slot and star.</summary>
+        public SubStats NewSubStats(int slotIndex, int star, int index) => new SubStats { Type = (GearStatsType)(1 + (slotIndex + index) % 8), Value = 2 * (star + 1) };
+
+        /// <summary>
+        /// The stats of a gear that has just gained a level: its main stat grows; a level that gives one more sub-stat
+        /// (GetNumSubStatsByLevel) adds it, any other level grows the last sub-stat.
+        /// </summary>
+        public void GrowStats(GearInstance gear)
+        {
+            gear.MainStats.Value += MainStatsGrowthPerStar * (gear.Star + 1);
+            if (gear.SubStats.Count < GetNumSubStatsByLevel(gear.Level)) gear.SubStats.Add(NewSubStats(gear.SlotIndex, gear.Star, gear.SubStats.Count));
+            else if (gear.SubStats.Count > 0) gear.SubStats[gear.SubStats.Count - 1].Value += SubStatsGrowthPerStar * (gear.Star + 1);
+        }
     }
 }

@@ -552,7 +552,7 @@ namespace Game
         public int UnequipPricePerStar { get; set; } = 50;
 
         public GearInstance GenerateGear(GearSetData.Type set, GearStatsType mainStats, int slotIndex, int star, Rarity.Type rarity)
-            => new GearInstance { GearSetType = set, SlotIndex = slotIndex, Star = star, DisplayStar = star + 1, RarityType = rarity, IsNew = true, MainStats = new MainStats { Type = mainStats, Value = 10 * (star + 1) }, SubStats = Enumerable.Range(0, (int)rarity).Select(i => new SubStats { Type = (GearStatsType)(1 + (slotIndex + i) % 8), Value = 2 * (star + 1) }).ToList() };
+            => new GearInstance { GearSetType = set, SlotIndex = slotIndex, Star = star, DisplayStar = star + 1, RarityType = rarity, IsNew = true, MainStats = new MainStats { Type = mainStats, Value = 10 * (star + 1) }, SubStats = Enumerable.Range(0, (int)rarity).Select(i => NewSubStats(slotIndex, star, i)).ToList() };
         public List<GearSetEffect> GetGearSetEffects(GearSetData.Type set) => SetEffects.TryGetValue(set, out var l) ? l : new List<GearSetEffect>();
         public GearStatsDefinition GetGearStatsDefinition(GearStatsType type) => StatsDefinitions.FirstOrDefault(d => d.Type == type) ?? new GearStatsDefinition { Type = type };
         public string GetFormattedStatsValue(GearStatsType type, float value) => GetGearStatsDefinition(type).IsPercent ? $"{value:0.#}%" : $"{value:0}";

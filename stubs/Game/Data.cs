@@ -164,7 +164,7 @@ namespace Game
         public List<SubStats> SubStats { get; set; } = new List<SubStats>();
         public int SubStatsUpgradeCount { get; set; }
         public void ClearNew() => IsNew = false;
-        public GearInstance Clone() { var c = (GearInstance)MemberwiseClone(); c.SubStats = SubStats.ToList(); return c; }
+        public GearInstance Clone() { var c = (GearInstance)MemberwiseClone(); c.MainStats = new MainStats { Type = MainStats.Type, Value = MainStats.Value }; c.SubStats = SubStats.Select(s => new SubStats { Type = s.Type, Value = s.Value }).ToList(); return c; }
     }
 
     public class LevelRewardData
@@ -213,7 +213,7 @@ namespace Game
         }
     }
 
-    /// <summary>A gear reward id: "gear:SET:SLOT:STAR[:RARITY]".</summary>
+    /// <summary>A gear reward id: "gear:SET:SLOT:STAR[:RARITY[:MAINSTAT]]" (MAINSTAT: a GearStatsType, one of the slot's main stats of gear.json).</summary>
     public class GearReward : LevelRewardData
     {
         public GearSetData.Type GearSet { get; set; }
@@ -229,10 +229,11 @@ namespace Game
             if (p.Length > 2) int.TryParse(p[2], out r.slot);
             if (p.Length > 3) int.TryParse(p[3], out r.star);
             if (p.Length > 4) Enum.TryParse(p[4], out r.rarity);
-            r.GearSet = r.gearSet; r.SlotIndex = r.slot; r.Star = r.star; r.Rarity = r.rarity;
+            if (p.Length > 5) Enum.TryParse(p[5], out r.mainStats);
+            r.GearSet = r.gearSet; r.SlotIndex = r.slot; r.Star = r.star; r.Rarity = r.rarity; r.MainStatsType = r.mainStats;
             return r;
         }
-        GearSetData.Type gearSet; int slot; int star; Rarity.Type rarity;
+        GearSetData.Type gearSet; int slot; int star; Rarity.Type rarity; GearStatsType mainStats;
         public object GenerateInstance(World world) => world?.GetGlobalComponent<GearDataComponent>()?.GenerateGear(GearSet, MainStatsType, SlotIndex, Star, Rarity)
             ?? new GearInstance { GearSetType = GearSet, SlotIndex = SlotIndex, Star = Star, DisplayStar = Star + 1, RarityType = Rarity, MainStats = new MainStats { Type = MainStatsType } };
     }

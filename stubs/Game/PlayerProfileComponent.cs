@@ -317,7 +317,7 @@ namespace Game
             return RefreshStats(preview);
         }
 
-        /// <summary>The gear after one more power-up: level + 1; a new sub-stat every third level, else the last sub-stat grows.</summary>
+        /// <summary>The gear after one more power-up: level + 1, its main stat grown; a new sub-stat every third level, else the last sub-stat grows.</summary>
         public GearInstance PreviewPowerUp(int gearUID, out bool hasNewStats, out bool hasIncreasedStats)
         {
             var gear = GetGear(gearUID);
@@ -328,6 +328,7 @@ namespace Game
             preview.DisplayLevel = preview.Level;
             hasNewStats = preview.Level % 3 == 0;
             hasIncreasedStats = !hasNewStats && preview.SubStats.Count > 0;
+            World.GetGlobalComponent<GearDataComponent>().GrowStats(preview);
             return preview;
         }
 
@@ -504,6 +505,7 @@ namespace Game
                 {
                     response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                     response.PowerUpSuccessed = TryGearLevelUp(gear);
+                    if (response.PowerUpSuccessed && gear.Equipped) RefreshStats(GetHero(gear.HeroUniqueID));
                     response.SubStats = gear.SubStats.LastOrDefault();
                 }
             }

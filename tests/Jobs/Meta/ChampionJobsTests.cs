@@ -196,6 +196,8 @@ namespace Tests.Jobs.Meta
 
 			Assert.Equal(8, gear.Level);
 			Assert.Equal(soft - 2 * 4800, run.World.GetProfile().GetCurrencyAmount("Soft"));
+			Assert.Contains("tf_statValue visible (234, 32) \"+315\"", HubRun.Screen);
+			Assert.Contains("tf_statValue visible (310, 32) \"+8%\"", HubRun.Screen);
 			Assert.Contains("SimpleButton btn_actionX10 visible", HubRun.Screen);
 		}
 
@@ -305,7 +307,7 @@ namespace Tests.Jobs.Meta
 
 			var detail = run.Shows("ShopGearDetailPopUp");
 			Assert.Contains("tf_setEffect visible (40, 406) \"statsName.Defense +10%\"", detail);
-			Assert.Contains("tf_gearMainStat visible (200, 115) \"statsName.Attack +30\"", detail);
+			Assert.Contains("tf_gearMainStat visible (200, 115) \"statsName.CritChance +30%\"", detail);
 		}
 
 		[Fact]
