@@ -411,7 +411,8 @@ namespace Game
         {
             var hero = GetHero(uniqueID);
             var response = new UnsummonRequestResponse();
-            if (hero == null || hero.IsLocked || LoadoutInfos.Values.Any(l => l.TeamIds.Contains(uniqueID))) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SubStatus = UnsummonStatus.INVALID; }
+            if (hero == null || hero.IsLocked) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SubStatus = UnsummonStatus.INVALID; }
+            else if (LoadoutInfos.Values.Any(l => l.TeamIds.Contains(uniqueID))) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SubStatus = UnsummonStatus.IN_TEAM; }
             else
             {
                 Heroes.Remove(hero);

@@ -148,7 +148,8 @@ namespace Game
     public enum AwakeningStatus { OK, ErrorNotEnoughResources }
     public enum EvolutionStatus { OK, EVO_ATTRIBUTE_MAX_REACHED, NOT_ENOUGH_CURRENCY, NOT_ENOUGH_MATERIAL }
     public enum PowerUpStatus { OK, MAX_LEVEL_REACHED, NOT_ENOUGH_CURRENCY }
-    public enum UnsummonStatus { OK, INVALID }
+    /// <summary>IN_TEAM: the hero is in a saved team (the UI shows menu.champions_unsummon_error_IN_TEAM).</summary>
+    public enum UnsummonStatus { OK, INVALID, IN_TEAM }
     public enum SetHeroPropertiesStatus { OK, ErrorIsMaterialHero }
     public enum UnequipGearStatus { OK, ErrorNotEnoughResources }
     public enum GearPowerUpStatus { OK, InsufficientMaterials }

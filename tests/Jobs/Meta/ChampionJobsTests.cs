@@ -169,7 +169,11 @@ namespace Tests.Jobs.Meta
 			Assert.Equal(3, HubRun.Screen.Split("BitmapBase mc_full visible").Length - 1);
 			int soft = profile.GetCurrencyAmount("Soft");
 
-			run.Do("tap ui_championOptions/btn_close", "wait 500", "tap list_champions/item_4/tf_debug", "wait 800", "tap btn_option", "wait 1000");
+			run.Do("tap ui_championOptions/btn_close", "wait 500", "tap list_champions/item_1/tf_debug", "wait 800", "tap btn_option", "wait 1000");
+			run.Do("tap ui_championOptions/btn_unsummon", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 1500");
+			Assert.Contains("tf_title visible (-325, -204.5) \"Cannot unsummon\"", HubRun.Screen);
+			Assert.NotNull(profile.GetHero(3));
+			run.Do("tap ui_genericAlert/btn_confirm", "wait 500", "tap ui_championOptions/btn_close", "wait 500", "tap list_champions/item_4/tf_debug", "wait 800", "tap btn_option", "wait 1000");
 			run.Do("tap ui_championOptions/btn_unsummon", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 1500");
 
 			Assert.Null(profile.GetHero(4));
