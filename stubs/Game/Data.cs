@@ -383,6 +383,8 @@ namespace Game
         LevelRewardData item;
     }
 
+    /// <summary>A research building; data/research.json gives each as the class of its Type (BuildingConverter), as BuildingVO reads it.</summary>
+    [Newtonsoft.Json.JsonConverter(typeof(BuildingConverter))]
     public class Building
     {
         public string Id { get; set; }
@@ -390,9 +392,26 @@ namespace Game
         public BuildingType Type { get; set; }
         public List<BuildingLevel> Levels { get; set; } = new List<BuildingLevel>();
     }
-    public class BuildingLevel { public float Cost { get; set; } public string CostCurrency { get; set; } = "Soft"; public float Value { get; set; } public List<string> BuildingsToUnlock { get; set; } = new List<string>(); }
+    /// <summary>A building's level: Levels[0] is the level a building starts at; reaching level i costs Levels[i].Cost in Hard (what the research item shows).</summary>
+    public class BuildingLevel { public float Cost { get; set; } public float Value { get; set; } public List<string> BuildingsToUnlock { get; set; } = new List<string>(); }
     public class HeroBuilding : Building { public Element Element { get; set; } public Stats.Type Stat { get; set; } }
     public class PlayerBuilding : Building { public PlayerStats.Type Stat { get; set; } }
+    /// <summary>Reads a building of Type Hero as a HeroBuilding, of Type Player as a PlayerBuilding, any other as a Building.</summary>
+    public class BuildingConverter : Newtonsoft.Json.JsonConverter
+    {
+        public override bool CanConvert(Type objectType) => typeof(Building).IsAssignableFrom(objectType);
+        public override bool CanWrite => false;
+        public override object ReadJson(Newtonsoft.Json.JsonReader reader, Type objectType, object existingValue, Newtonsoft.Json.JsonSerializer serializer)
+        {
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null) return null;
+            var data = Newtonsoft.Json.Linq.JObject.Load(reader);
+            Enum.TryParse((string)data["Type"], out BuildingType type);
+            var building = type == BuildingType.Hero ? new HeroBuilding() : type == BuildingType.Player ? new PlayerBuilding() : new Building();
+            using (var fields = data.CreateReader()) serializer.Populate(fields, building);
+            return building;
+        }
+        public override void WriteJson(Newtonsoft.Json.JsonWriter writer, object value, Newtonsoft.Json.JsonSerializer serializer) => throw new NotSupportedException();
+    }
 
     public class Currency { public enum Type { Soft, Hard, XPMultiplierHard } public string Id { get; set; } public string LocId { get; set; } public string EffectiveIconPath { get; set; } public int WeeklyLimit { get; set; } }
     public class Energy { public enum Type { Default, Energy, EnergyPVP, SELF } public string Id { get; set; } public string LocId { get; set; } public string EffectiveIconPath { get; set; } public int Max { get; set; } }

@@ -1071,8 +1071,8 @@ namespace Game
             var building = World?.GetGlobalComponent<ResearchComponent>()?.Buildings.TryGetValue(buildingId ?? "", out var b) == true ? b : null;
             int level = BuildingLevels.TryGetValue(buildingId ?? "", out var l) ? l : 0;
             if (building == null) response.SubStatus = ResearchLevelUpResult.Locked;
-            else if (level >= building.Levels.Count) response.SubStatus = ResearchLevelUpResult.MaxLevel;
-            else if (!TrySpend(building.Levels[level].CostCurrency, (int)building.Levels[level].Cost)) response.SubStatus = ResearchLevelUpResult.NotEnoughCurrency;
+            else if (level + 1 >= building.Levels.Count) response.SubStatus = ResearchLevelUpResult.MaxLevel;
+            else if (!TrySpend("Hard", (int)building.Levels[level + 1].Cost)) response.SubStatus = ResearchLevelUpResult.NotEnoughCurrency;
             else { BuildingLevels[buildingId] = level + 1; response.Status = UserInterfaceRequestResponse.RequestStatus.OK; response.SubStatus = ResearchLevelUpResult.OK; }
             callback?.Invoke(response);
         }

@@ -23,15 +23,22 @@ namespace Tests.Jobs.Hub
 			root.MenuStack.Push(typeof(UserInterface.Menus.Research.Research));
 			run.Shows("menu_research");
 			var profile = run.World.GetProfile();
-			int soft = profile.GetCurrencyAmount("Soft");
+			int hard = profile.GetCurrencyAmount("Hard");
+			Assert.Contains("tf_cost visible (38, 0) \"40\"", HubRun.Screen);
 
 			run.Do("tap list_buildings/item_0", "wait 500");
 			Assert.Equal(1, profile.BuildingLevels["bank"]);
-			Assert.Equal(soft - 1000, profile.GetCurrencyAmount("Soft"));
+			Assert.Equal(hard - 40, profile.GetCurrencyAmount("Hard"));
 
-			run.Do("tap list_buildings/item_0", "wait 500", "tap list_buildings/item_0", "wait 500");
-			Assert.Equal(2, profile.BuildingLevels["bank"]);
+			run.Do("tap list_buildings/item_0", "wait 500");
+			Assert.Equal(1, profile.BuildingLevels["bank"]);
 			Assert.Contains("GenericAlert ui_genericAlert visible", HubRun.Screen);
+
+			run.Do("tap ui_genericAlert/btn_confirm", "wait 500", "tap list_types/item_0", "wait 800");
+			Assert.Contains("tf_description visible (45, 556) \"A fancy building increasing Attack (Fire)\"", HubRun.Screen);
+			run.Do("tap list_buildings/item_0", "wait 500");
+			Assert.Equal(2, profile.BuildingLevels["forge"]);
+			Assert.Equal(hard - 40 - 50, profile.GetCurrencyAmount("Hard"));
 		}
 	}
 }
