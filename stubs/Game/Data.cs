@@ -23,10 +23,10 @@ namespace Game
     {
         public int UniqueID { get; set; }
         public string HeroID { get; set; }
-        public int Level { get; set; } = 1;
+        public int Level { get; set; }
         public int Star { get; set; }
         public int XP { get; set; }
-        public int MaxLevel { get; set; } = 30;
+        public int MaxLevel { get; set; } = 29;
         public bool IsLocked { get; set; }
         public bool IsRep { get; set; }
         public bool IsLending { get; set; }
@@ -122,7 +122,8 @@ namespace Game
         public Dictionary<HeroVote, int> Counts { get; set; } = new Dictionary<HeroVote, int>();
         public int NbVote => Counts.Values.Sum();
         public void Add(HeroVote vote) => Counts[vote] = (Counts.TryGetValue(vote, out var n) ? n : 0) + 1;
-        public float GetVotePourcentage(HeroVote vote) => NbVote == 0 ? 0f : (Counts.TryGetValue(vote, out var n) ? n : 0) * 100f / NbVote;
+        /// <summary>The vote's share of the hero's votes, 0-1 (the rating bar's Percent).</summary>
+        public float GetVotePourcentage(HeroVote vote) => NbVote == 0 ? 0f : (Counts.TryGetValue(vote, out var n) ? n : 0) / (float)NbVote;
     }
 
     public class InventoryInstance { public int Instance { get; set; } }
@@ -163,7 +164,7 @@ namespace Game
         public List<SubStats> SubStats { get; set; } = new List<SubStats>();
         public int SubStatsUpgradeCount { get; set; }
         public void ClearNew() => IsNew = false;
-        public GearInstance Clone() { var c = (GearInstance)MemberwiseClone(); c.SubStats = SubStats.ToList(); return c; }
+        public GearInstance Clone() { var c = (GearInstance)MemberwiseClone(); c.MainStats = new MainStats { Type = MainStats.Type, Value = MainStats.Value }; c.SubStats = SubStats.Select(s => new SubStats { Type = s.Type, Value = s.Value }).ToList(); return c; }
     }
 
     public class LevelRewardData
@@ -186,7 +187,7 @@ namespace Game
         {
             var hero = HeroReward.ParseId(r?.Id);
             LevelRewardData typed;
-            if (hero.Item1 != null) typed = new HeroReward { Id = hero.Item1, Star = hero.Item2 ?? r.Star, Level = hero.Item3 ?? 1 };
+            if (hero.Item1 != null) typed = new HeroReward { Id = hero.Item1, Star = hero.Item2 ?? r.Star, Level = hero.Item3 ?? 0 };
             else if (r == null || r.GetType() != typeof(LevelRewardData)) return r;
             else if (r.Id?.StartsWith("gear:", StringComparison.Ordinal) == true) typed = GearReward.Parse(r.Id);
             else typed = r.Id?.StartsWith("Energy", StringComparison.Ordinal) == true ? new EnergyReward { Id = r.Id, Star = r.Star } : new CurrencyReward { Id = r.Id, Star = r.Star };
@@ -202,7 +203,7 @@ namespace Game
     /// <summary>A hero reward id: "hero:HEROID[:STAR[:LEVEL]]".</summary>
     public class HeroReward : LevelRewardData
     {
-        public int Level { get; set; } = 1;
+        public int Level { get; set; }
         /// <summary>The hero id, star and level of a reward id (null id when it is no hero reward).</summary>
         public static (string, int?, int?) ParseId(string id)
         {
@@ -212,7 +213,7 @@ namespace Game
         }
     }
 
-    /// <summary>A gear reward id: "gear:SET:SLOT:STAR[:RARITY]".</summary>
+    /// <summary>A gear reward id: "gear:SET:SLOT:STAR[:RARITY[:MAINSTAT]]" (MAINSTAT: a GearStatsType, one of the slot's main stats of gear.json).</summary>
     public class GearReward : LevelRewardData
     {
         public GearSetData.Type GearSet { get; set; }
@@ -228,10 +229,11 @@ namespace Game
             if (p.Length > 2) int.TryParse(p[2], out r.slot);
             if (p.Length > 3) int.TryParse(p[3], out r.star);
             if (p.Length > 4) Enum.TryParse(p[4], out r.rarity);
-            r.GearSet = r.gearSet; r.SlotIndex = r.slot; r.Star = r.star; r.Rarity = r.rarity;
+            if (p.Length > 5) Enum.TryParse(p[5], out r.mainStats);
+            r.GearSet = r.gearSet; r.SlotIndex = r.slot; r.Star = r.star; r.Rarity = r.rarity; r.MainStatsType = r.mainStats;
             return r;
         }
-        GearSetData.Type gearSet; int slot; int star; Rarity.Type rarity;
+        GearSetData.Type gearSet; int slot; int star; Rarity.Type rarity; GearStatsType mainStats;
         public object GenerateInstance(World world) => world?.GetGlobalComponent<GearDataComponent>()?.GenerateGear(GearSet, MainStatsType, SlotIndex, Star, Rarity)
             ?? new GearInstance { GearSetType = GearSet, SlotIndex = SlotIndex, Star = Star, DisplayStar = Star + 1, RarityType = Rarity, MainStats = new MainStats { Type = MainStatsType } };
     }
@@ -383,6 +385,8 @@ namespace Game
         LevelRewardData item;
     }
 
+    /// <summary>A research building; data/research.json gives each as the class of its Type (BuildingConverter), as BuildingVO reads it.</summary>
+    [Newtonsoft.Json.JsonConverter(typeof(BuildingConverter))]
     public class Building
     {
         public string Id { get; set; }
@@ -390,9 +394,26 @@ namespace Game
         public BuildingType Type { get; set; }
         public List<BuildingLevel> Levels { get; set; } = new List<BuildingLevel>();
     }
-    public class BuildingLevel { public float Cost { get; set; } public string CostCurrency { get; set; } = "Soft"; public float Value { get; set; } public List<string> BuildingsToUnlock { get; set; } = new List<string>(); }
+    /// <summary>A building's level: Levels[0] is the level a building starts at; reaching level i costs Levels[i].Cost in Hard (what the research item shows).</summary>
+    public class BuildingLevel { public float Cost { get; set; } public float Value { get; set; } public List<string> BuildingsToUnlock { get; set; } = new List<string>(); }
     public class HeroBuilding : Building { public Element Element { get; set; } public Stats.Type Stat { get; set; } }
     public class PlayerBuilding : Building { public PlayerStats.Type Stat { get; set; } }
+    /// <summary>Reads a building of Type Hero as a HeroBuilding, of Type Player as a PlayerBuilding, any other as a Building.</summary>
+    public class BuildingConverter : Newtonsoft.Json.JsonConverter
+    {
+        public override bool CanConvert(Type objectType) => typeof(Building).IsAssignableFrom(objectType);
+        public override bool CanWrite => false;
+        public override object ReadJson(Newtonsoft.Json.JsonReader reader, Type objectType, object existingValue, Newtonsoft.Json.JsonSerializer serializer)
+        {
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null) return null;
+            var data = Newtonsoft.Json.Linq.JObject.Load(reader);
+            Enum.TryParse((string)data["Type"], out BuildingType type);
+            var building = type == BuildingType.Hero ? new HeroBuilding() : type == BuildingType.Player ? new PlayerBuilding() : new Building();
+            using (var fields = data.CreateReader()) serializer.Populate(fields, building);
+            return building;
+        }
+        public override void WriteJson(Newtonsoft.Json.JsonWriter writer, object value, Newtonsoft.Json.JsonSerializer serializer) => throw new NotSupportedException();
+    }
 
     public class Currency { public enum Type { Soft, Hard, XPMultiplierHard } public string Id { get; set; } public string LocId { get; set; } public string EffectiveIconPath { get; set; } public int WeeklyLimit { get; set; } }
     public class Energy { public enum Type { Default, Energy, EnergyPVP, SELF } public string Id { get; set; } public string LocId { get; set; } public string EffectiveIconPath { get; set; } public int Max { get; set; } }

@@ -252,7 +252,7 @@ namespace Game
                 if (r?.Id == null) continue;
                 if (r.Id == "XP") AddPlayerXP(r.Amount);
                 else if (r is HeroReward h) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddHero(h.Id, h.Star, h.Level);
-                else if (HeroReward.ParseId(r.Id) is var hr && hr.Item1 != null) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddHero(hr.Item1, hr.Item2 ?? r.Star, hr.Item3 ?? 1);
+                else if (HeroReward.ParseId(r.Id) is var hr && hr.Item1 != null) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddHero(hr.Item1, hr.Item2 ?? r.Star, hr.Item3 ?? 0);
                 else if (r.Id.StartsWith("gear:", StringComparison.Ordinal)) for (int i = 0; i < Math.Max(1, r.Amount); i++) AddGear(GearReward.Parse(r.Id).GenerateInstance(World) as GearInstance);
                 else AddCurrency(r.Id, r.Amount);
             }
@@ -317,7 +317,7 @@ namespace Game
             return RefreshStats(preview);
         }
 
-        /// <summary>The gear after one more power-up: level + 1; a new sub-stat every third level, else the last sub-stat grows.</summary>
+        /// <summary>The gear after one more power-up: level + 1, its main stat grown; a new sub-stat every third level, else the last sub-stat grows.</summary>
         public GearInstance PreviewPowerUp(int gearUID, out bool hasNewStats, out bool hasIncreasedStats)
         {
             var gear = GetGear(gearUID);
@@ -328,6 +328,7 @@ namespace Game
             preview.DisplayLevel = preview.Level;
             hasNewStats = preview.Level % 3 == 0;
             hasIncreasedStats = !hasNewStats && preview.SubStats.Count > 0;
+            World.GetGlobalComponent<GearDataComponent>().GrowStats(preview);
             return preview;
         }
 
@@ -364,7 +365,7 @@ namespace Game
             if (target == null) return null;
             var preview = target.Clone();
             preview.Star = Math.Min(target.Star + 1, Meta?.MaxStar ?? 6);
-            preview.Level = 1;
+            preview.Level = 0;
             preview.XP = 0;
             return RefreshStats(preview);
         }
@@ -379,7 +380,7 @@ namespace Game
             else if (!TrySpend(cost.CurrencyId, cost.CurrencyQty)) response.SubStatus = EvolutionStatus.NOT_ENOUGH_CURRENCY;
             else
             {
-                target.Star = preview.Star; target.Level = 1; target.XP = 0; RefreshStats(target);
+                target.Star = preview.Star; target.Level = 0; target.XP = 0; RefreshStats(target);
                 Heroes.RemoveAll(h => materialUniqueIDs.Contains(h.UniqueID));
                 response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                 PlayerProfileUpdate?.Invoke(this, EventArgs.Empty);
@@ -410,7 +411,8 @@ namespace Game
         {
             var hero = GetHero(uniqueID);
             var response = new UnsummonRequestResponse();
-            if (hero == null || hero.IsLocked || LoadoutInfos.Values.Any(l => l.TeamIds.Contains(uniqueID))) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SubStatus = UnsummonStatus.INVALID; }
+            if (hero == null || hero.IsLocked) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SubStatus = UnsummonStatus.INVALID; }
+            else if (LoadoutInfos.Values.Any(l => l.TeamIds.Contains(uniqueID))) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SubStatus = UnsummonStatus.IN_TEAM; }
             else
             {
                 Heroes.Remove(hero);
@@ -504,6 +506,7 @@ namespace Game
                 {
                     response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                     response.PowerUpSuccessed = TryGearLevelUp(gear);
+                    if (response.PowerUpSuccessed && gear.Equipped) RefreshStats(GetHero(gear.HeroUniqueID));
                     response.SubStats = gear.SubStats.LastOrDefault();
                 }
             }
@@ -1076,8 +1079,8 @@ namespace Game
             var building = World?.GetGlobalComponent<ResearchComponent>()?.Buildings.TryGetValue(buildingId ?? "", out var b) == true ? b : null;
             int level = BuildingLevels.TryGetValue(buildingId ?? "", out var l) ? l : 0;
             if (building == null) response.SubStatus = ResearchLevelUpResult.Locked;
-            else if (level >= building.Levels.Count) response.SubStatus = ResearchLevelUpResult.MaxLevel;
-            else if (!TrySpend(building.Levels[level].CostCurrency, (int)building.Levels[level].Cost)) response.SubStatus = ResearchLevelUpResult.NotEnoughCurrency;
+            else if (level + 1 >= building.Levels.Count) response.SubStatus = ResearchLevelUpResult.MaxLevel;
+            else if (!TrySpend("Hard", (int)building.Levels[level + 1].Cost)) response.SubStatus = ResearchLevelUpResult.NotEnoughCurrency;
             else { BuildingLevels[buildingId] = level + 1; response.Status = UserInterfaceRequestResponse.RequestStatus.OK; response.SubStatus = ResearchLevelUpResult.OK; }
             callback?.Invoke(response);
         }

@@ -36,6 +36,9 @@ namespace Tests.Jobs.Meta
 			var profile = run.World.GetProfile();
 			var screen = HubRun.Screen;
 			Assert.All(profile.Heroes, h => Assert.Contains("tf_debug visible (15, 0) \"" + h.HeroID + "\"", screen));
+			Assert.Contains("tf_level visible (457, 385) \"menu.common_level_caps 12\"", screen);
+			Assert.Contains("tf_maxLevel visible (1082, 390) \"/30\"", screen);
+			Assert.Contains("tf_statValue visible (188, 25) \"0%<font color='#65fa23'> +4%</font>\"", screen);
 
 			run.Do("tap btn_powerUp", "wait 1500", "tap menu_champPowerUp/list_champions/item_0", "wait 500");
 			Assert.Contains("tf_cost visible (375.5, 64) \"300\"", HubRun.Screen);
@@ -140,7 +143,9 @@ namespace Tests.Jobs.Meta
 		{
 			using var run = Open();
 			var votes = run.World.GetProfile().HeroVotes["knight_fire"];
-			run.Do("tap btn_rating", "wait 1500", "tap mc_ratingTab/btn_updateRating", "wait 1500");
+			run.Do("tap btn_rating", "wait 1500");
+			Assert.Contains("TextBase tf_label visible (0, -1.5) \"60%\"", HubRun.Screen);
+			run.Do("tap mc_ratingTab/btn_updateRating", "wait 1500");
 			run.Do("tap list_ratingActions/item0/mc_content", "wait 300", "tap btn_rateAction", "wait 1500");
 			Assert.Equal(7, votes.Counts[HeroVote.Good]);
 
@@ -164,7 +169,11 @@ namespace Tests.Jobs.Meta
 			Assert.Equal(3, HubRun.Screen.Split("BitmapBase mc_full visible").Length - 1);
 			int soft = profile.GetCurrencyAmount("Soft");
 
-			run.Do("tap ui_championOptions/btn_close", "wait 500", "tap list_champions/item_4/tf_debug", "wait 800", "tap btn_option", "wait 1000");
+			run.Do("tap ui_championOptions/btn_close", "wait 500", "tap list_champions/item_1/tf_debug", "wait 800", "tap btn_option", "wait 1000");
+			run.Do("tap ui_championOptions/btn_unsummon", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 1500");
+			Assert.Contains("tf_title visible (-325, -204.5) \"Cannot unsummon\"", HubRun.Screen);
+			Assert.NotNull(profile.GetHero(3));
+			run.Do("tap ui_genericAlert/btn_confirm", "wait 500", "tap ui_championOptions/btn_close", "wait 500", "tap list_champions/item_4/tf_debug", "wait 800", "tap btn_option", "wait 1000");
 			run.Do("tap ui_championOptions/btn_unsummon", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 1500");
 
 			Assert.Null(profile.GetHero(4));
@@ -191,6 +200,8 @@ namespace Tests.Jobs.Meta
 
 			Assert.Equal(8, gear.Level);
 			Assert.Equal(soft - 2 * 4800, run.World.GetProfile().GetCurrencyAmount("Soft"));
+			Assert.Contains("tf_statValue visible (234, 32) \"+315\"", HubRun.Screen);
+			Assert.Contains("tf_statValue visible (310, 32) \"+8%\"", HubRun.Screen);
 			Assert.Contains("SimpleButton btn_actionX10 visible", HubRun.Screen);
 		}
 
@@ -300,7 +311,7 @@ namespace Tests.Jobs.Meta
 
 			var detail = run.Shows("ShopGearDetailPopUp");
 			Assert.Contains("tf_setEffect visible (40, 406) \"statsName.Defense +10%\"", detail);
-			Assert.Contains("tf_gearMainStat visible (200, 115) \"statsName.Attack +30\"", detail);
+			Assert.Contains("tf_gearMainStat visible (200, 115) \"statsName.CritChance +30%\"", detail);
 		}
 
 		[Fact]
