@@ -77,6 +77,8 @@ namespace Game
             {
                 if (!world.AllComponents.Any(c => c.GetType() == type)) world.AddGlobalComponent(type);
             }
+            // Once the age gate is done the start goes on to the hub level.
+            world.GetGlobalComponent<AgeGatingComponent>().AgeGatingDone += (sender, e) => world.GetProfile()?.LoadLevelTransaction(world.GetGlobalComponent<MissionComponent>().HubLevelPath);
 
             if (world.LocalizationFormatter == null) world.AddGlobalComponent<GameLocalizationFormatterComponent>().TablesDirectory = Path.Combine(dataDir, "strings");
             if (world.Localization == null) world.AddGlobalComponent<GameLocalizationComponent>();

@@ -1089,6 +1089,8 @@ namespace Game
         public void SetUserDetails(UserDetails details, Action<SetUserDetailsResponse> callback)
         {
             var response = new SetUserDetailsResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK };
+            // A birthdate (the birthday popup sends no age) gives the age at the server's time.
+            if (details?.Birthdate is DateTime born && details.Age <= 0) { var now = GetServerTime(); details.Age = now.Year - born.Year - (now < born.AddYears(now.Year - born.Year) ? 1 : 0); }
             if (details == null || details.Age <= 0 || details.Age > 130) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SetUserDetailsResult = SetUserDetailsResultType.InvalidAge; }
             else
             {
@@ -1096,7 +1098,8 @@ namespace Game
                 var old = MyLegalProfile;
                 MyLegalProfile = details.Age < 13 ? LegalProfile.Child : details.Age < 18 ? LegalProfile.Standard : LegalProfile.Adult;
                 HasLegalProfileChanged = old != MyLegalProfile;
-                BirthdateNeeded = false;
+                // An age alone leaves a needed birthdate needed (the birthday popup asks it next).
+                BirthdateNeeded = BirthdateNeeded && details.Birthdate == null;
             }
             response.IsBirthdateNeeded = BirthdateNeeded;
             callback?.Invoke(response);

@@ -83,12 +83,27 @@ namespace Tests.Start
 			foreach (var file in Directory.GetFiles(GameHost.DefaultDataDir)) File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
 			var profile = Profile(dir);
 			profile["MyUserDetails"]["Age"] = 0;
+			profile["BirthdateNeeded"] = true;
 			File.WriteAllText(Path.Combine(dir, "profile.json"), profile.ToString());
 
 			StartRoot("RootPreLoading", "AgeGating", dir);
 			screen.Execute("wait 1000");
-
 			Assert.Contains("FirstLoading", Screen);
+
+			// the age, then the birthdate the profile needs; the gate done, the start goes on to the hub
+			screen.Execute("type tf_input 25");
+			screen.Execute("tap mc_checkBoxMale");
+			screen.Execute("wait 400");
+			screen.Execute("tap btn_confirm");
+			Shows("AgeGatingEnterBirthday");
+			screen.Execute("type tf_monthInput 1");
+			screen.Execute("type tf_yearInput 2000");
+			screen.Execute("wait 400");
+			screen.Execute("tap menu_ageGatingEnterBirthday/btn_confirm");
+			Shows("Main");
+			Assert.IsType<UserInterface.RootMeta>(Root);
+			Assert.Equal(DateTime.UtcNow.Year - 2000, world.GetProfile().MyUserDetails.Age);
+			Assert.False(world.GetProfile().IsBirthdateNeeded());
 		}
 
 		[Fact]
