@@ -114,6 +114,8 @@ namespace Game
         public List<LevelRewardData> Rewards { get; set; } = new List<LevelRewardData>();
         public string HubLevelPath { get; set; } = "hub";
         public string BattleLevelPath { get; set; } = "battle";
+        /// <summary>How long the loading level stays up between a hub and a battle, in seconds of the world's time.</summary>
+        public float LoadingSeconds { get; set; } = 2;
         public LevelDescriptor CurrentLevelDescriptor { get; set; }
 
         public LevelInfo GetLevel(string path) => Levels.FirstOrDefault(l => l.Path == path);

@@ -818,7 +818,8 @@ namespace Game
 
         /// <summary>
         /// The level loads on the next frame, so the UI code that asked for it finishes on the current level first.
-        /// Going back from a battle to a hub passes through the loading level (its root shows a loading screen) when the data has one.
+        /// Going from a hub into a battle or back passes through the loading level (its root shows a loading screen) when
+        /// the data has one; it stays up for MissionComponent.LoadingSeconds of the world's time before the next level.
         /// </summary>
         public void LoadLevelTransaction(LevelArguments level)
         {
@@ -826,11 +827,18 @@ namespace Game
             if (world == null) return;
             var missions = world.GetGlobalComponent<MissionComponent>();
             var loading = missions?.Levels.FirstOrDefault(l => l.Kind == "loading" && l.RootClass == "RootLoading");
-            bool throughLoading = loading != null && missions.GetLevel(world.CurrentLevelPath)?.Kind == "battle" && missions.GetLevel(level?.Path)?.Kind == "hub";
+            var kinds = missions?.GetLevel(world.CurrentLevelPath)?.Kind + ">" + missions?.GetLevel(level?.Path)?.Kind;
+            bool throughLoading = loading != null && (kinds == "battle>hub" || kinds == "hub>battle");
+            void LoadWhenDue(Time due) => world.Context.DelayedPost(_ =>
+            {
+                if (world.IsDisposed) return;
+                if (world.TotalTime < due) LoadWhenDue(due);
+                else world.LoadLevel(level, world.CancellationToken).ContinueWith(t => { _ = t.Exception; });
+            }, null);
             world.Context.Post(_ =>
             {
                 var task = throughLoading
-                    ? world.LoadLevel(LevelArguments.FromFile(loading.Path), world.CancellationToken).ContinueWith(t => world.Context.Post(__ => world.LoadLevel(level, world.CancellationToken), null))
+                    ? world.LoadLevel(LevelArguments.FromFile(loading.Path), world.CancellationToken).ContinueWith(t => world.Context.Post(__ => LoadWhenDue(world.TotalTime + Time.FromSeconds(missions.LoadingSeconds)), null))
                     : world.LoadLevel(level, world.CancellationToken);
                 task.ContinueWith(t => { _ = t.Exception; });
             }, null);

@@ -68,10 +68,19 @@ namespace Tests.Start
 			StartRoot("RootMeta", "Main");
 
 			Root.GetBridge<GameplayBridge>().PlayLevel(r => { }, new List<int> { 1, 2 }, null, LevelType.SP_ADVENTURE, "1", "1", Difficulty.Normal);
+			// both ways go through the loading level, which stays up with its hint before the next level
+			Shows("LoadingScreen");
+			screen.Execute("wait 1000");
+			Assert.IsType<UserInterface.RootLoading>(Root);
+			Assert.Contains("mc_loadingHint", Screen);
 			Shows("HUD");
 			Assert.IsType<UserInterface.RootAction>(Root);
 
 			Root.GetBridge<GameplayBridge>().LoadHUB();
+			Shows("LoadingScreen");
+			screen.Execute("wait 1000");
+			Assert.IsType<UserInterface.RootLoading>(Root);
+			Assert.Contains("mc_loadingHint", Screen);
 			Shows("Main");
 			Assert.IsType<UserInterface.RootMeta>(Root);
 		}
