@@ -32,6 +32,8 @@ namespace Start
             int dataIndex = Array.IndexOf(args, "--data");
             string dataDirectory = dataIndex > 0 && dataIndex + 1 < args.Length ? args[dataIndex + 1] : GameHost.DefaultDataDir;
             bool embedded = args.Contains("--embedded");
+            // the device storage (kept language...) is a file beside the program unless the setting names another
+            LocalStorage.DefaultPath = LocalStorage.DefaultPath ?? Path.Combine(AppContext.BaseDirectory, "localstorage.json");
 
             using (var server = PlatformServer.Server.Start(PlatformServer.Server.PortFromSetting()))
             using (var federation = new Federation(ClientId, server.EnvironmentSwitcherUrl))

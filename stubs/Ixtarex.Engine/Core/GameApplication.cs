@@ -193,6 +193,12 @@ namespace Ixtarex.Engine
 	public class LocalStorage : LocalStorageComponent
 	{
 		public LocalStorage(string path) : base(path) { }
+
+		/// <summary>The setting that names the file a new world's storage keeps its values in.</summary>
+		public const string PathSetting = "IXTAREX_LOCAL_STORAGE";
+
+		/// <summary>The file of a new world's storage: the IXTAREX_LOCAL_STORAGE setting, or what the program sets (null keeps nothing).</summary>
+		public static string DefaultPath { get; set; } = Environment.GetEnvironmentVariable(PathSetting) is string path && path != "" ? path : null;
 	}
 
 	/// <summary>The world's device storage (World.LocalStorage).</summary>

@@ -77,7 +77,7 @@ namespace Ixtarex.Engine
 
 		public ApplicationContext Context => GameApplication.Instance?.Context ?? ApplicationContext.Default;
 		public TemporaryCache TemporaryCache { get; } = new TemporaryCache();
-		public LocalStorageComponent LocalStorage { get; set; } = new LocalStorage(null);
+		public LocalStorageComponent LocalStorage { get; set; } = new LocalStorage(Ixtarex.Engine.LocalStorage.DefaultPath);
 		public object BitstreamContext => this;
 
 		public CancellationToken CancellationToken => cancellation.Token;

@@ -21,14 +21,30 @@ namespace Tests.Jobs.Hub
 		[Fact]
 		public void ChangingTheLanguageReloadsTheHubWithTheNewStrings()
 		{
-			using var run = OpenSetting("item_1");
-			run.Do("tap btn_language1", "wait 500");
-			Assert.Contains("\"settings.popup_change_language_title\"", HubRun.Screen);
-			run.Do("tap ui_genericAlert/btn_confirm", "wait 3000");
+			Ixtarex.Engine.LocalStorage.DefaultPath = Path.Combine(Tests.Engine.Frames.TempDir(), "localstorage.json");
+			try
+			{
+				using (var run = OpenSetting("item_1"))
+				{
+					run.Do("tap btn_language1", "wait 500");
+					Assert.Contains("\"settings.popup_change_language_title\"", HubRun.Screen);
+					run.Do("tap ui_genericAlert/btn_confirm", "wait 3000");
 
-			var screen = run.Shows("Main");
-			Assert.Equal("fr", run.World.Localization.Language.LanguageCode);
-			Assert.Contains("\"Boutique\"", screen);
+					var screen = run.Shows("Main");
+					Assert.Equal("fr", run.World.Localization.Language.LanguageCode);
+					Assert.Contains("\"Boutique\"", screen);
+				}
+
+				// the language is kept: a new start shows the French strings with no language prompt
+				using var again = new HubRun("RootMeta", "Main");
+				Assert.Equal("fr", again.World.Localization.Language.LanguageCode);
+				Assert.False(again.World.Localization.LanguagePromptNeeded);
+				Assert.Contains("\"Boutique\"", HubRun.Screen);
+			}
+			finally
+			{
+				Ixtarex.Engine.LocalStorage.DefaultPath = null;
+			}
 		}
 
 		[Fact]
