@@ -99,6 +99,13 @@ namespace Start
                 world.AddGlobalComponent<ControlModeManager>();
             }
 
+            var missions = world.GetGlobalComponent<MissionComponent>();
+            string firstLevel = missions?.Levels.FirstOrDefault(l => l.RootClass == rootClass)?.Path ?? rootClass;
+            var first = LevelArguments.FromFile(firstLevel);
+            first.Data = rootClass;
+            world.Start();
+            Run(app, () => world.LoadLevel(first, world.CancellationToken));
+            // the embedded link is made once the first level is up: the server world loads the same level
             if (embedded)
             {
                 var client = world.Client ?? world.AddGlobalComponent<ClientComponent>();
@@ -109,19 +116,13 @@ namespace Start
                 Run(app, () => client.ConnectLink(link));
                 // what the two worlds exchange goes to standard error, beside the logs
                 var embeddedServer = link.EmbeddedWorld.Server;
-                Console.Error.WriteLine($"embedded server on 127.0.0.1:{embeddedServer.GetEmbededServerPort()}, {embeddedServer.Connections.Count} client(s) connected");
+                Console.Error.WriteLine($"embedded server on 127.0.0.1:{embeddedServer.GetEmbededServerPort()}, {embeddedServer.Connections.Count} client(s) connected, handshake reply {link.HandshakeReply?.ToString(Newtonsoft.Json.Formatting.None)}");
                 embeddedServer.DataReceived += (sender, e) => Console.Error.WriteLine($"server <- client: {e.Data.Count} bytes");
                 embeddedServer.PausingServer += (sender, e) => Console.Error.WriteLine("server: paused by the client");
                 embeddedServer.ResumingServer += (sender, e) => Console.Error.WriteLine("server: resumed by the client");
                 client.DataReceived += (sender, e) => Console.Error.WriteLine($"client <- server: {e.Data.Count} bytes");
             }
 
-            var missions = world.GetGlobalComponent<MissionComponent>();
-            string firstLevel = missions?.Levels.FirstOrDefault(l => l.RootClass == rootClass)?.Path ?? rootClass;
-            var first = LevelArguments.FromFile(firstLevel);
-            first.Data = rootClass;
-            world.Start();
-            Run(app, () => world.LoadLevel(first, world.CancellationToken));
             app.RunFrame(ConsoleScreen.FrameTime);
             return world;
         }

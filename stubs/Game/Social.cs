@@ -660,7 +660,7 @@ namespace Game
         /// <summary>How many ids of a string table contain the filter.</summary>
         public int CountIdsThatContainsFilter(string tableId, string filter) => GetTable(tableId)?.StringMap.Keys.Count(k => k.Contains(filter ?? "")) ?? 0;
         public string FormatPercentage(object value) => $"{Convert.ToSingle(value):0.#}%";
-        public Task SetClientAndServerLanguageAsync(LanguageInfo language, CancellationToken ct) { SetLanguage(language); return Task.CompletedTask; }
+        public Task SetClientAndServerLanguageAsync(LanguageInfo language, CancellationToken ct) => SetLanguageAsync(language, ct);
         public string FormatNumber(float value) => value.ToString("#,0.##", System.Globalization.CultureInfo.InvariantCulture);
     }
 

@@ -118,11 +118,28 @@ namespace Tests.Start
 		[Fact]
 		public void EmbeddedModeLinksTheClientToAServerWorldOnLoopback()
 		{
-			StartRoot("RootAction", "HUD", embedded: true);
+			server.State.Crm["game"] = JObject.Parse("{\"CrashlyticsParams\": {\"Enable\": true}}");
+			StartRoot("RootMeta", "Main", embedded: true);
 
 			var link = world.Client.CurrentClientLink;
 			Assert.True(link.IsReady);
 			Assert.Equal(1, link.EmbeddedWorld.Server.ConnectedClientCount);
+			// linked after the first level: the server world loads it, and reads the CRM with the player's session
+			Assert.Equal(world.CurrentLevelPath, link.EmbeddedWorld.CurrentLevelPath);
+			Assert.True((bool)link.HandshakeReply["EnableCrashlytics"]);
+
+			// Setting -> Language: the request runs on the server world, which writes the profile field at the platform; its answer comes back
+			screen.Execute("tap menu_journal_today/btn_close");
+			screen.Execute("wait 800");
+			screen.Execute("tap btn_settings");
+			screen.Execute("wait 800");
+			screen.Execute("tap menu_setting/list_tabs/item_1");
+			screen.Execute("wait 800");
+			screen.Execute("tap btn_language1");
+			screen.Execute("wait 800");
+			screen.Execute("tap ui_genericAlert/btn_confirm");
+			Frames.RunUntil(() => Screen.Contains("\"Boutique\""), 10000);
+			Assert.Equal("\"fr\"", server.State.FindAccount(world.Authentication.Session.FedId.ToString()).Profile["language"].ToString(Newtonsoft.Json.Formatting.None));
 		}
 
 		public void Dispose()

@@ -93,6 +93,8 @@ namespace Ixtarex.Engine
 		{
 			Disconnect();
 			CurrentClientLink = link;
+			// the level's synchronization hears the link ready (it starts the synchronization with the server)
+			_ = World.Synchronization;
 			using (World.Context.Scope())
 			{
 				// the link's steps go on in the frames of the application, like the rest of the world
@@ -160,7 +162,13 @@ namespace Ixtarex.Engine
 		World DefaultEmbeddedWorld(ClientLink link)
 		{
 			var world = new World("EmbeddedServer") { IsServer = true, LevelLoader = World.LevelLoader };
-			world.AddGlobalComponent<AuthenticationComponent>();
+			// the server world runs in this application for this player: it works with the player's session, and
+			// the client's remote calls of its localization reach the same components there
+			world.AddGlobalComponent<AuthenticationComponent>().SetSession(World.Authentication?.Session);
+			foreach (var localization in new Component[] { World.LocalizationFormatter, World.Localization }.Where(c => c != null))
+			{
+				world.AddGlobalComponent(localization.GetType());
+			}
 			if (link.Settings.AllowP2P)
 			{
 				world.AddSceneComponent<P2PServerComponent>();
@@ -171,6 +179,8 @@ namespace Ixtarex.Engine
 			if (!string.IsNullOrEmpty(level))
 			{
 				world.LoadLevel(LevelArguments.FromFile(level), world.CancellationToken).FireAndForgetTask();
+				// the level's synchronization replicates its synchronized components to the clients
+				_ = world.Synchronization;
 			}
 			world.Start();
 			return world;
