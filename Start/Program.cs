@@ -113,6 +113,8 @@ namespace Start
                 link.Settings.ClientMode = ClientComponent.ClientMode.Embedded;
                 link.Settings.ServerIp = "127.0.0.1";
                 link.Settings.ServerPort = 0;
+                // the level's synchronization hears the link ready and starts the synchronization with the server world
+                _ = world.Synchronization;
                 Run(app, () => client.ConnectLink(link));
                 // what the two worlds exchange goes to standard error, beside the logs
                 var embeddedServer = link.EmbeddedWorld.Server;

@@ -93,8 +93,6 @@ namespace Ixtarex.Engine
 		{
 			Disconnect();
 			CurrentClientLink = link;
-			// the level's synchronization hears the link ready (it starts the synchronization with the server)
-			_ = World.Synchronization;
 			using (World.Context.Scope())
 			{
 				// the link's steps go on in the frames of the application, like the rest of the world
