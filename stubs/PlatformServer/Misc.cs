@@ -43,11 +43,13 @@ namespace PlatformServer
             return Reply.Json(new JArray(inbox));
         }
 
-        /// <summary>rooms/{serverType}: the known rooms of that server type, filtered by the other parameters.</summary>
+        /// <summary>rooms/{serverType}: the known rooms of that server type, filtered by the other parameters (POST makes one, Lobby.CreateRoom).</summary>
         public static Reply Rooms(State state, Call call)
         {
             if (!call.PathIs("rooms", "*"))
                 return Reply.NotFound("matchmaker path");
+            if (call.Method == "POST")
+                return Lobby.CreateRoom(state, call);
             var filters = call.Parameters.Where(p => p.Key != "access_token" && p.Key != "limit").ToList();
             var rooms = state.Rooms.Where(r => (string)r["server_type"] == call.Path[1] && filters.All(f => (string)r[f.Key] == f.Value));
             return Reply.Json(new JArray(rooms.Take(call.GetInt("limit", 100))));

@@ -17,7 +17,7 @@ namespace PlatformServer
     /// <summary>
     /// One server on http://127.0.0.1:{port}. Each service lives under its own first path segment
     /// (/eve, /pandora, /auth, /storage, /groupchat, /social, /config, /message, /matchmaker,
-    /// /asset); the environment switcher address given to the client's Federation is {BaseUrl}/eve.
+    /// /asset, and the room lobby /rooms, whose calls name the caller in a "credential" parameter); the environment switcher address given to the client's Federation is {BaseUrl}/eve.
     /// </summary>
     public class Server : IDisposable
     {
@@ -139,6 +139,7 @@ namespace PlatformServer
                     case "config": return Misc.Crm(State, call);
                     case "message": return Misc.Messages(State, call);
                     case "matchmaker": return Misc.Rooms(State, call);
+                    case "rooms": return Lobby.Handle(State, call);
                     default: return Reply.Error(404, "unknown service " + call.Service);
                 }
             }
@@ -151,6 +152,7 @@ namespace PlatformServer
                 case "eve":
                 case "pandora":
                 case "asset":
+                case "rooms":
                     return true;
                 case "auth":
                     return call.PathIs("authorize") || (call.Method == "GET" && call.Path.Length == 2 && call.Path[0] == "users" && !call.Has("access_token"));

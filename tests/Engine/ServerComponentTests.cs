@@ -49,6 +49,14 @@ namespace Tests.Engine
 			return reply.Result;
 		}
 
+		static T Wait<T>(Task<T> task)
+		{
+			Frames.RunUntil(() => task.IsCompleted);
+			return task.Result;
+		}
+
+		static void Wait(Task task) => Frames.RunUntil(() => task.IsCompleted);
+
 		[Fact]
 		public void EmbeddedServerAcceptsHandshakesAndServesControlRequests()
 		{
@@ -79,6 +87,18 @@ namespace Tests.Engine
 			var room = Request(Connection.RequestName.Automatch, new JObject { ["serverType"] = "arena" })["room"];
 			Assert.NotNull(room);
 			Assert.Single(serverWorld.Matchmaking.Rooms);
+			Assert.Equal(serverWorld.Authentication.Session.FedId.ToString(), (string)room["members"][0]);
+
+			// the room is made at the platform: the matchmaker finds it, its lobby refreshes, kicks from and deletes it
+			var found = Wait(server.FindRoom("arena", (string)room["id"], CancellationToken.None));
+			Assert.Equal((string)room["id"], found.Id);
+			Assert.Same(server.Room, serverWorld.Matchmaking.Rooms[0]);
+			Assert.Single(Wait(server.RefreshRoom(found, CancellationToken.None)).Members);
+			Wait(server.KickUser(found, serverWorld.Authentication.Session.FedId, CancellationToken.None));
+			Assert.Empty(platform.State.Rooms[0]["members"]);
+			Wait(server.DeleteRoom(found, CancellationToken.None));
+			Assert.Empty(platform.State.Rooms);
+			Assert.Null(Wait(server.FindRoom("arena", found.Id, CancellationToken.None)));
 
 			client.Send(new System.ArraySegment<byte>(new byte[] { 1, 2, 3 }), TransportProtocol.Reliable);
 			Frames.RunUntil(() => received != null);

@@ -134,7 +134,11 @@ namespace Ixtarex.Engine
 		}
 	}
 
-	/// <summary>Matches players into rooms: joins the first room of the server type with a free seat, else opens one.</summary>
+	/// <summary>
+	/// Matches players into rooms: joins the first room of the server type with a free seat, else opens one. With a session
+	/// the room is made at the platform's matchmaker (its id, owner, members and lobby come from there) and becomes the
+	/// server's room, which the server finds, refreshes, updates and deletes through the platform.
+	/// </summary>
 	[Component("Network/Matchmaking", true)]
 	public class MatchmakingComponent : Component
 	{
@@ -142,7 +146,7 @@ namespace Ixtarex.Engine
 		public int MaxPlayersPerRoom { get; set; } = 2;
 		public string RoomHost { get; set; } = "127.0.0.1";
 
-		public Task<Room> DoAutomatch(Session session, JObject args, CancellationToken ct)
+		public async Task<Room> DoAutomatch(Session session, JObject args, CancellationToken ct)
 		{
 			ct.ThrowIfCancellationRequested();
 			var serverType = (string)args?["serverType"] ?? World.Server?.ServerType ?? "";
@@ -150,19 +154,34 @@ namespace Ixtarex.Engine
 			lock (Rooms)
 			{
 				room = Rooms.FirstOrDefault(r => (string)r["serverType"] == serverType && r.Members.Count < MaxPlayersPerRoom);
-				if (room == null)
-				{
-					var port = World.Server?.EmbeddedServer != null ? World.Server.GetEmbededServerPort() : 0;
-					room = new Room(RoomHost, port, $"Automatch:{serverType}:{Rooms.Count + 1}", serverType);
-					room["serverType"] = serverType;
-					Rooms.Add(room);
-				}
+			}
+			if (room == null)
+			{
+				var port = World.Server?.EmbeddedServer != null ? World.Server.GetEmbededServerPort() : 0;
+				var name = $"Automatch:{serverType}:{Rooms.Count + 1}";
 				if (session != null)
 				{
-					room.AddMember(new RoomUser(session));
+					using (var request = new FedRequestMessage(OnlineService.Matchmaker, "rooms/" + Uri.EscapeDataString(serverType), session, "matchmaker") { Method = System.Net.Http.HttpMethod.Post })
+					{
+						request.Parameters["name"] = name;
+						request.Parameters["controller_host"] = RoomHost;
+						request.Parameters["controller_port"] = port;
+						room = new Room((JObject)(await session.JsonRequest(request, ct)).Token);
+					}
+					if (World.Server != null && World.Server.Room == null) World.Server.Room = room;
 				}
+				else
+				{
+					room = new Room(RoomHost, port, name, serverType);
+				}
+				room["serverType"] = serverType;
+				lock (Rooms) Rooms.Add(room);
 			}
-			return Task.FromResult(room);
+			if (session != null && room.Members.All(m => m.Credential.ToString() != session.FedId.ToString()))
+			{
+				lock (Rooms) room.AddMember(new RoomUser(session));
+			}
+			return room;
 		}
 	}
 
