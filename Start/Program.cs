@@ -32,6 +32,8 @@ namespace Start
             int dataIndex = Array.IndexOf(args, "--data");
             string dataDirectory = dataIndex > 0 && dataIndex + 1 < args.Length ? args[dataIndex + 1] : GameHost.DefaultDataDir;
             bool embedded = args.Contains("--embedded");
+            // the device storage (kept language...) is a file beside the program unless the setting names another
+            LocalStorage.DefaultPath = LocalStorage.DefaultPath ?? Path.Combine(AppContext.BaseDirectory, "localstorage.json");
 
             using (var server = PlatformServer.Server.Start(PlatformServer.Server.PortFromSetting()))
             using (var federation = new Federation(ClientId, server.EnvironmentSwitcherUrl))
@@ -97,6 +99,13 @@ namespace Start
                 world.AddGlobalComponent<ControlModeManager>();
             }
 
+            var missions = world.GetGlobalComponent<MissionComponent>();
+            string firstLevel = missions?.Levels.FirstOrDefault(l => l.RootClass == rootClass)?.Path ?? rootClass;
+            var first = LevelArguments.FromFile(firstLevel);
+            first.Data = rootClass;
+            world.Start();
+            Run(app, () => world.LoadLevel(first, world.CancellationToken));
+            // the embedded link is made once the first level is up: the server world loads the same level
             if (embedded)
             {
                 var client = world.Client ?? world.AddGlobalComponent<ClientComponent>();
@@ -104,22 +113,18 @@ namespace Start
                 link.Settings.ClientMode = ClientComponent.ClientMode.Embedded;
                 link.Settings.ServerIp = "127.0.0.1";
                 link.Settings.ServerPort = 0;
+                // the level's synchronization hears the link ready and starts the synchronization with the server world
+                _ = world.Synchronization;
                 Run(app, () => client.ConnectLink(link));
                 // what the two worlds exchange goes to standard error, beside the logs
                 var embeddedServer = link.EmbeddedWorld.Server;
-                Console.Error.WriteLine($"embedded server on 127.0.0.1:{embeddedServer.GetEmbededServerPort()}, {embeddedServer.Connections.Count} client(s) connected");
+                Console.Error.WriteLine($"embedded server on 127.0.0.1:{embeddedServer.GetEmbededServerPort()}, {embeddedServer.Connections.Count} client(s) connected, handshake reply {link.HandshakeReply?.ToString(Newtonsoft.Json.Formatting.None)}");
                 embeddedServer.DataReceived += (sender, e) => Console.Error.WriteLine($"server <- client: {e.Data.Count} bytes");
                 embeddedServer.PausingServer += (sender, e) => Console.Error.WriteLine("server: paused by the client");
                 embeddedServer.ResumingServer += (sender, e) => Console.Error.WriteLine("server: resumed by the client");
                 client.DataReceived += (sender, e) => Console.Error.WriteLine($"client <- server: {e.Data.Count} bytes");
             }
 
-            var missions = world.GetGlobalComponent<MissionComponent>();
-            string firstLevel = missions?.Levels.FirstOrDefault(l => l.RootClass == rootClass)?.Path ?? rootClass;
-            var first = LevelArguments.FromFile(firstLevel);
-            first.Data = rootClass;
-            world.Start();
-            Run(app, () => world.LoadLevel(first, world.CancellationToken));
             app.RunFrame(ConsoleScreen.FrameTime);
             return world;
         }

@@ -829,7 +829,8 @@ namespace Game
 
         /// <summary>
         /// The level loads on the next frame, so the UI code that asked for it finishes on the current level first.
-        /// Going back from a battle to a hub passes through the loading level (its root shows a loading screen) when the data has one.
+        /// Going from a hub into a battle or back passes through the loading level (its root shows a loading screen) when
+        /// the data has one; it stays up for MissionComponent.LoadingSeconds of the world's time before the next level.
         /// </summary>
         public void LoadLevelTransaction(LevelArguments level)
         {
@@ -837,11 +838,18 @@ namespace Game
             if (world == null) return;
             var missions = world.GetGlobalComponent<MissionComponent>();
             var loading = missions?.Levels.FirstOrDefault(l => l.Kind == "loading" && l.RootClass == "RootLoading");
-            bool throughLoading = loading != null && missions.GetLevel(world.CurrentLevelPath)?.Kind == "battle" && missions.GetLevel(level?.Path)?.Kind == "hub";
+            var kinds = missions?.GetLevel(world.CurrentLevelPath)?.Kind + ">" + missions?.GetLevel(level?.Path)?.Kind;
+            bool throughLoading = loading != null && (kinds == "battle>hub" || kinds == "hub>battle");
+            void LoadWhenDue(Time due) => world.Context.DelayedPost(_ =>
+            {
+                if (world.IsDisposed) return;
+                if (world.TotalTime < due) LoadWhenDue(due);
+                else world.LoadLevel(level, world.CancellationToken).ContinueWith(t => { _ = t.Exception; });
+            }, null);
             world.Context.Post(_ =>
             {
                 var task = throughLoading
-                    ? world.LoadLevel(LevelArguments.FromFile(loading.Path), world.CancellationToken).ContinueWith(t => world.Context.Post(__ => world.LoadLevel(level, world.CancellationToken), null))
+                    ? world.LoadLevel(LevelArguments.FromFile(loading.Path), world.CancellationToken).ContinueWith(t => world.Context.Post(__ => LoadWhenDue(world.TotalTime + Time.FromSeconds(missions.LoadingSeconds)), null))
                     : world.LoadLevel(level, world.CancellationToken);
                 task.ContinueWith(t => { _ = t.Exception; });
             }, null);
@@ -1100,6 +1108,8 @@ namespace Game
         public void SetUserDetails(UserDetails details, Action<SetUserDetailsResponse> callback)
         {
             var response = new SetUserDetailsResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK };
+            // A birthdate (the birthday popup sends no age) gives the age at the server's time.
+            if (details?.Birthdate is DateTime born && details.Age <= 0) { var now = GetServerTime(); details.Age = now.Year - born.Year - (now < born.AddYears(now.Year - born.Year) ? 1 : 0); }
             if (details == null || details.Age <= 0 || details.Age > 130) { response.Status = UserInterfaceRequestResponse.RequestStatus.ERROR; response.SetUserDetailsResult = SetUserDetailsResultType.InvalidAge; }
             else
             {
@@ -1107,7 +1117,8 @@ namespace Game
                 var old = MyLegalProfile;
                 MyLegalProfile = details.Age < 13 ? LegalProfile.Child : details.Age < 18 ? LegalProfile.Standard : LegalProfile.Adult;
                 HasLegalProfileChanged = old != MyLegalProfile;
-                BirthdateNeeded = false;
+                // An age alone leaves a needed birthdate needed (the birthday popup asks it next).
+                BirthdateNeeded = BirthdateNeeded && details.Birthdate == null;
             }
             response.IsBirthdateNeeded = BirthdateNeeded;
             callback?.Invoke(response);

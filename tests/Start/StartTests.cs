@@ -68,10 +68,19 @@ namespace Tests.Start
 			StartRoot("RootMeta", "Main");
 
 			Root.GetBridge<GameplayBridge>().PlayLevel(r => { }, new List<int> { 1, 2 }, null, LevelType.SP_ADVENTURE, "1", "1", Difficulty.Normal);
+			// both ways go through the loading level, which stays up with its hint before the next level
+			Shows("LoadingScreen");
+			screen.Execute("wait 1000");
+			Assert.IsType<UserInterface.RootLoading>(Root);
+			Assert.Contains("mc_loadingHint", Screen);
 			Shows("HUD");
 			Assert.IsType<UserInterface.RootAction>(Root);
 
 			Root.GetBridge<GameplayBridge>().LoadHUB();
+			Shows("LoadingScreen");
+			screen.Execute("wait 1000");
+			Assert.IsType<UserInterface.RootLoading>(Root);
+			Assert.Contains("mc_loadingHint", Screen);
 			Shows("Main");
 			Assert.IsType<UserInterface.RootMeta>(Root);
 		}
@@ -83,22 +92,54 @@ namespace Tests.Start
 			foreach (var file in Directory.GetFiles(GameHost.DefaultDataDir)) File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
 			var profile = Profile(dir);
 			profile["MyUserDetails"]["Age"] = 0;
+			profile["BirthdateNeeded"] = true;
 			File.WriteAllText(Path.Combine(dir, "profile.json"), profile.ToString());
 
 			StartRoot("RootPreLoading", "AgeGating", dir);
 			screen.Execute("wait 1000");
-
 			Assert.Contains("FirstLoading", Screen);
+
+			// the age, then the birthdate the profile needs; the gate done, the start goes on to the hub
+			screen.Execute("type tf_input 25");
+			screen.Execute("tap mc_checkBoxMale");
+			screen.Execute("wait 400");
+			screen.Execute("tap btn_confirm");
+			Shows("AgeGatingEnterBirthday");
+			screen.Execute("type tf_monthInput 1");
+			screen.Execute("type tf_yearInput 2000");
+			screen.Execute("wait 400");
+			screen.Execute("tap menu_ageGatingEnterBirthday/btn_confirm");
+			Shows("Main");
+			Assert.IsType<UserInterface.RootMeta>(Root);
+			Assert.Equal(DateTime.UtcNow.Year - 2000, world.GetProfile().MyUserDetails.Age);
+			Assert.False(world.GetProfile().IsBirthdateNeeded());
 		}
 
 		[Fact]
 		public void EmbeddedModeLinksTheClientToAServerWorldOnLoopback()
 		{
-			StartRoot("RootAction", "HUD", embedded: true);
+			server.State.Crm["game"] = JObject.Parse("{\"CrashlyticsParams\": {\"Enable\": true}}");
+			StartRoot("RootMeta", "Main", embedded: true);
 
 			var link = world.Client.CurrentClientLink;
 			Assert.True(link.IsReady);
 			Assert.Equal(1, link.EmbeddedWorld.Server.ConnectedClientCount);
+			// linked after the first level: the server world loads it, and reads the CRM with the player's session
+			Assert.Equal(world.CurrentLevelPath, link.EmbeddedWorld.CurrentLevelPath);
+			Assert.True((bool)link.HandshakeReply["EnableCrashlytics"]);
+
+			// Setting -> Language: the request runs on the server world, which writes the profile field at the platform; its answer comes back
+			screen.Execute("tap menu_journal_today/btn_close");
+			screen.Execute("wait 800");
+			screen.Execute("tap btn_settings");
+			screen.Execute("wait 800");
+			screen.Execute("tap menu_setting/list_tabs/item_1");
+			screen.Execute("wait 800");
+			screen.Execute("tap btn_language1");
+			screen.Execute("wait 800");
+			screen.Execute("tap ui_genericAlert/btn_confirm");
+			Frames.RunUntil(() => Screen.Contains("\"Boutique\""), 10000);
+			Assert.Equal("\"fr\"", server.State.FindAccount(world.Authentication.Session.FedId.ToString()).Profile["language"].ToString(Newtonsoft.Json.Formatting.None));
 		}
 
 		public void Dispose()
