@@ -92,6 +92,23 @@ namespace Tests.Start
 		}
 
 		[Fact]
+		public void RootPreLoadingAsksTheBirthdateOverAgeGatingWhenNeeded()
+		{
+			var dir = Frames.TempDir();
+			foreach (var file in Directory.GetFiles(GameHost.DefaultDataDir)) File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+			var profile = Profile(dir);
+			profile["BirthdateNeeded"] = true;
+			File.WriteAllText(Path.Combine(dir, "profile.json"), profile.ToString());
+
+			// AgeGating pushes the birthday popup from its own push: each menu has focus before it loses it.
+			StartRoot("RootPreLoading", "AgeGatingEnterBirthday", dir);
+			screen.Execute("type tf_monthInput 7");
+			screen.Execute("type tf_yearInput 2005");
+
+			Assert.True(((Ixtarex.Engine.UI.Flash.Display.InteractiveObject)ConsoleScreen.Find(ConsoleScreen.ActiveStage, "menu_ageGatingEnterBirthday/btn_confirm")).MouseEnabled);
+		}
+
+		[Fact]
 		public void EmbeddedModeLinksTheClientToAServerWorldOnLoopback()
 		{
 			StartRoot("RootAction", "HUD", embedded: true);

@@ -25,7 +25,7 @@ namespace Tests.UI
 			Assert.True(popUp.Visible);
 
 			root.MenuStack.Pop();
-			Assert.Empty(UiTestRoot.FindAll(root, "menu_ageGating"));
+			Assert.False(popUp.Visible);
 			Assert.IsType<FirstLoading>(root.MenuStack.Top);
 		}
 	}

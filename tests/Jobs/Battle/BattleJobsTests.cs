@@ -94,6 +94,10 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("\"dialog.1_3_outro\"", run.Shows("tf_content"));
 			run.Do("wait 2000", "tap menu_missionDialog/btn_skipTransition");
 			run.Shows("Victory");
+			// U14: the Rewards of the mission close back to the Victory, which then shows its buttons.
+			run.Do("wait 6000", "tap menu_victory", "wait 6000", "tap menu_rewards/btn_close", "wait 3000");
+			run.Do("tap btn_mainMenu");
+			Assert.Contains("RootMeta root visible", run.Shows("Main"));
 		}
 
 		/// <summary>U14: the Victory shows the mission's rewards and the team's share of its XP; the player's level up pops up; the report and a replay follow.</summary>

@@ -190,7 +190,7 @@ namespace Ixtarex.Engine.UI.Controls
 
 	/// <summary>
 	/// The stack of open menus. Each menu type is registered with the layer (sprite) it is shown on;
-	/// Push creates the menu there, Pop removes it. The top menu has the focus; menus below it are
+	/// Push creates the menu there, Pop takes it off the stack and hides it (it leaves the layer when its type is pushed again). The top menu has the focus; menus below it are
 	/// hidden unless the menu above keeps them visible.
 	/// </summary>
 	public class MenuStack
@@ -202,7 +202,12 @@ namespace Ixtarex.Engine.UI.Controls
 
 		public Menu Top => stack.Count > 0 ? stack[stack.Count - 1] : null;
 
-		/// <summary>While a push or pop runs: the menu that will be on top.</summary>
+		readonly Dictionary<Type, Menu> popped = new Dictionary<Type, Menu>();
+		readonly List<(Type, object)> pending = new List<(Type, object)>();
+		bool pushing;
+
+		/// <summary>While a push or pop runs: the other menu of the move (for the pushed or popped menu, the one it covers
+		/// or uncovers; for that one, the pushed or popped menu).</summary>
 		public Menu TargetMenu { get; private set; }
 
 		public void RegisterMenuType(Type type, Sprite layer)
@@ -216,6 +221,13 @@ namespace Ixtarex.Engine.UI.Controls
 			{
 				throw new InvalidOperationException("Menu type not registered: " + type);
 			}
+			if (pushing)
+			{
+				// A push asked while another push runs (from the new menu's Push) waits until that menu has had focus.
+				pending.Add((type, p));
+				return null;
+			}
+			RemovePopped(type);
 			var menu = (Menu)Activator.CreateInstance(type);
 			if (string.IsNullOrEmpty(menu.Name))
 			{
@@ -223,19 +235,30 @@ namespace Ixtarex.Engine.UI.Controls
 			}
 			menu.MenuStack = this;
 			var previous = Top;
-			TargetMenu = menu;
+			pushing = true;
 			try
 			{
 				stack.Add(menu);
 				layer.AddChild(menu);
+				TargetMenu = previous;
 				menu.RaisePush(p);
+				TargetMenu = menu;
 				previous?.RaiseFocusOut();
 				UpdateVisibility();
+				pushing = false;
+				TargetMenu = previous;
 				menu.RaiseFocusIn();
 			}
 			finally
 			{
+				pushing = false;
 				TargetMenu = null;
+			}
+			while (pending.Count > 0)
+			{
+				var next = pending[0];
+				pending.RemoveAt(0);
+				Push(next.Item1, next.Item2);
 			}
 			return menu;
 		}
@@ -248,19 +271,33 @@ namespace Ixtarex.Engine.UI.Controls
 				return;
 			}
 			stack.RemoveAt(stack.Count - 1);
-			TargetMenu = Top;
+			var uncovered = Top;
 			try
 			{
+				TargetMenu = uncovered;
 				menu.RaiseFocusOut();
 				menu.RaisePop();
-				menu.Parent?.RemoveChild(menu);
-				menu.Dispose();
+				// The popped menu stays in its layer, hidden, until its type is pushed again or the stack is destroyed:
+				// answers it asked for before the pop still find it on the stage.
+				menu.Visible = false;
+				RemovePopped(menu.GetType());
+				popped[menu.GetType()] = menu;
 				UpdateVisibility();
-				Top?.RaiseFocusIn();
+				TargetMenu = menu;
+				uncovered?.RaiseFocusIn();
 			}
 			finally
 			{
 				TargetMenu = null;
+			}
+		}
+
+		void RemovePopped(Type type)
+		{
+			if (popped.Remove(type, out var old))
+			{
+				old.Parent?.RemoveChild(old);
+				old.Dispose();
 			}
 		}
 
@@ -314,6 +351,11 @@ namespace Ixtarex.Engine.UI.Controls
 				menu.Dispose();
 			}
 			stack.Clear();
+			foreach (var type in popped.Keys.ToList())
+			{
+				RemovePopped(type);
+			}
+			pending.Clear();
 			layers.Clear();
 		}
 
