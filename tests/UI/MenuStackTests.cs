@@ -25,7 +25,7 @@ namespace Tests.UI
 			Assert.True(popUp.Visible);
 
 			root.MenuStack.Pop();
-			Assert.False(popUp.Visible);
+			Assert.Empty(UiTestRoot.FindAll(root, "menu_ageGating"));
 			Assert.IsType<FirstLoading>(root.MenuStack.Top);
 		}
 	}

@@ -21,7 +21,7 @@ namespace Tests.UI
 			using var run = InvitedBy("Kai");
 			run.Do("tap menu_mobaInvitation/btn_accept", "wait 1500");
 			var screen = run.Shows("menu_mobaLobby");
-			Assert.DoesNotContain("menu_mobaInvitation visible", screen);
+			Assert.DoesNotContain("menu_mobaInvitation", screen);
 		}
 
 		[Fact]
@@ -30,8 +30,8 @@ namespace Tests.UI
 			using var run = InvitedBy("Mira");
 			run.Do("tap menu_mobaInvitation/btn_decline", "wait 1000");
 			var screen = HubRun.Screen;
-			Assert.DoesNotContain("menu_mobaInvitation visible", screen);
-			Assert.DoesNotContain("menu_mobaLobby visible", screen);
+			Assert.DoesNotContain("menu_mobaInvitation", screen);
+			Assert.DoesNotContain("menu_mobaLobby", screen);
 		}
 	}
 }

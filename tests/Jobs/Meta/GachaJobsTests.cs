@@ -129,7 +129,7 @@ namespace Tests.Jobs.Meta
 			run.Do("wait 10000");
 			Assert.Contains("\"champions.name_mage_water\"", run.Shows("GachaAnimation"));
 			run.Do("tap mc_gachaAnimation/btn_close", "wait 1500");
-			Assert.DoesNotContain("GachaResult menu_gacha visible", HubRun.Screen);
+			Assert.DoesNotContain("GachaResult", HubRun.Screen);
 		}
 	}
 }

@@ -180,7 +180,7 @@ namespace Tests.Jobs.Meta
 			Assert.Contains("tf_gearName visible", HubRun.Screen);
 
 			run.Do("tap mc_gearDetailPopUp/btn_close", "wait 1000");
-			Assert.DoesNotContain("ShopGearDetailPopUp mc_gearDetailPopUp visible", HubRun.Screen);
+			Assert.DoesNotContain("ShopGearDetailPopUp", HubRun.Screen);
 			Assert.Contains("ShopView menu_shop visible", HubRun.Screen);
 		}
 	}

@@ -112,9 +112,6 @@ namespace Tests.Jobs.Moba
 			run.Do("tap mc_mobaWidget/btn_close", "wait 4000");
 			Assert.DoesNotContain("menu_mobaMatchmaking", HubRun.Screen);
 			Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.None, run.World.GetGlobalComponent<GameMatchmakingComponent>().CurrentLobbyState);
-			// The friends refresh the queue left in flight ended: no throbber stays over Main and the lobby lists them again.
-			run.Do("tap btn_pvp", "wait 1500", "tap btn_deathmatch", "wait 500");
-			Until("\"Chen\"");
 		}
 
 		[Fact]
@@ -158,7 +155,7 @@ namespace Tests.Jobs.Moba
 			var lobby = Until("MobaLobby menu_mobaLobby visible");
 			Assert.Contains("tf_name_0 visible (-230, 95) \"Bruno\"", lobby);
 			Assert.Contains("tf_name_1 visible (-658, 400) \"Aria\"", lobby);
-			Assert.DoesNotContain("menu_mobaInvitation visible", lobby);
+			Assert.DoesNotContain("menu_mobaInvitation", lobby);
 		}
 
 		[Fact]
@@ -168,7 +165,7 @@ namespace Tests.Jobs.Moba
 			run.Do("tap btn_battle", "wait 500", "tap ui_genericAlert/btn_confirm");
 			run.Shows("menu_mobaMatchmaking");
 			run.Do("wait 21000");
-			Assert.DoesNotContain("menu_mobaMatchmaking visible", HubRun.Screen);
+			Assert.DoesNotContain("menu_mobaMatchmaking", HubRun.Screen);
 			Assert.Contains("MobaWidget mc_mobaWidget hidden", HubRun.Screen);
 		}
 

@@ -190,7 +190,7 @@ namespace Ixtarex.Engine.UI.Controls
 
 	/// <summary>
 	/// The stack of open menus. Each menu type is registered with the layer (sprite) it is shown on;
-	/// Push creates the menu there, Pop takes it off the stack and hides it (it leaves the layer when its type is pushed again). The top menu has the focus; menus below it are
+	/// Push creates the menu there, Pop removes it. The top menu has the focus; menus below it are
 	/// hidden unless the menu above keeps them visible.
 	/// </summary>
 	public class MenuStack
@@ -202,7 +202,6 @@ namespace Ixtarex.Engine.UI.Controls
 
 		public Menu Top => stack.Count > 0 ? stack[stack.Count - 1] : null;
 
-		readonly Dictionary<Type, Menu> popped = new Dictionary<Type, Menu>();
 		readonly List<(Type, object)> pending = new List<(Type, object)>();
 		bool pushing;
 
@@ -227,7 +226,6 @@ namespace Ixtarex.Engine.UI.Controls
 				pending.Add((type, p));
 				return null;
 			}
-			RemovePopped(type);
 			var menu = (Menu)Activator.CreateInstance(type);
 			if (string.IsNullOrEmpty(menu.Name))
 			{
@@ -266,7 +264,8 @@ namespace Ixtarex.Engine.UI.Controls
 		public void Pop()
 		{
 			var menu = Top;
-			if (menu == null)
+			// The bottom menu of the stack (the root's own) is never popped.
+			if (stack.Count < 2)
 			{
 				return;
 			}
@@ -277,11 +276,8 @@ namespace Ixtarex.Engine.UI.Controls
 				TargetMenu = uncovered;
 				menu.RaiseFocusOut();
 				menu.RaisePop();
-				// The popped menu stays in its layer, hidden, until its type is pushed again or the stack is destroyed:
-				// answers it asked for before the pop still find it on the stage.
-				menu.Visible = false;
-				RemovePopped(menu.GetType());
-				popped[menu.GetType()] = menu;
+				menu.Parent?.RemoveChild(menu);
+				menu.Dispose();
 				UpdateVisibility();
 				TargetMenu = menu;
 				uncovered?.RaiseFocusIn();
@@ -289,15 +285,6 @@ namespace Ixtarex.Engine.UI.Controls
 			finally
 			{
 				TargetMenu = null;
-			}
-		}
-
-		void RemovePopped(Type type)
-		{
-			if (popped.Remove(type, out var old))
-			{
-				old.Parent?.RemoveChild(old);
-				old.Dispose();
 			}
 		}
 
@@ -351,10 +338,6 @@ namespace Ixtarex.Engine.UI.Controls
 				menu.Dispose();
 			}
 			stack.Clear();
-			foreach (var type in popped.Keys.ToList())
-			{
-				RemovePopped(type);
-			}
 			pending.Clear();
 			layers.Clear();
 		}
