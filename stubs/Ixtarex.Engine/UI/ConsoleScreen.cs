@@ -39,14 +39,15 @@ namespace Ixtarex.Engine
 
 		public static Stage ActiveStage => FlashEngine.Instance.TouchManager.ActiveStage;
 
-		/// <summary>Reads commands until "quit" or the end of the input. One frame runs after each command.</summary>
+		/// <summary>Reads commands until "quit", the end of the input or the game's exit. One frame runs after each command.</summary>
 		public static void Run(TextReader input, TextWriter output, Action<TimeSpan> frame)
 		{
 			var screen = new ConsoleScreen(output, frame);
 			string line;
+			MenuManager.ExitRequested = false;
 			while ((line = input.ReadLine()) != null)
 			{
-				if (!screen.Execute(line))
+				if (!screen.Execute(line) || MenuManager.ExitRequested)
 				{
 					break;
 				}

@@ -9,7 +9,7 @@ namespace Ixtarex.Engine
 	/// <summary>Application-level calls of the menus (device back, restart, FPS recording, fonts).</summary>
 	public static class MenuManager
 	{
-		/// <summary>What the device was asked to do, in order (nothing is exited or restarted here).</summary>
+		/// <summary>What the device was asked to do, in order (an exit ends the console screen's run; nothing is restarted here).</summary>
 		public static readonly List<string> Requests = new List<string>();
 
 		public static bool IsRecordingFps { get; private set; }
@@ -23,7 +23,10 @@ namespace Ixtarex.Engine
 		public static void ShowCannotGoBack() => Request("CannotGoBack");
 		public static void MinimizeAppAndroid() => Request("Minimize");
 		public static void RestartAppAndroid() => Request("Restart");
-		public static void ExitAppAndroid() => Request("Exit");
+		public static void ExitAppAndroid() { Request("Exit"); ExitRequested = true; }
+
+		/// <summary>Set when the game asks the device to exit: the console screen's run ends there.</summary>
+		public static bool ExitRequested { get; set; }
 		public static void ClearFonts() => Request("ClearFonts");
 
 		public static void RecordFpsStart(string name) { FpsRecordName = name; IsRecordingFps = true; }
