@@ -254,7 +254,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			InvalidateCache();
 			if (Stage != null)
 			{
-				child.Stage = Stage;
+				SetStageOfTree(child, Stage);
 			}
 			return child;
 		}
@@ -267,7 +267,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			}
 			if (child.Stage != null)
 			{
-				child.Stage = null;
+				SetStageOfTree(child, null);
 			}
 			children.Remove(child);
 			child.Parent = null;
@@ -331,12 +331,17 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			}
 		}
 
-		internal override void SetStage(Stage value)
+		/// <summary>Adding to or removing from a staged parent tells the object, then its subtree. Setting Stage itself
+		/// tells the object only: SWFComponent clears its root's stage before disposing the stage, so that the tree is not told.</summary>
+		internal static void SetStageOfTree(DisplayObject obj, Stage value)
 		{
-			base.SetStage(value);
-			foreach (var child in children.ToArray())
+			obj.Stage = value;
+			if (obj is DisplayObjectContainer container)
 			{
-				child.Stage = value;
+				foreach (var child in container.children.ToArray())
+				{
+					SetStageOfTree(child, value);
+				}
 			}
 		}
 
@@ -547,7 +552,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			{
 				if (child.Stage != null)
 				{
-					child.Stage = null;
+					SetStageOfTree(child, null);
 				}
 			}
 			base.Dispose();
