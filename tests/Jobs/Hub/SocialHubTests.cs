@@ -30,6 +30,9 @@ namespace Tests.Jobs.Hub
 			Assert.Contains("MobaModeSelection menu_mobaModeSelection visible", run.Shows("MobaModeSelection"));
 			run.Do("tap btn_home", "wait 1000", "tap btn_tab4", "wait 1000");
 			Assert.Contains("Guild menu_guild visible", run.Shows("Guild"));
+			// The challenge link (once the completed challenge is claimed) opens its mission's menu over the hub.
+			run.Do("tap btn_home", "wait 1000", "tap btn_challenge/btn_claim", "wait 4000", "tap menu_rewards/btn_close", "wait 2000", "tap btn_challenge/mc_hitzone", "wait 3000");
+			Assert.Contains("Adventure menu_adventure visible", run.Shows("Adventure"));
 		}
 
 		/// <summary>U2 COPPA alert, then U36 CoppaLegalPlayerConnectFacebook once the profile turns Standard (its anniversary notice).</summary>
