@@ -124,6 +124,10 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("PurchaseButton2 btn_sell visible", HubRun.Screen);
 			run.Do("tap btn_sell", "wait 500", "tap ui_genericAlert/btn_confirm", "wait 1000");
 			Assert.Equal(gear - 1, profile.Gear.Count);
+			// U14: the Rewards of the mission close back to the Victory, which then shows its buttons.
+			run.Do("tap menu_rewards/btn_close", "wait 3000");
+			run.Do("tap btn_mainMenu");
+			Assert.Contains("RootMeta root visible", run.Shows("Main"));
 		}
 
 		/// <summary>U14: the Victory shows the mission's rewards and the team's share of its XP; the player's level up pops up; the report and a replay follow.</summary>

@@ -202,7 +202,11 @@ namespace Ixtarex.Engine.UI.Controls
 
 		public Menu Top => stack.Count > 0 ? stack[stack.Count - 1] : null;
 
-		/// <summary>While a push or pop runs: the menu that will be on top.</summary>
+		readonly List<(Type, object)> pending = new List<(Type, object)>();
+		bool pushing;
+
+		/// <summary>While a push or pop runs: the other menu of the move (for the pushed or popped menu, the one it covers
+		/// or uncovers; for that one, the pushed or popped menu).</summary>
 		public Menu TargetMenu { get; private set; }
 
 		public void RegisterMenuType(Type type, Sprite layer)
@@ -216,6 +220,12 @@ namespace Ixtarex.Engine.UI.Controls
 			{
 				throw new InvalidOperationException("Menu type not registered: " + type);
 			}
+			if (pushing)
+			{
+				// A push asked while another push runs (from the new menu's Push) waits until that menu has had focus.
+				pending.Add((type, p));
+				return null;
+			}
 			var menu = (Menu)Activator.CreateInstance(type);
 			if (string.IsNullOrEmpty(menu.Name))
 			{
@@ -223,19 +233,30 @@ namespace Ixtarex.Engine.UI.Controls
 			}
 			menu.MenuStack = this;
 			var previous = Top;
-			TargetMenu = menu;
+			pushing = true;
 			try
 			{
 				stack.Add(menu);
 				layer.AddChild(menu);
+				TargetMenu = previous;
 				menu.RaisePush(p);
+				TargetMenu = menu;
 				previous?.RaiseFocusOut();
 				UpdateVisibility();
+				pushing = false;
+				TargetMenu = previous;
 				menu.RaiseFocusIn();
 			}
 			finally
 			{
+				pushing = false;
 				TargetMenu = null;
+			}
+			while (pending.Count > 0)
+			{
+				var next = pending[0];
+				pending.RemoveAt(0);
+				Push(next.Item1, next.Item2);
 			}
 			return menu;
 		}
@@ -243,20 +264,23 @@ namespace Ixtarex.Engine.UI.Controls
 		public void Pop()
 		{
 			var menu = Top;
-			if (menu == null)
+			// The bottom menu of the stack (the root's own) is never popped.
+			if (stack.Count < 2)
 			{
 				return;
 			}
 			stack.RemoveAt(stack.Count - 1);
-			TargetMenu = Top;
+			var uncovered = Top;
 			try
 			{
+				TargetMenu = uncovered;
 				menu.RaiseFocusOut();
 				menu.RaisePop();
 				menu.Parent?.RemoveChild(menu);
 				menu.Dispose();
 				UpdateVisibility();
-				Top?.RaiseFocusIn();
+				TargetMenu = menu;
+				uncovered?.RaiseFocusIn();
 			}
 			finally
 			{
@@ -314,6 +338,7 @@ namespace Ixtarex.Engine.UI.Controls
 				menu.Dispose();
 			}
 			stack.Clear();
+			pending.Clear();
 			layers.Clear();
 		}
 
