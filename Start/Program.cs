@@ -68,6 +68,7 @@ namespace Start
             {
                 SeedSocial(server, dataDirectory, "device_id:" + deviceId);
                 SeedProfanity(server, dataDirectory);
+                SeedCrm(server, dataDirectory);
             }
 
             // A level names its root class in the host's data; the first level is the one of the root asked for.

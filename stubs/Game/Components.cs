@@ -258,7 +258,7 @@ namespace Game
 
         /// <summary>
         /// With a session, reads the CRM configuration through the platform's CrmService: a config that holds a store replaces
-        /// the data file's (its "Entries" too). Without a session the data file's configuration stays. Answers CONNECTIVITY on failure.
+        /// the data file's (its "Entries" and its "expiry_date" too). Without a session the data file's configuration stays. Answers CONNECTIVITY on failure.
         /// </summary>
         public async Task<UserInterfaceRequestResponse.RequestStatus> Refresh(CancellationToken ct)
         {
@@ -271,6 +271,7 @@ namespace Game
                 {
                     CrmConfig = config.ToObject<CrmConfig>();
                     if (config["Entries"] is Newtonsoft.Json.Linq.JObject entries) Entries = entries.ToObject<Dictionary<string, StoreEntry>>();
+                    MyExpiryDate = (DateTime?)config["expiry_date"] ?? DateTime.MaxValue;
                 }
                 return UserInterfaceRequestResponse.RequestStatus.OK;
             }

@@ -90,7 +90,8 @@ namespace Game
             var crm = world.CRM.GetUserComponent<GameCrmComponent>();
             var crmData = Read(dataDir, "crm.json");
             Populate(crmData, crm);
-            crm.CrmConfig = crmData.ToObject<Ixtarex.OnlinePlatform.CrmConfig>() ?? crm.CrmConfig;
+            // With a session the store comes from the platform (config/crm/me, read once the profile is loaded); RootMeta waits on CrmRefreshed for it.
+            crm.CrmConfig = crm.Session == null ? crmData.ToObject<Ixtarex.OnlinePlatform.CrmConfig>() ?? crm.CrmConfig : null;
             Populate(social, world.Social.GetUserComponent<GameSocialComponent>());
             Populate(Read(dataDir, "clan.json"), world.Clan.GetUserComponent<GameClanComponent>());
 
@@ -98,6 +99,7 @@ namespace Game
             Populate(Read(dataDir, "profile.json"), profile);
             foreach (var hero in profile.Heroes) profile.RefreshStats(hero);
             profile.MarkLoaded();
+            using (world.Context.Scope()) profile.RefreshCrmConfig(null);
 
             world.LevelLoader = LoadLevel;
             return profile;

@@ -32,6 +32,7 @@ namespace Tests.Jobs.Meta
 			var profile = run.World.GetProfile();
 			var crm = run.World.CRM.GetUserComponent<GameCrmComponent>();
 			Assert.Contains("\"menu.shop_tab_blackmarket\"", HubRun.Screen);
+			Assert.Equal((System.DateTime)run.Server.Crm["expiry_date"], crm.MyExpiryDate);
 			int hard = (int)profile.GetCurrencyAmount("Hard"), soft = (int)profile.GetCurrencyAmount("Soft");
 
 			Buy(run, "item_1");
