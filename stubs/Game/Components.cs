@@ -332,7 +332,7 @@ namespace Game
         public float GetPrice(string id) => Entry(id)?.Price ?? 0;
         public float GetReplacedPrice(string id) => Entry(id)?.ReplacedPrice ?? 0;
         public string GetDisplayPrice(string id) => Entry(id)?.DisplayPrice ?? (Entry(id) == null ? null : (Entry(id).Price / 100f).ToString("0.00", CultureInfo.InvariantCulture));
-        public string GetReplacedDisplayPrice(string id) => Entry(id) == null ? null : (Entry(id).ReplacedPrice / 100f).ToString("0.00", CultureInfo.InvariantCulture);
+        public string GetReplacedDisplayPrice(string id) => (Entry(id)?.ReplacedPrice ?? 0) == 0 ? null : (Entry(id).ReplacedPrice / 100f).ToString("0.00", CultureInfo.InvariantCulture);
         public string GetDisplayCurrencySymbol(string id) => Entry(id)?.CurrencySymbol;
         public DateTime? GetPromotionEndDate(string id) => Entry(id)?.PromotionEndDate;
         public int GetOfflinePrice(string id) => Entry(id)?.Price ?? 0;

@@ -556,7 +556,7 @@ namespace Game
                 LastItemId = itemId;
                 if (item.ToInbox)
                 {
-                    InboxMessages.Add(new InboxMessage { Id = "shop-" + itemId + "-" + Purchases[itemId], From = "Shop", Title = item.LocId, CreationDate = GetServerTime(), ExpirationDate = GetServerTime().AddDays(30), Rewards = item.Rewards.ToList() });
+                    InboxMessages.Add(new InboxMessage { Id = "shop-" + itemId + "-" + Purchases[itemId], From = "Shop", Title = item.LocId, Subtitle = item.Tab, CreationDate = GetServerTime(), ExpirationDate = GetServerTime().AddDays(30), Rewards = item.Rewards.ToList() });
                     HasNewItemsInInboxAfterRestartingApp = true;
                     ItemPurchasedInInbox?.Invoke(this, EventArgs.Empty);
                     Notify(GameNotificationComponent.Notification.NotificationName.TYPE_INBOX_MESSAGE, "notification.inbox_message", InboxMessages.Last());

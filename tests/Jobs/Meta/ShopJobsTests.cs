@@ -90,6 +90,7 @@ namespace Tests.Jobs.Meta
 			var screen = run.Shows("ShopStarterPacks");
 			Assert.Contains("\"9.99\"", screen);
 			Assert.Contains("\"19.99\"", screen);
+			Assert.DoesNotContain("\"0.00\"", screen);
 
 			run.Do("tap menu_starterPacks/item_1/btn_purchase");
 			Tests.Engine.Frames.RunUntil(() => HubRun.Screen.Contains("\"menu.error_transaction_canceled_body\""), 10000);
@@ -123,6 +124,7 @@ namespace Tests.Jobs.Meta
 
 			run.Do("tap ui_genericAlert/btn_confirm", "wait 1500");
 			Assert.Contains("\"shop.hero_archer\"", run.Shows("Inbox"));
+			Assert.DoesNotContain("\"null\"", HubRun.Screen);
 		}
 
 		[Fact]
