@@ -749,7 +749,7 @@ namespace Game
             callback?.Invoke(result);
         }
 
-        /// <summary>Ends the mission of PreMissionState: a victory completes it, grants its rewards and player XP, and unlocks the next; arena fights change the score.</summary>
+        /// <summary>Ends the mission of PreMissionState: a victory completes it, grants its rewards and player XP, and unlocks the next; arena fights change the score (a win grants the league's CurrencyWon).</summary>
         public void EndMission(MissionResult.Status status, bool timeout, Action<MissionResult> callback)
         {
             var state = PreMissionState;
@@ -759,6 +759,9 @@ namespace Game
             if (state.LevelType == LevelType.Arena)
             {
                 var k = World?.GetGlobalComponent<ArenaTableComponent>()?.K_Rating ?? 0;
+                // A win grants the PvP tokens of the league each opponent row shows (the league of the score before the fight).
+                var league = World?.GetGlobalComponent<ArenaTableComponent>()?.GetLeagueInfo(EventType.Arena, -1, ArenaScore);
+                if (status == MissionResult.Status.Victory && league?.CurrencyWon > 0) Grant(new List<LevelRewardData> { new LevelRewardData { Id = "Pvp", Amount = league.CurrencyWon.Value } });
                 int delta = (status == MissionResult.Status.Victory ? k : 0) + ArenaScoreFailureResult;
                 ArenaScore = Math.Max(0, ArenaScore + delta);
                 var opponent = ArenaOpponentList?.FirstOrDefault(o => o.FedId == SelectedArenaOpponent);
@@ -872,8 +875,8 @@ namespace Game
             callback?.Invoke(result);
         }
 
-        public void GetArenaRank(Action<ArenaRankResult> callback) => callback?.Invoke(new ArenaRankResult { Status = UserInterfaceRequestResponse.RequestStatus.OK, Rank = World?.GetGlobalComponent<LeaderboardsComponent>()?.RankOf("arena", FedId.ToString(), ArenaScore) ?? ArenaRank });
-        public void GetMobaRank(Action<ArenaRankResult> callback) => callback?.Invoke(new ArenaRankResult { Status = UserInterfaceRequestResponse.RequestStatus.OK, Rank = World?.GetGlobalComponent<LeaderboardsComponent>()?.RankOf("moba", FedId.ToString(), MobaSection.EloScore) ?? MobaRank });
+        public void GetArenaRank(Action<ArenaRankResult> callback) => callback?.Invoke(new ArenaRankResult { Status = UserInterfaceRequestResponse.RequestStatus.OK, Rank = World?.GetGlobalComponent<LeaderboardsComponent>()?.RankOf(GetCurrentEventId(EventType.Arena), FedId.ToString(), ArenaScore) ?? ArenaRank });
+        public void GetMobaRank(Action<ArenaRankResult> callback) => callback?.Invoke(new ArenaRankResult { Status = UserInterfaceRequestResponse.RequestStatus.OK, Rank = World?.GetGlobalComponent<LeaderboardsComponent>()?.RankOf(GetCurrentEventId(EventType.Moba), FedId.ToString(), MobaSection.EloScore) ?? MobaRank });
         public void GetArenaScore(Action<int> callback) => callback?.Invoke(ArenaScore);
 
         public void SetArenaDefense(List<int> uniqueIDs, int leaderTraitIdx, Action<UserInterfaceRequestResponse> callback)

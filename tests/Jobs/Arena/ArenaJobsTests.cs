@@ -106,7 +106,9 @@ namespace Tests.Jobs.Arena
 		{
 			using var run = OpenArena();
 			var profile = run.World.GetProfile();
-			int score = profile.ArenaScore, energy = profile.GetEnergyAmount("EnergyPVP");
+			int score = profile.ArenaScore, energy = profile.GetEnergyAmount("EnergyPVP"), pvp = profile.GetCurrencyAmount("Pvp");
+			int tokens = run.World.GetGlobalComponent<ArenaTableComponent>().GetLeagueInfo(PlayerProfileComponent.EventType.Arena, -1, score).CurrencyWon.Value;
+			Assert.Contains("tf_pvpTokens visible (806, 64) \"" + tokens + "\"", Block("item_2"));
 			run.Do("tap list_attack/holder/item_2/btn_action", "wait 2000");
 			run.Shows("TeamSelection");
 			run.Do("tap list_champions/holder/item_0", "wait 500", "tap list_champions/holder/item_2", "wait 500", "tap menu_teamSelection/btn_battle", "wait 1000", "tap ui_genericAlert/btn_confirm");
@@ -119,6 +121,7 @@ namespace Tests.Jobs.Arena
 			run.Shows("Victory");
 			int won = score + run.World.GetGlobalComponent<ArenaTableComponent>().K_Rating + profile.ArenaScoreFailureResult;
 			Assert.Equal(won, profile.ArenaScore);
+			Assert.Equal(pvp + tokens, profile.GetCurrencyAmount("Pvp"));
 
 			run.Do("wait 3000", "tap menu_victory", "wait 2000");
 			Assert.Contains("\"" + won + " (+" + (won - score) + ")\"", Block("mc_playerArenaScoreItem"));
@@ -126,6 +129,8 @@ namespace Tests.Jobs.Arena
 			Assert.Contains("RootMeta root visible", run.Shows("menu_arena", 15000));
 			Assert.Contains("\"" + won + "\"", Block("tf_attackPvpTrophies"));
 			Assert.Contains("Sprite mc_defeated visible", Block("item_2"));
+			var board = run.World.GetGlobalComponent<LeaderboardsComponent>().EventLeaderboards.First(b => b.LeaderboardId == profile.GetCurrentEventId(PlayerProfileComponent.EventType.Arena));
+			Assert.Contains("MENU.ARENA_RANK <font color='#EAECF6'>" + (board.Entries.Count(e => int.Parse(e["score"]) > won) + 1) + "</font>", HubRun.Screen);
 		}
 
 		[Fact]
