@@ -282,10 +282,10 @@ namespace Game
             lobbyInfoDue = true;
         }
 
-        /// <summary>Leaving the match server (not resuming it) takes the player back to the hub level.</summary>
+        /// <summary>Leaving the match server (not resuming it) applies the match's Elo change and takes the player back to the hub level.</summary>
         public void SendResumeTSServer(bool resume)
         {
-            if (!resume) Profile?.LoadLevelTransactionFromIndex(-1);
+            if (!resume) { Profile?.ApplyMobaElo(); Profile?.LoadLevelTransactionFromIndex(-1); }
         }
 
         public void NativeOnStartPrivateMatch() => lobbyInfoDue = true;

@@ -906,8 +906,8 @@ namespace Game
         public void CheckForMOBACurrencyLimit(MOBADataComponent data, ref MOBADataComponent.MobaRewardData reward)
         {
             if (reward == null || data == null) return;
-            reward.PvPCurrency = Capped(data, "Pvp", reward.PvPCurrency);
-            reward.CurrencyAmount = Capped(data, "LightDarkShard", reward.CurrencyAmount);
+            // A capped copy: the reward passed may be the shared entry of MobaRewards.
+            reward = new MOBADataComponent.MobaRewardData { PvPCurrency = Capped(data, "Pvp", reward.PvPCurrency), CurrencyAmount = Capped(data, "LightDarkShard", reward.CurrencyAmount) };
         }
 
         /// <summary>The part of an amount the weekly cap of the currency still allows.</summary>
@@ -917,9 +917,12 @@ namespace Game
             return Math.Max(0, Math.Min(amount, cap - MobaAcquired(currency)));
         }
 
+        int pendingEloModification;
+
+        /// <summary>The result screens show EloScore + EloModification: the Elo change lands when the player leaves the match (ApplyMobaElo).</summary>
         public void AddMobaResult(int eloModification, MOBADataComponent.MobaRewardData reward)
         {
-            MobaSection.EloScore += eloModification;
+            pendingEloModification += eloModification;
             if (reward != null)
             {
                 foreach (var (currency, amount) in new[] { ("Pvp", reward.PvPCurrency), ("LightDarkShard", reward.CurrencyAmount) })
@@ -929,6 +932,13 @@ namespace Game
                 }
             }
             MobaRewardEarnedEvent?.Invoke(this, new MobaRewardEventArgs { EloModification = eloModification });
+        }
+
+        /// <summary>Leaving the match server: the Elo change of its result goes into the score.</summary>
+        public void ApplyMobaElo()
+        {
+            MobaSection.EloScore += pendingEloModification;
+            pendingEloModification = 0;
         }
         #endregion
 

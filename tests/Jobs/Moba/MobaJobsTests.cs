@@ -92,15 +92,18 @@ namespace Tests.Jobs.Moba
 			Assert.Contains("BitmapBase mc_icon visible (22, 30)", HubRun.Screen);
 
 			var profile = run.World.GetProfile();
-			int pvp = profile.GetCurrencyAmount("Pvp");
+			int pvp = profile.GetCurrencyAmount("Pvp"), elo = profile.MobaSection.EloScore, k = run.World.GetGlobalComponent<ArenaTableComponent>().K_Rating;
 			run.Shows("menu_mobaVictory", 30000);
 			Assert.Equal(pvp + 40, profile.GetCurrencyAmount("Pvp"));
-			run.Do("wait 3000", "tap menu_mobaVictory", "wait 1000", "tap menu_mobaVictory", "wait 2000");
+			run.Do("wait 3000", "tap menu_mobaVictory", "wait 1000");
+			Assert.Contains("\"" + (elo + k) + " (+" + k + ")\"", HubRun.Screen);
+			run.Do("tap menu_mobaVictory", "wait 2000");
 			Assert.Contains("\"(40 / 500 menu.common_timeperiod_perweek)\"", HubRun.Screen);
 			run.Do("tap btn_continue", "wait 1500");
 			Assert.Contains("tf_playerName visible (153, 31) \"Olaf\"", run.Shows("menu_mobaResult"));
 			run.Do("tap btn_main");
 			Assert.Contains("RootMeta root visible", run.Shows("menu_main"));
+			Assert.Equal(elo + k, profile.MobaSection.EloScore);
 		}
 
 		[Fact]
@@ -137,12 +140,14 @@ namespace Tests.Jobs.Moba
 			});
 			run.Shows("menu_MOBAhelp", 15000);
 			var profile = run.World.GetProfile();
-			int pvp = profile.GetCurrencyAmount("Pvp");
+			var win = run.World.GetGlobalComponent<MOBADataComponent>().MobaRewards["Win"];
+			int pvp = profile.GetCurrencyAmount("Pvp"), amount = win.PvPCurrency;
 			run.Do("tap menu_MOBAhelp/btn_ok");
 			run.Shows("menu_mobaVictory", 30000);
 			Assert.Equal(pvp + 20, profile.GetCurrencyAmount("Pvp"));
 			run.Do("wait 3000", "tap menu_mobaVictory", "wait 1000", "tap menu_mobaVictory", "wait 2000");
 			Assert.Contains("\"(500 / 500 menu.common_timeperiod_perweek)\"", HubRun.Screen);
+			Assert.Equal(amount, win.PvPCurrency);
 		}
 
 		[Fact]
