@@ -389,7 +389,8 @@ namespace Game
     {
         public class MOBAPingEventArgs : EventArgs { public MOBAPingType PingType { get; set; } public Vector2 PingPosition { get; set; } }
         public event EventHandler<MOBAPingEventArgs> MOBAPingEvent;
-        public void RequestMinimapPing(MOBAPingType type, Vector2 position) => MOBAPingEvent?.Invoke(this, new MOBAPingEventArgs { PingType = type, PingPosition = position });
+        /// <summary>The game answers the attack, defend and rally commands with the click pings the minimap draws for them; other pings as sent.</summary>
+        public void RequestMinimapPing(MOBAPingType type, Vector2 position) => MOBAPingEvent?.Invoke(this, new MOBAPingEventArgs { PingType = type == MOBAPingType.AreaAttack ? MOBAPingType.PING_CLICK_ATTACK : type == MOBAPingType.AreaDefence ? MOBAPingType.PING_CLICK_DEFEND : type == MOBAPingType.Position ? MOBAPingType.PING_CLICK_RALLY : type, PingPosition = position });
     }
 
     public class PlayerPartySpawnerComponent : Component

@@ -1,5 +1,5 @@
 // Stand-in of the game host: MOBA group play and matchmaking (the game's server). The player's party room holds the
-// friends who accept (online friends accept, offline ones time out); the queue matches the party with players of the
+// friends who accept (friends the platform reports online accept, offline ones time out); the queue matches the party with players of the
 // data (arena.json: the arena opponents, their defense champions as their picks) into two teams and walks the lobby
 // through ready check, champion selection and countdown, raising the room, lobby and match events on later frames (the
 // lobby runs on the world's clock); then the match loads through the loading level. The match's minimap, latency,
@@ -176,11 +176,26 @@ namespace Game
             RaiseRoom();
         }, null);
 
-        /// <summary>An online friend accepts and joins the room; an offline one lets the invitation time out.</summary>
+        /// <summary>
+        /// A friend the platform reports online accepts and joins the room; an offline one lets the invitation time out
+        /// (without a session, social.json's IsOnline stands). The platform answers on a later frame.
+        /// </summary>
         public void SendGroupPlayInvitation(string fedId)
         {
+            using (World.Context.Scope()) AnswerGroupPlayInvitation(fedId);
+        }
+
+        async void AnswerGroupPlayInvitation(string fedId)
+        {
             var friend = World?.Social?.GetUserComponent<GameSocialComponent>()?.SocialData.FirstOrDefault(f => f.FedId == fedId);
-            var answer = friend == null || !friend.IsOnline ? GroupInviteFriendStatus.TimeOut : GroupInviteFriendStatus.Accept;
+            bool online = friend?.IsOnline == true;
+            var platform = World?.Authentication?.Session?.GetService<SocialService>();
+            if (platform != null)
+            {
+                try { online = (await platform.ListConnections("friend", ct: CancellationToken)).Any(c => c.Credential.ToString() == fedId && c.Online); }
+                catch (Exception e) when (!(e is OperationCanceledException)) { online = false; }
+            }
+            var answer = friend == null || !online ? GroupInviteFriendStatus.TimeOut : GroupInviteFriendStatus.Accept;
             invited[fedId] = new InvitedFriendInfo { Status = answer, ExpireTime = DateTime.UtcNow.AddMinutes(answer == GroupInviteFriendStatus.Accept ? 0 : 5) };
             GroupPlayRoomInviteAnswerReceived?.Invoke(this, new GroupPlayRoomInviteAnswerEventArgs { FedId = fedId, PlayerName = friend?.Name ?? fedId, AnswerType = answer });
             if (answer == GroupInviteFriendStatus.Accept && room != null && !room.Members.Any(m => (string)m.FedId == fedId))

@@ -18,6 +18,8 @@ namespace Tests.Jobs.Moba
 		static HubRun Lobby(Action<JObject> editProfile = null)
 		{
 			var run = new HubRun("RootMeta", "JournalToday", p => { p["MobaUnlocked"] = true; p["DebugProgressionUnlocked"] = true; editProfile?.Invoke(p); });
+			// Bruno has a session on the platform server, which reports him online; Chen has none.
+			lock (run.Server) run.Server.Tokens["token-bruno"] = new PlatformServer.Token { Account = run.Server.Accounts["friend-bruno"], Scopes = new System.Collections.Generic.HashSet<string>() };
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_pvp", "wait 1500", "tap btn_deathmatch", "wait 500");
@@ -36,7 +38,9 @@ namespace Tests.Jobs.Moba
 		static HubRun Match(Action<JObject> editProfile = null)
 		{
 			var run = Lobby(editProfile);
-			run.Do("tap list_players/holder/item_0/btn_available", "wait 500", "tap btn_battle", "wait 500", "tap ui_genericAlert/btn_confirm");
+			run.Do("tap list_players/holder/item_0/btn_available", "wait 500");
+			Until("tf_name_1 visible (-658, 400) \"Bruno\"");
+			run.Do("tap btn_battle", "wait 500", "tap ui_genericAlert/btn_confirm");
 			run.Shows("menu_mobaMatchmaking");
 			run.Do("tap btn_ready");
 			run.Shows("menu_mobaChampionSelection");
@@ -49,7 +53,9 @@ namespace Tests.Jobs.Moba
 		{
 			using var run = Lobby();
 			run.Do("tap list_players/holder/item_0/btn_available", "wait 500");
-			Assert.Contains("tf_name_1 visible (-658, 400) \"Bruno\"", HubRun.Screen);
+			Until("tf_name_1 visible (-658, 400) \"Bruno\"");
+			// Chen marked online on the host's side still answers as the platform reports him: offline
+			run.World.Social.GetUserComponent<GameSocialComponent>().SocialData.Find(f => f.FedId == "friend-chen").IsOnline = true;
 			run.Do("tap list_players/holder/item_1/btn_available", "wait 500");
 			Assert.Contains("\"coop.invite_declined_body\"", Until("ui_genericAlert visible"));
 			run.Do("tap ui_genericAlert/btn_confirm", "wait 500", "tap btn_kick1", "wait 500");
@@ -79,6 +85,9 @@ namespace Tests.Jobs.Moba
 			Assert.Matches("MobaHUDMinimapChampion mc_enemy_\\w+ visible \\(348.5, ", hud);
 			Assert.Matches("tf_latency visible \\(-30, 35\\) \"[1-9][0-9]*\"", hud);
 			Assert.Contains("BitmapBase mc_ring", hud);
+			// the attack command is drawn with the attack marker
+			var pings = (Ixtarex.Engine.UI.Flash.Display.DisplayObjectContainer)Ixtarex.Engine.ConsoleScreen.Find(Ixtarex.Engine.ConsoleScreen.ActiveStage, "mc_pingHolder");
+			Assert.Equal(UserInterface.Assets.menuHUDmoba.hudmoba_icon_minimap_ping_attack, ((UserInterface.Components.BitmapBase)Tests.UI.UiTestRoot.FindAll(pings, "mc_icon")[^1]).Img);
 			// A finger down on the minimap takes the camera there (the map's ratio); lifted, the camera goes back to the champion.
 			var map = (Ixtarex.Engine.UI.Flash.Display.InteractiveObject)Ixtarex.Engine.ConsoleScreen.Find(Ixtarex.Engine.ConsoleScreen.ActiveStage, "mc_hitZone_hitzone");
 			var camera = run.World.GetGlobalComponent<MinimapComponent>();
@@ -205,7 +214,7 @@ namespace Tests.Jobs.Moba
 			run.Do("tap list_filterTabs/holder/item_1", "wait 300");
 			Until("\"Fay\"");
 			run.Do("tap list_players/holder/item_0/btn_available", "wait 500");
-			Assert.Contains("tf_name_1 visible (-658, 400) \"Bruno\"", HubRun.Screen);
+			Until("tf_name_1 visible (-658, 400) \"Bruno\"");
 		}
 	}
 }
