@@ -261,7 +261,7 @@ namespace Game
 
         /// <summary>
         /// With a session, reads the CRM configuration through the platform's CrmService: a config that holds a store replaces
-        /// the data file's (its "Entries" too). Without a session the data file's configuration stays. Answers CONNECTIVITY on failure.
+        /// the data file's (its "Entries" and its "expiry_date" too). Without a session the data file's configuration stays. Answers CONNECTIVITY on failure.
         /// </summary>
         public async Task<UserInterfaceRequestResponse.RequestStatus> Refresh(CancellationToken ct)
         {
@@ -274,6 +274,7 @@ namespace Game
                 {
                     CrmConfig = config.ToObject<CrmConfig>();
                     if (config["Entries"] is Newtonsoft.Json.Linq.JObject entries) Entries = entries.ToObject<Dictionary<string, StoreEntry>>();
+                    MyExpiryDate = (DateTime?)config["expiry_date"] ?? DateTime.MaxValue;
                 }
                 return UserInterfaceRequestResponse.RequestStatus.OK;
             }
@@ -334,7 +335,7 @@ namespace Game
         public float GetPrice(string id) => Entry(id)?.Price ?? 0;
         public float GetReplacedPrice(string id) => Entry(id)?.ReplacedPrice ?? 0;
         public string GetDisplayPrice(string id) => Entry(id)?.DisplayPrice ?? (Entry(id) == null ? null : (Entry(id).Price / 100f).ToString("0.00", CultureInfo.InvariantCulture));
-        public string GetReplacedDisplayPrice(string id) => Entry(id) == null ? null : (Entry(id).ReplacedPrice / 100f).ToString("0.00", CultureInfo.InvariantCulture);
+        public string GetReplacedDisplayPrice(string id) => (Entry(id)?.ReplacedPrice ?? 0) == 0 ? null : (Entry(id).ReplacedPrice / 100f).ToString("0.00", CultureInfo.InvariantCulture);
         public string GetDisplayCurrencySymbol(string id) => Entry(id)?.CurrencySymbol;
         public DateTime? GetPromotionEndDate(string id) => Entry(id)?.PromotionEndDate;
         public int GetOfflinePrice(string id) => Entry(id)?.Price ?? 0;

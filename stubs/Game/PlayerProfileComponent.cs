@@ -559,7 +559,7 @@ namespace Game
                 LastItemId = itemId;
                 if (item.ToInbox)
                 {
-                    InboxMessages.Add(new InboxMessage { Id = "shop-" + itemId + "-" + Purchases[itemId], From = "Shop", Title = item.LocId, CreationDate = GetServerTime(), ExpirationDate = GetServerTime().AddDays(30), Rewards = item.Rewards.ToList() });
+                    InboxMessages.Add(new InboxMessage { Id = "shop-" + itemId + "-" + Purchases[itemId], From = "Shop", Title = item.LocId, Subtitle = item.Tab, CreationDate = GetServerTime(), ExpirationDate = GetServerTime().AddDays(30), Rewards = item.Rewards.ToList() });
                     HasNewItemsInInboxAfterRestartingApp = true;
                     ItemPurchasedInInbox?.Invoke(this, EventArgs.Empty);
                     Notify(GameNotificationComponent.Notification.NotificationName.TYPE_INBOX_MESSAGE, "notification.inbox_message", InboxMessages.Last());
@@ -754,7 +754,7 @@ namespace Game
             callback?.Invoke(result);
         }
 
-        /// <summary>Ends the mission of PreMissionState: a victory completes it, grants its rewards and player XP, and unlocks the next; arena fights change the score.</summary>
+        /// <summary>Ends the mission of PreMissionState: a victory completes it, grants its rewards and player XP, and unlocks the next; arena fights change the score (a win grants the league's CurrencyWon).</summary>
         public void EndMission(MissionResult.Status status, bool timeout, Action<MissionResult> callback)
         {
             var state = PreMissionState;
@@ -764,6 +764,9 @@ namespace Game
             if (state.LevelType == LevelType.Arena)
             {
                 var k = World?.GetGlobalComponent<ArenaTableComponent>()?.K_Rating ?? 0;
+                // A win grants the PvP tokens of the league each opponent row shows (the league of the score before the fight).
+                var league = World?.GetGlobalComponent<ArenaTableComponent>()?.GetLeagueInfo(EventType.Arena, -1, ArenaScore);
+                if (status == MissionResult.Status.Victory && league?.CurrencyWon > 0) Grant(new List<LevelRewardData> { new LevelRewardData { Id = "Pvp", Amount = league.CurrencyWon.Value } });
                 int delta = (status == MissionResult.Status.Victory ? k : 0) + ArenaScoreFailureResult;
                 ArenaScore = Math.Max(0, ArenaScore + delta);
                 var opponent = ArenaOpponentList?.FirstOrDefault(o => o.FedId == SelectedArenaOpponent);
@@ -891,8 +894,8 @@ namespace Game
             callback?.Invoke(result);
         }
 
-        public void GetArenaRank(Action<ArenaRankResult> callback) => callback?.Invoke(new ArenaRankResult { Status = UserInterfaceRequestResponse.RequestStatus.OK, Rank = World?.GetGlobalComponent<LeaderboardsComponent>()?.RankOf("arena", FedId.ToString(), ArenaScore) ?? ArenaRank });
-        public void GetMobaRank(Action<ArenaRankResult> callback) => callback?.Invoke(new ArenaRankResult { Status = UserInterfaceRequestResponse.RequestStatus.OK, Rank = World?.GetGlobalComponent<LeaderboardsComponent>()?.RankOf("moba", FedId.ToString(), MobaSection.EloScore) ?? MobaRank });
+        public void GetArenaRank(Action<ArenaRankResult> callback) => callback?.Invoke(new ArenaRankResult { Status = UserInterfaceRequestResponse.RequestStatus.OK, Rank = World?.GetGlobalComponent<LeaderboardsComponent>()?.RankOf(GetCurrentEventId(EventType.Arena), FedId.ToString(), ArenaScore) ?? ArenaRank });
+        public void GetMobaRank(Action<ArenaRankResult> callback) => callback?.Invoke(new ArenaRankResult { Status = UserInterfaceRequestResponse.RequestStatus.OK, Rank = World?.GetGlobalComponent<LeaderboardsComponent>()?.RankOf(GetCurrentEventId(EventType.Moba), FedId.ToString(), MobaSection.EloScore) ?? MobaRank });
         public void GetArenaScore(Action<int> callback) => callback?.Invoke(ArenaScore);
 
         public void SetArenaDefense(List<int> uniqueIDs, int leaderTraitIdx, Action<UserInterfaceRequestResponse> callback)
@@ -922,8 +925,8 @@ namespace Game
         public void CheckForMOBACurrencyLimit(MOBADataComponent data, ref MOBADataComponent.MobaRewardData reward)
         {
             if (reward == null || data == null) return;
-            reward.PvPCurrency = Capped(data, "Pvp", reward.PvPCurrency);
-            reward.CurrencyAmount = Capped(data, "LightDarkShard", reward.CurrencyAmount);
+            // A capped copy: the reward passed may be the shared entry of MobaRewards.
+            reward = new MOBADataComponent.MobaRewardData { PvPCurrency = Capped(data, "Pvp", reward.PvPCurrency), CurrencyAmount = Capped(data, "LightDarkShard", reward.CurrencyAmount) };
         }
 
         /// <summary>The part of an amount the weekly cap of the currency still allows.</summary>
@@ -933,9 +936,12 @@ namespace Game
             return Math.Max(0, Math.Min(amount, cap - MobaAcquired(currency)));
         }
 
+        int pendingEloModification;
+
+        /// <summary>The result screens show EloScore + EloModification: the Elo change lands when the player leaves the match (ApplyMobaElo).</summary>
         public void AddMobaResult(int eloModification, MOBADataComponent.MobaRewardData reward)
         {
-            MobaSection.EloScore += eloModification;
+            pendingEloModification += eloModification;
             if (reward != null)
             {
                 foreach (var (currency, amount) in new[] { ("Pvp", reward.PvPCurrency), ("LightDarkShard", reward.CurrencyAmount) })
@@ -945,6 +951,13 @@ namespace Game
                 }
             }
             MobaRewardEarnedEvent?.Invoke(this, new MobaRewardEventArgs { EloModification = eloModification });
+        }
+
+        /// <summary>Leaving the match server: the Elo change of its result goes into the score.</summary>
+        public void ApplyMobaElo()
+        {
+            MobaSection.EloScore += pendingEloModification;
+            pendingEloModification = 0;
         }
         #endregion
 
