@@ -68,7 +68,7 @@ namespace Game
             if (known == null) response.SubStatus = FriendRequestStatus.FAILED;
             else if (existing?.Type == SocialConnectionType.SentRequest) response.SubStatus = FriendRequestStatus.ALREADY_SENT;
             else if (existing?.Type == SocialConnectionType.Friend) response.SubStatus = FriendRequestStatus.ALREADY_REQUESTED;
-            else if (FriendCount >= MaxFriends) response.SubStatus = FriendRequestStatus.FRIENDS_LIST_FULL;
+            else if (FriendCount >= MaxFriends) response.SubStatus = FriendRequestStatus.TOO_MANY_FRIENDS;
             else
             {
                 SocialRequestObject sent = null;
@@ -76,7 +76,7 @@ namespace Game
                 {
                     SocialData.Remove(existing);
                     SocialData.Add(new SocialDataObject { FedId = known.FedId, Name = known.Name, Level = known.Level, Avatar = known.Avatar, BattleRating = known.BattleRating, ArenaScore = known.ArenaScore, RequestId = sent?.Id ?? "req-" + known.FedId, Type = SocialConnectionType.SentRequest });
-                }, ok => { response.Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY; callback?.Invoke(response); });
+                }, ok => { response.Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.Timeout; callback?.Invoke(response); });
                 return;
             }
             callback?.Invoke(response);
@@ -86,7 +86,7 @@ namespace Game
         {
             if (!SocialData.Any(s => s.FedId == fedId && s.Type == SocialConnectionType.Friend)) { callback?.Invoke(new SocialRequestResponse { Status = Error, SubStatus = FriendRequestStatus.FAILED }); return; }
             Through(s => s.GetDeleteConnectionRequest(new Credential(fedId), "friend", CancellationToken), () => SocialData.RemoveAll(s => s.FedId == fedId && s.Type == SocialConnectionType.Friend),
-                ok => callback?.Invoke(new SocialRequestResponse { Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY }));
+                ok => callback?.Invoke(new SocialRequestResponse { Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.Timeout }));
         }
 
         public void MakeChoiceOnPendingRequest(SocialApi.RequestOperation operation, string requestId, Action<SocialRequestResponse> callback)
@@ -96,11 +96,11 @@ namespace Game
             if (request != null)
             {
                 bool accept = operation.ToString().IndexOf("accept", StringComparison.OrdinalIgnoreCase) >= 0;
-                if (accept && FriendCount >= MaxFriends) response.SubStatus = FriendRequestStatus.FRIENDS_LIST_FULL;
+                if (accept && FriendCount >= MaxFriends) response.SubStatus = FriendRequestStatus.TOO_MANY_FRIENDS;
                 else
                 {
                     Through(s => s.MakeChoiceOnPendingRequest(operation, requestId, CancellationToken), () => { if (accept) request.Type = SocialConnectionType.Friend; else SocialData.Remove(request); },
-                        ok => { response.Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY; response.SubStatus = default; callback?.Invoke(response); });
+                        ok => { response.Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.Timeout; response.SubStatus = default; callback?.Invoke(response); });
                     return;
                 }
             }
@@ -111,7 +111,7 @@ namespace Game
         {
             if (!SocialData.Any(s => (s.RequestId == requestId || s.FedId == requestId) && s.Type == SocialConnectionType.SentRequest)) { callback?.Invoke(new SocialRequestResponse { Status = Error }); return; }
             Through(s => s.CancelSentPendingRequest(requestId, CancellationToken), () => SocialData.RemoveAll(s => (s.RequestId == requestId || s.FedId == requestId) && s.Type == SocialConnectionType.SentRequest),
-                ok => callback?.Invoke(new SocialRequestResponse { Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY }));
+                ok => callback?.Invoke(new SocialRequestResponse { Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.Timeout }));
         }
 
         public void SendGift(string fedId, Action<SendGiftResponse> callback)
@@ -155,7 +155,7 @@ namespace Game
                 }
                 catch (Exception e) when (!(e is OperationCanceledException))
                 {
-                    status = UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY;
+                    status = UserInterfaceRequestResponse.RequestStatus.Timeout;
                 }
             }
             callback?.Invoke(new UserInterfaceRequestResponse(status));

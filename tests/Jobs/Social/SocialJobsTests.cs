@@ -72,7 +72,9 @@ namespace Tests.Jobs.Social
 			run.Do("tap btn_tab4");
 			ShowsText("\"Chen\"");
 			Frames.RunUntil(() => !HubRun.Screen.Contains("- RefreshFriends"), 10000);
-			run.Do("tap list_tabs/holder/item_2", "wait 500", "type tf_input Fay", "tap btn_search");
+			run.Do("tap list_tabs/holder/item_2", "wait 500", "type tf_input Nobody", "tap btn_search");
+			ShowsText("\"menu.social_empty_searched_friends\"");
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500", "type tf_input Fay", "tap btn_search");
 			ShowsText("\"Fay\"");
 			run.Do("wait 1000", "tap list_socialItems/holder/item_0/btn_add", "wait 500", "tap ui_genericAlert/btn_confirm");
 			ShowsText("\"menu.social_friend_request_sent_title\"");

@@ -942,7 +942,7 @@ namespace UserInterface.Controls.Social
 
         private void FriendRequestCallback(SocialRequestResponse obj)
         {
-            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
+            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
             {
                 // On an exception, the locally stored sent-request id is removed, so the button
                 // state does not count a request that never went through.

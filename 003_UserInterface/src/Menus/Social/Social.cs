@@ -490,7 +490,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("RefreshFriends");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert();
 				return;
@@ -642,7 +642,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("SendFriendPendingRequest");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert();
 			}
@@ -678,7 +678,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("CancelSentFriendRequest");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert();
 			}
@@ -719,7 +719,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("SendFriendRequest");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				// The sent id is rolled back so the player does not appear as already requested
 				// after a timeout.
@@ -792,7 +792,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("SendFriendGift");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert();
 			}
@@ -816,7 +816,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("RemoveFriend");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert();
 			}
@@ -834,7 +834,7 @@ namespace UserInterface.Menus.Social
 		{
 			Root.GetControl<Throbber>().TransactionEnd("SearchFriend");
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert();
 			}
