@@ -452,6 +452,8 @@ namespace Tests.Jobs.Social
 				Assert.Equal(points + 5, profile.GetCurrencyAmount("FriendPoints"));
 				run.Do("tap list_socialItems/holder/item_0/btn_gift", "wait 500");
 				Assert.Equal(points + 5, profile.GetCurrencyAmount("FriendPoints"));
+				// the gift button is greyed: the second tap asks nothing and shows no alert
+				Assert.Contains("GenericAlert ui_genericAlert hidden", HubRun.Screen);
 			}
 			finally { DebugTweakers.EnableSocialGifts = false; }
 		}

@@ -593,6 +593,8 @@ namespace UserInterface.Bridges.Social
             // The server score is offset by 1000 for display; a missing score shows as 1000. The
             // league lookup below uses the raw score, with 0 when missing.
             newVO.MobaScore = (data.MobaScore ?? 0) + 1000;
+            // A friend already gifted today shows a greyed gift button.
+            newVO.SentGift = data.LastGift.Date == Profile.GetServerTime().Date;
             
             if(data.ChampionLending != null)
             {
