@@ -141,7 +141,7 @@ namespace Start
                         state.Accounts[fedId] = new PlatformServer.Account { FedId = fedId, SocialProfile = new JObject { ["name"] = player["Name"], ["avatar"] = player["Avatar"] } };
                     }
                 }
-                PlatformServer.Social.SeedClans(state, JObject.Parse(File.ReadAllText(Path.Combine(dataDirectory, "clan.json")))["Clans"] as JArray);
+                PlatformServer.Social.SeedClans(state, JObject.Parse(File.ReadAllText(Path.Combine(dataDirectory, "clan.json")))["Clans"] as JArray, me);
                 foreach (var player in social["SocialData"])
                 {
                     string fedId = (string)player["FedId"];

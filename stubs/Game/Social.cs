@@ -240,12 +240,38 @@ namespace Game
         ClanService Service => World?.Authentication?.Session?.GetService<ClanService>();
         PlayerProfileComponent Profile => World?.GetProfile();
 
-        void Run(Func<ClanService, Task> operation, Action<ClanOperationRequestResponse> callback)
+        /// <summary>At start the player's clan (the first group of its social profile at the platform) is loaded and its wall watched.</summary>
+        public override void OnStart()
+        {
+            base.OnStart();
+            var service = Service;
+            if (service != null) _ = Task.Run(() => LoadClan(service));
+        }
+
+        async Task LoadClan(ClanService s)
+        {
+            try
+            {
+                await PublishName();
+                var id = (await World.Authentication.Session.GetService<SocialProfileService>().GetSocialProfile(CancellationToken, FedId))?.Groups?.FirstOrDefault();
+                if (id == null || Clan != null) return;
+                var clan = await s.GetClan(CancellationToken, id, true);
+                await SetRank(clan, clan.Me, clan.Me.GetRank());
+                Clan = clan;
+                SortMembers();
+                _ = WatchWall(clan);
+            }
+            catch (Exception e) when (!(e is OperationCanceledException)) { Ixtarex.Logs.Log.Warning("player's clan: " + e.Message); }
+        }
+
+        /// <summary>Runs the operation's platform calls off the world's frames (a join's five calls would each wait for a frame: the console runs
+        /// frames only in its commands), then answers on a frame; a fault answers ERROR with TARGET_NOT_FOUND, or with the conflict result when the platform answered 409.</summary>
+        void Run(Func<ClanService, Task> operation, Action<ClanOperationRequestResponse> callback, GameClanOperationResult conflict = GameClanOperationResult.TARGET_NOT_FOUND)
         {
             var service = Service;
             if (service == null) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY }); return; }
-            operation(service).ContinueWith(t => World.Context.Post(_ =>
-                callback?.Invoke(new ClanOperationRequestResponse { Status = t.IsFaulted ? UserInterfaceRequestResponse.RequestStatus.ERROR : UserInterfaceRequestResponse.RequestStatus.OK, ClanOperationResult = t.IsFaulted ? GameClanOperationResult.TARGET_NOT_FOUND : GameClanOperationResult.OK }), null));
+            Task.Run(() => operation(service)).ContinueWith(t => World.Context.Post(_ =>
+                callback?.Invoke(new ClanOperationRequestResponse { Status = t.IsFaulted ? UserInterfaceRequestResponse.RequestStatus.ERROR : UserInterfaceRequestResponse.RequestStatus.OK, ClanOperationResult = !t.IsFaulted ? GameClanOperationResult.OK : t.Exception.Flatten().InnerExceptions.OfType<OnlineRequestFailedException>().Any(e => e.Response?.StatusCode == System.Net.HttpStatusCode.Conflict) ? conflict : GameClanOperationResult.TARGET_NOT_FOUND }), null));
         }
 
         public void CreateClan(ClanCreationData data, Action<ClanOperationRequestResponse> callback)
@@ -263,7 +289,7 @@ namespace Game
                 SortMembers();
                 _ = WatchWall(clan);
                 World.Context.Post(_ => profile?.AddCurrency(Specs.CreationCost.Id, -Specs.CreationCost.Amount), null);
-            }, callback);
+            }, callback, GameClanOperationResult.NameTaken);
         }
 
         public void JoinClan(string clanId, Action<ClanOperationRequestResponse> callback)

@@ -212,12 +212,15 @@ namespace PlatformServer
             return Reply.NotFound("member path");
         }
 
-        /// <summary>The clans of the game's data (clan.json "Clans") with their members; a member whose "_rank" is LEADER or OFFICER is an owner, the leader first.</summary>
-        public static void SeedClans(State state, JArray clans)
+        /// <summary>The clans of the game's data (clan.json "Clans") with their members; a member whose "_rank" is LEADER or OFFICER is an owner, the leader first.
+        /// The member "$player" is the player (player's FedId).</summary>
+        public static void SeedClans(State state, JArray clans, string player)
         {
             foreach (JObject seed in clans ?? new JArray())
             {
                 var clan = (JObject)seed.DeepClone();
+                foreach (var member in Members(clan).Where(m => (string)m["fed_id"] == "$player"))
+                    member["fed_id"] = player;
                 clan["id"] = state.NewId("clan");
                 clan["category"] ??= "Clan";
                 clan["membership"] ??= "open";

@@ -28,8 +28,9 @@ namespace Tests.Jobs.Hub
 			Assert.Contains("Gacha menu_gacha visible", run.Shows("Gacha"));
 			run.Do("tap btn_home", "wait 1000", "tap btn_moba", "wait 1000");
 			Assert.Contains("MobaModeSelection menu_mobaModeSelection visible", run.Shows("MobaModeSelection"));
+			Tests.Engine.Frames.RunUntil(() => run.World.Clan.GetUserComponent<GameClanComponent>().HasClan, 10000);
 			run.Do("tap btn_home", "wait 1000", "tap btn_tab4", "wait 1000");
-			Assert.Contains("Guild menu_guild visible", run.Shows("Guild"));
+			Assert.Contains("GuildInfo menu_guildInfo visible", run.Shows("GuildInfo"));
 		}
 
 		/// <summary>U2 COPPA alert, then U36 CoppaLegalPlayerConnectFacebook once the profile turns Standard (its anniversary notice).</summary>

@@ -15,10 +15,16 @@ namespace Tests.Jobs.Social
 	[Collection("Engine")]
 	public sealed class SocialJobsTests
 	{
-		/// <summary>Starts the hub (OneParty shows the chat) and closes what its first focus shows.</summary>
-		static HubRun StartHub(string legalProfile = "Adult", System.Action<Newtonsoft.Json.Linq.JObject> editProfile = null)
+		/// <summary>Starts the hub (OneParty shows the chat) and closes what its first focus shows; without ownGuild the guild that the data's player leads is left out of clan.json.</summary>
+		static HubRun StartHub(string legalProfile = "Adult", System.Action<Newtonsoft.Json.Linq.JObject> editProfile = null, bool ownGuild = false, string root = "RootMeta")
 		{
-			var run = new HubRun("RootMeta", "JournalToday", p => { p["MyLegalProfile"] = legalProfile; editProfile?.Invoke(p); });
+			var run = new HubRun(root, "JournalToday", p => { p["MyLegalProfile"] = legalProfile; editProfile?.Invoke(p); }, ownGuild ? null : dir =>
+			{
+				var file = System.IO.Path.Combine(dir, "clan.json");
+				var clan = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(file));
+				clan["Clans"].Where(c => c["members"].Any(m => (string)m["fed_id"] == "$player")).ToList().ForEach(c => c.Remove());
+				System.IO.File.WriteAllText(file, clan.ToString());
+			});
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000");
@@ -97,6 +103,9 @@ namespace Tests.Jobs.Social
 			run.Do("type tf_Nameinput AB", "type tf_Aliasinput NRD", "tap menu_createGuild/btn_create");
 			ShowsText("\"guild.create_guild_error_short_name\"");
 
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1000", "type tf_Nameinput Iron Wolves", "tap menu_createGuild/btn_create");
+			ShowsText("\"guild.create_guild_error_name_taken\"");
+			Assert.Equal(soft, profile.GetCurrencyAmount("Soft"));
 			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1000", "type tf_Nameinput Night Riders", "tap menu_createGuild/btn_create");
 			ShowsText("\"guild.create_guild_confirmation\"");
 			var clan = run.World.Clan.GetUserComponent<GameClanComponent>().Clan;
@@ -142,6 +151,19 @@ namespace Tests.Jobs.Social
 			run.Do("tap btn_sort", "wait 500");
 			// Aria's rating is her four best champions' (stats from the data): between Chen's and Hana's
 			Assert.Equal(new[] { "Chen", "Aria", "Hana", "Gus" }, Members(HubRun.Screen).Select(m => m.Name));
+		}
+
+		/// <summary>A join from the social hub's Guild tab answers after one real pause and one wait, as the console runs frames only in its commands.</summary>
+		[Fact]
+		public void AJoinFromTheSocialHubsGuildTabAnswersAfterOnePause()
+		{
+			using var run = StartHub(root: "RootSocialHub");
+			run.Do("tap btn_tab4", "wait 1000", "tap btn_join");
+			ShowsText("\"Sky Lancers\"");
+			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
+			System.Threading.Thread.Sleep(2000);
+			run.Do("wait 400");
+			Assert.Contains("\"guild.join_guild_confirmation\"", HubRun.Screen);
 		}
 
 		[Fact]
@@ -204,6 +226,30 @@ namespace Tests.Jobs.Social
 			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm");
 			ShowsText("\"" + name + "\"");
 			return run.World.Clan.GetUserComponent<GameClanComponent>().Clan.Id;
+		}
+
+		[Fact]
+		public void TheDatasPlayerLeadsItsSeededGuildFromTheStartPromotesAndUpgradesIt()
+		{
+			using var run = StartHub(ownGuild: true, root: "RootSocialHub");
+			// the player's guild is loaded at start
+			Frames.RunUntil(() => run.World.Clan.GetUserComponent<GameClanComponent>().HasClan, 10000);
+			run.Do("tap btn_tab4");
+			run.Shows("GuildInfo");
+			ShowsText("\"Ember Guard\"");
+			run.Do("wait 1000", "tap list_tabs/holder/item_1", "wait 1000");
+			var members = Members(HubRun.Screen);
+			Assert.Equal(new[] { "guild.member_leader", "guild.member_officer" }, new[] { "Aria", "Bruno" }.Select(n => members.Single(m => m.Name == n).Rank));
+			run.Do("tap list_members/holder/" + members.Single(m => m.Name == "Emil").Item, "wait 500", "tap mc_guildMembertooltip/btn_promote", "wait 500", "tap ui_genericAlert/btn_confirm");
+			ShowsText("\"guild.promote_success_title\"");
+			lock (run.Server)
+				Assert.Contains("player-emil", run.Server.Clans["clan3"]["owners"].Select(o => (string)o));
+
+			// the seeded bank (6000) pays the level 2 (5000)
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500", "tap list_tabs/holder/item_2", "wait 1000", "tap btn_upgrade");
+			Frames.RunUntil(() => { lock (run.Server) return (int?)run.Server.Clans["clan3"]["_level"] == 2; }, 10000);
+			lock (run.Server)
+				Assert.Equal(1000, (int)run.Server.Clans["clan3"]["currency"]);
 		}
 
 		[Fact]
