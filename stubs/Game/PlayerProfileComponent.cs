@@ -429,6 +429,7 @@ namespace Game
             {
                 hero.IsLocked = isLocked;
                 if (isRep) Heroes.ForEach(h => h.IsRep = h == hero);
+                if (isRep && ownProfile != null) ownProfile.Avatar = RepAvatar;
                 if (isLending) Heroes.ForEach(h => h.IsLending = h == hero); else hero.IsLending = false;
             }
             callback?.Invoke(response);
@@ -1128,11 +1129,22 @@ namespace Game
             var matcher = World?.GetGlobalComponent<MatcherComponent>();
             var social = World?.Social?.GetUserComponent<GameSocialComponent>();
             var item = matcher?.Find(fedId) ?? social?.ProfileOf(fedId) ?? (fedId == FedId.ToString() ? MakeOwnProfileItem() : null);
-            if (item == null && social != null) { social.GetPlatformProfile(fedId, callback); return; }
+            // The host's profile (or none) is filled from the platform: its social profile, its group.
+            if (social != null) { social.GetPlatformProfile(fedId, item, callback); return; }
             callback?.Invoke(new GetPlayerProfileResponse { Status = item != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR, PlayerProfile = item });
         }
 
-        MatcherComponent.MatcherPlayerProfileItem MakeOwnProfileItem() => new MatcherComponent.MatcherPlayerProfileItem { FedId = FedId.ToString(), PlayerName = PlayerName, Level = GetPlayerLevel(), BattleRating = GetPlayerProfileBattleRating(), ArenaRank = ArenaRank, MobaRank = MobaRank };
+        /// <summary>The player's own profile, one object that a shown profile keeps: the representative champion's portrait as avatar (SetHeroProperties keeps it), the arena defense team.</summary>
+        MatcherComponent.MatcherPlayerProfileItem MakeOwnProfileItem()
+        {
+            ownProfile ??= new MatcherComponent.MatcherPlayerProfileItem();
+            ownProfile.FedId = FedId.ToString(); ownProfile.PlayerName = PlayerName; ownProfile.Level = GetPlayerLevel(); ownProfile.BattleRating = GetPlayerProfileBattleRating(); ownProfile.ArenaRank = ArenaRank; ownProfile.MobaRank = MobaRank;
+            ownProfile.Avatar = RepAvatar;
+            ownProfile.HeroesDefenseList = (GetLoadout(MakeLoadoutName(LevelType.Arena, "1", ArenaDefenseLoadoutParamName))?.TeamIds ?? new List<int>()).Select(GetHero).Where(h => h != null).Select(h => new LoadoutDataSimplified { ChampionID = h.HeroID, Level = h.Level, Tier = h.Star + 1 }).ToList();
+            return ownProfile;
+        }
+        MatcherComponent.MatcherPlayerProfileItem ownProfile;
+        string RepAvatar => GetHeroRep() == null ? null : "heroPortraits/" + GetHeroRep().HeroID + ".png";
 
         /// <summary>Refreshes the CRM configuration (through the platform when there is a session), then answers and raises CrmRefreshed.</summary>
         public void RefreshCrmConfig(Action<UserInterfaceRequestResponse> callback) => RefreshCrmConfig(callback, null);

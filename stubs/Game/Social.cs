@@ -169,18 +169,20 @@ namespace Game
             return p == null ? null : new MatcherComponent.MatcherPlayerProfileItem { FedId = p.FedId, PlayerName = p.Name, Avatar = p.Avatar, Level = p.Level, BattleRating = p.BattleRating, Score = p.ArenaScore ?? 0 };
         }
 
-        /// <summary>Another player's public profile from the platform: the name of its social profile and the clan of its first group.</summary>
-        public async void GetPlatformProfile(string fedId, Action<GetPlayerProfileResponse> callback)
+        /// <summary>A player's public profile from the platform: the known profile (null for a player of no list) with the name of its social profile
+        /// when it has none, and the clan of its first group (none without a group); a player unknown to the platform keeps the known profile.</summary>
+        public async void GetPlatformProfile(string fedId, MatcherComponent.MatcherPlayerProfileItem known, Action<GetPlayerProfileResponse> callback)
         {
-            MatcherComponent.MatcherPlayerProfileItem item = null;
+            MatcherComponent.MatcherPlayerProfileItem item = known;
             var session = World?.Authentication?.Session;
             try
             {
                 var p = session == null ? null : await session.GetService<SocialProfileService>().GetSocialProfile(CancellationToken, new Credential(fedId));
                 if (p != null)
                 {
-                    item = new MatcherComponent.MatcherPlayerProfileItem { FedId = fedId, PlayerName = p.Name ?? fedId };
+                    item = item ?? new MatcherComponent.MatcherPlayerProfileItem { FedId = fedId, PlayerName = p.Name ?? fedId };
                     var group = p.Groups?.FirstOrDefault();
+                    item.ClanInfoItem = null;
                     if (group != null)
                     {
                         var clan = await session.GetService<ClanService>().GetClan(CancellationToken, group, false);

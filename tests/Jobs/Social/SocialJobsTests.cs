@@ -121,11 +121,13 @@ namespace Tests.Jobs.Social
 		[Fact]
 		public void FriendsPortraitOpensTheFriendsProfile()
 		{
-			using var run = StartHub();
+			using var run = StartHub(ownGuild: true);
 			run.Do("tap btn_tab4");
 			ShowsText("\"Chen\"");
 			run.Do("tap list_socialItems/holder/item_0/mc_portrait");
 			Assert.Contains("tf_userName visible (152.8, 260) \"Bruno\"", run.Shows("PlayerProfilePopUp"));
+			// Bruno is an officer of the player's guild: his profile names it (the platform's group)
+			Assert.Contains("tf_guildName visible", ShowsText("\"Ember Guard\""));
 		}
 		[Fact]
 		public void JoinGuildSuggestsTheServersGuildsFindsOneByNameAndJoinsItThere()
@@ -524,14 +526,22 @@ namespace Tests.Jobs.Social
 		[Fact]
 		public void TheOwnProfileChangesTheRepresentativeChampion()
 		{
-			using var run = StartHub();
+			using var run = StartHub(ownGuild: true);
 			var profile = run.World.GetProfile();
 			run.Do("tap mc_avatar");
 			run.Shows("PlayerProfilePopUp");
+			// the representative, the player's guild and the arena defense team (two champions) of the data
+			var screen = ShowsText("\"Ember Guard\"");
+			Assert.Contains("tf_debug visible (10, 20) \"knight_fire\"", screen);
+			Assert.Matches(@"list_arenaChampions visible[^\n]*\n(?:[^\n]*\n)*?\s*ChampionPortraitItem item_1 visible", screen);
 			run.Do("tap btn_edit", "wait 500", "tap list_inventoryChampions/holder/item_2", "wait 300", "tap btn_select", "wait 500");
 			Assert.Contains("tf_debug visible (10, 20) \"mage_water\"", HubRun.Screen);
 			Assert.Equal("mage_water", profile.GetHeroRep().HeroID);
 			Assert.Single(profile.Heroes, h => h.IsRep);
+
+			// reopened, the profile shows the new representative
+			run.Do("tap menu_playerProfile/btn_close", "wait 1000", "tap mc_avatar");
+			Assert.Contains("tf_debug visible (10, 20) \"mage_water\"", ShowsText("\"Ember Guard\""));
 		}
 		[Fact]
 		public void AKickedPlayerIsToldAndKeptOutOfGuildsForADay()

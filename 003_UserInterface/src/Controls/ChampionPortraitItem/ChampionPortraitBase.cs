@@ -178,6 +178,8 @@ namespace UserInterface.Controls.ChampionPortraitItem
 					AddChild(tf_debug);
 				}
 				tf_debug.Visible = true;
+				// A reused label names the hero now shown.
+				tf_debug.Text = _championVO?.HeroID;
 			}
 			else
 			{
