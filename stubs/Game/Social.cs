@@ -68,7 +68,7 @@ namespace Game
             if (known == null) response.SubStatus = FriendRequestStatus.FAILED;
             else if (existing?.Type == SocialConnectionType.SentRequest) response.SubStatus = FriendRequestStatus.ALREADY_SENT;
             else if (existing?.Type == SocialConnectionType.Friend) response.SubStatus = FriendRequestStatus.ALREADY_REQUESTED;
-            else if (FriendCount >= MaxFriends) response.SubStatus = FriendRequestStatus.FRIENDS_LIST_FULL;
+            else if (FriendCount >= MaxFriends) response.SubStatus = FriendRequestStatus.TOO_MANY_FRIENDS;
             else
             {
                 SocialRequestObject sent = null;
@@ -76,7 +76,7 @@ namespace Game
                 {
                     SocialData.Remove(existing);
                     SocialData.Add(new SocialDataObject { FedId = known.FedId, Name = known.Name, Level = known.Level, Avatar = known.Avatar, BattleRating = known.BattleRating, ArenaScore = known.ArenaScore, RequestId = sent?.Id ?? "req-" + known.FedId, Type = SocialConnectionType.SentRequest });
-                }, ok => { response.Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY; callback?.Invoke(response); });
+                }, ok => { response.Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.Timeout; callback?.Invoke(response); });
                 return;
             }
             callback?.Invoke(response);
@@ -86,7 +86,7 @@ namespace Game
         {
             if (!SocialData.Any(s => s.FedId == fedId && s.Type == SocialConnectionType.Friend)) { callback?.Invoke(new SocialRequestResponse { Status = Error, SubStatus = FriendRequestStatus.FAILED }); return; }
             Through(s => s.GetDeleteConnectionRequest(new Credential(fedId), "friend", CancellationToken), () => SocialData.RemoveAll(s => s.FedId == fedId && s.Type == SocialConnectionType.Friend),
-                ok => callback?.Invoke(new SocialRequestResponse { Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY }));
+                ok => callback?.Invoke(new SocialRequestResponse { Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.Timeout }));
         }
 
         public void MakeChoiceOnPendingRequest(SocialApi.RequestOperation operation, string requestId, Action<SocialRequestResponse> callback)
@@ -96,11 +96,11 @@ namespace Game
             if (request != null)
             {
                 bool accept = operation.ToString().IndexOf("accept", StringComparison.OrdinalIgnoreCase) >= 0;
-                if (accept && FriendCount >= MaxFriends) response.SubStatus = FriendRequestStatus.FRIENDS_LIST_FULL;
+                if (accept && FriendCount >= MaxFriends) response.SubStatus = FriendRequestStatus.TOO_MANY_FRIENDS;
                 else
                 {
                     Through(s => s.MakeChoiceOnPendingRequest(operation, requestId, CancellationToken), () => { if (accept) request.Type = SocialConnectionType.Friend; else SocialData.Remove(request); },
-                        ok => { response.Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY; response.SubStatus = default; callback?.Invoke(response); });
+                        ok => { response.Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.Timeout; response.SubStatus = default; callback?.Invoke(response); });
                     return;
                 }
             }
@@ -111,7 +111,7 @@ namespace Game
         {
             if (!SocialData.Any(s => (s.RequestId == requestId || s.FedId == requestId) && s.Type == SocialConnectionType.SentRequest)) { callback?.Invoke(new SocialRequestResponse { Status = Error }); return; }
             Through(s => s.CancelSentPendingRequest(requestId, CancellationToken), () => SocialData.RemoveAll(s => (s.RequestId == requestId || s.FedId == requestId) && s.Type == SocialConnectionType.SentRequest),
-                ok => callback?.Invoke(new SocialRequestResponse { Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY }));
+                ok => callback?.Invoke(new SocialRequestResponse { Status = ok ? Ok : UserInterfaceRequestResponse.RequestStatus.Timeout }));
         }
 
         public void SendGift(string fedId, Action<SendGiftResponse> callback)
@@ -155,7 +155,7 @@ namespace Game
                 }
                 catch (Exception e) when (!(e is OperationCanceledException))
                 {
-                    status = UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY;
+                    status = UserInterfaceRequestResponse.RequestStatus.Timeout;
                 }
             }
             callback?.Invoke(new UserInterfaceRequestResponse(status));
@@ -169,18 +169,20 @@ namespace Game
             return p == null ? null : new MatcherComponent.MatcherPlayerProfileItem { FedId = p.FedId, PlayerName = p.Name, Avatar = p.Avatar, Level = p.Level, BattleRating = p.BattleRating, Score = p.ArenaScore ?? 0 };
         }
 
-        /// <summary>Another player's public profile from the platform: the name of its social profile and the clan of its first group.</summary>
-        public async void GetPlatformProfile(string fedId, Action<GetPlayerProfileResponse> callback)
+        /// <summary>A player's public profile from the platform: the known profile (null for a player of no list) with the name of its social profile
+        /// when it has none, and the clan of its first group (none without a group); a player unknown to the platform keeps the known profile.</summary>
+        public async void GetPlatformProfile(string fedId, MatcherComponent.MatcherPlayerProfileItem known, Action<GetPlayerProfileResponse> callback)
         {
-            MatcherComponent.MatcherPlayerProfileItem item = null;
+            MatcherComponent.MatcherPlayerProfileItem item = known;
             var session = World?.Authentication?.Session;
             try
             {
                 var p = session == null ? null : await session.GetService<SocialProfileService>().GetSocialProfile(CancellationToken, new Credential(fedId));
                 if (p != null)
                 {
-                    item = new MatcherComponent.MatcherPlayerProfileItem { FedId = fedId, PlayerName = p.Name ?? fedId };
+                    item = item ?? new MatcherComponent.MatcherPlayerProfileItem { FedId = fedId, PlayerName = p.Name ?? fedId };
                     var group = p.Groups?.FirstOrDefault();
+                    item.ClanInfoItem = null;
                     if (group != null)
                     {
                         var clan = await session.GetService<ClanService>().GetClan(CancellationToken, group, false);
@@ -240,12 +242,38 @@ namespace Game
         ClanService Service => World?.Authentication?.Session?.GetService<ClanService>();
         PlayerProfileComponent Profile => World?.GetProfile();
 
-        void Run(Func<ClanService, Task> operation, Action<ClanOperationRequestResponse> callback)
+        /// <summary>At start the player's clan (the first group of its social profile at the platform) is loaded and its wall watched.</summary>
+        public override void OnStart()
+        {
+            base.OnStart();
+            var service = Service;
+            if (service != null) _ = Task.Run(() => LoadClan(service));
+        }
+
+        async Task LoadClan(ClanService s)
+        {
+            try
+            {
+                await PublishName();
+                var id = (await World.Authentication.Session.GetService<SocialProfileService>().GetSocialProfile(CancellationToken, FedId))?.Groups?.FirstOrDefault();
+                if (id == null || Clan != null) return;
+                var clan = await s.GetClan(CancellationToken, id, true);
+                await SetRank(clan, clan.Me, clan.Me.GetRank());
+                Clan = clan;
+                SortMembers();
+                _ = WatchWall(clan);
+            }
+            catch (Exception e) when (!(e is OperationCanceledException)) { Ixtarex.Logs.Log.Warning("player's clan: " + e.Message); }
+        }
+
+        /// <summary>Runs the operation's platform calls off the world's frames (a join's five calls would each wait for a frame: the console runs
+        /// frames only in its commands), then answers on a frame; a fault answers ERROR with TARGET_NOT_FOUND, or with the conflict result when the platform answered 409.</summary>
+        void Run(Func<ClanService, Task> operation, Action<ClanOperationRequestResponse> callback, GameClanOperationResult conflict = GameClanOperationResult.TARGET_NOT_FOUND)
         {
             var service = Service;
             if (service == null) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.CONNECTIVITY }); return; }
-            operation(service).ContinueWith(t => World.Context.Post(_ =>
-                callback?.Invoke(new ClanOperationRequestResponse { Status = t.IsFaulted ? UserInterfaceRequestResponse.RequestStatus.ERROR : UserInterfaceRequestResponse.RequestStatus.OK, ClanOperationResult = t.IsFaulted ? GameClanOperationResult.TARGET_NOT_FOUND : GameClanOperationResult.OK }), null));
+            Task.Run(() => operation(service)).ContinueWith(t => World.Context.Post(_ =>
+                callback?.Invoke(new ClanOperationRequestResponse { Status = t.IsFaulted ? UserInterfaceRequestResponse.RequestStatus.ERROR : UserInterfaceRequestResponse.RequestStatus.OK, ClanOperationResult = !t.IsFaulted ? GameClanOperationResult.OK : t.Exception.Flatten().InnerExceptions.OfType<OnlineRequestFailedException>().Any(e => e.Response?.StatusCode == System.Net.HttpStatusCode.Conflict) ? conflict : GameClanOperationResult.TARGET_NOT_FOUND }), null));
         }
 
         public void CreateClan(ClanCreationData data, Action<ClanOperationRequestResponse> callback)
@@ -263,7 +291,7 @@ namespace Game
                 SortMembers();
                 _ = WatchWall(clan);
                 World.Context.Post(_ => profile?.AddCurrency(Specs.CreationCost.Id, -Specs.CreationCost.Amount), null);
-            }, callback);
+            }, callback, GameClanOperationResult.NameTaken);
         }
 
         public void JoinClan(string clanId, Action<ClanOperationRequestResponse> callback)

@@ -15,10 +15,16 @@ namespace Tests.Jobs.Social
 	[Collection("Engine")]
 	public sealed class SocialJobsTests
 	{
-		/// <summary>Starts the hub (OneParty shows the chat) and closes what its first focus shows.</summary>
-		static HubRun StartHub(string legalProfile = "Adult", System.Action<Newtonsoft.Json.Linq.JObject> editProfile = null)
+		/// <summary>Starts the hub (OneParty shows the chat) and closes what its first focus shows; without ownGuild the guild that the data's player leads is left out of clan.json.</summary>
+		static HubRun StartHub(string legalProfile = "Adult", System.Action<Newtonsoft.Json.Linq.JObject> editProfile = null, bool ownGuild = false, string root = "RootMeta")
 		{
-			var run = new HubRun("RootMeta", "JournalToday", p => { p["MyLegalProfile"] = legalProfile; editProfile?.Invoke(p); });
+			var run = new HubRun(root, "JournalToday", p => { p["MyLegalProfile"] = legalProfile; editProfile?.Invoke(p); }, ownGuild ? null : dir =>
+			{
+				var file = System.IO.Path.Combine(dir, "clan.json");
+				var clan = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(file));
+				clan["Clans"].Where(c => c["members"].Any(m => (string)m["fed_id"] == "$player")).ToList().ForEach(c => c.Remove());
+				System.IO.File.WriteAllText(file, clan.ToString());
+			});
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000");
@@ -85,7 +91,9 @@ namespace Tests.Jobs.Social
 			run.Do("tap btn_tab4");
 			ShowsText("\"Chen\"");
 			Frames.RunUntil(() => !HubRun.Screen.Contains("- RefreshFriends"), 10000);
-			run.Do("tap list_tabs/holder/item_2", "wait 500", "type tf_input Fay", "tap btn_search");
+			run.Do("tap list_tabs/holder/item_2", "wait 500", "type tf_input Nobody", "tap btn_search");
+			ShowsText("\"menu.social_empty_searched_friends\"");
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500", "type tf_input Fay", "tap btn_search");
 			ShowsText("\"Fay\"");
 			run.Do("wait 1000", "tap list_socialItems/holder/item_0/btn_add", "wait 500", "tap ui_genericAlert/btn_confirm");
 			ShowsText("\"menu.social_friend_request_sent_title\"");
@@ -108,6 +116,9 @@ namespace Tests.Jobs.Social
 			run.Do("type tf_Nameinput AB", "type tf_Aliasinput NRD", "tap menu_createGuild/btn_create");
 			ShowsText("\"guild.create_guild_error_short_name\"");
 
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1000", "type tf_Nameinput Iron Wolves", "tap menu_createGuild/btn_create");
+			ShowsText("\"guild.create_guild_error_name_taken\"");
+			Assert.Equal(soft, profile.GetCurrencyAmount("Soft"));
 			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 1000", "type tf_Nameinput Night Riders", "tap menu_createGuild/btn_create");
 			ShowsText("\"guild.create_guild_confirmation\"");
 			var clan = run.World.Clan.GetUserComponent<GameClanComponent>().Clan;
@@ -123,11 +134,13 @@ namespace Tests.Jobs.Social
 		[Fact]
 		public void FriendsPortraitOpensTheFriendsProfile()
 		{
-			using var run = StartHub();
+			using var run = StartHub(ownGuild: true);
 			run.Do("tap btn_tab4");
 			ShowsText("\"Chen\"");
 			run.Do("tap list_socialItems/holder/item_0/mc_portrait");
 			Assert.Contains("tf_userName visible (152.8, 260) \"Bruno\"", run.Shows("PlayerProfilePopUp"));
+			// Bruno is an officer of the player's guild: his profile names it (the platform's group)
+			Assert.Contains("tf_guildName visible", ShowsText("\"Ember Guard\""));
 		}
 		[Fact]
 		public void JoinGuildSuggestsTheServersGuildsFindsOneByNameAndJoinsItThere()
@@ -153,6 +166,19 @@ namespace Tests.Jobs.Social
 			run.Do("tap btn_sort", "wait 500");
 			// Aria's rating is her four best champions' (stats from the data): between Chen's and Hana's
 			Assert.Equal(new[] { "Chen", "Aria", "Hana", "Gus" }, Members(HubRun.Screen).Select(m => m.Name));
+		}
+
+		/// <summary>A join from the social hub's Guild tab answers after one real pause and one wait, as the console runs frames only in its commands.</summary>
+		[Fact]
+		public void AJoinFromTheSocialHubsGuildTabAnswersAfterOnePause()
+		{
+			using var run = StartHub(root: "RootSocialHub");
+			run.Do("tap btn_tab4", "wait 1000", "tap btn_join");
+			ShowsText("\"Sky Lancers\"");
+			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
+			System.Threading.Thread.Sleep(2000);
+			run.Do("wait 400");
+			Assert.Contains("\"guild.join_guild_confirmation\"", HubRun.Screen);
 		}
 
 		[Fact]
@@ -215,6 +241,30 @@ namespace Tests.Jobs.Social
 			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm");
 			ShowsText("\"" + name + "\"");
 			return run.World.Clan.GetUserComponent<GameClanComponent>().Clan.Id;
+		}
+
+		[Fact]
+		public void TheDatasPlayerLeadsItsSeededGuildFromTheStartPromotesAndUpgradesIt()
+		{
+			using var run = StartHub(ownGuild: true, root: "RootSocialHub");
+			// the player's guild is loaded at start
+			Frames.RunUntil(() => run.World.Clan.GetUserComponent<GameClanComponent>().HasClan, 10000);
+			run.Do("tap btn_tab4");
+			run.Shows("GuildInfo");
+			ShowsText("\"Ember Guard\"");
+			run.Do("wait 1000", "tap list_tabs/holder/item_1", "wait 1000");
+			var members = Members(HubRun.Screen);
+			Assert.Equal(new[] { "guild.member_leader", "guild.member_officer" }, new[] { "Aria", "Bruno" }.Select(n => members.Single(m => m.Name == n).Rank));
+			run.Do("tap list_members/holder/" + members.Single(m => m.Name == "Emil").Item, "wait 500", "tap mc_guildMembertooltip/btn_promote", "wait 500", "tap ui_genericAlert/btn_confirm");
+			ShowsText("\"guild.promote_success_title\"");
+			lock (run.Server)
+				Assert.Contains("player-emil", run.Server.Clans["clan3"]["owners"].Select(o => (string)o));
+
+			// the seeded bank (6000) pays the level 2 (5000)
+			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500", "tap list_tabs/holder/item_2", "wait 1000", "tap btn_upgrade");
+			Frames.RunUntil(() => { lock (run.Server) return (int?)run.Server.Clans["clan3"]["_level"] == 2; }, 10000);
+			lock (run.Server)
+				Assert.Equal(1000, (int)run.Server.Clans["clan3"]["currency"]);
 		}
 
 		[Fact]
@@ -471,6 +521,8 @@ namespace Tests.Jobs.Social
 				Assert.Equal(points + 5, profile.GetCurrencyAmount("FriendPoints"));
 				run.Do("tap list_socialItems/holder/item_0/btn_gift", "wait 500");
 				Assert.Equal(points + 5, profile.GetCurrencyAmount("FriendPoints"));
+				// the gift button is greyed: the second tap asks nothing and shows no alert
+				Assert.Contains("GenericAlert ui_genericAlert hidden", HubRun.Screen);
 			}
 			finally { DebugTweakers.EnableSocialGifts = false; }
 		}
@@ -495,14 +547,22 @@ namespace Tests.Jobs.Social
 		[Fact]
 		public void TheOwnProfileChangesTheRepresentativeChampion()
 		{
-			using var run = StartHub();
+			using var run = StartHub(ownGuild: true);
 			var profile = run.World.GetProfile();
 			run.Do("tap mc_avatar");
 			run.Shows("PlayerProfilePopUp");
+			// the representative, the player's guild and the arena defense team (two champions) of the data
+			var screen = ShowsText("\"Ember Guard\"");
+			Assert.Contains("tf_debug visible (10, 20) \"knight_fire\"", screen);
+			Assert.Matches(@"list_arenaChampions visible[^\n]*\n(?:[^\n]*\n)*?\s*ChampionPortraitItem item_1 visible", screen);
 			run.Do("tap btn_edit", "wait 500", "tap list_inventoryChampions/holder/item_2", "wait 300", "tap btn_select", "wait 500");
 			Assert.Contains("tf_debug visible (10, 20) \"mage_water\"", HubRun.Screen);
 			Assert.Equal("mage_water", profile.GetHeroRep().HeroID);
 			Assert.Single(profile.Heroes, h => h.IsRep);
+
+			// reopened, the profile shows the new representative
+			run.Do("tap menu_playerProfile/btn_close", "wait 1000", "tap mc_avatar");
+			Assert.Contains("tf_debug visible (10, 20) \"mage_water\"", ShowsText("\"Ember Guard\""));
 		}
 		[Fact]
 		public void AKickedPlayerIsToldAndKeptOutOfGuildsForADay()
