@@ -1,5 +1,4 @@
 // Stand-in of the game host: the host's enums, one spelling per value (the one the UI's callers use).
-using System.Linq;
 namespace Game
 {
     public enum AchievementType { ACHIEVEMENT, Challenge, DAILY, Invalid, TimeBased }
@@ -24,7 +23,7 @@ namespace Game
     public enum GameMode { CHASE, COMBAT_TRAINING, CoopMatchmaking, CRYSTAL_DEFENCE, ESCORT_PRINCESS, GAME_MODE_TRAINING, GAUNTLET, GAUNTLET_KILLCOUNT, MOBA, Moba, ModeLondonEscape, MultiplayerMatchmaking, PREY, PRINCESS, RAID_MOBA, SAFE_ZONE, SINGLE_PLAYER_CAMPAIGN, TutorialPlay }
     public enum GearStatsType { Unknown, Attack, Defense, Health, Speed, CritChance, CriticalDamage, Accuracy, Resistance }
     public enum HeroVote { None, Bad, Neutral, Good }
-    /// <summary>The game names one level type in several ways: the adventure (SP_ADVENTURE, the first: the solo modes' adventure tile is default(LevelType)), the tower (Tower) and the solo modes' tiles have aliases.</summary>
+    /// <summary>The level types, one name a mode (the name the data and string ids use); the adventure (SP_ADVENTURE) is the first: the solo modes' adventure tile is default(LevelType).</summary>
     public enum LevelType { SP_ADVENTURE, Arena, ArenaEvent, AsyncPVP, Boss, BOSS_FIGHT, BOSS_PVP, BossMemorial, CHALLENGE, ChampionEvent, Colosseum, CTF, DUEL_DEATHMATCH_MEDIUM, DUEL_DEATHMATCH_SMALL, Dungeon, DungeonBossOrTrial, DungeonChallenge, Foo, GroupPlay, Hunt, LEVEL_ARENA, LEVEL_WORLDMAP, LVL_TYPE_COOP, MOBA, MOBA_CAPTURE_POINT_SMALL, ONE_V_ONE, PVP, PVP_RANKING, Raid, Rivals, SinglePlayer, THREE_V_THREE, Tower, Trial, TW_SIEGE_MEDIUM, WEEKLY_RAID }
     public enum LoadingHintType { CHAMPION, NORMAL }
     public enum MOBAPingType { AreaAttack, AreaDefence, MapAssistance, PING_ATTACK_SERVER, PING_CLICK_ATTACK, PING_CLICK_DEFEND, PING_CLICK_RALLY, PING_DEFEND_SERVER, PING_HOVER_ATTACK, PING_HOVER_ATTACK_SERVER, PING_HOVER_DEFEND, Position }
@@ -40,9 +39,4 @@ namespace Game
     public enum TagType { Unrated }
     /// <summary>EASY is the UI's other name of the first difficulty (missions keep their dialogs there; the next scenario unlocks on it).</summary>
     public enum Difficulty { Normal, Epic, Legendary, ALL, ELITE, EXTREME, HARD, Hell, HEROIC, Legend, MEDIUM, VERY_HARD, EasyMode, EASY = Normal }
-    public static class LevelTypeExtensions
-    {
-        /// <summary>The name of a level type: the key the profile's data uses.</summary>
-        public static string Key(this LevelType levelType) => typeof(LevelType).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).First(f => (LevelType)f.GetValue(null) == levelType).Name;
-    }
 }

@@ -635,7 +635,7 @@ namespace Game
         #endregion
 
         #region Missions and levels
-        static string MissionKey(LevelType levelType, string scenario, string mission, int difficulty) => $"{levelType.Key()}/{scenario}/{mission}/{difficulty}";
+        static string MissionKey(LevelType levelType, string scenario, string mission, int difficulty) => $"{levelType.ToString()}/{scenario}/{mission}/{difficulty}";
         static string MissionKey(LevelType levelType, string scenario, string mission, Difficulty difficulty) => MissionKey(levelType, scenario, mission, difficulty.ToInt());
 
         public bool IsMissionCompleted(LevelType levelType, string scenario, string mission, Difficulty difficulty) => CompletedMissions.Contains(MissionKey(levelType, scenario, mission, difficulty));
@@ -662,9 +662,9 @@ namespace Game
         }
         public Difficulty GetScenarioHighestUnlockedDifficulty(LevelType levelType, string scenario)
             => new[] { Difficulty.Legendary, Difficulty.Epic, Difficulty.Normal }.FirstOrDefault(d => d == Difficulty.Normal || IsScenarioCleared(levelType, scenario, d - 1));
-        public Difficulty GetLastDifficulty(LevelType levelType, string scenario) => LastDifficulty.TryGetValue($"{levelType.Key()}/{scenario}", out var d) && Enum.TryParse(d, out Difficulty r) ? r : Difficulty.Normal;
-        public bool IsNewMode(LevelType levelType) => UnlockedModes.Contains(levelType.Key()) && !UnlockedModes.Contains("seen:" + levelType.Key());
-        public void ClearNewStatus(LevelType levelType, string scenario) { if (!UnlockedModes.Contains("seen:" + levelType.Key())) UnlockedModes.Add("seen:" + levelType.Key()); }
+        public Difficulty GetLastDifficulty(LevelType levelType, string scenario) => LastDifficulty.TryGetValue($"{levelType.ToString()}/{scenario}", out var d) && Enum.TryParse(d, out Difficulty r) ? r : Difficulty.Normal;
+        public bool IsNewMode(LevelType levelType) => UnlockedModes.Contains(levelType.ToString()) && !UnlockedModes.Contains("seen:" + levelType.ToString());
+        public void ClearNewStatus(LevelType levelType, string scenario) { if (!UnlockedModes.Contains("seen:" + levelType.ToString())) UnlockedModes.Add("seen:" + levelType.ToString()); }
 
         bool IsUnlocked(LevelType levelType, string scenario, string mission, int difficulty)
         {
@@ -673,7 +673,7 @@ namespace Game
             int index = missions.FindIndex(m => m.Mission == mission);
             if (index < 0) return false;
             if (!int.TryParse(scenario, out int s)) s = 1;
-            int unlocked = UnlockedScenarios.TryGetValue(levelType.Key(), out var u) ? u : 1;
+            int unlocked = UnlockedScenarios.TryGetValue(levelType.ToString(), out var u) ? u : 1;
             if (s > unlocked) return false;
             // Epic and Legendary open once the scenario is cleared one difficulty lower.
             if ((difficulty == Difficulty.Epic.ToInt() || difficulty == Difficulty.Legendary.ToInt()) && !IsScenarioCleared(levelType, scenario, (Difficulty)(difficulty - 1))) return false;
@@ -682,9 +682,9 @@ namespace Game
 
         public void UnlockMode(LevelType levelType, Action<UserInterfaceRequestResponse> callback)
         {
-            if (!UnlockedModes.Contains(levelType.Key())) { UnlockedModes.Add(levelType.Key()); Notify(GameNotificationComponent.Notification.NotificationName.TYPE_NEW_GAME_MODE, "notification.new_game_mode", (int)levelType); }
+            if (!UnlockedModes.Contains(levelType.ToString())) { UnlockedModes.Add(levelType.ToString()); Notify(GameNotificationComponent.Notification.NotificationName.TYPE_NEW_GAME_MODE, "notification.new_game_mode", (int)levelType); }
             // The mode opens at its first scenario (what IsModeUnlocked reads); a mode with no mission in the data cannot open.
-            UnlockedScenarios[levelType.Key()] = Math.Max(1, UnlockedScenarios.TryGetValue(levelType.Key(), out var u) ? u : 0);
+            UnlockedScenarios[levelType.ToString()] = Math.Max(1, UnlockedScenarios.TryGetValue(levelType.ToString(), out var u) ? u : 0);
             callback?.Invoke(new UserInterfaceRequestResponse(IsMissionUnlocked(levelType, "1", "1", Difficulty.Normal) ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
         }
 
@@ -694,11 +694,11 @@ namespace Game
             int count = World?.GetGlobalComponent<MissionComponent>()?.GetScenarioCount(levelType) ?? 0, scenario = scenarioIndex + 1;
             bool ok = scenario <= count && (scenario <= 1 || IsScenarioCleared(levelType, (scenario - 1).ToString(), difficulty));
             if (ok) Notify(levelType == LevelType.Dungeon ? GameNotificationComponent.Notification.NotificationName.TYPE_NEW_SCENARIO_UNLOCKED : GameNotificationComponent.Notification.NotificationName.TYPE_NEW_GAME_MODE, "notification.new_scenario", levelType == LevelType.Dungeon ? scenario : (int)levelType);
-            if (ok) UnlockedScenarios[levelType.Key()] = Math.Max(scenario, UnlockedScenarios.TryGetValue(levelType.Key(), out var u) ? u : 1);
+            if (ok) UnlockedScenarios[levelType.ToString()] = Math.Max(scenario, UnlockedScenarios.TryGetValue(levelType.ToString(), out var u) ? u : 1);
             callback?.Invoke(new UserInterfaceRequestResponse(ok ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ERROR));
         }
 
-        public string MakeLoadoutName(LevelType levelType, string scenarioId, string additionalInfos) => $"{levelType.Key()}_{scenarioId}_{additionalInfos}";
+        public string MakeLoadoutName(LevelType levelType, string scenarioId, string additionalInfos) => $"{levelType.ToString()}_{scenarioId}_{additionalInfos}";
         public Loadout GetLoadout(string loadoutId) => LoadoutInfos.TryGetValue(loadoutId ?? "", out var l) ? l : null;
 
         public void StartMission(LevelType levelType, string scenarioID, string missionID, Difficulty difficulty, List<int> teamIDs, string friendRep, int leaderTraitIdx, Action<StartMissionResult> callback, MissionRedirection redirection, bool debug = false)
@@ -717,7 +717,7 @@ namespace Game
             else
             {
                 LoadoutInfos[MakeLoadoutName(levelType, scenarioID, "")] = new Loadout { TeamIds = teamIDs.ToList(), FriendFedId = friendRep ?? "", LeaderTraitIdx = leaderTraitIdx };
-                LastDifficulty[$"{levelType.Key()}/{scenarioID}"] = difficulty.ToString();
+                LastDifficulty[$"{levelType.ToString()}/{scenarioID}"] = difficulty.ToString();
                 PreMissionState = new LevelDescriptor { LevelType = levelType, Scenario = scenarioID, Mission = missionID, Difficulty = difficulty };
                 mc.CurrentLevelDescriptor = PreMissionState;
                 result.Status = UserInterfaceRequestResponse.RequestStatus.OK;
@@ -1304,7 +1304,7 @@ namespace Game
                     var key = MissionKey(levelType, s.ToString(), m.Mission, difficulty);
                     if (!CompletedMissions.Contains(key)) CompletedMissions.Add(key);
                 }
-            UnlockedScenarios[levelType.Key()] = Math.Max(1, scenarioID + 1);
+            UnlockedScenarios[levelType.ToString()] = Math.Max(1, scenarioID + 1);
             callback?.Invoke(true);
         }
         #endregion
