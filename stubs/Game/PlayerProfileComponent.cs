@@ -755,7 +755,7 @@ namespace Game
             callback?.Invoke(result);
         }
 
-        /// <summary>Ends the mission of PreMissionState: a victory completes it, grants its rewards and player XP, and unlocks the next; arena fights change the score (a win grants the league's CurrencyWon).</summary>
+        /// <summary>Ends the mission of PreMissionState: a victory completes it, grants its rewards and player XP, and unlocks the next; arena fights change the score (a win grants the league's CurrencyWon, among the result's rewards).</summary>
         public void EndMission(MissionResult.Status status, bool timeout, Action<MissionResult> callback)
         {
             var state = PreMissionState;
@@ -767,7 +767,7 @@ namespace Game
                 var k = World?.GetGlobalComponent<ArenaTableComponent>()?.K_Rating ?? 0;
                 // A win grants the PvP tokens of the league each opponent row shows (the league of the score before the fight).
                 var league = World?.GetGlobalComponent<ArenaTableComponent>()?.GetLeagueInfo(EventType.Arena, -1, ArenaScore);
-                if (status == MissionResult.Status.Victory && league?.CurrencyWon > 0) Grant(new List<LevelRewardData> { new LevelRewardData { Id = "Pvp", Amount = league.CurrencyWon.Value } });
+                if (status == MissionResult.Status.Victory && league?.CurrencyWon > 0) Grant(result.Rewards = new List<LevelRewardData> { new LevelRewardData { Id = "Pvp", Amount = league.CurrencyWon.Value } });
                 int delta = (status == MissionResult.Status.Victory ? k : 0) + ArenaScoreFailureResult;
                 ArenaScore = Math.Max(0, ArenaScore + delta);
                 var opponent = ArenaOpponentList?.FirstOrDefault(o => o.FedId == SelectedArenaOpponent);

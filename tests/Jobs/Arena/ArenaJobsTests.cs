@@ -122,6 +122,11 @@ namespace Tests.Jobs.Arena
 			int won = score + run.World.GetGlobalComponent<ArenaTableComponent>().K_Rating + profile.ArenaScoreFailureResult;
 			Assert.Equal(won, profile.ArenaScore);
 			Assert.Equal(pvp + tokens, profile.GetCurrencyAmount("Pvp"));
+			// the Victory shows the won tokens among the mission's rewards, then goes on to its tap to continue
+			run.Shows("Rewards", 15000);
+			run.Do("wait 3000");
+			Assert.Contains("tf_amount visible (-92, 140) \"" + tokens + "\"", Block("menu_rewards"));
+			run.Do("tap menu_rewards/btn_close");
 
 			run.Do("wait 3000", "tap menu_victory", "wait 2000");
 			Assert.Contains("\"" + won + " (+" + (won - score) + ")\"", Block("mc_playerArenaScoreItem"));
