@@ -66,13 +66,24 @@ namespace Tests.Start
 		public void AMissionGoesFromTheHubIntoBattleAndBackThroughTheLevelLoads()
 		{
 			StartRoot("RootMeta", "Main");
+			// the hint's texts come from the loadingHints string table, not the raw ids
+			var hints = JObject.Parse(File.ReadAllText(Path.Combine(GameHost.DefaultDataDir, "strings", "en", "loadingHints.json")));
 
-			Root.GetBridge<GameplayBridge>().PlayLevel(r => { }, new List<int> { 1, 2 }, null, LevelType.SP_ADVENTURE, "1", "1", Difficulty.Normal);
+			// a mission start as the player makes it: Solo -> the first node -> Battle -> Battle, the partial team confirmed
+			screen.Execute("tap menu_journal_today/btn_close");
+			screen.Execute("wait 1500");
+			Shows("PushNotification");
+			foreach (var command in new[] { "tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_solo", "wait 3000", "tap node_mission1", "wait 2000", "tap mc_missionPopUp/btn_battle", "wait 3000", "tap btn_battle", "wait 1000", "tap ui_genericAlert/btn_confirm" })
+			{
+				screen.Execute(command);
+			}
 			// both ways go through the loading level, which stays up with its hint before the next level
 			Shows("LoadingScreen");
 			screen.Execute("wait 1000");
 			Assert.IsType<UserInterface.RootLoading>(Root);
 			Assert.Contains("mc_loadingHint", Screen);
+			Assert.Contains(hints.Properties(), p => Screen.Contains("\"" + p.Value + "\""));
+			Assert.DoesNotContain("\"loadingHints.", Screen);
 			Shows("HUD");
 			Assert.IsType<UserInterface.RootAction>(Root);
 
@@ -81,6 +92,8 @@ namespace Tests.Start
 			screen.Execute("wait 1000");
 			Assert.IsType<UserInterface.RootLoading>(Root);
 			Assert.Contains("mc_loadingHint", Screen);
+			Assert.Contains(hints.Properties(), p => Screen.Contains("\"" + p.Value + "\""));
+			Assert.DoesNotContain("\"loadingHints.", Screen);
 			Shows("Main");
 			Assert.IsType<UserInterface.RootMeta>(Root);
 		}
