@@ -35,7 +35,7 @@ namespace Tests.Start
 
 		void StartRoot(string rootClass, string menu, string dataDir = null, bool embedded = false)
 		{
-			world = global::Start.Program.Create(app, federation, dataDir ?? GameHost.DefaultDataDir, rootClass, embedded);
+			world = global::Start.Program.Create(app, federation, dataDir ?? GameHost.DefaultDataDir, rootClass, embedded, server.State);
 			Shows(menu);
 		}
 
@@ -148,15 +148,15 @@ namespace Tests.Start
 		[Fact]
 		public void EmbeddedModeLinksTheClientToAServerWorldOnLoopback()
 		{
-			server.State.Crm["game"] = JObject.Parse("{\"CrashlyticsParams\": {\"Enable\": true}}");
 			StartRoot("RootMeta", "Main", embedded: true);
 
 			var link = world.Client.CurrentClientLink;
 			Assert.True(link.IsReady);
 			Assert.Equal(1, link.EmbeddedWorld.Server.ConnectedClientCount);
-			// linked after the first level: the server world loads it, and reads the CRM with the player's session
+			// linked after the first level: the server world loads it, and reads the CRM (Start's seeding of crm.json) with the player's session
 			Assert.Equal(world.CurrentLevelPath, link.EmbeddedWorld.CurrentLevelPath);
-			Assert.True((bool)link.HandshakeReply["EnableCrashlytics"]);
+			var crm = JObject.Parse(File.ReadAllText(Path.Combine(GameHost.DefaultDataDir, "crm.json")));
+			Assert.Equal((bool)crm.SelectToken("game.CrashlyticsParams.Enable"), (bool)link.HandshakeReply["EnableCrashlytics"]);
 
 			// Setting -> Language: the request runs on the server world, which writes the profile field at the platform; its answer comes back
 			screen.Execute("tap menu_journal_today/btn_close");
