@@ -630,6 +630,15 @@ namespace UserInterface.Utilities
 			isUpdateFrame = false;
 			IsComplete = false;
 
+			// A running tween of the same target loses the properties this one tweens, and is
+			// killed (no OnComplete) when it tweened only those.
+			lock (tweens) {
+				foreach (TweenMax other in tweens.OfType<TweenMax> ().Where (t => target != null && t.target == target && !t.IsComplete && t.list_tpi.Count > 0)) {
+					other.list_tpi.RemoveAll (o => list_tpi.Exists (n => n.pi.Name == o.pi.Name));
+					if (other.list_tpi.Count == 0) other.Kill ();
+				}
+			}
+
 			// Updated once before being added, so the first values apply immediately. In frame
 			// mode that first update counts as frame 1.
 			Update ();

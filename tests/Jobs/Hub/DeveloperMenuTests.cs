@@ -162,8 +162,13 @@ namespace Tests.Jobs.Hub
 			Assert.Contains("tf_currencyName visible (0, 80) \"Hard\"", run.Shows("Wallet"));
 			run.Do("tap menu_wallet/list_currencies/item_3", "wait 300");
 			Assert.Equal(hard + 100, profile.GetCurrencyAmount("Hard"));
+			// Two grants of one currency in one frame: the top bar ends at the second amount.
+			profile.AddCurrency("Soft", 1000);
+			profile.AddCurrency("Soft", 2000);
+			run.Do("wait 500");
+			Assert.Equal(((soft + 3000) / 1000.0).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "K", Item<Ixtarex.Engine.UI.Flash.Text.Textfield>("ui_freemiumBar/list_currencies/holder/item_2/mc_content/tf").Text);
 			run.Do("tap btn_takeAll", "wait 300");
-			Assert.Equal(soft + 9999, profile.GetCurrencyAmount("Soft"));
+			Assert.Equal(soft + 3000 + 9999, profile.GetCurrencyAmount("Soft"));
 			run.Do("tap btn_resetAll", "wait 300");
 			Assert.All(profile.Currencies.Values, amount => Assert.Equal(0, amount));
 		}
