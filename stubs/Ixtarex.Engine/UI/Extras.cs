@@ -133,7 +133,20 @@ namespace Ixtarex.Engine.UI.Diagnostics
 	{
 		public DebugMenu()
 		{
-			AddedToStage += (s, e) => Init();
+			Func<Keyboard.Key, bool> grab = BackKey;
+			AddedToStage += (s, e) => { Init(); Keyboard.Grab = grab; };
+			RemovedFromStage += (s, e) => { if (Keyboard.Grab == grab) Keyboard.Grab = null; };
+		}
+
+		/// <summary>The engine's menu takes the back key while it is the top menu: it leaves the menu (the game's menus never see it).</summary>
+		bool BackKey(Keyboard.Key key)
+		{
+			if (key != Keyboard.Key.Back || MenuStack?.Top != this)
+			{
+				return false;
+			}
+			MenuStack.Pop();
+			return true;
 		}
 
 		public float MenuScale { get; set; } = 1;

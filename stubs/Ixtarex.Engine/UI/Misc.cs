@@ -94,7 +94,17 @@ namespace Ixtarex.Engine
 		/// <summary>Raised when a key is released (the host's input manager listens to it).</summary>
 		public static event Action<Key> KeyReleased;
 
-		public static void Release(Key key) => KeyReleased?.Invoke(key);
+		/// <summary>An engine overlay on screen (the debug menu) takes a key before the game: true when it used it.</summary>
+		internal static Func<Key, bool> Grab;
+
+		public static void Release(Key key)
+		{
+			if (Grab?.Invoke(key) == true)
+			{
+				return;
+			}
+			KeyReleased?.Invoke(key);
+		}
 	}
 }
 

@@ -23,6 +23,12 @@ namespace Tests.Jobs.Hub
 		{
 			using (var run = StartHub(true))
 			{
+				// The engine's Debug menu takes the back key: back leaves it for Main.
+				run.Do("tap menu_main/btn_debug", "wait 1000");
+				Assert.Contains("DHDebugMenu DHDebugMenu visible", run.Shows("DHDebugMenu"));
+				Assert.Equal("", run.Do("key back", "wait 500"));
+				Assert.Contains("Main menu_main visible", HubRun.Screen);
+				Assert.DoesNotContain("DHDebugMenu", HubRun.Screen);
 				run.Do("tap menu_main/btn_cheat", "wait 1000");
 				Assert.Contains("Cheat menu_cheat visible", run.Shows("Cheat"));
 				run.Do("tap btn_skipProgression", "wait 1000");
