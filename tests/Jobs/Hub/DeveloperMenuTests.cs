@@ -23,6 +23,12 @@ namespace Tests.Jobs.Hub
 		{
 			using (var run = StartHub(true))
 			{
+				// The engine's Debug menu takes the back key: back leaves it for Main.
+				run.Do("tap menu_main/btn_debug", "wait 1000");
+				Assert.Contains("DHDebugMenu DHDebugMenu visible", run.Shows("DHDebugMenu"));
+				Assert.Equal("", run.Do("key back", "wait 500"));
+				Assert.Contains("Main menu_main visible", HubRun.Screen);
+				Assert.DoesNotContain("DHDebugMenu", HubRun.Screen);
 				run.Do("tap menu_main/btn_cheat", "wait 1000");
 				Assert.Contains("Cheat menu_cheat visible", run.Shows("Cheat"));
 				run.Do("tap btn_skipProgression", "wait 1000");
@@ -162,8 +168,13 @@ namespace Tests.Jobs.Hub
 			Assert.Contains("tf_currencyName visible (0, 80) \"Hard\"", run.Shows("Wallet"));
 			run.Do("tap menu_wallet/list_currencies/item_3", "wait 300");
 			Assert.Equal(hard + 100, profile.GetCurrencyAmount("Hard"));
+			// Two grants of one currency in one frame: the top bar ends at the second amount.
+			profile.AddCurrency("Soft", 1000);
+			profile.AddCurrency("Soft", 2000);
+			run.Do("wait 500");
+			Assert.Equal(((soft + 3000) / 1000.0).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "K", Item<Ixtarex.Engine.UI.Flash.Text.Textfield>("ui_freemiumBar/list_currencies/holder/item_2/mc_content/tf").Text);
 			run.Do("tap btn_takeAll", "wait 300");
-			Assert.Equal(soft + 9999, profile.GetCurrencyAmount("Soft"));
+			Assert.Equal(soft + 3000 + 9999, profile.GetCurrencyAmount("Soft"));
 			run.Do("tap btn_resetAll", "wait 300");
 			Assert.All(profile.Currencies.Values, amount => Assert.Equal(0, amount));
 		}
