@@ -569,7 +569,8 @@ namespace Game
                 response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                 response.Result = ShopItem.BuyResult.Success;
             }
-            callback?.Invoke(response);
+            // The store answers on a later frame (LiveOpsBridge.PurchaseItem opens its throbber after the call).
+            World?.Context.Post(_ => callback?.Invoke(response), null);
         }
 
         public bool IsOverBuyLimit(string itemId, BuyLimitation limitation, int count, int days)

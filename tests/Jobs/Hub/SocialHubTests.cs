@@ -40,10 +40,11 @@ namespace Tests.Jobs.Hub
 		[Fact]
 		public void ARestrictedPlayerIsToldOnceAndOnTurningStandardIsOfferedTheLegalPrompt()
 		{
-			using var run = StartSocialHub("Restricted");
-			run.Do("wait 1500");
+			using var run = new HubRun("RootSocialHub", "JournalToday", p => p["MyLegalProfile"] = "Restricted");
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			// the alert is drawn over the push notification prompt: it is answered first
 			Assert.Contains("\"menu.ageGating_coppa_popup_under_13_body\"", run.Shows("ui_genericAlert"));
-			run.Do("tap ui_genericAlert/btn_confirm", "wait 500");
+			run.Do("tap ui_genericAlert/btn_confirm", "wait 500", "tap menu_pushNotification/btn_cancel", "wait 1000");
 
 			var profile = run.World.GetProfile();
 			profile.MyLegalProfile = PlayerProfileComponent.LegalProfile.Standard;
