@@ -13,7 +13,8 @@ namespace Ixtarex.Engine
 	/// The screen: commands act on the active stage (<see cref="TouchManager.ActiveStage"/>, set by
 	/// SWFComponent when it creates its root):
 	///   dump                 the display tree: class, name, visibility, position, text; hidden branches folded
-	///   tap NAME[/NAME...]   touch begin, end and tap on the first visible match of the name path, in draw order
+	///   tap NAME[/NAME...]   touch begin, end and tap on the first visible match of the name path, in draw order;
+	///                        tap, hold and drag wait (frames in real time) while a blocker covers it, as a finger would
 	///   hold NAME[/...]      touch begin, hold, end
 	///   drag NAME DX DY      touch begin, a move of DX, DY stage pixels, end
 	///   type NAME TEXT       the player types TEXT into an input text field
@@ -26,6 +27,9 @@ namespace Ixtarex.Engine
 	{
 		/// <summary>Length of one frame.</summary>
 		public static TimeSpan FrameTime = TimeSpan.FromMilliseconds(1000.0 / 30);
+
+		/// <summary>Real time a touch waits for what covers its object to go.</summary>
+		public static TimeSpan CoverTimeout = TimeSpan.FromSeconds(3);
 
 		readonly TextWriter output;
 		readonly Action<TimeSpan> frame;
@@ -157,20 +161,88 @@ namespace Ixtarex.Engine
 			}
 		}
 
+		/// <summary>The object a touch on the path reaches; while a blocker covers it, frames run in real time (the platform's answers come) until it goes or CoverTimeout passes.</summary>
 		InteractiveObject Target(string path)
 		{
-			var obj = Find(ActiveStage, path);
-			if (obj == null)
+			var watch = System.Diagnostics.Stopwatch.StartNew();
+			while (true)
 			{
-				output.WriteLine("error: no visible object " + path);
+				var obj = Find(ActiveStage, path);
+				if (obj == null)
+				{
+					output.WriteLine("error: no visible object " + path);
+					return null;
+				}
+				var target = TouchManager.ResolveTarget(obj);
+				if (target == null)
+				{
+					output.WriteLine("error: " + path + " takes no touch");
+					return null;
+				}
+				var cover = Cover(ActiveStage, target, TouchManager.TouchPoint(target));
+				if (cover == null)
+				{
+					return target;
+				}
+				if (watch.Elapsed > CoverTimeout)
+				{
+					output.WriteLine("error: " + path + " is covered by " + (string.IsNullOrEmpty(cover.Name) ? cover.GetType().Name : cover.Name));
+					return null;
+				}
+				frame(FrameTime);
+				System.Threading.Thread.Sleep(FrameTime);
+			}
+		}
+
+		/// <summary>
+		/// A blocker of the target: the last drawn visible object above it (not inside it, not a mask) that takes
+		/// touches at the stage point is a sprite whose drawing covers the whole stage. Null when none.
+		/// </summary>
+		static DisplayObject Cover(Stage stage, InteractiveObject target, Ixtarex.Engine.UI.Flash.Geom.Vector2 point)
+		{
+			bool above = false;
+			DisplayObject top = null;
+			void Walk(DisplayObject o)
+			{
+				if (!o.Visible || o.IsMask)
+				{
+					return;
+				}
+				if (o == target)
+				{
+					above = true;
+					return;
+				}
+				if (above && o is InteractiveObject io && io.MouseEnabled && TouchManager.ResolveTarget(o) != null)
+				{
+					var local = o.GlobalToLocal(point);
+					if ((io.HitRect.IsValid && io.HitRect.ContainsPoint(local)) || (o is Sprite s && s.Graphics.Bounds.IsValid && s.Graphics.Bounds.ContainsPoint(local)))
+					{
+						top = o;
+					}
+				}
+				if (o is DisplayObjectContainer c)
+				{
+					foreach (var child in c.Children)
+					{
+						Walk(child);
+					}
+				}
+			}
+			if (stage == null)
+			{
 				return null;
 			}
-			var target = TouchManager.ResolveTarget(obj);
-			if (target == null)
+			Walk(stage);
+			if (top is Sprite fill && fill.Graphics.Bounds.IsValid)
 			{
-				output.WriteLine("error: " + path + " takes no touch");
+				var area = fill.LocalToGlobal(fill.Graphics.Bounds);
+				if (area.Left <= 0.5f && area.Top <= 0.5f && area.Right >= stage.StageWidth - 0.5f && area.Bottom >= stage.StageHeight - 0.5f)
+				{
+					return fill;
+				}
 			}
-			return target;
+			return null;
 		}
 
 		/// <summary>The first visible object, in draw order, whose names along the path match (each name a descendant of the previous one, a child before a deeper one).</summary>

@@ -65,11 +65,13 @@ namespace Ixtarex.Engine
 			return null;
 		}
 
+		/// <summary>The stage point a touch on the object is at: the middle of its bounds.</summary>
+		public static Vector2 TouchPoint(InteractiveObject target) => target.LocalToGlobal(target.LocalBounds.IsValid ? target.LocalBounds.Center : Vector2.Zero);
+
 		TouchEventArgs Args(TouchEventArgs.TouchType type, InteractiveObject target, int id)
 		{
 			var local = target.LocalBounds.IsValid ? target.LocalBounds.Center : Vector2.Zero;
-			var stagePos = target.LocalToGlobal(local);
-			return new TouchEventArgs(type, true, true, id, true, stagePos, local);
+			return new TouchEventArgs(type, true, true, id, true, TouchPoint(target), local);
 		}
 
 		/// <summary>A finger down and up on the object: touch begin, touch end (focus moves), tap.</summary>

@@ -116,15 +116,23 @@ namespace Tests.Jobs.Moba
 			Assert.Equal(elo + k, profile.MobaSection.EloScore);
 		}
 
+		/// <summary>Queued while the lobby's friends refresh is in flight: the alert's OK waits under its throbber, as a finger does; Main, the back key and the reopened lobby are left working.</summary>
 		[Fact]
 		public void CancellingTheQueueLeavesItNoMatchIsFound()
 		{
 			using var run = Lobby();
-			run.Do("tap btn_battle", "wait 500", "tap ui_genericAlert/btn_confirm", "wait 500");
+			run.Do("tap btn_battle", "wait 400");
+			Tests.Engine.Frames.RunUntil(() => HubRun.Screen.Contains("- RefreshMobaFriends"));
+			run.Do("tap ui_genericAlert/btn_confirm", "wait 500");
 			Assert.Contains("MobaWidget mc_mobaWidget visible", HubRun.Screen);
 			run.Do("tap mc_mobaWidget/btn_close", "wait 4000");
 			Assert.DoesNotContain("menu_mobaMatchmaking", HubRun.Screen);
 			Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.None, run.World.GetGlobalComponent<GameMatchmakingComponent>().CurrentLobbyState);
+			Assert.Contains("Throbber ui_throbber hidden", HubRun.Screen);
+			run.Do("key back", "wait 500");
+			Assert.Contains("\"android.EXIT_CONFIRMATION_AND\"", HubRun.Screen);
+			run.Do("tap ui_genericAlert/btn_cancel", "wait 500", "tap btn_pvp", "wait 1500", "tap btn_deathmatch", "wait 500");
+			Until("\"Chen\"");
 		}
 
 		[Fact]
