@@ -95,6 +95,8 @@ namespace Start
                 }
             };
             GameHost.Load(dataDirectory, world);
+            // the shop's CRM configuration comes from the platform (config/crm/me) before the first root
+            Run(app, () => world.CRM.GetUserComponent<GameCrmComponent>().Refresh(world.CancellationToken));
             if (world.GetGlobalComponent<ControlModeManager>() == null)
             {
                 world.AddGlobalComponent<ControlModeManager>();

@@ -92,7 +92,7 @@ namespace Game
             var crm = world.CRM.GetUserComponent<GameCrmComponent>();
             var crmData = Read(dataDir, "crm.json");
             Populate(crmData, crm);
-            // With a session the store comes from the platform (config/crm/me, read once the profile is loaded); RootMeta waits on CrmRefreshed for it.
+            // With a session the store comes from the platform (config/crm/me), which the program reads before the first root.
             crm.CrmConfig = crm.Session == null ? crmData.ToObject<Ixtarex.OnlinePlatform.CrmConfig>() ?? crm.CrmConfig : null;
             Populate(social, world.Social.GetUserComponent<GameSocialComponent>());
             Populate(Read(dataDir, "clan.json"), world.Clan.GetUserComponent<GameClanComponent>());
@@ -109,7 +109,6 @@ namespace Game
             // A friend's lent champion (profile.json ChampionLendings) is part of that friend's data (TeamSelection's friends tab).
             foreach (var friend in world.Social.GetUserComponent<GameSocialComponent>().SocialData) friend.ChampionLending = profile.GetChampionLending(friend.FedId) ?? friend.ChampionLending;
             profile.MarkLoaded();
-            using (world.Context.Scope()) profile.RefreshCrmConfig(null);
 
             world.LevelLoader = LoadLevel;
             return profile;
