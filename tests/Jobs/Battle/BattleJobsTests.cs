@@ -87,7 +87,8 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("tf_quantity visible (20, 49) \"1\"", HubRun.Screen);
 			run.Do("tap btn_skill1");
 			Assert.Contains("CircularBar mc_cooldown visible", HubRun.Screen);
-			run.Do("tap list_champions/mc_hero_1");
+			// The HUD's touch map takes the touches and hands each to its target through the target's zone.
+			Assert.Equal("", run.Do("tap mc_touchMap/mc_hero_1_hitzone"));
 			Assert.Contains("HUDSkillButton btn_skill2 visible", HubRun.Screen);
 			// Buttons take no touch for 350 ms after one was released (the UI's double-tap guard).
 			run.Do("wait 400", "tap btn_autoMode");
@@ -145,7 +146,7 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("tf_experience visible (80, 12) \"+40 menu.common_xp\"", HubRun.Screen);
 			Assert.Equal(2180 + 40, run.World.GetProfile().GetHero(2).XP);
 			Assert.Contains("\"menu.common_level_up\"", HubRun.Screen);
-			run.Do("tap menu_victory", "wait 7000");
+			run.Do("wait 10000");
 			Assert.Contains("tf_levelUpValueTop visible (-512, 0) \"6\"", run.Shows("LevelUpPopUp"));
 			run.Do("tap mc_levelUpPopUp/btn_confirm", "wait 3000", "tap btn_report", "wait 1000");
 			Assert.Contains("\"menu.battle_report_damage\"", run.Shows("StatReport"));

@@ -115,8 +115,7 @@ namespace Tests.Jobs.Hub
 			run.Do("type tf_input", "tap menu_changeName/btn_confirm", "wait 500");
 			Assert.DoesNotContain("- ChangeName", HubRun.Screen);
 
-			// The first tap takes the focus from the field, which enables Confirm.
-			run.Do("type tf_input Dingbat", "tap menu_changeName/btn_confirm", "tap menu_changeName/btn_confirm");
+			run.Do("type tf_input Dingbat", "tap menu_changeName/btn_confirm");
 			Tests.Engine.Frames.RunUntil(() => !HubRun.Screen.Contains("- ChangeName"));
 			Assert.Contains("\"menu.error_changeName_profanity_body\"", HubRun.Screen);
 			Assert.Equal(before, profile.PlayerName);
