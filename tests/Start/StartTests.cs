@@ -77,22 +77,21 @@ namespace Tests.Start
 				screen.Execute(command);
 			}
 			// both ways go through the loading level, which stays up with its hint before the next level
-			Shows("LoadingScreen");
-			screen.Execute("wait 1000");
-			Assert.IsType<UserInterface.RootLoading>(Root);
-			Assert.Contains("mc_loadingHint", Screen);
-			Assert.Contains(hints.Properties(), p => Screen.Contains("\"" + p.Value + "\""));
-			Assert.DoesNotContain("\"loadingHints.", Screen);
+			void ThroughTheLoadingLevel()
+			{
+				Shows("LoadingScreen");
+				screen.Execute("wait 1000");
+				Assert.IsType<UserInterface.RootLoading>(Root);
+				Assert.Contains("mc_loadingHint", Screen);
+				Assert.Contains(hints.Properties(), p => Screen.Contains("\"" + p.Value + "\""));
+				Assert.DoesNotContain("\"loadingHints.", Screen);
+			}
+			ThroughTheLoadingLevel();
 			Shows("HUD");
 			Assert.IsType<UserInterface.RootAction>(Root);
 
 			Root.GetBridge<GameplayBridge>().LoadHUB();
-			Shows("LoadingScreen");
-			screen.Execute("wait 1000");
-			Assert.IsType<UserInterface.RootLoading>(Root);
-			Assert.Contains("mc_loadingHint", Screen);
-			Assert.Contains(hints.Properties(), p => Screen.Contains("\"" + p.Value + "\""));
-			Assert.DoesNotContain("\"loadingHints.", Screen);
+			ThroughTheLoadingLevel();
 			Shows("Main");
 			Assert.IsType<UserInterface.RootMeta>(Root);
 		}
