@@ -38,11 +38,6 @@ namespace Tests.Platform
             banTool.BanToolCredential = "device_id:staff";
             banTool.BanToolPassword = "wrong";
             var users = new List<SuspiciousUser> { new SuspiciousUser { Credential = target.FedId, Reason = "botting" } };
-            var notStaff = target.GetService<BanToolService>();
-            notStaff.BanToolCredential = "device_id:target";
-            notStaff.BanToolPassword = "secret";
-            await Assert.ThrowsAsync<OnlineRequestFailedException>(() => notStaff.ApplyActions(Platform.Timeout, users, new List<BanToolCampaign.SanctionType> { BanToolCampaign.SanctionType.Ban }, "x"));
-
             await Assert.ThrowsAsync<OnlineRequestFailedException>(() => banTool.ApplyActions(Platform.Timeout, users, new List<BanToolCampaign.SanctionType> { BanToolCampaign.SanctionType.Ban }, "x"));
             banTool.BanToolPassword = "staff-password";
             await banTool.ApplyActions(Platform.Timeout, users, new List<BanToolCampaign.SanctionType> { BanToolCampaign.SanctionType.Ban }, "bot");

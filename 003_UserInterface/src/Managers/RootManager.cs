@@ -1626,7 +1626,7 @@ namespace UserInterface.Managers
             if (GetBridge<TutorialBridge>()?.IsTutorialRunning == true ||
                 GetControl<Throbber>()?.Shown == true ||
                 GetControl<SystemThrobber>()?.Shown == true ||
-                _menu?.Children[_menu.NumChildren - 1] is Throbber)
+                _menu?.NumChildren > 0 && _menu.Children[_menu.NumChildren - 1] is Throbber)
             {
                 MenuManager.ShowCannotGoBack();
                 return;

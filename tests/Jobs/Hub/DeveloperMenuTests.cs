@@ -23,14 +23,13 @@ namespace Tests.Jobs.Hub
 		{
 			using (var run = StartHub(true))
 			{
-				// The engine's Debug menu takes the back key: back leaves it for Main.
-				run.Do("tap menu_main/btn_debug", "wait 1000");
-				Assert.Contains("DHDebugMenu DHDebugMenu visible", run.Shows("DHDebugMenu"));
-				Assert.Equal("", run.Do("key back", "wait 500"));
-				Assert.Contains("Main menu_main visible", HubRun.Screen);
-				Assert.DoesNotContain("DHDebugMenu", HubRun.Screen);
 				run.Do("tap menu_main/btn_cheat", "wait 1000");
 				Assert.Contains("Cheat menu_cheat visible", run.Shows("Cheat"));
+				// Back on a menu with no children of its own (AnimationSandbox) goes back to the Cheat menu.
+				run.Do("tap menu_cheat/list_tabs/item_5", "wait 800", "tap btn_ani3d", "wait 1000");
+				Assert.Equal("", run.Do("key back", "wait 800"));
+				Assert.DoesNotContain("AnimationSandbox", run.Shows("Cheat"));
+				run.Do("tap menu_cheat/list_tabs/item_4", "wait 800");
 				run.Do("tap btn_skipProgression", "wait 1000");
 				Assert.Contains("\"adventure.scenario_2\"", run.Shows("SkipProgression"));
 				Assert.Equal("", run.Do("tap list_levels/holder/item_1/list_missions/holder/item_0", "wait 1000"));
@@ -38,6 +37,8 @@ namespace Tests.Jobs.Hub
 				// Chapter 2's first mission, locked, is sent as -1: progress up to before it.
 				Assert.True(profile.IsMissionCompleted(LevelType.SP_ADVENTURE, "1", "4", Difficulty.Normal));
 				Assert.False(profile.IsMissionCompleted(LevelType.SP_ADVENTURE, "2", "1", Difficulty.Normal));
+				run.Do("tap ui_freemiumBar/btn_home", "wait 1000", "tap menu_main/btn_debug", "wait 1000");
+				Assert.Contains("DHDebugMenu DHDebugMenu visible", run.Shows("DHDebugMenu"));
 			}
 			using (var run = StartHub(false))
 			{
