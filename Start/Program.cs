@@ -132,7 +132,7 @@ namespace Start
             return world;
         }
 
-        /// <summary>The other players of social.json become accounts of the server stand-in (their FedId, their name); the player's
+        /// <summary>The other players of social.json become accounts of the server stand-in (their FedId, their name, online as IsOnline); the player's
         /// friends there are connections, the received and sent requests pending requests of the same id; clan.json's clans are its groups.</summary>
         public static void SeedSocial(PlatformServer.State state, string dataDirectory, string playerCredential)
         {
@@ -146,7 +146,7 @@ namespace Start
                     string fedId = (string)player["FedId"];
                     if (!state.Accounts.ContainsKey(fedId))
                     {
-                        state.Accounts[fedId] = new PlatformServer.Account { FedId = fedId, SocialProfile = new JObject { ["name"] = player["Name"], ["avatar"] = player["Avatar"] } };
+                        state.Accounts[fedId] = new PlatformServer.Account { FedId = fedId, SocialProfile = new JObject { ["name"] = player["Name"], ["avatar"] = player["Avatar"] }, Online = (bool?)player["IsOnline"] == true };
                     }
                 }
                 PlatformServer.Social.SeedClans(state, JObject.Parse(File.ReadAllText(Path.Combine(dataDirectory, "clan.json")))["Clans"] as JArray, me);

@@ -314,7 +314,7 @@ namespace PlatformServer
             if (call.Path.Length == 3)
             {
                 var friends = state.Connections.Where(c => c.From == me && c.Type == type).Skip(0).Take(call.GetInt("limit", 1000));
-                return Reply.Json(new JArray(friends.Select(c => new JObject { ["credential"] = c.To, ["type"] = type, ["name"] = state.DisplayName(c.To), ["online"] = state.Tokens.Values.Any(t => t.Account.FedId == c.To) })));
+                return Reply.Json(new JArray(friends.Select(c => new JObject { ["credential"] = c.To, ["type"] = type, ["name"] = state.DisplayName(c.To), ["online"] = state.FindAccount(c.To)?.Online == true || state.Tokens.Values.Any(t => t.Account.FedId == c.To) })));
             }
             var target = state.FindAccount(call.Path[3])?.FedId;
             if (target == null)

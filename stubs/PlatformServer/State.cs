@@ -20,6 +20,8 @@ namespace PlatformServer
         public bool Banned;
         public bool ChatBanned;
         public string Alias;
+        /// <summary>Online without a token of this server: the players the data marks online (Start's seed).</summary>
+        public bool Online;
 
         public IEnumerable<string> Credentials => Passwords.Keys;
 

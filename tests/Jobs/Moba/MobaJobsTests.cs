@@ -18,8 +18,7 @@ namespace Tests.Jobs.Moba
 		static HubRun Lobby(Action<JObject> editProfile = null)
 		{
 			var run = new HubRun("RootMeta", "JournalToday", p => { p["MobaUnlocked"] = true; p["DebugProgressionUnlocked"] = true; editProfile?.Invoke(p); });
-			// Bruno has a session on the platform server, which reports him online; Chen has none.
-			lock (run.Server) run.Server.Tokens["token-bruno"] = new PlatformServer.Token { Account = run.Server.Accounts["friend-bruno"], Scopes = new System.Collections.Generic.HashSet<string>() };
+			// The platform server reports Bruno online from the start (social.json's IsOnline, seeded by Start), Chen offline.
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_pvp", "wait 1500", "tap btn_deathmatch", "wait 500");
@@ -213,15 +212,10 @@ namespace Tests.Jobs.Moba
 		[Fact]
 		public void AGuildMemberWhoIsAnOnlineFriendJoinsFromTheGuildTab()
 		{
+			// the data's guild (Ember Guard): Bruno, Emil, Dora
 			using var run = Lobby();
-			run.Server.Clans["clan-owls"] = new JObject { ["id"] = "clan-owls", ["name"] = "Night Owls", ["category"] = "Clan", ["member_limit"] = 50, ["membership"] = "open", ["currency"] = 0, ["score"] = 0,
-				["members"] = new JArray(new JObject { ["fed_id"] = "friend-bruno", ["custom"] = new JObject() }, new JObject { ["fed_id"] = "player-fay", ["custom"] = new JObject() }), ["owners"] = new JArray("friend-bruno") };
-			var clans = run.World.Clan.GetUserComponent<GameClanComponent>(run.World.GetProfile().FedId);
-			bool joined = false;
-			clans.JoinClan("clan-owls", r => joined = true);
-			Tests.Engine.Frames.RunUntil(() => joined && clans.Clan != null);
 			run.Do("tap list_filterTabs/holder/item_1", "wait 300");
-			Until("\"Fay\"");
+			Until("\"Dora\"");
 			run.Do("tap list_players/holder/item_0/btn_available", "wait 500");
 			Until("tf_name_1 visible (-658, 400) \"Bruno\"");
 		}
