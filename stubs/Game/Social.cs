@@ -259,15 +259,13 @@ namespace Game
                 if (id == null || Clan != null) return;
                 var clan = await s.GetClan(CancellationToken, id, true);
                 await SetRank(clan, clan.Me, clan.Me.GetRank());
-                Clan = clan;
-                SortMembers();
-                _ = WatchWall(clan);
+                Enter(clan);
             }
             catch (Exception e) when (!(e is OperationCanceledException)) { Ixtarex.Logs.Log.Warning("player's clan: " + e.Message); }
         }
 
         /// <summary>Runs the operation's platform calls off the world's frames (a join's five calls would each wait for a frame: the console runs
-        /// frames only in its commands), then answers on a frame; a fault answers ERROR with TARGET_NOT_FOUND, or with the conflict result when the platform answered 409.</summary>
+        /// frames only in its commands); what it changes for the UI is posted onto a frame, then it answers on that frame; a fault answers ERROR with TARGET_NOT_FOUND, or with the conflict result when the platform answered 409.</summary>
         void Run(Func<ClanService, Task> operation, Action<ClanOperationRequestResponse> callback, GameClanOperationResult conflict = GameClanOperationResult.TARGET_NOT_FOUND)
         {
             var service = Service;
@@ -287,9 +285,7 @@ namespace Game
                 data.CustomProperties.AddIfNotExists("_level", 1);
                 var clan = await s.CreateClan(CancellationToken, data.Name, "Clan", data.Description, null, data.Membership, null, null, data.Avatar, customParams: data.CustomProperties);
                 await SetRank(clan, clan.Me, ClanHierarchy.LEADER);
-                Clan = clan;
-                SortMembers();
-                _ = WatchWall(clan);
+                Enter(clan);
                 World.Context.Post(_ => profile?.AddCurrency(Specs.CreationCost.Id, -Specs.CreationCost.Amount), null);
             }, callback, GameClanOperationResult.NameTaken);
         }
@@ -305,26 +301,27 @@ namespace Game
                 var clan = await s.GetClan(CancellationToken, clanId, true);
                 await SetRank(clan, clan.Me, ClanHierarchy.MEMBER);
                 await clan.SendNotification(CancellationToken, ClanNotifictionType.UserJoinedClan, null, null);
-                Clan = clan;
-                SortMembers();
-                _ = WatchWall(clan);
+                Enter(clan);
             }, callback);
         }
+
+        /// <summary>On the world's frame the clan becomes the player's, sorted, and its wall is watched off the frames.</summary>
+        void Enter(Clan clan) => World.Context.Post(_ => { Clan = clan; SortMembers(); _ = Task.Run(() => WatchWall(clan)); }, null);
 
         public void LeaveClan(Action<ClanOperationRequestResponse> callback)
         {
             if (Clan == null) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.TARGET_NOT_FOUND }); return; }
             var id = Clan.Id;
             var clan = Clan;
-            Run(async s => { await clan.SendNotification(CancellationToken, ClanNotifictionType.UserLeftClan, null, null); await s.LeaveClan(id, CancellationToken); Clan = null; }, callback);
+            Run(async s => { await clan.SendNotification(CancellationToken, ClanNotifictionType.UserLeftClan, null, null); await s.LeaveClan(id, CancellationToken); World.Context.Post(_ => Clan = null, null); }, callback);
         }
 
         public void SearchClan(Dictionary<string, object> filters, Action<ClanOperationRequestResponse> callback)
         {
             // JoinGuild's search button passes the typed name as "input"; its first focus passes no filter and gets the suggestions.
             string keywords = filters != null && filters.TryGetValue("input", out var k) ? k?.ToString() : null;
-            if (keywords == null) Run(async s => { SuggestedClans = (await s.SearchClan("Clan")).Where(c => c.Id != Clan?.Id).ToList(); }, callback);
-            else Run(async s => { SearchedClans = await s.SearchClanByKeywords("Clan", keywords); }, callback);
+            if (keywords == null) Run(async s => { var found = (await s.SearchClan("Clan")).Where(c => c.Id != Clan?.Id).ToList(); World.Context.Post(_ => SuggestedClans = found, null); }, callback);
+            else Run(async s => { var found = await s.SearchClanByKeywords("Clan", keywords); World.Context.Post(_ => SearchedClans = found, null); }, callback);
         }
 
         public int GetSearchedClanCount(bool fromSearch) => (fromSearch ? SearchedClans : SuggestedClans).Count;
@@ -345,10 +342,10 @@ namespace Game
         public bool IsFriend(string fedId) => World?.Social?.GetUserComponent<GameSocialComponent>()?.SocialData.Any(s => s.FedId == fedId && s.Type == SocialConnectionType.Friend) ?? false;
 
         ClanMember Member(string fedId) => Clan?.Members.FirstOrDefault(m => m.FedId.ToString() == fedId);
-        public void KickMember(string fedId, Action<ClanOperationRequestResponse> callback) => Run(async s => { var kicked = Member(fedId); await Clan.DeleteMember(kicked.FedId, CancellationToken); await Clan.SendNotification(CancellationToken, ClanNotifictionType.KickMember, kicked, null); SortMembers(); }, callback);
+        public void KickMember(string fedId, Action<ClanOperationRequestResponse> callback) => Run(async s => { var kicked = Member(fedId); await Clan.DeleteMember(kicked.FedId, CancellationToken); await Clan.SendNotification(CancellationToken, ClanNotifictionType.KickMember, kicked, null); World.Context.Post(_ => SortMembers(), null); }, callback);
         /// <summary>An officer is an owner of the platform's clan; the member's "_rank" field says which rank the game shows.</summary>
-        public void PromoteMember(string fedId, Action<ClanOperationRequestResponse> callback) => Run(async s => { await Clan.PromoteMemberToOwner(CancellationToken, Member(fedId), World.Authentication.Session); await SetRank(Clan, Member(fedId), ClanHierarchy.OFFICER); SortMembers(); }, callback);
-        public void DemoteMember(string fedId, Action<ClanOperationRequestResponse> callback) => Run(async s => { await Clan.DemoteOwnerToMember(CancellationToken, Member(fedId), World.Authentication.Session); await SetRank(Clan, Member(fedId), ClanHierarchy.MEMBER); SortMembers(); }, callback);
+        public void PromoteMember(string fedId, Action<ClanOperationRequestResponse> callback) => Run(async s => { await Clan.PromoteMemberToOwner(CancellationToken, Member(fedId), World.Authentication.Session); await SetRank(Clan, Member(fedId), ClanHierarchy.OFFICER); World.Context.Post(_ => SortMembers(), null); }, callback);
+        public void DemoteMember(string fedId, Action<ClanOperationRequestResponse> callback) => Run(async s => { await Clan.DemoteOwnerToMember(CancellationToken, Member(fedId), World.Authentication.Session); await SetRank(Clan, Member(fedId), ClanHierarchy.MEMBER); World.Context.Post(_ => SortMembers(), null); }, callback);
         async Task SetRank(Clan clan, ClanMember member, ClanHierarchy rank)
         {
             var fields = new CustomProperties { { "_rank", rank.ToString() } };
