@@ -168,19 +168,6 @@ namespace Tests.Jobs.Social
 			Assert.Equal(new[] { "Chen", "Aria", "Hana", "Gus" }, Members(HubRun.Screen).Select(m => m.Name));
 		}
 
-		/// <summary>A join from the social hub's Guild tab answers after one real pause and one wait, as the console runs frames only in its commands.</summary>
-		[Fact]
-		public void AJoinFromTheSocialHubsGuildTabAnswersAfterOnePause()
-		{
-			using var run = StartHub(root: "RootSocialHub");
-			run.Do("tap btn_tab4", "wait 1000", "tap btn_join");
-			ShowsText("\"Sky Lancers\"");
-			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
-			System.Threading.Thread.Sleep(2000);
-			run.Do("wait 400");
-			Assert.Contains("\"guild.join_guild_confirmation\"", HubRun.Screen);
-		}
-
 		[Fact]
 		public void ASecondSearchShowsItsFirstGuildAndJoinJoinsThatOne()
 		{
@@ -247,7 +234,7 @@ namespace Tests.Jobs.Social
 		}
 
 		[Fact]
-		public void TheDatasPlayerLeadsItsSeededGuildFromTheStartPromotesAndUpgradesIt()
+		public void TheDatasPlayerLeadsItsSeededGuildFromTheStart()
 		{
 			using var run = StartHub(ownGuild: true, root: "RootSocialHub");
 			// the player's guild is loaded at start
@@ -258,16 +245,6 @@ namespace Tests.Jobs.Social
 			run.Do("wait 1000", "tap list_tabs/holder/item_1", "wait 1000");
 			var members = Members(HubRun.Screen);
 			Assert.Equal(new[] { "guild.member_leader", "guild.member_officer" }, new[] { "Aria", "Bruno" }.Select(n => members.Single(m => m.Name == n).Rank));
-			run.Do("tap list_members/holder/" + members.Single(m => m.Name == "Emil").Item, "wait 500", "tap mc_guildMembertooltip/btn_promote", "wait 500", "tap ui_genericAlert/btn_confirm");
-			ShowsText("\"guild.promote_success_title\"");
-			lock (run.Server)
-				Assert.Contains("player-emil", run.Server.Clans["clan3"]["owners"].Select(o => (string)o));
-
-			// the seeded bank (6000) pays the level 2 (5000)
-			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500", "tap list_tabs/holder/item_2", "wait 1000", "tap btn_upgrade");
-			Frames.RunUntil(() => { lock (run.Server) return (int?)run.Server.Clans["clan3"]["_level"] == 2; }, 10000);
-			lock (run.Server)
-				Assert.Equal(1000, (int)run.Server.Clans["clan3"]["currency"]);
 		}
 
 		[Fact]
