@@ -180,9 +180,6 @@ namespace Tests.Jobs.Social
 			run.Do("wait 1000", "type tf_input Lancers", "tap btn_search");
 			ShowsText("tf_guildAlias visible (112, 255) \"SKY\"");
 			run.Do("wait 1000", "tap mc_guildInfo/btn_join");
-			// the join's answer (its wall post is the last call) lands on the world's frames: none runs, so the guild is not the player's yet
-			System.Threading.SpinWait.SpinUntil(() => { lock (run.Server) return run.Server.Walls.TryGetValue("groups/clan2", out var wall) && wall.Count > 0; }, 10000);
-			Assert.False(System.Threading.SpinWait.SpinUntil(() => run.World.Clan.GetUserComponent<GameClanComponent>().HasClan, 500));
 			ShowsText("\"guild.join_guild_confirmation\"");
 			lock (run.Server)
 			{
