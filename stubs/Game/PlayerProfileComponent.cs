@@ -973,6 +973,13 @@ namespace Game
 
         public void ClaimInboxMessage(string messageId, Action<ClaimInboxMessageResponse> callback)
         {
+            var response = ClaimInboxMessage(messageId);
+            // The server answers on a later frame (Inbox opens its InboxClaim throbber after the call).
+            World?.Context.Post(_ => callback?.Invoke(response), null);
+        }
+
+        ClaimInboxMessageResponse ClaimInboxMessage(string messageId)
+        {
             var msg = InboxMessages.FirstOrDefault(m => m.Id == messageId);
             var response = new ClaimInboxMessageResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
             if (msg == null || IsExpired(msg) || msg.Status == InboxMessage.ClaimResult.InboxMessageDeleted) response.SubStatus = InboxMessage.ClaimResult.InboxMessageDeleted;
@@ -988,7 +995,7 @@ namespace Game
                 response.SubStatus = InboxMessage.ClaimResult.Claimed;
                 InboxRefreshed?.Invoke(this, EventArgs.Empty);
             }
-            callback?.Invoke(response);
+            return response;
         }
 
         public void ClaimAllInboxMessages(Action<ClaimAllInboxMessagesResponse> callback)
@@ -996,7 +1003,7 @@ namespace Game
             var response = new ClaimAllInboxMessagesResponse { Status = UserInterfaceRequestResponse.RequestStatus.OK, SubStatus = InboxMessage.ClaimResult.SUCCESS };
             foreach (var msg in InboxMessages.Where(m => m.Status != InboxMessage.ClaimResult.SUCCESS && m.Status != InboxMessage.ClaimResult.InboxMessageDeleted && m.Rewards.Count > 0 && !IsExpired(m)).ToList())
             {
-                ClaimInboxMessage(msg.Id, r => response.Rewards.AddRange(r.Rewards));
+                response.Rewards.AddRange(ClaimInboxMessage(msg.Id).Rewards);
             }
             if (response.Rewards.Count > 0) response.SubStatus = InboxMessage.ClaimResult.Claimed;
             callback?.Invoke(response);

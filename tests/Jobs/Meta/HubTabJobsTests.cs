@@ -31,8 +31,12 @@ namespace Tests.Jobs.Meta
 
 			Assert.Contains("Rewards menu_rewards visible", run.Shows("Rewards"));
 			Assert.Equal(soft + message.Rewards.First(r => r.Id == "Soft").Amount, (int)profile.GetCurrencyAmount("Soft"));
+			// the claim's answer comes on a later frame and ends the InboxClaim throbber: Rewards closes onto the lowered count
+			Assert.DoesNotContain("error:", run.Do("tap menu_rewards/btn_close", "wait 1000"));
+			Assert.Contains("tf_title visible (228, 55) \"Inbox - 2/3\"", run.Shows("Inbox"));
 			bool again = true;
 			profile.ClaimInboxMessage(message.Id, r => again = r.SubStatus == InboxMessage.ClaimResult.Claimed);
+			run.Do("wait 100");
 			Assert.False(again);
 		}
 
