@@ -468,6 +468,20 @@ namespace Game
             if (World?.GetProfile() is PlayerProfileComponent profile) profile.PlayerProfileUpdate += (s, e) => SetCurrentUser(FedId, profile.PlayerName);
             base.OnStart();
         }
+
+        public override Task<ChatOperationResult> SendMessage(CancellationToken ct, string message, CustomProperties customParams = null) => base.SendMessage(ct, message, PlayerProperties(this, customParams));
+
+        /// <summary>The player's own representative hero, level, battle rating and guild tag on what he sends, under the keys ChatBridge reads for its user list.</summary>
+        internal static CustomProperties PlayerProperties(ClientChatComponent chat, CustomProperties properties)
+        {
+            properties = properties ?? new CustomProperties();
+            var profile = chat.World?.GetProfile();
+            properties.AddOrReplace("RepHeroId", profile?.GetHeroRep()?.HeroID);
+            properties.AddOrReplace("PlayerLevel", profile?.GetPlayerLevel() ?? 0);
+            properties.AddOrReplace("BattleRating", profile?.GetPlayerProfileBattleRating() ?? 0);
+            properties.AddOrReplace("GuildAlias", chat.World?.Clan?.GetUserComponent<GameClanComponent>(chat.FedId)?.Clan.GetClanAlias());
+            return properties;
+        }
     }
 
     /// <summary>The clan chat channel: the engine's chat client on the private room of the player's clan (none without a clan).</summary>
@@ -485,6 +499,8 @@ namespace Game
             if (World?.GetProfile() is PlayerProfileComponent profile) profile.PlayerProfileUpdate += (s, e) => SetCurrentUser(FedId, profile.PlayerName);
             base.OnStart();
         }
+
+        public override Task<ChatOperationResult> SendMessage(CancellationToken ct, string message, CustomProperties customParams = null) => base.SendMessage(ct, message, GameGlobalChatComponent.PlayerProperties(this, customParams));
 
         /// <summary>Leaves the room of the clan the player had and joins the new clan's room (none when the player left).</summary>
         public void Follow(Clan clan)
