@@ -32,13 +32,14 @@ namespace Tests.Jobs.Meta
 		[Fact]
 		public void InventoryListsTheProfileHeroesAndPowerUpConsumesTheMaterial()
 		{
-			using var run = Open();
+			using var run = Open(p => p["Heroes"][0]["XP"] = 4400);
 			var profile = run.World.GetProfile();
 			var screen = HubRun.Screen;
 			Assert.All(profile.Heroes, h => Assert.Contains("tf_debug visible (15, 0) \"" + h.HeroID + "\"", screen));
 			Assert.Contains("tf_level visible (457, 385) \"menu.common_level_caps 12\"", screen);
 			Assert.Contains("tf_maxLevel visible (1082, 390) \"/30\"", screen);
 			Assert.Contains("tf_statValue visible (188, 25) \"0%<font color='#65fa23'> +4%</font>\"", screen);
+			Assert.Contains("tf_statValue visible (188, 25) \"2.94\"", screen); // AttackSpeed 1 of the data, grown by level and star
 
 			run.Do("tap btn_powerUp", "wait 1500", "tap menu_champPowerUp/list_champions/item_0", "wait 500");
 			Assert.Contains("tf_cost visible (375.5, 64) \"300\"", HubRun.Screen);
@@ -47,7 +48,11 @@ namespace Tests.Jobs.Meta
 			int heroes = profile.Heroes.Count, soft = profile.GetCurrencyAmount("Soft");
 			run.Do("tap ui_genericAlert/btn_confirm", "wait 3000");
 
-			Assert.Contains("PowerUpResult menu_powerUpResult visible", run.Shows("PowerUpResult"));
+			var result = run.Shows("PowerUpResult");
+			Assert.Contains("PowerUpResult menu_powerUpResult visible", result);
+			// The material's 150 XP gives the knight a level: its Armor (the data's Defense) grows.
+			Assert.Contains("tf_statValue visible (272, 22) \"235\"", result);
+			Assert.Contains("tf_statPoweredUp visible (408, 22) \"246\"", result);
 			Assert.Equal(heroes - 1, profile.Heroes.Count);
 			Assert.Equal(soft - 300, profile.GetCurrencyAmount("Soft"));
 		}
