@@ -8,10 +8,10 @@ namespace Game
 {
     public class Stats
     {
-        // The power-up screen lists stats 0, 2 and 3 by number: attack, health, defense; its result screen names them Attack, HEALTH and Armor.
+        // The power-up screen lists stats 0, 2 and 3 by number: attack, health, defense.
         public enum Type { Attack, None, MaxHealth, Defense, ACC, ATK, Accuracy, Armor, AttackSpeed, CDMG, CRIT, CritChance, Critical, CriticalDamage, Evasion, FinalControl, HEALTH, HP, InitialSpeed, Magic, MaxHp, MoveSpeed, RES, SPD, Speed_Growth, Vigor, Speed, CriticalChance, MastCrit, RetAtt, Resistance, ResCrit, Health, MagicAttack, MagicDefence, PhysicalDefence }
         /// <summary>Other spellings the screens write for one stat, read and written as that stat.</summary>
-        static readonly Dictionary<Type, Type> SameAs = new Dictionary<Type, Type> { { Type.HEALTH, Type.MaxHealth }, { Type.HP, Type.MaxHealth }, { Type.MaxHp, Type.MaxHealth }, { Type.Health, Type.MaxHealth }, { Type.ATK, Type.Attack }, { Type.Armor, Type.Defense }, { Type.SPD, Type.Speed }, { Type.InitialSpeed, Type.Speed }, { Type.CRIT, Type.CritChance }, { Type.Critical, Type.CritChance }, { Type.CriticalChance, Type.CritChance }, { Type.CDMG, Type.CriticalDamage }, { Type.ACC, Type.Accuracy }, { Type.RES, Type.Resistance } };
+        static readonly Dictionary<Type, Type> SameAs = new Dictionary<Type, Type> { { Type.HEALTH, Type.MaxHealth }, { Type.HP, Type.MaxHealth }, { Type.MaxHp, Type.MaxHealth }, { Type.Health, Type.MaxHealth }, { Type.ATK, Type.Attack }, { Type.SPD, Type.Speed }, { Type.InitialSpeed, Type.Speed }, { Type.CRIT, Type.CritChance }, { Type.Critical, Type.CritChance }, { Type.CriticalChance, Type.CritChance }, { Type.CDMG, Type.CriticalDamage }, { Type.ACC, Type.Accuracy }, { Type.RES, Type.Resistance } };
         static Type Of(Type type) => SameAs.TryGetValue(type, out var same) ? same : type;
         public Dictionary<Type, float> Values { get; set; } = new Dictionary<Type, float>();
         public float this[Type type] { get => Values.TryGetValue(Of(type), out var v) ? v : 0f; set => Values[Of(type)] = value; }

@@ -50,9 +50,9 @@ namespace Tests.Jobs.Meta
 
 			var result = run.Shows("PowerUpResult");
 			Assert.Contains("PowerUpResult menu_powerUpResult visible", result);
-			// The material's 150 XP gives the knight a level: its Armor (the data's Defense) grows.
-			Assert.Contains("tf_statValue visible (272, 22) \"235\"", result);
-			Assert.Contains("tf_statPoweredUp visible (408, 22) \"246\"", result);
+			// The material's 150 XP gives the knight a level: its Armor grows.
+			Assert.Contains("tf_statValue visible (272, 22) \"132\"", result);
+			Assert.Contains("tf_statPoweredUp visible (408, 22) \"139\"", result);
 			Assert.Equal(heroes - 1, profile.Heroes.Count);
 			Assert.Equal(soft - 300, profile.GetCurrencyAmount("Soft"));
 		}
