@@ -32,7 +32,8 @@ namespace Tests.Jobs.Meta
 		[Fact]
 		public void InventoryListsTheProfileHeroesAndPowerUpConsumesTheMaterial()
 		{
-			using var run = Open(p => p["Heroes"][0]["XP"] = 4400);
+			// The arena defense keeps the knight only: its archer is a material whatever scenario an earlier run left (the static GameplayBridge.ScenarioID).
+			using var run = Open(p => p["LoadoutInfos"]["Arena_1_defense"]["TeamIds"] = new JArray(1));
 			var profile = run.World.GetProfile();
 			var screen = HubRun.Screen;
 			Assert.All(profile.Heroes, h => Assert.Contains("tf_debug visible (15, 0) \"" + h.HeroID + "\"", screen));
@@ -43,6 +44,7 @@ namespace Tests.Jobs.Meta
 
 			run.Do("tap btn_powerUp", "wait 1500", "tap menu_champPowerUp/list_champions/item_0", "wait 500");
 			Assert.Contains("tf_cost visible (375.5, 64) \"300\"", HubRun.Screen);
+			run.Do("tap menu_champPowerUp/list_champions/item_1", "wait 500", "tap menu_champPowerUp/list_champions/item_2", "wait 500", "tap menu_champPowerUp/list_champions/item_3", "wait 500");
 			run.Do("tap btn_action", "wait 800");
 			Assert.Contains("\"menu.trainchampion_popup_confirm_title\"", HubRun.Screen);
 			int heroes = profile.Heroes.Count, soft = profile.GetCurrencyAmount("Soft");
@@ -50,11 +52,17 @@ namespace Tests.Jobs.Meta
 
 			var result = run.Shows("PowerUpResult");
 			Assert.Contains("PowerUpResult menu_powerUpResult visible", result);
-			// The material's 150 XP gives the knight a level: its Armor grows.
+			// The four materials' 7,200 XP take the knight from level 12 to 20: its Armor grows.
 			Assert.Contains("tf_statValue visible (272, 22) \"132\"", result);
-			Assert.Contains("tf_statPoweredUp visible (408, 22) \"139\"", result);
-			Assert.Equal(heroes - 1, profile.Heroes.Count);
-			Assert.Equal(soft - 300, profile.GetCurrencyAmount("Soft"));
+			Assert.Contains("tf_statPoweredUp visible (408, 22) \"183\"", result);
+			Assert.Equal(heroes - 4, profile.Heroes.Count);
+			Assert.Equal(soft - 1200, profile.GetCurrencyAmount("Soft"));
+
+			// The XP bar counts the portrait up to level 20 and stops there; OK then leaves the result.
+			run.Do("wait 20000");
+			Assert.Contains("tf_level visible (-20, 28) \"20\"", HubRun.Screen);
+			Assert.DoesNotContain("error:", run.Do("tap btn_continue", "wait 1000"));
+			Assert.Contains("PowerUp menu_champPowerUp visible", HubRun.Screen);
 		}
 
 		[Fact]
