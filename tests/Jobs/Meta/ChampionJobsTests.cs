@@ -32,24 +32,37 @@ namespace Tests.Jobs.Meta
 		[Fact]
 		public void InventoryListsTheProfileHeroesAndPowerUpConsumesTheMaterial()
 		{
-			using var run = Open();
+			// The arena defense keeps the knight only: its archer is a material whatever scenario an earlier run left (the static GameplayBridge.ScenarioID).
+			using var run = Open(p => p["LoadoutInfos"]["Arena_1_defense"]["TeamIds"] = new JArray(1));
 			var profile = run.World.GetProfile();
 			var screen = HubRun.Screen;
 			Assert.All(profile.Heroes, h => Assert.Contains("tf_debug visible (15, 0) \"" + h.HeroID + "\"", screen));
 			Assert.Contains("tf_level visible (457, 385) \"menu.common_level_caps 12\"", screen);
 			Assert.Contains("tf_maxLevel visible (1082, 390) \"/30\"", screen);
 			Assert.Contains("tf_statValue visible (188, 25) \"0%<font color='#65fa23'> +4%</font>\"", screen);
+			Assert.Contains("tf_statValue visible (188, 25) \"2.94\"", screen); // AttackSpeed 1 of the data, grown by level and star
 
 			run.Do("tap btn_powerUp", "wait 1500", "tap menu_champPowerUp/list_champions/item_0", "wait 500");
 			Assert.Contains("tf_cost visible (375.5, 64) \"300\"", HubRun.Screen);
+			run.Do("tap menu_champPowerUp/list_champions/item_1", "wait 500", "tap menu_champPowerUp/list_champions/item_2", "wait 500", "tap menu_champPowerUp/list_champions/item_3", "wait 500");
 			run.Do("tap btn_action", "wait 800");
 			Assert.Contains("\"menu.trainchampion_popup_confirm_title\"", HubRun.Screen);
 			int heroes = profile.Heroes.Count, soft = profile.GetCurrencyAmount("Soft");
 			run.Do("tap ui_genericAlert/btn_confirm", "wait 3000");
 
-			Assert.Contains("PowerUpResult menu_powerUpResult visible", run.Shows("PowerUpResult"));
-			Assert.Equal(heroes - 1, profile.Heroes.Count);
-			Assert.Equal(soft - 300, profile.GetCurrencyAmount("Soft"));
+			var result = run.Shows("PowerUpResult");
+			Assert.Contains("PowerUpResult menu_powerUpResult visible", result);
+			// The four materials' 7,200 XP take the knight from level 12 to 20: its Armor grows.
+			Assert.Contains("tf_statValue visible (272, 22) \"132\"", result);
+			Assert.Contains("tf_statPoweredUp visible (408, 22) \"183\"", result);
+			Assert.Equal(heroes - 4, profile.Heroes.Count);
+			Assert.Equal(soft - 1200, profile.GetCurrencyAmount("Soft"));
+
+			// The XP bar counts the portrait up to level 20 and stops there; OK then leaves the result.
+			run.Do("wait 20000");
+			Assert.Contains("tf_level visible (-20, 28) \"20\"", HubRun.Screen);
+			Assert.DoesNotContain("error:", run.Do("tap btn_continue", "wait 1000"));
+			Assert.Contains("PowerUp menu_champPowerUp visible", HubRun.Screen);
 		}
 
 		[Fact]
