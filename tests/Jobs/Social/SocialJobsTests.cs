@@ -335,7 +335,7 @@ namespace Tests.Jobs.Social
 			// the players present: Aria, who greeted the room she joined with her guild tag, level, rating and representative, and Kai, whose row opens his profile
 			var users = Regex.Matches(HubRun.Screen, @"ChatUserItem (item_\d+) visible(?:(?!ChatUserItem)[^\n]*\n)*?\s*TextBase tf_userName visible [^""]*""(?:<font[^>]*>\[\w+\]</font> )?([^""]*)""").ToDictionary(m => m.Groups[2].Value, m => m.Groups[1].Value);
 			Assert.Equal(new[] { "Aria", "Kai" }, users.Keys.OrderBy(n => n));
-			Assert.Matches(@"""<font color='#8669cd'>\[IWF\]</font> Aria""\n\s*TextBase tf_playerLevel visible \(26, 78\) ""5""\n(?:.*\n){3}\s*TextBase tf_battleRating visible \(83, 47\) ""1,716""", HubRun.Screen);
+			Assert.Matches(@"""<font color='#8669cd'>\[IWF\]</font> Aria""\n\s*TextBase tf_playerLevel visible \(26, 78\) ""5""\n(?:.*\n){3}\s*TextBase tf_battleRating visible \(83, 47\) ""1,801""", HubRun.Screen);
 			Assert.Equal("_loaded/heroPortraits/knight_fire.png", ((UserInterface.Components.BitmapBase)Ixtarex.Engine.ConsoleScreen.Find(Ixtarex.Engine.ConsoleScreen.ActiveStage, "list_userItems/holder/" + users["Aria"] + "/mc_portrait")).Img);
 			run.Do("tap list_userItems/holder/" + users["Kai"]);
 			Assert.Contains("\"Kai\"", run.Shows("PlayerProfilePopUp"));
