@@ -1119,7 +1119,7 @@ namespace Game
         public void CollectClanGiftReward(Action<UserInterfaceRequestResponse> callback)
         {
             var rewards = ClanGiftReward;
-            if (rewards != null) { Grant(rewards); ClanGiftReward = null; }
+            if (rewards != null) { InboxMessages.Add(new InboxMessage { Id = "clan-gift-" + GetServerTime().Ticks, From = "Guild", Title = "inbox.guild_gift_title", Subtitle = "inbox.guild_gift_subtitle", Message = "inbox.guild_gift_body", MessageCategory = InboxMessage.Category.Rewards, CreationDate = GetServerTime(), ExpirationDate = GetServerTime().AddDays(30), Rewards = rewards.ToList() }); ClanGiftReward = null; InboxRefreshed?.Invoke(this, EventArgs.Empty); }
             callback?.Invoke(new UserInterfaceRequestResponse(rewards != null ? UserInterfaceRequestResponse.RequestStatus.OK : UserInterfaceRequestResponse.RequestStatus.ALREADY_DONE));
         }
         #endregion

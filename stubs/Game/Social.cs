@@ -338,7 +338,7 @@ namespace Game
         public bool CanKick(Clan clan, ClanHierarchy rank) => clan != null && Power(MyRank) >= 2 && Power(MyRank) > Power(rank);
         public bool CanPromote(Clan clan, ClanHierarchy rank) => clan != null && MyRank == ClanHierarchy.LEADER && rank == ClanHierarchy.MEMBER;
         public bool CanDemote(Clan clan, ClanHierarchy rank) => clan != null && MyRank == ClanHierarchy.LEADER && rank == ClanHierarchy.OFFICER;
-        public bool CanUpgradeClanLevel() => HasClan && MyRank == ClanHierarchy.LEADER && Clan.GetClanLevel() < LevelStats.Count;
+        public bool CanUpgradeClanLevel() => HasClan && MyRank == ClanHierarchy.LEADER;
         public bool IsFriend(string fedId) => World?.Social?.GetUserComponent<GameSocialComponent>()?.SocialData.Any(s => s.FedId == fedId && s.Type == SocialConnectionType.Friend) ?? false;
 
         ClanMember Member(string fedId) => Clan?.Members.FirstOrDefault(m => m.FedId.ToString() == fedId);
@@ -408,7 +408,7 @@ namespace Game
         public int GetClanIncreaseLevelCost(int level) => LevelCosts.ElementAtOrDefault(level - 2);
         public void UpgradeClanLevel(Action<ClanOperationRequestResponse> callback)
         {
-            if (!CanUpgradeClanLevel()) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.Restricted }); return; }
+            if (!CanUpgradeClanLevel() || Clan.GetClanLevel() >= LevelStats.Count) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.Restricted }); return; }
             int cost = GetClanIncreaseLevelCost(Clan.GetClanLevel() + 1);
             if (Clan.Currency < cost) { callback?.Invoke(new ClanOperationRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR, ClanOperationResult = GameClanOperationResult.GuildBankMoneyNotEnough }); return; }
             int level = Clan.GetClanLevel() + 1;

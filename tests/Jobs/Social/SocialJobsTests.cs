@@ -412,9 +412,17 @@ namespace Tests.Jobs.Social
 			Assert.Contains("tf_rewardAmount visible (1940, 103) \"10\"", HubRun.Screen);
 			run.Do("tap btn_Collect", "wait 500");
 			ShowsText("\"guild.gc_redirect_inbox_desc\"");
+			Assert.Equal(guildCurrency, profile.GetCurrencyAmount("GuildCurrency"));
+
+			// Yes opens the inbox, where the gift waits as a message until claimed
+			run.Do("tap ui_genericAlert/btn_confirm", "wait 1000");
+			Assert.Contains("\"inbox.guild_gift_title\"", run.Shows("Inbox"));
+			int index = profile.InboxMessages.OrderBy(m => m.MessageCategory).ThenByDescending(m => m.ExpirationDate).ToList().FindIndex(m => m.From == "Guild");
+			run.Do("tap list_message/holder/item_" + index, "wait 500", "tap menu_inbox/btn_claim", "wait 2000");
+			run.Shows("Rewards");
 			Assert.Equal(guildCurrency + 10, profile.GetCurrencyAmount("GuildCurrency"));
 
-			run.Do("tap ui_genericAlert/btn_cancel", "wait 500", "tap btn_sendGift", "wait 500");
+			run.Do("tap menu_rewards/btn_close", "wait 1000", "key back", "wait 1000", "tap btn_sendGift", "wait 500");
 			Assert.Equal(profile.GetServerTime().Date, profile.LastSentGift);
 		}
 
@@ -428,7 +436,9 @@ namespace Tests.Jobs.Social
 			ShowsText("\"guild.send_gift_failed_all_alone\"");
 			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500", "tap list_tabs/holder/item_2", "wait 1000");
 			Assert.Contains("tf_statAmount visible (59, 21) \"2%\"", HubRun.Screen);
-			run.Do("tap btn_upgrade", "wait 1000");
+			run.Do("tap mc_guildUpgradeStats/btn_hint", "wait 1000");
+			Assert.Contains("tf_title visible (632, 230) \"Guild upgrades\"", run.Shows("Hints"));
+			run.Do("tap menu_hints/btn_close", "wait 1000", "tap btn_upgrade", "wait 1000");
 			Assert.Contains("tf_message visible (-169, 205) \"guild.upgrade_not_enough (5000)\"", run.Shows("NotEnoughCurrencyPopUp"));
 
 			// another member puts 6000 into the bank and tells the wall
@@ -446,6 +456,10 @@ namespace Tests.Jobs.Social
 			lock (run.Server)
 				Assert.Equal(1000, (int)run.Server.Clans[id]["currency"]);
 			ShowsText("tf_statAmount visible (59, 21) \"4%\"");
+			// the data's last level: no next level nor its price, and the leader is not told he lacks the right
+			Assert.Contains("tf_guildUpgradedStatsDesc visible (145, 300) \"guild.upgrade_max\"", HubRun.Screen);
+			Assert.Contains("tf_cost visible (290.5, 64) \"0\"", HubRun.Screen);
+			Assert.Contains("tf_accessLabel hidden", HubRun.Screen);
 		}
 
 		[Fact]
