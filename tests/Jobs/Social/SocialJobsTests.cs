@@ -437,7 +437,7 @@ namespace Tests.Jobs.Social
 			run.Do("wait 1000", "tap ui_genericAlert/btn_confirm", "wait 500", "tap list_tabs/holder/item_2", "wait 1000");
 			Assert.Contains("tf_statAmount visible (59, 21) \"2%\"", HubRun.Screen);
 			run.Do("tap mc_guildUpgradeStats/btn_hint", "wait 1000");
-			Assert.Contains("tf_title visible (632, 230) \"Guild upgrades\"", run.Shows("Hints"));
+			Assert.Contains("tf_title visible (632, 230) \"hints.guild_upgrade_title\"", run.Shows("Hints"));
 			run.Do("tap menu_hints/btn_close", "wait 1000", "tap btn_upgrade", "wait 1000");
 			Assert.Contains("tf_message visible (-169, 205) \"guild.upgrade_not_enough (5000)\"", run.Shows("NotEnoughCurrencyPopUp"));
 
