@@ -380,7 +380,6 @@ namespace Game
     public class BlackMarketSlot
     {
         public bool Available { get; set; }
-        public bool Bought { get; set; }
         public LevelRewardData Item { get => item; set => item = value.Typed(); }
         LevelRewardData item;
     }

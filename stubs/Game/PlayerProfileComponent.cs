@@ -590,7 +590,7 @@ namespace Game
                     var rng = new Random(XP + Purchases.Values.Sum() + BlackMarket.Slots.Count + (int)GetServerTime().Ticks);
                     for (int i = 0; i < BlackMarket.Slots.Count; i++)
                     {
-                        if (BlackMarket.Slots[i].Available && pool.Count > 0) BlackMarket.Slots[i] = new BlackMarketSlot { Available = true, Item = pool[rng.Next(pool.Count)] };
+                        if (pool.Count > 0) BlackMarket.Slots[i] = new BlackMarketSlot { Available = true, Item = pool[rng.Next(pool.Count)] };
                     }
                     BlackMarket.SlotExpiration = GetServerTime().AddHours(8);
                 }
@@ -602,13 +602,13 @@ namespace Game
         {
             var response = new BlackMarketBuyItemResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
             var slot = itemIndex >= 0 && itemIndex < BlackMarket.Slots.Count ? BlackMarket.Slots[itemIndex] : null;
-            if (slot == null || !slot.Available || slot.Item == null) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_INVALID_SLOT;
-            else if (slot.Bought) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_BOUGHT;
+            if (slot == null || slot.Item == null) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_INVALID_SLOT;
+            else if (!slot.Available) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_BOUGHT;
             else if (IsBlackMarketExpired()) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_EXPIRED;
             else if (!TrySpend(slot.Item.SellCurrency, slot.Item.SellPrice)) response.BlackMarketStatus = BlackMarketOperationResult.ERROR_NOT_ENOUGH_CURRENCY;
             else
             {
-                slot.Bought = true;
+                slot.Available = false;
                 Grant(new[] { slot.Item });
                 response.Status = UserInterfaceRequestResponse.RequestStatus.OK;
                 response.BlackMarketStatus = BlackMarketOperationResult.SUCCESS;
@@ -616,15 +616,15 @@ namespace Game
             callback?.Invoke(response);
         }
 
-        public Dictionary<string, int> GetNextBlackMarketSlotUpgradeCost() => new Dictionary<string, int> { { BlackMarketCurrency, BlackMarketRefreshCost * (BlackMarket.Slots.Count(s => s.Available) + 1) } };
+        public Dictionary<string, int> GetNextBlackMarketSlotUpgradeCost() => new Dictionary<string, int> { { BlackMarketCurrency, BlackMarketRefreshCost * (BlackMarket.Slots.Count + 1) } };
 
         public void BuyBlackMarketSlot(Action<UserInterfaceRequestResponse> callback)
         {
             var response = new BlackMarketBuySlotResponse { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
-            var locked = BlackMarket.Slots.FirstOrDefault(s => !s.Available);
-            if (locked == null) response.SubStatus = BuyBlackMarketSlotResult.SUCCESS;
+            var pool = Db?.BlackMarketItems ?? new List<LevelRewardData>();
+            if (pool.Count == 0) response.SubStatus = BuyBlackMarketSlotResult.SUCCESS;
             else if (!TrySpend(GetNextBlackMarketSlotUpgradeCost())) response.SubStatus = BuyBlackMarketSlotResult.ERROR_NOT_ENOUGH_CURRENCY;
-            else { locked.Available = true; response.Status = UserInterfaceRequestResponse.RequestStatus.OK; }
+            else { BlackMarket.Slots.Add(new BlackMarketSlot { Available = true, Item = pool[new Random(XP + BlackMarket.Slots.Count + (int)GetServerTime().Ticks).Next(pool.Count)] }); response.Status = UserInterfaceRequestResponse.RequestStatus.OK; }
             callback?.Invoke(response);
         }
 

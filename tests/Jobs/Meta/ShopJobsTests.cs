@@ -57,8 +57,11 @@ namespace Tests.Jobs.Meta
 			run.Do("tap ui_genericAlert/btn_confirm", "wait 1500");
 
 			Assert.Equal(soft - slot.Item.SellPrice, (int)profile.GetCurrencyAmount("Soft"));
-			Assert.True(slot.Bought);
 			Assert.Contains("Rewards menu_rewards visible", run.Shows("Rewards"));
+
+			run.Do("tap menu_rewards/btn_close", "wait 1500", "tap menu_shop/list_tabs/item_2", "wait 800", "tap menu_shop/list_tabs/item_3", "wait 800");
+			var button = (Ixtarex.Engine.UI.Flash.Display.InteractiveObject)Ixtarex.Engine.ConsoleScreen.Find(Ixtarex.Engine.ConsoleScreen.ActiveStage, "menu_shop/item_1/btn_purchase");
+			Assert.False(button.MouseEnabled);
 		}
 
 		[Fact]
@@ -145,7 +148,7 @@ namespace Tests.Jobs.Meta
 			Buy(run, "item_3");
 			Assert.Contains("\"menu.shop_slot_purchased_body\"", HubRun.Screen);
 			Assert.Equal(hard - 3 - cost, (int)profile.GetCurrencyAmount("Hard"));
-			Assert.All(profile.BlackMarket.Slots, s => Assert.True(s.Available));
+			Assert.Equal(4, profile.BlackMarket.Slots.Count(s => s.Available));
 		}
 
 		[Fact]
