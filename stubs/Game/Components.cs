@@ -388,10 +388,10 @@ namespace Game
         /// <summary>No platform account is signed in: nothing is unlocked on the platform.</summary>
         public void TryUnlockGoogleAchievement() { }
 
-        /// <summary>Adds progress to the matching active quests; a quest whose goal is met becomes COMPLETED.</summary>
+        /// <summary>Adds progress to the matching active quests and the current (Ready) challenge, as locked (ACTIVE) challenges show none; a quest whose goal is met becomes COMPLETED.</summary>
         public void Progress(string key, int amount)
         {
-            foreach (var a in Achievements.Where(a => a.ProgressKey == key && (a.state == AchievementState.State.ACTIVE || a.state == AchievementState.State.Ready)))
+            foreach (var a in Achievements.Where(a => a.ProgressKey == key && a.state == (a.Type == AchievementType.Challenge ? AchievementState.State.Ready : AchievementState.State.ACTIVE)))
             {
                 a.progression += (uint)amount;
                 // A challenge met is Awarded (claimable), a quest COMPLETED.

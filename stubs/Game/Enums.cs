@@ -1,7 +1,7 @@
 // Stand-in of the game host: the host's enums, one spelling per value (the one the UI's callers use).
 namespace Game
 {
-    public enum AchievementType { ACHIEVEMENT, Challenge, DAILY, Invalid, TimeBased }
+    public enum AchievementType { ACHIEVEMENT, Challenge, DAILY, Invalid }
     public enum ActivityJournalType { ArenaEvent, ChampionEvent, Dungeon, EliteBossDungeonNewbie, EliteBossDungeonNormal, EliteBossDungeonVeteran, MobaEndEvent, MobaEvent, MobaOpenEvent, MobaRefreshEvent, StarterPack }
     public enum BuffType { Buff, Debuff, Harmful, Helpful }
     public enum BuildingType { Hero, Money, Player }

@@ -1021,6 +1021,9 @@ namespace Game
             if (achievement == null || (achievement.state != AchievementState.State.COMPLETED && achievement.state != AchievementState.State.Awarded)) { callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.ERROR)); return; }
             achievement.state = AchievementState.State.CLAIMED;
             Grant(achievement.Rewards);
+            // challenges run one at a time in list order (8 a chapter): with none Ready left, the first locked (ACTIVE) one becomes the current
+            var challenges = type == AchievementType.Challenge ? World.GetGlobalComponent<AchievementComponent>().All(type) : new List<AchievementData>();
+            if (!challenges.Any(c => c.state == AchievementState.State.Ready)) challenges.FirstOrDefault(c => c.state == AchievementState.State.ACTIVE)?.state = AchievementState.State.Ready;
             // each daily quest claimed counts toward the "complete all" daily (quests.json "daily_claimed")
             if (type == AchievementType.DAILY) World?.GetGlobalComponent<AchievementComponent>()?.Progress("daily_claimed", 1);
             callback?.Invoke(new UserInterfaceRequestResponse(UserInterfaceRequestResponse.RequestStatus.OK));
@@ -1037,9 +1040,10 @@ namespace Game
         {
             var world = GameApplication.Instance?.World;
             var profile = world?.GetProfile();
-            foreach (var a in world?.GetGlobalComponent<AchievementComponent>()?.All(type) ?? new List<AchievementData>())
+            // Invalid asks for every type (Achievements.cs); a claimable quest is COMPLETED, a claimable challenge Awarded
+            foreach (var a in world?.GetGlobalComponent<AchievementComponent>()?.Achievements.Where(a => type == AchievementType.Invalid || a.Type == type).ToList() ?? new List<AchievementData>())
             {
-                if (a.state == AchievementState.State.COMPLETED) profile?.ClaimAchievement(type, a.Id, null);
+                if (a.state == AchievementState.State.COMPLETED || a.state == AchievementState.State.Awarded) profile?.ClaimAchievement(a.Type, a.Id, null);
             }
         }
 

@@ -19,7 +19,8 @@ namespace Tests.Jobs.Journal
 			int level = profile.GetPlayerLevel(), hard = (int)profile.GetCurrencyAmount("Hard");
 			Assert.Contains("\"1 / 3\"", HubRun.Screen);
 
-			run.Do("tap list_quests/holder/item_0/btn_claim", "wait 2000", "tap list_quests/holder/item_0/btn_claim", "wait 4000");
+			// the second by the developer's Claim All (U39), which claims the completed dailies
+			run.Do("tap list_quests/holder/item_0/btn_claim", "wait 2000", "tap menu_dailyQuests/btn_debugClaimAll", "wait 8000");
 			Assert.Contains("LevelUpPopUp mc_levelUpPopUp visible", HubRun.Screen);
 			Assert.Contains("tf_levelUpValueTop visible (-512, 0) \"" + (level + 1) + "\"", HubRun.Screen);
 			run.Do("tap mc_levelUpPopUp/mc_btnHolder/btn_confirm", "wait 1000");
@@ -45,8 +46,11 @@ namespace Tests.Jobs.Journal
 			bool again = true;
 			profile.ClaimAchievement(AchievementType.ACHIEVEMENT, "ach_collector", r => again = r.Status == UserInterfaceRequestResponse.RequestStatus.OK);
 			Assert.False(again);
+			// Achievements' Claim All claims the completed quests of every type, the dailies too
+			run.Do("tap menu_achievements/btn_debugClaimAll", "wait 8000", "tap mc_levelUpPopUp/mc_btnHolder/btn_confirm", "wait 1000");
+			Assert.Equal(AchievementState.State.CLAIMED, run.World.GetGlobalComponent<AchievementComponent>().Find(AchievementType.DAILY, "daily_arena").state);
 
-			run.Do("tap ui_journalNavigation/list_tabs/holder/item_1", "wait 1500", "tap list_quests/holder/item_2/btn_info", "wait 1500");
+			run.Do("tap ui_journalNavigation/list_tabs/holder/item_1", "wait 1500", "tap list_quests/holder/item_0/btn_info", "wait 1500");
 			Assert.Contains("Gacha menu_gacha visible", run.Shows("Gacha"));
 		}
 
@@ -61,6 +65,14 @@ namespace Tests.Jobs.Journal
 
 			run.Do("tap menu_challenge/btn_prev", "wait 1500", "tap list_items1/holder/item_0/btn_start", "wait 1500");
 			Assert.Contains("Adventure menu_adventure visible", run.Shows("Adventure"));
+
+			// The current challenge done and claimed, the next locked one becomes current; the developer's Claim All claims the Awarded one.
+			run.Do("tap ui_freemiumBar/btn_home", "wait 1000", "tap btn_challenge/mc_hitzone", "wait 1500", "tap menu_challenge/btn_debug", "wait 3000");
+			run.Do("tap list_items1/holder/item_0/btn_claim", "wait 2000", "wait 400", "tap menu_challenge/btn_debugClaimAll", "wait 5000");
+			Assert.Contains("tf_desc visible (10, 132) \"challenge.chapter1_3_desc\"", HubRun.Screen);
+			Assert.DoesNotContain("btn_claim visible", HubRun.Screen);
+			run.Do("tap ui_freemiumBar/btn_back", "wait 2500");
+			Assert.Contains("tf_description visible (20, 200) \"challenge.chapter1_3_desc\"", run.Shows("Main"));
 		}
 
 		[Fact]

@@ -265,7 +265,7 @@ namespace UserInterface.Menus.ActivityJournal
             Root.GetControl<Throbber>().TransactionBegin("DebugClaimAllTouchEndHandler");
 
             // Request to the core in order to claim all the quests rewards
-            _questBridge.DebugClaimAllRequest(AchievementType.TimeBased);
+            _questBridge.DebugClaimAllRequest(AchievementType.DAILY);
 
             // The claim request is not awaited; the callback runs after a fixed 4000 ms delay, and
             // the throbber covers that wait.
