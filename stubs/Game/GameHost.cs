@@ -16,6 +16,9 @@ namespace Game
         /// <summary>The data folder beside the Game assembly (stubs/Game/data copied to the output).</summary>
         public static string DefaultDataDir => Path.Combine(AppContext.BaseDirectory, "data");
 
+        /// <summary>The data folder each world's profile was read from: a reset of the account reads it again (ResetProfile).</summary>
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<World, string> DataDirs = new System.Runtime.CompilerServices.ConditionalWeakTable<World, string>();
+
         static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new Newtonsoft.Json.Converters.StringEnumConverter(), new TutorialDefDataConverter() }, ObjectCreationHandling = ObjectCreationHandling.Replace });
 
         static JObject Read(string dataDir, string file)
@@ -99,6 +102,7 @@ namespace Game
 
             var profile = world.Profile.GetUserComponent<PlayerProfileComponent>();
             Populate(Read(dataDir, "profile.json"), profile);
+            DataDirs.AddOrUpdate(world, dataDir);
             // The device (profile.json "Device"): its platform, its performance generation and the saved power-saving preference.
             var device = Read(dataDir, "profile.json")["Device"] as JObject ?? new JObject();
             PlatformInfo.CurrentPlatform = Enum.TryParse((string)device["Platform"], out PlatformInfo.PlatformType platform) ? platform : PlatformInfo.PlatformType.STEAM;
@@ -112,6 +116,20 @@ namespace Game
 
             world.LevelLoader = LoadLevel;
             return profile;
+        }
+
+        /// <summary>
+        /// Resets the player's account (PlayerProfileComponent.ResetOnlineProfile): the host holds no new account's state other than the
+        /// run's data files, so the profile is read again from profile.json, then the hub level loads with a new root (the reset hid the old one).
+        /// </summary>
+        public static void ResetProfile(World world)
+        {
+            var profile = world.GetProfile();
+            DataDirs.TryGetValue(world, out var dataDir);
+            Populate(Read(dataDir, "profile.json"), profile);
+            foreach (var hero in profile.Heroes) profile.RefreshStats(hero);
+            profile.MarkLoaded();
+            profile.LoadLevelTransaction(world.GetGlobalComponent<MissionComponent>().HubLevelPath);
         }
 
         /// <summary>The UI root class of a level path, from levels.json ("hub" -> RootMeta...).</summary>
@@ -144,6 +162,12 @@ namespace Game
             if (kind == "battle") BattleComponent.Build(world);
             if (client != null) client.CurrentGameMode = kind == "battle" ? (world.GetGlobalComponent<GameplayComponent>()?.GameMode == GameMode.Moba ? GameMode.MOBA : GameMode.SINGLE_PLAYER_CAMPAIGN) : client.CurrentGameMode;
             LevelBuilt?.Invoke(world, path, rootClass);
+            // The preloading level goes on to the hub after its splash (LoadingSeconds of the world's time) when the profile needs no
+            // age gate by RootPreLoading's rule (age 0 or a birthdate needed); with the gate, the gate's end goes on (AgeGatingDone, Load).
+            var profile = world.GetProfile();
+            var missions = world.GetGlobalComponent<MissionComponent>();
+            void HubWhenDue(Time due) => world.Context.DelayedPost(_ => { if (world.IsDisposed) return; if (world.TotalTime < due) HubWhenDue(due); else profile.LoadLevelTransaction(missions.HubLevelPath); }, null);
+            if (rootClass == "RootPreLoading" && profile?.MyUserDetails.Age != 0 && profile?.IsBirthdateNeeded() == false) HubWhenDue(world.TotalTime + Time.FromSeconds(missions.LoadingSeconds));
             return Task.CompletedTask;
         }
     }

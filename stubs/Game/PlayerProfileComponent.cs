@@ -1216,7 +1216,7 @@ namespace Game
         }
 
         public void ResetLocalSave() { if (World != null) World.LocalStorage = new LocalStorage(null); }
-        public static void ResetOnlineProfile() { }
+        public static void ResetOnlineProfile() => GameHost.ResetProfile(GameApplication.Instance?.World);
         #endregion
 
         #region Ads (no ad is ever available on this device)

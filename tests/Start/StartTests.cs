@@ -107,8 +107,10 @@ namespace Tests.Start
 			File.WriteAllText(Path.Combine(dir, "profile.json"), profile.ToString());
 
 			StartRoot("RootPreLoading", "AgeGating", dir);
-			screen.Execute("wait 1000");
+			screen.Execute("wait 3000");
 			Assert.Contains("FirstLoading", Screen);
+			// the gate holds the start on the preloading level
+			Assert.IsType<UserInterface.RootPreLoading>(Root);
 
 			// the age, then the birthdate the profile needs; the gate done, the start goes on to the hub
 			screen.Execute("type tf_input 25");
@@ -124,6 +126,13 @@ namespace Tests.Start
 			Assert.IsType<UserInterface.RootMeta>(Root);
 			Assert.Equal(DateTime.UtcNow.Year - 2000, world.GetProfile().MyUserDetails.Age);
 			Assert.False(world.GetProfile().IsBirthdateNeeded());
+
+			// with no gate needed any more, the preloading level's splash goes on to the hub by itself
+			world.LoadLevelFromFile("preloading");
+			Shows("FirstLoading");
+			Assert.IsType<UserInterface.RootPreLoading>(Root);
+			Shows("Main");
+			Assert.IsType<UserInterface.RootMeta>(Root);
 		}
 
 		[Fact]

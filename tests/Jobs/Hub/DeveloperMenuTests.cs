@@ -225,7 +225,8 @@ namespace Tests.Jobs.Hub
 			Assert.DoesNotContain(gear, profile.Gear);
 		}
 
-		/// <summary>QA tab: the player level stepper applies a level (a level down is not taken back), the energy stepper sets the energy, Elo +50 and the reset to 1000.</summary>
+		/// <summary>QA tab: the player level stepper applies a level (a level down is not taken back), the energy stepper sets the energy, Elo +50 and the reset to 1000;
+		/// Reset Account hides the root, and the host reads the profile again from the run's data and loads the hub with a new root.</summary>
 		[Fact]
 		public void TheQaTabSetsThePlayerLevelEnergyAndElo()
 		{
@@ -241,6 +242,10 @@ namespace Tests.Jobs.Hub
 			Assert.Equal((energy - 1, elo + 50), (profile.GetEnergyAmount("Energy"), profile.MobaSection.EloScore));
 			run.Do("tap btn_eloReset");
 			Assert.Equal(1000, profile.MobaSection.EloScore);
+
+			run.Do("wait 400", "tap mc_qaTab/mc_content/mc_buttonHolder/btn_resetAll");
+			Assert.Contains("RootMeta root visible", run.Shows("JournalToday"));
+			Assert.Equal((level, energy, elo), (profile.GetPlayerLevel(), profile.GetEnergyAmount("Energy"), profile.MobaSection.EloScore));
 		}
 	}
 }
