@@ -589,8 +589,8 @@ namespace Game
     {
         /// <summary>The UI casts it to its own DialogAlign (None, Left, Right).</summary>
         public enum DialogAlign { LEFT = 1, RIGHT }
-        /// <summary>The UI names a level's start (before its team selection) and its end (before its victory) in several ways.</summary>
-        public enum DialogTrigger { ON_START, MissionLoad, OnConnected, DT_LEVEL_STARTED, DT_LEVEL_ENDED, Intro = DT_LEVEL_STARTED, PreBattle = DT_LEVEL_STARTED, ON_BATTLE_START = DT_LEVEL_STARTED, POSTMISSION = DT_LEVEL_ENDED }
+        /// <summary>The UI names a mission's load (its map node tapped), a level's start (before its team selection) and its end (before its victory) in several ways.</summary>
+        public enum DialogTrigger { ON_START, MissionLoad = ON_START, OnConnected, DT_LEVEL_STARTED, DT_LEVEL_ENDED, Intro = DT_LEVEL_STARTED, PreBattle = DT_LEVEL_STARTED, ON_BATTLE_START = DT_LEVEL_STARTED, POSTMISSION = DT_LEVEL_ENDED }
         public class CharacterDefinition { public string AssetType { get; set; } public string ImagePath { get; set; } public string NameStringID { get; set; } public float PositionX { get; set; } public float PositionY { get; set; } public float RotationY { get; set; } public float Scale { get; set; } = 1f; }
         public class Dialog
         {

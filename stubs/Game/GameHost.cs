@@ -59,6 +59,9 @@ namespace Game
             Add<GameDatabase>(world, database);
             Add<MetaComponent>(world, Read(dataDir, "meta.json"));
             Add<MissionComponent>(world, levels);
+            // An enemy's battle rating (levels.json's BattleRatingOverride, else the rule of a hero's on its HeroDef).
+            foreach (var enemy in world.GetGlobalComponent<MissionComponent>().Missions.SelectMany(m => m.Difficulties).SelectMany(d => d.Loadouts))
+                enemy.BattleRatingOverride ??= world.GetGlobalComponent<MetaComponent>().GetChampionBattleRating(world.GetGlobalComponent<GameDatabase>().MakeHeroDef(enemy.ChampionID, enemy.ZeroBasedTier, enemy.ZeroBasedLevel));
             Add<LootInfoComponent>(world, levels);
             Add<AdventureMapComponent>(world, levels);
             Add<GachaComponent>(world, null);

@@ -805,6 +805,10 @@ namespace Game
         }
 
         public void ClaimScenarioMission(string scenarioID, string missionID, Difficulty difficulty, Action<ClaimScenarioMissionResult> callback)
+            // The server claims and answers on a later frame (a chest's Dialog, popped into the claim, still finds it claimable).
+            => World?.Context.Post(_ => callback?.Invoke(ClaimScenarioMission(scenarioID, missionID, difficulty)), null);
+
+        ClaimScenarioMissionResult ClaimScenarioMission(string scenarioID, string missionID, Difficulty difficulty)
         {
             var result = new ClaimScenarioMissionResult { Status = UserInterfaceRequestResponse.RequestStatus.ERROR };
             if (IsMissionClaimable(scenarioID, missionID, difficulty) && !IsMissionClaimed(scenarioID, missionID, difficulty))
@@ -816,7 +820,7 @@ namespace Game
                 Grant(result.Rewards);
                 result.Status = UserInterfaceRequestResponse.RequestStatus.OK;
             }
-            callback?.Invoke(result);
+            return result;
         }
 
         public string GetFailureHint(LevelData levelData, Difficulty difficulty, List<int> teamIds)

@@ -37,13 +37,15 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("amountText visible (160, 25) \"+50% Gold (", HubRun.Screen);
 		}
 
-		/// <summary>Chapter 1's last node is a chest (no energy cost) holding a champion: claimed, it shows in GachaResult, and chapter 2 opens.</summary>
+		/// <summary>Chapter 1's last node is a chest (no energy cost) holding a champion: its story dialog (U8) first, then claimed, it shows in GachaResult, and chapter 2 opens.</summary>
 		[Fact]
 		public void TheChestOfAClearedChapterGivesItsChampionAndOpensTheNextChapter()
 		{
 			using var run = OpenAdventure(profile => ((JArray)profile["CompletedMissions"]).Add("SP_ADVENTURE/1/3/0"));
 			int heroes = run.World.GetProfile().Heroes.Count;
-			run.Do("tap node_mission4", "wait 3000", "tap btn_skipTransition", "wait 3000");
+			run.Do("tap node_mission4", "wait 2000");
+			Assert.Contains("\"dialog.1_4_chest\"", run.Shows("tf_content"));
+			run.Do("wait 2000", "tap menu_missionDialog", "wait 3000", "tap btn_skipTransition", "wait 3000");
 			Assert.Contains("\"champions.name_knight_fire\"", run.Shows("GachaResult"));
 			Assert.Equal(heroes + 1, run.World.GetProfile().Heroes.Count);
 			run.Do("tap menu_gacha/btn_close", "wait 4000");

@@ -37,13 +37,19 @@ namespace Tests.Jobs.Battle
 			return run;
 		}
 
-		/// <summary>U7: with too little energy for the mission, Battle offers the energy refill and spends nothing.</summary>
+		/// <summary>U7: the enemies' battle rating (a hero's rule on each enemy of levels.json); with too little energy for the mission, Battle offers the energy refill and spends nothing.</summary>
 		[Fact]
 		public void TooLittleEnergyOffersTheRefill()
 		{
 			using var run = new HubRun("RootMeta", "JournalToday", profile => profile["Energies"]["Energy"] = 5);
 			run.Do("tap menu_journal_today/btn_close", "wait 1500", "tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_solo", "wait 3000", "tap node_mission1", "wait 2000");
-			run.Do("tap mc_missionPopUp/btn_battle", "wait 3000", "tap btn_battle", "wait 1000", "tap ui_genericAlert/btn_confirm");
+			run.Do("tap mc_missionPopUp/btn_battle", "wait 3000");
+			var (db, meta) = (run.World.GetGlobalComponent<GameDatabase>(), run.World.GetGlobalComponent<MetaComponent>());
+			int rating = run.World.GetGlobalComponent<MissionComponent>().GetLevelData(LevelType.SP_ADVENTURE, "1", "1").Difficulties[0].Loadouts.Sum(e => meta.GetChampionBattleRating(db.MakeHeroDef(e.ChampionID, e.ZeroBasedTier, e.ZeroBasedLevel)));
+			string screen = run.Shows("TeamSelection"), shown = screen.Substring(screen.IndexOf("tf_battleRating", screen.IndexOf("opponentBattleRating")));
+			Assert.StartsWith($"tf_battleRating visible (83, 47) \"{rating:#,0}\"\n", shown);
+			Assert.NotEqual(0, rating);
+			run.Do("tap btn_battle", "wait 1000", "tap ui_genericAlert/btn_confirm");
 			Assert.Contains("NotEnoughCurrencyPopUp mc_notEnoughEnergy visible", run.Shows("mc_notEnoughEnergy"));
 			Assert.Equal(5, run.World.GetProfile().GetEnergyAmount("Energy"));
 		}

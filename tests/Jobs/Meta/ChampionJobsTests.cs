@@ -108,6 +108,9 @@ namespace Tests.Jobs.Meta
 			run.Do("tap mc_awakenTab/btn_awaken", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 3000");
 
 			Assert.Contains("PowerUpResult menu_powerUpResult visible", run.Shows("PowerUpResult"));
+			// U18: the result's flash turns the portrait into the awakened champion.
+			run.Do("wait 3000");
+			Assert.Contains("tf_debug visible (15, 0) \"knight_fire_awakened\"", HubRun.Screen);
 			Assert.Equal("knight_fire_awakened", profile.GetHero(1).HeroID);
 			Assert.Equal(soft - 5000, profile.GetCurrencyAmount("Soft"));
 			Assert.Equal(5, profile.GetCurrencyAmount("Essence_Fire"));

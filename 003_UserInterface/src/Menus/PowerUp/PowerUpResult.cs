@@ -510,7 +510,8 @@ namespace UserInterface.Menus.PowerUp
                 Alpha = 1,
                 tintAmount = 1,
                 UseYoyo = true,
-                onYoyo = awakenAnimationCompleteHandler,
+                Repeat = 1,
+                OnRepeat = awakenAnimationCompleteHandler,
                 OnComplete = flashFinish,
                 CancellationToken = this
             });
