@@ -169,8 +169,8 @@ namespace Game
             // age gate by RootPreLoading's rule (age 0 or a birthdate needed); with the gate, the gate's end goes on (AgeGatingDone, Load).
             var profile = world.GetProfile();
             var missions = world.GetGlobalComponent<MissionComponent>();
-            void HubWhenDue(Time due) => world.Context.DelayedPost(_ => { if (world.IsDisposed) return; if (world.TotalTime < due) HubWhenDue(due); else profile.LoadLevelTransaction(missions.HubLevelPath); }, null);
-            if (rootClass == "RootPreLoading" && profile?.MyUserDetails.Age != 0 && profile?.IsBirthdateNeeded() == false) HubWhenDue(world.TotalTime + Time.FromSeconds(missions.LoadingSeconds));
+            if (rootClass == "RootPreLoading" && profile?.MyUserDetails.Age != 0 && profile?.IsBirthdateNeeded() == false)
+                PlayerProfileComponent.WhenDue(world, world.TotalTime + Time.FromSeconds(missions.LoadingSeconds), () => profile.LoadLevelTransaction(missions.HubLevelPath));
             return Task.CompletedTask;
         }
     }

@@ -849,20 +849,23 @@ namespace Game
             var loading = missions?.Levels.FirstOrDefault(l => l.Kind == "loading" && l.RootClass == "RootLoading");
             var kinds = missions?.GetLevel(world.CurrentLevelPath)?.Kind + ">" + missions?.GetLevel(level?.Path)?.Kind;
             bool throughLoading = loading != null && (kinds == "battle>hub" || kinds == "hub>battle");
-            void LoadWhenDue(Time due) => world.Context.DelayedPost(_ =>
-            {
-                if (world.IsDisposed) return;
-                if (world.TotalTime < due) LoadWhenDue(due);
-                else world.LoadLevel(level, world.CancellationToken).ContinueWith(t => { _ = t.Exception; });
-            }, null);
             world.Context.Post(_ =>
             {
                 var task = throughLoading
-                    ? world.LoadLevel(LevelArguments.FromFile(loading.Path), world.CancellationToken).ContinueWith(t => world.Context.Post(__ => LoadWhenDue(world.TotalTime + Time.FromSeconds(missions.LoadingSeconds)), null))
+                    ? world.LoadLevel(LevelArguments.FromFile(loading.Path), world.CancellationToken).ContinueWith(t => world.Context.Post(__ => WhenDue(world, world.TotalTime + Time.FromSeconds(missions.LoadingSeconds),
+                        () => world.LoadLevel(level, world.CancellationToken).ContinueWith(next => { _ = next.Exception; })), null))
                     : world.LoadLevel(level, world.CancellationToken);
                 task.ContinueWith(t => { _ = t.Exception; });
             }, null);
         }
+
+        /// <summary>Runs then on a frame of the world once its time reaches due (a loading screen's or a splash's stay).</summary>
+        internal static void WhenDue(World world, Time due, Action then) => world.Context.DelayedPost(_ =>
+        {
+            if (world.IsDisposed) return;
+            if (world.TotalTime < due) WhenDue(world, due, then);
+            else then();
+        }, null);
 
         public void LoadLevelTransactionFromIndex(int index, Action<LoadLevelTransactionResult> callback = null)
         {
