@@ -10,6 +10,11 @@ namespace Ixtarex.Engine
     /// </summary>
     public class ChatUsersManager : INotifyPropertyChanged
     {
+        private void OnUsersPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            PropertyChanged?.Invoke(sender, e);
+        }
+
         public ChatUsersManager()
         {
             Users = new SynchronizationFriendlyList<UpdatedUser>();
@@ -33,9 +38,9 @@ namespace Ixtarex.Engine
                 {
                     if (users != null)
                     {
-                        // The handlers subscribed to the list are the ones present when it was
-                        // set; handlers added later are not forwarded.
-                        users.PropertyChanged -= PropertyChanged;
+                        // The list's notifications are forwarded to whichever handlers are
+                        // subscribed to this manager when they are raised.
+                        users.PropertyChanged -= OnUsersPropertyChanged;
                     }
 
                     users = value;
@@ -44,7 +49,7 @@ namespace Ixtarex.Engine
 
                     if (users != null)
                     {
-                        users.PropertyChanged += PropertyChanged;
+                        users.PropertyChanged += OnUsersPropertyChanged;
                     }
                 }
             }
@@ -112,6 +117,11 @@ namespace Ixtarex.Engine
         private ChatUser user;
         private System.DateTimeOffset lastMessageDate;
 
+        private void OnUserPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            PropertyChanged?.Invoke(sender, e);
+        }
+
         public ChatUser User
         {
             get
@@ -124,7 +134,7 @@ namespace Ixtarex.Engine
                 {
                     if (user != null)
                     {
-                        user.PropertyChanged -= PropertyChanged;
+                        user.PropertyChanged -= OnUserPropertyChanged;
                     }
 
                     user = value;
@@ -133,7 +143,7 @@ namespace Ixtarex.Engine
 
                     if (user != null)
                     {
-                        user.PropertyChanged += PropertyChanged;
+                        user.PropertyChanged += OnUserPropertyChanged;
                     }
                 }
             }
