@@ -377,6 +377,11 @@ namespace Ixtarex.Engine
                     ChatConnectionError?.Invoke(this, EventArgs.Empty);
                 }
             }
+            catch (Exception)
+            {
+                RoomState = ChatRoomState.FAILED;
+                ChatConnectionError?.Invoke(this, EventArgs.Empty);
+            }
             finally
             {
                 if (RoomState == ChatRoomState.FAILED || RoomState == ChatRoomState.TIMEOUT)
