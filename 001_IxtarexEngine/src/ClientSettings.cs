@@ -479,6 +479,13 @@ namespace Ixtarex.Engine
             PingSlowFrameThresholdMilliseconds = other.PingSlowFrameThresholdMilliseconds;
             RoomId = other.RoomId;
             TeamRoomId = other.TeamRoomId;
+            TeamLobbyHost = other.TeamLobbyHost;
+            TeamLobbyPort = other.TeamLobbyPort;
+            TeamRoomTimeoutInSeconds = other.TeamRoomTimeoutInSeconds;
+            FindTeamRoomFilters.Clear();
+            other.FindTeamRoomFilters.ForEach(x => FindTeamRoomFilters.Add(x.Key, x.Value));
+            FindTeamRoomLimit = other.FindTeamRoomLimit;
+            GetTeamRoomInfoRecurringDelay = other.GetTeamRoomInfoRecurringDelay;
             RoomInfo.Clear();
             other.RoomInfo.ForEach(x => RoomInfo.Add(x.Key, x.Value));
             TeamRoomInfo.Clear();
