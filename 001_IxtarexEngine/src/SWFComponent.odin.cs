@@ -217,7 +217,7 @@ namespace Ixtarex.Engine
             }
             else
             {
-                MovieClipDefinition mc_def = swfFile.GetDefinition(0) as MovieClipDefinition;
+                MovieClipDefinition mc_def = swfFile?.GetDefinition(0) as MovieClipDefinition;
 
                 if (mc_def != null)
                 {
@@ -350,7 +350,7 @@ namespace Ixtarex.Engine
             // Check if we should render or not
             if (VisibleInAllViews || renderInfo.MenuVisible)
             {
-                if (stage != null && SkipRenderFrames == 0)
+                if (stage != null && swfFile != null && SkipRenderFrames == 0)
                 {
                     FlashEngine.Instance.ProcessDirtyBitmapData();
 
