@@ -731,7 +731,7 @@ namespace Ixtarex.Engine
             }
             catch (Exception)
             {
-                return;
+                throw;
             }
         }
 
@@ -842,7 +842,7 @@ namespace Ixtarex.Engine
 
         public virtual async Task KickUser(Room room, Credential fedId, CancellationToken ct)
         {
-            await LobbyOperation(Room, async (lobby, r, cancellationToken) => { await lobby.KickUser(r, fedId, ct); return r; }, ct);
+            await LobbyOperation(room, async (lobby, r, cancellationToken) => { await lobby.KickUser(r, fedId, ct); return r; }, ct);
         }
 
         public virtual async Task DeleteRoom(Room room, CancellationToken ct)
