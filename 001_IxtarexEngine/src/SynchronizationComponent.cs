@@ -377,7 +377,7 @@ namespace Ixtarex.Engine
 									System.Collections.Specialized.NotifyCollectionChangedAction.Add, toAdd
 								));
 
-								var changedKey = value.Keys.Intersect(toChange.Keys).Where(key =>  value[key] != objectsCreationSettings[key]);
+								var changedKey = value.Keys.Intersect(toChange.Keys).Where(key =>  value[key] != toChange[key]);
 
 								var old = value.Where(x => changedKey.Contains(x.Key)).ToList();
 								var newKeys = toChange.Where(x => changedKey.Contains(x.Key)).ToList();
@@ -1414,6 +1414,8 @@ namespace Ixtarex.Engine
 
 				goId = GetNextId();
 
+				RegisterObject(go, goId);
+
 				if (IsServer)
 				{
 					GameObjectSyncInfo goSyncInfo = new GameObjectSyncInfo(go, goId);
@@ -1422,8 +1424,6 @@ namespace Ixtarex.Engine
 					goSyncInfo.SynchronizableChanged += new Action<GameObjectSyncInfo, Component>(SyncInfo_SynchronizableChanged);
 					SyncInfo_SynchronizableChanged(goSyncInfo, null);
 				}
-
-				RegisterObject(go, goId);
 			}
 		}
 
