@@ -485,9 +485,13 @@ namespace Ixtarex.Engine.UI.Flash.Display
         public float Alpha
         {
             get => colorTransform.Alpha;
-            // Writes into the colorTransform field directly and does not call InvalidateCache,
-            // unlike the ColorTransform setter.
-            set => colorTransform.Alpha = value;
+            // Writes into the colorTransform field directly and calls InvalidateCache, like the
+            // ColorTransform setter.
+            set
+            {
+                colorTransform.Alpha = value;
+                InvalidateCache();
+            }
         }
 
         [Category("Display")]
@@ -1260,7 +1264,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
             {
                 if (e.Bubbles && !e.Consumed)
                 {
-                    path[i].DispatchEvent(captureFunc, sender, e);
+                    path[i].DispatchEventWithoutBubbling(captureFunc, sender, e);
                 }
             }
 
@@ -1282,6 +1286,11 @@ namespace Ixtarex.Engine.UI.Flash.Display
                 e.Phase = EventPhase.Bubbling;
                 Parent.DispatchEvent(func, sender, e);
             }
+        }
+
+        private void DispatchEventWithoutBubbling(FunctionDelegate func, object sender, Event e)
+        {
+            base.DispatchEvent(func, sender, e);
         }
 
         internal virtual void SetStage(Stage value)
