@@ -601,8 +601,8 @@ namespace Ixtarex.Engine.UI.Flash.Text
 
         /// <summary>
         /// Only input fields take focus on touch end; the content handler is attached here and
-        /// removed in DeactivateHandler, so each focus and blur must come as a pair or the handler
-        /// gets attached more than once.
+        /// removed in DeactivateHandler, and it is attached at most once however many touch ends
+        /// arrive.
         /// </summary>
         private void ActivateHandler(object sender, Events.Event e)
         {
@@ -612,6 +612,7 @@ namespace Ixtarex.Engine.UI.Flash.Text
                 if (nativeTextfield != null)
                 {
                     nativeTextfield.SetFocus(true);
+                    nativeTextfield.ContentChanged -= NativeTextfieldContentChanged;
                     nativeTextfield.ContentChanged += NativeTextfieldContentChanged;
                 }
             }
