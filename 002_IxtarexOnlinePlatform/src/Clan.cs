@@ -125,7 +125,7 @@ namespace Ixtarex.OnlinePlatform
                 session = value;
                 // The FedId is copied out so Me can still find the player after the session
                 // reference is gone.
-                SessionFedId = session.FedId;
+                if (session != null) SessionFedId = session.FedId;
             }
         }
 
