@@ -124,6 +124,8 @@ namespace Ixtarex.OnlinePlatform
                     return null;
 
                 clans = body.ToObject<List<Clan>>();
+                foreach (var clan in clans)
+                    clan.Session = Session;
             }
 
             return clans;
