@@ -320,14 +320,19 @@ namespace Ixtarex.OnlinePlatform
         /// <param name="ct">The cancellation token associated with the asynchronous process </param>
         public async Task<Configuration> GetConfig(CancellationToken ct)
         {
-            // The timeout bounds the whole configuration load. The load runs on this linked token,
-            // so it ends on either DefaultTimeoutMS or the caller's ct.
+            // The timeout bounds the whole configuration load. The shared load runs on its own
+            // token bounded by DefaultTimeoutMS; each caller's wait ends on its timeout or its ct.
             using var cancellationToken = CancellationTokenSource.CreateLinkedTokenSource(ct);
 
             cancellationToken.CancelAfter(new AsyncTimeout(DefaultTimeoutMS));
 
             return await loadConfig
-                .RunTask(() => LoadConfig(cancellationToken.Token))
+                .RunTask(async () =>
+                {
+                    using var loadCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationTokenSource.Token);
+                    loadCts.CancelAfter(new AsyncTimeout(DefaultTimeoutMS));
+                    return await LoadConfig(loadCts.Token);
+                })
                 .WithCancellation(longRunning: true, ct: cancellationToken.Token);
         }
 
@@ -612,8 +617,15 @@ namespace Ixtarex.OnlinePlatform
             using (var userDetailsRequest = new FedRequestMessage(OnlineService.Authentication, path, (Session)null))
             {
                 userDetailsRequest.Parameters["client_id"] = ClientId;
-                var response = await SendRequest(userDetailsRequest, cts.Token);
-                return response != null && response.StatusCode == HttpStatusCode.OK;
+                try
+                {
+                    var response = await SendRequest(userDetailsRequest, cts.Token);
+                    return response != null && response.StatusCode == HttpStatusCode.OK;
+                }
+                catch (OnlineRequestFailedException e) when (e.Response?.StatusCode == HttpStatusCode.NotFound)
+                {
+                    return false;
+                }
             }
         }
 
