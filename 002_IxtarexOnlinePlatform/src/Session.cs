@@ -247,6 +247,8 @@ namespace Ixtarex.OnlinePlatform {
             }
           };
           Federation.RequestEnded += requestEnded;
+          if (Federation.PendingRequestCountForSession(this) == 0)
+            tcs.TrySetResult(true);
           try {
             await tcs.Task;
           } finally {
@@ -290,10 +292,16 @@ namespace Ixtarex.OnlinePlatform {
           // WithCancellation.
           t = Authorize(scopes, deviceArgs, CancellationToken);
           var atr = new AccessTokenRecord(scopes, t);
-          // The record is stored before the task completes, and a failed or empty result is never
-          // removed. Later cache hits for these scopes return that same result until ResetToken
-          // clears the set.
+          // The record is stored before the task completes, and a failed or empty result is
+          // removed once the task ends, so a later call asks the server again.
           AccessTokens.Add(atr);
+          t.ContinueWith(x => {
+            if (x.IsFaulted || x.IsCanceled || string.IsNullOrEmpty(x.Result)) {
+              lock (AccessTokens) {
+                AccessTokens.Remove(atr);
+              }
+            }
+          }, TaskContinuationOptions.ExecuteSynchronously);
         }
       }
       var res = await t.WithCancellation(true, ct);
