@@ -132,7 +132,7 @@ namespace UserInterface.Bridges.AsyncPVP {
             var crm = Stage.World.CRM;
             // The maintenance type and current season select which reward table applies to this
             // league.
-            var maintenanceType = (crm?.GetUserComponent<GameCrmComponent>(Profile.FedId)).GetMaintenanceType(Game.PlayerProfileComponent.EventType.Arena);
+            var maintenanceType = crm?.GetUserComponent<GameCrmComponent>(Profile.FedId)?.GetMaintenanceType(Game.PlayerProfileComponent.EventType.Arena) ?? default;
             int currentSeason = Profile.GetCurrentEventIndex(Game.PlayerProfileComponent.EventType.Arena);
             var session = Stage.World.GetGlobalComponent<Game.ArenaTableComponent>();
             var rewardList = session.GetRewardListByIndex(maintenanceType, Game.PlayerProfileComponent.EventType.Arena, currentSeason, index);
