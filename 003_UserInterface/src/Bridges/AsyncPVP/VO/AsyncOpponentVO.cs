@@ -40,8 +40,8 @@ namespace UserInterface.Bridges.AsyncPVP.VO
                 AvatarPath = data.ArenaOpponentInfo.Avatar;
                 PlayerName = data.ArenaOpponentInfo.PlayerName;
                 Score = data.ArenaOpponentInfo.Score;
-                // Needs a name of at least two characters, or Substring throws.
-                char[] sumChar = PlayerName.Substring(0, 2).ToCharArray();
+                // Names shorter than two characters are padded with spaces first.
+                char[] sumChar = PlayerName.PadRight(2).Substring(0, 2).ToCharArray();
                 // "guest" picks a portrait from the score, others from the sum of the first two
                 // character codes; the modulus never reaches the last entry, e.g. 10 ids give
                 // indexes 0 to 8.
