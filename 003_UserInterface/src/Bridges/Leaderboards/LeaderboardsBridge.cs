@@ -353,8 +353,9 @@ namespace UserInterface.Bridges.Leaderboards
             }
 
             // The callback is one-shot and cleared so a later response cannot reach an old caller.
-            rawDataInitCallback?.Invoke(obj);
+            var initCallback = rawDataInitCallback;
             rawDataInitCallback = null;
+            initCallback?.Invoke(obj);
         }
 
         public bool IsClientOffline() => Stage.World.IsClientOffline();
