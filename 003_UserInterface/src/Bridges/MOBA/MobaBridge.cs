@@ -846,9 +846,10 @@ namespace UserInterface.Bridges.MOBA
 
                     CurrentRoom = output = ParseRoomData(e);
                 }
-                // Throws if the first payload is null and no room has been parsed yet, because
+                // A null first payload is skipped when no room has been parsed yet, because
                 // CurrentRoom is still null at that point.
-                if (CurrentRoom.CurrentLobbyState != GameMatchmakingComponent.MultiplayerLobbyState.None
+                if (CurrentRoom != null
+                    && CurrentRoom.CurrentLobbyState != GameMatchmakingComponent.MultiplayerLobbyState.None
                     && CurrentRoom.CurrentLobbyState != GameMatchmakingComponent.MultiplayerLobbyState.ReadyForMatch)
                 {
                     if (callback != null)
