@@ -80,7 +80,7 @@ namespace UserInterface.Bridges.PlayerProfile
                     LocationText = LocalizationManager.ParseStringID("menu.collection_book_location_scenario", root.GetBridge<GameplayBridge>().GetScenarioName(LevelType.Hunt, LocationID));
                     break;
                 case ChampionLocationType.Dungeon:
-                    LocationText = LocalizationManager.FromStringID("menu.menu.collection_book_location_shards_rare_boss");
+                    LocationText = LocalizationManager.FromStringID("menu.collection_book_location_shards_rare_boss");
                     break;
                 case ChampionLocationType.Moba:
                     LocationText = LocalizationManager.FromStringID("menu.collection_book_location_shards_lightdark_moba");
