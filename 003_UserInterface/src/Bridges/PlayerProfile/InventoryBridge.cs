@@ -1359,9 +1359,10 @@ namespace UserInterface.Bridges.PlayerProfile
 
 		public GearVO GetGearFromRawList(int index = -1, int exceptionId = -1)
 		{
-			// The bounds check uses the full Profile.Gear count, while the list indexed below is
-			// the unequipped list without exceptionId. The two counts can differ.
-			int count = base.Profile.Gear.Count;
+			// The bounds check uses the count of the same list that is indexed below: the
+			// unequipped list without exceptionId.
+			List<GearInstance> rawGearList = this.GetRawGearList(new bool?(false), exceptionId);
+			int count = rawGearList.Count;
 			if (index >= count || index < count * -1)
 			{
 				return null;
@@ -1372,7 +1373,7 @@ namespace UserInterface.Bridges.PlayerProfile
 			{
 				index = count + index;
 			}
-			GearInstance gearInstance = this.GetRawGearList(new bool?(false), exceptionId)[index];
+			GearInstance gearInstance = rawGearList[index];
 			return this.CreateGearVO(gearInstance);
 		}
 
