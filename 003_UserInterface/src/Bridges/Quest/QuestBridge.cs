@@ -56,6 +56,10 @@ namespace UserInterface.Bridges.Quest
 		public override void Destroy()
 		{
 			base.Destroy();
+            if (_questComponent != null)
+            {
+                _questComponent.AchievementInitializedEvent -= ProfileInitializedHandler;
+            }
             _questComponent = null;
 		}
 
