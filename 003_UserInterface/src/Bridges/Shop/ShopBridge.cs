@@ -180,11 +180,10 @@ namespace UserInterface.Bridges.Shop
                                 // gives 100 - 3000/40 = 25.
                                 vo.PricePromoPercent = Math.Round(100 - vo.Cost * 100 / vo.ReplacedPrice.Value);
                                 HasAnyPromoProduct = true;
-                                if(category != null)
+                                if(category != null && ShopItems.ContainsKey(category))
                                 {
                                     // For a starter pack the category can be a tab name that was
-                                    // never added, so this indexer assumes the key already exists;
-                                    // a category with no tab entry would throw here.
+                                    // never added, so only categories with a tab are flagged.
                                     HasAnyPromoProductByCategory[category] = true;
                                 }
                             }
@@ -195,8 +194,8 @@ namespace UserInterface.Bridges.Shop
 
                 // Tab indices are read now and again after reordering, because the reorder below
                 // can change them; -1 means the tab is missing.
-                TAB_INDEX_PVP = GetCategoryIndex("menu.shop_tab_pvp").ToString();
-                TAB_INDEX_REFILL = GetCategoryIndex("menu.shop_tab_refill").ToString();
+                TAB_INDEX_PVP = ShopItems.Keys.ToList().IndexOf("menu.shop_tab_pvp").ToString();
+                TAB_INDEX_REFILL = ShopItems.Keys.ToList().IndexOf("menu.shop_tab_refill").ToString();
                 #endregion
             }
     
@@ -244,6 +243,7 @@ namespace UserInterface.Bridges.Shop
             foreach (KeyValuePair<string, List<ShopItemVO>> singleStore in ShopItems.Where(x => x.Value.Count == 0 && x.Key != "menu.shop_tab_blackmarket").ToList())
             {
                 ShopItems.Remove(singleStore.Key);
+                HasAnyPromoProductByCategory.Remove(singleStore.Key);
             }
 
             // Guild tabs are shown only to adult profiles; any key containing the guild label is
@@ -253,6 +253,7 @@ namespace UserInterface.Bridges.Shop
                 foreach (KeyValuePair<string, List<ShopItemVO>> categoryItems in ShopItems.Where(x => x.Key.Contains("menu.shop_tab_guild")).ToList())
                 {
                     ShopItems.Remove(categoryItems.Key);
+                    HasAnyPromoProductByCategory.Remove(categoryItems.Key);
                 }
             }
 
