@@ -314,14 +314,14 @@ namespace UserInterface.Bridges.Shop.VO {
                         bundleItem.Type = ShopItemViewTypes.Champion;
                         bundleItem.LocID = championVO.LocId;
                         bundleItem.AdditionalVO = championVO;
-                        bundleItem.Amount = 1;
+                        bundleItem.Amount = 0;
                         // Several sub-items with the same hero are merged into one entry. The
                         // earlier entry is removed and its count is carried forward, so two copies
                         // of one hero show as a single entry with Amount 2.
                         ShopBundleItemVO sameItem = BundleItems.Find(x => x.AdditionalVO != null && x.AdditionalVO is ChampionVO && ((ChampionVO)x.AdditionalVO).HeroID == championVO.HeroID);
                         if (sameItem != null) {
                             BundleItems.Remove(sameItem);
-                            bundleItem.Amount = sameItem.Amount + 1;
+                            bundleItem.Amount = sameItem.Amount;
                         }
                     } else {
                         if (subItem.Item.Contains("Essence")) {
@@ -359,15 +359,14 @@ namespace UserInterface.Bridges.Shop.VO {
                             bundleItem.Icon = CurrencyData.GetShopCurrencyIconPath(subItem.Item);
                         }
                     }
-                    // This runs after every branch, so it overwrites any Amount set above,
-                    // including the merged hero count. The merged entry ends up with the sub-item
-                    // quantity rather than the count of copies.
+                    // This runs after every branch and adds the sub-item quantity to any count
+                    // carried over from a merged hero entry.
                     bundleItem.Id = subItem.Item;
                     if (subItem.ReplacedQuantity != null && subItem.Quantity > subItem.ReplacedQuantity) {
-                        bundleItem.Amount = subItem.ReplacedQuantity.Value;
+                        bundleItem.Amount += subItem.ReplacedQuantity.Value;
                         bundleItem.BonusAmount = subItem.Quantity - subItem.ReplacedQuantity;
                     } else {
-                        bundleItem.Amount = subItem.Quantity;
+                        bundleItem.Amount += subItem.Quantity;
                     }
                     BundleItems.Add(bundleItem);
                 }
@@ -513,11 +512,11 @@ namespace UserInterface.Bridges.Shop.VO {
                         bundleItem.Type = ShopItemViewTypes.Champion;
                         bundleItem.LocID = championVO.LocId;
                         bundleItem.AdditionalVO = championVO;
-                        bundleItem.Amount = 1;
+                        bundleItem.Amount = 0;
                         ShopBundleItemVO sameItem = BundleItems.Find(x => x.AdditionalVO != null && x.AdditionalVO is ChampionVO && ((ChampionVO)x.AdditionalVO).HeroID == championVO.HeroID);
                         if (sameItem != null) {
                             BundleItems.Remove(sameItem);
-                            bundleItem.Amount = sameItem.Amount + 1;
+                            bundleItem.Amount = sameItem.Amount;
                         }
                     } else {
                         if (subItem.Item.Contains("Essence")) {
@@ -549,10 +548,10 @@ namespace UserInterface.Bridges.Shop.VO {
                     }
                     bundleItem.Id = subItem.Item;
                     if (subItem.ReplacedQuantity != null && subItem.Quantity > subItem.ReplacedQuantity) {
-                        bundleItem.Amount = subItem.ReplacedQuantity.Value;
+                        bundleItem.Amount += subItem.ReplacedQuantity.Value;
                         bundleItem.BonusAmount = subItem.Quantity - subItem.ReplacedQuantity;
                     } else {
-                        bundleItem.Amount = subItem.Quantity;
+                        bundleItem.Amount += subItem.Quantity;
                     }
                     BundleItems.Add(bundleItem);
                 }
