@@ -387,14 +387,15 @@ namespace UserInterface.Bridges.Social
                 {
                     IsForceRefreshNeeded = false;
                     IsRefreshing = false;
-                    // Null entries are skipped. The list is cleared only after all callbacks have
-                    // run.
-                    onRefreshCallbacks.ForEach(x =>
+                    // Null entries are skipped. The list is cleared before the callbacks run, so
+                    // callbacks queued by them wait for the next refresh.
+                    var pendingCallbacks = onRefreshCallbacks.ToList();
+                    onRefreshCallbacks.Clear();
+                    pendingCallbacks.ForEach(x =>
                     {
                         if(x != null)
                             x.Invoke(obj);
                     });
-                    onRefreshCallbacks.Clear();
                 };
 
                 // Queue the callback even when a refresh is already in flight; it is answered by
