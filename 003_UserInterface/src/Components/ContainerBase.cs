@@ -105,9 +105,9 @@ namespace UserInterface.Components
 
             if (ViewId != "unassigned")
             {
-                // Root is only set between being added and removed; the null check covers a
-                // missing bridge, not a missing Root.
-                Root.GetBridge<TutorialBridge>()?.DispatchEnterView(ViewId, true);
+                // Root is only set between being added and removed; the null checks cover a
+                // missing bridge and a missing Root.
+                Root?.GetBridge<TutorialBridge>()?.DispatchEnterView(ViewId, true);
             }
         }
 
@@ -117,7 +117,7 @@ namespace UserInterface.Components
 
             if (ViewId != "unassigned")
             {
-                Root.GetBridge<TutorialBridge>()?.DispatchExitView(ViewId);
+                Root?.GetBridge<TutorialBridge>()?.DispatchExitView(ViewId);
             }
         }
 
