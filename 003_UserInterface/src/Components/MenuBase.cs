@@ -358,7 +358,7 @@ namespace UserInterface.Components
             {
                 // The chat shows only when the menu asks for it and the legal profile is OneParty;
                 // in every other case it is hidden.
-                if (ShowMinimizedChat && TrackingBridgeRef.Profile.MyLegalProfile == LegalProfile.OneParty)
+                if (ShowMinimizedChat && TrackingBridgeRef?.Profile.MyLegalProfile == LegalProfile.OneParty)
                 {
                     minimizedChat.Show();
                 }
