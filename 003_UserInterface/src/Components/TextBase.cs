@@ -124,10 +124,11 @@ public class TextBase : Textfield {
             if (value == null)
                 value = "null";
 
-            string newText = value;
+            bool upperCase = IsUpperCase && !UpperCaseFonts.Contains(FontName);
+            string newText = upperCase ? value.ToUpper() : value;
 
             if (SupportsEmbeddedImage) {
-                var matches = _iconPattern.Match(newText);
+                var matches = _iconPattern.Match(value);
                 
                 // A size of 0 means no explicit size was set, so the icon follows the font size
                 // unless one of the branches below overrides it.
@@ -152,15 +153,15 @@ public class TextBase : Textfield {
                     // For {icon.coin} the path is ASSETS_RELATIVEPATH + "textIcon/coin.png".
                     var path = string.Format("{0}{1}{2}.png", GameEngineConstants.ASSETS_RELATIVEPATH, "textIcon/", matches.Groups[1].Value);
                     var image = string.Format("<img src='{0}' width='{1}' height='{2}' style='padding-bottom:-{3}px' />", path, imageSize, imageSize, margin);
-                    newText = newText.Replace(matches.Value, image);
+                    newText = newText.Replace(upperCase ? matches.Value.ToUpper() : matches.Value, image);
                     matches = matches.NextMatch();
                 }
             }
 
             // Fonts in UpperCaseFonts are skipped, so their text is never upper-cased here.
-            if (IsUpperCase && !UpperCaseFonts.Contains(FontName)) {
-                // ToUpper also upper-cases the img markup inserted above, including the icon path.
-                HtmlText = newText.ToUpper() ?? "";
+            if (upperCase) {
+                // The text was upper-cased before the img markup was inserted, so the icon path keeps its case.
+                HtmlText = newText ?? "";
             } else {
                 HtmlText = newText ?? "";
             }
@@ -340,13 +341,13 @@ public class TextBase : Textfield {
             mc_debugBounds.Y = Y;
 
             // Inserting the bounds sprite at this label's own index puts it behind the label.
-            // Parent must not be null at this point. Width, Height and position are captured now
+            // Nothing is added while there is no Parent. Width, Height and position are captured now
             // and are not updated if the label moves or resizes later.
-            Parent.AddChildAt(mc_debugBounds, Parent.GetChildIndex(this));
+            Parent?.AddChildAt(mc_debugBounds, Parent.GetChildIndex(this));
         } else {
             if (mc_debugBounds != null) {
-                // Assumes the bounds sprite is still attached to a parent.
-                mc_debugBounds.Parent.RemoveChild(mc_debugBounds);
+                // The bounds sprite may not be attached to a parent.
+                mc_debugBounds.Parent?.RemoveChild(mc_debugBounds);
                 mc_debugBounds = null;
             }
         }
