@@ -150,6 +150,11 @@ namespace UserInterface.Controls.ChampionPortraitItem
 				}
 				else
 				{
+					if (mc_emptyBg != null && mc_emptyBg.Parent != null)
+					{
+						mc_emptyBg.Parent.RemoveChild(mc_emptyBg);
+					}
+					mc_emptyBg = null;
 					RefreshWrongPathDisplay();
 				}
 				// Both the picture and the fallback paths show the frame again, which
@@ -226,6 +231,15 @@ namespace UserInterface.Controls.ChampionPortraitItem
 
 		protected virtual void RefreshEmptyDisplay()
 		{
+			mc_portrait.Visible = false;
+			if (mc_portraitPlaceholder != null)
+			{
+				mc_portraitPlaceholder.Visible = false;
+			}
+			if (tf_debug != null)
+			{
+				tf_debug.Visible = false;
+			}
 			// An existing empty slot is only re-shown; the frame visibility is not changed on this
 			// path.
 			if (mc_emptyBg != null)
