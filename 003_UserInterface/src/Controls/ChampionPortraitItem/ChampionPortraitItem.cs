@@ -682,7 +682,13 @@ namespace UserInterface.Controls.ChampionPortraitItem
       }
       else
       {
-        Ixtarex.Engine.UI.Controls.ImageLoadingResult imageLoadingResult = await this.mc_portrait.Load(this._portrait);
+        string portrait = this._portrait;
+        Ixtarex.Engine.UI.Controls.ImageLoadingResult imageLoadingResult = await this.mc_portrait.Load(portrait);
+        if (portrait != this._portrait)
+        {
+          this.LoadPortrait();
+          return;
+        }
         if (imageLoadingResult.Success)
         {
           this.ShowDebugName = false;
@@ -691,6 +697,8 @@ namespace UserInterface.Controls.ChampionPortraitItem
         {
           this.ShowDebugName = true;
           await this.mc_portrait.Load(string.Format("{0}placeholder/default_{1}.png", (object) "heroPortraits/", (object) this.Element.ToString().ToLower()));
+          if (portrait != this._portrait)
+            this.LoadPortrait();
         }
       }
     }
