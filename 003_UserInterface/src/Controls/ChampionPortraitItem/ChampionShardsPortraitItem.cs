@@ -79,15 +79,16 @@ namespace UserInterface.Controls.ChampionPortraitItem
 		#region Private Members
 
 		/// <summary>
-		/// Async void, so a failed load is not reported to the setter and a result arriving after a
-		/// later HeroId change is still drawn.
+		/// Async void, so a failed load is not reported to the setter; a result arriving after a
+		/// later HeroId change is not drawn.
 		/// </summary>
 		async void RefreshData()
 		{
 			if (_portrait != null)
 			{
-				ImageLoadingResult result = await mc_portraitLoader.Load("heroPortraits/" + _portrait + ".png");
-				if (result.Success)
+				string heroId = _portrait;
+				ImageLoadingResult result = await mc_portraitLoader.Load("heroPortraits/" + heroId + ".png");
+				if (result.Success && heroId == _portrait)
 				{
 					// Earlier fills are never cleared here, so each successful load draws over
 					// what is already on the canvas.
