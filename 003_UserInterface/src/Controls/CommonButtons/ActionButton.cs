@@ -30,6 +30,7 @@ namespace UserInterface.Controls.CommonButtons
                 tf.Text = TextUtilities.FormatTime(_cooldown);
                 Textfield.Align = TextFormatAlign.Center;
                 Textfield.X = 0;
+                tf.Width = (float)mc_background.Width;
                 mc_icon.Visible = false;
             }
         }
