@@ -144,6 +144,9 @@ namespace UserInterface.Controls.CommonButtons
 
         protected override void Destroy()
         {
+            // Return looping instances to the manager
+            ReleaseVFX();
+
             // Remove from Stage
             mc_vfxHolder?.Parent?.RemoveChild(mc_vfxHolder);
 
