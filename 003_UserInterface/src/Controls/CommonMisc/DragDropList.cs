@@ -90,6 +90,10 @@ namespace UserInterface.Controls.CommonMisc
             }
             _reservedEventArgs = new DragDropListViewItemEventArgs(itemIndex, touchEvent.StagePos);
             _reservedEventArgs.DisplayItem = item;
+            _lastPos = touchEvent.StagePos;
+            _checkingCount = 0;
+            _factorX = 0;
+            _factorY = 0;
 
             // Movement and release are tracked on the stage, so a finger leaving the item still
             // reaches these handlers.
@@ -101,6 +105,7 @@ namespace UserInterface.Controls.CommonMisc
         {
             var currentPos = touchEvent.StagePos;
             var offset = currentPos - _lastPos;
+            _lastPos = currentPos;
             // Moves with equal X and Y offsets are skipped entirely, including no movement at all,
             // and do not count toward Tolerance.
             if (offset.X == offset.Y) return;
