@@ -199,6 +199,9 @@ namespace UserInterface.Controls.CommonMisc
                 IsScrollable = true;
             }
             _isBlocked = false;
+            _checkingCount = 0;
+            _factorX = 0;
+            _factorY = 0;
         }
 
         /// <summary>
