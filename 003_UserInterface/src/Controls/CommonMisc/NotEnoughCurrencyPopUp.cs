@@ -408,10 +408,10 @@ namespace UserInterface.Controls.CommonMisc
 
             if (_type == NotEnoughCurrencyType.GuildCurrency)
             {
-                // Clan membership is read before the popup detaches, while Stage and _root are
-                // still reachable. _root is the constructor argument, so it must be non-null for
-                // GuildCurrency.
-                hasClan = Stage.World.Clan.GetUserComponent<Game.GameClanComponent>(_root.Profile.FedId).HasClan;
+                // Clan membership is read before the popup detaches, while Stage and Root are
+                // still reachable. The root read at the start of this handler is used, so the
+                // optional constructor argument is not needed for GuildCurrency.
+                hasClan = Stage.World.Clan.GetUserComponent<Game.GameClanComponent>(root.Profile.FedId).HasClan;
             }
 
             // The popup leaves its parent before any menu is pushed, so the new menu never sits
