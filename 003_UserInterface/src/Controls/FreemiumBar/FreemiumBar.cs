@@ -732,9 +732,10 @@ namespace UserInterface.Controls.FreemiumBar
 			item.HideRefillTimer();
 
 			string currency;
+			int energyCount = this.CurrentEnergies != null ? this.CurrentEnergies.Count : 0;
 			// Data indexes list all energies first, then the currencies. Any code that maps an
 			// index back to a name must use the same offset.
-			if (e.ItemIndex < this.CurrentEnergies.Count)
+			if (e.ItemIndex < energyCount)
 			{
 				currency = this.CurrentEnergies[e.ItemIndex];
 				item.MaxEnergyValue = this._playerProfileBridge.GetEnergyMaxAmount(currency);
@@ -744,7 +745,7 @@ namespace UserInterface.Controls.FreemiumBar
 			{
 				// Every index past the energies is a currency. Zero max and zero refill time mark
 				// the button as a plain currency without a timer.
-				currency = this.CurrentCurrencies[e.ItemIndex - this.CurrentEnergies.Count];
+				currency = this.CurrentCurrencies[e.ItemIndex - energyCount];
 				item.MaxEnergyValue = 0;
 				item.EnergyRefillTime = Time.Zero;
 			}
@@ -844,6 +845,8 @@ namespace UserInterface.Controls.FreemiumBar
 			{
 				this.btn_home.Visible = this.DisplayType == FreemiumDisplayType.CollectionBook;
 				this.list_currencies.X = 652;
+				this.MouseEnabled = true;
+				this.MouseChildren = true;
 
 				// The bitmap is reloaded only when it changes, so repeated refreshes do not reload
 				// it.
