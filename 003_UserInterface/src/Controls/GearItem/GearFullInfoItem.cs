@@ -149,6 +149,7 @@ namespace UserInterface.Controls.GearItem
             tf_equipped.FontSize = 15;
             tf_equipped.Align = TextFormatAlign.Left;
             tf_equipped.StringID = "menu.champions_gear_equipped";
+            mc_content.AddChild(tf_equipped);
 
             // Tap to equip shadow text
             tf_tapToEquipShadow = new TextBase();
