@@ -184,6 +184,12 @@ namespace UserInterface.Controls.NotificationManager
 			{
 				return;
 			}
+			// The pending four-second hide is cancelled so it cannot later hide a newer notice.
+			if (!this._cancellationToken.HasBeenInvoked)
+			{
+				this._cancellationToken.Invoke();
+			}
+			this._cancellationToken = new TweenCancellationToken();
 			if (this.CurrentNotification.ButtonAction is ButtonActionMethod)
 			{
 				// The throbber transaction is ended by ActionCallback when DoAction reports back.
@@ -282,7 +288,7 @@ namespace UserInterface.Controls.NotificationManager
 				{
 					this.btn_action.LabelID = "menu.common_btn_go";
 				}
-				this.tf_notification.Align = TextFormatAlign.Right;
+				this.tf_notification.Align = TextFormatAlign.Center;
 				this.tf_notification.Width = 1200f;
 				// The text ends 40 to the left of the button. For example, with the button at
 				// 1300, width 1200 and text 800 wide: 1300 - 1200 + 200 - 40 = 260.
