@@ -220,7 +220,7 @@ namespace UserInterface.Controls.Rewards
 				widgetTabsBtn.IsSelected = false;
 			}
 
-			(Calendars[e.ItemIndex - 1] as ContainerBase).Hide();
+			(Calendars.ElementAtOrDefault(e.ItemIndex - 1) as ContainerBase)?.Hide();
 		}
 		#endregion
         
@@ -235,6 +235,14 @@ namespace UserInterface.Controls.Rewards
         {
 			// TabStrIds runs parallel to Calendars: TabStrIds[i] labels the tab for Calendars[i],
 			// which sits at list index i + 1.
+			if (Calendars != null)
+			{
+				foreach (IDailyLoginCalendar oldCalendar in Calendars)
+				{
+					if (oldCalendar is ContainerBase oldContainer)
+						mc_calendarHolder.RemoveChild(oldContainer);
+				}
+			}
 			Calendars = new IDailyLoginCalendar[ProfileBridge.GetCalendarCount(false)];
 			TabStrIds = new string[Calendars.Length];
 			for (int i = 0; i < Calendars.Count(); i++)
