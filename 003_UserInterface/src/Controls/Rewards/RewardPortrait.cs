@@ -388,13 +388,13 @@ namespace UserInterface.Controls.Rewards
             mc_portraitHolder.Visible = true;
             mc_light.Visible = false;
 
-            // Refill energy shows a label instead of a count. Every other type shows its amount
-            // directly, without animation.
+            // Refill energy shows a label instead of a count, and max-energy keeps the label set
+            // during refresh. Every other type shows its amount directly, without animation.
             if (_rewardVo.Type == RewardType.RefillEnergy)
             {
                 tf_amount.Text = "MAX";
             }
-            else
+            else if (_rewardVo.Type != RewardType.EnergyMaxUp)
             {
                 Amount = _rewardVo.Amount;
             }
