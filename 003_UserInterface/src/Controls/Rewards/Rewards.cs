@@ -106,7 +106,7 @@ namespace UserInterface.Controls.Rewards
 
 		// Read by OnAnimationUpdate: while true, every delayed step of the opening sequence has
 		// its duration zeroed on its next update, so its callback fires at once.
-		private bool				isSkipped = true;
+		private bool				isSkipped = false;
 
 		// Each delay is in milliseconds, counted from the moment PlayAnimation starts, not from
 		// the previous step, because all the step tweens are started together.
