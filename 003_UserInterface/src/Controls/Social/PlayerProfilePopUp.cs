@@ -1073,6 +1073,15 @@ namespace UserInterface.Controls.Social
                     mc_separatorV2.Y = 297;
                     mc_battleRating.Y = 295;
                 }
+                else
+                {
+                    btn_edit.Visible = false;
+                    cmp_playerLevel.Visible = false;
+                    tf_userName.Y = 260;
+                    tf_userLevel.Y = 342;
+                    mc_separatorV2.Y = 312;
+                    mc_battleRating.Y = 310;
+                }
 
                 // Nobody can send a friend request to themselves. The button is hidden on one's
                 // own profile.
