@@ -148,9 +148,9 @@ namespace UserInterface.Controls.StarComponent
 			_star6.Center();
 			AddChild(_star6);
 
-			// Width is read once at the scale-1 size, before scaling, so layout spacing ignores
-			// the scale argument.
-			_starWidth = _star1.Width;
+			// Width is read once at the scale-1 size, before scaling, and multiplied by the scale
+			// argument so layout spacing matches the scaled stars.
+			_starWidth = _star1.Width * scale;
 
 			_starList = new List<BitmapBase>(6);
 			_starList.Add(_star1);
