@@ -125,7 +125,7 @@ namespace UserInterface.Controls.TeamLoadoutList
 		protected virtual void AddedToStageHandler(object sender, EventArgs e)
 		{
 			// The handler unsubscribes itself on first add, and the removal handler does the same.
-			// A second stage add after a removal therefore does not rewire ItemData.
+			// The removal handler subscribes this handler again, so a later stage add rewires ItemData.
 			this.AddedToStage -= AddedToStageHandler;
 			this.RemovedFromStage += RemovedFromStageHandler;
 			this.ItemData += ItemDataHandler;
@@ -135,6 +135,7 @@ namespace UserInterface.Controls.TeamLoadoutList
 		{
 			this.RemovedFromStage -= RemovedFromStageHandler;
 			this.ItemData -= ItemDataHandler;
+			this.AddedToStage += AddedToStageHandler;
 		}
 
 		public void SetLoadout(List<ChampionVO> loadout, int capacity = 5)
