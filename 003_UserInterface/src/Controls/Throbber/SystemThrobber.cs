@@ -27,13 +27,14 @@ namespace UserInterface.Controls.Throbber
 			base.TransactionEnd(key);
 
 			// Input returns only once no keys remain, so nested transactions keep it blocked.
-			if (Root.MenuStack.Top is UserInterface.Menus.HUD.HUD && KeyStack.Count == 0) {
+			if (KeyStack.Count == 0) {
 				Stage.MouseChildren = true;
 				Stage.MouseEnabled = true;
 			}
 
 
-			InvokeCancellationToken();
+			if (KeyStack.Count == 0)
+				InvokeCancellationToken();
 		}
 
 		void ShowWithDelay(object param) {
