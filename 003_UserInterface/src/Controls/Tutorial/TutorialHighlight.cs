@@ -53,8 +53,8 @@ namespace UserInterface.Controls.Tutorial
 
 		private void OnRemoved(object sender, EventArgs e)
 		{
-			// Unsubscribing here means a control that is removed and added again no longer clears
-			// its pulses on removal.
+			// Show subscribes again, so a control that is removed, added and shown again still
+			// clears its pulses on removal.
 			this.RemovedFromStage -= OnRemoved;
 			this.ClearPulse();
 		}
@@ -62,6 +62,9 @@ namespace UserInterface.Controls.Tutorial
 		public override void Show()
 		{
 			this.Visible = true;
+			this.RemovedFromStage -= OnRemoved;
+			this.RemovedFromStage += OnRemoved;
+			this.ClearPulse();
 			this.Pulse();
 
 		}
