@@ -77,8 +77,13 @@ namespace UserInterface.Loading
                 hintVO = _isPostActionPhase ? _loadingHintBridge.GetLoadingHint(true) : _loadingHintBridge.GetLoadingHint(false);
             }
 
-            // Any other hint type leaves mc_loadingHint as it was, so it is either a hint from an
-            // earlier focus or null.
+            if (mc_loadingHint != null)
+            {
+                this.RemoveChild(mc_loadingHint);
+                mc_loadingHint = null;
+            }
+
+            // Any other hint type leaves mc_loadingHint null, so no hint is shown.
             switch (hintVO.Type)
             {
                 case LoadingHintType.NORMAL:
@@ -90,9 +95,12 @@ namespace UserInterface.Loading
                 default:
                     break;
             }
-            mc_loadingHint.Name = "mc_loadingHint";
-            // Index 0 puts the hint behind the throbber.
-            this.AddChildAt(mc_loadingHint, 0);
+            if (mc_loadingHint != null)
+            {
+                mc_loadingHint.Name = "mc_loadingHint";
+                // Index 0 puts the hint behind the throbber.
+                this.AddChildAt(mc_loadingHint, 0);
+            }
 
             mc_throbber.TransactionBegin("LoadingScreen", null, true);                
             mc_throbber.ShowBlocker = false;
