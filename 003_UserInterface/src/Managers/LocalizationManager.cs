@@ -96,17 +96,17 @@ namespace UserInterface.Managers
             {
                 // Skips a brace too close to the end to hold a marker, a name and a closing brace,
                 // such as "{%".
-                if (firstBracket < formatted.Length - 2) //{#%}
+                if (firstBracket < formatted.Length - 2 && formatted.IndexOf('}', firstBracket) >= 0) //{#%}
                 {
                     // Takes the whole token from "{" through the next "}", such as "{+%damage}".
                     string fullValue = formatted.Substring(firstBracket, (formatted.IndexOf('}', firstBracket) - firstBracket + 1));
                     // Modifier symbols sit between the brace and the first letter; the name runs
                     // from that letter up to the closing brace.
                     int firstLetterIndex = fullValue.FindIndex(x => char.IsLetter(x));
-                    string identifier = fullValue.Substring(firstLetterIndex, fullValue.Length - firstLetterIndex - 1);
+                    string identifier = firstLetterIndex >= 0 ? fullValue.Substring(firstLetterIndex, fullValue.Length - firstLetterIndex - 1) : null;
                     // Only tokens whose name is a passed key are rewritten; any other brace is
                     // left in the text and the scan moves on.
-                    if (values.ContainsKey(identifier))
+                    if (identifier != null && values.ContainsKey(identifier))
                     {
                         NumberOperations operations = NumberOperations.None;
                         // Starts at 1 to skip the brace; characters other than '+', '%' and '~'
