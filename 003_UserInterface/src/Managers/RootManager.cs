@@ -1647,7 +1647,7 @@ namespace UserInterface.Managers
                 return;
             }
 
-            _menu.OnBackKeyPress();
+            _menu?.OnBackKeyPress();
         }
 
 
