@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Animation;
@@ -1071,7 +1072,7 @@ namespace UserInterface.Managers
 			// example "BlockerAlpha:0.5" gives 0.5. With no such entry, or no text after the
 			// colon, it falls back to BLOCKER_ALPHA (0.75). HUD steps always get 0 so the game
 			// view stays unobscured.
-			return CurrentStep?.TextPosition?.FirstOrDefault((x) => x.IndexOf("BlockerAlpha") >= 0)?.Split(':').ElementAtOrDefault(1) is string blockerAlphaValue ? float.Parse(blockerAlphaValue) : BLOCKER_ALPHA;
+			return CurrentStep?.TextPosition?.FirstOrDefault((x) => x.IndexOf("BlockerAlpha") >= 0)?.Split(':').ElementAtOrDefault(1) is string blockerAlphaValue && float.TryParse(blockerAlphaValue, NumberStyles.Float, CultureInfo.InvariantCulture, out float blockerAlpha) ? blockerAlpha : BLOCKER_ALPHA;
 		}
 
 		public void EndTutorial()
@@ -1145,7 +1146,7 @@ namespace UserInterface.Managers
 			// When the list itself is the step target, the scripted index is returned, with
 			// negatives counted from the end. Otherwise a registered item target that carries an
 			// int SetupParam and sits in this list gives its own index.
-			if (GetOriginalTarget().DisplayObject == list)
+			if (GetOriginalTarget()?.DisplayObject == list)
 			{
 				listItemIndex = CurrentStep.ListTargetIndex;
 				if (listItemIndex < 0)
@@ -1154,7 +1155,7 @@ namespace UserInterface.Managers
 					
 				}
 			}
-			else if (GetCurrentTarget().SetupParam is int)
+			else if (GetCurrentTarget()?.SetupParam is int)
 			{
 				if (GetCurrentTarget().OriginalParent == list || DisplayObjectUtilities.IsDisplayObjectChildOf(GetCurrentTarget().OriginalParent, list))
 				{
@@ -1173,7 +1174,7 @@ namespace UserInterface.Managers
 				return listItemIndex;
 			}
 
-			DisplayObject currentTargetDisplay = GetOriginalTarget().DisplayObject;
+			DisplayObject currentTargetDisplay = GetOriginalTarget()?.DisplayObject;
 			TutorialHighlightTarget highlightTarget = GetCurrentTarget();
 			if (currentTargetDisplay == list)
 			{
@@ -1183,7 +1184,7 @@ namespace UserInterface.Managers
 					listItemIndex = list.ItemCount + listItemIndex;
 				}
 			}
-			else if (highlightTarget.SetupParam is int)
+			else if (highlightTarget?.SetupParam is int)
 			{
 				if (highlightTarget.OriginalParent == list || DisplayObjectUtilities.IsDisplayObjectChildOf(highlightTarget.OriginalParent, list))
 				{
