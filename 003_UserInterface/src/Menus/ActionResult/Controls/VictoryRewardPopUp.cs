@@ -50,6 +50,8 @@ namespace UserInterface.Menus.ActionResult.Controls {
        
         private NineSliceBase mc_background;
         private Sprite mc_screen;
+        private float _baseBackgroundHeight;
+        private float _baseConfirmY;
 
         #endregion
 
@@ -83,6 +85,8 @@ namespace UserInterface.Menus.ActionResult.Controls {
             // Keeps the button 30 units above the bottom edge of the background. The gear branch
             // shifts it further down when the background grows.
             this.btn_confirm.Y = (this.mc_background.Height - btn_confirm.Height - 30);
+            this._baseBackgroundHeight = this.mc_background.Height;
+            this._baseConfirmY = this.btn_confirm.Y;
             this.btn_confirm.Label = "OK";
             this.mc_content.AddChild(this.btn_confirm);
 
@@ -186,6 +190,8 @@ namespace UserInterface.Menus.ActionResult.Controls {
             this.btn_champion.Visible = false;
             this.mc_gearHolder.Visible = false;
             this.mc_scrollHolder.Visible = false;
+            this.mc_background.Resize(mc_background.Width, this._baseBackgroundHeight);
+            this.btn_confirm.Y = this._baseConfirmY;
 
             // Any type other than the two named cases is treated as a currency reward, and its Id
             // is used for the icon path and the title.
@@ -213,8 +219,8 @@ namespace UserInterface.Menus.ActionResult.Controls {
                     // by the same amount.
                     if (subStatsCount > 2) {
                         var offset = (subStatsCount - 2) * 33;
-                        // Adds to the current size, not the original one. Setting a gear reward
-                        // again on the same instance makes the panel grow further each time.
+                        // Adds to the original size, which is restored at the start of each
+                        // refresh, so the panel does not grow further on repeated assignments.
                         this.mc_background.Resize(mc_background.Width, mc_background.Height + offset);
                         this.btn_confirm.Y = this.btn_confirm.Y + offset;
                     }
