@@ -666,6 +666,7 @@ namespace UserInterface.Menus.ActionResult
             if (obj == null)
             {
                 Root.UnknownAlert();
+                RemoveBlocker(null);
                 return;
             }
 
@@ -695,6 +696,7 @@ namespace UserInterface.Menus.ActionResult
 
                 default:
                     Root.UnknownAlert();
+                    RemoveBlocker(null);
                     break;
             }
         }
