@@ -533,9 +533,9 @@ namespace UserInterface.Menus.ActionResult
 
         public override void OnBackKeyPress()
         {
-            // tf_continue stays visible until the second tap, so back skips the intro in that
-            // window; once the buttons show, back acts as Continue.
-            if (tf_continue.Visible)
+            // While the countdown runs, back acts as the first tap; once the buttons show, back
+            // acts as Continue.
+            if (tf_continue.Visible && tween_timer != null)
                 TapToContinueHandler1(null, null);
             else if (mc_buttonHolder.Visible)
                 ContinueTouchEndHandler(null, null);
