@@ -388,7 +388,7 @@ namespace UserInterface.Menus.ActionResult
         {
             // Back follows the visible stage: during the intro it acts as the first tap, and once
             // the buttons are shown it acts as Continue. In other stages it does nothing.
-            if (tf_continue.Visible)
+            if (tf_continue.Visible && tween_timer != null)
             {
                 TapToContinueHandler1(null, null);
             }
