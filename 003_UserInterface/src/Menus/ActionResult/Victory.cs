@@ -489,6 +489,7 @@ namespace UserInterface.Menus.ActionResult
 			base.UnregisterFocusedListeners();
 			list_rewards.ItemData -= RewardsItemDataHandler;
 			list_rewards.ItemTap -= RewardsItemTapHandler;
+			list_champions.ItemData -= ChampionsItemDataHandler;
 			btn_energy.TouchEnd -= EnergyTouchEndHandler;
 			btn_replay.TouchEnd -= ReplayTouchEndHandler;
 			btn_next.TouchEnd -= NextTouchEndHandler;
@@ -567,7 +568,15 @@ namespace UserInterface.Menus.ActionResult
 						heroesMaxLevel = heroesMaxLevel && c.Level == c.MaxLevel;
 					}
 				}
-				if (heroesMaxLevel && miscEqualsBasic)
+				if (heroesMaxLevel && miscEqualsBasic && _playerProfileBridge.PlayerLevelUpData != null)
+				{
+					// A pending player level-up is shown first. Its close handler continues the flow.
+					Tween.DelayedCall(2900f, delegate
+					{
+						ShowLevelUp();
+					}, null, tweenCancellationToken);
+				}
+				else if (heroesMaxLevel && miscEqualsBasic)
 				{
 					// Arena goes to the score tap-to-continue first. Other modes go straight to
 					// the ad offer.
@@ -1467,7 +1476,11 @@ namespace UserInterface.Menus.ActionResult
 				}
 				if (list.Count == 0)
 				{
-					if (GameplayBridge.LevelType == LevelType.Arena)
+					if (_playerProfileBridge.PlayerLevelUpData != null)
+					{
+						ShowLevelUp();
+					}
+					else if (GameplayBridge.LevelType == LevelType.Arena)
 					{
 						ShowTapToContine(null);
 					}
