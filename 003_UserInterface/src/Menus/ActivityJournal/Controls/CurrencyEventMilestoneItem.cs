@@ -13,6 +13,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
     public class CurrencyEventMilestoneItem : Sprite, IFastAccess
     {
         MilestoneState _state;
+        bool _stateApplied;
 
         BitmapBase mc_notch;
         TextBase tf_milestone;
@@ -28,12 +29,13 @@ namespace UserInterface.Menus.ActivityJournal.Controls
             get { return _state; }
             set
             {
-                // Returns early when nothing changed. If the first value assigned equals the
-                // field's default, no visuals are applied and the constructor's look stays.
-                if (_state == value)
+                // Returns early when nothing changed. The first value assigned always applies
+                // its visuals, even if it equals the field's default.
+                if (_state == value && _stateApplied)
                     return;
 
                 _state = value;
+                _stateApplied = true;
 
                 switch (_state)
                 {
@@ -57,7 +59,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
         public CurrencyEventMilestoneItem()
         {
             // Starts with the "off" notch. The label colour below is the Levelled colour, so both
-            // only agree with the state after State is set to a different value.
+            // only agree with the state after State is first set.
             mc_notch = new BitmapBase(menuEvent.event_currency_progressBar_separator_off);
             mc_notch.Name = "mc_notch";
             mc_notch.X = -2;
