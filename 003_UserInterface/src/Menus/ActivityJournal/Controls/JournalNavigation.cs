@@ -88,7 +88,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
             list_tabs.ItemDeselect += TabsItemDeselectHandler;
             list_tabs.ItemTap += TabsItemTapHandler;
 
-            // This handler is not removed in UnregisterEventListeners, so the bridge keeps a
+            // This handler is removed in UnregisterEventListeners, so the bridge does not keep a
             // reference to this control after it stops listening.
             _questBridge.OnQuestEvent += OnQuestEvent;
         }
@@ -101,6 +101,11 @@ namespace UserInterface.Menus.ActivityJournal.Controls
             list_tabs.ItemSelect -= TabsItemSelectHandler;
             list_tabs.ItemDeselect -= TabsItemDeselectHandler;
             list_tabs.ItemTap -= TabsItemTapHandler;
+
+            if (_questBridge != null)
+            {
+                _questBridge.OnQuestEvent -= OnQuestEvent;
+            }
         }
 
         public override void Show()
