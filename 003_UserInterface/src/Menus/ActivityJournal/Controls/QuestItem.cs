@@ -225,11 +225,10 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 
             var callback = new Action<UserInterfaceRequestResponse>((response) =>
             {
-                // The response can arrive after the row has left the stage, so nothing runs once
-                // there is no stage or data. The root is looked up again for the same reason.
-                if (ItemVO == null || Stage == null)
-                    return;
-                root = (RootManager)Stage.GetChildByName(Global.RootName);
+                // The response can arrive after the row has left the stage. The root is looked up
+                // again while there is a stage, and the root captured at tap time is used otherwise.
+                if (Stage != null)
+                    root = (RootManager)Stage.GetChildByName(Global.RootName);
                 if (root != null)
                 {
                     // This name must match the TransactionBegin in the claim path, or the throbber
