@@ -200,6 +200,8 @@ namespace UserInterface.Menus.ActivityJournal
 			list_topics.ItemSelect += TopicsItemSelectHandler;
 			list_topics.ItemDeselect += TopicsItemDeselectHandler;
 			list_topics.ItemData += TopicsItemDataHandler;
+			if (list_hints != null)
+				list_hints.ItemData += HintsItemDataHandler;
 			btn_redirection.TouchEnd += RedirectionTouchEndHandler;
 		}
 
