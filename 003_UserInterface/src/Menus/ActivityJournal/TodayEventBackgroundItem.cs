@@ -13,6 +13,7 @@ namespace UserInterface.Menus.ActivityJournal
 		private GameCrmComponent _crmComponent;
 		public GameCrmComponent.GameNewsFeedItem CRMEventItem { get; internal set; }
 		private Tween _tween;
+		private bool _removedFromStage;
 
 		public bool IsDownloadableImage;
 		public bool IsDownloading;
@@ -42,6 +43,7 @@ namespace UserInterface.Menus.ActivityJournal
 			// Unsubscribing lets the handler run only once; killing the tween stops a pending
 			// retry after removal.
 			RemovedFromStage -= RemovedFromStageHandler;
+			_removedFromStage = true;
 
 			if (_tween != null)
 			{
@@ -77,7 +79,8 @@ namespace UserInterface.Menus.ActivityJournal
 			}
 
 			//Retry after 1 second.
-			_tween = Tween.DelayedCall(1000, RetryDownloading, null, null);
+			if (!_removedFromStage)
+				_tween = Tween.DelayedCall(1000, RetryDownloading, null, null);
 		}
 
 		private void RetryDownloading(object param)
