@@ -347,8 +347,8 @@ namespace UserInterface.Menus.BossDungeon
 			// Shows the slab before the new one as the leftmost, so the new one is visible. When
 			// the new one is last, the list starts one further back.
 			int index = (num == this._gameplayBridge.GetScenarioCount(null) - 1) ? (currentScenarioIndex - 1) : currentScenarioIndex;
-			this.list_scenarios.DisplayList(index);
-			this.PlayUnlockAnimation(this.list_scenarios.GetItemByDataIndex(num) as SoloScenarioItem);
+			this.list_scenarios.DisplayList(index + this._activeChampionEventIDs.Count);
+			this.PlayUnlockAnimation(this.list_scenarios.GetItemByDataIndex(num + this._activeChampionEventIDs.Count) as SoloScenarioItem);
 		}
 
 		private void PlayUnlockAnimation(SoloScenarioItem item)
