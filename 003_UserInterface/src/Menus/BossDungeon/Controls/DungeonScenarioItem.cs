@@ -303,6 +303,7 @@ namespace UserInterface.Menus.BossDungeon.Controls
                         BgWidth = BgWidth;
                         break;
                 }
+                BgWidth = BgWidth;
             }
             else if (_scenarioVO.LevelType == Game.LevelType.ChampionEvent)
             {
@@ -386,7 +387,7 @@ namespace UserInterface.Menus.BossDungeon.Controls
                     // the list. For example, with 3 visible items, 5 missions and a focus of 4,
                     // the sum is 7, which is more than 5, so the focus becomes 5 - 3 = 2.
                     if (ListMissions.VisibleItems + FocusedMissionIndex > ListMissions.ItemCount)
-                        FocusedMissionIndex = ListMissions.ItemCount - ListMissions.VisibleItems;
+                        FocusedMissionIndex = Math.Max(0, ListMissions.ItemCount - ListMissions.VisibleItems);
 
                     ListMissions.DisplayList(FocusedMissionIndex);
                 }
