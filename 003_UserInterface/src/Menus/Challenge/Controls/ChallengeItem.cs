@@ -733,7 +733,7 @@ namespace UserInterface.Menus.Challenge.Controls
 				}
 				else if (ItemVO.IsCompleted && ItemVO.IsClaimed)
 				{
-					tf_label.Visible = btn_claim.Visible;
+					tf_label.Visible = true;
 					tf_label.StringID = "menu.missions_completed";
 					tf_label.Filters = new Filter[] { new GlowFilter(Color32.FromARGB(0x6635AFE5), 25, 25, 3f) };
 					mc_glow.Visible = false;
