@@ -455,7 +455,7 @@ namespace UserInterface.Menus.Chat
             
             tab.IsSelected = (list_tabs.SelectedIndex == e.ItemIndex);
             // Tab labels come from their position: index 0 is global and any other index is guild.
-            tab.LabelID = LocalizationManager.FromStringID(e.ItemIndex == 0 ? "menu.chat_tab_global" : "menu.chat_tab_guild");
+            tab.LabelID = e.ItemIndex == 0 ? "menu.chat_tab_global" : "menu.chat_tab_guild";
         }
 
         private void TabsItemSelectHandler(object sender, ListViewItemEventArgs e)
