@@ -53,8 +53,8 @@ namespace UserInterface.Menus.Controls.CommonMisc
                     {
                         // Without elastic overshoot the last item's right edge stops at the view's
                         // right edge.
-                        if (last.X + last.LocalBounds.Width + delta <= Setting.ViewBounds.Right)
-                            actualMoveDistance = Setting.ViewBounds.Right - (last.X + last.LocalBounds.Width);
+                        if (last.X + last.LocalBounds.Left - (1 - Setting.ItemScale) * last.LocalBounds.Left + GetLastItemsMaxWidth() + delta <= Setting.ViewBounds.Right + lastFirstMainItemDistance)
+                            actualMoveDistance = Setting.ViewBounds.Right + lastFirstMainItemDistance - last.X - last.LocalBounds.Left + (1 - Setting.ItemScale) * last.LocalBounds.Left - GetLastItemsMaxWidth();
                         else
                             actualMoveDistance = delta;
                     }
