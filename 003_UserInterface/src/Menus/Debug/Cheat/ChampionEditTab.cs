@@ -160,9 +160,9 @@ namespace UserInterface.Menus.Debug.Cheat
 		{
 			// This key must match the TransactionEnd key in OnDebugHeroRemovedHandler, or the
 			// throbber stays up.
-			Root.GetControl<Throbber>().TransactionBegin("CheatRemoveAllChampions", null, true);
 			if(_targetChampion != null)
 			{
+				Root.GetControl<Throbber>().TransactionBegin("CheatRemoveAllChampions", null, true);
 				_inventoryBridge.DebugRemoveChampionRequest(_targetChampion, OnDebugHeroRemovedHandler);
 			}
 		}
@@ -220,36 +220,36 @@ namespace UserInterface.Menus.Debug.Cheat
 
 		private void OnMaxLevelBtnTouchEnd(object sender, Ixtarex.Engine.UI.Flash.Display.TouchEventArgs touchEvent)
 		{
-			Root.GetControl<Throbber>().TransactionBegin("CheatHeroTransaction", null, true);
 			if(_targetChampion != null)
 			{
+				Root.GetControl<Throbber>().TransactionBegin("CheatHeroTransaction", null, true);
 				_inventoryBridge.DebugChampionMaxLevelRequest(_targetChampion, OnDebugHeroTransactionHandler);
 			}
 		}
 
 		private void OnStarUpBtnTouchEnd(object sender, Ixtarex.Engine.UI.Flash.Display.TouchEventArgs touchEvent)
 		{
-			Root.GetControl<Throbber>().TransactionBegin("CheatHeroTransaction", null, true);
 			if(_targetChampion != null)
 			{
+				Root.GetControl<Throbber>().TransactionBegin("CheatHeroTransaction", null, true);
 				_inventoryBridge.DebugChampionStarUpRequest(_targetChampion, OnDebugHeroTransactionHandler);
 			}
 		}
 
 		private void OnStarDownBtnTouchEnd(object sender, Ixtarex.Engine.UI.Flash.Display.TouchEventArgs touchEvent)
 		{
-			Root.GetControl<Throbber>().TransactionBegin("CheatHeroTransaction", null, true);
 			if(_targetChampion != null)
 			{
+				Root.GetControl<Throbber>().TransactionBegin("CheatHeroTransaction", null, true);
 				_inventoryBridge.DebugChampionStarDownRequest(_targetChampion, OnDebugHeroTransactionHandler);
 			}
 		}
 
 		private void OnAwakeBtnTouchEnd(object sender, Ixtarex.Engine.UI.Flash.Display.TouchEventArgs touchEvent)
 		{
-			Root.GetControl<Throbber>().TransactionBegin("CheatHeroTransaction", null, true);
 			if(_targetChampion != null)
 			{
+				Root.GetControl<Throbber>().TransactionBegin("CheatHeroTransaction", null, true);
 				_inventoryBridge.DebugChampionAwakeRequest(_targetChampion, OnDebugHeroAwakenCompleteHandler);
 			}
 		}
@@ -359,6 +359,10 @@ namespace UserInterface.Menus.Debug.Cheat
 			if(_targetChampion != null)
 			{
 				_inventoryBridge.DebugChampionLevelUpRequest(_targetChampion, OnDebugLevelUped);
+			}
+			else
+			{
+				Root.GetControl<Throbber>().TransactionEnd("CheatHeroTransaction");
 			}
 		}
 	}
