@@ -371,7 +371,7 @@ namespace UserInterface.Menus.Debug.Sandbox
 			else
 			{
 				this._enemyLoadout.Remove(championPortraitItem.ChampionVO.HeroID);
-				this.btn_next.MouseEnabled = (this._enemyLoadout.Count > 0);
+				this.btn_next.MouseEnabled = true;
 			}
 
 			RefreshInstructions();
