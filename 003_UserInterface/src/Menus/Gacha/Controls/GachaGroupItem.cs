@@ -710,9 +710,9 @@ namespace UserInterface.Menus.Gacha.Controls
                     tf_gachaDesc.Visible = false;
                     list_championShardsGachaPayment.Visible = false;
                     mc_mainCurrencyHolder.Visible = false;
-                    // This reads the first entry without checking for null, so a Regular group
-                    // with an empty list fails here.
-                    mc_shardAmountHolder.Visible = _gachaGroupVO.Type == GachaGroupType.Regular && _gachaGroupVO.GachaList.FirstOrDefault().PrimaryCurrencyId.ToLower().Contains("shard");
+                    // This reads the first entry, so a Regular group with an empty list shows no
+                    // shard counter.
+                    mc_shardAmountHolder.Visible = _gachaGroupVO.Type == GachaGroupType.Regular && _gachaGroupVO.GachaList.FirstOrDefault()?.PrimaryCurrencyId.ToLower().Contains("shard") == true;
 
                     tf_timer.X = 195;
                     tf_reset.X = -48;
@@ -729,8 +729,8 @@ namespace UserInterface.Menus.Gacha.Controls
                     GachaVO fgachavo = _gachaGroupVO.GachaList.FirstOrDefault();
                     GachaBridge gachaBridge = root.GetBridge<GachaBridge>();
                     // The first entry's Id is used to find a time-limited event. A group with no
-                    // entries fails at this lookup.
-                    TimeLimitedExclusiveSummon timeLimitedExclusiveSummon =  gachaBridge.Profile.GetEventById<TimeLimitedExclusiveSummon>(fgachavo.Id);
+                    // entries has no event.
+                    TimeLimitedExclusiveSummon timeLimitedExclusiveSummon = fgachavo == null ? null : gachaBridge.Profile.GetEventById<TimeLimitedExclusiveSummon>(fgachavo.Id);
 
                     if (timeLimitedExclusiveSummon != null)
                     {
