@@ -213,7 +213,7 @@ namespace UserInterface.Menus.Gacha.Controls
             }
             else if (Strength.Quality == QualityType.QUALITY_AMAZING)
             {
-                return "3d/VFX/gacha/vfx_menus_gacha_result_strength_orange.bdae";
+                return "3d/VFX/menus/gacha/vfx_menus_gacha_result_strength_orange.bdae";
             }
             return null;
         }
