@@ -239,9 +239,11 @@ namespace UserInterface.Menus.Guild.Controls
 
 			// GUILD BANK AMOUNT
 			mc_guildBankAmount = new FreemiumBarCurrencyButton("GuildBankMoney") { Name = "mc_guildBankAmount", ScaleX = 1.2f, ScaleY = 1.2f, X = 580, Y = 105 };
+			mc_guildBankHolder.AddChild(mc_guildBankAmount);
 
 			// GUILD BANK SEPARATOR
 			Sprite mc_shopSeparator = new BitmapBase(menuGuild.guild_home_title_separator) { Name = "mc_shopSeparator", X = 500, Y = 97 };
+			mc_guildBankHolder.AddChild(mc_shopSeparator);
 
 			// The shop button sits in the bank holder at the holder's left edge, X 42.
 			btn_shop = new SimpleButton(commonButton.btn_large) { Name = "btn_shop", X = 42, Y = 45 };
