@@ -150,11 +150,11 @@ namespace UserInterface.Menus.Guild.Controls {
             tf_guildUpgradedStatsDesc.StringID = "guild.upgrade_next_level_desc";
             mc_guildUpgradeStats.AddChild(tf_guildUpgradedStatsDesc);
 
-            // Same settings as the current-level list; its X is 143 against 47 on the left because
-            // the right frame sits at a different offset inside its sprite.
+            // Same settings as the current-level list; its X is 47 as on the left because
+            // both frames sit at the origin of their sprites.
             list_guildUpgradedStats = new ScrollableListBase(Ixtarex.Engine.UI.Controls.ListStrategies.Vertical, typeof(GuildStatItem), rectangle, rectangle, 1f, 2, 7f, 20f, false, 0.1f, 0.1f, 0.75f, 20f);
             list_guildUpgradedStats.Name = "list_guildUpgradedStats";
-            list_guildUpgradedStats.X = 143f;
+            list_guildUpgradedStats.X = 47f;
             list_guildUpgradedStats.Y = 271f;
             mc_guildUpgradeStats.AddChild(list_guildUpgradedStats);
 
