@@ -33,7 +33,7 @@ namespace UserInterface.Menus.Guild.Controls
             {
                 _stat = value;
                 // Only the displayed text gets the colour markup. The raw value stays in _stat.
-                tf_statAmount.Text = _hasBonus == true ? (String.Format("<font color='{0}'>{1}</font>", 0x65FA23u, _stat)) : _stat;
+                tf_statAmount.Text = _hasBonus == true ? (String.Format("<font color='#{0:X6}'>{1}</font>", 0x65FA23u, _stat)) : _stat;
             }
         }
 
