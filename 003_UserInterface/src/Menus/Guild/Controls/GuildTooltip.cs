@@ -215,10 +215,15 @@ namespace UserInterface.Menus.Guild.Controls
             // Button handlers are attached on every Show and detached in Hide. The two methods
             // must stay paired, or each reopening adds another handler and one tap runs the action
             // twice.
+            btn_viewProfile.TouchEnd -= OnViewProfileTouchEndHandler;
             btn_viewProfile.TouchEnd += OnViewProfileTouchEndHandler;
+            btn_addFriend.TouchEnd -= OnAddFriendTouchEndHandler;
             btn_addFriend.TouchEnd += OnAddFriendTouchEndHandler;
+            btn_promote.TouchEnd -= OnPromoteTouchEndHandler;
             btn_promote.TouchEnd += OnPromoteTouchEndHandler;
+            btn_demote.TouchEnd -= OnDemoteTouchEndHandler;
             btn_demote.TouchEnd += OnDemoteTouchEndHandler;
+            btn_kick.TouchEnd -= OnKickTouchEndHandler;
             btn_kick.TouchEnd += OnKickTouchEndHandler;
 
             // Starts fully transparent. The tween below fades the menu in to alpha 1 over 250.
@@ -407,9 +412,8 @@ namespace UserInterface.Menus.Guild.Controls
 
         private void DemoteCallBack(ClanOperationRequestResponse obj)
         {
-            // Unlike the other callbacks, this also returns when PlayerData is null, and then the
-            // "DemoteMember" transaction is never ended.
-            if (Root == null || PlayerData == null)
+            // Like the other callbacks, this returns early only when Root is null.
+            if (Root == null)
             {
                 return;
             }
