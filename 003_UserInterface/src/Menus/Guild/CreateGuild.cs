@@ -367,7 +367,8 @@ namespace UserInterface.Menus.Guild
             base.OnFocusIn(sender, e);
             // The cost is read again each time the menu gains focus, so the button shows the
             // current clan creation cost rather than a value fixed at Init.
-            btn_create.Cost = guildComponent.GetClanSpecs().CreationCost.Amount;
+            if (guildComponent != null)
+                btn_create.Cost = guildComponent.GetClanSpecs().CreationCost.Amount;
         }
 
         protected override void OnPush(object sender, MenuEventArgs e)
