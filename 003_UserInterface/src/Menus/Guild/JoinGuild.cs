@@ -336,14 +336,16 @@ namespace UserInterface.Menus.Guild
             base.OnFocusIn(sender, e);
             // Opens the "SearchGuild" throbber transaction; searchCallBackAtStart closes it under
             // the same id.
-            Root.GetControl<Throbber>().TransactionBegin("SearchGuild", null, true);
+            if (guildComponent != null)
+                Root.GetControl<Throbber>().TransactionBegin("SearchGuild", null, true);
 
             // Searching with no "input" key asks for the recommended list instead of a name
             // search.
             Dictionary<string, object> dictionary_1 = new Dictionary<string, object>();
 
-            // When the component is missing the callback never runs, so the throbber transaction
-            // stays open.
+            // When the component is missing no throbber transaction is opened and no request is
+            // made.
+            FromSearch = false;
             guildComponent?.SearchClan(dictionary_1, searchCallBackAtStart);
         }
 
