@@ -518,6 +518,10 @@ namespace UserInterface.Menus.HUD.Controls
 					tween_pulse = null;
 				}
 				mc_pulse.Visible = false;
+				if (isDangerSFXPlaying) {
+					Root.GetBridge<Bridges.Sound.SoundBridge> ().StopLoopedSFX ("sfx_hero_danger_loop");
+					isDangerSFXPlaying = false;
+				}
 			}
 		}
 		#region IFastAccess implementation
