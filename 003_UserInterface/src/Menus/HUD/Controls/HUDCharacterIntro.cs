@@ -283,11 +283,11 @@ namespace UserInterface.Menus.HUD.Controls
                cancellationToken: _cancellationToken);
 
             // A tween on this sprite with no target values works as a timer. Its duration,
-            // DurationDelay * 2, matches the name title's delay, so OnComplete fires once the
-            // title's slide-out has run its own length.
+            // DurationDelay * 2 + DurationSlideOut, matches the name title's delay plus its
+            // slide-out, so OnComplete fires once the title's slide-out has run its own length.
             TweenLite.To(
                 this,
-                DurationDelay * 2,
+                DurationDelay * 2 + DurationSlideOut,
                 new TweenLiteArgs(
                     onComplete: AnimationComplete
                 ),
