@@ -113,8 +113,8 @@ else
          this.mc_barFull = new global::UserInterface.Components.AssetBase(global::UserInterface.Assets.menuHUD.hud_chase_bar_full);
          this.mc_barFull.Name = "mc_barFull";
          // _barWidth is read here, before mc_barFull is added as a child, so it reflects only the
-         // children already in mc_bar. AddBarricade positions markers against this value, not
-         // against _barFullWidth.
+         // children already in mc_bar. AddBarricade positions markers against _barFullWidth, not
+         // against this value.
          this._barWidth = this.mc_bar.Width;
          this.mc_barFull.Y = this.mc_barFull.Height * -0.5f;
          // Shifts the doubled-scale empty track left so its right end lines up with the right end
@@ -145,6 +145,8 @@ else
          this.mc_bar.AddChild(this.mc_pivot);
          this.mc_bar.X = -40;
          this.mc_bar.Y = (float)130;
+         this._percent = 1;
+         this.Percent = 0;
       }
       
 
@@ -158,9 +160,9 @@ else
          global::UserInterface.Components.AssetBase mc = new global::UserInterface.Components.AssetBase(global::UserInterface.Assets.menuHUD.hud_chase_icon_block);
          mc.Name = "mc_barricade";
          mc.Y = -mc.Height * 0.5f;
-         // Centres the marker on the ratio point. For example, with _barWidth 300, ratio 0.25 and
+         // Centres the marker on the ratio point. For example, with _barFullWidth 300, ratio 0.25 and
          // a marker 20 wide, X is 75 - 10 = 65.
-         mc.X = this._barWidth * ratio - mc.Width * 0.5f;
+         mc.X = this._barFullWidth * ratio - mc.Width * 0.5f;
          this.mc_bar.AddChild(mc);
          this._barricades++;
       }

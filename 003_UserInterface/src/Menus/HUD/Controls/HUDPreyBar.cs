@@ -29,7 +29,9 @@ namespace UserInterface.Menus.HUD.Controls
 					return;
 
 				_percent = value;
-				mc_bossPivotHolder.X = _barFullWidth * _percent;
+				// The base constructor sets Percent before this class has made the holder.
+				if (mc_bossPivotHolder != null)
+					mc_bossPivotHolder.X = _barFullWidth * _percent;
 			}
 		} 
 
