@@ -51,7 +51,7 @@ namespace UserInterface.Menus.HUD.Controls
             // The count text is centred on its holder's origin so that the scale tween below grows
             // it around its middle; the holder then moves so the centre lands near X 245.
             this.tf_value.X = this.tf_value.Width * -0.5f;
-            this.mc_valueHolder.X = 245f - this.tf_value.Width * 0.5f;
+            this.mc_valueHolder.X = 245f;
             this.mc_valueHolder.ScaleX = (float)(2);
             this.mc_valueHolder.ScaleY = (float)(2);
             // Cancels any running pop tween started with this widget as its token, so rapid count
