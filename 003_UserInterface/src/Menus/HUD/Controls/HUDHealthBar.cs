@@ -416,6 +416,8 @@ namespace UserInterface.Menus.HUD.Controls
             mc_element.ScaleX = mc_element.ScaleY = 0.4f;
             mc_element.X = 46;
             mc_element.Y = mc_element.Y = 46;
+            mc_element.Visible = false;
+            mc_barHolder.AddChild(mc_element);
 #endregion
 
             tf_debug = new TextBase();
@@ -655,9 +657,12 @@ namespace UserInterface.Menus.HUD.Controls
                 sprite.Y = PositionOfBottom.Y - PositionOfTop.Y - 250.0f - (combatText.Type == CombatTextType.Status ? 25 : 50) * yOffset++;
                 sprite.IsBitmapFont = animationData != null && animationData.ImageFont;
                 sprite.CombatTextAnimationComplete += CombatTextAnimationCompleteHandler;
-                // This dereferences animationData without a null check, although the line above
+                // The colour is set only when animationData is present, as the line above also
                 // guards against null.
-                sprite.TextColor = animationData.FontColor;
+                if (animationData != null)
+                {
+                    sprite.TextColor = animationData.FontColor;
+                }
                 sprite.TextSupportsEmbeddedImage = combatText.Type == CombatTextType.Status;
                 sprite.CombatText = combatText.Text;
                 sprite.Animate(combatText.Type, CharacterRole, combatText.SourceCharacterRole, Element, combatText.SourceCharacterElement, direction, showArrowIcon);
@@ -1044,10 +1049,9 @@ namespace UserInterface.Menus.HUD.Controls
                     {
                         if (buff.Duration != null)
                         {
-                            // This sums the Milliseconds component of each TimeSpan, not the total
-                            // milliseconds, so durations of a second or more wrap.
-                            remainTime += buff.RemainingTime.Value.Milliseconds;
-                            maxTime += buff.Duration.Value.Milliseconds;
+                            // This sums the total milliseconds of each TimeSpan.
+                            remainTime += (float)buff.RemainingTime.Value.TotalMilliseconds;
+                            maxTime += (float)buff.Duration.Value.TotalMilliseconds;
                         }
                     }
                 }
