@@ -77,6 +77,8 @@ namespace UserInterface.Menus.HUD.Controls
 				{
 					SetState(false);
 				}
+				else if (_quantity > 0 && _cooldown <= 0 && IsInCooldown)
+					IsInCooldown = false;
 				else if (_quantity > 0 && !IsInCooldown)
 					SetState(true);
 			}
