@@ -213,9 +213,9 @@ namespace UserInterface.Menus.HUD.Controls
 				}
 				_skillElement = value;
 
-				// A new element matters only for tinted icons, so an untinted icon stays up to
-				// date.
-				IsIconUpToDate = !IsSkillTinted;
+				// A new element matters only for tinted icons, so an untinted icon keeps its
+				// current state.
+				IsIconUpToDate = IsIconUpToDate && !IsSkillTinted;
 			}
 		}
 
@@ -1223,7 +1223,7 @@ namespace UserInterface.Menus.HUD.Controls
 			{
 				if (_channelingPercent > 0 && _channelingPercent < 1f)
 				{
-					ChannelingProgressBar.Visible = false;
+					ChannelingProgressBar.Visible = true;
 					ChannelingProgressBar.Percent = 1f - _channelingPercent;
 					if (string.IsNullOrEmpty(SkillData.LocId))
 					{
