@@ -105,8 +105,9 @@ namespace UserInterface.Menus.HUD.Controls
             tf_level.Align = TextFormatAlign.Right;
             tf_level.UseDefaultShadow = false;
             // This has to run after tf_level is created, because the Level setter writes into it.
-            // tf_level is never added as a child here.
+            // tf_level is added as a child once its text is set.
             Level = 1;
+            AddChild(tf_level);
 
             tf_description  = new TextBase();
             tf_description.Name = "tf_description";
