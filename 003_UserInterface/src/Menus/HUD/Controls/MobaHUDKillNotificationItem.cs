@@ -58,15 +58,15 @@ namespace UserInterface.Menus.HUD.Controls
             _killerCharacterComponent = killerCharacter;
             _victimCharacterComponent = victimCharacter;
 
-            // Only the killer's faction is null-checked, yet the victim's faction is read in the
-            // next branch.
+            // The victim's faction may be null as well; such a victim counts as not allied with the
+            // player.
             if (killerCharacter.Faction != null)
             {
 				if(killerIsPlayer)
 				{
 					Colorize.Tint(mc_swordShadow, 0x00ff00, 80);
 				}
-                else if (!victimCharacter.Faction.IsAllyWithPlayer())
+                else if (victimCharacter.Faction == null || !victimCharacter.Faction.IsAllyWithPlayer())
                 {
                     Colorize.Tint(mc_swordShadow, 0x0000ff, 60);
                 }
