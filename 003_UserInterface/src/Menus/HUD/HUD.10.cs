@@ -86,8 +86,7 @@ namespace Controls
             btn_facebook.ConnectedStrId = "menu.settings_facebook_btn_already_connected";
             btn_facebook.DisconnectedStrId = "menu.settings_facebook_btn_connect";
             this.mc_content.AddChild(btn_facebook);
-            // IsLoggedIn is read once here and is never updated after a login or logout, so the
-            // button's connected state can only come from this value.
+            // IsLoggedIn is read here and read again after each login or logout completes.
             btn_facebook.IsLoggedIn = Root.GetBridge<SettingBridge>().IsSocialNetworkLoggedIn(Sns.FB);
 
             // Center is called last, after the background has set the content size.
@@ -140,6 +139,7 @@ namespace Controls
         {
             //hide throbber when logout completed
             Root.GetControl<UserInterface.Controls.Throbber.Throbber>().TransactionEnd("snsConnect");
+            btn_facebook.IsLoggedIn = Root.GetBridge<SettingBridge>().IsSocialNetworkLoggedIn(Sns.FB);
 
             //show generic alert with social network connection result
             Root.GetControl<GenericAlert>().Alert("menu.settings_facebook_disconnect_body_" + obj.ToString(), "menu.settings_facebook_disconnect_title", "menu.common_btn_ok"
@@ -150,6 +150,7 @@ namespace Controls
         {
             //hide throbber when login completed
             Root.GetControl<UserInterface.Controls.Throbber.Throbber>().TransactionEnd("snsConnect");
+            btn_facebook.IsLoggedIn = Root.GetBridge<SettingBridge>().IsSocialNetworkLoggedIn(Sns.FB);
 
             //show generic alert with social network connection result
             Root.GetControl<GenericAlert>().Alert("menu.settings_facebook_connect_body_" + obj.ToString(), "menu.settings_facebook_connect_title", "menu.common_btn_ok"
