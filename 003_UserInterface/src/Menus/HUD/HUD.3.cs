@@ -83,6 +83,8 @@ namespace UserInterface.Menus.HUD
             base.Stage.World.AppFocusLost += AppFocusLostHandler;
             base.Stage.World.AppFocusGained += AppFocusGainedHandler;
             btn_move.JoystickChange += MoveJoystickMoveHandler;
+            _healthBarsComponent.HealthBarRegisterEvent -= HealthBarRegisterHandler;
+            _healthBarsComponent.HealthBarInfoChangedEvent -= HealthBarUpdateHandler;
             _healthBarsComponent.HealthBarRegisterEvent += HealthBarRegisterHandler;
             _healthBarsComponent.HealthBarInfoChangedEvent += HealthBarUpdateHandler;
             _hudComponent.PlayerCharacterInfoUpdateEvent += CharacterInfoUpdateHandler;
@@ -153,6 +155,7 @@ namespace UserInterface.Menus.HUD
             _hudComponent.TransitionEndEvent -= TransitionEndHandler;
             _hudComponent.ErrorMessageEvent -= ErrorMessageHandler;
             _hudComponent.UpdateCharacterComboEvent -= UpdateCharacterComboEventHandler;
+            _potionManagerComponent.PotionsChangedEvent -= PotionsChangedEventHandler;
             _hudComponent.OrientationChangedEvent -= OrientationChangedEventHandler;
             _controlModeManager.ControlChangeEvent -= ControlChangeEventHandler;
             base.Stage.StageResized -= StageResizedHandler;
