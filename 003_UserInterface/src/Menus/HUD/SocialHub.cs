@@ -1590,7 +1590,7 @@ namespace UserInterface.Menus.HUD
                 case TAB_IDX_GUILD:
                     // A player in a clan opens guild info. Otherwise the guild browser opens.
                     var playerClan = Stage.World.Clan.GetUserComponent<GameClanComponent>( Root.Profile.FedId );
-                    if ( playerClan.HasClan)
+                    if ( playerClan != null && playerClan.HasClan)
                     {
                         MenuStack.Push( typeof( GuildInfo ) );
                     }
@@ -1729,7 +1729,7 @@ namespace UserInterface.Menus.HUD
             {
                 if ( tempList [0] == "friend" )
                 {
-                    ShowPlayerProfile( tempList [1], tempList [2] );
+                    ShowPlayerProfile( tempList [1], tempList.Length > 2 ? tempList [2] : null );
                     return;
                 }
                 else if ( tempList [0] == "shop" )
@@ -1750,7 +1750,7 @@ namespace UserInterface.Menus.HUD
                     Root.GetBridge<SoundBridge>().PlaySFX( "sfx_ui_confirm" );
                     Root.MenuStack.Push( typeof( UserInterface.Menus.Gacha.Gacha ), new Dictionary<string, object>() {
                             { "tabIndex" , tempList[1] },
-                            { tempList.Length > 1 ? "tabItem" : "notTriggerTutorial" , tempList.Length > 1 ? tempList[2] : bool.TrueString },
+                            { tempList.Length > 2 ? "tabItem" : "notTriggerTutorial" , tempList.Length > 2 ? tempList[2] : bool.TrueString },
                         } );
                 }
             }
