@@ -309,11 +309,15 @@ namespace UserInterface.Menus.Inbox
         /// </summary>
         private void OnRemoveAllReadMessagesHandler(Game.ClaimAllInboxMessagesResponse obj)
         {
-            if (Root == null || Stage == null)
+            if (Root == null)
             {
                 return;
             }
             Root.GetControl<Throbber>().TransactionEnd("InboxRefresh");
+            if (Stage == null)
+            {
+                return;
+            }
 
             RefreshData();
             if (list_message.ItemCount > 0)
