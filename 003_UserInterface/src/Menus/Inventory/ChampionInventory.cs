@@ -668,7 +668,10 @@ namespace UserInterface.Menus.Inventory
                     // GetSelectedChampionIndex returns -1 when the ID is no longer in the list,
                     // for example after a filter change. In that case the first champion is used.
                     if (index < 0 || index >= list_champions.ItemCount)
+                    {
                         index = 0;
+                        SelectedChampionUniqueID = Champions[0].UniqueID;
+                    }
                 
                     // Scrolls only when the item is past the first visible window. Value is capped
                     // at ItemCount - VisibleItems so the list never scrolls past its end. Example:
@@ -1223,6 +1226,7 @@ namespace UserInterface.Menus.Inventory
         {
             if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
             {
+                Root.GetControl<Throbber>().TransactionEnd("InventoryEquipGear");
                 Root.TimeoutAlert();
                 return;
             }
@@ -1269,6 +1273,7 @@ namespace UserInterface.Menus.Inventory
 
             if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
             {
+                Root.GetControl<Throbber>().TransactionEnd("InventoryEquipGear");
                 Root.TimeoutAlert();
                 return;
             }
