@@ -543,9 +543,9 @@ namespace UserInterface.Menus.Inventory.Controls
 			mc_battleRating.BattleRatingAmount = GearVO.BattleRating;
 			
 			// refresh main stats
-			String gearMainValue = (GearVO.MainStats.Value > 0 ? "+" : "");
+			String gearMainValue = (GearVO.MainStats != null && GearVO.MainStats.Value > 0 ? "+" : "");
 			tf_gearMainStat.Text = LocalizationManager.FromStringID("statsName." + (gearMainStats?.GameStatsType)) + " " + gearMainValue +
-				_inventoryBridge.GetGearFormattedValue(GearVO.MainStats);
+				(GearVO.MainStats != null ? _inventoryBridge.GetGearFormattedValue(GearVO.MainStats) : "");
 			
 			
 			// refresh set effect
