@@ -151,11 +151,12 @@ namespace UserInterface.Menus.Inventory.Controls
                 // count tracks how many portraits this location uses, so the leftover pooled ones
                 // can be hidden afterwards.
                 int count = 0;
+                for (int j = 0; j < portraits.Count; j++)
+                    portraits[j].Visible = false;
                 for (int i = 0; i < _location.dailyQuests.Length; i++)
                 {
-                    // Portraits still visible from the last location are not taken as free, so
-                    // before the hide loop a shorter list may draw fresh portraits while old ones
-                    // stay shown.
+                    // All pooled portraits were hidden above, so they are taken again in pool
+                    // order before any new one is drawn.
                     var championPortrait = (ChampionPortraitItem)GetFreePortrait();
 
                     // Fixed slots: four on the first row at a step of 102 or so (720, 822, 924,
