@@ -122,7 +122,7 @@ namespace UserInterface.Menus.Loading.Controls
 			list_hints.ItemCount = _loadingHintVO.GetHintCount();
 
 			// Shifts the list so fewer cards stay centred: one card at 656 + 1024 = 1680, two at
-			// 328 + 368 and 328 + 1024. Other counts keep the last X set.
+			// 328 + 368 and 328 + 1024. Other counts put the list back at X 0.
 			switch (list_hints.ItemCount)
 			{
 				case 1:
@@ -130,6 +130,9 @@ namespace UserInterface.Menus.Loading.Controls
 					break;
 				case 2:
 					list_hints.X = 328;
+					break;
+				default:
+					list_hints.X = 0;
 					break;
 			}
 		}
