@@ -90,8 +90,8 @@ namespace UserInterface.Menus.MOBA.Controls
 			this.tf_playerLevel.FontName = "BebasNeue";
 			this.tf_playerLevel.FontSize = 30;
 			this.tf_playerLevel.TextColor = 10600446u;
-			// Arabic right-aligns the level text. The separator position below still adds
-			// TextWidth to the left edge X.
+			// Arabic right-aligns the level text. The separator position below is measured from
+			// the visible right edge of the text.
 			this.tf_playerLevel.Align = ((LocalizationManager.CurrentLanguage == LanguageInfo.ArabicModernStandard) ? TextFormatAlign.Right : TextFormatAlign.Left);
 			base.AddChild(this.tf_playerLevel);
 			this.tf_playerName = new TextBase();
@@ -207,7 +207,12 @@ namespace UserInterface.Menus.MOBA.Controls
 				// The separator follows the level text and the score follows the separator, so
 				// these must run after the level text is set. For example, if TextWidth is 60, the
 				// separator lands at 281 + 60 + 11 = 352 and the score at 367.
-				this.mc_separator.X = this.tf_playerLevel.X + this.tf_playerLevel.TextWidth + 11f;
+				bool levelRightAligned = this.tf_playerLevel.Align == TextFormatAlign.Right;
+				if (levelRightAligned)
+				{
+					this.tf_playerLevel.X = 281f - this.tf_playerLevel.Width + this.tf_playerLevel.TextWidth;
+				}
+				this.mc_separator.X = (levelRightAligned ? this.tf_playerLevel.X + this.tf_playerLevel.Width : this.tf_playerLevel.X + this.tf_playerLevel.TextWidth) + 11f;
 				this.mc_mobaLeagueIcon.ImagePath = this._friendVO.MobaLeagueImagePath;
 				this.tf_mobaScore.Text = string.Format("<Font face='LatinTitle'>{0}</Font>", this._friendVO.MobaScore.ToString());
 				this.tf_mobaScore.X = this.mc_separator.X + 15f;
