@@ -18,6 +18,8 @@ namespace UserInterface.Menus.MOBA.Controls
             public bool IsRoomOwner = false;
                         
             public Action<PlayerVO> OnPlayerKicked;            
+
+            private Action<PlayerVO> detachedKickCallback;
             
             private List<TextBase> list_names;
             private List<UserInterface.Controls.CommonButtons.SimpleButton> list_kickButtons;  
@@ -43,13 +45,24 @@ namespace UserInterface.Menus.MOBA.Controls
             protected override void AddedToStageHandler(object sender, EventArgs e)
             {
                 base.AddedToStageHandler(sender, e);
+                if (OnPlayerKicked == null)
+                {
+                    OnPlayerKicked = detachedKickCallback;
+                }
+                detachedKickCallback = null;
+                if (mc_kickBtnsHolder != null)
+                {
+                    mc_kickBtnsHolder.TouchEnd -= KickBtnsTouchEndHandler;
+                    mc_kickBtnsHolder.TouchEnd += KickBtnsTouchEndHandler;
+                }
             }
 
             protected override void RemovedFromStageHandler(object sender, EventArgs e)
             {
                 base.RemovedFromStageHandler(sender, e);
-                // Dropping the callback and the holder listener on removal keeps a detached list
-                // from holding on to its subscribers.
+                // The callback and the holder listener are dropped on removal and restored when
+                // the list is added back to the stage.
+                detachedKickCallback = OnPlayerKicked;
                 OnPlayerKicked = null;
                 if (mc_kickBtnsHolder != null)
                 {
