@@ -205,6 +205,7 @@ namespace UserInterface.Menus.MOBA
 			this.btn_close.Name = "btn_close";
 			this.btn_close.X = 1620;
 			this.btn_close.Y = 78;
+			this.mc_content.AddChild (this.btn_close);
 			
 			this.BlockerAlpha = 0.9f;
 			this._mobaBridge = Root.GetBridge<MobaBridge>();
