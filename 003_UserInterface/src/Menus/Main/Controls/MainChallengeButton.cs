@@ -351,6 +351,7 @@ namespace UserInterface.Menus.Main.Controls
 
     public override void Dispose()
     {
+      ReleaseVFX();
       base.Dispose();
       // This runs after base.Dispose, so any running tween is killed before the card is dropped.
       // The touch handlers are detached afterwards.
