@@ -345,6 +345,7 @@ namespace UserInterface.Menus.Main.Controls
         private void LoadPackIcons()
         {
             mc_packIconsHolder.RemoveAllChildren();
+            EventAssetZips.Clear();
             if (HasPack)
             {
                 ShopItemVO starter_pack_item = Root.GetBridge<UserInterface.Bridges.Shop.ShopBridge>().GetStarterPackItem();
@@ -418,6 +419,10 @@ namespace UserInterface.Menus.Main.Controls
             }
 
             int index = GetEventImageIndex(zip);
+            if (index >= mc_packIconsHolder.NumChildren)
+            {
+                return;
+            }
             // Math.Min caps the index at NumChildren before GetChildAt is called.
             ImageLoaderBase newsFeedIcon = mc_packIconsHolder.GetChildAt(Math.Min(index, mc_packIconsHolder.NumChildren)) as ImageLoaderBase;
             newsFeedIcon.ImagePath = image;
@@ -444,7 +449,7 @@ namespace UserInterface.Menus.Main.Controls
             int offset = HasPack ? 1 : 0;
             for (int i = 0 + offset; i < Math.Min(EventAssetZips.Count + offset, mc_packIconsHolder.NumChildren); i++)
             {
-                if (EventAssetZips.ElementAt(i) == zip)
+                if (EventAssetZips.ElementAt(i - offset) == zip)
                 {
                     if (((Sprite)mc_packIconsHolder.GetChildAt(i)).NumChildren > 1)
                     {
