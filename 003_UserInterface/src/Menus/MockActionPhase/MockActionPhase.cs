@@ -233,6 +233,12 @@ namespace UserInterface.Menus.MockActionPhase
 
         private void DebugBeatLevelCallback(Game.MissionResult result)
         {
+            // The server reply can arrive after the menu has been torn down.
+            if(Root == null)
+            {
+                return;
+            }
+
             // Ends the transaction started either by the Win button or by the countdown reaching
             // zero. Both use the same name.
             Root.GetControl<Throbber>().TransactionEnd("MockActionPhaseBeatLevel");
