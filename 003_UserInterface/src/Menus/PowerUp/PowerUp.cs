@@ -1338,6 +1338,11 @@ namespace UserInterface.Menus.PowerUp
 
 		private void EvolutionCallbackHandler(EvolutionUserInterfaceRequestResponse response)
 		{
+			// The response can arrive after the menu is gone.
+			if (this.Root == null || this._inventoryBridge == null)
+			{
+				return;
+			}
 			this.Root.GetControl<Throbber>().TransactionEnd("PowerUpEvolution");
 			this.MenuStack.GetMenuByType<ChampionInventory>().IsDataUpToDate = false;
 			if (response.Status == (UserInterfaceRequestResponse.RequestStatus)2)
@@ -1484,11 +1489,12 @@ namespace UserInterface.Menus.PowerUp
 		}
 
 		/// <summary>
-		/// Switches mode and reloads everything. MaterialIndexes is not cleared here, unlike
+		/// Switches mode and reloads everything. MaterialIndexes is cleared first, as in
 		/// SwitchTouchEndHandler.
 		/// </summary>
 		public void SetActiveMode(PowerUpModes mode)
 		{
+			this.MaterialIndexes.Clear();
 			this.ActiveMode = mode;
 			this.RefreshData(true);
 		}
