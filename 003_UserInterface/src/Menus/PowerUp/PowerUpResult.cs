@@ -256,7 +256,7 @@ namespace UserInterface.Menus.PowerUp
                     AnimateChampion(MorphemeMessage.CHARACTER_ITEM_STANCE_4);
 
                 mc_battleRatingUpgrade.oldBattleRating = 0;
-                mc_battleRatingUpgrade.currentBattleRating = PoweredUpChampion.BattleRating - OriginalChampion.BattleRating;
+                mc_battleRatingUpgrade.currentBattleRating = champion.BattleRating - OriginalChampion.BattleRating;
 
                 if (ResultType == PowerUpResultType.PowerUp)
                 {
@@ -417,10 +417,11 @@ namespace UserInterface.Menus.PowerUp
         private DisplayObject TierItemCreationHandler (Int32 itemIndex, Object[] args)
         {
             String starIconAssetID = Assets.commonIcons.icon_star;
-            if (PoweredUpChampion.Awakened)
+            ChampionVO champion = PoweredUpChampion ?? OriginalChampion;
+            if (champion.Awakened)
                 starIconAssetID = Assets.commonIcons.icon_star_awaken;
 
-            else if (!PoweredUpChampion.CanBeAwakened)
+            else if (!champion.CanBeAwakened)
                 starIconAssetID = Assets.commonIcons.icon_star_weak;
 
             BitmapBase icon = new BitmapBase(starIconAssetID);
