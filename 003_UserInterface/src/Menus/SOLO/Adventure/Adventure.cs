@@ -615,9 +615,9 @@ namespace UserInterface.Menus.SOLO.Adventure
 					break;
 
 				case AdventureMenuState.DIALOG_START:
-					nextState = AdventureMenuState.DIALOG_RUN;
+					_currentState = AdventureMenuState.DIALOG_RUN;
 					ShowDialog();
-					break;
+					return;
 
 				case AdventureMenuState.DIALOG_END:
 					nextState = AdventureMenuState.NORMAL_IDLE;
