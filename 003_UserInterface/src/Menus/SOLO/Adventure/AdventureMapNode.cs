@@ -448,7 +448,6 @@ namespace UserInterface.Menus.SOLO.Adventure
             var vfx = this.CreateVFX(filename, posX, posY, scale, rotationX, rotationY, false);
             parent?.AddChild(vfx);
             vfx.Visible = true;
-            this.list_vfxInstances.Add(vfx);
 
             // Applies menu skin and VFX setup to the model's game object after it is parented.
             MainMenuRoomComponent.SetupSkinAndVFXForMenuHierarchy(vfx.GameObject, true);
