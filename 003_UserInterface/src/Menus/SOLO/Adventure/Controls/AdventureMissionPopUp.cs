@@ -285,6 +285,10 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 
         private void RefreshDropInfo()
         {
+            while (mc_scrollPane.Content.NumChildren > 0)
+            {
+                mc_scrollPane.Content.RemoveChildAt(0);
+            }
             // A null drop table leaves only the two spacer sprites in the scroll pane.
             if (DropTableVo != null)
             {
