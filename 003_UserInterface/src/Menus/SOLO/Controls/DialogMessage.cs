@@ -133,9 +133,13 @@ namespace UserInterface.Menus.SOLO.Controls
             if (VO.Align == DialogAlign.Left)
             {
                 tf_content.X = -85;
+                tf_content.Y = 15;
                 mc_glow.X = -115;
+                mc_glow.Y = 133;
                 mc_contentBackground.X = -185;
+                mc_contentBackground.Y = 0;
                 mc_title.X = 315;
+                mc_title.Y = 570;
                 mc_title.Alpha = 0;
                 Content.X = 480;
                 Content.Alpha = 0;
@@ -196,6 +200,8 @@ namespace UserInterface.Menus.SOLO.Controls
         {
             tf_title.StringID = VO.TitleLocId;
             tf_content.HtmlText = LocalizationManager.FromStringID(VO.ContentLocId);
+            tf_content.Width = float.MaxValue;
+            var minLineNumber = tf_content.NumLines;
             // The width is reset before measuring, so a previous VO's expanded width does not
             // carry over.
             tf_content.Width = 660;
@@ -208,9 +214,9 @@ namespace UserInterface.Menus.SOLO.Controls
                 targetLineNumber = 2;
             }
             // Width grows by 20% per pass until the text wraps to the target line count, e.g. 660
-            // becomes 792, then about 950. If the text never fits, for instance one unbreakable
-            // word, this loop never ends.
-            while (tf_content.NumLines > targetLineNumber)
+            // becomes 792, then about 950. Text whose explicit line breaks exceed the target stops
+            // once it reaches its unwrapped line count.
+            while (tf_content.NumLines > Math.Max(targetLineNumber, minLineNumber))
             {
                 tf_content.Width *= 1.2f;
             }
