@@ -610,8 +610,8 @@ namespace UserInterface.Menus.SOLO.Controls
 
 				// A 5-unit margin at each end stops the arrows from flickering when the content
 				// rests right at a limit.
-				mc_arrowTop.Visible = mc_scrollPane.Content.Y > -diff + 5;
-				mc_arrowBottom.Visible = mc_scrollPane.Content.Y < -5;
+				mc_arrowTop.Visible = mc_scrollPane.Content.Y < -5;
+				mc_arrowBottom.Visible = mc_scrollPane.Content.Y > -diff + 5;
 			}
 		}
 
