@@ -405,6 +405,7 @@ namespace UserInterface.Menus.SOLO.WorldMap
                 // expanded for another scenario.
                 if(item.IsOpen)
                 {
+                    item.OnClose -= ScenariosItemCloseHandler;
                     item.IsOpen = false;
                     item.RefreshControls();
                     item.BgWidth = WorldMapScenarioItem.BG_WIDTH_MIN;
