@@ -356,6 +356,7 @@ namespace UserInterface.Menus.Setting
 					base.Root.GetControl<GenericAlert>().Alert("menu.ageGating_coppa_error_body", "menu.ageGating_coppa_error_title", "menu.common_btn_ok", "menu.common_btn_cancel", new PopUpAnswerHandler(this.ShowResultScreenCallback), false, false, null, null, true, true);
 					return;
 				}
+				base.Root.GetControl<Throbber>().TransactionEnd("EnterBirthday");
 				// The age gate is reported as done before the popup leaves the menu stack.
 				base.Stage.World.GetGlobalComponent<AgeGatingComponent>().DispatchAgeGatingDone();
 				base.MenuStack.Pop();
