@@ -248,8 +248,8 @@ namespace UserInterface.Menus.Setting.Controls
 
 			AddChild(cmp_sfxVolume);
 
-			// btn_gameCenter is configured here but never passed to AddChild, so it stays off the
-			// display list and does not render even when RefreshSnsData makes it visible.
+			// btn_gameCenter is added to the display list below, and RefreshSnsData controls
+			// whether it is visible.
 			btn_gameCenter = new SocialNetworkButton(menuSettings.settings_icon_gameCenter);
 
 			btn_gameCenter.Name = "btn_gameCenter";
@@ -265,6 +265,8 @@ namespace UserInterface.Menus.Setting.Controls
 			btn_gameCenter.ConnectedStrId = "menu.settings_gamecenter_btn_already_connected";
 
 			btn_gameCenter.DisconnectedStrId = "menu.settings_gamecenter_btn_connect";
+
+			AddChild(btn_gameCenter);
 
 			btn_facebook = new SocialNetworkButton(menuSettings.settings_icon_facebook);
 
@@ -644,10 +646,8 @@ namespace UserInterface.Menus.Setting.Controls
 		{
 			rootManager.GetControl<Throbber>().TransactionBegin("snsConnect", null, true);
 
-			// The null check reads btn_facebook, while the value compared reads btn_gameCenter. If
-			// Facebook's state is unknown (null), this always takes the logout path, whatever the
-			// Game Center state is.
-			bool? isLoggedIn = btn_facebook.IsLoggedIn;
+			// Only a known false Game Center state logs in. A null state falls through to Logout.
+			bool? isLoggedIn = btn_gameCenter.IsLoggedIn;
 
 			if (isLoggedIn.HasValue)
 			{
