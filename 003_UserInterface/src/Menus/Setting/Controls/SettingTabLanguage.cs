@@ -241,6 +241,8 @@ namespace UserInterface.Menus.Setting.Controls
 			if (btn != null)
 			{
 				btn.AddBackground(commonButton.btn_large);
+				btn.MouseEnabled = true;
+				btn.MouseChildren = true;
 			}
 		}
 	}
