@@ -266,8 +266,8 @@ namespace UserInterface.Menus.Setting
 		}
 
 		/// <summary>
-		/// CurrentOption and the label are kept as they were, so the old index may point past the
-		/// end of the new list.
+		/// CurrentOption and the label are kept as they were, unless the old index points past the
+		/// end of a non-empty new list, in which case the last entry is selected.
 		/// </summary>
 		public void ReinitOptions(string[] list)
 		{
@@ -276,6 +276,13 @@ namespace UserInterface.Menus.Setting
 			this.ContentMaxIndex = this.Contents.Length - 1;
 
 			this.ContentMinIndex = 0;
+
+			if (this.CurrentOption > this.ContentMaxIndex && this.Contents.Length > 0)
+			{
+				this.CurrentOption = this.ContentMaxIndex;
+
+				this.tf_currentOption.StringID = this.Contents[this.CurrentOption];
+			}
 
 			DimTheArrowButton();
 		}
