@@ -188,6 +188,7 @@ namespace UserInterface.Menus.Setting
             GraphicsSettingsVO = newGraphicsSettingVo;
             _settingBridge = newSettingBridge;
             _settingVo = newSettingVO;
+            isFullScreen = GraphicsSettingsVO.enableFullscreen;
 
             // Low-end devices have their preset, shadow, environment and checkbox handlers
             // removed, and the preset is forced to index 0 (Low).
@@ -237,12 +238,15 @@ namespace UserInterface.Menus.Setting
             list_boolMiscOptions.ItemData += MiscOptionsItemDataHandler;
             list_boolMiscOptions.ItemSelect += MiscOptionsItemSelectHandler;
             list_boolMiscOptions.ItemDeselect += MiscOptionsItemDeselectHandler;
-            list_boolGraphicsOptions.ItemData += GraphicsOptionsItemDataHandler;
-            list_boolGraphicsOptions.ItemSelect += GraphicsOptionsItemSelectHandler;
-            list_boolGraphicsOptions.ItemDeselect += GraphicsOptionsItemDeselectHandler;
-            Opt_GraphicsPreset.TouchEnd += GraphicsPresetTouchEnd;
-            Opt_ShadowQuality.TouchEnd += ShadowQualityTouchEnd;
-            Opt_EnvironmentQuality.TouchEnd += EnvironmentQualityTouchEnd;
+            if (GraphicsSettingBridge.DeviceProfile != "LOW_END")
+            {
+                list_boolGraphicsOptions.ItemData += GraphicsOptionsItemDataHandler;
+                list_boolGraphicsOptions.ItemSelect += GraphicsOptionsItemSelectHandler;
+                list_boolGraphicsOptions.ItemDeselect += GraphicsOptionsItemDeselectHandler;
+                Opt_GraphicsPreset.TouchEnd += GraphicsPresetTouchEnd;
+                Opt_ShadowQuality.TouchEnd += ShadowQualityTouchEnd;
+                Opt_EnvironmentQuality.TouchEnd += EnvironmentQualityTouchEnd;
+            }
             Opt_WindowResolution.TouchEnd += WindowResolutionTouchEnd;
             Opt_FPSLimiter.TouchEnd += FPSLimiterTouchEnd;
             Btn_ApplySave.TouchEnd += OnApplySaveButtonTouchEnd;
@@ -258,7 +262,7 @@ namespace UserInterface.Menus.Setting
             list_boolMiscOptions.ItemData -= MiscOptionsItemDataHandler;
             list_boolMiscOptions.ItemSelect -= MiscOptionsItemSelectHandler;
             list_boolMiscOptions.ItemDeselect -= MiscOptionsItemDeselectHandler;
-            // On low-end devices RestrictSettings has already removed these handlers.
+            // On low-end devices these handlers are not registered.
             if (GraphicsSettingBridge.DeviceProfile != "LOW_END")
             {
                 list_boolGraphicsOptions.ItemData -= GraphicsOptionsItemDataHandler;
@@ -267,8 +271,8 @@ namespace UserInterface.Menus.Setting
                 Opt_GraphicsPreset.TouchEnd -= GraphicsPresetTouchEnd;
                 Opt_ShadowQuality.TouchEnd -= ShadowQualityTouchEnd;
                 Opt_EnvironmentQuality.TouchEnd -= EnvironmentQualityTouchEnd;
-                Opt_FPSLimiter.TouchEnd -= FPSLimiterTouchEnd;
             }
+            Opt_FPSLimiter.TouchEnd -= FPSLimiterTouchEnd;
         }
 
         /// <summary>
@@ -277,6 +281,7 @@ namespace UserInterface.Menus.Setting
         /// </summary>
         private void SetOptionsItemValue(bool isResetMode = false)
         {
+            isFullScreen = GraphicsSettingsVO.enableFullscreen;
             if (GraphicsSettingBridge.DeviceProfile == "LOW_END")
             {
                 RestrictSettings();
@@ -314,6 +319,11 @@ namespace UserInterface.Menus.Setting
 
         protected void WindowResolutionTouchEnd(object sender, TouchEventArgs touchEvent)
         {
+            // The last option is "Custom" and has no entry in ResolutionList.
+            if (Opt_WindowResolution.GetCurrentOptionIndex() >= Opt_WindowResolution.ContentMaxIndex)
+            {
+                return;
+            }
             // The option index is used directly as an index into ResolutionList, so both lists
             // must keep the same order.
             int newWidth = ResolutionList[Opt_WindowResolution.GetCurrentOptionIndex()].Width;
