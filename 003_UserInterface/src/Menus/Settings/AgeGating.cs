@@ -319,9 +319,15 @@ namespace UserInterface.Menus.Settings
 
             BlockerAlpha = .95f;
 
-            // Subscribed once in Init and never removed in this class, so the filler is redrawn on
-            // every resize for as long as the stage holds this handler.
+            // Subscribed in Init and removed in Destroy, so the filler is redrawn on every resize
+            // while the menu is on the stage.
             Stage.StageResized += OnStageResized;
+        }
+
+        protected override void Destroy()
+        {
+            Stage.StageResized -= OnStageResized;
+            base.Destroy();
         }
 
         protected override void RegisterFocusedListeners()
