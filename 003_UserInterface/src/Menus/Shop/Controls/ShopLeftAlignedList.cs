@@ -61,7 +61,7 @@ namespace UserInterface.Menus.Shop.Controls
                     // drag that would pass it is cut to exactly reach that edge.
                     if (lastItem.X + lastItem.LocalBounds.Width + delta <= Setting.ViewBounds.Right + Setting.ColumnSpacing + 15)
                     {
-                        distance = Setting.ViewBounds.Right - (lastItem.X + lastItem.LocalBounds.Width + Setting.ColumnSpacing + 15);
+                        distance = Setting.ViewBounds.Right + Setting.ColumnSpacing + 15 - (lastItem.X + lastItem.LocalBounds.Width);
                     }
                     else
                     {
