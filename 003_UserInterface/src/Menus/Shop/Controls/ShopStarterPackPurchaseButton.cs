@@ -83,6 +83,7 @@ namespace UserInterface.Menus.Shop.Controls
         {
             // A null replacedPrice adds nothing, so the label is just the currency symbol.
             this.Label = CurrencySymbol + replacedPrice;
+            tf_cost.Text = CurrencySymbol + cost;
 
             // Strike lines track the rendered label width plus 12 so they overhang the text; the
             // label must be set first.
