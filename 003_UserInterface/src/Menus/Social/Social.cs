@@ -856,7 +856,7 @@ namespace UserInterface.Menus.Social
 			{
 				// Only the first suggested player is kept as the search result; RefreshData then
 				// lists it in the search category.
-				_socialBridge.SearchedFriendFedId = obj.SuggestedFriends?.FirstOrDefault().FedId;
+				_socialBridge.SearchedFriendFedId = obj.SuggestedFriends?.FirstOrDefault()?.FedId;
 				// The description switches from the suggested-friends text to the search-results
 				// text once a search succeeds.
 				tf_desc.StringID = "menu.social_search_results";
