@@ -1071,11 +1071,14 @@ namespace UserInterface.Menus.TeamSelection
 
     private void FriendRepCallback(PlayerProfileComponent.ChampionLendingResponse obj)
     {
-      // If the response is null, the throbber transaction is left open.
-      if (this.Root == null || obj == null)
+      // If the response is null, the throbber transaction is still ended.
+      if (this.Root == null)
         return;
 
       this.Root.GetControl<Throbber>().TransactionEnd("GetFriendChampionLending");
+
+      if (obj == null)
+        return;
       ChampionVO vo = this.Root.GetBridge<InventoryBridge>().CreateChampionVO((Game.PlayerProfileComponent.ChampionLending) null, obj.ChampionLending, true);
       vo.BattleRating = this.Root.Stage.World.GetGlobalComponent<MetaComponent>().GetChampionBattleRating(obj.ChampionLending);
       this.Root.GetBridge<InventoryBridge>().FillChampionSkillVO(vo, obj.ChampionLending);
