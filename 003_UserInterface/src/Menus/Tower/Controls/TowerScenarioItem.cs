@@ -232,10 +232,10 @@ namespace UserInterface.Menus.Tower.Controls
             // The reward portrait is shown only while the scenario is still locked, because it is
             // the reward for unlocking it.
             mc_reward.Show();
-            mc_reward.Visible = !ScenarioVO.IsUnlocked;
+            mc_reward.Visible = ScenarioVO != null && !ScenarioVO.IsUnlocked;
 
             // Boss mc
-            if (ScenarioVO.MissionCount > 0 && ScenarioVO.IsUnlocked)
+            if (ScenarioVO != null && ScenarioVO.MissionCount > 0 && ScenarioVO.IsUnlocked)
             {
                 mc_bossPortrait.ChampionVO = ScenarioVO.Missions[ScenarioVO.MissionCount - 1].Difficulties[(int)ScenarioVO.Difficulty].LoadoutVO[0];
                 mc_bossPortrait.Visible = true;
