@@ -531,9 +531,8 @@ namespace UserInterface.Utilities
             }
             if (this.useTint)
             {
-                // The tint colour's channels are scaled by the full colour value, not by Ratio, so
-                // the tint does not fade with progress.
-                ChangeTintFactor(tintColor);
+                // The tint colour's channels are scaled by Ratio, so the tint follows progress.
+                ChangeTintFactor(this.Ratio);
                 TweenMax.Tint(this.target, tintR, tintG, tintB);
                 
             }
