@@ -129,6 +129,8 @@ namespace UserInterface.Utilities
 
 			object value = null;
 
+			object physicsVars = null;
+
 			FieldOrPropertyInfo pi;
 
 			for (int i = 0; i < res.Length; i++) {
@@ -208,7 +210,7 @@ namespace UserInterface.Utilities
 					continue;
 				case str_physics2d:
 					usePhysics2d = true;
-					factor = res [i].GetValue (vars);
+					physicsVars = res [i].GetValue (vars);
 					continue;
 				case str_cancellationToken:
 					cancellationToken = res [i].GetValue (vars);
@@ -230,6 +232,8 @@ namespace UserInterface.Utilities
 					value = Convert.ToSingle (factor) - Convert.ToSingle (originalValue);
 				} else if (pi.FieldOrPropertyType == typeof(double)) {
 					value = Convert.ToDouble (factor) - Convert.ToDouble (originalValue);
+				} else {
+					value = factor;
 				}
 					
 				list_tpi.Add (new TweenPropertyInfo (pi, originalValue, value));
@@ -237,7 +241,7 @@ namespace UserInterface.Utilities
 
 			// Runs after the loop, so UseFrame is already known when the step rate is chosen.
 			if (usePhysics2d) {
-				InitPhysics2dProp(factor);
+				InitPhysics2dProp(physicsVars);
 			}
 
 			// Bezier needs four values: control X, control Y, end X and end Y. The start is the
@@ -799,10 +803,10 @@ namespace UserInterface.Utilities
 
 		private void ChangePhysicsFactor (float n)
 		{
-			// CurrentTime is scaled by 0.001 and TimeScale. In millisecond mode this gives
+			// CurrentTime is scaled by TimeScale, and in millisecond mode by 0.001 to give
 			// seconds. Backward tweens run time from Duration down to 0.
 			float t = isBackward ? Duration - CurrentTime : CurrentTime;
-			t *= 0.001f * physicsTimeScale;
+			t *= (useFrame ? 1f : 0.001f) * physicsTimeScale;
 
 			float tt;
 
