@@ -847,7 +847,7 @@ namespace Ixtarex.Engine
 
         public virtual async Task DeleteRoom(Room room, CancellationToken ct)
         {
-            await LobbyOperation(Room, async (lobby, r, cancellationToken) => { await lobby.DeleteRoom(r, ct); return r; }, ct);
+            await LobbyOperation(room, async (lobby, r, cancellationToken) => { await lobby.DeleteRoom(r, ct); return r; }, ct);
         }
 
         /// <summary>
