@@ -150,6 +150,8 @@ namespace Ixtarex.OnlinePlatform
                     return null;
 
                 clans = body.ToObject<List<Clan>>();
+                foreach (var clan in clans)
+                    clan.Session = Session;
             }
 
             return clans;
@@ -169,6 +171,8 @@ namespace Ixtarex.OnlinePlatform
                     return null;
 
                 clans = body.ToObject<List<Clan>>();
+                foreach (var clan in clans)
+                    clan.Session = Session;
             }
 
             return clans;
@@ -188,6 +192,8 @@ namespace Ixtarex.OnlinePlatform
                     return null;
 
                 clans = body.ToObject<List<Clan>>();
+                foreach (var clan in clans)
+                    clan.Session = Session;
             }
 
             return clans;
