@@ -791,10 +791,14 @@ namespace Ixtarex.OnlinePlatform {
       var url = "/users/{0}/games/{1}".Fmt(credString, clientId);
       using (var cts = CancellationTokenSource.CreateLinkedTokenSource(ct)) {
         using (var req = new FedRequestMessage(OnlineService.Authentication, url, this, "auth_admin_ro")) {
-          using (var response = await Federation.SendRequest(req, cts.Token)) {
-            // Any status other than 200 yields false, as long as SendRequest returns instead of
-            // throwing.
-            return response?.StatusCode == HttpStatusCode.OK;
+          try {
+            using (var response = await Federation.SendRequest(req, cts.Token)) {
+              // Any status other than 200 yields false, as long as SendRequest returns instead of
+              // throwing.
+              return response?.StatusCode == HttpStatusCode.OK;
+            }
+          } catch (OnlineRequestFailedException e) when (e.Response?.StatusCode == HttpStatusCode.NotFound) {
+            return false;
           }
         }
       }
