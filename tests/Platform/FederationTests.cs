@@ -46,8 +46,10 @@ namespace Tests.Platform
         public async Task A4xxIsNotRetriedAndFailsWithTheResponse()
         {
             using var platform = new Platform();
+            using var request = new FedRequestMessage(OnlineService.Authentication, "users/" + new Credential("device_id:nobody").ToUrlEncodedString(), (Session)null);
+            request.Parameters["client_id"] = Platform.ClientId;
 
-            var e = await Assert.ThrowsAsync<OnlineRequestFailedException>(() => platform.Federation.CheckIfUserExists(Platform.Timeout, "device_id:nobody"));
+            var e = await Assert.ThrowsAsync<OnlineRequestFailedException>(() => platform.Federation.SendRequest(request, Platform.Timeout));
 
             Assert.Equal(HttpStatusCode.NotFound, e.Response.StatusCode);
         }
