@@ -19,9 +19,23 @@ namespace Tests.Platform
             Assert.Equal(CredentialType.fed_id, session.FedId.CredentialType);
             Assert.Contains(new Credential("device_id:device-a"), await session.GetCredentialList(Platform.Timeout));
             Assert.True(await platform.Federation.CheckIfUserExists(Platform.Timeout, "device_id:device-a"));
+            Assert.False(await platform.Federation.CheckIfUserExists(Platform.Timeout, "device_id:nobody"));
             var storageToken = await session.GetAccessToken(new[] { "storage" }, ct: Platform.Timeout);
             Assert.NotEqual(await session.GetAccessToken(new[] { "auth" }, ct: Platform.Timeout), storageToken);
             Assert.Equal(storageToken, await session.GetAccessToken(new[] { "storage" }, ct: Platform.Timeout));
+        }
+
+        [Fact]
+        public async Task ATokenThatTheServerFailedIsAskedForAgain()
+        {
+            using var platform = new Platform();
+            var session = await platform.Login("device-a");
+            // the server answers 503 to the token request and to each of its retries
+            platform.State.FailNext("auth/authorize", 6);
+
+            await Assert.ThrowsAsync<OnlineRequestFailedException>(() => session.GetAccessToken(new[] { "storage" }, ct: Platform.Timeout));
+
+            Assert.False(string.IsNullOrEmpty(await session.GetAccessToken(new[] { "storage" }, ct: Platform.Timeout)));
         }
 
         [Fact]
