@@ -10,9 +10,9 @@ namespace Tests.Jobs.Meta
 	public sealed class ShopJobsTests
 	{
 		/// <summary>Starts the hub, closes what its first focus shows and opens the shop.</summary>
-		static HubRun OpenShop(System.Action<Newtonsoft.Json.Linq.JObject> editProfile = null)
+		static HubRun OpenShop(System.Action<Newtonsoft.Json.Linq.JObject> editProfile = null, System.Action<string> editData = null)
 		{
-			var run = new HubRun("RootMeta", "JournalToday", editProfile);
+			var run = new HubRun("RootMeta", "JournalToday", editProfile, editData);
 			run.Do("tap menu_journal_today/btn_close", "wait 1500");
 			run.Shows("PushNotification");
 			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000", "tap btn_shop", "wait 1500");
@@ -62,6 +62,25 @@ namespace Tests.Jobs.Meta
 			run.Do("tap menu_rewards/btn_close", "wait 1500", "tap menu_shop/list_tabs/item_2", "wait 800", "tap menu_shop/list_tabs/item_3", "wait 800");
 			var button = (Ixtarex.Engine.UI.Flash.Display.InteractiveObject)Ixtarex.Engine.ConsoleScreen.Find(Ixtarex.Engine.ConsoleScreen.ActiveStage, "menu_shop/item_1/btn_purchase");
 			Assert.False(button.MouseEnabled);
+		}
+
+		[Fact]
+		public void ABundleWithTheSameHeroTwiceShowsOneEntryOfTwoCopies()
+		{
+			using var run = OpenShop(editData: dir =>
+			{
+				var path = System.IO.Path.Combine(dir, "crm.json");
+				var crm = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(path));
+				var items = (Newtonsoft.Json.Linq.JArray)crm["iap_store"]["items"].First(i => (string)i["entry_id"] == "hero_bundle")["bundle_items"];
+				items.Add(items.Last.DeepClone());
+				System.IO.File.WriteAllText(path, crm.ToString());
+			});
+
+			run.Do("tap menu_shop/list_tabs/item_4", "wait 800");
+
+			var bundle = HubRun.Screen;
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(bundle, "\"mage_water\""));
+			Assert.Contains("tf_amount visible (120, 90) \"x2\"", bundle);
 		}
 
 		[Fact]
