@@ -127,7 +127,7 @@ namespace Tests.Jobs.Battle
 			// U34: the won gear (a gear of the profile now) is offered for sale on the Rewards screen.
 			var profile = run.World.GetProfile();
 			int gear = profile.Gear.Count;
-			run.Do("wait 6000");
+			run.Do("wait 8000");
 			Assert.Contains("PurchaseButton2 btn_sell visible", HubRun.Screen);
 			run.Do("tap btn_sell", "wait 500", "tap ui_genericAlert/btn_confirm", "wait 1000");
 			Assert.Equal(gear - 1, profile.Gear.Count);

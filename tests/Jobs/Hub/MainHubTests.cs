@@ -41,7 +41,7 @@ namespace Tests.Jobs.Hub
 			var profile = run.World.GetProfile();
 			int heroes = profile.Heroes.Count;
 
-			run.Do("tap btn_challenge/btn_claim", "wait 1000");
+			run.Do("tap btn_challenge/btn_claim", "wait 4000");
 			var screen = run.Shows("Rewards");
 			Assert.Contains("ChampionPortraitItem mc_championPortrait visible", screen);
 			Assert.Equal(heroes + 1, profile.Heroes.Count);

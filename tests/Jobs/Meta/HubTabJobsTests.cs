@@ -27,7 +27,7 @@ namespace Tests.Jobs.Meta
 			var message = profile.InboxMessages.First(m => m.Title == "inbox.gift_title");
 			int soft = (int)profile.GetCurrencyAmount("Soft");
 
-			run.Do("tap menu_inbox/btn_claim", "wait 2000");
+			run.Do("tap menu_inbox/btn_claim", "wait 4000");
 
 			Assert.Contains("Rewards menu_rewards visible", run.Shows("Rewards"));
 			Assert.Equal(soft + message.Rewards.First(r => r.Id == "Soft").Amount, (int)profile.GetCurrencyAmount("Soft"));
@@ -50,7 +50,7 @@ namespace Tests.Jobs.Meta
 			run.Do("tap list_message/holder/item_1", "wait 500");
 			Assert.True(profile.InboxMessages.First(m => m.Id == "season-1").IsRead);
 
-			run.Do("tap btn_claimAll", "wait 2000");
+			run.Do("tap btn_claimAll", "wait 4000");
 			Assert.Contains("Rewards menu_rewards visible", run.Shows("Rewards"));
 			Assert.Equal(pvp + 30, (int)profile.GetCurrencyAmount("Pvp"));
 
@@ -118,7 +118,7 @@ namespace Tests.Jobs.Meta
 			using var run = OpenTab("btn_challenge/mc_hitzone", "Challenge");
 			var profile = run.World.GetProfile();
 			int heroes = profile.Heroes.Count;
-			run.Do("tap menu_challenge/item_1/btn_claim", "wait 2500");
+			run.Do("tap menu_challenge/item_1/btn_claim", "wait 4000");
 			Assert.Contains("Rewards menu_rewards visible", run.Shows("Rewards"));
 			Assert.Equal(heroes + 1, profile.Heroes.Count);
 

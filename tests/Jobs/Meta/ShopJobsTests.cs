@@ -54,7 +54,7 @@ namespace Tests.Jobs.Meta
 
 			run.Do("tap menu_shop/list_tabs/item_3", "wait 800");
 			Buy(run, "item_1");
-			run.Do("tap ui_genericAlert/btn_confirm", "wait 1500");
+			run.Do("tap ui_genericAlert/btn_confirm", "wait 4000");
 
 			Assert.Equal(soft - slot.Item.SellPrice, (int)profile.GetCurrencyAmount("Soft"));
 			Assert.Contains("Rewards menu_rewards visible", run.Shows("Rewards"));

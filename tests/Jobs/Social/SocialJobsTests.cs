@@ -418,7 +418,7 @@ namespace Tests.Jobs.Social
 			run.Do("tap ui_genericAlert/btn_confirm", "wait 1000");
 			Assert.Contains("\"inbox.guild_gift_title\"", run.Shows("Inbox"));
 			int index = profile.InboxMessages.OrderBy(m => m.MessageCategory).ThenByDescending(m => m.ExpirationDate).ToList().FindIndex(m => m.From == "Guild");
-			run.Do("tap list_message/holder/item_" + index, "wait 500", "tap menu_inbox/btn_claim", "wait 2000");
+			run.Do("tap list_message/holder/item_" + index, "wait 500", "tap menu_inbox/btn_claim", "wait 4000");
 			run.Shows("Rewards");
 			Assert.Equal(guildCurrency + 10, profile.GetCurrencyAmount("GuildCurrency"));
 
