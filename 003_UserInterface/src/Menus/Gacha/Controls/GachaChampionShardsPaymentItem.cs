@@ -226,11 +226,12 @@ namespace UserInterface.Menus.Gacha.Controls
             {
                 // The portrait path is built from the currency id, so a currency id of 42 loads
                 // "heroPortraits/42.png".
-                ImageLoadingResult result = await this.mc_portraitLoader.Load("heroPortraits/" + _gachaVO.PrimaryCurrencyId + ".png");
+                string currencyId = _gachaVO.PrimaryCurrencyId;
+                ImageLoadingResult result = await this.mc_portraitLoader.Load("heroPortraits/" + currencyId + ".png");
 
                 // On a failed load the canvas keeps whatever was drawn before and the counts are
                 // still updated.
-                if (result.Success)
+                if (result.Success && currencyId == _gachaVO.PrimaryCurrencyId)
                 {
                     Graphics g = this.mc_portraitCanvas.Graphics;
                     // The fill is drawn at 0.77 scale, so the 160 by 160 loader bitmap covers
