@@ -41,9 +41,11 @@ namespace Tests.Jobs.Hub
 			var profile = run.World.GetProfile();
 			int heroes = profile.Heroes.Count;
 
-			run.Do("tap btn_challenge/btn_claim", "wait 4000");
-			var screen = run.Shows("Rewards");
-			Assert.Contains("ChampionPortraitItem mc_championPortrait visible", screen);
+			run.Do("tap btn_challenge/btn_claim", "wait 1000");
+			// The opening sequence plays when no one taps: its buttons come in last.
+			Assert.Contains("Sprite mc_btnHolder hidden", run.Shows("Rewards"));
+			run.Do("wait 3000");
+			Assert.Contains("ChampionPortraitItem mc_championPortrait visible", HubRun.Screen);
 			Assert.Equal(heroes + 1, profile.Heroes.Count);
 
 			run.Do("tap menu_rewards/btn_close", "wait 1000");
