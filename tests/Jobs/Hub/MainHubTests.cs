@@ -65,6 +65,10 @@ namespace Tests.Jobs.Hub
 			run.Do("tap ui_notification/btn_action", "wait 1000");
 			Assert.Contains("Tower menu_tower visible", run.Shows("Tower"));
 			Assert.Contains("SoloModes menu_SoloModes hidden", HubRun.Screen);
+			// A banner shown after a tapped one keeps its own four seconds.
+			run.World.GetProfile().UnlockMode(LevelType.Rivals, null);
+			run.Do("wait 3000");
+			Assert.Contains("NotificationManager ui_notification visible", HubRun.Screen);
 		}
 
 		/// <summary>U1 MinimizedChat: shown on the hub for a OneParty legal profile only; it opens Chat.</summary>
