@@ -104,7 +104,9 @@ namespace Tests.Jobs.Moba
 			int pvp = profile.GetCurrencyAmount("Pvp"), elo = profile.MobaSection.EloScore, k = run.World.GetGlobalComponent<ArenaTableComponent>().K_Rating;
 			run.Shows("menu_mobaVictory", 30000);
 			Assert.Equal(pvp + 40, profile.GetCurrencyAmount("Pvp"));
-			run.Do("wait 3000", "tap menu_mobaVictory", "wait 1000");
+			run.Do("wait 3000", "tap menu_mobaVictory", "wait 1000", "key back", "wait 500");
+			// back in the rating stage does not run it again: one score panel
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(HubRun.Screen, "ArenaScoreItem mc_mobaScore visible"));
 			Assert.Contains("\"" + (elo + k) + " (+" + k + ")\"", HubRun.Screen);
 			run.Do("tap menu_mobaVictory", "wait 2000");
 			Assert.Contains("\"(40 / 500 menu.common_timeperiod_perweek)\"", HubRun.Screen);
@@ -203,6 +205,8 @@ namespace Tests.Jobs.Moba
 			run.Shows("menu_MOBAhelp", 15000);
 			run.Do("tap menu_MOBAhelp/btn_ok");
 			run.Shows("menu_mobaDefeat", 30000);
+			// back during the intro, before the countdown runs
+			Assert.DoesNotContain("error", run.Do("key back", "wait 500"));
 			run.Do("wait 3000", "tap menu_mobaDefeat", "wait 1000", "tap menu_mobaDefeat", "wait 2000");
 			Assert.Contains("\"(15 / 500 menu.common_timeperiod_perweek)\"", HubRun.Screen);
 			run.Do("tap btn_continue", "wait 1500", "tap btn_pvpShop");
