@@ -241,6 +241,9 @@ namespace Tests.Jobs.Social
 			run.Do("tap btn_tab4");
 			run.Shows("GuildInfo");
 			ShowsText("\"Ember Guard\"");
+			// the guild's bank (clan.json's currency) shows beside the shop button
+			Assert.Contains("FreemiumBarCurrencyButton mc_guildBankAmount visible", HubRun.Screen);
+			Assert.Contains("TextBase tf visible (18, 25) \"6,000\"", HubRun.Screen);
 			run.Do("wait 1000", "tap list_tabs/holder/item_1", "wait 1000");
 			var members = Members(HubRun.Screen);
 			Assert.Equal(new[] { "guild.member_leader", "guild.member_officer" }, new[] { "Aria", "Bruno" }.Select(n => members.Single(m => m.Name == n).Rank));
