@@ -71,6 +71,7 @@ namespace Tests.Jobs.Journal
 			run.Do("tap list_items1/holder/item_0/btn_claim", "wait 2000", "wait 400", "tap menu_challenge/btn_debugClaimAll", "wait 5000");
 			Assert.Contains("tf_desc visible (10, 132) \"challenge.chapter1_3_desc\"", HubRun.Screen);
 			Assert.DoesNotContain("btn_claim visible", HubRun.Screen);
+			Assert.Contains("tf_label visible (0, 360) \"menu.missions_completed\"", HubRun.Screen);
 			run.Do("tap ui_freemiumBar/btn_back", "wait 2500");
 			Assert.Contains("tf_description visible (20, 200) \"challenge.chapter1_3_desc\"", run.Shows("Main"));
 		}
