@@ -109,15 +109,15 @@ namespace UserInterface.Menus.HUD.Controls
 		}
 		
 		/// <summary>
-		/// Ratio is scaled by _barWidth, not _barFullWidth as the markers are; the icon is centred
-		/// on that point both ways.
+		/// Ratio is scaled by _barFullWidth, as the markers are; the icon is centred on that point
+		/// both ways.
 		/// </summary>
 		override public void AddBarricade(float ratio)
 		{
 			AssetBase mc_barricade = new AssetBase(menuHUD.hud_chase_icon_block_02);
 			mc_barricade.Name = "mc_barricade";
 			mc_barricade.Y = -mc_barricade.Height * 0.5f;
-			mc_barricade.X = _barWidth * ratio - mc_barricade.Width * 0.5f;
+			mc_barricade.X = _barFullWidth * ratio - mc_barricade.Width * 0.5f;
 			mc_bar.AddChild(mc_barricade);
 			_barricades++;
 		}
