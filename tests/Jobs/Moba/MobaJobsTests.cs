@@ -193,6 +193,18 @@ namespace Tests.Jobs.Moba
 			Assert.Contains("MobaWidget mc_mobaWidget hidden", HubRun.Screen);
 		}
 
+		/// <summary>The found match's close button leaves the queue (the back key can't): back on Main, the queue's widget gone.</summary>
+		[Fact]
+		public void AFoundMatchIsLeftByItsCloseButton()
+		{
+			using var run = Lobby();
+			run.Do("tap btn_battle", "wait 500", "tap ui_genericAlert/btn_confirm");
+			run.Shows("menu_mobaMatchmaking");
+			Assert.Equal("", run.Do("tap menu_mobaMatchmaking/btn_close", "wait 500"));
+			Assert.DoesNotContain("menu_mobaMatchmaking", HubRun.Screen);
+			Assert.Contains("MobaWidget mc_mobaWidget hidden", HubRun.Screen);
+		}
+
 		[Fact]
 		public void ASoloQueueLosesAndTheDefeatLeadsToThePvpShop()
 		{
