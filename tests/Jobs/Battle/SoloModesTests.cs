@@ -45,6 +45,9 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("\"hints.blitz_1\"", run.Shows("Hints"));
 			run.Do("key back", "wait 1000", "tap item_1/btn_infos", "wait 1000");
 			Assert.Contains("\"champions.name_mage_water\"", run.Shows("DropInfosPopUp"));
+			// the list, longer than its view, opens at its top: only the arrow down shows
+			Assert.Contains("BitmapBase mc_arrowTop hidden", HubRun.Screen);
+			Assert.Contains("BitmapBase mc_arrowBottom visible", HubRun.Screen);
 		}
 
 		/// <summary>Opens the spider's dungeon (levels.json) on this day of the week only.</summary>
