@@ -1681,9 +1681,9 @@ namespace UserInterface.Bridges.PlayerProfile
 		public string GetGearSetTypeDescription(GearSetEffect gearSet)
 		{
 			GearStatsDefinition gearStatsDefinition = this.GetGearStatsDefinition(gearSet.StatsType);
-			// The colours are passed as decimal numbers inside the font tags. StatsValue is a
+			// The colours go into the font tags as hex codes. StatsValue is a
 			// fraction, so 0.15 is shown as "+15%". A value of 0 or below gets no plus sign.
-			return string.Format("<font color='{0}'>{1}</font>", 10600446u, LocalizationManager.FromStringID("gear.gear_set_" + gearSet.GearSetType.ToString())) + string.Format(" Set ({0}): ", gearSet.NumGear) + string.Format("<font color='{0}'> {1} ", 15396086u, LocalizationManager.FromStringID("statsName." + gearStatsDefinition.GameStatsType)) + ((gearSet.StatsValue > 0f) ? "+" : "") + string.Format("{0}%</font>", gearSet.StatsValue * 100f);
+			return string.Format("<font color='#{0:X6}'>{1}</font>", 10600446u, LocalizationManager.FromStringID("gear.gear_set_" + gearSet.GearSetType.ToString())) + string.Format(" Set ({0}): ", gearSet.NumGear) + string.Format("<font color='#{0:X6}'> {1} ", 15396086u, LocalizationManager.FromStringID("statsName." + gearStatsDefinition.GameStatsType)) + ((gearSet.StatsValue > 0f) ? "+" : "") + string.Format("{0}%</font>", gearSet.StatsValue * 100f);
 		}
 
 		public string GetGearSetTypeDescription(GearSetData.Type selectedGearType)

@@ -313,7 +313,7 @@ namespace UserInterface.Menus.Inventory
                 {
                     cmp_tier.Type = StarType.Regular;
                 }
-                tf_level.Text = string.Format("Lvl <font color='{0}'>{1}</font>", 0xEAECF6u, ChampionVO.DisplayLevel);
+                tf_level.Text = string.Format("Lvl <font color='#{0:X6}'>{1}</font>", 0xEAECF6u, ChampionVO.DisplayLevel);
 
                 list_stats.ItemCount = _shownStats.Count;
                 // The skill count comes from the champion, so SkillsItemDataHandler indexes only

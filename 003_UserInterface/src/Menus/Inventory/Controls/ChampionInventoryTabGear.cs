@@ -670,7 +670,7 @@ namespace UserInterface.Menus.Inventory.Controls
 			// Bonus line reads "<set> (<pieces>): <stat> +N%". StatsValue is a fraction: 0.15
 			// becomes "+15%". A negative value gets no plus and shows its own minus sign. Zero
 			// shows "0%".
-			string value = string.Format("<font color='{0}'>{1} ({2}):</font>", 8950472u, LocalizationManager.FromStringID("gear.gear_set_" + gearSetEffect.GearSetType), gearSetEffect.NumGear) + string.Format("<font color='{0}'> {1} ", 15396086u, LocalizationManager.FromStringID("statsName." + gearStatsDefinition.GameStatsType)) + ((gearSetEffect.StatsValue > 0f) ? "+" : "") + string.Format("{0}%</font>", gearSetEffect.StatsValue * 100f);
+			string value = string.Format("<font color='#{0:X6}'>{1} ({2}):</font>", 8950472u, LocalizationManager.FromStringID("gear.gear_set_" + gearSetEffect.GearSetType), gearSetEffect.NumGear) + string.Format("<font color='#{0:X6}'> {1} ", 15396086u, LocalizationManager.FromStringID("statsName." + gearStatsDefinition.GameStatsType)) + ((gearSetEffect.StatsValue > 0f) ? "+" : "") + string.Format("{0}%</font>", gearSetEffect.StatsValue * 100f);
 			championInventoryGearSetItem.GearSetDescription = value;
 			championInventoryGearSetItem.GearSetType = gearSetEffect.GearSetType;
 		}
@@ -695,7 +695,7 @@ namespace UserInterface.Menus.Inventory.Controls
 			ChampionInventoryGearSetItem championInventoryGearSetItem = e.DisplayItem as ChampionInventoryGearSetItem;
 			GearSetEffect gearSetEffect = gearSetEffects[e.ItemIndex];
 			GearStatsDefinition gearStatsDefinition = Root.GetBridge<InventoryBridge>().GetGearStatsDefinition(gearSetEffect.StatsType);
-			string value = string.Format("<font color='{0}'>{1} ({2}):</font>", 8950472u, LocalizationManager.FromStringID("gear.gear_set_" + gearSetEffect.GearSetType), gearSetEffect.NumGear) + string.Format("<font color='{0}'> {1} ", 15396086u, LocalizationManager.FromStringID("statsName." + gearStatsDefinition.GameStatsType)) + ((gearSetEffect.StatsValue > 0f) ? "+" : "") + string.Format("{0}%</font>", gearSetEffect.StatsValue * 100f);
+			string value = string.Format("<font color='#{0:X6}'>{1} ({2}):</font>", 8950472u, LocalizationManager.FromStringID("gear.gear_set_" + gearSetEffect.GearSetType), gearSetEffect.NumGear) + string.Format("<font color='#{0:X6}'> {1} ", 15396086u, LocalizationManager.FromStringID("statsName." + gearStatsDefinition.GameStatsType)) + ((gearSetEffect.StatsValue > 0f) ? "+" : "") + string.Format("{0}%</font>", gearSetEffect.StatsValue * 100f);
 			championInventoryGearSetItem.GearSetDescription = value;
 			championInventoryGearSetItem.GearSetType = gearSetEffect.GearSetType;
 			championInventoryGearSetItem.VfxInstance.Play();
