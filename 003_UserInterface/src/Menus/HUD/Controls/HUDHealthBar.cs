@@ -790,7 +790,7 @@ namespace UserInterface.Menus.HUD.Controls
                     buffItem.BuffData = buff;
                     buffItem.Visible = true;
                     buffItem.AssetDebuffProgress.Visible = false;
-                    if (buff.Id.Equals("Invulnerability") || buff.Id.Equals("Immunity"))//#2284
+                    if (buff.Id.Equals("Invulnerability") || buff.Id.Equals("Immunity"))
                     {
                         InvulnerableList.Add(buff);
                     }
@@ -970,7 +970,7 @@ namespace UserInterface.Menus.HUD.Controls
                         buffItem.BuffData = buff;
                         buffItem.Visible = true;
                         buffItem.AssetDebuffProgress.Visible = false;
-                        if (buff.Id.Equals("Invulnerability") || buff.Id.Equals("Immunity"))//#2284
+                        if (buff.Id.Equals("Invulnerability") || buff.Id.Equals("Immunity"))
                         {
                             InvulnerableList.Add(buff);
                         }
