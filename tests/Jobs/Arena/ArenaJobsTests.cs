@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Jobs.Arena
 {
-	/// <summary>U9 MobaModeSelection and U10 Arena: Main -> PvP -> the mode slabs -> the arena's tabs, on the data files.</summary>
+	/// <summary>MobaModeSelection and Arena: Main -> PvP -> the mode slabs -> the arena's tabs, on the data files.</summary>
 	[Collection("Engine")]
 	public sealed class ArenaJobsTests
 	{

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Jobs.Battle
 {
-	/// <summary>U4: the adventure's chapters, difficulties, boosts and reward chests, from levels.json and the profile.</summary>
+	/// <summary>The adventure's chapters, difficulties, boosts and reward chests, from levels.json and the profile.</summary>
 	[Collection("Engine")]
 	public sealed class AdventureTests
 	{
@@ -37,7 +37,7 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("amountText visible (160, 25) \"+50% Gold (", HubRun.Screen);
 		}
 
-		/// <summary>Chapter 1's last node is a chest (no energy cost) holding a champion: its story dialog (U8) first, then claimed, it shows in GachaResult, and chapter 2 opens.</summary>
+		/// <summary>Chapter 1's last node is a chest (no energy cost) holding a champion: its story dialog first, then claimed, it shows in GachaResult, and chapter 2 opens.</summary>
 		[Fact]
 		public void TheChestOfAClearedChapterGivesItsChampionAndOpensTheNextChapter()
 		{
@@ -54,7 +54,7 @@ namespace Tests.Jobs.Battle
 			Assert.DoesNotContain("worldmap.error_difficulty_locked_title\"", HubRun.Screen.Replace("SimpleTooltip mc_tooltip hidden", ""));
 		}
 
-		/// <summary>U1: a cleared chapter opens the next one on the Adventure's focus; the banner's Go opens the Adventure, not the boss dungeon.</summary>
+		/// <summary>A cleared chapter opens the next one on the Adventure's focus; the banner's Go opens the Adventure, not the boss dungeon.</summary>
 		[Fact]
 		public void TheBannerOfAnOpenedChapterLeadsToTheAdventure()
 		{

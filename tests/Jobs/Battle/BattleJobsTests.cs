@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests.Jobs.Battle
 {
 	/// <summary>
-	/// S7, U4, U7, U12, U14, U15: an adventure mission from the hub, its team, the battle in the HUD (the host plays it from the
+	/// An adventure mission from the hub, its team, the battle in the HUD (the host plays it from the
 	/// data: enemies attack on their own, the team through the HUD), the result screen and the way back to the hub.
 	/// </summary>
 	[Collection("Engine")]
@@ -37,7 +37,7 @@ namespace Tests.Jobs.Battle
 			return run;
 		}
 
-		/// <summary>U7: the enemies' battle rating (a hero's rule on each enemy of levels.json); with too little energy for the mission, Battle offers the energy refill and spends nothing.</summary>
+		/// <summary>The enemies' battle rating (a hero's rule on each enemy of levels.json); with too little energy for the mission, Battle offers the energy refill and spends nothing.</summary>
 		[Fact]
 		public void TooLittleEnergyOffersTheRefill()
 		{
@@ -75,7 +75,7 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("RootMeta root visible", run.Shows("Main"));
 		}
 
-		/// <summary>U12: tactical mode stops the fight (x0.5 resumes it slowed); a potion, a skill, a swap to the mage (its second skill); auto mode then wins the fight.</summary>
+		/// <summary>Tactical mode stops the fight (x0.5 resumes it slowed); a potion, a skill, a swap to the mage (its second skill); auto mode then wins the fight.</summary>
 		[Fact]
 		public void TheHudsButtonsActOnTheBattle()
 		{
@@ -101,7 +101,7 @@ namespace Tests.Jobs.Battle
 			run.Shows("Victory");
 		}
 
-		/// <summary>U8: mission 3's battle-start lines come before its team selection, its end line before its Victory (dialogs.json).</summary>
+		/// <summary>Mission 3's battle-start lines come before its team selection, its end line before its Victory (dialogs.json).</summary>
 		[Fact]
 		public void TheStoryDialogsOfTheDataOpenAndCloseTheMission()
 		{
@@ -113,7 +113,7 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("\"dialog.1_3_stand\"", HubRun.Screen);
 			run.Do("tap menu_missionDialog", "wait 1000", "tap btn_battle", "wait 1000", "tap ui_genericAlert/btn_confirm");
 			run.Shows("HUD");
-			// U12: this level offers no tactical mode (levels.json): the slow-mode button stands in its place.
+			// This level offers no tactical mode (levels.json): the slow-mode button stands in its place.
 			Assert.Contains("HUDTacticalButton btn_tacticalMode hidden", HubRun.Screen);
 			run.Do("tap btn_slowMode");
 			Assert.Equal(0.5f, run.World.GetGlobalComponent<GameSpeedComponent>().BaseSpeed);
@@ -124,20 +124,20 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("\"dialog.1_3_outro\"", run.Shows("tf_content"));
 			run.Do("wait 2000", "tap menu_missionDialog/btn_skipTransition");
 			run.Shows("Victory");
-			// U34: the won gear (a gear of the profile now) is offered for sale on the Rewards screen.
+			// The won gear (a gear of the profile now) is offered for sale on the Rewards screen.
 			var profile = run.World.GetProfile();
 			int gear = profile.Gear.Count;
 			run.Do("wait 8000");
 			Assert.Contains("PurchaseButton2 btn_sell visible", HubRun.Screen);
 			run.Do("tap btn_sell", "wait 500", "tap ui_genericAlert/btn_confirm", "wait 1000");
 			Assert.Equal(gear - 1, profile.Gear.Count);
-			// U14: the Rewards of the mission close back to the Victory, which then shows its buttons.
+			// The Rewards of the mission close back to the Victory, which then shows its buttons.
 			run.Do("tap menu_rewards/btn_close", "wait 3000");
 			run.Do("tap btn_mainMenu");
 			Assert.Contains("RootMeta root visible", run.Shows("Main"));
 		}
 
-		/// <summary>U14: the Victory shows the mission's rewards and the team's share of its XP; the player's level up pops up; the report and a replay follow.</summary>
+		/// <summary>The Victory shows the mission's rewards and the team's share of its XP; the player's level up pops up; the report and a replay follow.</summary>
 		[Fact]
 		public void TheVictoryShowsTheMissionsRewardsTheTeamsXpAndALevelUp()
 		{
@@ -164,7 +164,7 @@ namespace Tests.Jobs.Battle
 
 		static string Timer() => System.Text.RegularExpressions.Regex.Match(HubRun.Screen, "TextBase tf_timer visible \\(0, 0\\) \"([0-9:]+)\"").Groups[1].Value;
 
-		/// <summary>U12: the pause prompt stops the battle's clock; resume lets it run; give up (and yes) ends the mission in the Defeat screen, granting nothing.</summary>
+		/// <summary>The pause prompt stops the battle's clock; resume lets it run; give up (and yes) ends the mission in the Defeat screen, granting nothing.</summary>
 		[Fact]
 		public void PauseStopsTheBattleAndGivingUpEndsItWithoutRewards()
 		{
@@ -202,7 +202,7 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("Defeat menu_defeat visible", run.Shows("Defeat"));
 			Assert.Equal(soft, profile.GetCurrencyAmount("Soft"));
 			Assert.Equal(xp, profile.XP);
-			// U15: 3 champions of 5: the hint's link brings more to the team.
+			// 3 champions of 5: the hint's link brings more to the team.
 			run.Do("wait 3000");
 			Assert.Contains("tf_tip visible (644, 375) \"menu.failure_hints_team_not_full\"", HubRun.Screen);
 			run.Do("tap btn_link", "wait 2000");

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Jobs.Battle
 {
-	/// <summary>U3, U6: the solo modes' tiles open by the profile's unlocks; the tower's floors come from the data and lead to TeamSelection.</summary>
+	/// <summary>The solo modes' tiles open by the profile's unlocks; the tower's floors come from the data and lead to TeamSelection.</summary>
 	[Collection("Engine")]
 	public sealed class SoloModesTests
 	{
@@ -58,7 +58,7 @@ namespace Tests.Jobs.Battle
 			File.WriteAllText(Path.Combine(dir, "levels.json"), levels.ToString());
 		};
 
-		/// <summary>U5: on the spider's day the data's champion event, the spider (still locked) and the dragon (every day) are listed.</summary>
+		/// <summary>On the spider's day the data's champion event, the spider (still locked) and the dragon (every day) are listed.</summary>
 		[Fact]
 		public void TheBossTileListsTheScenariosOfTheDayAndTheDragonsSlabLeadsToItsDropsAndTeamSelection()
 		{
@@ -79,7 +79,7 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("tf_cost visible (388, 64) \"10\"", run.Shows("TeamSelection"));
 		}
 
-		/// <summary>U5: on another day the spider is not listed; the champion event's hint opens its tips from the data.</summary>
+		/// <summary>On another day the spider is not listed; the champion event's hint opens its tips from the data.</summary>
 		[Fact]
 		public void OnAnotherDayOnlyTheDragonStaysAndTheEventsHintShowsItsTips()
 		{
@@ -100,7 +100,7 @@ namespace Tests.Jobs.Battle
 			Assert.DoesNotContain("menu_tower", HubRun.Screen);
 		}
 
-		/// <summary>U3: a locked mode marked unlockable (a new mode of the profile) is unlocked by its tile and opens.</summary>
+		/// <summary>A locked mode marked unlockable (a new mode of the profile) is unlocked by its tile and opens.</summary>
 		[Fact]
 		public void AnUnlockableTileUnlocksItsModeAndOpens()
 		{

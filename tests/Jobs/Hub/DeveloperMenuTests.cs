@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Jobs.Hub
 {
-	/// <summary>U39 developer menus (the data's ShowCheatMenus) and U36 ChangeName reached from the Cheat menu's QA tab.</summary>
+	/// <summary>The developer menus (the data's ShowCheatMenus) and ChangeName reached from the Cheat menu's QA tab.</summary>
 	[Collection("Engine")]
 	public sealed class DeveloperMenuTests
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests.Jobs.Hub
 {
-	/// <summary>U37: Hints (topic tips of the game database's QuestionMarks) and the paged Help, opened from the screens that offer them.</summary>
+	/// <summary>Hints (topic tips of the game database's QuestionMarks) and the paged Help, opened from the screens that offer them.</summary>
 	[Collection("Engine")]
 	public sealed class HelpTests
 	{

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests.Jobs.Hub
 {
-	/// <summary>U1: the Main hub of RootMeta, its buttons, tabs, top bar and back key, run as the program runs it.</summary>
+	/// <summary>The Main hub of RootMeta, its buttons, tabs, top bar and back key, run as the program runs it.</summary>
 	[Collection("Engine")]
 	public sealed class MainHubTests
 	{
@@ -33,7 +33,7 @@ namespace Tests.Jobs.Hub
 			Assert.Contains("DailyQuests menu_dailyQuests visible", run.Shows("DailyQuests"));
 		}
 
-		/// <summary>U1 challenge widget and U34 Rewards: the Awarded challenge of quests.json is claimed once, its hero shown on Rewards and added to the profile.</summary>
+		/// <summary>The challenge widget and Rewards: the Awarded challenge of quests.json is claimed once, its hero shown on Rewards and added to the profile.</summary>
 		[Fact]
 		public void ClaimingTheAwardedChallengeShowsItsRewardsAndGrantsThemOnce()
 		{
@@ -53,7 +53,7 @@ namespace Tests.Jobs.Hub
 			Assert.DoesNotContain("SimpleButton btn_claim visible", HubRun.Screen);
 		}
 
-		/// <summary>U1 notification banner: a mode the host unlocks is announced; its Go button opens the mode.</summary>
+		/// <summary>The notification banner: a mode the host unlocks is announced; its Go button opens the mode.</summary>
 		[Fact]
 		public void TheBannerOfANewlyUnlockedModeOpensThatMode()
 		{
@@ -71,7 +71,7 @@ namespace Tests.Jobs.Hub
 			Assert.Contains("NotificationManager ui_notification visible", HubRun.Screen);
 		}
 
-		/// <summary>U1 MinimizedChat: shown on the hub for a OneParty legal profile only; it opens Chat.</summary>
+		/// <summary>MinimizedChat: shown on the hub for a OneParty legal profile only; it opens Chat.</summary>
 		[Fact]
 		public void TheMinimizedChatOfAOnePartyProfileOpensTheChat()
 		{
@@ -87,7 +87,7 @@ namespace Tests.Jobs.Hub
 		}
 
 		/// <summary>
-		/// U1 FreemiumBar MOBA queue widget: while the host searches a match the bar shows the search on the next screen; its close
+		/// FreemiumBar MOBA queue widget: while the host searches a match the bar shows the search on the next screen; its close
 		/// button leaves the queue. The queue is started the way MobaLobby's Battle starts it (MobaModeSelection is issue 11's).
 		/// </summary>
 		[Fact]

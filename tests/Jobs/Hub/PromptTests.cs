@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests.Jobs.Hub
 {
-	/// <summary>U36: the hub's first-focus prompts: PushNotification, then (once asked, for a player past mission 2-7) RatingThisGame.</summary>
+	/// <summary>The hub's first-focus prompts: PushNotification, then (once asked, for a player past mission 2-7) RatingThisGame.</summary>
 	[Collection("Engine")]
 	public sealed class PromptTests
 	{

@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests.Jobs.Hub
 {
 	/// <summary>
-	/// U40: Research is registered by RootManager, but no screen, live-ops link or command of the first commit pushes it;
+	/// Research is registered by RootManager, but no screen, live-ops link or command of the first commit pushes it;
 	/// the test pushes it on the hub's menu stack the way any menu is opened.
 	/// </summary>
 	[Collection("Engine")]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Jobs.Hub
 {
-	/// <summary>U35: Setting, opened from the top bar of the hub; tabs are items 0 General, 1 Language, 2 About.</summary>
+	/// <summary>Setting, opened from the top bar of the hub; tabs are items 0 General, 1 Language, 2 About.</summary>
 	[Collection("Engine")]
 	public sealed class SettingTests
 	{
@@ -97,7 +97,7 @@ namespace Tests.Jobs.Hub
 		}
 
 		/// <summary>
-		/// U35 AccountConflict: a social account signed in on the device (a test's own call; otherwise sign-in answers not signed in)
+		/// AccountConflict: a social account signed in on the device (a test's own call; otherwise sign-in answers not signed in)
 		/// that the platform has linked to another player shows both profiles; keeping this one moves the link at the server stand-in.
 		/// </summary>
 		[Theory]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Jobs.Hub
 {
-	/// <summary>U2: the SocialHub of RootSocialHub: its buttons, tabs and the room triggers the host raises through HudComponent.</summary>
+	/// <summary>The SocialHub of RootSocialHub: its buttons, tabs and the room triggers the host raises through HudComponent.</summary>
 	[Collection("Engine")]
 	public sealed class SocialHubTests
 	{
@@ -36,7 +36,7 @@ namespace Tests.Jobs.Hub
 			Assert.Contains("Adventure menu_adventure visible", run.Shows("Adventure"));
 		}
 
-		/// <summary>U2 COPPA alert, then U36 CoppaLegalPlayerConnectFacebook once the profile turns Standard (its anniversary notice).</summary>
+		/// <summary>COPPA alert, then CoppaLegalPlayerConnectFacebook once the profile turns Standard (its anniversary notice).</summary>
 		[Fact]
 		public void ARestrictedPlayerIsToldOnceAndOnTurningStandardIsOfferedTheLegalPrompt()
 		{
@@ -56,7 +56,7 @@ namespace Tests.Jobs.Hub
 			Assert.False(profile.HasLegalProfileChanged);
 		}
 
-		/// <summary>U2 chat ticker: a Standard player sees another player's global chat message on the hub; tapping it opens the chat.</summary>
+		/// <summary>The chat ticker: a Standard player sees another player's global chat message on the hub; tapping it opens the chat.</summary>
 		[Fact]
 		public void AnotherPlayersGlobalMessageShowsOnTheTickerThatOpensTheChat()
 		{
@@ -76,7 +76,7 @@ namespace Tests.Jobs.Hub
 			Assert.Contains("Chat menu_chat visible", run.Shows("Chat"));
 		}
 
-		/// <summary>U2 boost widget: shown to a Standard player when the CRM config has ads items; with no ad on this device it says so.</summary>
+		/// <summary>The boost widget: shown to a Standard player when the CRM config has ads items; with no ad on this device it says so.</summary>
 		[Fact]
 		public void TheBoostWidgetOfTheAdsItemsAnswersThatNoAdIsAvailable()
 		{

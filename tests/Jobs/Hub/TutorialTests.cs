@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Jobs.Hub
 {
-	/// <summary>U38: the tutorial steps of tutorial.json run by TutorialManager on the hub, for a profile that has not completed them.</summary>
+	/// <summary>The tutorial steps of tutorial.json run by TutorialManager on the hub, for a profile that has not completed them.</summary>
 	[Collection("Engine")]
 	public sealed class TutorialTests
 	{

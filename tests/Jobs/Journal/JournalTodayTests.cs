@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Jobs.Journal
 {
-	/// <summary>U29: JournalToday, the daily-login calendars its first push claims, the news events, today's dungeon and the announcement.</summary>
+	/// <summary>JournalToday, the daily-login calendars its first push claims, the news events, today's dungeon and the announcement.</summary>
 	[Collection("Engine")]
 	public sealed class JournalTodayTests
 	{

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Jobs.Journal
 {
-	/// <summary>U30, U31, U32: the journal's Challenge, DailyQuests, Achievements and JournalGuide screens on quests.json and guide.json.</summary>
+	/// <summary>The journal's Challenge, DailyQuests, Achievements and JournalGuide screens on quests.json and guide.json.</summary>
 	[Collection("Engine")]
 	public sealed class QuestJobsTests
 	{
@@ -19,7 +19,7 @@ namespace Tests.Jobs.Journal
 			int level = profile.GetPlayerLevel(), hard = (int)profile.GetCurrencyAmount("Hard");
 			Assert.Contains("\"1 / 3\"", HubRun.Screen);
 
-			// the second by the developer's Claim All (U39), which claims the completed dailies
+			// the second by the developer's Claim All, which claims the completed dailies
 			run.Do("tap list_quests/holder/item_0/btn_claim", "wait 2000", "tap menu_dailyQuests/btn_debugClaimAll", "wait 8000");
 			Assert.Contains("LevelUpPopUp mc_levelUpPopUp visible", HubRun.Screen);
 			Assert.Contains("tf_levelUpValueTop visible (-512, 0) \"" + (level + 1) + "\"", HubRun.Screen);

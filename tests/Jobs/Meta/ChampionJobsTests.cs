@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Jobs.Meta
 {
-	/// <summary>U17-U20: the champion inventory of RootMeta and the screens it leads to, run as the program runs it.</summary>
+	/// <summary>The champion inventory of RootMeta and the screens it leads to, run as the program runs it.</summary>
 	[Collection("Engine")]
 	public sealed class ChampionJobsTests
 	{
@@ -108,7 +108,7 @@ namespace Tests.Jobs.Meta
 			run.Do("tap mc_awakenTab/btn_awaken", "wait 800", "tap ui_genericAlert/btn_confirm", "wait 3000");
 
 			Assert.Contains("PowerUpResult menu_powerUpResult visible", run.Shows("PowerUpResult"));
-			// U18: the result's flash turns the portrait into the awakened champion.
+			// The result's flash turns the portrait into the awakened champion.
 			run.Do("wait 3000");
 			Assert.Contains("tf_debug visible (15, 0) \"knight_fire_awakened\"", HubRun.Screen);
 			Assert.Equal("knight_fire_awakened", profile.GetHero(1).HeroID);

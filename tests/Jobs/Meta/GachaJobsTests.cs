@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Jobs.Meta
 {
-	/// <summary>U21: summoning from the Gacha menu of RootMeta, run as the program runs it.</summary>
+	/// <summary>Summoning from the Gacha menu of RootMeta, run as the program runs it.</summary>
 	[Collection("Engine")]
 	public sealed class GachaJobsTests
 	{

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Jobs.Meta
 {
-	/// <summary>U28 and U33: the Inbox and the Leaderboards opened from the hub's tabs, run as the program runs it.</summary>
+	/// <summary>The Inbox and the Leaderboards opened from the hub's tabs, run as the program runs it.</summary>
 	[Collection("Engine")]
 	public sealed class HubTabJobsTests
 	{

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Jobs.Meta
 {
-	/// <summary>U22: the shop of RootMeta, its tabs from the CRM configuration and its purchases, run as the program runs it.</summary>
+	/// <summary>The shop of RootMeta, its tabs from the CRM configuration and its purchases, run as the program runs it.</summary>
 	[Collection("Engine")]
 	public sealed class ShopJobsTests
 	{

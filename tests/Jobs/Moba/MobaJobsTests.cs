@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests.Jobs.Moba
 {
 	/// <summary>
-	/// U11, U13, U16: the MOBA lobby (invites, kick), the queue, the ready check, champion selection, the match's loading
+	/// The MOBA lobby (invites, kick), the queue, the ready check, champion selection, the match's loading
 	/// screen, the MOBA HUD and the result screens, through the host's matchmaking and match (MOBA unlocked in the profile).
 	/// </summary>
 	[Collection("Engine")]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Jobs.Social
 {
-	/// <summary>U24 guild, U25 friends, U26 chat, U27 profile, run as the program runs them (Start's world, the platform server stand-in).</summary>
+	/// <summary>The guild, the friends, the chat, the profile, run as the program runs them (Start's world, the platform server stand-in).</summary>
 	[Collection("Engine")]
 	public sealed class SocialJobsTests
 	{
