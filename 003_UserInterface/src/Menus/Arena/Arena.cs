@@ -172,7 +172,7 @@ namespace UserInterface.Menus.Arena
       set
       {
         this._currentSeason = value;
-        this.tf_arenaSeason.Text = LocalizationManager.ParseStringID("menu.arena_season_title", (object) this._currentSeason);
+        this.tf_arenaSeason.Text = LocalizationManager.ParseStringID("menu.arena_season_title", this._currentSeason);
       }
     }
 
@@ -502,7 +502,7 @@ namespace UserInterface.Menus.Arena
       this.btn_hint.Name = "btn_hint";
       this.btn_hint.X = 1980f;
       this.btn_hint.Y = 175f;
-      this.btn_hint.SfxTouchEnd = (string) null;
+      this.btn_hint.SfxTouchEnd = null;
       this.AddChild((DisplayObject) this.btn_hint);
       this.mc_titleHolder = new Sprite();
       this.mc_titleHolder.Name = "mc_titleHolder";
@@ -577,9 +577,9 @@ namespace UserInterface.Menus.Arena
       TutorialBridgeRef.UnregisterTarget("arena_list_tabs");
       TutorialBridgeRef.UnregisterTarget("rivals_list_rivals");
       base.Destroy();
-      this._playerProfileBridge = (PlayerProfileBridge) null;
-      this._inventoryBridge = (InventoryBridge) null;
-      this._pvpBridge = (AsyncPVPBridge) null;
+      this._playerProfileBridge = null;
+      this._inventoryBridge = null;
+      this._pvpBridge = null;
     }
 
     protected override void RegisterFocusedListeners()
@@ -647,7 +647,7 @@ namespace UserInterface.Menus.Arena
         Time remainedSeasonTimer = Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(LevelType.PVP);
         // A zero or negative remaining time starts no countdown and subscribes no season-end
         // handler.
-        if ((double) remainedSeasonTimer.Milliseconds > 0.0)
+        if (remainedSeasonTimer.Milliseconds > 0.0)
         {
           this.mc_seasonEndTimer.Timer = remainedSeasonTimer;
           // This subscription is removed in OnArenaSeasonEnd, so a season end pops the stack once.
@@ -707,7 +707,7 @@ namespace UserInterface.Menus.Arena
         this._pvpBridge.RequestOpponents(true, new System.Action<PlayerProfileComponent.RefreshArenaOpponentListResult>(this.GetOpponentsCallback));
       }
       else
-        Root.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("menu.arena_refresh_gem_body", (object) this._pvpBridge.GetRefreshCost(), (object) CurrencyData.GetCurrencyLocId("Hard")), "menu.arena_refresh_gem_title", "menu.common_btn_yes", "menu.common_btn_cancel", new PopUpAnswerHandler(this.RefreshGemConfirm), true, false, (string) null, (object) null, true, true);
+        Root.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("menu.arena_refresh_gem_body", this._pvpBridge.GetRefreshCost(), CurrencyData.GetCurrencyLocId("Hard")), "menu.arena_refresh_gem_title", "menu.common_btn_yes", "menu.common_btn_cancel", new PopUpAnswerHandler(this.RefreshGemConfirm), true, false, null, null, true, true);
     }
 
     private void RefreshTimerCompleteHandler(object sender, object param)
@@ -792,7 +792,7 @@ namespace UserInterface.Menus.Arena
         GameplayBridge.MissionID = displayItem.RivalVO.MissionId;
         GameplayBridge.Difficulty = displayItem.RivalVO.Difficulty;
         Root.ActiveGameMode = RootManager.MenuGameMode.Rivals;
-        this.MenuStack.Push(typeof (UserInterface.Menus.TeamSelection.TeamSelection), (object) null);
+        this.MenuStack.Push(typeof (UserInterface.Menus.TeamSelection.TeamSelection), null);
       }
       else
       {
@@ -803,20 +803,20 @@ namespace UserInterface.Menus.Arena
         {
           if (adState == GameAdsComponent.AdState.LimitReached)
           {
-            Root.GetControl<GenericAlert>().Alert("menu.shop_ads_popup_fail_limit_body", "menu.shop_ads_popup_fail_limit_title", "menu.common_btn_ok", "menu.common_btn_cancel", (PopUpAnswerHandler) null, false, false, (string) null, (object) null, true, true);
+            Root.GetControl<GenericAlert>().Alert("menu.shop_ads_popup_fail_limit_body", "menu.shop_ads_popup_fail_limit_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true);
             return;
           }
           if (adState == GameAdsComponent.AdState.NotAvailable)
           {
-            Root.GetControl<GenericAlert>().Alert("menu.shop_ads_popup_fail_notAvailable_body", "menu.shop_ads_popup_fail_notAvailable_title", "menu.common_btn_ok", "menu.common_btn_cancel", (PopUpAnswerHandler) null, false, false, (string) null, (object) null, true, true);
+            Root.GetControl<GenericAlert>().Alert("menu.shop_ads_popup_fail_notAvailable_body", "menu.shop_ads_popup_fail_notAvailable_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true);
             return;
           }
           // The tapped item index is passed as the popup parameter and comes back in args.Params
           // for the ad request.
-          Root.GetControl<GenericAlert>().Alert("menu.challengers_incentivize_popUp_body", "menu.challengers_incentivize_popUp_title", "menu.common_incentivize_watch_ad", "menu.common_btn_cancel", new PopUpAnswerHandler(this.IncentivizeCallback), true, false, (string) null, (object) e.ItemIndex, true, true);
+          Root.GetControl<GenericAlert>().Alert("menu.challengers_incentivize_popUp_body", "menu.challengers_incentivize_popUp_title", "menu.common_incentivize_watch_ad", "menu.common_btn_cancel", new PopUpAnswerHandler(this.IncentivizeCallback), true, false, null, e.ItemIndex, true, true);
         }
         else
-          Root.GetControl<GenericAlert>().Alert("menu.challengers_incentivize_popUp_body", "menu.challengers_incentivize_popUp_title", "menu.common_incentivize_watch_ad", "menu.common_btn_cancel", new PopUpAnswerHandler(this.IncentivizeCallback), true, false, (string) null, (object) e.ItemIndex, true, true);
+          Root.GetControl<GenericAlert>().Alert("menu.challengers_incentivize_popUp_body", "menu.challengers_incentivize_popUp_title", "menu.common_incentivize_watch_ad", "menu.common_btn_cancel", new PopUpAnswerHandler(this.IncentivizeCallback), true, false, null, e.ItemIndex, true, true);
       }
     }
 
@@ -912,11 +912,11 @@ namespace UserInterface.Menus.Arena
       displayItem.IsSelected = false;
     }
 
-    private void PvpShopTouchEndHandler(object sender, TouchEventArgs touchEvent) => this.MenuStack.Push(typeof (ShopView), (object) new Dictionary<string, object>()
+    private void PvpShopTouchEndHandler(object sender, TouchEventArgs touchEvent) => this.MenuStack.Push(typeof (ShopView), new Dictionary<string, object>()
     {
       {
         "tabIndex",
-        (object) Root.GetBridge<ShopBridge>().GetCategoryIndex("menu.shop_tab_pvp")
+        Root.GetBridge<ShopBridge>().GetCategoryIndex("menu.shop_tab_pvp")
       }
     });
 
@@ -924,7 +924,7 @@ namespace UserInterface.Menus.Arena
     /// Help opens the "challengers" hints on the Rivals tab and the "arena" hints everywhere else,
     /// matching the check in DisplayTab.
     /// </summary>
-    private void HelpTouchEndHandler(object sender, TouchEventArgs touchEvent) => this.MenuStack.Push(typeof (Hints), (object) new HintParams(this._currentTab == ArenaTab.Rivals ? "challengers" : "arena"));
+    private void HelpTouchEndHandler(object sender, TouchEventArgs touchEvent) => this.MenuStack.Push(typeof (Hints), new HintParams(this._currentTab == ArenaTab.Rivals ? "challengers" : "arena"));
 
     private void DisplayTab()
     {
@@ -966,7 +966,7 @@ namespace UserInterface.Menus.Arena
       else
         this.tf_title.StringID = "menu.arena_title_" + this._currentTab.ToString();
       // For example, the Attack tab gives "dh6_arena_attack.png".
-      this.Mockup = string.Format("dh6_arena_{0}.png", (object) this._currentTab.ToString().ToLower());
+      this.Mockup = string.Format("dh6_arena_{0}.png", this._currentTab.ToString().ToLower());
     }
 
     private void InitData()
@@ -990,7 +990,7 @@ namespace UserInterface.Menus.Arena
       this.mc_arenaUnavailableTimer.Timer = bridge.GetModeUnavailableTimer(LevelType.PVP);
       // The unavailable countdown text is hidden when no time remains, but the overlay itself
       // follows IsArenaAvailable.
-      this.mc_arenaUnavailableTimer.Visible = (double) this.mc_arenaUnavailableTimer.Timer.Milliseconds > 0.0;
+      this.mc_arenaUnavailableTimer.Visible = this.mc_arenaUnavailableTimer.Timer.Milliseconds > 0.0;
       this.Avatar = this._playerProfileBridge.GetPlayerAvatar();
       this.PlayerName = this._playerProfileBridge.GetPlayerName();
       this.PlayerLevel = this._playerProfileBridge.GetPlayerLevel();
@@ -1057,7 +1057,7 @@ namespace UserInterface.Menus.Arena
       this.PVPrank = result.Rank;
       // The rank number is wrapped in a font tag whose color is the hex form of the same value
       // used for light text elsewhere. A rank of 0 or less shows "-".
-      this.tf_attackRank.Text = TextUtilities.ToUpper(LocalizationManager.FromStringID("menu.arena_rank")) + " " + string.Format("<font color='#{0}'>{1}</font>", (object) 15396086U.ToString("X6"), (object) (this.PVPrank > 0 ? this.PVPrank.ToString() : "-"));
+      this.tf_attackRank.Text = TextUtilities.ToUpper(LocalizationManager.FromStringID("menu.arena_rank")) + " " + string.Format("<font color='#{0}'>{1}</font>", 15396086U.ToString("X6"), this.PVPrank > 0 ? this.PVPrank.ToString() : "-");
       this.tf_playerRank.Text = this.PVPrank > 0 ? this.PVPrank.ToString() : "-";
     }
 
@@ -1141,7 +1141,7 @@ namespace UserInterface.Menus.Arena
       // The opponent is stored on the bridge before TeamSelection is pushed, for the battle setup
       // to pick up.
       this._pvpBridge.PreSelectedOpponent = opponentVO;
-      this.MenuStack.Push(typeof (UserInterface.Menus.TeamSelection.TeamSelection), (object) null);
+      this.MenuStack.Push(typeof (UserInterface.Menus.TeamSelection.TeamSelection), null);
     }
   }
 }
