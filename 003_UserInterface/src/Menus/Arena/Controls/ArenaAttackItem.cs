@@ -87,55 +87,55 @@ public class ArenaAttackItem : Sprite, IFastAccess
 	public ArenaAttackItem()
 	{
 		BitmapBase bitmapBase = new BitmapBase(menuLeaderboards.leaderboard_frame_normal);
-		((DisplayObject)bitmapBase).Name = "mc_background";
+		bitmapBase.Name = "mc_background";
 		AddChild((DisplayObject)(object)bitmapBase);
 		mc_rewardHolder = new Sprite();
-		((DisplayObject)mc_rewardHolder).Name = "mc_rewardHolder";
+		mc_rewardHolder.Name = "mc_rewardHolder";
 		AddChild((DisplayObject)(object)mc_rewardHolder);
 		BitmapBase bitmapBase2 = new BitmapBase(menuArena.arena_bg_reward);
-		((DisplayObject)bitmapBase2).Name = "mc_rewardFrame";
-		((DisplayObject)bitmapBase2).X = 690f;
-		((DisplayObject)bitmapBase2).Y = 17f;
-		((DisplayObjectContainer)mc_rewardHolder).AddChild((DisplayObject)(object)bitmapBase2);
+		bitmapBase2.Name = "mc_rewardFrame";
+		bitmapBase2.X = 690f;
+		bitmapBase2.Y = 17f;
+		mc_rewardHolder.AddChild((DisplayObject)(object)bitmapBase2);
 		tf_pvpTokens = new TextBase();
-		((DisplayObject)tf_pvpTokens).Name = "tf_pvpTokens";
-		((DisplayObject)tf_pvpTokens).X = 806f;
-		((DisplayObject)tf_pvpTokens).Y = 64f;
+		tf_pvpTokens.Name = "tf_pvpTokens";
+		tf_pvpTokens.X = 806f;
+		tf_pvpTokens.Y = 64f;
 		tf_pvpTokens.FontName = "BebasNeue";
 		tf_pvpTokens.FontSize = 50;
 		tf_pvpTokens.TextColor = 8950472u;
 		tf_pvpTokens.UseDefaultShadow = false;
 		tf_pvpTokens.Align = TextFormatAlign.Left;
-		((DisplayObject)tf_pvpTokens).Width = 166f;
-		((DisplayObjectContainer)mc_rewardHolder).AddChild((DisplayObject)(object)tf_pvpTokens);
+		tf_pvpTokens.Width = 166f;
+		mc_rewardHolder.AddChild((DisplayObject)(object)tf_pvpTokens);
 		mc_pvpTokens = new CurrencyIcon("Pvp", new Rectangle(-50f, -50f, 100f, 100f));
-		((DisplayObject)mc_pvpTokens).Name = "mc_pvpTokens";
-		((DisplayObject)mc_pvpTokens).X = 762f;
-		((DisplayObject)mc_pvpTokens).Y = 62f;
-		((DisplayObjectContainer)mc_rewardHolder).AddChild((DisplayObject)(object)mc_pvpTokens);
+		mc_pvpTokens.Name = "mc_pvpTokens";
+		mc_pvpTokens.X = 762f;
+		mc_pvpTokens.Y = 62f;
+		mc_rewardHolder.AddChild((DisplayObject)(object)mc_pvpTokens);
 		tf_trophies = new TextBase();
-		((DisplayObject)tf_trophies).Name = "tf_trophies";
-		((DisplayObject)tf_trophies).X = 556f;
-		((DisplayObject)tf_trophies).Y = 64f;
+		tf_trophies.Name = "tf_trophies";
+		tf_trophies.X = 556f;
+		tf_trophies.Y = 64f;
 		tf_trophies.FontName = "BebasNeue";
 		tf_trophies.FontSize = 50;
 		tf_trophies.TextColor = 15396086u;
 		tf_trophies.Align = TextFormatAlign.Left;
 		AddChild((DisplayObject)(object)tf_trophies);
 		mc_trophies = new CurrencyIcon(new Rectangle(-75f, -75f, 150f, 150f));
-		((DisplayObject)mc_trophies).Name = "mc_trophies";
-		((DisplayObject)mc_trophies).X = 504f;
-		((DisplayObject)mc_trophies).Y = 58f;
+		mc_trophies.Name = "mc_trophies";
+		mc_trophies.X = 504f;
+		mc_trophies.Y = 58f;
 		mc_trophies.IconPath = "currencies/Pvp/AsyncPVPTrophy.png";
 		AddChild((DisplayObject)(object)mc_trophies);
 		tf_level = new TextBase();
-		((DisplayObject)tf_level).Name = "tf_level";
-		((DisplayObject)tf_level).X = 166f;
-		((DisplayObject)tf_level).Y = 84f;
+		tf_level.Name = "tf_level";
+		tf_level.X = 166f;
+		tf_level.Y = 84f;
 		tf_level.FontName = "Roboto";
 		tf_level.FontSize = 30;
 		tf_level.TextColor = 8950472u;
-		((DisplayObject)tf_level).Width = 280f;
+		tf_level.Width = 280f;
 		// Level text is right-aligned only for Modern Standard Arabic and left-aligned for every
 		// other language.
 		tf_level.Align = ((LocalizationManager.CurrentLanguage.LanguageCode != LanguageInfo.ArabicModernStandard.LanguageCode) ? TextFormatAlign.Left : TextFormatAlign.Right);
@@ -143,51 +143,51 @@ public class ArenaAttackItem : Sprite, IFastAccess
 		tf_level.IsUpperCase = false;
 		AddChild((DisplayObject)(object)tf_level);
 		mc_battleRating = new BattleRating();
-		((DisplayObject)mc_battleRating).Name = "mc_battleRating";
-		((DisplayObject)mc_battleRating).ScaleX = (((DisplayObject)mc_battleRating).ScaleY = 0.6f);
-		((DisplayObject)mc_battleRating).X = 260f;
-		((DisplayObject)mc_battleRating).Y = 69f;
+		mc_battleRating.Name = "mc_battleRating";
+		mc_battleRating.ScaleX = (mc_battleRating.ScaleY = 0.6f);
+		mc_battleRating.X = 260f;
+		mc_battleRating.Y = 69f;
 		AddChild((DisplayObject)(object)mc_battleRating);
 		tf_playerName = new TextBase();
-		((DisplayObject)tf_playerName).Name = "tf_playerName";
-		((DisplayObject)tf_playerName).X = 164f;
-		((DisplayObject)tf_playerName).Y = 47f;
+		tf_playerName.Name = "tf_playerName";
+		tf_playerName.X = 164f;
+		tf_playerName.Y = 47f;
 		tf_playerName.FontName = "BebasNeue";
 		tf_playerName.FontSize = 50;
 		tf_playerName.TextColor = 15396086u;
-		((DisplayObject)tf_playerName).Width = 280f;
+		tf_playerName.Width = 280f;
 		tf_playerName.Align = TextFormatAlign.Left;
 		tf_playerName.UseDefaultShadow = false;
 		tf_playerName.IsUpperCase = true;
 		AddChild((DisplayObject)(object)tf_playerName);
 		Sprite sprite = global::UserInterface.Utilities.Draw.DrawRectangle(0f, 0f, 125f, 125f, 6651329u);
-		((DisplayObject)sprite).Name = "mc_repChampionBg";
+		sprite.Name = "mc_repChampionBg";
 		AddChild((DisplayObject)(object)sprite);
 		mc_repChampion = new BitmapBase();
-		((DisplayObject)mc_repChampion).Name = "mc_repChampion";
-		((DisplayObject)mc_repChampion).Width = 116f;
-		((DisplayObject)mc_repChampion).Height = 116f;
-		((DisplayObject)mc_repChampion).X = 5f;
-		((DisplayObject)mc_repChampion).Y = 5f;
+		mc_repChampion.Name = "mc_repChampion";
+		mc_repChampion.Width = 116f;
+		mc_repChampion.Height = 116f;
+		mc_repChampion.X = 5f;
+		mc_repChampion.Y = 5f;
 		AddChild((DisplayObject)(object)mc_repChampion);
 		// The defeated overlay takes its size from the background frame, so it covers the whole
 		// row. It is added after the content so it draws over it, but before the button.
-		mc_defeated = global::UserInterface.Utilities.Draw.DrawRectangle(((DisplayObject)bitmapBase).Width, ((DisplayObject)bitmapBase).Height, 2436705u);
-		((DisplayObject)mc_defeated).Name = "mc_defeated";
-		((DisplayObject)mc_defeated).Alpha = 0.4f;
-		((DisplayObject)mc_defeated).Visible = false;
+		mc_defeated = global::UserInterface.Utilities.Draw.DrawRectangle(bitmapBase.Width, bitmapBase.Height, 2436705u);
+		mc_defeated.Name = "mc_defeated";
+		mc_defeated.Alpha = 0.4f;
+		mc_defeated.Visible = false;
 		AddChild((DisplayObject)(object)mc_defeated);
 		btn_battle = new PurchaseButton2(70, 70);
-		((DisplayObject)btn_battle).Name = "btn_action";
-		((DisplayObject)btn_battle).X = 924f;
-		((DisplayObject)btn_battle).Y = 20f;
-		((DisplayObject)btn_battle.AssetBackground).ScaleX = 0.7f;
-		((DisplayObject)btn_battle.AssetBackground).ScaleY = 0.7f;
+		btn_battle.Name = "btn_action";
+		btn_battle.X = 924f;
+		btn_battle.Y = 20f;
+		btn_battle.AssetBackground.ScaleX = 0.7f;
+		btn_battle.AssetBackground.ScaleY = 0.7f;
 		btn_battle.HeightBoundRatio = 0.74f;
 		// The bound is recalculated after the background scale and height ratio are set, so the
 		// touch area matches the shrunken button.
 		btn_battle.ResetBound();
-		((DisplayObject)btn_battle.CostAsset).Y = (((DisplayObject)btn_battle.LabelAsset).Y = 45f);
+		btn_battle.CostAsset.Y = (btn_battle.LabelAsset.Y = 45f);
 		btn_battle.LabelFontSize = 50;
 		btn_battle.CostFontSize = 50;
 		btn_battle.CurrencyId = "EnergyPVP";
@@ -198,16 +198,16 @@ public class ArenaAttackItem : Sprite, IFastAccess
 		// Layout bounds come from the background frame only. Children drawn outside it, such as
 		// the button at X 924, do not enlarge the row; UpdateLocalBounds returns this stored
 		// value.
-		BoundsRect = ((DisplayObject)bitmapBase).GetBounds((DisplayObject)(object)this);
-		((DisplayObject)this).AddedToStage += AddedToStageHandler;
-		((DisplayObject)this).RemovedFromStage += RemovedFromStageHandler;
+		BoundsRect = bitmapBase.GetBounds((DisplayObject)(object)this);
+		this.AddedToStage += AddedToStageHandler;
+		this.RemovedFromStage += RemovedFromStageHandler;
 	}
 
 	private void AddedToStageHandler(object sender, EventArgs e)
 	{
 		// The stage is cached so RemovedFromStageHandler can still unsubscribe after Stage is no
 		// longer available.
-		_stage = ((DisplayObject)this).Stage;
+		_stage = this.Stage;
 		((InteractiveObject)btn_battle).TouchEnd += ActionTouchEndHandler;
 		((InteractiveObject)_stage).CaptureTouchEnd += StageCaptureTouchEndHandler;
 	}
@@ -255,17 +255,17 @@ public class ArenaAttackItem : Sprite, IFastAccess
 			if (((BitmapBase)mc_repChampion).Exists("./_loaded/" + _opponentVO.AvatarPath))
 			{
 				((BitmapBase)mc_repChampion).LoadBitmap("./_loaded/" + _opponentVO.AvatarPath);
-				((DisplayObject)mc_repChampion).Width = 116f;
-				((DisplayObject)mc_repChampion).Height = 116f;
+				mc_repChampion.Width = 116f;
+				mc_repChampion.Height = 116f;
 			}
 			else
 			{
 				((BitmapBase)mc_repChampion).LoadBitmap("./_loaded/" + _opponentVO.FakeAvatarPath);
-				((DisplayObject)mc_repChampion).Width = 116f;
-				((DisplayObject)mc_repChampion).Height = 116f;
+				mc_repChampion.Width = 116f;
+				mc_repChampion.Height = 116f;
 			}
 			tf_level.Text = LocalizationManager.FromStringID("menu.arena_level") + " " + _opponentVO.Level;
-			((DisplayObject)mc_battleRating).X = ((DisplayObject)tf_level).X + tf_level.TextWidth + 15f;
+			mc_battleRating.X = tf_level.X + tf_level.TextWidth + 15f;
 			mc_battleRating.BattleRatingAmount = _opponentVO.BattleRating;
 			tf_playerName.Text = LocalizationManager.ApplyIdealFont(_opponentVO.PlayerName);
 			tf_trophies.Text = _opponentVO.Score.ToString();
@@ -276,15 +276,15 @@ public class ArenaAttackItem : Sprite, IFastAccess
 			{
 				btn_battle.LabelID = "menu.arena_opponent_defeated";
 				btn_battle.MouseEnabled = false;
-				((DisplayObject)mc_rewardHolder).Visible = false;
-				((DisplayObject)mc_defeated).Visible = true;
+				mc_rewardHolder.Visible = false;
+				mc_defeated.Visible = true;
 			}
 			else
 			{
 				btn_battle.LabelID = "menu.common_btn_battle";
 				btn_battle.MouseEnabled = true;
-				((DisplayObject)mc_rewardHolder).Visible = true;
-				((DisplayObject)mc_defeated).Visible = false;
+				mc_rewardHolder.Visible = true;
+				mc_defeated.Visible = false;
 			}
 			// The label and enabled state only take effect on screen after this redraw.
 			btn_battle.RefreshDisplay();
