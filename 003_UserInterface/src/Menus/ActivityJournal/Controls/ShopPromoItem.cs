@@ -74,7 +74,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 			mc_icon = new ShopItemIcon(95, 95);
 			mc_icon.Name = "mc_icon";
 
-			((DisplayObjectContainer)mc_iconHolder).AddChild(mc_icon);
+			mc_iconHolder.AddChild(mc_icon);
 
             tf_amount = new TextBase();
 			tf_amount.Name = "tf_amount";
@@ -139,12 +139,12 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 					tf_amount.Text = "Max";
 					mc_iconHolder.X = 60;
 					mc_iconHolder.Y = 86;
-					((DisplayObjectContainer)mc_iconHolder).AddChild(mc_icon);
+					mc_iconHolder.AddChild(mc_icon);
 					ItemIcon = BundleVO.Icon;
 					break;
 
 				case ShopItemViewTypes.Champion:
-					((DisplayObjectContainer)mc_iconHolder).RemoveAllChildren();
+					mc_iconHolder.RemoveAllChildren();
 					ChampionPortraitItem portrait = new ChampionPortraitItem();
 					portrait.Name = "mc_portrait";
 					portrait.UseTapEvent = true;
@@ -156,11 +156,11 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 					// The count suffix is shown only above one, e.g. an amount of 3 reads "<name>
 					// x3". ChampionVO must be set, or the name lookup fails.
 					tf_amount.Text = LocalizationManager.FromStringID(portrait.ChampionVO.NameStrId) + (_itemAmount > 1 ? " x" + TextUtilities.FormatNumber(_itemAmount, 4, 2, 1) : "");
-					((DisplayObjectContainer)mc_iconHolder).AddChild(portrait);
+					mc_iconHolder.AddChild(portrait);
 					break;
 
 				case ShopItemViewTypes.Gear:
-					((DisplayObjectContainer)mc_iconHolder).RemoveAllChildren();
+					mc_iconHolder.RemoveAllChildren();
 					GearFullInfoItem gi = new ShopGearItem();
 					gi.Name = "mc_gear";
 					gi.GearVO = BundleVO.AdditionalVO as GearVO;
@@ -168,19 +168,19 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 					gi.ScaleY = 2.2f;
 					gi.X = 75;
 					gi.Y = 72;
-					((DisplayObjectContainer)mc_iconHolder).AddChild(gi);
+					mc_iconHolder.AddChild(gi);
 					tf_amount.Text = "";
                     break;
 				
 				case ShopItemViewTypes.Essence:
 					tf_amount.Text = "+" + TextUtilities.FormatNumber(_itemAmount, 4, 2, 1);
-					((DisplayObjectContainer)mc_iconHolder).RemoveAllChildren();
+					mc_iconHolder.RemoveAllChildren();
 					// Energy and the default branch place mc_icon and set its path; this branch
 					// and the two above show a dedicated item and never touch ItemIcon.
 					var amItem = new AwakeningMaterialItem(BundleVO.Id);
 					amItem.CurrentAmount = 0;
 					amItem.AssetAmount.Visible = false;
-					((DisplayObjectContainer)mc_iconHolder).AddChild(amItem);
+					mc_iconHolder.AddChild(amItem);
 					amItem.X = 12;
 					amItem.Y = 25;
 					amItem.ScaleX = 0.85f;
@@ -188,12 +188,12 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 					break;
 
 				default:
-					((DisplayObjectContainer)mc_iconHolder).RemoveAllChildren();
+					mc_iconHolder.RemoveAllChildren();
 
 					tf_amount.Text = LocalizationManager.FromStringID(BundleVO.LocID) + " +" + TextUtilities.FormatNumber(_itemAmount, 4, 2, 1);
 					mc_icon.X = 52;
 					mc_icon.Y = 80;
-					((DisplayObjectContainer)mc_iconHolder).AddChild(mc_icon);
+					mc_iconHolder.AddChild(mc_icon);
 					ItemIcon = BundleVO.Icon;
 					break;
 			}

@@ -340,7 +340,7 @@ namespace UserInterface.Menus.Challenge.Controls
 		{
 			if (ItemVO != null && ItemVO.Rewards.Count > 0)
 			{
-				RootManager rootContainer = (RootManager)((DisplayObjectContainer)Stage).GetChildByName(Global.RootName);
+				RootManager rootContainer = (RootManager)Stage.GetChildByName(Global.RootName);
 				rootContainer.GetBridge<PlayerProfileBridge>().ShowRewardDetails(this.ItemVO.Rewards[0]);
 			}
 		}
@@ -367,7 +367,7 @@ namespace UserInterface.Menus.Challenge.Controls
 		private void OnClaimHandler(UserInterfaceRequestResponse response)
 		{
 			if (Stage == null || ItemVO == null) return;
-			RootManager rootContainer = (RootManager)((DisplayObjectContainer)Stage).GetChildByName(Global.RootName);
+			RootManager rootContainer = (RootManager)Stage.GetChildByName(Global.RootName);
 
 			if (response.Status == UserInterfaceRequestResponse.RequestStatus.ERROR)
 			{
@@ -439,7 +439,7 @@ namespace UserInterface.Menus.Challenge.Controls
 		private void StartBtnTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
 			if (ItemVO == null || Stage == null) return;
-			RootManager rootContainer = (RootManager)((DisplayObjectContainer)Stage).GetChildByName(Global.RootName);
+			RootManager rootContainer = (RootManager)Stage.GetChildByName(Global.RootName);
 			rootContainer.GetBridge<SoundBridge>().PlaySFX("sfx_ui_confirm");
 			rootContainer.GetBridge<ChallengeBridge>().MissionRedirection(ItemVO, true);
 		}
@@ -454,7 +454,7 @@ namespace UserInterface.Menus.Challenge.Controls
 			if (ItemVO == null || Stage == null) return;
 			if (ItemVO.IsCompleted && !ItemVO.IsClaimed)
 			{
-				RootManager rootContainer = (RootManager)((DisplayObjectContainer)Stage).GetChildByName(Global.RootName);
+				RootManager rootContainer = (RootManager)Stage.GetChildByName(Global.RootName);
 				rootContainer.GetControl<Throbber>().TransactionBegin("ChallengeClaimReward", null);
 				rootContainer.GetBridge<ChallengeBridge>().ClaimReward(ItemVO, OnClaimHandler);
 			}
@@ -587,7 +587,7 @@ namespace UserInterface.Menus.Challenge.Controls
 
 			if (Stage != null)
 			{
-				RootManager root = (RootManager)((DisplayObjectContainer)Stage).GetChildByName(Global.RootName);
+				RootManager root = (RootManager)Stage.GetChildByName(Global.RootName);
 				if (root != null)
 				{
 					vfx = root.VfxManager.GetInstance(filename, releaseMode);
@@ -615,7 +615,7 @@ namespace UserInterface.Menus.Challenge.Controls
 		{
 			if (Stage != null)
 			{
-				RootManager root = (RootManager)((DisplayObjectContainer)Stage).GetChildByName(Global.RootName);
+				RootManager root = (RootManager)Stage.GetChildByName(Global.RootName);
 				root.VfxManager.ReleaseInstance(vfx);
 
 				list_vfxInstances.Remove(vfx);
@@ -628,7 +628,7 @@ namespace UserInterface.Menus.Challenge.Controls
 		{
 			if (Stage != null)
 			{
-				RootManager root = (RootManager)((DisplayObjectContainer)Stage).GetChildByName(Global.RootName);
+				RootManager root = (RootManager)Stage.GetChildByName(Global.RootName);
 				if (root != null)
 				{
 					foreach (VFX instance in list_vfxInstances)

@@ -234,7 +234,7 @@ namespace UserInterface.Menus.Debug.Cheat
 
             // Both rectangles are in mc_content space, where the sub-menu lives, so the offsets
             // below can be added directly.
-            var rect_item = ((DisplayObject)itemRenderer).GetBounds(mc_content);
+            var rect_item = itemRenderer.GetBounds(mc_content);
             var rect_menu = mc_subMenu.UpdateLocalBounds();
 
             //居中显示到选中元素右边

@@ -141,7 +141,7 @@ namespace UserInterface.Menus.Debug.Controls
                 return;
             }
 
-            ((DisplayObjectContainer)Parent).RemoveChild(this);
+            Parent.RemoveChild(this);
         }
 
         private void NextTouchEndHandler(object sender, TouchEventArgs touchEvent)
