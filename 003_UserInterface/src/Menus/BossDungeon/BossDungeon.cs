@@ -108,24 +108,24 @@ namespace UserInterface.Menus.BossDungeon
 				this.list_scenarios.ItemCount = this._activeScenarioIDs.Count + this._activeChampionEventIDs.Count;
 				// The cached id is released on read, so the list is repositioned once per return
 				// to this menu. The placeholder "unassigned" counts as no stored id.
-				string andReleaseCachedData = this.Root.GetAndReleaseCachedData<string>("UI_PrevDungeonBossId", null);
-				if (!string.IsNullOrEmpty(andReleaseCachedData) && !andReleaseCachedData.Equals("unassigned"))
+				string prevBossId = this.Root.GetAndReleaseCachedData<string>("UI_PrevDungeonBossId", null);
+				if (!string.IsNullOrEmpty(prevBossId) && !prevBossId.Equals("unassigned"))
 				{
-					int num = -1;
-					if (this._activeScenarioIDs.Contains(andReleaseCachedData))
+					int dataIndex = -1;
+					if (this._activeScenarioIDs.Contains(prevBossId))
 					{
 						// Champion events fill the first slots of the list, so a dungeon's data
 						// index is offset by the number of active events. Example: 2 events and
 						// the dungeon at position 1 of the dungeon list give index 3.
-						num = this._activeChampionEventIDs.Count + this._activeScenarioIDs.IndexOf(andReleaseCachedData);
+						dataIndex = this._activeChampionEventIDs.Count + this._activeScenarioIDs.IndexOf(prevBossId);
 					}
 					// A stored id that is no longer active, or an index past the list end, falls
 					// back to the first slab.
-					if (num < 0 || num >= this.list_scenarios.ItemCount)
+					if (dataIndex < 0 || dataIndex >= this.list_scenarios.ItemCount)
 					{
-						num = 0;
+						dataIndex = 0;
 					}
-					this.list_scenarios.DisplayList(num);
+					this.list_scenarios.DisplayList(dataIndex);
 					return;
 				}
 			}
@@ -209,7 +209,7 @@ namespace UserInterface.Menus.BossDungeon
 					{
 						this._gameplayBridge.SetNewDailyDungeonAsExposed();
 					}
-					float num = -550f;
+					float offsetX = -550f;
 					if (this._currentScenario != null)
 					{
 						this._currentScenario.OnClose -= new EventDelegate(this.ScenariosItemCloseHandler);
@@ -222,7 +222,7 @@ namespace UserInterface.Menus.BossDungeon
 						// An open slab to the left of the tapped one shrinks while the tapped one
 						// widens, so the shift is corrected by the width difference. For example,
 						// -550 becomes MAX - MIN - 550.
-						num = ((this._currentScenario.X < dungeonScenarioItem.X) ? (DungeonScenarioItem.BG_WIDTH_MAX - DungeonScenarioItem.BG_WIDTH_MIN + num) : num);
+						offsetX = ((this._currentScenario.X < dungeonScenarioItem.X) ? (DungeonScenarioItem.BG_WIDTH_MAX - DungeonScenarioItem.BG_WIDTH_MIN + offsetX) : offsetX);
 						TutorialBridgeRef.UnregisterTarget("dungeon_list_mission");
 					}
 					// Input stays off until the widening tween completes, so a second tap cannot
@@ -233,7 +233,7 @@ namespace UserInterface.Menus.BossDungeon
 					TutorialBridgeRef.RegisterTarget("dungeon_list_mission", dungeonScenarioItem.ListMissions, 130f, -15f, null);
 					// The list is shifted so the tapped slab ends up centred on screen. The
 					// onUpdate handler applies this shift in proportion to the tween ratio.
-					float deltaX = Global.Master.Center.X - dungeonScenarioItem.GetBounds(this).Center.X + num;
+					float deltaX = Global.Master.Center.X - dungeonScenarioItem.GetBounds(this).Center.X + offsetX;
 					TweenMax.To(dungeonScenarioItem, 150, new
 					{
 						bgWidth = DungeonScenarioItem.BG_WIDTH_MAX,
@@ -262,8 +262,8 @@ namespace UserInterface.Menus.BossDungeon
 			DungeonScenarioItem dungeonScenarioItem = sender as DungeonScenarioItem;
 			// The first displayed item and the last data item are read before the offset is reset.
 			// They clamp the recentring so the list does not scroll past either end.
-			DungeonScenarioItem dungeonScenarioItem2 = (DungeonScenarioItem)this.list_scenarios.GetAllDisplayItems()[0];
-			DungeonScenarioItem dungeonScenarioItem3 = (DungeonScenarioItem)this.list_scenarios.GetItemByDataIndex(this.list_scenarios.ItemCount - 1);
+			DungeonScenarioItem firstShownItem = (DungeonScenarioItem)this.list_scenarios.GetAllDisplayItems()[0];
+			DungeonScenarioItem lastItem = (DungeonScenarioItem)this.list_scenarios.GetItemByDataIndex(this.list_scenarios.ItemCount - 1);
 			dungeonScenarioItem.OnClose -= new EventDelegate(this.ScenariosItemCloseHandler);
 			dungeonScenarioItem.IsOpen = false;
 			dungeonScenarioItem.RefreshControls();
@@ -285,21 +285,21 @@ namespace UserInterface.Menus.BossDungeon
 				}, int.MinValue, null);
 				TutorialBridgeRef.UnregisterTarget("dungeon_list_mission");
 			}
-			float num = Global.Master.Center.X - dungeonScenarioItem.GetBounds(this).Center.X;
-			float num2 = DungeonScenarioItem.BG_WIDTH_MAX - DungeonScenarioItem.BG_WIDTH_MIN;
+			float shiftX = Global.Master.Center.X - dungeonScenarioItem.GetBounds(this).Center.X;
+			float widthGrowth = DungeonScenarioItem.BG_WIDTH_MAX - DungeonScenarioItem.BG_WIDTH_MIN;
 			// The list snaps to the left edge with an 80 margin if centring would move the first
 			// slab right of 0, or if there are fewer than 3 items.
-			if (dungeonScenarioItem2.X + num > 0f || this.list_scenarios.ItemCount < 3)
+			if (firstShownItem.X + shiftX > 0f || this.list_scenarios.ItemCount < 3)
 			{
-				num = -this.list_scenarios.GetItemByDataIndex(0).X + 80f;
+				shiftX = -this.list_scenarios.GetItemByDataIndex(0).X + 80f;
 			}
-			else if (dungeonScenarioItem3 != null && dungeonScenarioItem3.GetBounds(this).Right + num - num2 < 2048f)
+			else if (lastItem != null && lastItem.GetBounds(this).Right + shiftX - widthGrowth < 2048f)
 			{
-				num = 2048f - (dungeonScenarioItem3.GetBounds(this).Right + num - num2) - 54f;
+				shiftX = 2048f - (lastItem.GetBounds(this).Right + shiftX - widthGrowth) - 54f;
 			}
 			Tween.To(this.list_scenarios, 150f, new
 			{
-				deltaX = num
+				deltaX = shiftX
 			}, null);
 			this._currentScenario = null;
 			this.list_scenarios.ResumeScrolling();
@@ -343,12 +343,12 @@ namespace UserInterface.Menus.BossDungeon
 			// The bridge index is treated as 1-based. The newly unlocked item is one past it, and
 			// the list is shown one earlier when that item is the last scenario.
 			int currentScenarioIndex = this._gameplayBridge.GetCurrentScenarioIndex(LevelType.Dungeon, null) - 1;
-			int num = currentScenarioIndex + 1;
+			int unlockedIndex = currentScenarioIndex + 1;
 			// Shows the slab before the new one as the leftmost, so the new one is visible. When
 			// the new one is last, the list starts one further back.
-			int index = (num == this._gameplayBridge.GetScenarioCount(null) - 1) ? (currentScenarioIndex - 1) : currentScenarioIndex;
+			int index = (unlockedIndex == this._gameplayBridge.GetScenarioCount(null) - 1) ? (currentScenarioIndex - 1) : currentScenarioIndex;
 			this.list_scenarios.DisplayList(index + this._activeChampionEventIDs.Count);
-			this.PlayUnlockAnimation(this.list_scenarios.GetItemByDataIndex(num + this._activeChampionEventIDs.Count) as SoloScenarioItem);
+			this.PlayUnlockAnimation(this.list_scenarios.GetItemByDataIndex(unlockedIndex + this._activeChampionEventIDs.Count) as SoloScenarioItem);
 		}
 
 		private void PlayUnlockAnimation(SoloScenarioItem item)
