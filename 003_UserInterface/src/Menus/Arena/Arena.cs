@@ -114,8 +114,8 @@ namespace UserInterface.Menus.Arena
       set
       {
         // The font is chosen for the name's script before the text is copied to both name fields.
-        string str = LocalizationManager.ApplyIdealFont(value);
-        this.tf_playerName.Text = this.tf_attackPlayerName.Text = str;
+        string name = LocalizationManager.ApplyIdealFont(value);
+        this.tf_playerName.Text = this.tf_attackPlayerName.Text = name;
       }
     }
 
@@ -722,15 +722,15 @@ namespace UserInterface.Menus.Arena
       }
       else
         this.mc_refresh.Visible = this.tf_refreshLabel.Visible = false;
-      bool flag = this._pvpBridge.CanRefreshOpponents();
+      bool canRefresh = this._pvpBridge.CanRefreshOpponents();
       // Cost is 0 while a free refresh is available, otherwise 10, the same value set in Init. The
       // cost and icons show only for the paid state; the plain label shows only for the free
       // state.
-      this.btn_refresh.Cost = flag ? 0 : 10;
-      this.btn_refresh.CostAsset.Visible = !flag;
-      this.btn_refresh.IconAsset.Visible = !flag;
-      this.btn_refresh.RefreshIconAsset.Visible = !flag;
-      this.btn_refresh.LabelAsset.Visible = flag;
+      this.btn_refresh.Cost = canRefresh ? 0 : 10;
+      this.btn_refresh.CostAsset.Visible = !canRefresh;
+      this.btn_refresh.IconAsset.Visible = !canRefresh;
+      this.btn_refresh.RefreshIconAsset.Visible = !canRefresh;
+      this.btn_refresh.LabelAsset.Visible = canRefresh;
     }
 
     private void AttackItemDataHandler(object sender, ListViewItemEventArgs e)
@@ -859,9 +859,9 @@ namespace UserInterface.Menus.Arena
       }
       // _retryNumForAds starts at 3 and this code never resets it. Three failed queries in a row
       // give one initial call and two retries, after which no more requests are made.
-      int num = this._retryNumForAds - 1;
-      this._retryNumForAds = num;
-      if (num <= 0)
+      int retriesLeft = this._retryNumForAds - 1;
+      this._retryNumForAds = retriesLeft;
+      if (retriesLeft <= 0)
         return;
       Root.GetBridge<LiveOpsBridge>().GetAdState("pointcut_skip_challenger", new System.Action<GameAdsComponent.AdsRequestResponse>(this.GetAdStateCallback), taskTokenSource.Token);
     }
@@ -935,19 +935,19 @@ namespace UserInterface.Menus.Arena
       this.mc_bannerHolder.Visible = this._currentTab == ArenaTab.Rankings || this._currentTab == ArenaTab.Rewards;
       this.mc_titleHolder.Visible = this._currentTab == ArenaTab.Rankings || this._currentTab == ArenaTab.Rewards;
       SimpleButton btnHint = this.btn_hint;
-      int num;
+      int showHint;
       if (this._currentTab == ArenaTab.Rivals)
       {
         List<string> descId = LocalizationManager.GetHintStringIdsList("challengers").DescID;
         // The help button appears only when the hint list exists and has at least one description.
-        num = descId != null ? (descId.Count > 0 ? 1 : 0) : 0;
+        showHint = descId != null ? (descId.Count > 0 ? 1 : 0) : 0;
       }
       else
       {
         List<string> descId = LocalizationManager.GetHintStringIdsList("arena").DescID;
-        num = descId != null ? (descId.Count > 0 ? 1 : 0) : 0;
+        showHint = descId != null ? (descId.Count > 0 ? 1 : 0) : 0;
       }
-      btnHint.Visible = num != 0;
+      btnHint.Visible = showHint != 0;
       this.mc_seasonEnd.Visible = this._currentTab == ArenaTab.Rankings || this._currentTab == ArenaTab.Rewards;
       this.mc_arenaHolder.Visible = this._currentTab == ArenaTab.Attack;
       this.list_rankings.Visible = this._currentTab == ArenaTab.Rankings;
@@ -1019,12 +1019,12 @@ namespace UserInterface.Menus.Arena
       this.mc_refresh.ResumeTimer();
       // The refresh countdown and its label are shown only while time remains.
       this.mc_refresh.Visible = this.tf_refreshLabel.Visible = this.mc_refresh.Timer > Time.Zero;
-      bool flag = this._pvpBridge.CanRefreshOpponents();
-      this.btn_refresh.Cost = flag ? 0 : 10;
-      this.btn_refresh.CostAsset.Visible = !flag;
-      this.btn_refresh.RefreshIconAsset.Visible = !flag;
-      this.btn_refresh.IconAsset.Visible = !flag;
-      this.btn_refresh.LabelAsset.Visible = flag;
+      bool canRefresh = this._pvpBridge.CanRefreshOpponents();
+      this.btn_refresh.Cost = canRefresh ? 0 : 10;
+      this.btn_refresh.CostAsset.Visible = !canRefresh;
+      this.btn_refresh.RefreshIconAsset.Visible = !canRefresh;
+      this.btn_refresh.IconAsset.Visible = !canRefresh;
+      this.btn_refresh.LabelAsset.Visible = canRefresh;
     }
 
     private void ArenaStateRefreshedCallback(PlayerProfileComponent.EventStatusResponse obj)
