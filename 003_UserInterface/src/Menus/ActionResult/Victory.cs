@@ -410,15 +410,15 @@ namespace UserInterface.Menus.ActionResult
 				_xpBoosterIcon.Visible = true;
 				// The boost is stored as a percentage on top of 100. Example: 100 displays as x2
 				// and 50 as x1.5.
-				float num = (float)(_playerProfileBridge.GetBoostAmount(Currency.Type.XPMultiplierHard.ToString()) + 100) / 100f;
-				tf_xpBoosterAmount.Text = "<font size='40'>x</font>" + num;
+				float xpMultiplier = (float)(_playerProfileBridge.GetBoostAmount(Currency.Type.XPMultiplierHard.ToString()) + 100) / 100f;
+				tf_xpBoosterAmount.Text = "<font size='40'>x</font>" + xpMultiplier;
 			}
 			if (_playerProfileBridge.GetBoostAmount(Currency.Type.Soft.ToString()) > 0)
 			{
 				tf_goldBoosterAmount.Visible = true;
 				_goldBoosterIcon.Visible = true;
-				float num2 = (float)(_playerProfileBridge.GetBoostAmount(Currency.Type.Soft.ToString()) + 100) / 100f;
-				tf_goldBoosterAmount.Text = "<font size='40'>x</font>" + num2;
+				float goldMultiplier = (float)(_playerProfileBridge.GetBoostAmount(Currency.Type.Soft.ToString()) + 100) / 100f;
+				tf_goldBoosterAmount.Text = "<font size='40'>x</font>" + goldMultiplier;
 				// With no XP booster, the gold booster moves into the first slot.
 				if (!_xpBoosterIcon.Visible)
 				{

@@ -556,10 +556,10 @@ namespace UserInterface.Menus.Debug.Cheat
             // Both labels are rebuilt after the step, so each always names the weekday one day
             // before or after the new debug day. For example, server time on a Wednesday with
             // DebugDay at -1 gives "-1 day (Monday)" and "+1 day (Wednesday)".
-            var str = date.AddDays(Root.GetBridge<GameplayBridge>().DebugDay - 1).DayOfWeek.ToString();
-            btn_dayMinus.Label = "-1 day (" + str + ")";
-            str = date.AddDays(Root.GetBridge<GameplayBridge>().DebugDay + 1).DayOfWeek.ToString();
-            btn_dayPlus.Label = "+1 day (" + str + ")";
+            var dayName = date.AddDays(Root.GetBridge<GameplayBridge>().DebugDay - 1).DayOfWeek.ToString();
+            btn_dayMinus.Label = "-1 day (" + dayName + ")";
+            dayName = date.AddDays(Root.GetBridge<GameplayBridge>().DebugDay + 1).DayOfWeek.ToString();
+            btn_dayPlus.Label = "+1 day (" + dayName + ")";
         }
 
         void DayPlusTouchEndHandler(object sender, TouchEventArgs touchEvent)
@@ -567,10 +567,10 @@ namespace UserInterface.Menus.Debug.Cheat
             var date = Root.GetBridge<PlayerProfileBridge>().Profile.GetServerTime();
             Root.GetBridge<GameplayBridge>().DebugDay++;
             // Same relabelling as the minus handler, after DebugDay has gone up by one.
-            var str = date.AddDays(Root.GetBridge<GameplayBridge>().DebugDay - 1).DayOfWeek.ToString();
-            btn_dayMinus.Label = "-1 day (" + str + ")";
-            str = date.AddDays(Root.GetBridge<GameplayBridge>().DebugDay + 1).DayOfWeek.ToString();
-            btn_dayPlus.Label = "+1 day (" + str + ")";
+            var dayName = date.AddDays(Root.GetBridge<GameplayBridge>().DebugDay - 1).DayOfWeek.ToString();
+            btn_dayMinus.Label = "-1 day (" + dayName + ")";
+            dayName = date.AddDays(Root.GetBridge<GameplayBridge>().DebugDay + 1).DayOfWeek.ToString();
+            btn_dayPlus.Label = "+1 day (" + dayName + ")";
         }
 
         void EloPlusBtnTouchEndHandler(object sender, TouchEventArgs touchEvent)

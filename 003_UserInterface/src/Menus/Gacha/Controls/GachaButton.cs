@@ -166,11 +166,11 @@ namespace UserInterface.Menus.Gacha.Controls
 						// of 80 moves each element 15 to the left.
 						if ((float)this.tf_cost2.TextWidth > 50f)
 						{
-							float num = ((float)this.tf_cost2.TextWidth - 50f) * 0.5f;
-							this.tf_cost.X = this.tf_cost.X - num;
-							this.tf_cost2.X = this.tf_cost2.X - num;
-							this.mc_currencyIcon.X = this.mc_currencyIcon.X - num;
-							this.mc_currencyIcon2.X = this.mc_currencyIcon2.X - num;
+							float shiftX = ((float)this.tf_cost2.TextWidth - 50f) * 0.5f;
+							this.tf_cost.X = this.tf_cost.X - shiftX;
+							this.tf_cost2.X = this.tf_cost2.X - shiftX;
+							this.mc_currencyIcon.X = this.mc_currencyIcon.X - shiftX;
+							this.mc_currencyIcon2.X = this.mc_currencyIcon2.X - shiftX;
 							// Returning here skips nothing further, because this branch is the
 							// last step of the method.
 							return;

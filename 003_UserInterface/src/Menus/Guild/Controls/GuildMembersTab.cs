@@ -190,10 +190,10 @@ namespace UserInterface.Menus.Guild.Controls
 			// tweens below fade and slide them from a known state each time the tab opens.
 			Sprite rewardHolder = this.mc_rewardHolder;
 			TextBase members = this.tf_members;
-			float num;
-			this.mc_rewardBg.Alpha = (num = (this.list_members.Alpha = 0f));
-			members.Alpha = num;
-			rewardHolder.Alpha = num;
+			float startAlpha;
+			this.mc_rewardBg.Alpha = (startAlpha = (this.list_members.Alpha = 0f));
+			members.Alpha = startAlpha;
+			rewardHolder.Alpha = startAlpha;
 			// Starts 20 below the constructor's rest position of 95; the tween brings it back, so
 			// both values must change together.
 			this.tf_members.Y = 115f;
