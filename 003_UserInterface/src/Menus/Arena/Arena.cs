@@ -507,11 +507,11 @@ namespace UserInterface.Menus.Arena
       this.mc_titleHolder = new Sprite();
       this.mc_titleHolder.Name = "mc_titleHolder";
       this.AddChild((DisplayObject) this.mc_titleHolder);
-      BitmapBase child10 = new BitmapBase(Assets.menuArena.arena_leagues_separator);
-      child10.Name = "mc_separator";
-      child10.X = 50f;
-      child10.Y = 238f;
-      this.mc_titleHolder.AddChild((DisplayObject) child10);
+      BitmapBase leaguesSeparator = new BitmapBase(Assets.menuArena.arena_leagues_separator);
+      leaguesSeparator.Name = "mc_separator";
+      leaguesSeparator.X = 50f;
+      leaguesSeparator.Y = 238f;
+      this.mc_titleHolder.AddChild((DisplayObject) leaguesSeparator);
       this.tf_title = new TextBase();
       this.tf_title.Name = "tf_title";
       this.tf_title.X = 48f;
