@@ -30,7 +30,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
       ((DisplayObject) separator).X = 742f;
       ((DisplayObject) separator).Y = 25f;
 
-      mc_content.AddChild((DisplayObject) separator);
+      mc_content.AddChild(separator);
       ((DisplayObject) this.list_reward).X = 820f;
       ((DisplayObject) this.list_reward).Y = 65f;
       this.cmp_progress.AddFill(commonMisc.xpbar_big_purple);
@@ -69,7 +69,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
       tf_resetTime.TextColor = 10059718U;
       tf_resetTime.Align = TextFormatAlign.Left;
       tf_resetTime.UseDefaultShadow = false;
-      mc_content.AddChild((DisplayObject) this.tf_resetTime);
+      mc_content.AddChild(this.tf_resetTime);
       // The label is the localized prefix, a space, then the formatted time.
       tf_resetTime.Text = LocalizationManager.FromStringID("menu.ultimateblitz_reset_label") + " " + TextUtilities.FormatTime(time, true);
     }

@@ -63,7 +63,7 @@ namespace UserInterface.Menus.Gacha.Controls
       this._shownStats.Add(Type.PhysicalDefence);
       this.mc_background = new NineSliceBase(menuGacha.gacha_info_bg, 1360f, 760f, 2f);
       this.mc_background.Name = "mc_background";
-      this.AddChild((DisplayObject) this.mc_background);
+      this.AddChild(this.mc_background);
       this.mc_glow = new BitmapBase(commonMisc.line_glow);
       this.mc_glow.Name = "mc_glow";
       this.mc_glow.X = 50f;
@@ -71,17 +71,17 @@ namespace UserInterface.Menus.Gacha.Controls
       this.mc_glow.ScaleX = 1.2f;
       Colorize.Tint(this.mc_glow, 12874727U, 100);
       this.mc_glow.Alpha = 0.5f;
-      this.AddChild((DisplayObject) this.mc_glow);
+      this.AddChild(this.mc_glow);
       this.cmp_tier = new LinearStarComponent(61f, true, false);
       this.cmp_tier.Name = "cmp_tier";
       this.cmp_tier.X = 510f;
       this.cmp_tier.Y = 235f;
-      this.mc_content.AddChild((DisplayObject) this.cmp_tier);
+      this.mc_content.AddChild(this.cmp_tier);
       this.mc_element = new ElementIcon();
       this.mc_element.Name = "mc_element";
       this.mc_element.X = 425f;
       this.mc_element.Y = 248f;
-      this.mc_content.AddChild((DisplayObject) this.mc_element);
+      this.mc_content.AddChild(this.mc_element);
       Rectangle rect = new Rectangle(0.0f, 0.0f, 600f, 425f);
       this.list_stats = new ScrollableListBase(ListStrategies.Vertical, typeof (GachaChampionStatItem), rect, new Rectangle?(rect), 1f, 1, 12f, 27f, false, 0.1f, 0.1f, 0.75f, 20f);
       this.list_stats.Name = "list_stats";
@@ -89,7 +89,7 @@ namespace UserInterface.Menus.Gacha.Controls
       this.list_stats.Y = 332f;
       // The mask keeps rows scrolled outside the 600 by 425 area from showing.
       this.list_stats.AddMask();
-      this.mc_content.AddChild((DisplayObject) this.list_stats);
+      this.mc_content.AddChild(this.list_stats);
       this.tf_type = new TextBase();
       this.tf_type.Name = "tf_type";
       this.tf_type.X = 380f;
@@ -103,7 +103,7 @@ namespace UserInterface.Menus.Gacha.Controls
       this.tf_type.Align = LocalizationManager.CurrentLanguage.LanguageCode == LanguageInfo.ArabicModernStandard.LanguageCode ? TextFormatAlign.Right : TextFormatAlign.Left;
       this.tf_type.IsUpperCase = true;
       this.tf_type.UseDefaultShadow = false;
-      this.mc_content.AddChild((DisplayObject) this.tf_type);
+      this.mc_content.AddChild(this.tf_type);
       this.tf_name = new TextBase();
       this.tf_name.Name = "tf_name";
       this.tf_name.X = 380f;
@@ -115,7 +115,7 @@ namespace UserInterface.Menus.Gacha.Controls
       this.tf_name.Align = LocalizationManager.CurrentLanguage.LanguageCode == LanguageInfo.ArabicModernStandard.LanguageCode ? TextFormatAlign.Right : TextFormatAlign.Left;
       this.tf_name.IsUpperCase = true;
       this.tf_name.UseDefaultShadow = false;
-      this.mc_content.AddChild((DisplayObject) this.tf_name);
+      this.mc_content.AddChild(this.tf_name);
       this.mc_championPortrait = new ChampionPortraitItem();
       this.mc_championPortrait.Name = "mc_champion";
       this.mc_championPortrait.X = 230f;
@@ -123,7 +123,7 @@ namespace UserInterface.Menus.Gacha.Controls
       this.mc_championPortrait.ScaleX = 1.25f;
       this.mc_championPortrait.ScaleY = 1.25f;
       this.mc_championPortrait.UseTapEvent = true;
-      this.mc_content.AddChild((DisplayObject) this.mc_championPortrait);
+      this.mc_content.AddChild(this.mc_championPortrait);
       this.btn_rating = new SimpleButton(commonButton.btn_large);
       this.btn_rating.Name = "btn_rating";
       this.btn_rating.Textfield.Filters = new Filter[1]{ (Filter) new GlowFilter(Color32.FromARGB(1711276032U), 6f, 6f, 2f, false) };
@@ -138,7 +138,7 @@ namespace UserInterface.Menus.Gacha.Controls
       this.btn_rating.MouseChildren = false;
       this.btn_rating.MouseEnabled = false;
       // mc_content goes on after the background and glow so that all content draws above them.
-      this.AddChild((DisplayObject) this.mc_content);
+      this.AddChild(this.mc_content);
     }
 
     protected override void OnAdded()
