@@ -58,20 +58,20 @@ namespace UserInterface.Menus.HUD
 			SimpleButton simpleButton = new SimpleButton(menuHUD.hud_tacticalMode_frame);
 			simpleButton.Name = "mc_speedBtn_" + itemIndex;
 			simpleButton.X = (float)(itemIndex * 100);
-			BitmapBase bitmapBase = new BitmapBase(menuHUD.hud_tacticalMode_glow);
-			bitmapBase.Name = "mc_tacticalGlow";
-			bitmapBase.X = -36f;
-			bitmapBase.Y = -37f;
-			simpleButton.Content.AddChild(bitmapBase);
-			BitmapBase bitmapBase2 = new BitmapBase();
-			bitmapBase2.Name = "mc_icon";
+			BitmapBase glow = new BitmapBase(menuHUD.hud_tacticalMode_glow);
+			glow.Name = "mc_tacticalGlow";
+			glow.X = -36f;
+			glow.Y = -37f;
+			simpleButton.Content.AddChild(glow);
+			BitmapBase icon = new BitmapBase();
+			icon.Name = "mc_icon";
 			switch (itemIndex)
 			{
 				case 0:
-					bitmapBase2.Img = menuHUD.hud_automod_off;
-					bitmapBase2.X = 35.5f;
-					bitmapBase2.Y = 35f;
-					simpleButton.Content.AddChild(bitmapBase2);
+					icon.Img = menuHUD.hud_automod_off;
+					icon.X = 35.5f;
+					icon.Y = 35f;
+					simpleButton.Content.AddChild(icon);
 					break;
 				case 1:
 					{
@@ -86,10 +86,10 @@ namespace UserInterface.Menus.HUD
 						break;
 					}
 				case 2:
-					bitmapBase2.Img = menuHUD.hud_automod_on;
-					bitmapBase2.X = 37f;
-					bitmapBase2.Y = 34f;
-					simpleButton.Content.AddChild(bitmapBase2);
+					icon.Img = menuHUD.hud_automod_on;
+					icon.X = 37f;
+					icon.Y = 34f;
+					simpleButton.Content.AddChild(icon);
 					break;
 			}
 			return simpleButton;
@@ -120,12 +120,12 @@ namespace UserInterface.Menus.HUD
 			}
 			// Style and text are reassigned only when font size, colour or text differ, so an
 			// unchanged label is not reset every call.
-			uint num = textColor.ToColor32().ToARGB();
-			bool flag = textBase.FontSize != fontSize || textBase.TextColor != num || textBase.Text != text;
-			if (flag)
+			uint argb = textColor.ToColor32().ToARGB();
+			bool changed = textBase.FontSize != fontSize || textBase.TextColor != argb || textBase.Text != text;
+			if (changed)
 			{
 				textBase.FontSize = fontSize;
-				textBase.TextColor = num;
+				textBase.TextColor = argb;
 				textBase.Text = text;
 			}
 			// screenPosition is a fraction of the stage (0..1 on each axis). It is scaled to stage
@@ -270,12 +270,12 @@ namespace UserInterface.Menus.HUD
 			{
 				return;
 			}
-			int num = 0;
+			int firstToMove = 0;
 			if (this._selectedChampion != null)
 			{
-				// num starts one past the previously selected item, since that item itself shrinks
+				// firstToMove starts one past the previously selected item, since that item itself shrinks
 				// in place and need not move.
-				num = this.list_champions.GetItemIndex(this._portraitsByChampion[this._selectedChampion]) + 1;
+				firstToMove = this.list_champions.GetItemIndex(this._portraitsByChampion[this._selectedChampion]) + 1;
 				this._portraitsByChampion[this._selectedChampion].IsSelected = false;
 				TweenLite.To(this._portraitsByChampion[this._selectedChampion], 150, new TweenLiteArgs(default(float?), default(float?), 0.65f, 0.65f, null, null, null, null, null, null, null, null, null, null, null, 0, 0, false, false, null, null, null, null, null, null, null, null, null, null));
 			}
@@ -290,11 +290,11 @@ namespace UserInterface.Menus.HUD
 			}
 			hUDChampionPortrait.IsSelected = true;
 			TweenLite.To(hUDChampionPortrait, 150, new TweenLiteArgs(default(float?), default(float?), 0.85f, 0.85f, null, null, null, null, null, null, null, null, null, null, null, 0, 0, false, false, null, null, null, null, null, null, null, null, null, null));
-			if (itemIndex + 1 < num)
+			if (itemIndex + 1 < firstToMove)
 			{
-				num = itemIndex + 1;
+				firstToMove = itemIndex + 1;
 			}
-			for (int i = num; i < this.list_champions.ItemCount; i++)
+			for (int i = firstToMove; i < this.list_champions.ItemCount; i++)
 			{
 				// The spacing here is 127 rather than the 132 used at creation. Items after the
 				// selected one get the extra 44 gap. For example, with itemIndex 1, item 3 tweens
