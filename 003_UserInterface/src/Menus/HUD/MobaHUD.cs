@@ -1047,11 +1047,11 @@ namespace UserInterface.Menus.HUD
                             break;
                     }
                 }
-                int num1 = (int)_multiplayerComponent.GameTime.Minutes;
+                int minutes = (int)_multiplayerComponent.GameTime.Minutes;
                 // TimeSpan.Seconds is already 0-59, so the modulo leaves it unchanged. For
                 // example, 125 s shows as "02:05".
-                int num2 = (int)_multiplayerComponent.GameTime.Seconds % 60;
-                tf_elapsedTime.Text = num1.ToString("d2") + ":" + num2.ToString("d2");
+                int seconds = (int)_multiplayerComponent.GameTime.Seconds % 60;
+                tf_elapsedTime.Text = minutes.ToString("d2") + ":" + seconds.ToString("d2");
                 if (_myPlayerComponent.Character.IsDead)
                 {
                     // Reapplied every tick so the dim layer keeps covering the stage after a
