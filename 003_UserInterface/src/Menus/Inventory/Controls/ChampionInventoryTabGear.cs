@@ -367,10 +367,10 @@ namespace UserInterface.Menus.Inventory.Controls
 			mc_listHolder.AddChild(list_gearTypes);
 			// This view height of 605 is also the distance DisplayFilters slides each list so it
 			// fully leaves the view.
-			Rectangle value = new Rectangle(0f, 0f, 480f, 605f);
-			Rectangle value2 = new Rectangle(0f, 0f, 480f, 605f);
+			Rectangle inventoryListBounds = new Rectangle(0f, 0f, 480f, 605f);
+			Rectangle inventoryViewBounds = new Rectangle(0f, 0f, 480f, 605f);
 			Rectangle masks = new Rectangle(-30f, -25f, 510f, 630f);
-			list_gearInventory = new ScrollableListBase(ListStrategies.STACKED_VERTICAL, typeof(GearFullInfoItem), value, value2, 0.9f, 3, 18f, 18f, looped: false, 0.1f, 0.1f, 0.75f, 20f);
+			list_gearInventory = new ScrollableListBase(ListStrategies.STACKED_VERTICAL, typeof(GearFullInfoItem), inventoryListBounds, inventoryViewBounds, 0.9f, 3, 18f, 18f, looped: false, 0.1f, 0.1f, 0.75f, 20f);
 			list_gearInventory.Name = "list_gearInventory";
 			list_gearInventory.AddMask(masks);
 			list_gearInventory.DeselectWhenSelected = true;
@@ -763,7 +763,7 @@ namespace UserInterface.Menus.Inventory.Controls
 		public void DisplayFilters(bool showFilters)
 		{
 			// The old value is read before it is overwritten, to tell whether a slide is needed.
-			bool showFilters2 = ShowFilters;
+			bool wasShowingFilters = ShowFilters;
 			ShowFilters = showFilters;
 			mc_scrollIndicator.Visible = !showFilters;
 			tf_emptyInventory.Visible = !showFilters && !(list_gearInventory.ItemCount > 0);
@@ -783,7 +783,7 @@ namespace UserInterface.Menus.Inventory.Controls
 				// so no stale item remains selected.
 				ListGearInventory.SelectedIndex = ScrollableListView.INVALID_INDEX;
 				mc_inventoryGear.Hide();
-				if (showFilters2 != showFilters)
+				if (wasShowingFilters != showFilters)
 				{
 					// The filter list starts one full view height (605) above and slides down. The
 					// inventory slides the same distance down out of view.
@@ -813,7 +813,7 @@ namespace UserInterface.Menus.Inventory.Controls
 				btn_filter.Textfield.Text = LocalizationManager.FromStringID("menu.common_filter") + ": " + ((GearFilter.GearSetType == GearSetData.Type.NONE) ? LocalizationManager.FromStringID("menu.common_element_all") : LocalizationManager.FromStringID($"gear.gear_set_{GearFilter.GearSetType}"));
 				btn_filter.SfxTouchEnd = "sfx_ui_confirm";
 				list_gearInventory.MoveItemsBy(new Vector2(0f, -0.01f));
-				if (showFilters2 != showFilters)
+				if (wasShowingFilters != showFilters)
 				{
 					list_gearInventory.Y = 605f;
 					list_gearTypes.Y = 0f;
@@ -905,16 +905,16 @@ namespace UserInterface.Menus.Inventory.Controls
 			gearSetEffects = effects;
 			foreach (GearSetEffect effect in effects)
 			{
-				int num = 0;
+				int litSlots = 0;
 				for (int i = 0; i < list_gearSet.ItemCount; i++)
 				{
 					GearSlotItem gearSlotItem = list_gearSet.GetItemByDataIndex(i) as GearSlotItem;
 					// Each effect lights at most NumGear matching slots. A slot already glowing is
 					// skipped, so two effects of the same set type light different slots.
-					if (gearSlotItem.GearVO != null && gearSlotItem.GearVO.GearSetType == effect.GearSetType && num < effect.NumGear && !gearSlotItem.AssetVfx.Visible)
+					if (gearSlotItem.GearVO != null && gearSlotItem.GearVO.GearSetType == effect.GearSetType && litSlots < effect.NumGear && !gearSlotItem.AssetVfx.Visible)
 					{
 						gearSlotItem.PlayVFX();
-						num++;
+						litSlots++;
 					}
 				}
 			}
