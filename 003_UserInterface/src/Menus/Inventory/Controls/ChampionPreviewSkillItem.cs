@@ -101,8 +101,8 @@ namespace UserInterface.Menus.Inventory.Controls
 		{
 			// The height is whichever is larger, the description plus 50 or the icon plus 10.
 			// Width stays 850 no matter the text.
-			float num = System.Math.Max(this.tf_description.Height + 50f, this.mc_skillIcon.Height + 10f);
-			return new Rectangle(0f, 0f, 850f, num);
+			float height = System.Math.Max(this.tf_description.Height + 50f, this.mc_skillIcon.Height + 10f);
+			return new Rectangle(0f, 0f, 850f, height);
 		}
 
 		private void RefreshDisplay()

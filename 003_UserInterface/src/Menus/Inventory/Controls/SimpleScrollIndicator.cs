@@ -101,19 +101,19 @@ namespace UserInterface.Menus.Inventory.Controls
 
 		public void RefreshThumb()
 		{
-			float height = this.mc_track.Height;
+			float trackHeight = this.mc_track.Height;
 			if (!this.FixesThumbHeight)
 			{
 				// thumbPercent works as a fraction, not a percent: 0.25 on a 400-high track gives
 				// a 100-high thumb.
-				this.mc_thumb.Height = this._thumbPercent * height;
+				this.mc_thumb.Height = this._thumbPercent * trackHeight;
 			}
-			float height2 = this.mc_thumb.Height;
-			float num = height - height2;
+			float thumbHeight = this.mc_thumb.Height;
+			float travel = trackHeight - thumbHeight;
 			// When min and max are equal this divides by zero. Example: position 50 in [0,100]
 			// gives 0.5, so a 400 track with a 100 thumb puts the thumb at Y 150.
-			float num2 = (this._position - this._minPosition) / (this._maxPosition - this._minPosition);
-			this.mc_thumb.Y = num2 * num;
+			float ratio = (this._position - this._minPosition) / (this._maxPosition - this._minPosition);
+			this.mc_thumb.Y = ratio * travel;
 		}
 	}
 }
