@@ -800,11 +800,11 @@ namespace UserInterface.Menus.HUD
             {
                 if (_gameResultArgs.GameResult == HudComponent.ResultScreenEventArgs.Result.Victory)
                 {
-                    ExitHUD(typeof(MobaVictory), (object) _mobaRewardArgs);
+                    ExitHUD(typeof(MobaVictory), _mobaRewardArgs);
                 }
                 else
                 {
-                    ExitHUD(typeof(MobaDefeat), (object) _mobaRewardArgs);
+                    ExitHUD(typeof(MobaDefeat), _mobaRewardArgs);
                 }
             }
         }
@@ -1252,11 +1252,11 @@ namespace UserInterface.Menus.HUD
             {
                 if (_gameResultArgs.GameResult == HudComponent.ResultScreenEventArgs.Result.Victory)
                 {
-                    ExitHUD(typeof (MobaVictory), (object) _mobaRewardArgs);
+                    ExitHUD(typeof (MobaVictory), _mobaRewardArgs);
                 }
                 else
                 {
-                    ExitHUD(typeof(MobaDefeat), (object) _mobaRewardArgs);
+                    ExitHUD(typeof(MobaDefeat), _mobaRewardArgs);
                 }
             }
         }

@@ -179,7 +179,7 @@ namespace UserInterface.Menus.Leaderboards
 			
 			// Vertical list of RankItem rows; its mask rectangle starts left of and above the list
 			// origin so row shadows are not clipped.
-			list_rankItems = new ScrollableListBase(ListStrategies.Vertical, typeof(RankItem), new Rectangle(-3.0f, -3.0f, 1295.0f, 878.0f), new Rectangle?(new Rectangle(0.0f, 0.0f, 1295.0f, 875.0f)), 1.0f, (int)1, 23.0f, 0.0f, false, 0.1f, 0.1f, 0.75f, 20.0f);
+			list_rankItems = new ScrollableListBase(ListStrategies.Vertical, typeof(RankItem), new Rectangle(-3.0f, -3.0f, 1295.0f, 878.0f), new Rectangle?(new Rectangle(0.0f, 0.0f, 1295.0f, 875.0f)), 1.0f, 1, 23.0f, 0.0f, false, 0.1f, 0.1f, 0.75f, 20.0f);
 			list_rankItems.Name = "list_rankItems";
 			list_rankItems.X = 48.0f;
 			list_rankItems.Y = 248.0f;
@@ -196,7 +196,7 @@ namespace UserInterface.Menus.Leaderboards
 			Rectangle e = new Rectangle(0.0f, 0.0f, 2048.0f, 144.0f);
 			// Tab sounds are disabled here because the select handler plays its own sound only
 			// after the first load.
-			list_tabs = new ScrollableListBase(ListStrategies.Horizontal, typeof(CommonTabButton), e, new Rectangle?(e), 1.0f, (int)1, 0.0f, 0.0f, false, 0.1f, 0.1f, 0.75f, 20.0f);
+			list_tabs = new ScrollableListBase(ListStrategies.Horizontal, typeof(CommonTabButton), e, new Rectangle?(e), 1.0f, 1, 0.0f, 0.0f, false, 0.1f, 0.1f, 0.75f, 20.0f);
 			list_tabs.Name = "list_tabs";
 			list_tabs.PreventsTouchEndPropagation = false;
 			list_tabs.Y = 1018.0f;
