@@ -37,15 +37,15 @@ namespace UserInterface.Menus.HUD
 		/// </summary>
 		protected virtual DisplayObject CreateListHeroesItem(int itemIndex, params object[] args)
 		{
-			HUDChampionPortrait hUDChampionPortrait = new HUDChampionPortrait();
-			hUDChampionPortrait.Name = "mc_hero_" + itemIndex;
-			hUDChampionPortrait.X = 0f;
-			hUDChampionPortrait.Y = (float)(itemIndex * 132 + ((itemIndex > 0) ? 44 : 0));
-			hUDChampionPortrait.ScaleX = (hUDChampionPortrait.ScaleY = ((itemIndex > 0) ? 0.65f : 0.85f));
-			hUDChampionPortrait.Multitouch = InteractiveObject.MultitouchMode.MultitouchInside;
-			list_champions.AddChild(hUDChampionPortrait);
+			HUDChampionPortrait portrait = new HUDChampionPortrait();
+			portrait.Name = "mc_hero_" + itemIndex;
+			portrait.X = 0f;
+			portrait.Y = (float)(itemIndex * 132 + ((itemIndex > 0) ? 44 : 0));
+			portrait.ScaleX = (portrait.ScaleY = ((itemIndex > 0) ? 0.65f : 0.85f));
+			portrait.Multitouch = InteractiveObject.MultitouchMode.MultitouchInside;
+			list_champions.AddChild(portrait);
 			list_champions.UpdateLayout();
-			return hUDChampionPortrait;
+			return portrait;
 		}
 
 		/// <summary>
@@ -165,10 +165,10 @@ namespace UserInterface.Menus.HUD
 		{
 			if (!this._offScreenIndicators.ContainsKey(id))
 			{
-				HUDChampionOffScreenIndicator hUDChampionOffScreenIndicator = new HUDChampionOffScreenIndicator();
-				hUDChampionOffScreenIndicator.Name = "mc_indicator";
-				this.mc_offScreenIndicatorsHolder.AddChild(hUDChampionOffScreenIndicator);
-				this._offScreenIndicators.Add(id, hUDChampionOffScreenIndicator);
+				HUDChampionOffScreenIndicator indicator = new HUDChampionOffScreenIndicator();
+				indicator.Name = "mc_indicator";
+				this.mc_offScreenIndicatorsHolder.AddChild(indicator);
+				this._offScreenIndicators.Add(id, indicator);
 			}
 			this._offScreenIndicators[id].Data = data;
 		}
@@ -281,15 +281,15 @@ namespace UserInterface.Menus.HUD
 			}
 			this._selectedChampion = character;
 			int itemIndex = this.list_champions.GetItemIndex(this._portraitsByChampion[this._selectedChampion]);
-			HUDChampionPortrait hUDChampionPortrait;
+			HUDChampionPortrait selectedPortrait;
 			// This lookup always succeeds here, because the ContainsKey check above returned early
 			// otherwise.
-			if (!this._portraitsByChampion.TryGetValue(this._selectedChampion, out hUDChampionPortrait))
+			if (!this._portraitsByChampion.TryGetValue(this._selectedChampion, out selectedPortrait))
 			{
-				hUDChampionPortrait = this.AddChampionByID(this._selectedChampion.Path, this._hudComponent.GetPlayerObject(), null);
+				selectedPortrait = this.AddChampionByID(this._selectedChampion.Path, this._hudComponent.GetPlayerObject(), null);
 			}
-			hUDChampionPortrait.IsSelected = true;
-			TweenLite.To(hUDChampionPortrait, 150, new TweenLiteArgs(default(float?), default(float?), 0.85f, 0.85f, null, null, null, null, null, null, null, null, null, null, null, 0, 0, false, false, null, null, null, null, null, null, null, null, null, null));
+			selectedPortrait.IsSelected = true;
+			TweenLite.To(selectedPortrait, 150, new TweenLiteArgs(default(float?), default(float?), 0.85f, 0.85f, null, null, null, null, null, null, null, null, null, null, null, 0, 0, false, false, null, null, null, null, null, null, null, null, null, null));
 			if (itemIndex + 1 < firstToMove)
 			{
 				firstToMove = itemIndex + 1;
