@@ -662,7 +662,7 @@ namespace UserInterface.Menus.Inventory{
                 // refresh the model.
                 if (list_champions.SelectedIndex == 0)
                 {
-                    list_champions.SelectedIndex = -1;
+                    list_champions.SelectedIndex = ScrollableListView.INVALID_INDEX;
                 }
 
 				// After any filter change, the scroll position and the selection both go back to
