@@ -840,14 +840,14 @@ namespace UserInterface.Menus.Inventory.Controls
 		/// </summary>
 		private void GearScrollHandler(object sender, ScrollEventArgs e)
 		{
-			ScrollableListBase scrollableListBase = list_gearInventory;
-			if (scrollableListBase != sender)
+			ScrollableListBase inventoryList = list_gearInventory;
+			if (inventoryList != sender)
 			{
 				return;
 			}
 			// Percent of 1 or more means everything fits in view, so no indicator is shown. An
 			// empty list also hides it.
-			if (e.Percent >= 1f || scrollableListBase.ItemCount == 0)
+			if (e.Percent >= 1f || inventoryList.ItemCount == 0)
 			{
 				mc_scrollIndicator.Visible = false;
 				return;
@@ -855,11 +855,11 @@ namespace UserInterface.Menus.Inventory.Controls
 			mc_scrollIndicator.SetProperties(0f, e.MaxPosition, e.Percent);
 			// At either end the thumb snaps to the limit, so rounding from the summed deltas
 			// cannot leave it short of the track end.
-			if (scrollableListBase.AtBeginning)
+			if (inventoryList.AtBeginning)
 			{
 				mc_scrollIndicator.SetPosition(0f);
 			}
-			else if (scrollableListBase.AtEnd)
+			else if (inventoryList.AtEnd)
 			{
 				mc_scrollIndicator.SetPosition(e.MaxPosition);
 			}

@@ -176,58 +176,58 @@ namespace UserInterface.Menus.Inventory.Controls
 		/// </summary>
 		private DisplayObject OptionItemCreateHandler(int itemIndex, object[] args)
 		{
-			Sprite sprite = new Sprite();
-			sprite.Name = "mc_checkBox" + itemIndex;
+			Sprite row = new Sprite();
+			row.Name = "mc_checkBox" + itemIndex;
 			BitmapBase child = new BitmapBase(menuSettings.settings_checkbox_empty);
 			child.Name = "mc_empty";
-			sprite.AddChild(child);
-			BitmapBase bitmapBase = new BitmapBase(menuSettings.settings_checkbox_full);
-			bitmapBase.Name = "mc_full";
-			bitmapBase.Visible = OptionValues[itemIndex];
-			sprite.AddChild(bitmapBase);
-			TextBase textBase = new TextBase();
-			textBase.Name = "tf_label";
-			textBase.X = 115f;
-			textBase.Y = 40f;
-			textBase.Width = 600f;
-			textBase.TextColor = 9869556u;
-			textBase.FontName = "Roboto";
-			textBase.IsUpperCase = false;
-			textBase.Align = TextFormatAlign.Left;
-			sprite.AddChild(textBase);
+			row.AddChild(child);
+			BitmapBase full = new BitmapBase(menuSettings.settings_checkbox_full);
+			full.Name = "mc_full";
+			full.Visible = OptionValues[itemIndex];
+			row.AddChild(full);
+			TextBase label = new TextBase();
+			label.Name = "tf_label";
+			label.X = 115f;
+			label.Y = 40f;
+			label.Width = 600f;
+			label.TextColor = 9869556u;
+			label.FontName = "Roboto";
+			label.IsUpperCase = false;
+			label.Align = TextFormatAlign.Left;
+			row.AddChild(label);
 			switch (itemIndex)
 			{
 			case 0:
-				textBase.StringID = "menu.champions_info_popup_options_lock_champion";
+				label.StringID = "menu.champions_info_popup_options_lock_champion";
 				break;
 			case 1:
-				textBase.StringID = "menu.champions_info_popup_options_rep_champion";
+				label.StringID = "menu.champions_info_popup_options_rep_champion";
 				// A champion already set as representative cannot be unset here, so the row is
 				// dimmed and ignores touches.
 				if (ChampionVO.IsRep)
 				{
-					sprite.Alpha = 0.5f;
-					sprite.MouseEnabled = false;
-					sprite.MouseChildren = false;
+					row.Alpha = 0.5f;
+					row.MouseEnabled = false;
+					row.MouseChildren = false;
 				}
 				break;
 			case 2:
-				textBase.StringID = "menu.champions_info_popup_options_lending_champion";
+				label.StringID = "menu.champions_info_popup_options_lending_champion";
 				// Lending is locked when the champion cannot fight or is already lending, so the
 				// flag can only be switched on here.
 				if (!ChampionVO.CanBeUsedInCombat || ChampionVO.IsLending)
 				{
-					sprite.Alpha = 0.5f;
-					sprite.MouseEnabled = false;
-					sprite.MouseChildren = false;
+					row.Alpha = 0.5f;
+					row.MouseEnabled = false;
+					row.MouseChildren = false;
 				}
 				break;
 			}
 			// Rows are 138 units apart, e.g. row 2 sits at Y 276.
-			sprite.Y = 138 * itemIndex;
+			row.Y = 138 * itemIndex;
 			// Touches hit only the check-box image area, not the label text.
-			sprite.HitRect = child.GetBounds(sprite);
-			return sprite;
+			row.HitRect = child.GetBounds(row);
+			return row;
 		}
 
 		private void OptionItemTouchEndHandler(object sender, ListViewItemEventArgs e)

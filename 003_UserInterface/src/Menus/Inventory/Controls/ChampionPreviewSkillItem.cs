@@ -41,13 +41,13 @@ namespace UserInterface.Menus.Inventory.Controls
 
 		public ChampionPreviewSkillItem()
 		{
-			Sprite sprite = Draw.DrawCircle(92f, 16777215u, null);
-			sprite.Name = "mc_background";
+			Sprite background = Draw.DrawCircle(92f, 16777215u, null);
+			background.Name = "mc_background";
 			// The circle has radius 92, so moving it by 92 on both axes sets its top-left corner
 			// at the content origin.
-			sprite.X = (sprite.Y = 92f);
-			sprite.Alpha = 0.15f;
-			this.mc_content.AddChild(sprite);
+			background.X = (background.Y = 92f);
+			background.Alpha = 0.15f;
+			this.mc_content.AddChild(background);
 			this.mc_skillIcon = new ChampionInventorySkillItem();
 			this.mc_skillIcon.Name = "mc_skillIcon";
 			this.mc_skillIcon.MouseChildren = false;
