@@ -774,8 +774,8 @@ namespace UserInterface.Menus.TeamSelection
 
       this.list_friendsRep.ClearInteractions();
       this.list_champions.ClearInteractions();
-      this.Root.GetControl<FreemiumBar>().OnBackPressed = (Action) null;
-      this.Root.GetControl<FreemiumBar>().OnHomePressed = (Action) null;
+      this.Root.GetControl<FreemiumBar>().OnBackPressed = null;
+      this.Root.GetControl<FreemiumBar>().OnHomePressed = null;
     }
 
     protected override void OnPop(object sender, EventArgs e)
@@ -898,7 +898,7 @@ namespace UserInterface.Menus.TeamSelection
           // and any running contextual tutorial is cancelled.
           if (scenarioTime.HasValue && (scenario.ScenarioTime.Value - this._gameplayBridge.Profile.GetServerTime()).TotalSeconds <= 0.0)
           {
-            this.Root.GetControl<GenericAlert>().Alert("menu.Champion_Event_Finished_body", "menu.Champion_Event_Finished_title", "menu.common_btn_ok", "menu.common_btn_cancel", new PopUpAnswerHandler(this.onFinishedChampionEventCallback), false, false, (string) null, (object) null, true, true);
+            this.Root.GetControl<GenericAlert>().Alert("menu.Champion_Event_Finished_body", "menu.Champion_Event_Finished_title", "menu.common_btn_ok", "menu.common_btn_cancel", new PopUpAnswerHandler(this.onFinishedChampionEventCallback), false, false, null, null, true, true);
             if (Root.GetBridge<TutorialBridge>().IsTutorialRunning)
               Root.GetBridge<TutorialBridge>().CancelContextualTutorial();
             return;
@@ -933,7 +933,7 @@ namespace UserInterface.Menus.TeamSelection
       {
         if (this.Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(Game.LevelType.PVP).Milliseconds <= 0.0)
         {
-          this.Root.GetControl<GenericAlert>().Alert("menu.error_arena_closed_maintenance_body", "menu.error_arena_closed_maintenance_title", "menu.common_btn_ok", "menu.common_btn_cancel", (PopUpAnswerHandler) null, false, false, (string) null, (object) null, true, true);
+          this.Root.GetControl<GenericAlert>().Alert("menu.error_arena_closed_maintenance_body", "menu.error_arena_closed_maintenance_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true);
           this.MenuStack.PopAllAbove(typeof (UserInterface.Menus.MOBA.MobaModeSelection));
 
           return;
@@ -944,7 +944,7 @@ namespace UserInterface.Menus.TeamSelection
       // Params to BattleValidationCallback.
       if (nbChampionsInLoadout < this.list_team.ItemCount)
       {
-        this.Root.GetControl<GenericAlert>().Alert("menu.teamselection_warning_partial_loadout", "menu.common_alert_title_warning", "menu.common_btn_yes", "menu.common_btn_no", new PopUpAnswerHandler(this.BattleValidationCallback), true, false, (string) null, (object) intList, true, true);
+        this.Root.GetControl<GenericAlert>().Alert("menu.teamselection_warning_partial_loadout", "menu.common_alert_title_warning", "menu.common_btn_yes", "menu.common_btn_no", new PopUpAnswerHandler(this.BattleValidationCallback), true, false, null, intList, true, true);
 
         return;
       }
@@ -1021,7 +1021,7 @@ namespace UserInterface.Menus.TeamSelection
 
       if (!displayItem.ChampionVO.GetIsTypeChampion())
       {
-        Root.MenuStack.Push(typeof (BossPreview), (object) new BossPreviewParams(displayItem.ChampionVO));
+        Root.MenuStack.Push(typeof (BossPreview), new BossPreviewParams(displayItem.ChampionVO));
       }
       else if (e.ItemIndex == this.TeamFriendRepIndex)
       {
@@ -1039,11 +1039,11 @@ namespace UserInterface.Menus.TeamSelection
           ChampionVO champion = friendVo.LoadFullChampion(this.Root);
 
           if (champion != null)
-            this.Root.MenuStack.Push(typeof (ChampionPreview), (object) new ChampionPreviewParams(champion));
+            this.Root.MenuStack.Push(typeof (ChampionPreview), new ChampionPreviewParams(champion));
         }
       }
       else
-        this.Root.MenuStack.Push(typeof (ChampionPreview), (object) new ChampionPreviewParams(displayItem.ChampionVO));
+        this.Root.MenuStack.Push(typeof (ChampionPreview), new ChampionPreviewParams(displayItem.ChampionVO));
     }
 
     private void FriendChampionRepPreview(FriendVO friendVo)
@@ -1053,7 +1053,7 @@ namespace UserInterface.Menus.TeamSelection
       // The entry with Id "friend" previews its RepChampion directly, without loading.
       if (friend.Id == "friend")
       {
-        this.Root.MenuStack.Push(typeof (ChampionPreview), (object) new ChampionPreviewParams(friend.RepChampion));
+        this.Root.MenuStack.Push(typeof (ChampionPreview), new ChampionPreviewParams(friend.RepChampion));
       }
       else if (friend.IsValidRep && !friend.IsRepChampionLoaded)
       {
@@ -1065,7 +1065,7 @@ namespace UserInterface.Menus.TeamSelection
         ChampionVO champion = friend.LoadFullChampion(this.Root);
         if (champion == null)
           return;
-        this.Root.MenuStack.Push(typeof (ChampionPreview), (object) new ChampionPreviewParams(champion));
+        this.Root.MenuStack.Push(typeof (ChampionPreview), new ChampionPreviewParams(champion));
       }
     }
 
@@ -1596,7 +1596,7 @@ namespace UserInterface.Menus.TeamSelection
       this.list_team.ClearChampions();
       this.SetOpponent();
       this.RefreshInventoryData();
-      string loadoutName = this._playerProfileBridge.GetLoadoutName(new Game.LevelType?(), "unassigned", (string) null);
+      string loadoutName = this._playerProfileBridge.GetLoadoutName(new Game.LevelType?(), "unassigned", null);
       PlayerProfileComponent.Loadout teamLoadout = this._playerProfileBridge.GetTeamLoadout(loadoutName);
       this.TeamLeaderIndex = teamLoadout.LeaderTraitIdx;
       List<int> intList = new List<int>();
@@ -1875,7 +1875,7 @@ namespace UserInterface.Menus.TeamSelection
       if (obj == null || obj == null)
       {
         this.Root.GetControl<Throbber>().TransactionEnd("TeamSelectionStartBattle");
-        this.Root.GetControl<GenericAlert>().Alert("menu.error_transaction_unknown_body", "menu.error_transaction_unknown_title", "menu.common_btn_ok", "menu.common_btn_cancel", (PopUpAnswerHandler) null, false, false, (string) null, (object) null, true, true);
+        this.Root.GetControl<GenericAlert>().Alert("menu.error_transaction_unknown_body", "menu.error_transaction_unknown_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true);
       }
       else
       {
@@ -1902,15 +1902,15 @@ namespace UserInterface.Menus.TeamSelection
             notEnoughCurrencyPopUp.Show();
           }
           else if (Root.ActiveGameMode == RootManager.MenuGameMode.Arena && missionResult.SubStatus == StartMissionStatus.ARENA_BAD_TIME)
-            this.Root.GetControl<GenericAlert>().Alert("menu.error_arena_closed_maintenance_body", "menu.error_arena_closed_maintenance_title", "menu.common_btn_ok", "menu.common_btn_cancel", new PopUpAnswerHandler(this.OnArenaClosedHandler), false, false, (string) null, (object) null, true, true);
+            this.Root.GetControl<GenericAlert>().Alert("menu.error_arena_closed_maintenance_body", "menu.error_arena_closed_maintenance_title", "menu.common_btn_ok", "menu.common_btn_cancel", new PopUpAnswerHandler(this.OnArenaClosedHandler), false, false, null, null, true, true);
           else if (missionResult.SubStatus == StartMissionStatus.INVENTORY_CHAMPION_FULL)
             this.Root.ChampionInventoryFullAlert();
           else if (missionResult.SubStatus == StartMissionStatus.INVENTORY_GEAR_FULL)
             this.Root.GearInventoryFullAlert();
           else if (missionResult.SubStatus == StartMissionStatus.ALREADY_COMPLETED)
-            this.Root.GetControl<GenericAlert>().Alert("This mission has already been completed and cannot be replayed!", "Missing string", "menu.common_btn_ok", "menu.common_btn_cancel", (PopUpAnswerHandler) null, false, false, (string) null, (object) null, true, true);
+            this.Root.GetControl<GenericAlert>().Alert("This mission has already been completed and cannot be replayed!", "Missing string", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true);
           else
-            this.Root.GetControl<GenericAlert>().Alert("menu.error_transaction_unknown_body", "menu.error_transaction_unknown_title", "menu.common_btn_ok", "menu.common_btn_cancel", (PopUpAnswerHandler) null, false, false, (string) null, (object) null, true, true);
+            this.Root.GetControl<GenericAlert>().Alert("menu.error_transaction_unknown_body", "menu.error_transaction_unknown_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true);
         }
       }
     }
@@ -1938,7 +1938,7 @@ namespace UserInterface.Menus.TeamSelection
       if (this.PlayVo)
       {
         this.Root.GetBridge<SoundBridge>().StopVOSFX();
-        this.Root.GetBridge<SoundBridge>().PlayVO(string.Format("vo_{0}_rt_select", (object) champion.Family.ToLower().Replace(" ", string.Empty)));
+        this.Root.GetBridge<SoundBridge>().PlayVO(string.Format("vo_{0}_rt_select", champion.Family.ToLower().Replace(" ", string.Empty)));
       }
 
       if (idx != -1)
@@ -2052,7 +2052,7 @@ namespace UserInterface.Menus.TeamSelection
         currencyPopUp.Show();
       }
       else
-        this.Root.GetControl<GenericAlert>().Alert("menu.error_transaction_unknown_body", "menu.error_transaction_unknown_title", "menu.common_btn_ok", "menu.common_btn_cancel", (PopUpAnswerHandler) null, false, false, (string) null, (object) null, true, true);
+        this.Root.GetControl<GenericAlert>().Alert("menu.error_transaction_unknown_body", "menu.error_transaction_unknown_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true);
     }
   }
 }
