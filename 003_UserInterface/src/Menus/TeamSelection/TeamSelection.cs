@@ -200,10 +200,10 @@ namespace UserInterface.Menus.TeamSelection
       this.mc_championsHolder.X = 0.0f;
       this.mc_championsHolder.Y = 110f;
       this.AddChild((DisplayObject) this.mc_championsHolder);
-      Sprite rectangle1 = Draw.DrawRectangle(0.0f, 0.0f, 563f, 1042f, 2106946U, (Sprite) null);
+      Sprite rectangle1 = Draw.DrawRectangle(0.0f, 0.0f, 563f, 1042f, 2106946U, null);
       rectangle1.Name = "mc_bg";
       this.mc_championsHolder.AddChild((DisplayObject) rectangle1);
-      Sprite rectangle2 = Draw.DrawRectangle(0.0f, 0.0f, 3f, 1042f, 5402281U, (Sprite) null);
+      Sprite rectangle2 = Draw.DrawRectangle(0.0f, 0.0f, 3f, 1042f, 5402281U, null);
       rectangle2.Name = "mc_border";
       rectangle2.X = 563f;
       this.mc_championsHolder.AddChild((DisplayObject) rectangle2);
@@ -547,23 +547,23 @@ namespace UserInterface.Menus.TeamSelection
     protected override void Destroy()
     {
       base.Destroy();
-      this._missionBridge = (MissionBridge) null;
-      this._inventoryBridge = (InventoryBridge) null;
-      this._playerProfileBridge = (PlayerProfileBridge) null;
-      this._gameplayBridge = (GameplayBridge) null;
-      this._pvpBridge = (AsyncPVPBridge) null;
+      this._missionBridge = null;
+      this._inventoryBridge = null;
+      this._playerProfileBridge = null;
+      this._gameplayBridge = null;
+      this._pvpBridge = null;
       // The VFX instance is released before the pool reference is dropped.
       this.cmp_vfxPool.ReleaseInstance(this.vfx_burning);
-      this.cmp_vfxPool = (VFXPool) null;
-      this.vfx_burning = (VFX) null;
+      this.cmp_vfxPool = null;
+      this.vfx_burning = null;
 
       if (this.tween_vs != null)
         this.tween_vs.Kill();
 
-      this.tween_vs = (ITween) null;
+      this.tween_vs = null;
       TweenMax.KillAllByTag(int.MinValue);
       this._championList.Clear();
-      this._championList = (List<ChampionVO>) null;
+      this._championList = null;
     }
 
     private void StartIntroAnimation()
@@ -769,7 +769,7 @@ namespace UserInterface.Menus.TeamSelection
       {
         if (this.mc_draggingItem.Parent != null)
           this.RemoveChild((DisplayObject) this.mc_draggingItem);
-        this.mc_draggingItem = (ChampionPortraitItem) null;
+        this.mc_draggingItem = null;
       }
 
       this.list_friendsRep.ClearInteractions();
@@ -786,7 +786,7 @@ namespace UserInterface.Menus.TeamSelection
       if (this.tween_vs != null)
         this.tween_vs.Kill();
 
-      this.tween_vs = (ITween) null;
+      this.tween_vs = null;
 
       if (Root.Environment == RootManager.EnvironmentTypes.Metagame)
         TrackingBridge.StartMissionRedirection = default (Game.MissionRedirection);
@@ -1079,7 +1079,7 @@ namespace UserInterface.Menus.TeamSelection
 
       if (obj == null)
         return;
-      ChampionVO vo = this.Root.GetBridge<InventoryBridge>().CreateChampionVO((Game.PlayerProfileComponent.ChampionLending) null, obj.ChampionLending, true);
+      ChampionVO vo = this.Root.GetBridge<InventoryBridge>().CreateChampionVO(null, obj.ChampionLending, true);
       vo.BattleRating = this.Root.Stage.World.GetGlobalComponent<MetaComponent>().GetChampionBattleRating(obj.ChampionLending);
       this.Root.GetBridge<InventoryBridge>().FillChampionSkillVO(vo, obj.ChampionLending);
 
@@ -1224,7 +1224,7 @@ namespace UserInterface.Menus.TeamSelection
         }
 
         this.RemoveChild((DisplayObject) this.mc_draggingItem);
-        this.mc_draggingItem = (ChampionPortraitItem) null;
+        this.mc_draggingItem = null;
       }
       if (this.list_friendsRep.IsScrollable)
         return;
@@ -1399,7 +1399,7 @@ namespace UserInterface.Menus.TeamSelection
         }
 
         this.RemoveChild((DisplayObject) this.mc_draggingItem);
-        this.mc_draggingItem = (ChampionPortraitItem) null;
+        this.mc_draggingItem = null;
       }
 
       if (this.list_champions.IsScrollable)
@@ -1476,7 +1476,7 @@ namespace UserInterface.Menus.TeamSelection
       // The champion is taken out of the team data as soon as the drag begins. If the drop misses
       // every slot, the champion stays removed, and line 1480 only reassigns the leader.
       this.list_team.RemoveChampion(championPortraitItem.ChampionVO);
-      championPortraitItem.ChampionVO = (ChampionVO) null;
+      championPortraitItem.ChampionVO = null;
       championPortraitItem.IsEmpty = true;
       TweenMax.From((System.Object) this.mc_draggingItem, 100, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
     }
@@ -1503,7 +1503,7 @@ namespace UserInterface.Menus.TeamSelection
 
           if ((double) Math.Abs(vector2_1.X - vector2_2.X) < 150.0 && (double) Math.Abs(vector2_1.Y - vector2_2.Y) < 150.0)
           {
-            ChampionPortraitItem originalItem = (ChampionPortraitItem) null;
+            ChampionPortraitItem originalItem = null;
             TeamSelectionChampionPortrait displayItemIndex = this.list_team.GetItemByDataIndex(this._dragItemIndexOfTeamList) as TeamSelectionChampionPortrait;
 
             // The leader mark follows the champion, not the slot. Swapping the leader into another
@@ -1573,7 +1573,7 @@ namespace UserInterface.Menus.TeamSelection
           this.list_friendsRep.SelectedIndex = -1;
 
         this.RemoveChild((DisplayObject) this.mc_draggingItem);
-        this.mc_draggingItem = (ChampionPortraitItem) null;
+        this.mc_draggingItem = null;
       }
 
       this.RefreshBattleState();
@@ -1925,7 +1925,7 @@ namespace UserInterface.Menus.TeamSelection
         menuStack.PopAllAbove((Type) this.Root.RootClass);
       if (menuStack == null)
         return;
-      menuStack.Push(typeof (UserInterface.Menus.MOBA.MobaModeSelection), (System.Object) null);
+      menuStack.Push(typeof (UserInterface.Menus.MOBA.MobaModeSelection), null);
     }
 
     private void AddChampionToTeam(ChampionVO champion, TeamSelectionChampionPortrait originalItem, int idx = -1)
@@ -2042,7 +2042,7 @@ namespace UserInterface.Menus.TeamSelection
 
       if (missionResult.SubStatus == StartMissionStatus.SUCCESS)
       {
-        this.MenuStack.Push(typeof (UserInterface.Menus.MockActionPhase.MockActionPhase), (System.Object) null);
+        this.MenuStack.Push(typeof (UserInterface.Menus.MockActionPhase.MockActionPhase), null);
       }
       else if (missionResult.SubStatus == StartMissionStatus.NOT_ENOUGH_HC)
       {
