@@ -1182,7 +1182,7 @@ namespace UserInterface.Menus.TeamSelection
 
             // A drop lands on a team slot only when the dragged portrait's centre is within 150
             // units of the slot centre on both axes. The first slot that matches wins.
-            if ((double) Math.Abs(vector2_1.X - vector2_2.X) < 150.0 && (double) Math.Abs(vector2_1.Y - vector2_2.Y) < 150.0)
+            if (Math.Abs(vector2_1.X - vector2_2.X) < 150.0 && Math.Abs(vector2_1.Y - vector2_2.Y) < 150.0)
             {
               if (current.ChampionVO != null)
               {
@@ -1359,7 +1359,7 @@ namespace UserInterface.Menus.TeamSelection
             ChampionPortraitItem current = enumerator.Current;
             Rectangle rectangle = current.GetBounds((DisplayObject) this.Stage);
             Vector2 vector2_2 = this.GlobalToLocal(rectangle.Center);
-            if ((double) Math.Abs(vector2_1.X - vector2_2.X) < 150.0 && (double) Math.Abs(vector2_1.Y - vector2_2.Y) < 150.0)
+            if (Math.Abs(vector2_1.X - vector2_2.X) < 150.0 && Math.Abs(vector2_1.Y - vector2_2.Y) < 150.0)
             {
               if (current.ChampionVO != null)
               {
@@ -1412,7 +1412,7 @@ namespace UserInterface.Menus.TeamSelection
     {
       TeamSelectionChampionPortrait displayItem = (TeamSelectionChampionPortrait) e.DisplayItem;
       // Slots beyond the champion list are shown empty.
-      ChampionVO championVo = e.ItemIndex >= this.list_team.Champions.Count ? (ChampionVO) null : this.list_team.Champions[e.ItemIndex];
+      ChampionVO championVo = e.ItemIndex >= this.list_team.Champions.Count ? null : this.list_team.Champions[e.ItemIndex];
       displayItem.IsLeader = this.TeamLeaderIndex == e.ItemIndex;
       displayItem.ShowLeaderSkillIcon = true;
       displayItem.ChampionVO = championVo;
@@ -1464,7 +1464,7 @@ namespace UserInterface.Menus.TeamSelection
       this.AddChild((DisplayObject) this.mc_draggingItem);
       DragDropScrollList dragDropScrollList = championPortraitItem.ChampionVO.IsFriendLending ? this.list_friendsRep : this.list_champions;
       int index = this.map_selectedIndexes.ContainsKey(championPortraitItem.ChampionVO.UniqueID) ? this.map_selectedIndexes[championPortraitItem.ChampionVO.UniqueID] : -1;
-      ChampionPortraitItem displayItem = index == -1 ? (ChampionPortraitItem) null : dragDropScrollList.GetItemByDataIndex(index) as ChampionPortraitItem;
+      ChampionPortraitItem displayItem = index == -1 ? null : dragDropScrollList.GetItemByDataIndex(index) as ChampionPortraitItem;
       if (displayItem != null)
         displayItem.IsSelected = false;
       // These are read from map_selectedIndexes before line 1396 removes the entry. Moving that
@@ -1501,7 +1501,7 @@ namespace UserInterface.Menus.TeamSelection
           Rectangle rectangle = displayItem.GetBounds((DisplayObject) this.Stage);
           Vector2 vector2_2 = this.GlobalToLocal(rectangle.Center);
 
-          if ((double) Math.Abs(vector2_1.X - vector2_2.X) < 150.0 && (double) Math.Abs(vector2_1.Y - vector2_2.Y) < 150.0)
+          if (Math.Abs(vector2_1.X - vector2_2.X) < 150.0 && Math.Abs(vector2_1.Y - vector2_2.Y) < 150.0)
           {
             ChampionPortraitItem originalItem = null;
             TeamSelectionChampionPortrait displayItemIndex = this.list_team.GetItemByDataIndex(this._dragItemIndexOfTeamList) as TeamSelectionChampionPortrait;
