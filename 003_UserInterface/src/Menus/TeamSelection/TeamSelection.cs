@@ -674,7 +674,7 @@ namespace UserInterface.Menus.TeamSelection
       this.mc_tooltip.TitleAsset.StringID = "help.tooltip_title_slot_limit";
       // The tooltip body id is keyed by slot index. For example, empty slot 3 uses
       // "help.tooltip_body_slot_limit_3".
-      this.mc_tooltip.BodyTextAsset.StringID = "help.tooltip_body_slot_limit_" + (object) e.ItemIndex;
+      this.mc_tooltip.BodyTextAsset.StringID = "help.tooltip_body_slot_limit_" + e.ItemIndex;
       this.mc_tooltip.Show();
     }
 
