@@ -194,25 +194,25 @@ namespace UserInterface.Menus.TeamSelection
       this.mc_contentHolder.Y = 112f;
       this.mc_contentHolder.Name = "mc_contentHolder";
       this.mc_contentHolder.Visible = false;
-      this.AddChild((DisplayObject) this.mc_contentHolder);
+      this.AddChild(this.mc_contentHolder);
       this.mc_championsHolder = new Sprite();
       this.mc_championsHolder.Name = "mc_championsHolder";
       this.mc_championsHolder.X = 0.0f;
       this.mc_championsHolder.Y = 110f;
-      this.AddChild((DisplayObject) this.mc_championsHolder);
+      this.AddChild(this.mc_championsHolder);
       Sprite rectangle1 = Draw.DrawRectangle(0.0f, 0.0f, 563f, 1042f, 2106946U, null);
       rectangle1.Name = "mc_bg";
-      this.mc_championsHolder.AddChild((DisplayObject) rectangle1);
+      this.mc_championsHolder.AddChild(rectangle1);
       Sprite rectangle2 = Draw.DrawRectangle(0.0f, 0.0f, 3f, 1042f, 5402281U, null);
       rectangle2.Name = "mc_border";
       rectangle2.X = 563f;
-      this.mc_championsHolder.AddChild((DisplayObject) rectangle2);
+      this.mc_championsHolder.AddChild(rectangle2);
       BitmapBase bitmapBase1 = new BitmapBase(Assets.menuHeroInventory.tab_frame_selection);
       bitmapBase1.Name = "mc_arrow";
       bitmapBase1.Center();
       bitmapBase1.X = 573f;
       bitmapBase1.Y = 515f;
-      this.mc_championsHolder.AddChild((DisplayObject) bitmapBase1);
+      this.mc_championsHolder.AddChild(bitmapBase1);
       this.tf_myChampion = new TextBase();
       this.tf_myChampion.Name = "tf_myChampion";
       this.tf_myChampion.X = 48f;
@@ -222,7 +222,7 @@ namespace UserInterface.Menus.TeamSelection
       this.tf_myChampion.TextColor = 15396086U;
       this.tf_myChampion.StringID = "menu.scenario_your_champs";
       this.tf_myChampion.Align = TextFormatAlign.Left;
-      this.mc_championsHolder.AddChild((DisplayObject) this.tf_myChampion);
+      this.mc_championsHolder.AddChild(this.tf_myChampion);
       Rectangle rectangle3 = new Rectangle(0.0f, 0.0f, 450f, 900f);
       Rectangle rectangle4 = new Rectangle(0.0f, 0.0f, 450f, 840f);
       Rectangle rectangle5 = new Rectangle(-25f, -20f, 515f, 922f);
@@ -237,18 +237,18 @@ namespace UserInterface.Menus.TeamSelection
       this.list_friendsRep.SfxItemSelect = "sfx_ui_confirm";
       this.list_friendsRep.SfxItemDeselect = "sfx_ui_item_deselect";
       this.list_friendsRep.Visible = false;
-      this.mc_championsHolder.AddChild((DisplayObject) this.list_friendsRep);
+      this.mc_championsHolder.AddChild(this.list_friendsRep);
       this.mc_friendRefreshTimeHolder = new Sprite();
       this.mc_friendRefreshTimeHolder.Name = "mc_friendRefreshTimeHolder";
       this.mc_friendRefreshTimeHolder.X = 0.0f;
       this.mc_friendRefreshTimeHolder.Y = 840f;
-      this.mc_championsHolder.AddChild((DisplayObject) this.mc_friendRefreshTimeHolder);
+      this.mc_championsHolder.AddChild(this.mc_friendRefreshTimeHolder);
       this.mc_friendRefreshTimeHolder.Visible = false;
       BitmapBase bitmapBase2 = new BitmapBase(Assets.menuSocialHub.socialHub_frame_hall);
       bitmapBase2.Name = "FriendsRefreshTimerBg";
       bitmapBase2.Width = 500f;
       bitmapBase2.X = -50f;
-      this.mc_friendRefreshTimeHolder.AddChild((DisplayObject) bitmapBase2);
+      this.mc_friendRefreshTimeHolder.AddChild(bitmapBase2);
       this.mc_friendRefreshTimer = new TimerText();
       this.mc_friendRefreshTimer.Name = "mc_friendRefreshTimer";
       this.mc_friendRefreshTimer.X = 171f;
@@ -259,7 +259,7 @@ namespace UserInterface.Menus.TeamSelection
       this.mc_friendRefreshTimer.Textfield.TextColor = 16741151U;
       this.mc_friendRefreshTimer.Textfield.Align = TextFormatAlign.Left;
       this.mc_friendRefreshTimer.IsRewinding = true;
-      this.mc_friendRefreshTimeHolder.AddChild((DisplayObject) this.mc_friendRefreshTimer);
+      this.mc_friendRefreshTimeHolder.AddChild(this.mc_friendRefreshTimer);
       TextBase textBase = new TextBase();
       textBase.Name = "tf_friendRefreshLabel";
       textBase.X = 50f;
@@ -270,7 +270,7 @@ namespace UserInterface.Menus.TeamSelection
       textBase.TextColor = 15396086U;
       textBase.Align = TextFormatAlign.Left;
       textBase.StringID = "menu.shop_blackmarket_refresh_in";
-      this.mc_friendRefreshTimeHolder.AddChild((DisplayObject) textBase);
+      this.mc_friendRefreshTimeHolder.AddChild(textBase);
       this.mc_friendRefreshTimer.X = textBase.X + textBase.TextWidth + 5f;
       DateTime serverTime = Root.GetBridge<PlayerProfileBridge>().Profile.GetServerTime();
       // This counts down to the next server midnight. For example, at server time 22:30:00 the
@@ -291,13 +291,13 @@ namespace UserInterface.Menus.TeamSelection
       this.list_champions.DeselectOldest = false;
       this.list_champions.SfxItemSelect = "sfx_ui_confirm";
       this.list_champions.SfxItemDeselect = "sfx_ui_item_deselect";
-      this.mc_championsHolder.AddChild((DisplayObject) this.list_champions);
+      this.mc_championsHolder.AddChild(this.list_champions);
       this.mc_tabHolder = new Sprite();
       this.mc_tabHolder.Name = "mc_tabHolder";
       this.mc_tabHolder.X = 0.0f;
       this.mc_tabHolder.Y = Global.Master.Height;
       this.mc_tabHolder.Visible = false;
-      this.AddChild((DisplayObject) this.mc_tabHolder);
+      this.AddChild(this.mc_tabHolder);
       this.btn_tabFriends = new CommonTabButton();
       this.btn_tabFriends.Name = "btn_tabFriends";
       this.btn_tabFriends.X = 268f;
@@ -307,7 +307,7 @@ namespace UserInterface.Menus.TeamSelection
       this.btn_tabFriends.RepositionText();
       this.btn_tabFriends.LabelID = "menu.inbox_tab_friends";
       this.btn_tabFriends.SfxTouchEnd = "sfx_ui_tabs";
-      this.mc_tabHolder.AddChild((DisplayObject) this.btn_tabFriends);
+      this.mc_tabHolder.AddChild(this.btn_tabFriends);
       this.btn_tabChampions = new CommonTabButton();
       this.btn_tabChampions.Name = "btn_tabChampions";
       this.btn_tabChampions.X = -12f;
@@ -318,14 +318,14 @@ namespace UserInterface.Menus.TeamSelection
       this.btn_tabChampions.LabelID = "menu.champions_title";
       this.btn_tabChampions.IsSelected = true;
       this.btn_tabChampions.SfxTouchEnd = "sfx_ui_tabs";
-      this.mc_tabHolder.AddChild((DisplayObject) this.btn_tabChampions);
+      this.mc_tabHolder.AddChild(this.btn_tabChampions);
       BitmapBase bitmapBase3 = new BitmapBase(Assets.menuTeamSelection.teamSelect_bg);
       bitmapBase3.Name = "mc_teamLoadoutBackground";
       bitmapBase3.X = 46f;
       bitmapBase3.Y = 100f;
       bitmapBase3.MouseChildren = false;
       bitmapBase3.MouseEnabled = false;
-      this.mc_contentHolder.AddChild((DisplayObject) bitmapBase3);
+      this.mc_contentHolder.AddChild(bitmapBase3);
       BitmapBase bitmapBase4 = new BitmapBase(Assets.menuTeamSelection.teamSelect_bg);
       bitmapBase4.Name = "mc_opponentLoadoutBackground";
       bitmapBase4.RotationY = 180f;
@@ -333,7 +333,7 @@ namespace UserInterface.Menus.TeamSelection
       bitmapBase4.Y = 100f;
       bitmapBase4.MouseChildren = false;
       bitmapBase4.MouseEnabled = false;
-      this.mc_contentHolder.AddChild((DisplayObject) bitmapBase4);
+      this.mc_contentHolder.AddChild(bitmapBase4);
       this.mc_vs = new Sprite();
       this.mc_vs.Name = "mc_vs";
       this.mc_vs.X = 779f;
@@ -344,19 +344,19 @@ namespace UserInterface.Menus.TeamSelection
       this.mc_vs.MouseEnabled = false;
       BitmapBase bitmapBase5 = new BitmapBase(Assets.menuTeamSelection.icon_vs);
       bitmapBase5.Center();
-      this.mc_vs.AddChild((DisplayObject) bitmapBase5);
+      this.mc_vs.AddChild(bitmapBase5);
       this.vfx_vs = new BitmapBase(Assets.menuTeamSelection.icon_vs);
       this.vfx_vs.Center();
       this.vfx_vs.Alpha = 0.0f;
-      this.mc_vs.AddChild((DisplayObject) this.vfx_vs);
+      this.mc_vs.AddChild(this.vfx_vs);
       this.mc_vs.Visible = false;
-      this.mc_contentHolder.AddChild((DisplayObject) this.mc_vs);
+      this.mc_contentHolder.AddChild(this.mc_vs);
       this.cmp_vfxPool = new VFXPool("3d/VFX/menus/teamselection/vfx_menus_teamselect_vs_ashes.bdae", 1, false);
       this.cmp_vfxPool.Name = "vfxPool";
       this.cmp_vfxPool.X = 740f;
       this.cmp_vfxPool.Y = 430f;
       this.cmp_vfxPool.Alpha = 0.0f;
-      this.mc_contentHolder.AddChild((DisplayObject) this.cmp_vfxPool);
+      this.mc_contentHolder.AddChild(this.cmp_vfxPool);
       this.vfx_burning = this.cmp_vfxPool.GetInstance();
       this.vfx_burning.UniformScale = 10f;
       this.vfx_burning.Loop = true;
@@ -368,12 +368,12 @@ namespace UserInterface.Menus.TeamSelection
       this.mc_elementWheel.MouseChildren = false;
       this.mc_elementWheel.MouseEnabled = false;
       this.mc_elementWheel.Alpha = 0.0f;
-      this.mc_contentHolder.AddChild((DisplayObject) this.mc_elementWheel);
+      this.mc_contentHolder.AddChild(this.mc_elementWheel);
       this.btn_help = new SimpleButton(Assets.commonButton.button_help, true);
       this.btn_help.Name = "btn_help";
       this.btn_help.X = 1980f;
       this.btn_help.Y = 175f;
-      this.AddChild((DisplayObject) this.btn_help);
+      this.AddChild(this.btn_help);
       this.btn_battle = new PurchaseButton(Assets.commonButton.btn_large_orange, 110f, 110f, 268f, 11f, 200f, 64f, 10f, 90f, 64f, false, 0.74f);
       this.btn_battle.Name = "btn_battle";
       this.btn_battle.X = 1525f;
@@ -381,50 +381,50 @@ namespace UserInterface.Menus.TeamSelection
       this.btn_battle.CurrencyId = Game.Energy.Type.Energy.ToString();
       this.btn_battle.LabelID = "menu.common_btn_battle";
       this.btn_battle.SfxTouchEnd = "sfx_ui_button_special";
-      this.AddChild((DisplayObject) this.btn_battle);
+      this.AddChild(this.btn_battle);
       this.btn_fakeBattle = new PlaceholderButton(212f, 68f, 13853440U, 50, false);
       this.btn_fakeBattle.Name = "btn_fakeBattle";
       this.btn_fakeBattle.X = 1565f;
       this.btn_fakeBattle.Y = 920f;
       this.btn_fakeBattle.Label = "Fake battle";
-      this.AddChild((DisplayObject) this.btn_fakeBattle);
+      this.AddChild(this.btn_fakeBattle);
       this.mc_bossDeco = new BitmapBase(Assets.menuTeamSelection.img_bossDeco);
       this.mc_bossDeco.Name = "mc_bossDeco";
       this.mc_bossDeco.X = 950f;
       this.mc_bossDeco.Y = 215f;
       this.mc_bossDeco.Alpha = 0.1f;
       this.mc_bossDeco.Visible = false;
-      this.mc_contentHolder.AddChild((DisplayObject) this.mc_bossDeco);
+      this.mc_contentHolder.AddChild(this.mc_bossDeco);
       this.list_opponents = new TeamLoadoutList();
       this.list_opponents.Name = "list_opponents";
       this.list_opponents.X = 1125f;
       this.list_opponents.Y = 258f;
-      this.mc_contentHolder.AddChild((DisplayObject) this.list_opponents);
+      this.mc_contentHolder.AddChild(this.list_opponents);
       foreach (ChampionPortraitItem allItem in this.list_opponents.GetAllItems())
         allItem.AnimationEnabled = false;
       this.opponentBattleRating = new BattleRating();
       this.opponentBattleRating.Name = "opponentBattleRating";
       this.opponentBattleRating.X = 997f;
       this.opponentBattleRating.Y = 610f;
-      this.mc_contentHolder.AddChild((DisplayObject) this.opponentBattleRating);
+      this.mc_contentHolder.AddChild(this.opponentBattleRating);
       this.list_team = new TeamLoadoutList(typeof (TeamSelectionChampionPortrait));
       this.list_team.Name = "list_team";
       this.list_team.X = 198f;
       this.list_team.Y = 258f;
       this.list_team.Type = LoadoutTypes.PlayerTeam;
       this.list_team.ItemDataMethod = new ItemDataDelegate(this.TeamItemDataHandler);
-      this.mc_contentHolder.AddChild((DisplayObject) this.list_team);
+      this.mc_contentHolder.AddChild(this.list_team);
       this.teamBattleRating = new BattleRating();
       this.teamBattleRating.Name = "teamBattleRating";
       this.teamBattleRating.X = 337f;
       this.teamBattleRating.Y = 610f;
-      this.mc_contentHolder.AddChild((DisplayObject) this.teamBattleRating);
+      this.mc_contentHolder.AddChild(this.teamBattleRating);
       this.mc_teamElementHolder = new Sprite();
       this.mc_teamElementHolder.Name = "mc_teamElementHolder";
       this.mc_teamElementHolder.X = 590f;
       this.mc_teamElementHolder.Y = 802f;
       this.mc_teamElementHolder.Alpha = 0.0f;
-      this.mc_contentHolder.AddChild((DisplayObject) this.mc_teamElementHolder);
+      this.mc_contentHolder.AddChild(this.mc_teamElementHolder);
       this.tf_teamElementLabel = new TextBase();
       this.tf_teamElementLabel.Name = "tf_teamElementLabel";
       this.tf_teamElementLabel.FontName = "Roboto";
@@ -436,23 +436,23 @@ namespace UserInterface.Menus.TeamSelection
       this.tf_teamElementLabel.Width = 400f;
       this.tf_teamElementLabel.StringID = "menu.scenario_recommended_element";
       this.tf_teamElementLabel.Alpha = 0.0f;
-      this.mc_contentHolder.AddChild((DisplayObject) this.tf_teamElementLabel);
+      this.mc_contentHolder.AddChild(this.tf_teamElementLabel);
       this.mc_opponentElementHolder = new Sprite();
       this.mc_opponentElementHolder.Name = "mc_opponentElementHolder";
       this.mc_opponentElementHolder.X = 914f;
       this.mc_opponentElementHolder.Y = 802f;
       this.mc_opponentElementHolder.Alpha = 0.0f;
-      this.mc_contentHolder.AddChild((DisplayObject) this.mc_opponentElementHolder);
+      this.mc_contentHolder.AddChild(this.mc_opponentElementHolder);
       this.mc_teamElementBorder = new BitmapBase(Assets.menuTeamSelection.teamSelect_bg_02);
       this.mc_teamElementBorder.Name = "mc_teamElementBorder";
       this.mc_teamElementBorder.X = 260f;
       this.mc_teamElementBorder.Y = 750f;
-      this.mc_contentHolder.AddChild((DisplayObject) this.mc_teamElementBorder);
+      this.mc_contentHolder.AddChild(this.mc_teamElementBorder);
       this.mc_opponentElementBorder = new BitmapBase(Assets.menuTeamSelection.teamSelect_bg_02);
       this.mc_opponentElementBorder.Name = "mc_opponentElementBorder";
       this.mc_opponentElementBorder.X = 800f;
       this.mc_opponentElementBorder.Y = 750f;
-      this.mc_contentHolder.AddChild((DisplayObject) this.mc_opponentElementBorder);
+      this.mc_contentHolder.AddChild(this.mc_opponentElementBorder);
       this.tf_opponentElementLabel = new TextBase();
       this.tf_opponentElementLabel.Name = "tf_opponentElementLabel";
       this.tf_opponentElementLabel.FontName = "Roboto";
@@ -464,7 +464,7 @@ namespace UserInterface.Menus.TeamSelection
       this.tf_opponentElementLabel.Width = 400f;
       this.tf_opponentElementLabel.StringID = "menu.scenario_enemy_element";
       this.tf_opponentElementLabel.Alpha = 0.0f;
-      this.mc_contentHolder.AddChild((DisplayObject) this.tf_opponentElementLabel);
+      this.mc_contentHolder.AddChild(this.tf_opponentElementLabel);
       this.tf_tip = new TextBase();
       this.tf_tip.Name = "tf_tip";
       this.tf_tip.X = 450f;
@@ -477,12 +477,12 @@ namespace UserInterface.Menus.TeamSelection
       this.tf_tip.Multiline = true;
       this.tf_tip.UseDefaultShadow = false;
       this.tf_tip.AntiSpillType = AntiSpillType.HorizontalAccent;
-      this.mc_contentHolder.AddChild((DisplayObject) this.tf_tip);
+      this.mc_contentHolder.AddChild(this.tf_tip);
       this.mc_leaderHolder = new Sprite();
       this.mc_leaderHolder.Name = "mc_leaderHolder";
       this.mc_leaderHolder.X = 54f;
       this.mc_leaderHolder.Y = 874f;
-      this.mc_contentHolder.AddChild((DisplayObject) this.mc_leaderHolder);
+      this.mc_contentHolder.AddChild(this.mc_leaderHolder);
       this.tf_leaderSkillValue = new TextBase();
       this.tf_leaderSkillValue.Name = "tf_leaderSkillValue";
       this.tf_leaderSkillValue.Width = 800f;
@@ -497,7 +497,7 @@ namespace UserInterface.Menus.TeamSelection
       this.tf_leaderSkillValue.UseDefaultShadow = false;
       this.tf_leaderSkillValue.IsUpperCase = false;
       this.tf_leaderSkillValue.StringID = "menu.common_no_leader_trait";
-      this.mc_leaderHolder.AddChild((DisplayObject) this.tf_leaderSkillValue);
+      this.mc_leaderHolder.AddChild(this.tf_leaderSkillValue);
       this.tf_leaderSkillLabel = new TextBase();
       this.tf_leaderSkillLabel.Name = "tf_leaderSkillLabel";
       this.tf_leaderSkillLabel.Width = 800f;
@@ -510,17 +510,17 @@ namespace UserInterface.Menus.TeamSelection
       this.tf_leaderSkillLabel.UseDefaultShadow = false;
       this.tf_leaderSkillLabel.IsUpperCase = true;
       this.tf_leaderSkillLabel.StringID = "menu.common_leader_trait";
-      this.mc_leaderHolder.AddChild((DisplayObject) this.tf_leaderSkillLabel);
+      this.mc_leaderHolder.AddChild(this.tf_leaderSkillLabel);
       this.btn_leader = new SimpleButton(Assets.commonButton.btn_square_small);
       this.btn_leader.Name = "btn_leader";
-      this.mc_leaderHolder.AddChild((DisplayObject) this.btn_leader);
+      this.mc_leaderHolder.AddChild(this.btn_leader);
       BitmapBase bitmapBase6 = new BitmapBase(Assets.menuTeamSelection.icon_btn_leader);
       bitmapBase6.Name = "mc_icon";
       bitmapBase6.ScaleX = bitmapBase6.ScaleY = 1.5f;
       bitmapBase6.X = this.btn_leader.Width * 0.5f;
       bitmapBase6.Y = this.btn_leader.Height * 0.5f;
       bitmapBase6.Center();
-      this.btn_leader.Content.AddChild((DisplayObject) bitmapBase6);
+      this.btn_leader.Content.AddChild(bitmapBase6);
       this.map_selectedIndexes = new Dictionary<int, int>();
       this._missionBridge = Root.GetBridge<MissionBridge>();
       this._inventoryBridge = Root.GetBridge<InventoryBridge>();
@@ -580,33 +580,33 @@ namespace UserInterface.Menus.TeamSelection
       // The content is centred first, then tweened to its final X of 537.
       this.mc_contentHolder.X = Global.Master.Center.X - this.mc_contentHolder.Width * 0.5f;
       this.mc_contentHolder.Visible = true;
-      TweenMax.From((System.Object) this.list_team, 300, new { X = Global.Master.Left - this.list_team.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
-      TweenMax.From((System.Object) this.list_opponents, 300, new { X = Global.Master.Right + this.list_opponents.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
-      TweenMax.From((System.Object) this.teamBattleRating, 300, new { X = Global.Master.Left - this.list_team.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
-      TweenMax.From((System.Object) this.opponentBattleRating, 300, new { X = Global.Master.Right + this.list_opponents.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
+      TweenMax.From(this.list_team, 300, new { X = Global.Master.Left - this.list_team.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
+      TweenMax.From(this.list_opponents, 300, new { X = Global.Master.Right + this.list_opponents.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
+      TweenMax.From(this.teamBattleRating, 300, new { X = Global.Master.Left - this.list_team.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
+      TweenMax.From(this.opponentBattleRating, 300, new { X = Global.Master.Right + this.list_opponents.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
 
       if (this.isBossStage)
-        TweenMax.From((System.Object) this.mc_bossDeco, 300, new { X = Global.Master.Right + this.mc_bossDeco.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
+        TweenMax.From(this.mc_bossDeco, 300, new { X = Global.Master.Right + this.mc_bossDeco.Width, Ease = new EaseDelegate(Exponential.EaseIn) });
 
-      TweenMax.From((System.Object) this.mc_vs, 350, new { Alpha = 0, Delay = 250, ScaleX = 8f, ScaleY = 8f, Ease = new EaseDelegate(Exponential.EaseIn) });
+      TweenMax.From(this.mc_vs, 350, new { Alpha = 0, Delay = 250, ScaleX = 8f, ScaleY = 8f, Ease = new EaseDelegate(Exponential.EaseIn) });
       // This zero-change tween only fires OnStartAniVSHandler after 250, which makes the VS
       // visible just as its scale-in starts.
-      TweenMax.To((System.Object) this.mc_vs, 250, new { OnComplete = new TweenDelegate(this.OnStartAniVSHandler) });
-      TweenMax.To((System.Object) this.mc_elementWheel, 800, new { Delay = 1600, Alpha = 1 });
-      TweenMax.To((System.Object) this.mc_teamElementHolder, 400, new { Delay = 1650, Alpha = 1, Y = 802 });
-      TweenMax.To((System.Object) this.mc_opponentElementHolder, 400, new { Delay = 1650, Alpha = 1, Y = 802 });
-      TweenMax.To((System.Object) this.tf_teamElementLabel, 400, new { Delay = 1650, Alpha = 1, Y = 802 });
-      TweenMax.To((System.Object) this.tf_opponentElementLabel, 400, new { Delay = 1650, Alpha = 1, Y = 802 });
-      TweenMax.To((System.Object) this.cmp_vfxPool, 0, new { Delay = 650, Alpha = 1 });
-      TweenMax.To((System.Object) this.vfx_burning, 300, new { Delay = 650, uniformScale = 180, Ease = new EaseDelegate(Back.EaseOut) });
+      TweenMax.To(this.mc_vs, 250, new { OnComplete = new TweenDelegate(this.OnStartAniVSHandler) });
+      TweenMax.To(this.mc_elementWheel, 800, new { Delay = 1600, Alpha = 1 });
+      TweenMax.To(this.mc_teamElementHolder, 400, new { Delay = 1650, Alpha = 1, Y = 802 });
+      TweenMax.To(this.mc_opponentElementHolder, 400, new { Delay = 1650, Alpha = 1, Y = 802 });
+      TweenMax.To(this.tf_teamElementLabel, 400, new { Delay = 1650, Alpha = 1, Y = 802 });
+      TweenMax.To(this.tf_opponentElementLabel, 400, new { Delay = 1650, Alpha = 1, Y = 802 });
+      TweenMax.To(this.cmp_vfxPool, 0, new { Delay = 650, Alpha = 1 });
+      TweenMax.To(this.vfx_burning, 300, new { Delay = 650, uniformScale = 180, Ease = new EaseDelegate(Back.EaseOut) });
       // This tween only delays the intro-complete callback by 650.
-      TweenMax.From((System.Object) this, 100, new { Delay = 650, Ease = new EaseDelegate(Exponential.EaseIn), OnComplete = new TweenDelegate(this.OnIntroCompleteHandler) });
+      TweenMax.From(this, 100, new { Delay = 650, Ease = new EaseDelegate(Exponential.EaseIn), OnComplete = new TweenDelegate(this.OnIntroCompleteHandler) });
       // The roster panel and tabs start fully off-screen to the left and slide in at 1000, while
       // the content slides to 537.
       this.mc_championsHolder.X = this.mc_tabHolder.X = -this.mc_championsHolder.Width;
-      TweenMax.To((System.Object) this.mc_championsHolder, 260, new { Delay = 1000, X = 0 });
-      TweenMax.To((System.Object) this.mc_tabHolder, 260, new { Delay = 1000, X = 0 });
-      TweenMax.To((System.Object) this.mc_contentHolder, 300, new { Delay = 1000, X = 537 });
+      TweenMax.To(this.mc_championsHolder, 260, new { Delay = 1000, X = 0 });
+      TweenMax.To(this.mc_tabHolder, 260, new { Delay = 1000, X = 0 });
+      TweenMax.To(this.mc_contentHolder, 300, new { Delay = 1000, X = 537 });
     }
 
     protected override void RegisterFocusedListeners()
@@ -658,7 +658,7 @@ namespace UserInterface.Menus.TeamSelection
       // In scenario mode, a boss stage with a one-slot team shows no slot-limit tooltip.
       if (Root.ActiveGameMode == RootManager.MenuGameMode.Scenario && this.isBossStage && this.list_team.Champions.Count == 1)
         return;
-      Rectangle bounds = e.DisplayItem.GetBounds((DisplayObject) this);
+      Rectangle bounds = e.DisplayItem.GetBounds(this);
 
       // The tooltip is created on first use and reused afterwards.
       if (this.mc_tooltip == null)
@@ -666,7 +666,7 @@ namespace UserInterface.Menus.TeamSelection
         this.mc_tooltip = new SimpleTooltip(800f, 550f, 95f, true);
         this.mc_tooltip.Name = "mc_tooltip";
         this.mc_tooltip.AutoSize = true;
-        this.AddChild((DisplayObject) this.mc_tooltip);
+        this.AddChild(this.mc_tooltip);
       }
 
       this.mc_tooltip.X = bounds.Right - 15f;
@@ -768,7 +768,7 @@ namespace UserInterface.Menus.TeamSelection
       if (this.mc_draggingItem != null)
       {
         if (this.mc_draggingItem.Parent != null)
-          this.RemoveChild((DisplayObject) this.mc_draggingItem);
+          this.RemoveChild(this.mc_draggingItem);
         this.mc_draggingItem = null;
       }
 
@@ -842,12 +842,12 @@ namespace UserInterface.Menus.TeamSelection
     {
       // When a new slot was unlocked, the last team slot flashes 3 times.
       if (this.HasNewSlot)
-        TweenMax.To((System.Object) (this.list_team.GetItemByDataIndex(this.list_team.ItemCount - 1) as ChampionPortraitItem), 80, new { Brightness = 0.7f, Ease = new EaseDelegate(Exponential.EaseIn), Repeat = 3, UseYoyo = true });
+        TweenMax.To((this.list_team.GetItemByDataIndex(this.list_team.ItemCount - 1) as ChampionPortraitItem), 80, new { Brightness = 0.7f, Ease = new EaseDelegate(Exponential.EaseIn), Repeat = 3, UseYoyo = true });
 
       this.filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[0];
 
       // The VS glow repeats forever (repeat -1). It is killed in OnPop and Destroy.
-      this.tween_vs = TweenMax.To((System.Object) this.vfx_vs, 1000, new { Alpha = 1, Brightness = 0.7f, blurX = 0.11f, blurY = 0.1f, Repeat = -1, UseYoyo = true });
+      this.tween_vs = TweenMax.To(this.vfx_vs, 1000, new { Alpha = 1, Brightness = 0.7f, blurX = 0.11f, blurY = 0.1f, Repeat = -1, UseYoyo = true });
     }
 
     private void OnStartAniVSHandler(ITween tween, object param)
@@ -859,7 +859,7 @@ namespace UserInterface.Menus.TeamSelection
     {
       // Arena uses help group 1, and every other mode uses group 0.
       HelpParams helpParams = new HelpParams((HelpGroups) (Root.ActiveGameMode == RootManager.MenuGameMode.Arena ? 1 : 0), 0);
-      this.MenuStack.Push(typeof (UserInterface.Menus.Help.Help), (System.Object) helpParams);
+      this.MenuStack.Push(typeof (UserInterface.Menus.Help.Help), helpParams);
     }
 
     private void LeaderTouchEndHandler(object sender, TouchEventArgs touchEvent)
@@ -1086,7 +1086,7 @@ namespace UserInterface.Menus.TeamSelection
       if (vo == null)
         return;
 
-      this.Root.MenuStack.Push(typeof (ChampionPreview), (System.Object) new ChampionPreviewParams(vo));
+      this.Root.MenuStack.Push(typeof (ChampionPreview), new ChampionPreviewParams(vo));
     }
 
     private void FriendRepItemSelectHandler(object sender, ListViewItemEventArgs e)
@@ -1148,15 +1148,15 @@ namespace UserInterface.Menus.TeamSelection
         this.mc_draggingItem.IsHoldDisabled = true;
         this.mc_draggingItem.UseBitmapBase = true;
         this.mc_draggingItem.ChampionVO = championPortraitItem.ChampionVO;
-        Rectangle bounds = championPortraitItem.GetBounds((DisplayObject) this.Stage);
+        Rectangle bounds = championPortraitItem.GetBounds(this.Stage);
         Vector2 vector2 = this.GlobalToLocal(bounds.Center);
         // The drag copy starts at the source portrait's centre, offset by 5.
         this.mc_draggingItem.X = vector2.X - 5f;
         this.mc_draggingItem.Y = vector2.Y - 5f;
-        this.AddChild((DisplayObject) this.mc_draggingItem);
+        this.AddChild(this.mc_draggingItem);
         this._dragItemIndexOfChampionsList = e.ItemIndex;
         this.list_friendsRep.IsScrollable = false;
-        TweenMax.From((System.Object) this.mc_draggingItem, 100, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
+        TweenMax.From(this.mc_draggingItem, 100, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
       }
     }
 
@@ -1169,7 +1169,7 @@ namespace UserInterface.Menus.TeamSelection
     {
       if (this.mc_draggingItem != null)
       {
-        Rectangle bounds = this.mc_draggingItem.GetBounds((DisplayObject) this.Stage);
+        Rectangle bounds = this.mc_draggingItem.GetBounds(this.Stage);
         Vector2 vector2_1 = this.GlobalToLocal(bounds.Center);
         List<ChampionPortraitItem> allItems = this.list_team.GetAllItems();
         using (List<ChampionPortraitItem>.Enumerator enumerator = allItems.GetEnumerator())
@@ -1177,7 +1177,7 @@ namespace UserInterface.Menus.TeamSelection
           while (enumerator.MoveNext())
           {
             ChampionPortraitItem current = enumerator.Current;
-            Rectangle rectangle = current.GetBounds((DisplayObject) this.Stage);
+            Rectangle rectangle = current.GetBounds(this.Stage);
             Vector2 vector2_2 = this.GlobalToLocal(rectangle.Center);
 
             // A drop lands on a team slot only when the dragged portrait's centre is within 150
@@ -1201,13 +1201,13 @@ namespace UserInterface.Menus.TeamSelection
                 this.RemoveChampionFromTeam(current.ChampionVO, displayItem);
               }
               current.ChampionVO = this.mc_draggingItem.ChampionVO;
-              TweenMax.To((System.Object) current, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
-              TweenMax.From((System.Object) current, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
+              TweenMax.To(current, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
+              TweenMax.From(current, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
               this.Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_select_hero");
               this.map_selectedIndexes.Add(this.mc_draggingItem.ChampionVO.UniqueID, this._dragItemIndexOfChampionsList);
               this.list_friendsRep.SelectedIndexes.Add(this._dragItemIndexOfChampionsList);
               TeamSelectionChampionPortrait originalItem = this.list_friendsRep.GetItemByDataIndex(this._dragItemIndexOfChampionsList) as TeamSelectionChampionPortrait;
-              this.AddChampionToTeam(this.mc_draggingItem.ChampionVO, originalItem, this.list_team.GetItemIndex((DisplayObject) current));
+              this.AddChampionToTeam(this.mc_draggingItem.ChampionVO, originalItem, this.list_team.GetItemIndex(current));
               break;
             }
           }
@@ -1220,10 +1220,10 @@ namespace UserInterface.Menus.TeamSelection
         {
           bool? nullable = championPortraitItem.ChampionVO?.IsFriendLending;
           if (nullable.HasValue && nullable.GetValueOrDefault())
-            this.TeamFriendRepIndex = this.list_team.GetItemIndex((DisplayObject) championPortraitItem);
+            this.TeamFriendRepIndex = this.list_team.GetItemIndex(championPortraitItem);
         }
 
-        this.RemoveChild((DisplayObject) this.mc_draggingItem);
+        this.RemoveChild(this.mc_draggingItem);
         this.mc_draggingItem = null;
       }
       if (this.list_friendsRep.IsScrollable)
@@ -1294,7 +1294,7 @@ namespace UserInterface.Menus.TeamSelection
       if (displayItem == null || this.Root == null)
         return;
 
-      this.Root.MenuStack.Push(typeof (ChampionPreview), (System.Object) new ChampionPreviewParams(displayItem.ChampionVO));
+      this.Root.MenuStack.Push(typeof (ChampionPreview), new ChampionPreviewParams(displayItem.ChampionVO));
     }
 
     private void ChampionsItemDragMoveHandler(object sender, DragDropListViewItemEventArgs e)
@@ -1334,14 +1334,14 @@ namespace UserInterface.Menus.TeamSelection
         this.mc_draggingItem.IsHoldDisabled = true;
         this.mc_draggingItem.UseBitmapBase = true;
         this.mc_draggingItem.ChampionVO = championPortraitItem.ChampionVO;
-        Rectangle bounds = championPortraitItem.GetBounds((DisplayObject) this.Stage);
+        Rectangle bounds = championPortraitItem.GetBounds(this.Stage);
         Vector2 vector2 = this.GlobalToLocal(bounds.Center);
         this.mc_draggingItem.X = vector2.X - 5f;
         this.mc_draggingItem.Y = vector2.Y - 5f;
-        this.AddChild((DisplayObject) this.mc_draggingItem);
+        this.AddChild(this.mc_draggingItem);
         this._dragItemIndexOfChampionsList = e.ItemIndex;
         this.list_champions.IsScrollable = false;
-        TweenMax.From((System.Object) this.mc_draggingItem, 100, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
+        TweenMax.From(this.mc_draggingItem, 100, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
       }
     }
 
@@ -1349,7 +1349,7 @@ namespace UserInterface.Menus.TeamSelection
     {
       if (this.mc_draggingItem != null)
       {
-        Rectangle bounds = this.mc_draggingItem.GetBounds((DisplayObject) this.Stage);
+        Rectangle bounds = this.mc_draggingItem.GetBounds(this.Stage);
         Vector2 vector2_1 = this.GlobalToLocal(bounds.Center);
         List<ChampionPortraitItem> allItems = this.list_team.GetAllItems();
         using (List<ChampionPortraitItem>.Enumerator enumerator = allItems.GetEnumerator())
@@ -1357,7 +1357,7 @@ namespace UserInterface.Menus.TeamSelection
           while (enumerator.MoveNext())
           {
             ChampionPortraitItem current = enumerator.Current;
-            Rectangle rectangle = current.GetBounds((DisplayObject) this.Stage);
+            Rectangle rectangle = current.GetBounds(this.Stage);
             Vector2 vector2_2 = this.GlobalToLocal(rectangle.Center);
             if (Math.Abs(vector2_1.X - vector2_2.X) < 150.0 && Math.Abs(vector2_1.Y - vector2_2.Y) < 150.0)
             {
@@ -1374,8 +1374,8 @@ namespace UserInterface.Menus.TeamSelection
                 this.RemoveChampionFromTeam(current.ChampionVO, displayItem);
               }
               current.ChampionVO = this.mc_draggingItem.ChampionVO;
-              TweenMax.To((System.Object) current, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
-              TweenMax.From((System.Object) current, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
+              TweenMax.To(current, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
+              TweenMax.From(current, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
               this.Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_select_hero");
               // The map entry and the list selection are added together. Later drags and taps rely
               // on both matching.
@@ -1383,7 +1383,7 @@ namespace UserInterface.Menus.TeamSelection
               this.list_champions.SelectedIndexes.Add(this._dragItemIndexOfChampionsList);
               TeamSelectionChampionPortrait originalItem = this.list_champions.GetItemByDataIndex(this._dragItemIndexOfChampionsList) as TeamSelectionChampionPortrait;
 
-              this.AddChampionToTeam(this.mc_draggingItem.ChampionVO, originalItem, this.list_team.GetItemIndex((DisplayObject) current));
+              this.AddChampionToTeam(this.mc_draggingItem.ChampionVO, originalItem, this.list_team.GetItemIndex(current));
               break;
             }
           }
@@ -1395,10 +1395,10 @@ namespace UserInterface.Menus.TeamSelection
         {
           bool? nullable = championPortraitItem.ChampionVO?.IsFriendLending;
           if (nullable.HasValue && nullable.GetValueOrDefault())
-            this.TeamFriendRepIndex = this.list_team.GetItemIndex((DisplayObject) championPortraitItem);
+            this.TeamFriendRepIndex = this.list_team.GetItemIndex(championPortraitItem);
         }
 
-        this.RemoveChild((DisplayObject) this.mc_draggingItem);
+        this.RemoveChild(this.mc_draggingItem);
         this.mc_draggingItem = null;
       }
 
@@ -1457,11 +1457,11 @@ namespace UserInterface.Menus.TeamSelection
       this.mc_draggingItem.IsHoldDisabled = true;
       this.mc_draggingItem.UseBitmapBase = true;
       this.mc_draggingItem.ChampionVO = championPortraitItem.ChampionVO;
-      Rectangle bounds = championPortraitItem.GetBounds((DisplayObject) this.Stage);
+      Rectangle bounds = championPortraitItem.GetBounds(this.Stage);
       Vector2 vector2 = this.GlobalToLocal(bounds.Center);
       this.mc_draggingItem.X = vector2.X - 5f;
       this.mc_draggingItem.Y = vector2.Y - 5f;
-      this.AddChild((DisplayObject) this.mc_draggingItem);
+      this.AddChild(this.mc_draggingItem);
       DragDropScrollList dragDropScrollList = championPortraitItem.ChampionVO.IsFriendLending ? this.list_friendsRep : this.list_champions;
       int index = this.map_selectedIndexes.ContainsKey(championPortraitItem.ChampionVO.UniqueID) ? this.map_selectedIndexes[championPortraitItem.ChampionVO.UniqueID] : -1;
       ChampionPortraitItem displayItem = index == -1 ? null : dragDropScrollList.GetItemByDataIndex(index) as ChampionPortraitItem;
@@ -1470,7 +1470,7 @@ namespace UserInterface.Menus.TeamSelection
       // These are read from map_selectedIndexes before line 1396 removes the entry. Moving that
       // removal earlier would make these lookups throw.
       this._dragItemIndexOfChampionsList = this.map_selectedIndexes[championPortraitItem.ChampionVO.UniqueID];
-      this._dragItemIndexOfTeamList = this.list_team.GetItemIndex((DisplayObject) championPortraitItem);
+      this._dragItemIndexOfTeamList = this.list_team.GetItemIndex(championPortraitItem);
       dragDropScrollList.SelectedIndexes.Remove(this.map_selectedIndexes[championPortraitItem.ChampionVO.UniqueID]);
       this.map_selectedIndexes.Remove(championPortraitItem.ChampionVO.UniqueID);
       // The champion is taken out of the team data as soon as the drag begins. If the drop misses
@@ -1478,7 +1478,7 @@ namespace UserInterface.Menus.TeamSelection
       this.list_team.RemoveChampion(championPortraitItem.ChampionVO);
       championPortraitItem.ChampionVO = null;
       championPortraitItem.IsEmpty = true;
-      TweenMax.From((System.Object) this.mc_draggingItem, 100, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
+      TweenMax.From(this.mc_draggingItem, 100, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
     }
 
     private void TeamItemDragMoveHandler(object sender, DragDropListViewItemEventArgs e)
@@ -1490,7 +1490,7 @@ namespace UserInterface.Menus.TeamSelection
     {
       if (this.mc_draggingItem != null)
       {
-        Rectangle bounds = this.mc_draggingItem.GetBounds((DisplayObject) this.Stage);
+        Rectangle bounds = this.mc_draggingItem.GetBounds(this.Stage);
         Vector2 vector2_1 = this.GlobalToLocal(bounds.Center);
         bool flag = true;
         int num = 0;
@@ -1498,7 +1498,7 @@ namespace UserInterface.Menus.TeamSelection
         while (num < this.list_team.ItemCount)
         {
           TeamSelectionChampionPortrait displayItem = this.list_team.GetItem(num) as TeamSelectionChampionPortrait;
-          Rectangle rectangle = displayItem.GetBounds((DisplayObject) this.Stage);
+          Rectangle rectangle = displayItem.GetBounds(this.Stage);
           Vector2 vector2_2 = this.GlobalToLocal(rectangle.Center);
 
           if (Math.Abs(vector2_1.X - vector2_2.X) < 150.0 && Math.Abs(vector2_1.Y - vector2_2.Y) < 150.0)
@@ -1513,13 +1513,13 @@ namespace UserInterface.Menus.TeamSelection
             {
               displayItemIndex.IsLeader = false;
               displayItem.IsLeader = true;
-              this.TeamLeaderIndex = this.list_team.GetItemIndex((DisplayObject) displayItem);
+              this.TeamLeaderIndex = this.list_team.GetItemIndex(displayItem);
             }
             else if (displayItem.IsLeader)
             {
               displayItemIndex.IsLeader = true;
               displayItem.IsLeader = false;
-              this.TeamLeaderIndex = this.list_team.GetItemIndex((DisplayObject) displayItemIndex);
+              this.TeamLeaderIndex = this.list_team.GetItemIndex(displayItemIndex);
             }
 
             // When the target slot is occupied, its champion moves into the slot the drag started
@@ -1528,13 +1528,13 @@ namespace UserInterface.Menus.TeamSelection
             {
               this.list_team.Champions[this._dragItemIndexOfTeamList] = displayItem.ChampionVO;
               displayItemIndex.ChampionVO = displayItem.ChampionVO;
-              TweenMax.To((System.Object) displayItemIndex, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
-              TweenMax.From((System.Object) displayItemIndex, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
+              TweenMax.To(displayItemIndex, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
+              TweenMax.From(displayItemIndex, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
             }
             displayItem.ChampionVO = this.mc_draggingItem.ChampionVO;
-            TweenMax.To((System.Object) displayItem, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
-            TweenMax.From((System.Object) displayItem, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
-            this.list_team.Champions[this.list_team.GetItemIndex((DisplayObject) displayItem)] = this.mc_draggingItem.ChampionVO;
+            TweenMax.To(displayItem, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
+            TweenMax.From(displayItem, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
+            this.list_team.Champions[this.list_team.GetItemIndex(displayItem)] = this.mc_draggingItem.ChampionVO;
             this.map_selectedIndexes.Add(this.mc_draggingItem.ChampionVO.UniqueID, this._dragItemIndexOfChampionsList);
             DragDropScrollList dragDropScrollList = this.mc_draggingItem.ChampionVO.IsFriendLending ? this.list_friendsRep : this.list_champions;
             dragDropScrollList.SelectedIndexes.Add(this._dragItemIndexOfChampionsList);
@@ -1557,7 +1557,7 @@ namespace UserInterface.Menus.TeamSelection
         {
           bool? nullable = championPortraitItem.ChampionVO?.IsFriendLending;
           if (nullable.HasValue && nullable.GetValueOrDefault())
-            this.TeamFriendRepIndex = this.list_team.GetItemIndex((DisplayObject) championPortraitItem);
+            this.TeamFriendRepIndex = this.list_team.GetItemIndex(championPortraitItem);
         }
 
         // flag stays true only when no slot was hit. In that case the dragged champion leaves the
@@ -1572,7 +1572,7 @@ namespace UserInterface.Menus.TeamSelection
         if (this.mc_draggingItem.ChampionVO.UniqueID == -2)
           this.list_friendsRep.SelectedIndex = -1;
 
-        this.RemoveChild((DisplayObject) this.mc_draggingItem);
+        this.RemoveChild(this.mc_draggingItem);
         this.mc_draggingItem = null;
       }
 
@@ -1797,7 +1797,7 @@ namespace UserInterface.Menus.TeamSelection
             // Icons are laid out in a row 55 units apart, for example at 0 and 55 for two
             // elements.
             championElement.X = (float) cnt * 55f;
-            this.mc_opponentElementHolder.AddChild((DisplayObject) championElement);
+            this.mc_opponentElementHolder.AddChild(championElement);
             ++cnt;
           }));
           if (uniqueElements.Count > 1)
@@ -1814,7 +1814,7 @@ namespace UserInterface.Menus.TeamSelection
             championElement.ScaleX = 0.5f;
             championElement.ScaleY = 0.5f;
             championElement.X = (float) cnt * 55f;
-            this.mc_teamElementHolder.AddChild((DisplayObject) championElement);
+            this.mc_teamElementHolder.AddChild(championElement);
             ++cnt;
           }));
           this.tf_teamElementLabel.Visible = recommendedElements.Count > 0 && recommendedElements[0] != Element.None;
@@ -1898,7 +1898,7 @@ namespace UserInterface.Menus.TeamSelection
               energyType = Game.Energy.Type.Energy.ToString();
             NotEnoughCurrencyPopUp notEnoughCurrencyPopUp = new NotEnoughCurrencyPopUp(energyType, this.MenuStack, new int?(), this.Root, new int?());
             notEnoughCurrencyPopUp.Name = "mc_notEnoughEnergy";
-            this.Root.LayerPopUps.AddChild((DisplayObject) notEnoughCurrencyPopUp);
+            this.Root.LayerPopUps.AddChild(notEnoughCurrencyPopUp);
             notEnoughCurrencyPopUp.Show();
           }
           else if (Root.ActiveGameMode == RootManager.MenuGameMode.Arena && missionResult.SubStatus == StartMissionStatus.ARENA_BAD_TIME)
@@ -1950,8 +1950,8 @@ namespace UserInterface.Menus.TeamSelection
           // Slot 0 is drawn 1.25 times larger.
           item.ScaleX = (float) (1.0 + (idx == 0 ? 0.25 : 0.0));
           item.ScaleY = (float) (1.0 + (idx == 0 ? 0.25 : 0.0));
-          TweenMax.To((System.Object) item, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
-          TweenMax.From((System.Object) item, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
+          TweenMax.To(item, 30, new { ScaleX = 0.15f, ScaleY = 0.15f, Repeat = 1, UseYoyo = true, relative = true });
+          TweenMax.From(item, 60, new { ScaleX = 0.8f, ScaleY = 0.8f, Ease = new EaseDelegate(Back.EaseOut) });
         }
       }
 
@@ -2048,7 +2048,7 @@ namespace UserInterface.Menus.TeamSelection
       {
         NotEnoughCurrencyPopUp currencyPopUp = new NotEnoughCurrencyPopUp("Energy", this.MenuStack, new int?(), this.Root, new int?());
         currencyPopUp.Name = "mc_notEnoughEnergy";
-        this.Root.LayerPopUps.AddChild((DisplayObject) currencyPopUp);
+        this.Root.LayerPopUps.AddChild(currencyPopUp);
         currencyPopUp.Show();
       }
       else
