@@ -226,7 +226,7 @@ namespace UserInterface.Menus.TeamSelection
       Rectangle rectangle3 = new Rectangle(0.0f, 0.0f, 450f, 900f);
       Rectangle rectangle4 = new Rectangle(0.0f, 0.0f, 450f, 840f);
       Rectangle rectangle5 = new Rectangle(-25f, -20f, 515f, 922f);
-      this.friendListSettings = new ListSettings((IListStrategy) new TopAlignedList(), typeof (FriendRepChampionItem), rectangle3, new Rectangle?(rectangle4), 0.8f, 3, 16f, 16f, false, 0.1f, 0.1f, 0.75f, 20f);
+      this.friendListSettings = new ListSettings(new TopAlignedList(), typeof (FriendRepChampionItem), rectangle3, new Rectangle?(rectangle4), 0.8f, 3, 16f, 16f, false, 0.1f, 0.1f, 0.75f, 20f);
       this.list_friendsRep = new DragDropScrollList(friendListSettings);
       this.list_friendsRep.Name = "list_friendsRep";
       this.list_friendsRep.X = 48f;
@@ -281,7 +281,7 @@ namespace UserInterface.Menus.TeamSelection
       TopAlignedList topAlignedList = new TopAlignedList();
       Type type = typeof (TeamSelectionChampionPortrait);
       Rectangle rectangle6 = new Rectangle(0.0f, 0.0f, 450f, 900f);
-      this.listSettings = new ListSettings((IListStrategy) topAlignedList, type, rectangle6, new Rectangle?(rectangle6), 0.8f, 3, 16f, 16f, false, 0.1f, 0.1f, 0.75f, 20f);
+      this.listSettings = new ListSettings(topAlignedList, type, rectangle6, new Rectangle?(rectangle6), 0.8f, 3, 16f, 16f, false, 0.1f, 0.1f, 0.75f, 20f);
       this.list_champions = new DragDropScrollList(listSettings);
       this.list_champions.Name = "list_champions";
       this.list_champions.X = 48f;
@@ -1611,7 +1611,7 @@ namespace UserInterface.Menus.TeamSelection
       foreach (ChampionVO vo in teamLoadoutVo)
       {
         if (vo != null)
-          intList.Add(this._championList.FindIndex((Predicate<ChampionVO>) (x => x.UniqueID == vo.UniqueID)));
+          intList.Add(this._championList.FindIndex(x => x.UniqueID == vo.UniqueID));
       }
       // The saved selection is restored with the list muted. map_selectedIndexes is cleared here
       // and is not refilled from this loadout.
@@ -2001,12 +2001,12 @@ namespace UserInterface.Menus.TeamSelection
       {
         // The leader passes to the first other champion with a leader skill. If there is none,
         // FindIndex gives -1, the lookup yields null, and no slot is marked.
-        this.TeamLeaderIndex = this.list_team.Champions.FindIndex((Predicate<ChampionVO>) (x =>
+        this.TeamLeaderIndex = this.list_team.Champions.FindIndex(x =>
         {
           if (x != null && x.HasLeaderSkill)
             return x.UniqueID != champion.UniqueID;
           return false;
-        }));
+        });
         TeamSelectionChampionPortrait displayItemIndex = this.list_team.GetItemByDataIndex(this.TeamLeaderIndex) as TeamSelectionChampionPortrait;
 
         if (displayItemIndex != null)
