@@ -1712,7 +1712,7 @@ namespace UserInterface.Menus.TeamSelection
         case RootManager.MenuGameMode.Arena:
           this.btn_battle.Cost = 1f;
           this.btn_battle.CurrencyId = Game.Energy.Type.EnergyPVP.ToString();
-          this.btn_battle.Cost = (float) this.Difficulty.EnergyQty;
+          this.btn_battle.Cost = this.Difficulty.EnergyQty;
           this.btn_battle.CurrencyId = this.Difficulty.EnergyId;
           if (this._pvpBridge.PreSelectedOpponent != null)
           {
@@ -1724,7 +1724,7 @@ namespace UserInterface.Menus.TeamSelection
           }
           break;
         default:
-          this.btn_battle.Cost = (float) this.Difficulty.EnergyQty;
+          this.btn_battle.Cost = this.Difficulty.EnergyQty;
           this.btn_battle.CurrencyId = this.Difficulty.EnergyId;
           vos = this._gameplayBridge.GetEnemyLoadout(new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.ALL);
           this.RefreshElementIcons(vos);
@@ -1796,7 +1796,7 @@ namespace UserInterface.Menus.TeamSelection
             championElement.ScaleY = 0.5f;
             // Icons are laid out in a row 55 units apart, for example at 0 and 55 for two
             // elements.
-            championElement.X = (float) cnt * 55f;
+            championElement.X = cnt * 55f;
             this.mc_opponentElementHolder.AddChild(championElement);
             ++cnt;
           }));
@@ -1813,7 +1813,7 @@ namespace UserInterface.Menus.TeamSelection
             championElement.Element = element;
             championElement.ScaleX = 0.5f;
             championElement.ScaleY = 0.5f;
-            championElement.X = (float) cnt * 55f;
+            championElement.X = cnt * 55f;
             this.mc_teamElementHolder.AddChild(championElement);
             ++cnt;
           }));
