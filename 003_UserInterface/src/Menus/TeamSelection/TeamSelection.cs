@@ -200,19 +200,19 @@ namespace UserInterface.Menus.TeamSelection
       this.mc_championsHolder.X = 0.0f;
       this.mc_championsHolder.Y = 110f;
       this.AddChild(this.mc_championsHolder);
-      Sprite rectangle1 = Draw.DrawRectangle(0.0f, 0.0f, 563f, 1042f, 2106946U, null);
-      rectangle1.Name = "mc_bg";
-      this.mc_championsHolder.AddChild(rectangle1);
-      Sprite rectangle2 = Draw.DrawRectangle(0.0f, 0.0f, 3f, 1042f, 5402281U, null);
-      rectangle2.Name = "mc_border";
-      rectangle2.X = 563f;
-      this.mc_championsHolder.AddChild(rectangle2);
-      BitmapBase bitmapBase1 = new BitmapBase(Assets.menuHeroInventory.tab_frame_selection);
-      bitmapBase1.Name = "mc_arrow";
-      bitmapBase1.Center();
-      bitmapBase1.X = 573f;
-      bitmapBase1.Y = 515f;
-      this.mc_championsHolder.AddChild(bitmapBase1);
+      Sprite background = Draw.DrawRectangle(0.0f, 0.0f, 563f, 1042f, 2106946U, null);
+      background.Name = "mc_bg";
+      this.mc_championsHolder.AddChild(background);
+      Sprite border = Draw.DrawRectangle(0.0f, 0.0f, 3f, 1042f, 5402281U, null);
+      border.Name = "mc_border";
+      border.X = 563f;
+      this.mc_championsHolder.AddChild(border);
+      BitmapBase arrow = new BitmapBase(Assets.menuHeroInventory.tab_frame_selection);
+      arrow.Name = "mc_arrow";
+      arrow.Center();
+      arrow.X = 573f;
+      arrow.Y = 515f;
+      this.mc_championsHolder.AddChild(arrow);
       this.tf_myChampion = new TextBase();
       this.tf_myChampion.Name = "tf_myChampion";
       this.tf_myChampion.X = 48f;
@@ -223,15 +223,15 @@ namespace UserInterface.Menus.TeamSelection
       this.tf_myChampion.StringID = "menu.scenario_your_champs";
       this.tf_myChampion.Align = TextFormatAlign.Left;
       this.mc_championsHolder.AddChild(this.tf_myChampion);
-      Rectangle rectangle3 = new Rectangle(0.0f, 0.0f, 450f, 900f);
-      Rectangle rectangle4 = new Rectangle(0.0f, 0.0f, 450f, 840f);
-      Rectangle rectangle5 = new Rectangle(-25f, -20f, 515f, 922f);
-      this.friendListSettings = new ListSettings(new TopAlignedList(), typeof (FriendRepChampionItem), rectangle3, new Rectangle?(rectangle4), 0.8f, 3, 16f, 16f, false, 0.1f, 0.1f, 0.75f, 20f);
+      Rectangle friendListBounds = new Rectangle(0.0f, 0.0f, 450f, 900f);
+      Rectangle friendViewBounds = new Rectangle(0.0f, 0.0f, 450f, 840f);
+      Rectangle listMask = new Rectangle(-25f, -20f, 515f, 922f);
+      this.friendListSettings = new ListSettings(new TopAlignedList(), typeof (FriendRepChampionItem), friendListBounds, new Rectangle?(friendViewBounds), 0.8f, 3, 16f, 16f, false, 0.1f, 0.1f, 0.75f, 20f);
       this.list_friendsRep = new DragDropScrollList(friendListSettings);
       this.list_friendsRep.Name = "list_friendsRep";
       this.list_friendsRep.X = 48f;
       this.list_friendsRep.Y = 140f;
-      this.list_friendsRep.AddMask(rectangle5);
+      this.list_friendsRep.AddMask(listMask);
       this.list_friendsRep.DeselectWhenSelected = true;
       this.list_friendsRep.DeselectOldest = false;
       this.list_friendsRep.SfxItemSelect = "sfx_ui_confirm";
@@ -244,11 +244,11 @@ namespace UserInterface.Menus.TeamSelection
       this.mc_friendRefreshTimeHolder.Y = 840f;
       this.mc_championsHolder.AddChild(this.mc_friendRefreshTimeHolder);
       this.mc_friendRefreshTimeHolder.Visible = false;
-      BitmapBase bitmapBase2 = new BitmapBase(Assets.menuSocialHub.socialHub_frame_hall);
-      bitmapBase2.Name = "FriendsRefreshTimerBg";
-      bitmapBase2.Width = 500f;
-      bitmapBase2.X = -50f;
-      this.mc_friendRefreshTimeHolder.AddChild(bitmapBase2);
+      BitmapBase refreshTimerBg = new BitmapBase(Assets.menuSocialHub.socialHub_frame_hall);
+      refreshTimerBg.Name = "FriendsRefreshTimerBg";
+      refreshTimerBg.Width = 500f;
+      refreshTimerBg.X = -50f;
+      this.mc_friendRefreshTimeHolder.AddChild(refreshTimerBg);
       this.mc_friendRefreshTimer = new TimerText();
       this.mc_friendRefreshTimer.Name = "mc_friendRefreshTimer";
       this.mc_friendRefreshTimer.X = 171f;
@@ -276,17 +276,17 @@ namespace UserInterface.Menus.TeamSelection
       // This counts down to the next server midnight. For example, at server time 22:30:00 the
       // timer starts at 5400 seconds. The count uses server time, not device time, so all players
       // refresh at the same moment.
-      DateTime dateTime = new DateTime(serverTime.Year, serverTime.Month, serverTime.Day).AddDays(1.0);
-      this.mc_friendRefreshTimer.Timer = Time.FromSeconds((float) (dateTime - serverTime).TotalSeconds);
+      DateTime nextMidnight = new DateTime(serverTime.Year, serverTime.Month, serverTime.Day).AddDays(1.0);
+      this.mc_friendRefreshTimer.Timer = Time.FromSeconds((float) (nextMidnight - serverTime).TotalSeconds);
       TopAlignedList topAlignedList = new TopAlignedList();
       Type type = typeof (TeamSelectionChampionPortrait);
-      Rectangle rectangle6 = new Rectangle(0.0f, 0.0f, 450f, 900f);
-      this.listSettings = new ListSettings(topAlignedList, type, rectangle6, new Rectangle?(rectangle6), 0.8f, 3, 16f, 16f, false, 0.1f, 0.1f, 0.75f, 20f);
+      Rectangle championListBounds = new Rectangle(0.0f, 0.0f, 450f, 900f);
+      this.listSettings = new ListSettings(topAlignedList, type, championListBounds, new Rectangle?(championListBounds), 0.8f, 3, 16f, 16f, false, 0.1f, 0.1f, 0.75f, 20f);
       this.list_champions = new DragDropScrollList(listSettings);
       this.list_champions.Name = "list_champions";
       this.list_champions.X = 48f;
       this.list_champions.Y = 140f;
-      this.list_champions.AddMask(rectangle5);
+      this.list_champions.AddMask(listMask);
       this.list_champions.DeselectWhenSelected = true;
       this.list_champions.DeselectOldest = false;
       this.list_champions.SfxItemSelect = "sfx_ui_confirm";
@@ -319,21 +319,21 @@ namespace UserInterface.Menus.TeamSelection
       this.btn_tabChampions.IsSelected = true;
       this.btn_tabChampions.SfxTouchEnd = "sfx_ui_tabs";
       this.mc_tabHolder.AddChild(this.btn_tabChampions);
-      BitmapBase bitmapBase3 = new BitmapBase(Assets.menuTeamSelection.teamSelect_bg);
-      bitmapBase3.Name = "mc_teamLoadoutBackground";
-      bitmapBase3.X = 46f;
-      bitmapBase3.Y = 100f;
-      bitmapBase3.MouseChildren = false;
-      bitmapBase3.MouseEnabled = false;
-      this.mc_contentHolder.AddChild(bitmapBase3);
-      BitmapBase bitmapBase4 = new BitmapBase(Assets.menuTeamSelection.teamSelect_bg);
-      bitmapBase4.Name = "mc_opponentLoadoutBackground";
-      bitmapBase4.RotationY = 180f;
-      bitmapBase4.X = 1460f;
-      bitmapBase4.Y = 100f;
-      bitmapBase4.MouseChildren = false;
-      bitmapBase4.MouseEnabled = false;
-      this.mc_contentHolder.AddChild(bitmapBase4);
+      BitmapBase teamLoadoutBackground = new BitmapBase(Assets.menuTeamSelection.teamSelect_bg);
+      teamLoadoutBackground.Name = "mc_teamLoadoutBackground";
+      teamLoadoutBackground.X = 46f;
+      teamLoadoutBackground.Y = 100f;
+      teamLoadoutBackground.MouseChildren = false;
+      teamLoadoutBackground.MouseEnabled = false;
+      this.mc_contentHolder.AddChild(teamLoadoutBackground);
+      BitmapBase opponentLoadoutBackground = new BitmapBase(Assets.menuTeamSelection.teamSelect_bg);
+      opponentLoadoutBackground.Name = "mc_opponentLoadoutBackground";
+      opponentLoadoutBackground.RotationY = 180f;
+      opponentLoadoutBackground.X = 1460f;
+      opponentLoadoutBackground.Y = 100f;
+      opponentLoadoutBackground.MouseChildren = false;
+      opponentLoadoutBackground.MouseEnabled = false;
+      this.mc_contentHolder.AddChild(opponentLoadoutBackground);
       this.mc_vs = new Sprite();
       this.mc_vs.Name = "mc_vs";
       this.mc_vs.X = 779f;
@@ -342,9 +342,9 @@ namespace UserInterface.Menus.TeamSelection
       this.mc_vs.ScaleY = 0.63f;
       this.mc_vs.MouseChildren = false;
       this.mc_vs.MouseEnabled = false;
-      BitmapBase bitmapBase5 = new BitmapBase(Assets.menuTeamSelection.icon_vs);
-      bitmapBase5.Center();
-      this.mc_vs.AddChild(bitmapBase5);
+      BitmapBase vsIcon = new BitmapBase(Assets.menuTeamSelection.icon_vs);
+      vsIcon.Center();
+      this.mc_vs.AddChild(vsIcon);
       this.vfx_vs = new BitmapBase(Assets.menuTeamSelection.icon_vs);
       this.vfx_vs.Center();
       this.vfx_vs.Alpha = 0.0f;
@@ -514,13 +514,13 @@ namespace UserInterface.Menus.TeamSelection
       this.btn_leader = new SimpleButton(Assets.commonButton.btn_square_small);
       this.btn_leader.Name = "btn_leader";
       this.mc_leaderHolder.AddChild(this.btn_leader);
-      BitmapBase bitmapBase6 = new BitmapBase(Assets.menuTeamSelection.icon_btn_leader);
-      bitmapBase6.Name = "mc_icon";
-      bitmapBase6.ScaleX = bitmapBase6.ScaleY = 1.5f;
-      bitmapBase6.X = this.btn_leader.Width * 0.5f;
-      bitmapBase6.Y = this.btn_leader.Height * 0.5f;
-      bitmapBase6.Center();
-      this.btn_leader.Content.AddChild(bitmapBase6);
+      BitmapBase leaderIcon = new BitmapBase(Assets.menuTeamSelection.icon_btn_leader);
+      leaderIcon.Name = "mc_icon";
+      leaderIcon.ScaleX = leaderIcon.ScaleY = 1.5f;
+      leaderIcon.X = this.btn_leader.Width * 0.5f;
+      leaderIcon.Y = this.btn_leader.Height * 0.5f;
+      leaderIcon.Center();
+      this.btn_leader.Content.AddChild(leaderIcon);
       this.map_selectedIndexes = new Dictionary<int, int>();
       this._missionBridge = Root.GetBridge<MissionBridge>();
       this._inventoryBridge = Root.GetBridge<InventoryBridge>();
@@ -648,8 +648,8 @@ namespace UserInterface.Menus.TeamSelection
       // today. If this fires slightly before midnight, for example at 23:59:59.9, the target is
       // about 86402 seconds away rather than about 0.1 seconds, so the timer does not complete
       // again at once. Fired at 00:00:00, it is set to 86402 seconds.
-      DateTime dateTime = new DateTime(serverTime.Year, serverTime.Month, serverTime.Day).AddSeconds(2.0).AddDays(1.0);
-      this.mc_friendRefreshTimer.Timer = Time.FromSeconds((float) (dateTime - serverTime).TotalSeconds);
+      DateTime nextRefresh = new DateTime(serverTime.Year, serverTime.Month, serverTime.Day).AddSeconds(2.0).AddDays(1.0);
+      this.mc_friendRefreshTimer.Timer = Time.FromSeconds((float) (nextRefresh - serverTime).TotalSeconds);
       this.RefreshInventoryData();
     }
 
@@ -1149,10 +1149,10 @@ namespace UserInterface.Menus.TeamSelection
         this.mc_draggingItem.UseBitmapBase = true;
         this.mc_draggingItem.ChampionVO = championPortraitItem.ChampionVO;
         Rectangle bounds = championPortraitItem.GetBounds(this.Stage);
-        Vector2 vector2 = this.GlobalToLocal(bounds.Center);
+        Vector2 centre = this.GlobalToLocal(bounds.Center);
         // The drag copy starts at the source portrait's centre, offset by 5.
-        this.mc_draggingItem.X = vector2.X - 5f;
-        this.mc_draggingItem.Y = vector2.Y - 5f;
+        this.mc_draggingItem.X = centre.X - 5f;
+        this.mc_draggingItem.Y = centre.Y - 5f;
         this.AddChild(this.mc_draggingItem);
         this._dragItemIndexOfChampionsList = e.ItemIndex;
         this.list_friendsRep.IsScrollable = false;
@@ -1170,19 +1170,19 @@ namespace UserInterface.Menus.TeamSelection
       if (this.mc_draggingItem != null)
       {
         Rectangle bounds = this.mc_draggingItem.GetBounds(this.Stage);
-        Vector2 vector2_1 = this.GlobalToLocal(bounds.Center);
+        Vector2 dragCentre = this.GlobalToLocal(bounds.Center);
         List<ChampionPortraitItem> allItems = this.list_team.GetAllItems();
         using (List<ChampionPortraitItem>.Enumerator enumerator = allItems.GetEnumerator())
         {
           while (enumerator.MoveNext())
           {
             ChampionPortraitItem current = enumerator.Current;
-            Rectangle rectangle = current.GetBounds(this.Stage);
-            Vector2 vector2_2 = this.GlobalToLocal(rectangle.Center);
+            Rectangle slotBounds = current.GetBounds(this.Stage);
+            Vector2 slotCentre = this.GlobalToLocal(slotBounds.Center);
 
             // A drop lands on a team slot only when the dragged portrait's centre is within 150
             // units of the slot centre on both axes. The first slot that matches wins.
-            if (Math.Abs(vector2_1.X - vector2_2.X) < 150.0 && Math.Abs(vector2_1.Y - vector2_2.Y) < 150.0)
+            if (Math.Abs(dragCentre.X - slotCentre.X) < 150.0 && Math.Abs(dragCentre.Y - slotCentre.Y) < 150.0)
             {
               if (current.ChampionVO != null)
               {
@@ -1218,8 +1218,8 @@ namespace UserInterface.Menus.TeamSelection
 
         foreach (ChampionPortraitItem championPortraitItem in allItems)
         {
-          bool? nullable = championPortraitItem.ChampionVO?.IsFriendLending;
-          if (nullable.HasValue && nullable.GetValueOrDefault())
+          bool? isFriendLending = championPortraitItem.ChampionVO?.IsFriendLending;
+          if (isFriendLending.HasValue && isFriendLending.GetValueOrDefault())
             this.TeamFriendRepIndex = this.list_team.GetItemIndex(championPortraitItem);
         }
 
@@ -1234,10 +1234,10 @@ namespace UserInterface.Menus.TeamSelection
     private void ChampionsDistanceHandler(DisplayObject item, float distance)
     {
       ChampionPortraitItem championPortraitItem = (ChampionPortraitItem) item;
-      float num = 0.0f;
+      float offset = 0.0f;
       if (this.list_champions.GetItemIndex(item) % 2 > 0)
-        num = 95f;
-      championPortraitItem.OffsetContent(num);
+        offset = 95f;
+      championPortraitItem.OffsetContent(offset);
     }
 
     private void ChampionsItemDataHandler(object sender, ListViewItemEventArgs e)
@@ -1303,24 +1303,24 @@ namespace UserInterface.Menus.TeamSelection
         return;
 
       Vector2 stagePos = e.StagePos;
-      Vector2 vector2 = this.GlobalToLocal(stagePos);
+      Vector2 position = this.GlobalToLocal(stagePos);
       // The drag copy stays within 50 units of the left edge, 190 from the top, and 265 above the
       // bottom. Each axis is clamped separately.
-      Rectangle rectangle = new Rectangle(50f, 190f, Global.Master.Right - 50f, Global.Master.Bottom - 265f);
-      if (!rectangle.ContainsPoint(vector2))
+      Rectangle dragArea = new Rectangle(50f, 190f, Global.Master.Right - 50f, Global.Master.Bottom - 265f);
+      if (!dragArea.ContainsPoint(position))
       {
-        if ((double) vector2.X < (double) rectangle.X)
-          vector2.X = rectangle.X;
-        else if ((double) vector2.X > (double) rectangle.Right)
-          vector2.X = rectangle.Right;
-        if ((double) vector2.Y < (double) rectangle.Y)
-          vector2.Y = rectangle.Y;
-        else if ((double) vector2.Y > (double) rectangle.Bottom)
-          vector2.Y = rectangle.Bottom;
+        if ((double) position.X < (double) dragArea.X)
+          position.X = dragArea.X;
+        else if ((double) position.X > (double) dragArea.Right)
+          position.X = dragArea.Right;
+        if ((double) position.Y < (double) dragArea.Y)
+          position.Y = dragArea.Y;
+        else if ((double) position.Y > (double) dragArea.Bottom)
+          position.Y = dragArea.Bottom;
       }
 
-      this.mc_draggingItem.X = vector2.X;
-      this.mc_draggingItem.Y = vector2.Y;
+      this.mc_draggingItem.X = position.X;
+      this.mc_draggingItem.Y = position.Y;
     }
 
     private void ChampionsItemDragBeginHandler(object sender, DragDropListViewItemEventArgs e)
@@ -1335,9 +1335,9 @@ namespace UserInterface.Menus.TeamSelection
         this.mc_draggingItem.UseBitmapBase = true;
         this.mc_draggingItem.ChampionVO = championPortraitItem.ChampionVO;
         Rectangle bounds = championPortraitItem.GetBounds(this.Stage);
-        Vector2 vector2 = this.GlobalToLocal(bounds.Center);
-        this.mc_draggingItem.X = vector2.X - 5f;
-        this.mc_draggingItem.Y = vector2.Y - 5f;
+        Vector2 centre = this.GlobalToLocal(bounds.Center);
+        this.mc_draggingItem.X = centre.X - 5f;
+        this.mc_draggingItem.Y = centre.Y - 5f;
         this.AddChild(this.mc_draggingItem);
         this._dragItemIndexOfChampionsList = e.ItemIndex;
         this.list_champions.IsScrollable = false;
@@ -1350,16 +1350,16 @@ namespace UserInterface.Menus.TeamSelection
       if (this.mc_draggingItem != null)
       {
         Rectangle bounds = this.mc_draggingItem.GetBounds(this.Stage);
-        Vector2 vector2_1 = this.GlobalToLocal(bounds.Center);
+        Vector2 dragCentre = this.GlobalToLocal(bounds.Center);
         List<ChampionPortraitItem> allItems = this.list_team.GetAllItems();
         using (List<ChampionPortraitItem>.Enumerator enumerator = allItems.GetEnumerator())
         {
           while (enumerator.MoveNext())
           {
             ChampionPortraitItem current = enumerator.Current;
-            Rectangle rectangle = current.GetBounds(this.Stage);
-            Vector2 vector2_2 = this.GlobalToLocal(rectangle.Center);
-            if (Math.Abs(vector2_1.X - vector2_2.X) < 150.0 && Math.Abs(vector2_1.Y - vector2_2.Y) < 150.0)
+            Rectangle slotBounds = current.GetBounds(this.Stage);
+            Vector2 slotCentre = this.GlobalToLocal(slotBounds.Center);
+            if (Math.Abs(dragCentre.X - slotCentre.X) < 150.0 && Math.Abs(dragCentre.Y - slotCentre.Y) < 150.0)
             {
               if (current.ChampionVO != null)
               {
@@ -1393,8 +1393,8 @@ namespace UserInterface.Menus.TeamSelection
 
         foreach (ChampionPortraitItem championPortraitItem in allItems)
         {
-          bool? nullable = championPortraitItem.ChampionVO?.IsFriendLending;
-          if (nullable.HasValue && nullable.GetValueOrDefault())
+          bool? isFriendLending = championPortraitItem.ChampionVO?.IsFriendLending;
+          if (isFriendLending.HasValue && isFriendLending.GetValueOrDefault())
             this.TeamFriendRepIndex = this.list_team.GetItemIndex(championPortraitItem);
         }
 
@@ -1458,9 +1458,9 @@ namespace UserInterface.Menus.TeamSelection
       this.mc_draggingItem.UseBitmapBase = true;
       this.mc_draggingItem.ChampionVO = championPortraitItem.ChampionVO;
       Rectangle bounds = championPortraitItem.GetBounds(this.Stage);
-      Vector2 vector2 = this.GlobalToLocal(bounds.Center);
-      this.mc_draggingItem.X = vector2.X - 5f;
-      this.mc_draggingItem.Y = vector2.Y - 5f;
+      Vector2 centre = this.GlobalToLocal(bounds.Center);
+      this.mc_draggingItem.X = centre.X - 5f;
+      this.mc_draggingItem.Y = centre.Y - 5f;
       this.AddChild(this.mc_draggingItem);
       DragDropScrollList dragDropScrollList = championPortraitItem.ChampionVO.IsFriendLending ? this.list_friendsRep : this.list_champions;
       int index = this.map_selectedIndexes.ContainsKey(championPortraitItem.ChampionVO.UniqueID) ? this.map_selectedIndexes[championPortraitItem.ChampionVO.UniqueID] : -1;
@@ -1491,17 +1491,17 @@ namespace UserInterface.Menus.TeamSelection
       if (this.mc_draggingItem != null)
       {
         Rectangle bounds = this.mc_draggingItem.GetBounds(this.Stage);
-        Vector2 vector2_1 = this.GlobalToLocal(bounds.Center);
-        bool flag = true;
-        int num = 0;
+        Vector2 dragCentre = this.GlobalToLocal(bounds.Center);
+        bool noSlotHit = true;
+        int slot = 0;
 
-        while (num < this.list_team.ItemCount)
+        while (slot < this.list_team.ItemCount)
         {
-          TeamSelectionChampionPortrait displayItem = this.list_team.GetItem(num) as TeamSelectionChampionPortrait;
-          Rectangle rectangle = displayItem.GetBounds(this.Stage);
-          Vector2 vector2_2 = this.GlobalToLocal(rectangle.Center);
+          TeamSelectionChampionPortrait displayItem = this.list_team.GetItem(slot) as TeamSelectionChampionPortrait;
+          Rectangle slotBounds = displayItem.GetBounds(this.Stage);
+          Vector2 slotCentre = this.GlobalToLocal(slotBounds.Center);
 
-          if (Math.Abs(vector2_1.X - vector2_2.X) < 150.0 && Math.Abs(vector2_1.Y - vector2_2.Y) < 150.0)
+          if (Math.Abs(dragCentre.X - slotCentre.X) < 150.0 && Math.Abs(dragCentre.Y - slotCentre.Y) < 150.0)
           {
             ChampionPortraitItem originalItem = null;
             TeamSelectionChampionPortrait displayItemIndex = this.list_team.GetItemByDataIndex(this._dragItemIndexOfTeamList) as TeamSelectionChampionPortrait;
@@ -1544,25 +1544,25 @@ namespace UserInterface.Menus.TeamSelection
             if (originalItem != null)
               originalItem.IsSelected = true;
 
-            flag = false;
+            noSlotHit = false;
             break;
           }
 
-          ++num;
+          ++slot;
         }
 
         this.TeamFriendRepIndex = -1;
 
         foreach (ChampionPortraitItem championPortraitItem in this.list_team.GetAllItems())
         {
-          bool? nullable = championPortraitItem.ChampionVO?.IsFriendLending;
-          if (nullable.HasValue && nullable.GetValueOrDefault())
+          bool? isFriendLending = championPortraitItem.ChampionVO?.IsFriendLending;
+          if (isFriendLending.HasValue && isFriendLending.GetValueOrDefault())
             this.TeamFriendRepIndex = this.list_team.GetItemIndex(championPortraitItem);
         }
 
-        // flag stays true only when no slot was hit. In that case the dragged champion leaves the
+        // noSlotHit stays true only when no slot was hit. In that case the dragged champion leaves the
         // team, and a new leader is picked if it was the leader.
-        if (flag)
+        if (noSlotHit)
         {
           this.Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_item_deselect");
           this.CheckForNewLeader(this.mc_draggingItem.ChampionVO, this._dragItemIndexOfTeamList);
