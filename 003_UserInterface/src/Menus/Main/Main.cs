@@ -166,13 +166,13 @@ namespace UserInterface.Menus.Main
             this._gachaBridge = base.Root.GetBridge<GachaBridge>();
             this._shopBridge = base.Root.GetBridge<ShopBridge>();
             this._mobaBridge = base.Root.GetBridge<MobaBridge>();
-            BitmapBase bitmapBase = new BitmapBase(Assets.commonMisc.bottom_frame);
-            bitmapBase.Name = "mc_bottomFrame";
-            bitmapBase.MouseChildren = (bitmapBase.MouseEnabled = false);
-            bitmapBase.X = 0f;
+            BitmapBase bottomFrame = new BitmapBase(Assets.commonMisc.bottom_frame);
+            bottomFrame.Name = "mc_bottomFrame";
+            bottomFrame.MouseChildren = (bottomFrame.MouseEnabled = false);
+            bottomFrame.X = 0f;
             // Aligns the bottom frame's lower edge to y = 1154, the bottom of the screen layout.
-            bitmapBase.Y = 1154f - bitmapBase.Height;
-            base.AddChild(bitmapBase);
+            bottomFrame.Y = 1154f - bottomFrame.Height;
+            base.AddChild(bottomFrame);
             this.btn_gacha = new MainIconButton(Assets.commonButton.btn_large, Assets.menuMain.icon_summon);
             this.btn_gacha.Name = "btn_gacha";
             this.btn_gacha.Textfield.Filters = TextColors.BasicShadow;
@@ -230,12 +230,12 @@ namespace UserInterface.Menus.Main
             this.btn_challenge.DescriptionID = "menu.main_missions_desc";
             this.btn_challenge.ChallengeStringID = "menu.main_missions_all_missions_completed";
             base.AddChild(this.btn_challenge);
-            BitmapBase bitmapBase2 = new BitmapBase(Assets.menuHeroInventory.tab_frame);
-            bitmapBase2.Name = "mc_leftFrame";
-            bitmapBase2.MouseChildren = (bitmapBase2.MouseEnabled = false);
-            bitmapBase2.X = 0f;
-            bitmapBase2.Y = 100f;
-            base.AddChild(bitmapBase2);
+            BitmapBase leftFrame = new BitmapBase(Assets.menuHeroInventory.tab_frame);
+            leftFrame.Name = "mc_leftFrame";
+            leftFrame.MouseChildren = (leftFrame.MouseEnabled = false);
+            leftFrame.X = 0f;
+            leftFrame.Y = 100f;
+            base.AddChild(leftFrame);
             this.list_tabs = new ListBase();
             this.list_tabs.Name = "list_tabs";
             this.list_tabs.X = 20f;
@@ -400,10 +400,10 @@ namespace UserInterface.Menus.Main
             }
             RootManager rootManager = base.Stage.GetChildByName(Global.RootName) as RootManager;
             bool? isFirstFocus = this.IsFirstFocus;
-            bool flag = true;
+            bool expected = true;
             // Any focus other than a confirmed first focus, including a null flag, delays menu
             // initialization by 1000 ms through a tween; only the first focus initializes at once.
-            if (isFirstFocus.GetValueOrDefault() != flag || isFirstFocus == null)
+            if (isFirstFocus.GetValueOrDefault() != expected || isFirstFocus == null)
             {
                 TweenDelegate method = delegate (ITween tween, object param)
                 {
@@ -559,9 +559,9 @@ namespace UserInterface.Menus.Main
         {
             // Only a definite true opens the starter packs; both false and still-unknown fall
             // through to the summon screen.
-            bool? flag = this._shopBridge.IsStarterPackAvailable();
-            bool flag2 = true;
-            if (flag.GetValueOrDefault() == flag2 && flag != null)
+            bool? starterPackAvailable = this._shopBridge.IsStarterPackAvailable();
+            bool expected = true;
+            if (starterPackAvailable.GetValueOrDefault() == expected && starterPackAvailable != null)
             {
                 base.MenuStack.Push(typeof(ShopStarterPacks), null);
                 return;
@@ -763,11 +763,11 @@ namespace UserInterface.Menus.Main
             }
             PlayerProfileBridge bridge = base.Root.GetBridge<PlayerProfileBridge>();
             bool? isFirstFocus = this.IsFirstFocus;
-            bool flag = true;
+            bool expected = true;
             // On first focus only one of the push-notification or rating prompts is queued, with
             // push notification taking priority; the Contains checks keep a repeated first focus
             // from queuing duplicates.
-            if (isFirstFocus.GetValueOrDefault() == flag && isFirstFocus != null)
+            if (isFirstFocus.GetValueOrDefault() == expected && isFirstFocus != null)
             {
                 if (bridge.CheckPushNotificationRequest())
                 {
@@ -836,24 +836,24 @@ namespace UserInterface.Menus.Main
         private void RefreshPromotion()
         {
             MainPromoButton mainPromoButton = this.btn_promo;
-            bool? flag = this._shopBridge.IsStarterPackAvailable();
+            bool? starterPackAvailable = this._shopBridge.IsStarterPackAvailable();
             // IsStarterPackAvailable is tri-state: null means availability is still unknown, so
             // the button shows a throbber and takes no touches until it is resolved.
-            mainPromoButton.ShowThrobber = (flag == null);
+            mainPromoButton.ShowThrobber = (starterPackAvailable == null);
             MainPromoButton mainPromoButton2 = this.btn_promo;
             MainPromoButton mainPromoButton3 = this.btn_promo;
-            flag = this._shopBridge.IsStarterPackAvailable();
+            starterPackAvailable = this._shopBridge.IsStarterPackAvailable();
             bool flag2;
-            mainPromoButton3.MouseEnabled = (flag2 = (flag != null));
+            mainPromoButton3.MouseEnabled = (flag2 = (starterPackAvailable != null));
             mainPromoButton2.MouseChildren = flag2;
-            flag = this._shopBridge.IsStarterPackAvailable();
-            if (flag == null)
+            starterPackAvailable = this._shopBridge.IsStarterPackAvailable();
+            if (starterPackAvailable == null)
             {
                 return;
             }
-            flag = this._shopBridge.IsStarterPackAvailable();
+            starterPackAvailable = this._shopBridge.IsStarterPackAvailable();
             flag2 = true;
-            if (flag.GetValueOrDefault() == flag2 && flag != null)
+            if (starterPackAvailable.GetValueOrDefault() == flag2 && starterPackAvailable != null)
             {
                 Time remainedTimeForStarterPack = this._shopBridge.GetRemainedTimeForStarterPack(null);
                 this.btn_promo.AssetBackground.Img = Assets.menuMain.main_frame_promo_02;
