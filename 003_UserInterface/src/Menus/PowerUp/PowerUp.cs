@@ -145,9 +145,9 @@ namespace UserInterface.Menus.PowerUp
 			this.mc_listBg.Y = 285f;
 			this.mc_listBg.Width = 845f;
 			this.AddChild(this.mc_listBg);
-			Rectangle rectangle = new Rectangle(0f, 0f, 780f, 720f);
+			Rectangle listBounds = new Rectangle(0f, 0f, 780f, 720f);
 			Rectangle scrollingMask = new Rectangle(0f, 0f, 780f, 660f);
-			this.list_champions = new ScrollableListBase((ListStrategies)1, typeof(ChampionInventoryChampionPortraitItem), rectangle, new Rectangle?(scrollingMask), 0.75f, 5, 22f, 14f, false, 0.1f, 0.1f, 0.75f, 20f);
+			this.list_champions = new ScrollableListBase((ListStrategies)1, typeof(ChampionInventoryChampionPortraitItem), listBounds, new Rectangle?(scrollingMask), 0.75f, 5, 22f, 14f, false, 0.1f, 0.1f, 0.75f, 20f);
 			this.list_champions.Name = "list_champions";
 			this.list_champions.X = 152f;
 			this.list_champions.Y = 330f;
@@ -160,8 +160,8 @@ namespace UserInterface.Menus.PowerUp
 			this.tf_emptyList = new TextBase();
 			this.tf_emptyList.Name = "tf_emptyList";
 			this.tf_emptyList.X = this.list_champions.X + 10f;
-			this.tf_emptyList.Y = this.list_champions.Y + rectangle.Height * 0.5f;
-			this.tf_emptyList.Width = rectangle.Width - 20f;
+			this.tf_emptyList.Y = this.list_champions.Y + listBounds.Height * 0.5f;
+			this.tf_emptyList.Width = listBounds.Width - 20f;
 			this.tf_emptyList.FontName = "Roboto";
 			this.tf_emptyList.FontSize = 30;
 			this.tf_emptyList.TextColor = 8950472u;
@@ -178,33 +178,33 @@ namespace UserInterface.Menus.PowerUp
 			this.mc_scrollIndicator.Y = 330f;
 			this.mc_scrollIndicator.FixesThumbHeight = true;
 			this.mc_scrollIndicator.Track.Height = 700f;
-			BitmapBase bitmapBase = new BitmapBase(menuHeroInventory.separator01);
-			bitmapBase.Name = "mc_separator1";
-			bitmapBase.MouseChildren = false;
-			bitmapBase.MouseEnabled = false;
-			bitmapBase.X = 152f;
-			bitmapBase.Y = 262f;
-			bitmapBase.Width = 749f;
-			bitmapBase = new BitmapBase(menuHeroInventory.separator01);
-			bitmapBase.Name = "mc_separator2";
-			bitmapBase.MouseChildren = false;
-			bitmapBase.MouseEnabled = false;
-			bitmapBase.X = 152f;
-			bitmapBase.Y = 972f;
-			bitmapBase.Width = 749f;
-			BitmapBase bitmapBase2 = new BitmapBase(menuGearUp.item_ornament);
-			bitmapBase2.Name = "mc_deco";
-			bitmapBase2.MouseChildren = false;
-			bitmapBase2.MouseEnabled = false;
-			bitmapBase2.X = 1197f;
-			bitmapBase2.Y = 113f;
-			bitmapBase2.Alpha = 0.1f;
-			this.AddChild(bitmapBase2);
+			BitmapBase separator = new BitmapBase(menuHeroInventory.separator01);
+			separator.Name = "mc_separator1";
+			separator.MouseChildren = false;
+			separator.MouseEnabled = false;
+			separator.X = 152f;
+			separator.Y = 262f;
+			separator.Width = 749f;
+			separator = new BitmapBase(menuHeroInventory.separator01);
+			separator.Name = "mc_separator2";
+			separator.MouseChildren = false;
+			separator.MouseEnabled = false;
+			separator.X = 152f;
+			separator.Y = 972f;
+			separator.Width = 749f;
+			BitmapBase deco = new BitmapBase(menuGearUp.item_ornament);
+			deco.Name = "mc_deco";
+			deco.MouseChildren = false;
+			deco.MouseEnabled = false;
+			deco.X = 1197f;
+			deco.Y = 113f;
+			deco.Alpha = 0.1f;
+			this.AddChild(deco);
 			this.mc_powerUp = new Sprite();
 			this.mc_powerUp.Name = "mc_powerUp";
 			this.AddChild(this.mc_powerUp);
-			rectangle = new Rectangle(0f, 0f, 600f, 330f);
-			this.list_stats_powerUp = new ScrollableListBase((ListStrategies)1, typeof(PowerUpStatItem), rectangle, new Rectangle?(rectangle), 1f, 1, 16f, 0f, false, 0.1f, 0.1f, 0.75f, 20f);
+			listBounds = new Rectangle(0f, 0f, 600f, 330f);
+			this.list_stats_powerUp = new ScrollableListBase((ListStrategies)1, typeof(PowerUpStatItem), listBounds, new Rectangle?(listBounds), 1f, 1, 16f, 0f, false, 0.1f, 0.1f, 0.75f, 20f);
 			this.list_stats_powerUp.Name = "list_stats_powerUp";
 			this.list_stats_powerUp.X = 1240f;
 			this.list_stats_powerUp.Y = 526f;
@@ -240,12 +240,12 @@ namespace UserInterface.Menus.PowerUp
 			Sprite sprite = Draw.DrawRectangle(0f, -1f, 504f, 41f, 2238783u, null);
 			sprite.Name = "mc_xpBarBackground";
 			this.cmp_experience.AddChildAt(sprite, 0);
-			bitmapBase = new BitmapBase(menuHeroInventory.separator01);
-			bitmapBase.Name = "mc_separator";
-			bitmapBase.X = 1164f;
-			bitmapBase.Y = 482f;
-			bitmapBase.Width = 618f;
-			this.mc_powerUp.AddChild(bitmapBase);
+			separator = new BitmapBase(menuHeroInventory.separator01);
+			separator.Name = "mc_separator";
+			separator.X = 1164f;
+			separator.Y = 482f;
+			separator.Width = 618f;
+			this.mc_powerUp.AddChild(separator);
 			this.btn_championPowerUp = new ChampionPortraitItem();
 			this.btn_championPowerUp.Name = "btn_championPowerUp";
 			this.btn_championPowerUp.X = 1495f;
@@ -258,18 +258,18 @@ namespace UserInterface.Menus.PowerUp
 			this.mc_evolution.Name = "mc_evolution";
 			this.mc_evolution.Y = 86f;
 			this.AddChild(this.mc_evolution);
-			rectangle = new Rectangle(0f, 0f, 960f, 330f);
-			this.list_stats_evolution = new ScrollableListBase((ListStrategies)1, typeof(PowerUpStatItem), rectangle, new Rectangle?(rectangle), 1f, 2, 12f, 28f, false, 0.1f, 0.1f, 0.75f, 20f);
+			listBounds = new Rectangle(0f, 0f, 960f, 330f);
+			this.list_stats_evolution = new ScrollableListBase((ListStrategies)1, typeof(PowerUpStatItem), listBounds, new Rectangle?(listBounds), 1f, 2, 12f, 28f, false, 0.1f, 0.1f, 0.75f, 20f);
 			this.list_stats_evolution.Name = "list_stats_evolution";
 			this.list_stats_evolution.X = 990f;
 			this.list_stats_evolution.Y = 660f;
 			this.list_stats_evolution.AddMask();
 			this.mc_evolution.AddChild(this.list_stats_evolution);
-			bitmapBase = new BitmapBase(menuHeroInventory.separator01);
-			bitmapBase.Name = "mc_separator";
-			bitmapBase.X = 990f;
-			bitmapBase.Y = 616f;
-			this.mc_evolution.AddChild(bitmapBase);
+			separator = new BitmapBase(menuHeroInventory.separator01);
+			separator.Name = "mc_separator";
+			separator.X = 990f;
+			separator.Y = 616f;
+			this.mc_evolution.AddChild(separator);
 			this.tf_evolutionMaxed = new TextBase();
 			this.tf_evolutionMaxed.Name = "tf_evolutionMaxed";
 			this.tf_evolutionMaxed.X = 1137f;
@@ -540,37 +540,37 @@ namespace UserInterface.Menus.PowerUp
 			// The entry is removed by slot position. Materials fill slots in the order they were
 			// added, so the slot index matches the MaterialIndexes index.
 			this.MaterialIndexes.RemoveAt(e.ItemIndex);
-			int num = -1;
+			int removedIndex = -1;
 			// The champion list may have recycled the item's display object. The loop falls back
 			// to matching the data by UniqueID so the selection is still found when the portrait
 			// is off-screen.
-			foreach (int num2 in this.list_champions.SelectedIndexes)
+			foreach (int selectedIndex in this.list_champions.SelectedIndexes)
 			{
-				ChampionPortraitItem championPortraitItem = this.list_champions.GetItemByDataIndex(num2) as ChampionPortraitItem;
+				ChampionPortraitItem championPortraitItem = this.list_champions.GetItemByDataIndex(selectedIndex) as ChampionPortraitItem;
 				if (championPortraitItem != null)
 				{
 					if (championPortraitItem.ChampionVO.UniqueID == evolutionChampionItem.UniqueID)
 					{
 						championPortraitItem.IsSelected = false;
-						num = num2;
+						removedIndex = selectedIndex;
 						break;
 					}
 				}
 				else
 				{
-					ChampionVO championVO = this.Champions.ElementAtOrDefault(num2);
+					ChampionVO championVO = this.Champions.ElementAtOrDefault(selectedIndex);
 					if (championVO != null && championVO.UniqueID == evolutionChampionItem.UniqueID)
 					{
-						num = num2;
+						removedIndex = selectedIndex;
 						break;
 					}
 				}
 			}
 			evolutionChampionItem.IsEmpty = true;
 			evolutionChampionItem.ChampionVO = null;
-			if (num > -1)
+			if (removedIndex > -1)
 			{
-				this.list_champions.SelectedIndexes.Remove(num);
+				this.list_champions.SelectedIndexes.Remove(removedIndex);
 			}
 			// ItemCount is reset to 0 first so every slot is rebuilt. Without it, setting the same
 			// count would keep the removed champion's slot data and positions.
@@ -592,12 +592,12 @@ namespace UserInterface.Menus.PowerUp
 				return;
 			}
 			// Rows after the additional stats map onto ShowStats in order.
-			int num = e.ItemIndex - this.AdditionalStats.Count;
-			powerUpStatItem.StatName = this.SelectedChampion.GetStatName((int)this.ShowStats[num]);
-			powerUpStatItem.StatValue = (float)Math.Round((double)this.SelectedChampion.GetBaseStat((int)this.ShowStats[num]));
+			int statIndex = e.ItemIndex - this.AdditionalStats.Count;
+			powerUpStatItem.StatName = this.SelectedChampion.GetStatName((int)this.ShowStats[statIndex]);
+			powerUpStatItem.StatValue = (float)Math.Round((double)this.SelectedChampion.GetBaseStat((int)this.ShowStats[statIndex]));
 			if (this.PreviewChampion != null)
 			{
-				powerUpStatItem.StatPoweredUp = (float)Math.Round((double)this.PreviewChampion.GetBaseStat((int)this.ShowStats[num]));
+				powerUpStatItem.StatPoweredUp = (float)Math.Round((double)this.PreviewChampion.GetBaseStat((int)this.ShowStats[statIndex]));
 				return;
 			}
 			// This is the int.MinValue sentinel for "no preview value", used when PreviewChampion
@@ -909,12 +909,12 @@ namespace UserInterface.Menus.PowerUp
 					this.btn_championEvolution.StarAsset.Y = 201f;
 				}
 				EvolutionCostData evolutionCostData;
-				int num;
-				bool flag;
-				bool flag2;
+				int numSkillUps;
+				bool hasEnoughExp;
+				bool hasEnoughMaterials;
 				// The preview is computed from the currently chosen materials. The out values
-				// flag2 and num are the bridge's results; only flag2 gates the action button here.
-				this.PreviewChampion = this._inventoryBridge.PreviewEvolution(this.SelectedChampion.UniqueID, this.GetMaterialUniqueIds(), out evolutionCostData, out num, out flag, out flag2);
+				// hasEnoughMaterials and numSkillUps are the bridge's results; only hasEnoughMaterials gates the action button here.
+				this.PreviewChampion = this._inventoryBridge.PreviewEvolution(this.SelectedChampion.UniqueID, this.GetMaterialUniqueIds(), out evolutionCostData, out numSkillUps, out hasEnoughExp, out hasEnoughMaterials);
 				this.btn_championEvolution.Star = this.PreviewChampion.DisplayStar;
 				this.btn_championEvolution.EvolutionStar = this.PreviewChampion.DisplayStar;
 				this.PlayStarAnimation(null, null);
@@ -922,7 +922,7 @@ namespace UserInterface.Menus.PowerUp
 				this.MaxSelectableItems = this.SelectedChampion.DisplayStar;
 				this.list_materials.ItemCount = this.SelectedChampion.DisplayStar;
 				// Evolving needs the bridge's validity flag and the champion to be at max level.
-				this.btn_action.MouseEnabled = (flag2 && this.SelectedChampion.Level == this.SelectedChampion.MaxLevel);
+				this.btn_action.MouseEnabled = (hasEnoughMaterials && this.SelectedChampion.Level == this.SelectedChampion.MaxLevel);
 				this.btn_action.CurrencyId = evolutionCostData.CurrencyId;
 				this.btn_action.Cost = evolutionCostData.CurrencyQty;
 				this.tf_evolutionMaxed.Visible = false;
@@ -951,9 +951,9 @@ namespace UserInterface.Menus.PowerUp
 				this.Filter.SortAvailable = new bool?(true);
 				this.btn_championPowerUp.ChampionVO = this.SelectedChampion;
 				this.btn_championPowerUp.IsEmpty = false;
-				Dictionary<string, int> dictionary;
-				int num2;
-				this.PreviewChampion = this._inventoryBridge.PreviewPowerUp(this.SelectedChampion.UniqueID, this.GetMaterialUniqueIds(), out dictionary, out num2);
+				Dictionary<string, int> cost;
+				int numSkillUps;
+				this.PreviewChampion = this._inventoryBridge.PreviewPowerUp(this.SelectedChampion.UniqueID, this.GetMaterialUniqueIds(), out cost, out numSkillUps);
 				this.EvolutionRequirements = null;
 				// This allows selecting as many materials as the filtered inventory holds.
 				this.MaxSelectableItems = this._inventoryBridge.GetChampionInventoryCount(this.Filter);
@@ -975,7 +975,7 @@ namespace UserInterface.Menus.PowerUp
 				this.cmp_experience.Percent = this.SelectedChampion.LevelPercent;
 				this.btn_action.MouseEnabled = (this.MaterialIndexes.Count > 0 && this.SelectedChampion.CanBePoweredUp);
 				this.btn_action.CurrencyId = "Soft";
-				this.btn_action.Cost = DataUtilities.ExtractCurrencyValue(dictionary, "Soft");
+				this.btn_action.Cost = DataUtilities.ExtractCurrencyValue(cost, "Soft");
 				this.tf_evolutionMaxed.Visible = false;
 				this.AdditionalStats = new List<PowerUpStat>
 				{
@@ -1274,16 +1274,16 @@ namespace UserInterface.Menus.PowerUp
 					list.Add(new PowerUpStat("Level", (float)this.SelectedChampion.DisplayLevel, (float)championFromUniqueID.DisplayLevel));
 				}
 				PowerUpResultParams powerUpResultParams = new PowerUpResultParams(this.SelectedChampion, championFromUniqueID, list, PowerUpResultType.PowerUp);
-				List<SkillVO> list2 = new List<SkillVO>();
+				List<SkillVO> skillUps = new List<SkillVO>();
 				foreach (SkillVO skillUp in championFromUniqueID.Skills.Values)
 				{
 					// Only skills reported in the response are listed as upgraded.
 					if (response.Skills.Find((SkillInstance x) => x.SkillID == skillUp.SkillID) != null)
 					{
-						list2.Add(skillUp);
+						skillUps.Add(skillUp);
 					}
 				}
-				powerUpResultParams.SkillUps = list2;
+				powerUpResultParams.SkillUps = skillUps;
 				this.MenuStack.Push(typeof(PowerUpResult), powerUpResultParams);
 				this._inventoryBridge.SelectedChampionID = this.SelectedChampion.UniqueID;
 				this.MaterialIndexes.Clear();
@@ -1357,15 +1357,15 @@ namespace UserInterface.Menus.PowerUp
 				list.Add(new PowerUpStat("Level", (float)this.SelectedChampion.DisplayLevel, 1f));
 				list.Add(new PowerUpStat("LevelMax", (float)this.SelectedChampion.DisplayMaxLevel, (float)championFromUniqueID.DisplayMaxLevel));
 				PowerUpResultParams powerUpResultParams = new PowerUpResultParams(this.SelectedChampion, championFromUniqueID, list, PowerUpResultType.Evolve);
-				List<SkillVO> list2 = new List<SkillVO>();
+				List<SkillVO> skillUps = new List<SkillVO>();
 				foreach (SkillVO skillUp in championFromUniqueID.Skills.Values)
 				{
 					if (response.Skills.Find((SkillInstance x) => x.SkillID == skillUp.SkillID) != null)
 					{
-						list2.Add(skillUp);
+						skillUps.Add(skillUp);
 					}
 				}
-				powerUpResultParams.SkillUps = list2;
+				powerUpResultParams.SkillUps = skillUps;
 				this.MenuStack.Push(typeof(PowerUpResult), powerUpResultParams);
 				this.MaterialIndexes.Clear();
 				this._inventoryBridge.SelectedChampionID = this.SelectedChampion.UniqueID;
