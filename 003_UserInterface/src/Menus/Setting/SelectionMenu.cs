@@ -91,21 +91,21 @@ namespace UserInterface.Menus.Setting
 			{
 				// A custom menu gets "Custom" appended as the last entry. For example, 3 contents
 				// give 4 entries, with "Custom" at index 3 and a max index of 3.
-				string[] array = new string[contents.Length + 1];
+				string[] contentsWithCustom = new string[contents.Length + 1];
 
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < contentsWithCustom.Length; i++)
 				{
-					if (i != array.Length - 1)
+					if (i != contentsWithCustom.Length - 1)
 					{
-						array[i] = contents[i];
+						contentsWithCustom[i] = contents[i];
 					}
 					else
 					{
-						array[i] = "Custom";
+						contentsWithCustom[i] = "Custom";
 					}
 				}
 
-				this.Contents = array;
+				this.Contents = contentsWithCustom;
 			}
 			else
 			{

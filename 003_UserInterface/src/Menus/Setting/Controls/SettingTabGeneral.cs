@@ -752,29 +752,29 @@ namespace UserInterface.Menus.Setting.Controls
 		private void HUDOptionItemDataHandler(object sender, ListViewItemEventArgs e)
 		{
 			SettingsCheckBox settingsCheckBox = e.DisplayItem as SettingsCheckBox;
-			bool flag = false;
+			bool isOn = false;
 			switch (e.ItemIndex)
 			{
 			case 0:
-				flag = settingVO.IsPlayerCombatTextOn;
+				isOn = settingVO.IsPlayerCombatTextOn;
 				break;
 			case 1:
-				flag = settingVO.IsAllyCombatTextOn;
+				isOn = settingVO.IsAllyCombatTextOn;
 				break;
 			case 2:
-				flag = settingVO.IsEnemyCombatTextOn;
+				isOn = settingVO.IsEnemyCombatTextOn;
 				break;
 			case 3:
-				flag = settingVO.IsPlayerBuffIconOn;
+				isOn = settingVO.IsPlayerBuffIconOn;
 				break;
 			case 4:
-				flag = settingVO.IsAllyBuffIconOn;
+				isOn = settingVO.IsAllyBuffIconOn;
 				break;
 			case 5:
-				flag = settingVO.IsEnemyBuffIconOn;
+				isOn = settingVO.IsEnemyBuffIconOn;
 				break;
 			}
-			if (flag)
+			if (isOn)
 			{
 				// The Contains test stops the same index being added twice when a row is rebound
 				// on scroll.
