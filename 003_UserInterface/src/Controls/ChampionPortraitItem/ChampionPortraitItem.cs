@@ -136,7 +136,7 @@ namespace UserInterface.Controls.ChampionPortraitItem
         // Clearing uses an empty filter array, which drops every filter on the tile and not only
         // the desaturation.
         if (this._isGrayedOut)
-          UserInterface.Utilities.Colorize.Desaturate((DisplayObject) this);
+          UserInterface.Utilities.Colorize.Desaturate(this);
         else
           this.Filters = new Ixtarex.Engine.UI.Flash.Filters.Filter[0];
       }
@@ -194,7 +194,7 @@ namespace UserInterface.Controls.ChampionPortraitItem
         // async load.
         if (!(this._portrait != value))
           return;
-        this.mc_portrait.Bitmap.BitmapData = (BitmapData) null;
+        this.mc_portrait.Bitmap.BitmapData = null;
         this._portrait = value;
         this.LoadPortrait();
       }
@@ -388,7 +388,7 @@ namespace UserInterface.Controls.ChampionPortraitItem
     {
       get
       {
-        return (Sprite) this.mc_elementIndicator;
+        return this.mc_elementIndicator;
       }
       set
       {
@@ -399,7 +399,7 @@ namespace UserInterface.Controls.ChampionPortraitItem
     {
       get
       {
-        return (Sprite) this.mc_portrait;
+        return this.mc_portrait;
       }
       set
       {
@@ -429,26 +429,26 @@ namespace UserInterface.Controls.ChampionPortraitItem
       this._elementAssets[Game.Element.NEUTRAL] = UserInterface.Assets.uiHeroPortrait.portrait_element_neutral;
       this.mc_emptyBackground = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_empty);
       this.mc_emptyBackground.Name = "mc_emptyBackground";
-      this.AddChild((DisplayObject) this.mc_emptyBackground);
+      this.AddChild(this.mc_emptyBackground);
       this.mc_holder = new Ixtarex.Engine.UI.Flash.Display.Sprite();
       this.mc_holder.Name = "mc_holder";
-      this.AddChild((DisplayObject) this.mc_holder);
+      this.AddChild(this.mc_holder);
       this.mc_portraitBitmap = new AssetBase(210, 210, true);
       this.mc_portraitBitmap.Name = "mc_portraitBitmap";
       this.mc_portraitBitmap.X = 17f;
       this.mc_portraitBitmap.Y = 17f;
       this.mc_portraitBitmap.Visible = false;
-      this.mc_holder.AddChild((DisplayObject) this.mc_portraitBitmap);
+      this.mc_holder.AddChild(this.mc_portraitBitmap);
       this.mc_portrait = new ImageLoaderBase(new Rectangle(0.0f, 0.0f, 210f, 210f));
       this.mc_portrait.Name = "mc_portrait";
       this.mc_portrait.X = 17f;
       this.mc_portrait.Y = 17f;
-      this.mc_holder.AddChild((DisplayObject) this.mc_portrait);
+      this.mc_holder.AddChild(this.mc_portrait);
       this.mc_starComponentGradient = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_gradient);
       this.mc_starComponentGradient.Name = "mc_starComponentGradient";
       this.mc_starComponentGradient.X = 17f;
       this.mc_starComponentGradient.Y = 190f;
-      this.mc_holder.AddChild((DisplayObject) this.mc_starComponentGradient);
+      this.mc_holder.AddChild(this.mc_starComponentGradient);
       this.mc_starComponent = new LinearStarComponent(28f, false, true);
       this.mc_starComponent.Name = "mc_starComponent";
       this.mc_starComponent.X = 37f;
@@ -456,24 +456,24 @@ namespace UserInterface.Controls.ChampionPortraitItem
       this.mc_starComponent.ScaleX = 0.9f;
       this.mc_starComponent.ScaleY = 0.9f;
       this.mc_starComponent.Tier = 6;
-      this.mc_holder.AddChild((DisplayObject) this.mc_starComponent);
+      this.mc_holder.AddChild(this.mc_starComponent);
       this.mc_border = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_bg);
       this.mc_border.Name = "mc_border";
-      this.mc_holder.AddChild((DisplayObject) this.mc_border);
+      this.mc_holder.AddChild(this.mc_border);
       this.mc_awakenedBorder = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_bg_awaken);
       this.mc_awakenedBorder.Name = "mc_awakenedBorder";
       this.mc_awakenedBorder.Visible = false;
-      this.mc_holder.AddChild((DisplayObject) this.mc_awakenedBorder);
+      this.mc_holder.AddChild(this.mc_awakenedBorder);
       BitmapBase bitmapBase1 = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_bg_awaken_glow);
       bitmapBase1.Name = "mc_glow";
       bitmapBase1.X = -41f;
       bitmapBase1.Y = -40f;
-      this.mc_awakenedBorder.AddChild((DisplayObject) bitmapBase1);
+      this.mc_awakenedBorder.AddChild(bitmapBase1);
       this.mc_elementIndicator = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_element);
       this.mc_elementIndicator.Name = "mc_elementIndicator";
       this.mc_elementIndicator.X = 185f;
       this.mc_elementIndicator.Y = 197f;
-      this.mc_holder.AddChild((DisplayObject) this.mc_elementIndicator);
+      this.mc_holder.AddChild(this.mc_elementIndicator);
       this.tf_level = new TextBase();
       this.tf_level.Name = "tf_level";
       this.tf_level.X = -20f;
@@ -484,24 +484,24 @@ namespace UserInterface.Controls.ChampionPortraitItem
       this.tf_level.TextColor = 15396086U;
       this.tf_level.Align = TextFormatAlign.Right;
       this.tf_level.UseDefaultShadow = false;
-      this.mc_elementIndicator.AddChild((DisplayObject) this.tf_level);
+      this.mc_elementIndicator.AddChild(this.tf_level);
       this.mc_mainSelected = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_selected);
       this.mc_mainSelected.Name = "mc_mainSelected";
       this.mc_mainSelected.X = -22f;
       this.mc_mainSelected.Y = -33f;
       this.mc_mainSelected.Visible = false;
-      this.mc_holder.AddChild((DisplayObject) this.mc_mainSelected);
+      this.mc_holder.AddChild(this.mc_mainSelected);
       BitmapBase bitmapBase2 = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_selected);
       bitmapBase2.Name = "bottomBitmap";
       bitmapBase2.Y = 269f;
-      this.mc_mainSelected.AddChild((DisplayObject) bitmapBase2);
+      this.mc_mainSelected.AddChild(bitmapBase2);
       this.mc_selected = new Ixtarex.Engine.UI.Flash.Display.Sprite();
       this.mc_selected.Name = "mc_selected";
-      this.mc_holder.AddChild((DisplayObject) this.mc_selected);
+      this.mc_holder.AddChild(this.mc_selected);
       Ixtarex.Engine.UI.Flash.Display.Sprite spriteRect = UserInterface.Utilities.Draw.DrawRectangle(241f, 255f, 2632245U);
       spriteRect.Name = "selectedOverlay";
       spriteRect.Alpha = 0.85f;
-      this.mc_selected.AddChild((DisplayObject) spriteRect);
+      this.mc_selected.AddChild(spriteRect);
       this.mc_selectedIcon = new BitmapBase(UserInterface.Assets.uiHeroPortrait.icon_portrait_selection);
       this.mc_selectedIcon.Name = "mc_selectedIcon";
       this.mc_selectedIcon.ScaleX = 1.4f;
@@ -511,28 +511,28 @@ namespace UserInterface.Controls.ChampionPortraitItem
       this.mc_selectedIcon.Center();
       this.mc_selectedIcon.X = this.mc_selected.Width * 0.5f;
       this.mc_selectedIcon.Y = this.mc_selected.Height * 0.5f;
-      this.mc_selected.AddChild((DisplayObject) this.mc_selectedIcon);
+      this.mc_selected.AddChild(this.mc_selectedIcon);
       this.mc_locked = new BitmapBase(UserInterface.Assets.menuHeroInventory.icon_lock);
       this.mc_locked.Name = "mc_locked";
       this.mc_locked.X = -17f;
       this.mc_locked.Y = -20f;
       this.mc_locked.ScaleX = this.mc_locked.ScaleY = 1.5f;
       this.mc_locked.Visible = false;
-      this.mc_holder.AddChild((DisplayObject) this.mc_locked);
+      this.mc_holder.AddChild(this.mc_locked);
       this.mc_lendingChampion = new BitmapBase(UserInterface.Assets.menuHeroInventory.icon_sharedChampion);
       this.mc_lendingChampion.Name = "mc_lendingChampion";
       this.mc_lendingChampion.X = -22f;
       this.mc_lendingChampion.Y = -20f;
       this.mc_lendingChampion.ScaleX = this.mc_lendingChampion.ScaleY = 1.5f;
       this.mc_lendingChampion.Visible = false;
-      this.mc_holder.AddChild((DisplayObject) this.mc_lendingChampion);
+      this.mc_holder.AddChild(this.mc_lendingChampion);
       this.mc_socialRep = new BitmapBase(UserInterface.Assets.menuHeroInventory.icon_socialHub_champion);
       this.mc_socialRep.Name = "mc_socialRep";
       this.mc_socialRep.X = -17f;
       this.mc_socialRep.Y = -20f;
       this.mc_socialRep.ScaleX = this.mc_socialRep.ScaleY = 1.5f;
       this.mc_socialRep.Visible = false;
-      this.mc_holder.AddChild((DisplayObject) this.mc_socialRep);
+      this.mc_holder.AddChild(this.mc_socialRep);
       this.mc_mobaIcon = new BitmapBase(UserInterface.Assets.menuHeroInventory.icon_moba);
       this.mc_mobaIcon.Name = "mc_mobaIcon";
       this.mc_mobaIcon.X = -17f;
@@ -540,13 +540,13 @@ namespace UserInterface.Controls.ChampionPortraitItem
       this.mc_mobaIcon.ScaleX = 1.5f;
       this.mc_mobaIcon.ScaleY = 1.5f;
       this.mc_mobaIcon.Visible = false;
-      this.mc_holder.AddChild((DisplayObject) this.mc_mobaIcon);
+      this.mc_holder.AddChild(this.mc_mobaIcon);
       this.mc_leaderSkillIcon = new BitmapBase(UserInterface.Assets.menuTeamSelection.icon_btn_leader);
       this.mc_leaderSkillIcon.Name = "mc_leaderSkillIcon";
       this.mc_leaderSkillIcon.X = -17f;
       this.mc_leaderSkillIcon.Y = -20f;
       this.mc_leaderSkillIcon.Visible = false;
-      this.mc_holder.AddChild((DisplayObject) this.mc_leaderSkillIcon);
+      this.mc_holder.AddChild(this.mc_leaderSkillIcon);
       this.tf_debug = new TextBase();
       this.tf_debug.Name = "tf_debug";
       this.tf_debug.X = 15f;
@@ -558,7 +558,7 @@ namespace UserInterface.Controls.ChampionPortraitItem
       this.tf_debug.Height = 240f;
       this.tf_debug.Multiline = true;
       this.tf_debug.AntiSpillType = AntiSpillType.FIT_BOTH;
-      this.mc_holder.AddChild((DisplayObject) this.tf_debug);
+      this.mc_holder.AddChild(this.tf_debug);
       // Centres the content on the tile's origin using the border's size, so the local bounds are
       // symmetric about (0,0).
       this.mc_holder.X = this.mc_border.Width * -0.5f;
@@ -576,8 +576,8 @@ namespace UserInterface.Controls.ChampionPortraitItem
       this.HolderScale = 0.765f;
       // The hit and bounds rectangles are taken from the border after scaling, so touch area
       // matches the visible frame. OffsetContent recomputes them when the content moves.
-      this.HitRect = this.mc_border.GetBounds((DisplayObject) this);
-      this.BoundsRect = this.mc_border.GetBounds((DisplayObject) this);
+      this.HitRect = this.mc_border.GetBounds(this);
+      this.BoundsRect = this.mc_border.GetBounds(this);
     }
 
     protected override void Init()
@@ -614,13 +614,13 @@ namespace UserInterface.Controls.ChampionPortraitItem
     /// </summary>
     protected virtual void TouchHoldHandler(object sender, TouchEventArgs touchEvent)
     {
-      RootManager child = (RootManager) ((DisplayObjectContainer) this.Stage).GetChildByName(Global.RootName);
+      RootManager child = (RootManager) this.Stage.GetChildByName(Global.RootName);
       if (child == null || this._isHoldDisabled || this.ChampionVO == null)
         return;
       if (!this.ChampionVO.GetIsTypeChampion())
-        child.MenuStack.Push(typeof (UserInterface.Menus.Inventory.BossPreview), (object) new UserInterface.Menus.Inventory.BossPreviewParams(this.ChampionVO));
+        child.MenuStack.Push(typeof (UserInterface.Menus.Inventory.BossPreview), new UserInterface.Menus.Inventory.BossPreviewParams(this.ChampionVO));
       else
-        child.MenuStack.Push(typeof (UserInterface.Menus.Inventory.ChampionPreview), (object) new UserInterface.Menus.Inventory.ChampionPreviewParams(this.ChampionVO));
+        child.MenuStack.Push(typeof (UserInterface.Menus.Inventory.ChampionPreview), new UserInterface.Menus.Inventory.ChampionPreviewParams(this.ChampionVO));
     }
 
     protected virtual void TouchTapHandler(object sender, TouchEventArgs touchEvent)
@@ -664,16 +664,16 @@ namespace UserInterface.Controls.ChampionPortraitItem
       {
         // In bitmap mode, a missing asset falls back to an element-specific placeholder and turns
         // on the debug name so the hero ID is visible.
-        if (!this.mc_portraitBitmap.Exists(string.Format("_loaded/{0}", (object) this._portrait)))
+        if (!this.mc_portraitBitmap.Exists(string.Format("_loaded/{0}", this._portrait)))
         {
           this.ShowDebugName = true;
-          this.mc_portraitBitmap.Img = string.Format("_loaded/{0}placeholder/default_{1}.png", (object) "heroPortraits/", (object) this.Element.ToString().ToLower());
+          this.mc_portraitBitmap.Img = string.Format("_loaded/{0}placeholder/default_{1}.png", "heroPortraits/", this.Element.ToString().ToLower());
         }
         else
         {
           this.ShowDebugName = false;
           this.mc_portraitBitmap.NativeScale = this.NativeBitmapScale;
-          this.mc_portraitBitmap.LoadBitmap(string.Format("_loaded/{0}", (object) this._portrait));
+          this.mc_portraitBitmap.LoadBitmap(string.Format("_loaded/{0}", this._portrait));
           // Forces the loaded bitmap into the 210x210 portrait slot whatever its native size.
           this.mc_portraitBitmap.Width = 210f;
           this.mc_portraitBitmap.Height = 210f;
@@ -696,7 +696,7 @@ namespace UserInterface.Controls.ChampionPortraitItem
         else
         {
           this.ShowDebugName = true;
-          await this.mc_portrait.Load(string.Format("{0}placeholder/default_{1}.png", (object) "heroPortraits/", (object) this.Element.ToString().ToLower()));
+          await this.mc_portrait.Load(string.Format("{0}placeholder/default_{1}.png", "heroPortraits/", this.Element.ToString().ToLower()));
           if (portrait != this._portrait)
             this.LoadPortrait();
         }
@@ -708,8 +708,8 @@ namespace UserInterface.Controls.ChampionPortraitItem
       // Only X is shifted. HitRect and BoundsRect are recomputed so touches follow the moved
       // content.
       this.mc_holder.X = this.mc_border.Width * -0.5f + offset;
-      this.HitRect = this.mc_border.GetBounds((DisplayObject) this);
-      this.BoundsRect = this.mc_border.GetBounds((DisplayObject) this);
+      this.HitRect = this.mc_border.GetBounds(this);
+      this.BoundsRect = this.mc_border.GetBounds(this);
     }
 
     protected virtual void RefreshData()
