@@ -319,15 +319,15 @@ namespace UserInterface.Controls.ChampionPortraitItem
         BitmapBase mcLeaderSkillIcon = this.mc_leaderSkillIcon;
         // The leader icon appears only when requested and when a champion with a leader skill is
         // set. With no champion it stays hidden even if value is true.
-        int num;
+        int iconVisible;
         if (value)
         {
           ChampionVO championVo = this.ChampionVO;
-          num = championVo == null ? 0 : (championVo.HasLeaderSkill ? 1 : 0);
+          iconVisible = championVo == null ? 0 : (championVo.HasLeaderSkill ? 1 : 0);
         }
         else
-          num = 0;
-        mcLeaderSkillIcon.Visible = num != 0;
+          iconVisible = 0;
+        mcLeaderSkillIcon.Visible = iconVisible != 0;
       }
     }
 
@@ -464,11 +464,11 @@ namespace UserInterface.Controls.ChampionPortraitItem
       this.mc_awakenedBorder.Name = "mc_awakenedBorder";
       this.mc_awakenedBorder.Visible = false;
       this.mc_holder.AddChild(this.mc_awakenedBorder);
-      BitmapBase bitmapBase1 = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_bg_awaken_glow);
-      bitmapBase1.Name = "mc_glow";
-      bitmapBase1.X = -41f;
-      bitmapBase1.Y = -40f;
-      this.mc_awakenedBorder.AddChild(bitmapBase1);
+      BitmapBase glow = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_bg_awaken_glow);
+      glow.Name = "mc_glow";
+      glow.X = -41f;
+      glow.Y = -40f;
+      this.mc_awakenedBorder.AddChild(glow);
       this.mc_elementIndicator = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_element);
       this.mc_elementIndicator.Name = "mc_elementIndicator";
       this.mc_elementIndicator.X = 185f;
@@ -491,10 +491,10 @@ namespace UserInterface.Controls.ChampionPortraitItem
       this.mc_mainSelected.Y = -33f;
       this.mc_mainSelected.Visible = false;
       this.mc_holder.AddChild(this.mc_mainSelected);
-      BitmapBase bitmapBase2 = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_selected);
-      bitmapBase2.Name = "bottomBitmap";
-      bitmapBase2.Y = 269f;
-      this.mc_mainSelected.AddChild(bitmapBase2);
+      BitmapBase bottomBitmap = new BitmapBase(UserInterface.Assets.uiHeroPortrait.portrait_selected);
+      bottomBitmap.Name = "bottomBitmap";
+      bottomBitmap.Y = 269f;
+      this.mc_mainSelected.AddChild(bottomBitmap);
       this.mc_selected = new Ixtarex.Engine.UI.Flash.Display.Sprite();
       this.mc_selected.Name = "mc_selected";
       this.mc_holder.AddChild(this.mc_selected);
@@ -614,13 +614,13 @@ namespace UserInterface.Controls.ChampionPortraitItem
     /// </summary>
     protected virtual void TouchHoldHandler(object sender, TouchEventArgs touchEvent)
     {
-      RootManager child = (RootManager) this.Stage.GetChildByName(Global.RootName);
-      if (child == null || this._isHoldDisabled || this.ChampionVO == null)
+      RootManager root = (RootManager) this.Stage.GetChildByName(Global.RootName);
+      if (root == null || this._isHoldDisabled || this.ChampionVO == null)
         return;
       if (!this.ChampionVO.GetIsTypeChampion())
-        child.MenuStack.Push(typeof (UserInterface.Menus.Inventory.BossPreview), new UserInterface.Menus.Inventory.BossPreviewParams(this.ChampionVO));
+        root.MenuStack.Push(typeof (UserInterface.Menus.Inventory.BossPreview), new UserInterface.Menus.Inventory.BossPreviewParams(this.ChampionVO));
       else
-        child.MenuStack.Push(typeof (UserInterface.Menus.Inventory.ChampionPreview), new UserInterface.Menus.Inventory.ChampionPreviewParams(this.ChampionVO));
+        root.MenuStack.Push(typeof (UserInterface.Menus.Inventory.ChampionPreview), new UserInterface.Menus.Inventory.ChampionPreviewParams(this.ChampionVO));
     }
 
     protected virtual void TouchTapHandler(object sender, TouchEventArgs touchEvent)
