@@ -448,13 +448,13 @@ namespace UserInterface.Bridges.PlayerProfile
 			}
 			else
 			{
-				List<string> list2 = new List<string>();
+				List<string> scenarioIds = new List<string>();
 				// A scenario is listed once even if several drop tables for it contain the hero.
 				foreach (DropTableVO dropTableVO in base.Root.GetBridge<GameplayBridge>().DropTableList)
 				{
-					if (dropTableVO.ChampionList.FirstOrDefault((ChampionVO x) => x.HeroID == champion.HeroID) != null && !list2.Contains(dropTableVO.ScenarioId))
+					if (dropTableVO.ChampionList.FirstOrDefault((ChampionVO x) => x.HeroID == champion.HeroID) != null && !scenarioIds.Contains(dropTableVO.ScenarioId))
 					{
-						list2.Add(dropTableVO.ScenarioId);
+						scenarioIds.Add(dropTableVO.ScenarioId);
 						list.Add(new ChampionLocationData(base.Root, ChampionLocationType.Scenario, dropTableVO.ScenarioId, null));
 					}
 				}
@@ -491,10 +491,10 @@ namespace UserInterface.Bridges.PlayerProfile
 						if (champion.MinStar > 2)
 						{
 							list.Add(new ChampionLocationData(base.Root, ChampionLocationType.Gacha, "LegendaryStone", null));
-							ChampionLocationData championLocationData2 = new ChampionLocationData(base.Root, ChampionLocationType.BlackMarket, null, null);
-							championLocationData2.LocationText = LocalizationManager.FromStringID("menu.collection_book_location_shards_legendary_blackmarket");
-							championLocationData2.LocationID = "LegendaryShard";
-							list.Add(championLocationData2);
+							ChampionLocationData legendaryShardLocation = new ChampionLocationData(base.Root, ChampionLocationType.BlackMarket, null, null);
+							legendaryShardLocation.LocationText = LocalizationManager.FromStringID("menu.collection_book_location_shards_legendary_blackmarket");
+							legendaryShardLocation.LocationID = "LegendaryShard";
+							list.Add(legendaryShardLocation);
 						}
 					}
 				}
@@ -727,24 +727,24 @@ namespace UserInterface.Bridges.PlayerProfile
 			HeroData heroData = this.GameDataBase.GetHeroData(heroDef.HeroID);
 			// Awakening needs Star above 1 on a hero that can be awakened and is not yet awakened.
 			// The loop returns false at the first essence the player cannot afford.
-			bool flag = heroDef.Star > 1 && heroData.CanBeAwakened && !heroData.Awakened;
-			if (!flag)
+			bool canAwaken = heroDef.Star > 1 && heroData.CanBeAwakened && !heroData.Awakened;
+			if (!canAwaken)
 			{
-				return flag;
+				return canAwaken;
 			}
 			foreach (KeyValuePair<string, int> keyValuePair in base.Profile.GetHeroAwakeningEssence(heroDef.HeroID).ToList<KeyValuePair<string, int>>())
 			{
 				int currencyAmount = base.Root.GetBridge<PlayerProfileBridge>().GetCurrencyAmount(keyValuePair.Key);
 				int value = keyValuePair.Value;
-				flag = (flag && currencyAmount >= value);
-				if (!flag)
+				canAwaken = (canAwaken && currencyAmount >= value);
+				if (!canAwaken)
 				{
-					return flag;
+					return canAwaken;
 				}
 			}
 			// Once the awakening screen has been visited, the cached flag suppresses this hint
 			// even when materials suffice.
-			return flag && !base.Root.GetCachedData<bool>(LocalStorageManager.KEY_ASCEND_VISITED, false);
+			return canAwaken && !base.Root.GetCachedData<bool>(LocalStorageManager.KEY_ASCEND_VISITED, false);
 		}
 
 		public bool HasEnoughPowerUpMaterials(ChampionVO vo)
@@ -871,7 +871,7 @@ namespace UserInterface.Bridges.PlayerProfile
 				filter = new ChampionFilter(-1, -1, null, true, true, null, null, -1, null, null, null, null);
 			}
 			ChampionVO result = null;
-			int num = GearInstance.MAX_LEVEL;
+			int lowestLevel = GearInstance.MAX_LEVEL;
 			foreach (ChampionVO championVO in from x in this.GetInventory(filter)
 			where x.GearUniqueIDs.FindIndex((int y) => (y >= 0) ? true : false) >= 0
 			select x)
@@ -884,10 +884,10 @@ namespace UserInterface.Bridges.PlayerProfile
 				{
 					return championVO;
 				}
-				if (level < num)
+				if (level < lowestLevel)
 				{
 					result = championVO;
-					num = level;
+					lowestLevel = level;
 				}
 			}
 			return result;
@@ -1426,44 +1426,44 @@ namespace UserInterface.Bridges.PlayerProfile
 
 		public bool HasNewGears(int slotIndex = -1)
 		{
-			bool flag = false;
+			bool hasNewGear = false;
 			if (slotIndex == -1)
 			{
-				flag = ((from x in base.Profile.Gear
+				hasNewGear = ((from x in base.Profile.Gear
 				where x.IsNew && !x.Equipped
 				select x).ToList<GearInstance>().Count<GearInstance>() > 0);
 			}
 			else
 			{
-				flag = ((from x in base.Profile.Gear
+				hasNewGear = ((from x in base.Profile.Gear
 				where x.SlotIndex == slotIndex && (x.IsNew && !x.Equipped)
 				select x).ToList<GearInstance>().Count<GearInstance>() > 0);
 			}
 			// New unequipped gear only counts if some hero could use gear now, as
 			// HasAvailableGears decides.
-			return flag && (from x in base.Profile.Heroes
+			return hasNewGear && (from x in base.Profile.Heroes
 			where this.HasAvailableGears(x)
 			select x).ToList<HeroDef>().Count > 0;
 		}
 
 		public bool HasUnequippedGears(int slotIndex = -1)
 		{
-			bool flag = false;
+			bool hasUnequippedGear = false;
 			if (slotIndex == -1)
 			{
-				flag = ((from x in base.Profile.Gear
+				hasUnequippedGear = ((from x in base.Profile.Gear
 				where !x.Equipped
 				select x).ToList<GearInstance>().Count<GearInstance>() > 0);
 			}
 			else
 			{
-				flag = ((from x in base.Profile.Gear
+				hasUnequippedGear = ((from x in base.Profile.Gear
 				where x.SlotIndex == slotIndex && !x.Equipped
 				select x).ToList<GearInstance>().Count<GearInstance>() > 0);
 			}
 			// Unequipped gear only matters if at least one hero has Star above 1. Only such heroes
 			// can take gear under HasAvailableGears.
-			return flag && (from x in base.Profile.Heroes
+			return hasUnequippedGear && (from x in base.Profile.Heroes
 			where x.Star > 1
 			select x).ToList<HeroDef>().Count > 0;
 		}
