@@ -568,11 +568,11 @@ namespace UserInterface.Bridges.Challenge
                         {
                             var group = Root.GetBridge<global::UserInterface.Bridges.Gacha.GachaBridge>().GetVisibleGachaGroup(global::Game.GachaTab.PERMANENT, i);
 
-                            int num = 0;
+                            int chanceCount = 0;
                             var gacha = group.GachaList.FirstOrDefault(); //gacha that may be accessed as many times as we want
                             if (group.Type == Gacha.VO.GachaGroupType.Regular)
                             {
-                                num = gacha?.ChanceNum ?? 0;
+                                chanceCount = gacha?.ChanceNum ?? 0;
                                 // Gachas that share a currency take the larger chance count.
                                 // Others add to it. For example, A(3), B of the same currency (5)
                                 // and C of another currency (2) give max(3,5)+2 = 7.
@@ -582,13 +582,13 @@ namespace UserInterface.Bridges.Challenge
                                     // The first gacha is compared with every later one, not with
                                     // its neighbours.
                                     if (gacha.PrimaryCurrencyId != gacha2.PrimaryCurrencyId)
-                                        num += gacha2.ChanceNum; //if two gachas are payable with the same currency, they are in rotation, 
+                                        chanceCount += gacha2.ChanceNum; //if two gachas are payable with the same currency, they are in rotation, 
                                                                  //otherweise they should be separate = direct addition
 
                                     else
-                                        num = num < gacha2.ChanceNum ? gacha2.ChanceNum : num;
+                                        chanceCount = chanceCount < gacha2.ChanceNum ? gacha2.ChanceNum : chanceCount;
                                 }
-                                if (num > 0)
+                                if (chanceCount > 0)
                                 {
                                     index = i;
                                     break;

@@ -1347,7 +1347,7 @@ namespace UserInterface.Bridges.Gameplay
 
         public bool HasNewDailyDungeon()
         {
-            bool flag = true;
+            bool isNew = true;
 
             if (_missionComponent.GetTodayActiveDungeonScenario(null).Count == 0)
             {
@@ -1362,14 +1362,14 @@ namespace UserInterface.Bridges.Gameplay
                 DateTime current = Profile.GetServerTime();
                 // The day stamp is yyyyMMdd. For example, 5 March 2024 gives "20240305". It must
                 // match the format SetNewDailyDungeonAsExposed writes.
-                flag = !dailies.Contains(current.Year.ToString() + current.Month.ToString("D2") + current.Day.ToString("D2"));
-                if (flag)
+                isNew = !dailies.Contains(current.Year.ToString() + current.Month.ToString("D2") + current.Day.ToString("D2"));
+                if (isNew)
                 {
                     LocalStorageManager.SetData(LocalStorageManager.KEY_SOLO_EXPOSED_DAILY_DUNGEON, new List<string>());
                 }
             }
 
-            return flag;
+            return isNew;
         }
 
         public void SetNewDailyDungeonAsExposed()
@@ -1381,7 +1381,7 @@ namespace UserInterface.Bridges.Gameplay
 
         public bool HasNewMonthlyTower()
         {
-            bool flag = true;
+            bool isNew = true;
 
             List<string> monthly = LocalStorageManager.GetData<List<string>>(LocalStorageManager.KEY_SOLO_EXPOSED_MONTHLY_TOWER);
             if (monthly.Count > 0)
@@ -1389,14 +1389,14 @@ namespace UserInterface.Bridges.Gameplay
                 DateTime current = Profile.GetServerTime();
                 // The month stamp is yyyyMM, for example "202403". A new month makes the badge
                 // show again.
-                flag = !monthly.Contains(current.Year.ToString() + current.Month.ToString("D2"));
-                if (flag)
+                isNew = !monthly.Contains(current.Year.ToString() + current.Month.ToString("D2"));
+                if (isNew)
                 {
                     LocalStorageManager.SetData(LocalStorageManager.KEY_SOLO_EXPOSED_MONTHLY_TOWER, new List<string>());
                 }
             }
 
-            return flag;
+            return isNew;
         }
 
         public void SetNewMonthlyTowerAsExposed()

@@ -433,10 +433,10 @@ namespace UserInterface.Bridges.MOBA
 
             if (!rivalVO.IsLocked)
             {
-                bool flag = Profile.IsMissionInCooldown(LevelType.Rivals, ((LevelData)levelData).Scenario,
+                bool inCooldown = Profile.IsMissionInCooldown(LevelType.Rivals, ((LevelData)levelData).Scenario,
                     ((LevelData)levelData).Mission, Difficulty.EasyMode);
 
-                if (flag)
+                if (inCooldown)
                 {
                     rivalVO.NextAvailableTime = Profile.GetMissionNextAttemptDateTime(LevelType.Rivals,
                         ((LevelData)levelData).Scenario, ((LevelData)levelData).Mission, Difficulty.EasyMode);
@@ -668,13 +668,13 @@ namespace UserInterface.Bridges.MOBA
         /// </summary>
         public bool IsAnyRivalMissionAvailable()
         {
-            bool flag = false;
-            int num = GetRivalsCount();
-            for (int i = 1; i <= num; i++)
+            bool anyAvailable = false;
+            int rivalsCount = GetRivalsCount();
+            for (int i = 1; i <= rivalsCount; i++)
             {
-                flag = (flag || (!Profile.IsMissionLocked(LevelType.Rivals, "1", i.ToString(), Difficulty.EasyMode.ToInt()) && !Profile.IsMissionInCooldown(LevelType.Rivals, "1", i.ToString(), Difficulty.EasyMode)));
+                anyAvailable = (anyAvailable || (!Profile.IsMissionLocked(LevelType.Rivals, "1", i.ToString(), Difficulty.EasyMode.ToInt()) && !Profile.IsMissionInCooldown(LevelType.Rivals, "1", i.ToString(), Difficulty.EasyMode)));
             }
-            return flag;
+            return anyAvailable;
         }
 
 

@@ -696,16 +696,16 @@ namespace UserInterface.Bridges.Social
         private string DebugMakeHeroId(string portrait)
         {
             // Fallback preview hero when the portrait is null or empty.
-            string str = "bountyhunter_fire";
+            string heroId = "bountyhunter_fire";
 
             if(!string.IsNullOrEmpty(portrait))
             {
                 // Example: "heroPortraits/abc.png" becomes "abc". A portrait without that prefix
                 // or extension passes through unchanged.
-                str = portrait.Replace("heroPortraits/", "").Replace(".png", "");
+                heroId = portrait.Replace("heroPortraits/", "").Replace(".png", "");
             }
 
-            return str;
+            return heroId;
         }
 
         #endregion
