@@ -49,46 +49,46 @@ namespace UserInterface.Controls.FreemiumBar
 			mc_background.Graphics.EndFill();
 			mc_background.Alpha = 0.8f;
 			mc_content.AddChild(mc_background);
-			// Buttons are 130 units apart and placed bottom-up: num2 counts down from 5, so gacha
+			// Buttons are 130 units apart and placed bottom-up: slot counts down from 5, so gacha
 			// sits at 650, shop 520, font test 390, mailbox 260, power up 130 and champions at 0.
-			float num = 130f;
-			int num2 = 5;
+			float spacing = 130f;
+			int slot = 5;
 			btn_gacha = new NavigationPanelButton(uiFreemiumBar.icon_gacha);
 			btn_gacha.Name = "btn_gacha";
 			btn_gacha.X = 0;
-			// The post-decrement uses the current num2 before lowering it, so reordering these
+			// The post-decrement uses the current slot before lowering it, so reordering these
 			// blocks changes which button lands in which slot.
-			btn_gacha.Y = num * num2--;
+			btn_gacha.Y = spacing * slot--;
 			btn_gacha.Label = "GACHA";
 			mc_content.AddChild(btn_gacha);
 			btn_shop = new NavigationPanelButton(uiFreemiumBar.icon_shop);
 			btn_shop.Name = "btn_shop";
 			btn_shop.X = 0;
-			btn_shop.Y = num * num2--;
+			btn_shop.Y = spacing * slot--;
 			btn_shop.Label = LocalizationManager.FromStringID("menu.shop_title");
 			mc_content.AddChild(btn_shop);
 			btn_friends = new NavigationPanelButton(uiFreemiumBar.icon_gacha);
 			btn_friends.Name = "btn_friends";
 			btn_friends.X = 0;
-			btn_friends.Y = num * num2--;
+			btn_friends.Y = spacing * slot--;
 			btn_friends.Label = "Font Tests";
 			mc_content.AddChild(btn_friends);
 			btn_mailbox = new NavigationPanelButton(uiFreemiumBar.icon_gacha);
 			btn_mailbox.Name = "btn_mailbox";
 			btn_mailbox.X = 0;
-			btn_mailbox.Y = num * num2--;
+			btn_mailbox.Y = spacing * slot--;
 			btn_mailbox.Label = "MAILBOX";
 			mc_content.AddChild(btn_mailbox);
 			btn_powerUp = new NavigationPanelButton(uiFreemiumBar.icon_shop);
 			btn_powerUp.Name = "btn_powerUp";
 			btn_powerUp.X = 0;
-			btn_powerUp.Y = num * num2--;
+			btn_powerUp.Y = spacing * slot--;
 			btn_powerUp.Label = "POWER UP";
 			mc_content.AddChild(btn_powerUp);
 			btn_champions = new NavigationPanelButton(uiFreemiumBar.icon_gacha);
 			btn_champions.Name = "btn_champions";
 			btn_champions.X = 0;
-			btn_champions.Y = num * num2--;
+			btn_champions.Y = spacing * slot--;
 			btn_champions.Label = "CHAMPIONS";
 			mc_content.AddChild(btn_champions);
 			// Must run after all children are added; bounds come from the background only, so

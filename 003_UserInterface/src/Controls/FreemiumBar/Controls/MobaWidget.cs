@@ -139,14 +139,14 @@ namespace UserInterface.Controls.FreemiumBar.Controls
         /// </summary>
         public void RepositionSearchinLabel(string stringID)
         {
-            string str = tf_estimatedTime.Text;
+            string label = tf_estimatedTime.Text;
             // Cutting at the last dot until none is left keeps only the part before the first dot.
             // For example, "Estimated 1.2.3" becomes "Estimated 1".
-            while (str.Contains("."))
+            while (label.Contains("."))
             {
-                str = str.Substring(0, str.LastIndexOf('.'));
+                label = label.Substring(0, label.LastIndexOf('.'));
             }
-            tf_estimatedTime.Text = str;
+            tf_estimatedTime.Text = label;
             // For example, a TextWidth of 200 gives X = 312 - 100 = 212.
             tf_estimatedTime.X = 312 - tf_estimatedTime.TextWidth * 0.5f;
             tf_estimatedTime.Text = LocalizationManager.FromStringID(stringID);
