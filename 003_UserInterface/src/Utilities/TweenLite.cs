@@ -216,9 +216,9 @@ namespace UserInterface.Utilities
         /// </summary>
         public static TweenLite From(DisplayObject target, int duration, TweenLiteArgs vars, int tagNum = int.MinValue, object cancellationToken = null)
         {
-            TweenLite obj = new TweenLite(target, duration, vars, true, tagNum, cancellationToken);            
-            obj.Start();
-            return obj;
+            TweenLite tween = new TweenLite(target, duration, vars, true, tagNum, cancellationToken);            
+            tween.Start();
+            return tween;
         }
         #endregion
 
