@@ -739,7 +739,7 @@ namespace UserInterface.Controls.ChampionPortraitItem
         this.mc_leaderSkillIcon.Visible = this._championVO.HasLeaderSkill && this.ShowLeaderSkillIcon;
         // Badges share the top-left corner, so later ones are pushed down by whichever earlier
         // ones are visible. The social badge drops to 40 only when the lending badge is showing.
-        this.mc_socialRep.Y = (float) (!this.mc_lendingChampion.Visible ? -20 : 40);
+        this.mc_socialRep.Y = !this.mc_lendingChampion.Visible ? -20 : 40;
         // The MOBA icon goes one row below the last visible badge. With the lock badge it sits at
         // 30; with the lending badge it sits at 30, or 100 if the social badge is also visible;
         // otherwise it sits at -20, or 40 below the social badge. This runs after mc_locked and
