@@ -102,7 +102,7 @@ namespace UserInterface.Controls.NotificationManager
 			base.Show();
 			base.mc_content.Alpha = 0f;
 			// The banner sits under the top bar, moved 112 down more when that bar is visible.
-			base.Y = base.Root.GetControl<FreemiumBar>().Y + (float)(base.Root.GetControl<FreemiumBar>().Visible ? 112 : 0);
+			base.Y = base.Root.GetControl<FreemiumBar>().Y + (base.Root.GetControl<FreemiumBar>().Visible ? 112 : 0);
 			// Starts one background height above its rest spot, and the mask hides it, so the
 			// tween appears to slide the banner down into view.
 			base.mc_content.Y = -this.mc_background.Height;
@@ -321,7 +321,7 @@ namespace UserInterface.Controls.NotificationManager
 			{
 				if (obj is T)
 				{
-					return (T)((object)obj);
+					return (T)obj;
 				}
 			}
 			// An empty list or one with no item of type T gives default(T).
