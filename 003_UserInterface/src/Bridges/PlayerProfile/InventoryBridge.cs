@@ -1016,7 +1016,7 @@ namespace UserInterface.Bridges.PlayerProfile
 		public float GetChampionUnsummonValue(int displayStar)
 		{
 			// The value is 100 per displayed star; for example, display star 3 gives 300.
-			return (float)(displayStar * 100);
+			return displayStar * 100;
 		}
 
 		public void UnsummonChampion(int uniqueID, Action<UnsummonRequestResponse> callback)
