@@ -423,7 +423,7 @@ namespace UserInterface.Bridges.PlayerProfile
 		{
 			List<ChampionLocationData> list = new List<ChampionLocationData>();
 			// These hero ids are sold in the black market only.
-			string[] array = new string[]
+			string[] blackMarketOnlyIds = new string[]
 			{
 				"bee_nature",
 				"beetle_water",
@@ -431,18 +431,18 @@ namespace UserInterface.Bridges.PlayerProfile
 				"crystalpriest_nature"
 			};
 			// These critter ids link to their own critter location, which carries the hero id.
-			string[] array2 = new string[]
+			string[] critterIds = new string[]
 			{
 				"critterxpbasic_neutral",
 				"critterxpimproved_neutral",
 				"critterevolution_neutral",
 				"critterskill_neutral"
 			};
-			if (array.Contains(champion.HeroID))
+			if (blackMarketOnlyIds.Contains(champion.HeroID))
 			{
 				list.Add(new ChampionLocationData(base.Root, ChampionLocationType.BlackMarket, null, null));
 			}
-			else if (array2.Contains(champion.HeroID))
+			else if (critterIds.Contains(champion.HeroID))
 			{
 				list.Add(new ChampionLocationData(base.Root, ChampionLocationType.Critter, null, champion.HeroID));
 			}
