@@ -120,8 +120,8 @@ namespace UserInterface.Controls.SkillIcon
             {
                 this.mc_leaderTrait.Visible = true;
                 this.mc_icon.Visible = false;
-                BitmapBase base2 = new BitmapBase(this.GetGradienMap(this.Element));
-                this.mc_leaderTrait.Filters = new Filter[] { new ColorMapFilter(base2.Bitmap.BitmapData) };
+                BitmapBase gradient = new BitmapBase(this.GetGradienMap(this.Element));
+                this.mc_leaderTrait.Filters = new Filter[] { new ColorMapFilter(gradient.Bitmap.BitmapData) };
             }
             else
             {

@@ -162,11 +162,11 @@ namespace UserInterface.Controls.Tutorial
             // callback in place, and the display is not refreshed.
             if ((e.Param != null) && (e.Param is TutorialContextualOptionParams))
             {
-                TutorialContextualOptionParams params2 = e.Param as TutorialContextualOptionParams;
-                this.Type = params2.Type;
-                this.Redirection = params2.Redirection;
-                this.MessageStrId = params2.MessageStrId;
-                this.Callback = params2.Callback;
+                TutorialContextualOptionParams optionParams = e.Param as TutorialContextualOptionParams;
+                this.Type = optionParams.Type;
+                this.Redirection = optionParams.Redirection;
+                this.MessageStrId = optionParams.MessageStrId;
+                this.Callback = optionParams.Callback;
                 this.RefreshDisplay();
             }
         }
