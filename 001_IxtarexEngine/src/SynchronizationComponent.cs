@@ -1920,7 +1920,7 @@ namespace Ixtarex.Engine
 
 			foreach (Component component in AllComponentToSyncTo(go, stream))
 			{
-				var fieldDelta = (Dictionary<FieldOrPropertyInfo, ISerializationContext>)null;
+				Dictionary<FieldOrPropertyInfo, ISerializationContext> fieldDelta = null;
 
 				foreach (SyncMemberInfo fieldInfo in GetSyncInfo(component).SyncMembers)
 				{
