@@ -2075,18 +2075,18 @@ namespace Ixtarex.Engine
 						{
 							if (stream.ReliableStream != null)
 							{
-							    bool value23;
+							    bool valueChanged;
 							    bool supportsDeltaSync = stream.ReliableStream.SupportsDeltaSynchronization(type);
                                 var packetStream = stream.BufferStream;
                                 var fieldDelta = stream.Settings?.GetCacheForComponent(component);
 
                                 if (syncAttributes.UseStreamCompare)
                                 {
-                                    value23 = true;
+                                    valueChanged = true;
                                 }
                                 else
                                 {
-                                    value23 = IsPropertyMemberDirtyForConnection(component, memberInfo.Name, stream.Connection);
+                                    valueChanged = IsPropertyMemberDirtyForConnection(component, memberInfo.Name, stream.Connection);
                                 }
 
 								if (!supportsDeltaSync)
@@ -2107,17 +2107,17 @@ namespace Ixtarex.Engine
 									if ((fieldDelta[memberInfo] as BitStream.SerializationContextBitstreamDeltaCache) != null)
 									{
 										CacheValue(bits, value, type);
-										value23 = fieldDelta[memberInfo].DidValueChange(cachedSerializedValue);
+										valueChanged = fieldDelta[memberInfo].DidValueChange(cachedSerializedValue);
 									}
 									else
 									{
-										value23 = fieldDelta[memberInfo].DidValueChange(value);
+										valueChanged = fieldDelta[memberInfo].DidValueChange(value);
 									}
 								}
 
-								packetStream.WriteBool(value23);
+								packetStream.WriteBool(valueChanged);
 
-								if (value23)
+								if (valueChanged)
 								{
 									if (fieldDelta != null)
 									{
