@@ -144,7 +144,7 @@ namespace Ixtarex.Engine
                                 try
                                 {
                                     //Raise the discovering event when a discovery message is received.
-                                    if (string.Compare(Encoding.UTF8.GetString((byte[])result.Buffer), DiscoverString) == 0)
+                                    if (string.Compare(Encoding.UTF8.GetString(result.Buffer), DiscoverString) == 0)
                                     {
                                         _OnDiscovering?.Invoke(discoveringSocket, result.RemoteEndPoint);
                                     }
@@ -197,7 +197,7 @@ namespace Ixtarex.Engine
                                 try
                                 {
                                     //Any message other than a discovery message is a room response.
-                                    var bufferString = System.Text.Encoding.UTF8.GetString((byte[])result.Buffer);
+                                    var bufferString = System.Text.Encoding.UTF8.GetString(result.Buffer);
                                     if (string.Compare(bufferString, DiscoverString) != 0)
                                     {
                                         _OnRoomDiscovered?.Invoke(new Room(Json.LoadObject(bufferString)));
