@@ -552,7 +552,7 @@ namespace Ixtarex.OnlinePlatform {
 
     public async Task<Credential> GetFedId(CancellationToken ct) {
       var accountInfo = await GetAccountInfo(ct);
-      return accountInfo?.FedId ?? (Credential) "";
+      return accountInfo?.FedId ?? "";
     }
     public async Task LinkCredential(Credential credential, string secret, LinkAction ifExists, CancellationToken ct) {
       using (var cts = CancellationTokenSource.CreateLinkedTokenSource(CancellationToken, ct)) {
