@@ -34,7 +34,7 @@ namespace Ixtarex.OnlinePlatform
             // this instance.
             JsonConvert.DefaultSettings = GetFederationJsonSerializerSettings;
             ServicePointManager.ServerCertificateValidationCallback =
-                (RemoteCertificateValidationCallback) AcceptAllCertificatesPlease;
+                AcceptAllCertificatesPlease;
         }
 
         private ConcurrentDictionary<Type, Service> services = new ConcurrentDictionary<Type, Service>();
@@ -614,7 +614,7 @@ namespace Ixtarex.OnlinePlatform
             var path = $"users/{encoded}";
             
             using(var cts = CancellationTokenSource.CreateLinkedTokenSource(ct))
-            using (var userDetailsRequest = new FedRequestMessage(OnlineService.Authentication, path, (Session)null))
+            using (var userDetailsRequest = new FedRequestMessage(OnlineService.Authentication, path, null))
             {
                 userDetailsRequest.Parameters["client_id"] = ClientId;
                 try
