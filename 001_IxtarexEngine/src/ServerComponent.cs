@@ -729,10 +729,6 @@ namespace Ixtarex.Engine
             {
                 return;
             }
-            catch (Exception)
-            {
-                throw;
-            }
         }
 
         public virtual async Task<Room> FindRoom(string serverType, string roomId, CancellationToken ct)
