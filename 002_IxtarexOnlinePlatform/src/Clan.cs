@@ -209,7 +209,7 @@ namespace Ixtarex.OnlinePlatform
             int? clanMaxSize = null, 
             ClanMembership membership = null, 
             string avatarUrl = null,
-            long? score = 0,
+            long? score = null,
             int? matchmakingScore = null,
             int? recommendationScore = null,
             string recommendationFilter = null,
@@ -217,7 +217,7 @@ namespace Ixtarex.OnlinePlatform
         )
         {
             // The two null arguments are the add-owners and remove-owners lists, left unchanged
-            // here; score defaults to 0 rather than null.
+            // here.
             using (var request = ClanApi.UpdateClan(Session, Id, name, category, description, clanMaxSize, membership, null, null, avatarUrl, score, matchmakingScore, recommendationScore, recommendationFilter, customParams))
             {
                 JsonResponse res = await Session.JsonRequest(request, ct);

@@ -50,6 +50,20 @@ namespace Tests.Platform
         }
 
         [Fact]
+        public async Task ChangingTheDescriptionKeepsTheScore()
+        {
+            using var platform = new Platform();
+            var owner = await platform.Login("owner");
+            var clan = await owner.GetService<ClanService>().CreateClan(Platform.Timeout, "Dragons", score: 120);
+
+            await clan.UpdateClan(Platform.Timeout, description: "We fly at dawn");
+            var read = await owner.GetService<ClanService>().GetClan(Platform.Timeout, clan.Id, false);
+
+            Assert.Equal("We fly at dawn", read.Description);
+            Assert.Equal(120, read.Score);
+        }
+
+        [Fact]
         public async Task AJoinRequestToAClosedClanWaitsForAnOwner()
         {
             using var platform = new Platform();
