@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Ixtarex.OnlinePlatform
 {
     /// <summary>
-    /// Each call returns a new Messaging for the transport; the dictionary is not consulted.
+    /// Caches one Messaging per transport, so repeated calls return the same instance.
     /// </summary>
     public class MessagingService : Service
     {
@@ -11,7 +11,12 @@ namespace Ixtarex.OnlinePlatform
 
         public Messaging GetMessaging(string transport)
         {
-            return new Messaging(Session, transport);
+            if (!messaging.ContainsKey(transport))
+            {
+                messaging[transport] = new Messaging(Session, transport);
+            }
+
+            return messaging[transport];
         }
     }
 }

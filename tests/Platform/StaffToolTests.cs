@@ -71,5 +71,15 @@ namespace Tests.Platform
             Assert.Equal(a.FedId.ToString(), (string)inbox[0]["from"]);
             Assert.Empty(await a.GetService<MessagingService>().GetMessaging("inbox").Receive(Platform.Timeout));
         }
+
+        [Fact]
+        public async Task MessagingIsKeptPerTransport()
+        {
+            using var platform = new Platform();
+            var messaging = (await platform.Login("device-a")).GetService<MessagingService>();
+
+            Assert.Same(messaging.GetMessaging("inbox"), messaging.GetMessaging("inbox"));
+            Assert.NotSame(messaging.GetMessaging("inbox"), messaging.GetMessaging("guild"));
+        }
     }
 }
