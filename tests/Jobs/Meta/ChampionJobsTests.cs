@@ -236,6 +236,21 @@ namespace Tests.Jobs.Meta
 		}
 
 		[Fact]
+		public void GearPowerUpBadgeCountsToTheNewRatingWhereItSettled()
+		{
+			using var run = Open();
+			run.Do("tap btn_gear", "wait 1000", "tap list_gearSet/item_0", "wait 1500", "tap mc_gearTab/btn_powerUp", "wait 1500");
+			run.Shows("GearPowerUp");
+			UserInterface.Controls.FreemiumBar.Controls.BattleRating Badge() => Ixtarex.Engine.ConsoleScreen.Find(Ixtarex.Engine.ConsoleScreen.ActiveStage, "mc_battleRatingUpgrade/mc_BattleRating") as UserInterface.Controls.FreemiumBar.Controls.BattleRating;
+
+			run.Do("tap menu_gearPowerUp/btn_action");
+
+			// The gear's level 3 to 4 takes its rating from 45 to 50.
+			Tests.Engine.Frames.RunUntil(() => Badge()?.BattleRatingAmount == 50, 10000);
+			Assert.Equal((878f, 150f), (Badge().X, Badge().Y));
+		}
+
+		[Fact]
 		public void CollectionBookFiltersByElementAndObtainedAndShowsTheStats()
 		{
 			using var run = Open();

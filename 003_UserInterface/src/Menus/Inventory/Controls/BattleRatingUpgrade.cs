@@ -104,10 +104,10 @@ namespace UserInterface.Menus.Inventory.Controls
 			}
 
 
-			// Both tweens run at once: the first grows and moves the badge with an overshoot, the
-			// second counts the rating and moves it down.
+			// The first tween grows and moves the badge with an overshoot; once it is done, the
+			// second counts the rating up where the badge has settled.
 			TweenMax.To(mc_BattleRating, 500, new { Alpha = 1, X = 878, Y = 150, ScaleX = 1.75, ScaleY = 1.75, Ease = new Tween.EaseDelegate(Back.EaseOut), CancellationToken = _cancellationToken });
-			TweenMax.To(mc_BattleRating, 600, new { battleRating = currentBattleRating, Y = 400, CancellationToken = _cancellationToken });
+			TweenMax.To(mc_BattleRating, 600, new { battleRatingAmount = currentBattleRating, Delay = 500, CancellationToken = _cancellationToken });
 		
 			// After two seconds the badge shrinks back out; a touch anywhere ends it sooner.
 			Tween.DelayedCall(2000, RemoveNotification, null, _cancellationToken);
