@@ -117,6 +117,16 @@ namespace Tests.Jobs.Meta
 		}
 
 		[Fact]
+		public void AwakenTabFadesThePortraitsBackIn()
+		{
+			using var run = Open();
+
+			run.Do("tap btn_awaken", "wait 1000");
+
+			Assert.Equal(1f, Ixtarex.Engine.ConsoleScreen.Find(Ixtarex.Engine.ConsoleScreen.ActiveStage, "mc_awakenTab/portraitHolder").Alpha);
+		}
+
+		[Fact]
 		public void GearIsEquippedToTheSlotThenUnequippedForItsPrice()
 		{
 			using var run = Open();

@@ -437,7 +437,7 @@ namespace UserInterface.Menus.Inventory.Controls
             // tweens run.
             portraitHolder.Alpha = tf_desc.Alpha = mc_awakeningBonus.Alpha = tf_awakened.Alpha = list_materials.Alpha = btn_awaken.Alpha = 0;
 
-            UserInterface.Utilities.TweenMax.To(portraitHolder, 200, new { Delay = 1, Y = -40 });
+            UserInterface.Utilities.TweenMax.To(portraitHolder, 200, new { Delay = 1, Y = -40, Alpha = 1 });
             UserInterface.Utilities.TweenMax.To(tf_desc, 200, new { Delay = 1, Y = 370, Alpha = 50});
             UserInterface.Utilities.TweenMax.To(mc_awakeningBonus, 200, new { Delay = 1, Y = 0, Alpha = 100 });
             UserInterface.Utilities.TweenMax.To(tf_awakened, 200, new { Delay = 1, Y = 660, Alpha = 150 });
