@@ -1056,6 +1056,7 @@ namespace UserInterface.Menus.PowerUp
 
                 vfx_instance.AnimatorComponent.EventHandlers -= OnClipEndHandler;
                 ReleaseVFX();
+                Root.GetBridge<SoundBridge>().StopLoopedSFX("sfx_ui_gear-upgrade_loop");
                 btn_action.ShowThrobber = false;
                 btn_actionX10.Visible = true;
                 tf_triesleft.Visible = false;
