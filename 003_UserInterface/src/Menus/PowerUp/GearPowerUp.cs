@@ -711,7 +711,8 @@ namespace UserInterface.Menus.PowerUp
             else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
             {
                 RefreshDisplay();
-                RefreshData();
+                // The sold gear is gone, so the menu closes as it does when opened without gear.
+                MenuStack.Pop();
             }
             else
             {
