@@ -33,6 +33,22 @@ namespace Tests.Jobs.Journal
 			Assert.DoesNotContain("btn_claim visible", HubRun.Screen);
 		}
 
+		/// <summary>The level-up pop-up's rewards sound mix ends when its OK closes it.</summary>
+		[Fact]
+		public void ClosingTheLevelUpPopUpEndsItsRewardsSoundMix()
+		{
+			using var run = HubTabJobsTests.OpenTab("btn_tab2", "DailyQuests");
+			var root = (UserInterface.Managers.RootManager)Ixtarex.Engine.ConsoleScreen.ActiveStage.GetChildByName("root");
+			var sound = root.GetBridge<UserInterface.Bridges.Sound.SoundBridge>();
+			run.Do("tap list_quests/holder/item_0/btn_claim", "wait 2000");
+			var before = sound.Snapshots.ToList();
+			run.Do("tap menu_dailyQuests/btn_debugClaimAll", "wait 8000");
+			Assert.Contains("LevelUpPopUp mc_levelUpPopUp visible", HubRun.Screen);
+			Assert.Equal(before.Append("REWARDS"), sound.Snapshots);
+			run.Do("tap mc_levelUpPopUp/mc_btnHolder/btn_confirm", "wait 1000");
+			Assert.Equal(before, sound.Snapshots);
+		}
+
 		[Fact]
 		public void GoOnAnUnfinishedDailyOpensItsScreenAndAnAchievementIsClaimedOnce()
 		{

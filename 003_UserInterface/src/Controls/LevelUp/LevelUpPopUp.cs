@@ -404,6 +404,7 @@ namespace UserInterface.Controls.LevelUp
     {
       base.Hide();
       Root?.GetBridge<NotificationBridge>().ResumeNotifications(Name);
+      Root?.GetBridge<SoundBridge>().PopSnapshot("REWARDS");
     }
 
     private void RewardItemDataHandler(object sender, ListViewItemEventArgs e)
