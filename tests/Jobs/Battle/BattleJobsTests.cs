@@ -187,6 +187,35 @@ namespace Tests.Jobs.Battle
 			Assert.Equal(soft, profile.GetCurrencyAmount("Soft"));
 		}
 
+		/// <summary>A marker of an ally in danger pulses, also when it first shows in danger, and again when it shows after being hidden.</summary>
+		[Fact]
+		public void AnOffScreenMarkerInDangerPulsesWhenShownAgain()
+		{
+			using var run = StartFirstMission();
+			var markers = run.World.GetGlobalComponent<OffScreenMarkersComponent>();
+			var ally = new Ixtarex.Engine.GameObject(run.World, "ally");
+			var marker = new OffScreenMarkersComponent.OffscreenMarker { Type = OffscreenMarkerType.Ally, HealthDescription = OffscreenMarkerHealthDescription.NotInDanger, ScreenPosition = new Ixtarex.Engine.UI.Flash.Geom.Vector2(1.2f, 0.5f), Visible = true, Data = 0.5f };
+			string Marker() => Ixtarex.Engine.ConsoleScreen.Dump(Ixtarex.Engine.ConsoleScreen.Find(Ixtarex.Engine.ConsoleScreen.ActiveStage, "mc_indicator"));
+			markers.UpdateOffScreenMarker(ally, marker);
+			run.Do("wait 100");
+			Assert.Contains("BitmapBase mc_border hidden", Marker());
+			marker.HealthDescription = OffscreenMarkerHealthDescription.InDanger;
+			markers.UpdateOffScreenMarker(ally, marker);
+			run.Do("wait 100");
+			Assert.Contains("BitmapBase mc_border visible", Marker());
+			marker.Visible = false;
+			markers.UpdateOffScreenMarker(ally, marker);
+			marker.Visible = true;
+			markers.UpdateOffScreenMarker(ally, marker);
+			run.Do("wait 100");
+			Assert.Contains("BitmapBase mc_border visible", Marker());
+
+			markers.RemoveOffScreenMarker(ally);
+			markers.UpdateOffScreenMarker(ally, marker);
+			run.Do("wait 100");
+			Assert.Contains("BitmapBase mc_border visible", Marker());
+		}
+
 		[Fact]
 		public void ATeamThatDoesNotFightFallsAndTheDefeatGrantsNothing()
 		{

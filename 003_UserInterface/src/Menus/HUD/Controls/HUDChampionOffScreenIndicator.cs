@@ -36,7 +36,7 @@ namespace UserInterface.Menus.HUD.Controls
 
         private OffScreenMarkersComponent.OffscreenMarker _data;
         private OffscreenMarkerType _currentType;
-        private OffscreenMarkerHealthDescription _currentHealthDescription;
+        private OffscreenMarkerHealthDescription? _currentHealthDescription;
         private float _offset;
         private TweenLite tween_pulse;
         private TweenLite tween_shakeX;
@@ -228,11 +228,13 @@ namespace UserInterface.Menus.HUD.Controls
                     LoadPortrait();
                 }
                 Visible = _data.Visible;
-                // A hidden marker stops its animations but keeps _currentHealthDescription. If the
-                // danger state is unchanged when it shows again, the shake and pulse are not
-                // restarted.
+                // A hidden marker stops its animations and forgets its danger state, so the next
+                // update rebuilds the art and restarts the shake and pulse.
                 if (!Visible)
+                {
                     KillTweens();
+                    _currentHealthDescription = null;
+                }
             }
         }
 
