@@ -62,5 +62,20 @@ namespace Tests.EngineUI
 			Assert.Contains("TestRoot root visible (0, 0)", output.ToString());
 			Assert.Contains("Textfield tf_label visible (0, 0) \"Play\"", output.ToString());
 		}
+
+		/// <summary>TweenLite.From runs every property from the given value to the object's own: the panel slides, zooms and fades in.</summary>
+		[Fact]
+		public void TweenLiteFromRunsFromTheGivenValuesToTheObjectsOwn()
+		{
+			var world = StartRoot();
+			var (screen, _) = Screen(world);
+			var panel = ConsoleScreen.Find(ConsoleScreen.ActiveStage, "panel");
+			panel.ScaleX = 1.5f;
+
+			UserInterface.Utilities.TweenLite.From(panel, 500, new UserInterface.Utilities.TweenLiteArgs(x: 0f, scaleX: 6f, alpha: 0f));
+			Assert.Equal((0f, 6f, 0f), (panel.X, panel.ScaleX, panel.Alpha));
+			screen.Execute("wait 600");
+			Assert.Equal((100f, 1.5f, 1f), (panel.X, panel.ScaleX, panel.Alpha));
+		}
 	}
 }

@@ -266,8 +266,8 @@ namespace UserInterface.Utilities
             if (this.useX)
             {
                 // For From, start and end swap so that the object animates from the given value
-                // back to where it currently is. Only X, Y and the bezier path honour this; the
-                // other properties always run from current to given.
+                // back to where it currently is. Every property below and the bezier path honour
+                // this; brightness, saturation, contrast and tint have no start value to swap.
                 this.endX = (this.isBackward) ? this.target.X : (float)args.X.Value;
                 this.startX = (this.isBackward) ? (float)args.X.Value : this.target.X;
                 // The delta applied at ratio 1, for example start 100 and end 40 gives -60.
@@ -281,50 +281,50 @@ namespace UserInterface.Utilities
             }            
             if (this.useScaleX)
             {
-                this.endScaleX = (float)args.ScaleX.Value;
-                this.startScaleX = this.target.ScaleX;
+                this.endScaleX = (this.isBackward) ? this.target.ScaleX : (float)args.ScaleX.Value;
+                this.startScaleX = (this.isBackward) ? (float)args.ScaleX.Value : this.target.ScaleX;
                 this.factorScaleX = this.endScaleX - this.startScaleX;
             }
             if (this.useScaleY)
             {
-                this.endScaleY = (float)args.ScaleY.Value;
-                this.startScaleY = this.target.ScaleY;
+                this.endScaleY = (this.isBackward) ? this.target.ScaleY : (float)args.ScaleY.Value;
+                this.startScaleY = (this.isBackward) ? (float)args.ScaleY.Value : this.target.ScaleY;
                 this.factorScaleY = this.endScaleY - this.startScaleY;
             }
             if (this.useWidth)
             {
-                this.endWidth = (float)args.Width.Value;
-                this.startWidth = this.target.Width;
+                this.endWidth = (this.isBackward) ? this.target.Width : (float)args.Width.Value;
+                this.startWidth = (this.isBackward) ? (float)args.Width.Value : this.target.Width;
                 this.factorWidth = this.endWidth - this.startWidth;
             }
             if (this.useHeight)
             {
-                this.endHeight = (float)args.Height.Value;
-                this.startHeight = this.target.Height;
+                this.endHeight = (this.isBackward) ? this.target.Height : (float)args.Height.Value;
+                this.startHeight = (this.isBackward) ? (float)args.Height.Value : this.target.Height;
                 this.factorHeight = this.endHeight - this.startHeight;
             }
             if (this.useRotationX)
             {
-                this.endRotationX = (float)args.RotationX.Value;
-                this.startRotationX = this.target.RotationX;
+                this.endRotationX = (this.isBackward) ? this.target.RotationX : (float)args.RotationX.Value;
+                this.startRotationX = (this.isBackward) ? (float)args.RotationX.Value : this.target.RotationX;
                 this.factorRotationX = this.endRotationX - this.startRotationX;
             }
             if (this.useRotationY)
             {
-                this.endRotationY = (float)args.RotationY.Value;
-                this.startRotationY = this.target.RotationY;
+                this.endRotationY = (this.isBackward) ? this.target.RotationY : (float)args.RotationY.Value;
+                this.startRotationY = (this.isBackward) ? (float)args.RotationY.Value : this.target.RotationY;
                 this.factorRotationY = this.endRotationY - this.startRotationY;
             }
             if (this.useRotationZ)
             {
-                this.endRotationZ = (float)args.RotationZ.Value;
-                this.startRotationZ = this.target.RotationZ;
+                this.endRotationZ = (this.isBackward) ? this.target.RotationZ : (float)args.RotationZ.Value;
+                this.startRotationZ = (this.isBackward) ? (float)args.RotationZ.Value : this.target.RotationZ;
                 this.factorRotationZ = this.endRotationZ - this.startRotationZ;
             }
             if (this.useAlpha)
             {
-                this.endAlpha = (float)args.Alpha.Value;
-                this.startAlpha = this.target.Alpha;
+                this.endAlpha = (this.isBackward) ? this.target.Alpha : (float)args.Alpha.Value;
+                this.startAlpha = (this.isBackward) ? (float)args.Alpha.Value : this.target.Alpha;
                 this.factorAlpha = this.endAlpha - this.startAlpha;
             }
 
