@@ -6,11 +6,7 @@ namespace UserInterface.Managers
     public class LocalStorageManager
     {
         public static string KEY_SOLO_LAST_PLAYED_ADVENTURE_SCENARIO = "HISTORY.SOLO_LAST_PLAYED_ADVENTURE_SCENARIO";
-        /// <summary>
-        /// Holds the same string as KEY_SOLO_LAST_PLAYED_ADVENTURE_SCENARIO, so both names read and
-        /// write one stored entry.
-        /// </summary>
-        public static string KEY_SOLO_LAST_PLAYED_ADVENTURE_SCENARIO_MISSION = "HISTORY.SOLO_LAST_PLAYED_ADVENTURE_SCENARIO";
+        public static string KEY_SOLO_LAST_PLAYED_ADVENTURE_SCENARIO_MISSION = "HISTORY.SOLO_LAST_PLAYED_ADVENTURE_SCENARIO_MISSION";
         public static string KEY_SOLO_EXPOSED_LOOT_TABLE = "HISTORY.SOLO_EXPOSED_LOOT_TABLE";
         public static string KEY_SOLO_EXPOSED_SCENARIO_DIFFICULTY = "HISTORY.SOLO_EXPOSED_SCENARIO_DIFFICULTY";
         public static string KEY_SOLO_EXPOSED_SCENARIO_MISSION = "HISTORY.SOLO_EXPOSED_SCENARIO_MISSION";
