@@ -40,5 +40,22 @@ namespace Tests.Jobs.Hub
 			Assert.Equal(2, profile.BuildingLevels["forge"]);
 			Assert.Equal(hard - 40 - 50, profile.GetCurrencyAmount("Hard"));
 		}
+
+		/// <summary>A building bought up to its last level is redrawn without a next level's cost: its purchase button hides.</summary>
+		[Fact]
+		public void ABuildingAtItsLastLevelIsRedrawnWithoutACost()
+		{
+			using var run = new HubRun("RootMeta", "JournalToday");
+			run.Do("tap menu_journal_today/btn_close", "wait 1500");
+			run.Shows("PushNotification");
+			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000");
+			var root = (RootManager)ConsoleScreen.ActiveStage.GetChildByName("root");
+			root.MenuStack.Push(typeof(UserInterface.Menus.Research.Research));
+			run.Shows("menu_research");
+
+			Assert.Equal("", run.Do("tap list_buildings/item_0", "wait 500"));
+			Assert.Equal(1, run.World.GetProfile().BuildingLevels["bank"]);
+			Assert.Contains("PurchaseButton btn_purchase hidden", HubRun.Screen);
+		}
 	}
 }

@@ -136,9 +136,11 @@ namespace UserInterface.Menus.Research.Controls
             mc_icon.ImagePath = "shop/cash_refill_energy_pve.png";
 
             btn_purchase.CurrencyId = "Hard";
-            // Shows the next level's cost, so Levels must hold an entry at CurrentLevel + 1; an
-            // item at its last level would index past the end.
-            btn_purchase.Cost = BuildingVO.Levels[BuildingVO.CurrentLevel + 1].Cost;
+            // Shows the next level's cost; an item at its last level has no next level, so its
+            // purchase button is hidden.
+            btn_purchase.Visible = BuildingVO.CurrentLevel + 1 < BuildingVO.Levels.Count;
+            if (btn_purchase.Visible)
+                btn_purchase.Cost = BuildingVO.Levels[BuildingVO.CurrentLevel + 1].Cost;
             // The string "unassigned" marks a building with no prerequisite; any other value names
             // the building to research first.
             if (BuildingVO.LockingBuildingId != "unassigned")
