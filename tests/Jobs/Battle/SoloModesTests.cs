@@ -91,6 +91,20 @@ namespace Tests.Jobs.Battle
 			Assert.Contains("HintListItem item_1", run.Shows("Hints"));
 		}
 
+		/// <summary>The adventure tile opens the Adventure over this menu: one back leads to the solo modes, a second to the hub.</summary>
+		[Fact]
+		public void TheAdventureTileOpensTheAdventureOverThisMenuOnly()
+		{
+			using var run = OpenSoloModes();
+			run.Do("wait 400", "tap btn_adventure");
+			run.Shows("Adventure");
+			run.Do("wait 2000", "key back", "wait 2000");
+			Assert.Contains("SoloModes menu_SoloModes visible", HubRun.Screen);
+			run.Do("key back", "wait 2000");
+			Assert.Contains("Main menu_main visible", HubRun.Screen);
+			Assert.DoesNotContain("menu_SoloModes", HubRun.Screen);
+		}
+
 		[Fact]
 		public void ALockedTileSwallowsTheTap()
 		{

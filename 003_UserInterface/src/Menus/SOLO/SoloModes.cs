@@ -208,9 +208,8 @@ namespace UserInterface.Menus.SOLO
         {
             Root.GetBridge<SoundBridge>().StopMusic("m_mainmenu_hub", true);
 
-            // Pushing this menu's type before Adventure puts a SoloModes entry directly beneath
-            // Adventure on the stack.
-            MenuStack.Push(typeof(SoloModes), null);
+            // This menu is on top already (its handlers run only while focused), so Adventure is
+            // pushed straight over it.
             MenuStack.Push(typeof(Adventure.Adventure), null);
         }
         private void BossTouchEndHandler(object sender, TouchEventArgs touchEvent)
