@@ -390,10 +390,10 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			if (item == null)
 			{
 				missionItemPool.Add(item = new SoloMissionItem());
-				// ScenarioVO is set only on newly created items; a reused item keeps the scenario
-				// of the panel that created it.
-				item.ScenarioVO = this._scenarioVO;
 			}
+
+			// Set on reused items too, since a pooled item may still hold another panel's scenario.
+			item.ScenarioVO = this._scenarioVO;
 
 			return item;
 		}
