@@ -410,8 +410,8 @@ namespace UserInterface.Menus.HUD
 		#region Back To Start
 
 		/// <summary>
-		/// The first block runs only when the world is not already paused. After that, the world is
-		/// paused, so the prompt below appears only in tactical mode.
+		/// The first block runs only when the world is not already paused. PauseGame takes effect at
+		/// the next frame, so Paused is still false here and the prompt below appears.
 		/// </summary>
 		protected virtual void Pause()
 		{
