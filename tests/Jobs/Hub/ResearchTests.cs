@@ -26,9 +26,11 @@ namespace Tests.Jobs.Hub
 			int hard = profile.GetCurrencyAmount("Hard");
 			Assert.Contains("tf_cost visible (38, 0) \"40\"", HubRun.Screen);
 
-			run.Do("tap list_buildings/item_0", "wait 500");
+			// The bank's level 1 is its last: its item is redrawn without a next level's cost.
+			Assert.Equal("", run.Do("tap list_buildings/item_0", "wait 500"));
 			Assert.Equal(1, profile.BuildingLevels["bank"]);
 			Assert.Equal(hard - 40, profile.GetCurrencyAmount("Hard"));
+			Assert.Contains("PurchaseButton btn_purchase hidden", HubRun.Screen);
 
 			run.Do("tap list_buildings/item_0", "wait 500");
 			Assert.Equal(1, profile.BuildingLevels["bank"]);
@@ -39,23 +41,6 @@ namespace Tests.Jobs.Hub
 			run.Do("tap list_buildings/item_0", "wait 500");
 			Assert.Equal(2, profile.BuildingLevels["forge"]);
 			Assert.Equal(hard - 40 - 50, profile.GetCurrencyAmount("Hard"));
-		}
-
-		/// <summary>A building bought up to its last level is redrawn without a next level's cost: its purchase button hides.</summary>
-		[Fact]
-		public void ABuildingAtItsLastLevelIsRedrawnWithoutACost()
-		{
-			using var run = new HubRun("RootMeta", "JournalToday");
-			run.Do("tap menu_journal_today/btn_close", "wait 1500");
-			run.Shows("PushNotification");
-			run.Do("tap menu_pushNotification/btn_cancel", "wait 1000");
-			var root = (RootManager)ConsoleScreen.ActiveStage.GetChildByName("root");
-			root.MenuStack.Push(typeof(UserInterface.Menus.Research.Research));
-			run.Shows("menu_research");
-
-			Assert.Equal("", run.Do("tap list_buildings/item_0", "wait 500"));
-			Assert.Equal(1, run.World.GetProfile().BuildingLevels["bank"]);
-			Assert.Contains("PurchaseButton btn_purchase hidden", HubRun.Screen);
 		}
 	}
 }
